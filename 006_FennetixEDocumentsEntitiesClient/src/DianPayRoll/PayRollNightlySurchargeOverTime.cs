@@ -1,0 +1,13 @@
+namespace Fennetix.EDocuments.Entities.Client.DianPayRoll;
+
+/// <summary>
+/// Nightly surcharge entry; StarTime spelling comes from the shared interface.
+/// </summary>
+public class PayRollNightlySurchargeOverTime : IPayRollOverTime
+{
+    public DateTime? StarTime { get; set; }
+    public DateTime? EndTime { get; set; }
+    public decimal Quantity { get; set; }
+    public decimal Percentage { get; set; }
+    public decimal Payment { get; set; }
+}

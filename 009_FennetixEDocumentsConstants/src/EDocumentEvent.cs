@@ -1,0 +1,8 @@
+namespace Fennetix.EDocuments.Constants;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+internal class EDocumentEvent
+{
+}

@@ -1,0 +1,43 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ERP.EB.ObvifenIntegration
+{
+    /// <summary> Estados del documento. </summary>
+    public enum DocumentStatus
+    {
+        /// <summary>
+        /// Zero is the default for an unset field, so a record never assigned a state reads as
+        /// NoDefinido rather than Creado.
+        /// </summary>
+        NoDefinido = 0,
+        /// <summary>
+        /// Values are numbered explicitly and may be stored as integers, so renumbering or
+        /// reordering changes the meaning of existing data.
+        /// </summary>
+        [Display(Description = "Creado pero no emitido a la DIRECCION DE IMPUESTOS")]
+        Creado = 1,
+        [Display(Description = "Emitido a la DIRECCION DE IMPUESTOS y al adquiriente")]
+        Emitido = 2,
+        [Display(Description = "El documento fue acusado por el adquiriente")]
+        Acusado = 3,
+        [Display(Description = "El documento fue aceptado por el adquiriente")]
+        Aceptado = 4,
+        [Display(Description = "El documento fue rechazado por el adquiriente")]
+        Rechazado = 5,
+        [Display(Description = "El documento fue anulado a través de una nota crédito")]
+        Anulado = 6,
+        [Display(Description = "El documento fue modificado desde la plataforma del PT")]
+        Modificado = 7,
+        [Display(Description = "El documento fue eliminado desde la plataforma del PT")]
+        Eliminado = 8,
+        /// <summary>
+        /// States 9 to 11 are transient steps of generating, signing and sending the document.
+        /// </summary>
+        [Display(Description = "El sistema está en proceso de construcción del XML")]
+        EnProcesoGeneracionXML = 9,
+        [Display(Description = "El sistema está en proceso de firmado del documento electrónico")]
+        EnProcesoFirmado = 10,
+        [Display(Description = "El sistema está en proceso de envio del documento electrónico a la DIRECCION DE IMPUESTOS")]
+        EnProcesoDeEnvioDian = 11
+    }
+}

@@ -1,0 +1,9 @@
+namespace ERP.Services.Base
+{
+    public class ServiceBase
+    {
+        public ServiceBase()
+        { }
+    }
+
+}

@@ -1,0 +1,11 @@
+using ERP.Entities;
+
+namespace ERP.Integration.EntitiesTrack
+{
+    /// <summary>
+    /// Adds no members to gsrelacionobjetoservicio; it differs from its base only as a type.
+    /// </summary>
+    public class gsrelacionobjetoservicioTrack : gsrelacionobjetoservicio
+    {
+    }
+}

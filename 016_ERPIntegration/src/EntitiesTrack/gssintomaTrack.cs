@@ -1,0 +1,11 @@
+using ERP.Entities;
+
+namespace ERP.Integration.EntitiesTrack
+{
+    /// <summary>
+    /// Adds no members to gssintoma; it differs from its base only as a type.
+    /// </summary>
+    public class gssintomaTrack : gssintoma
+    {
+    }
+}

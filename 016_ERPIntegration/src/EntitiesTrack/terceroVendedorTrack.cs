@@ -1,0 +1,11 @@
+using ERP.Entities;
+
+namespace ERP.Integration.EntitiesTrack
+{
+    /// <summary>
+    /// Same base and members as terceroTrack; it differs only as a type.
+    /// </summary>
+    public class terceroVendedorTrack : tercero
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using ERP.Entities;
+
+namespace ERP.Integration.EntitiesTrack
+{
+    /// <summary>
+    /// Adds no members to ventasDw; it differs from its base only as a type.
+    /// </summary>
+    public class ventasDWTrack : ventasDw
+    {
+
+    } 
+}

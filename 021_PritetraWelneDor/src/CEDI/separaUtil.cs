@@ -1,0 +1,11 @@
+using System.Data.OleDb;
+namespace Pritetra.WelneDor.CEDI
+{
+    /// <summary>
+    /// Declares no members, so instances carry no state or behavior.
+    /// </summary>
+    public class separaUtil
+    {
+    }
+
+}

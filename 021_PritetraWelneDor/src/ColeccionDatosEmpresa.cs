@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Pritetra.WelneDor
+{
+    public class ColeccionDatosEmpresa : List<DatosEmpresa>
+    {
+    }
+}

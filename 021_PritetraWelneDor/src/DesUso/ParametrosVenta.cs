@@ -1,0 +1,14 @@
+using ERP.DAL.Repositories;
+
+namespace Pritetra.WelneDor.DesUso
+{
+    /// <summary>
+    /// Empty placeholder kept so existing references still compile.
+    /// </summary>
+    public class ParametrosVenta
+    {
+        public ParametrosVenta()
+        {
+        }
+    }
+}

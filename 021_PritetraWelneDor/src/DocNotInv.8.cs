@@ -1,0 +1,8 @@
+using ERP.Core;
+
+namespace Pritetra.WelneDor
+{
+    public partial class DocNotinv : DocumentBuilderItartBase
+    {
+    }
+}

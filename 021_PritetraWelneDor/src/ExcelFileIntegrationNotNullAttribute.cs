@@ -1,0 +1,8 @@
+using System;
+
+namespace Pritetra.WelneDor
+{
+    public class ExcelFileIntegrationNotNullAttribute: Attribute
+    {
+    }
+}

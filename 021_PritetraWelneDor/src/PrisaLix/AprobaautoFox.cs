@@ -1,0 +1,9 @@
+namespace Pritetra.WelneDor.PrisaLix
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class AprobaautoFox
+    {
+    }
+}

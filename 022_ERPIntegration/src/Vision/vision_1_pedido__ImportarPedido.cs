@@ -1,0 +1,7 @@
+using FileHelpers;
+using ERP.Entities;
+using ERP.Constants;
+
+namespace ERP.Integration.Vision
+{
+}
