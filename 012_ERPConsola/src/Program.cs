@@ -34,7 +34,7 @@ namespace ERP.Consola
             // Velopack must run before anything else so its install and update hooks can act and
             // exit early. The message box is shown only on the first run after install.
             VelopackApp.Build()
-                .WithFirstRun(v => MessageBox.Show("Aplicación instalada correctamente"))
+                .OnFirstRun(v => MessageBox.Show("Aplicación instalada correctamente"))
                 .Run();
 
             // The settings file is required. If it is absent, Build throws here, before any log
@@ -255,9 +255,9 @@ namespace ERP.Consola
                         string ConsumerSecret = "";
                         string UrlBasePath = "";
 
-                        var wcObject = new WooCommerceNET.WooCommerce.v3.WCObject(new WooCommerceNET.RestAPI(ConsumerKey, ConsumerKey, UrlBasePath));
+                        var wcObject = new WooCommerceNET.WooCommerce.v3.WCObject(new WooCommerceNET.RestAPI(UrlBasePath, ConsumerKey, ConsumerSecret));
 
-                        IntegrationServices IntegraServB2BWooc = new IntegrationServices(Integration.Factory.WooCommerceModelFactory.GetWooCommerceIntegrationModel(dbWooc, factoryDbWooc, ConsumerKey, ConsumerSecret, UrlBasePath), erpCoreContextWooc, factoryDbWooc);
+                        IntegrationServices IntegraServB2BWooc = new IntegrationServices(Integration.Factory.WooCommerceModelFactory.GetWooCommerceIntegrationModel(dbWooc, factoryDbWooc, UrlBasePath, ConsumerKey, ConsumerSecret), erpCoreContextWooc, factoryDbWooc);
 
                         switch (operacion)
                         {

@@ -439,7 +439,7 @@ namespace ERP.Services.Base
             try
             {
                 var taskPend = new ProcessTaskManager(UOW, UoWCreator);
-                await taskPend.LoadTasksSchedulers(procesosDocumento: procesosDocumento.Select(t => t.id).ToList());
+                await taskPend.LoadTasksSchedulers(procesosIds: procesosDocumento.Select(t => t.id).ToList());
                 // Any result other than Procesado stops the loop. The exception is rewrapped as
                 // DocumentNotProcessedException, which carries only the message.
                 foreach (ProcesoResult proceso in taskPend.tareasprogramadasResults)

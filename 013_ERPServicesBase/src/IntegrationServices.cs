@@ -260,7 +260,7 @@ namespace ERP.Services.Base
             var syncManager = new PellarelSynchronizerManager(UoW, integrationModel);
             syncManager.ChangesOnly = false; // parametro para la ejecucion de solo actualizaciones - inserciones
 
-            await syncManager.SyncronizeAllSecuencialyAsync(new SynchronizerBase[] { new ERP.Integration.PellarelSync.documento_synchronizer(generarRecibos: true) });
+            await syncManager.SyncronizeAllSecuencialyAsync(new SynchronizerBase[] { new ERP.Integration.PellarelSync.documento_synchronizer(leerServicioPellarel: true) });
 
             // This flag also counts validation failures that the model reports. For example, with
             // 0 failed sync records and the model flagged, AnyErrorOrValidationFailed is true and

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
-namespace ERP.Services.Base.ERP.Integration.WebApi
+namespace ERP.Services.Base.WebApi
 {
     /// <summary>
     /// Sends a stored invoice through the configured electronic invoicing connection and reports

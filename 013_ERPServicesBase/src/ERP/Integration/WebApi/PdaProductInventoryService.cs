@@ -12,7 +12,7 @@ using ERP.Services.Base;
 using Microsoft.EntityFrameworkCore;
 using System.Net.Http;
 
-namespace ERP.Services.Base.ERP.Integration.WebApi
+namespace ERP.Services.Base.WebApi
 {
 	public class PdaProductInventoryService : UserBasedService
 	{

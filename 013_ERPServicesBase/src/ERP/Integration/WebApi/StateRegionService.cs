@@ -9,7 +9,7 @@ using ERP.Integration.Dtos;
 using ERP.Integration.Dtos.Catalogue;
 using System.Net.Http;
 
-namespace ERP.Services.Base.ERP.Integration.WebApi
+namespace ERP.Services.Base.WebApi
 {
 	public class StateRegionService : UserBasedService
 	{
