@@ -37,13 +37,13 @@ namespace ERP.Sales
             IUnitOfWork UoW,
             string tipodocID,
             string machineName,
-            Func<IUnitOfWork> delegateCreateUoW
+            Func<IUnitOfWork> delegateCreateUoW = null
             ) : base(UoW, tipodocID, machineName, delegateCreateUoW) { }
 
         public ReceiptDocument(
             IUnitOfWork UoW,
             int documentoID,
-            Func<IUnitOfWork> delegateCreateUoW
+            Func<IUnitOfWork> delegateCreateUoW = null
             ) : base(UoW, documentoID, delegateCreateUoW){ }
 
         public ReceiptDocument(IUnitOfWork uow, documento doc, Func<IUnitOfWork> delegateCreateUoW) : base(uow, doc, delegateCreateUoW) { }

@@ -121,7 +121,7 @@ namespace ERP.Sales
         /// <param name="uow">Contexto de base de datos</param>
         /// <param name="tipodocID">Código del Tipo de Documento</param>
         /// <param name="machineName">Nombre de la máquina</param>
-        public SalesDocument(IUnitOfWork uow, string tipodocID, string machineName, Func<IUnitOfWork> delegateCreateUoW) :
+        public SalesDocument(IUnitOfWork uow, string tipodocID, string machineName, Func<IUnitOfWork> delegateCreateUoW = null) :
             base(uow, tipodocID, machineName, delegateCreateUoW)
         {
 
@@ -132,7 +132,7 @@ namespace ERP.Sales
         /// </summary>
         /// <param name="uow">Contexto de base de datos</param>
         /// <param name="documentoID">Código del documento</param>
-        public SalesDocument(IUnitOfWork uow, int documentoID, Func<IUnitOfWork> delegateCreateUoW) : base(uow, documentoID, delegateCreateUoW)
+        public SalesDocument(IUnitOfWork uow, int documentoID, Func<IUnitOfWork> delegateCreateUoW = null) : base(uow, documentoID, delegateCreateUoW)
         {
             // Documents loaded by id recompute their temporary aggregates and mark promotions as
             // applied, so loading does not apply promotions again.

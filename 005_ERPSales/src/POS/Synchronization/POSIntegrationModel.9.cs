@@ -16,7 +16,7 @@ namespace ERP.Sales.POS.Synchronization
     /// Builds the per-table change sets a terminal applies after its last synchronisation;
     /// DateFromMinimum marks a first, full load.
     /// </summary>
-    public class POSIntegrationModel : ERP.Integration.Core.IntegrationModelBase
+    public partial class POSIntegrationModel : ERP.Integration.Core.IntegrationModelBase
     {
         
 
