@@ -4,8 +4,6 @@ using System.Linq;
 
 namespace Fennetix.Common.Core
 {
-    public enum NumKeyboardMode { Number, Text }
-
     /// <summary>
     /// Numeric keypad state. In Number mode, Result holds a formatted decimal with at most two
     /// decimals, and + - × ÷ are kept as a one-step pending operation. In Text mode, keys are

@@ -4,7 +4,7 @@ using System.Xml.Linq;
 
 namespace Fennetix.Common.Core
 {
-    public static class ResourceHelper
+    public static partial class ResourceHelper
     {
         /// <summary>
         /// Resource names are the full manifest names, usually the default namespace plus the

@@ -440,10 +440,4 @@ namespace Fennetix.Common.Core
 
 
     }
-
-    public enum TextWrapType
-    {
-        Simple,
-        Word
-    }
 }
