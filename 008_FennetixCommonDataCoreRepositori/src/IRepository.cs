@@ -77,7 +77,9 @@ namespace Fennetix.Common.Data.Core.Repositories
         /// <summary>
         /// All is a member, so GetEntities can be asked for every state at once.
         /// </summary>
-        Added, Updated, Removed, Unchanged, None, All
+        Added, Updated, Removed, Unchanged, None, All,
+        // Names the EF repositories use (018: Modified, Deleted, Detached; 019: Edited, Untracked).
+        Modified = Updated, Edited = Updated, Deleted = Removed, Detached = None, Untracked
     }
 
     /// <summary>

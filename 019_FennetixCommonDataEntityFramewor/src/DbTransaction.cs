@@ -1,4 +1,4 @@
-using Fennetix.Common.Data.Repositories;
+using Fennetix.Common.Data.Core.Repositories;
 using Microsoft.EntityFrameworkCore.Storage;
 
 namespace Fennetix.Common.Data.EntityFramework

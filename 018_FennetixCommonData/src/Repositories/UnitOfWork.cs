@@ -143,6 +143,11 @@ public class UnitOfWork : IUnitOfWork
         return Context.ExecuteScalarAsync<T>(sqlCommand, parameters);
     }
 
+    public T ExecuteScalar<T>(string sqlCommand, params object[] parameters)
+    {
+        return Context.ExecuteScalar<T>(sqlCommand, parameters);
+    }
+
     public void Dispose()
     {
         Dispose(true);

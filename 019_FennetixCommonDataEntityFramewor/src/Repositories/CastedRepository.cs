@@ -1,4 +1,4 @@
-using Fennetix.Common.Data.Repositories;
+using Fennetix.Common.Data.Core.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Linq;

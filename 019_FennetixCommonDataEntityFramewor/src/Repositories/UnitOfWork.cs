@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using Fennetix.Common.Data.EntityFramework.Context;
-using Fennetix.Common.Data.EntityFramework.Extensions;
-using Fennetix.Common.Data.Repositories;
+using Fennetix.Common.Data.Core.Repositories;
 #endregion
 
 namespace Fennetix.Common.Data.EntityFramework.Repositories
@@ -65,6 +64,11 @@ namespace Fennetix.Common.Data.EntityFramework.Repositories
         public void RollbackTransaction()
         {
             Context.Database.RollbackTransaction();
+        }
+
+        public System.Data.Common.DbConnection GetDbConnection()
+        {
+            return Context.Database.GetDbConnection();
         }
 
         public Repository<TEntity> GetRepository<TEntity>()
