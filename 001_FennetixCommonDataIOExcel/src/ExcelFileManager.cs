@@ -46,7 +46,7 @@ namespace Fennetix.Common.DataIO.Excel
         public void SheetProtect()
         {
             XLColor color = XLColor.Gray;
-            Workbook.Protect(true, false);
+            Workbook.Protect(XLWorkbookProtectionElements.Windows);
             foreach (var item in Workbook.Worksheets)
             {
                 item.Style.Protection.SetLocked(true);
@@ -192,7 +192,7 @@ namespace Fennetix.Common.DataIO.Excel
 
                     if (!string.IsNullOrEmpty(field.Comment))
                     {
-                        cell.Comment.AddText(field.Comment);
+                        cell.GetComment().AddText(field.Comment);
                     }
 
                     var column = sheet.Column(field.Position);
@@ -289,7 +289,7 @@ namespace Fennetix.Common.DataIO.Excel
                         // cell stays.
                         if (objToWrite != null)
                         {
-                            cell.SetValue(objToWrite);
+                            cell.SetValue(XLCellValue.FromObject(objToWrite));
                         }
 
                         if (!string.IsNullOrEmpty(field.RangeName))
@@ -411,7 +411,7 @@ namespace Fennetix.Common.DataIO.Excel
                             var cell = row.Cell(field.Position);
                             // For formula cells the cached result is preferred, so the value shown
                             // in the file is imported.
-                            object cellVal = cell.CachedValue ?? cell.Value;
+                            object cellVal = cell.CachedValue.ToObject() ?? cell.Value.ToObject();
                             fieldCellAddress = cell.Address.ToString(XLReferenceStyle.Default);
 
                             // Comportamiento especial para cadenas (quitar espacios y apóstrofo inicial)
@@ -458,7 +458,7 @@ namespace Fennetix.Common.DataIO.Excel
                                 // Finds the single cell in the validation range equal to the cell
                                 // value and takes the cell to its right as the key. None or
                                 // several matches throw, and the error is recorded for this cell.
-                                var fkPropValInLookup = Conversion.CTypeDynamic(workbook.Cells(field.ValidationListRange).Single(t => object.Equals(t.Value, fkValue)).CellRight().Value, field.FKValuePropInfo.PropertyType);
+                                var fkPropValInLookup = Conversion.CTypeDynamic(workbook.Cells(field.ValidationListRange).Single(t => object.Equals(t.Value, fkValue)).CellRight().Value.ToObject(), field.FKValuePropInfo.PropertyType);
                                 field.FKValuePropInfo.SetValue(objRow, fkPropValInLookup);
                             }
                         }
