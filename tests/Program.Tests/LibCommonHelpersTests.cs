@@ -1,0 +1,63 @@
+using System.Globalization;
+using Fennetix.Common.Core;
+using Fennetix.Common.Core.Extensions;
+using Fennetix.Common.Core.Linq;
+
+namespace Program.Tests;
+
+// L6: common helpers of 007: text wrapping, composed predicates, periods, the numeric keypad.
+public class LibCommonHelpersTests
+{
+    [Fact]
+    public void TextWrapByWordsOrByWidth()
+    {
+        var text = "pedido de venta aprobado";
+
+        var byWords = StringHelper.TextWrap(text, 10);
+        Assert.All(byWords, l => Assert.True(l.Length <= 10));
+        Assert.Equal(text.Split(' '), string.Join(" ", byWords.Select(l => l.Trim())).Split(' '));
+
+        Assert.Equal(new[] { "pedido de ", "venta apro", "bado" }, StringHelper.TextWrap(text, 10, TextWrapType.Simple));
+    }
+
+    [Fact]
+    public void PredicatesComposeAndPeriodsFormat()
+    {
+        var numbers = Enumerable.Range(1, 20).ToList();
+        var filter = PredicateBuilder.True<int>().And(n => n % 2 == 0).And(n => n > 10)
+            .Or(n => n == 3);
+        Assert.Equal(new[] { 3, 12, 14, 16, 18, 20 }, numbers.AsQueryable().Where(filter).ToArray());
+
+        Assert.Equal("202403", new DateTime(2024, 3, 5).Periodo());
+        Assert.Equal(new DateTime(2024, 2, 29), new DateTime(2024, 3, 31).AnteriorPeriodo());
+    }
+
+    [Fact]
+    public void NumKeyboardCalculatesInNumberMode()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        try
+        {
+            var keyboard = new NumKeyboard();
+            keyboard.Initialize("15%", NumKeyboardMode.Number);
+            Assert.Equal("15", keyboard.Result);
+
+            keyboard.PushPlus();
+            keyboard.PushDigit("2");
+            keyboard.PushDigit("7");
+            keyboard.PushMultiply();
+            keyboard.PushDigit("2");
+            keyboard.PushOK();
+
+            // Operators chain left to right: (15 + 27) * 2.
+            Assert.True(keyboard.OK);
+            Assert.Equal("84", keyboard.Result);
+            Assert.True(keyboard.CanShowCalculator);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
+    }
+}
