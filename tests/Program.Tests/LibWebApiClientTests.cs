@@ -46,7 +46,7 @@ public class LibWebApiClientTests : IDisposable
                 ("GET", "/api/items/7") => (200, "application/json", "{\"Id\":7,\"Name\":\"Café\"}"),
                 // Echoes the posted item back with the id the server gives it.
                 ("POST", "/api/items") => (200, "application/json", body.Replace("\"Id\":0", "\"Id\":8")),
-                ("GET", "/api/invalid") => (400, "application/problem+json",
+                ("GET" or "POST", "/api/invalid") => (400, "application/problem+json",
                     "{\"title\":\"Validation\",\"status\":400,\"errors\":{\"Name\":[\"Requerido\",\"Muy corto\"]}}"),
                 _ => (404, "text/plain", ""),
             };
@@ -91,5 +91,17 @@ public class LibWebApiClientTests : IDisposable
         Assert.Equal(HttpStatusCode.NotFound, missing.StatusCode);
         Assert.Equal("404 NotFound", missing.Error.Code);
         Assert.Equal("Not found: api/missing", missing.Error.Message);
+    }
+
+    [Fact]
+    public async Task OlderServicesClientPostsJsonAndKeepsTheErrorBody()
+    {
+        var client = new Fennetix.Common.Services.Client.HttpModelBase(_baseUrl);
+
+        var created = await client.PostAsync<Item>("api/items", new Item { Name = "Té" });
+        Assert.Equal(8, created.Id);
+
+        var ex = await Assert.ThrowsAsync<HttpRequestException>(() => client.PostAsync<Item>("api/invalid", new Item()));
+        Assert.Contains("Muy corto", Fennetix.Common.Services.Client.HttpModelBase.GetExceptionResponseContent(ex));
     }
 }
