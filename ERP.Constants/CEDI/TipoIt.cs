@@ -1,0 +1,6 @@
+namespace ERP.Constants.CEDI;
+
+public enum TipoIt
+{
+    Normal = 0,
+}

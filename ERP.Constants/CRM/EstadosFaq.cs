@@ -1,0 +1,5 @@
+namespace ERP.Constants.CRM;
+
+public enum EstadosFaq
+{
+}

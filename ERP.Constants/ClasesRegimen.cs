@@ -1,0 +1,7 @@
+namespace ERP.Constants;
+
+public static class ClasesRegimen
+{
+    public static readonly CodNom Simplificado = new CodNom("Simplificado", "Simplificado");
+    public static readonly CodNom Comun = new CodNom("Comun", "Comun");
+}

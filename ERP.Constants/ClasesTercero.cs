@@ -1,0 +1,5 @@
+namespace ERP.Constants;
+
+public enum ClasesTercero
+{
+}

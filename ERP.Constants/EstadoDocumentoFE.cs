@@ -1,0 +1,9 @@
+namespace ERP.Constants;
+
+public enum EstadoDocumentoFE
+{
+    Cargado_Exitoso = 0,
+    EnProceso = 1,
+    AceptadoPD = 2,
+    VENCIDOPD = 3,
+}

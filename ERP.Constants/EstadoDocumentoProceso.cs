@@ -1,0 +1,6 @@
+namespace ERP.Constants;
+
+public enum EstadoDocumentoProceso
+{
+    Cerrado = 0,
+}

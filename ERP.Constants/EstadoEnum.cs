@@ -1,0 +1,6 @@
+namespace ERP.Constants;
+
+public enum EstadoEnum
+{
+    Procesado_Correcto = 0,
+}

@@ -1,0 +1,6 @@
+namespace ERP.Constants;
+
+public enum EstadoEnvioDocumento
+{
+    Error = 0,
+}

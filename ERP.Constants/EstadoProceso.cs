@@ -1,0 +1,13 @@
+namespace ERP.Constants;
+
+public enum EstadoProceso
+{
+    PendienteValidacionYActualizacion = 0,
+    Pendiente = 1,
+    NoAplica = 2,
+    Error = 3,
+    PendienteProceso = 4,
+    Procesado = 5,
+    Aprobado = 6,
+    Processed = 7,
+}

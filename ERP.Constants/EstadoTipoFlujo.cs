@@ -1,0 +1,6 @@
+namespace ERP.Constants;
+
+public enum EstadoTipoFlujo
+{
+    Pendiente = 0,
+}

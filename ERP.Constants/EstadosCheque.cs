@@ -1,0 +1,7 @@
+namespace ERP.Constants;
+
+public static class EstadosCheque
+{
+    public static readonly CodNom RecibidoPosfecha = new CodNom("RecibidoPosfecha", "Recibido posfecha");
+    public static readonly CodNom Recibido = new CodNom("Recibido", "Recibido");
+}

@@ -1,0 +1,8 @@
+namespace ERP.Constants;
+
+public static class EstadosDocLocales
+{
+    public static readonly CodNom ErrorDeComunicacion = new CodNom("ErrorDeComunicacion", "Error de comunicacion");
+    public static readonly CodNom NoProcesadoEnServidor = new CodNom("NoProcesadoEnServidor", "No procesado en servidor");
+    public static readonly CodNom NoEmitidoElectronicamente = new CodNom("NoEmitidoElectronicamente", "No emitido electronicamente");
+}

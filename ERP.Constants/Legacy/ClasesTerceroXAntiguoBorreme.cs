@@ -1,0 +1,8 @@
+namespace ERP.Constants.Legacy;
+
+public static class ClasesTerceroXAntiguoBorreme
+{
+    public static readonly CodNom Cliente = new CodNom("Cliente", "Cliente");
+    public static readonly CodNom Vendedor = new CodNom("Vendedor", "Vendedor");
+    public static readonly CodNom RepresentanteVendedor = new CodNom("RepresentanteVendedor", "Representante vendedor");
+}

@@ -1,0 +1,6 @@
+namespace ERP.Constants.Predicates;
+
+public enum EstadoFE
+{
+    PreparadoParaEnviar = 0,
+}

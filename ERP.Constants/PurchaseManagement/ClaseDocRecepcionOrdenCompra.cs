@@ -1,0 +1,6 @@
+namespace ERP.Constants.PurchaseManagement;
+
+public enum ClaseDocRecepcionOrdenCompra
+{
+    CompraDirecta = 0,
+}

@@ -1,0 +1,12 @@
+namespace ERP.Constants.RecurringBilling;
+
+public enum RecurrBillingManagerStatusView
+{
+    Facturas = 0,
+    PreFacturasAprobadas = 1,
+    PreFacturasDesaprobadas = 2,
+    Programadas = 3,
+    Desaprobadas = 4,
+    Creadas = 5,
+    Enviadas = 6,
+}

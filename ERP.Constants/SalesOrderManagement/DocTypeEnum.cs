@@ -1,0 +1,6 @@
+namespace ERP.Constants.SalesOrderManagement;
+
+public enum DocTypeEnum
+{
+    PedidoVenta = 0,
+}

@@ -1,0 +1,11 @@
+namespace ERP.Constants;
+
+public enum TipoFiltroAuditoriaDocumento
+{
+    DocumentosSinContabilizacion = 0,
+    DocumentosSinProcesar = 1,
+    DocumentosDebitoCreditoDesigual = 2,
+    DocumentosSinRegistrarInventario = 3,
+    DocumentosRecosteados = 4,
+    DocumentosReprocesar = 5,
+}

@@ -1,0 +1,8 @@
+namespace ERP.Constants;
+
+public static class TipoFondo
+{
+    public static readonly CodNom Pension = new CodNom("Pension", "Pension");
+    public static readonly CodNom Salud = new CodNom("Salud", "Salud");
+    public static readonly CodNom Caja = new CodNom("Caja", "Caja");
+}

@@ -1,0 +1,7 @@
+namespace ERP.Constants;
+
+public enum TipoFormaPago
+{
+    Credito = 0,
+    Efectivo = 1,
+}

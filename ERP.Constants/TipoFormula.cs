@@ -1,0 +1,6 @@
+namespace ERP.Constants;
+
+public static class TipoFormula
+{
+    public static readonly CodNom Comisiones = new CodNom("Comisiones", "Comisiones");
+}

@@ -1,0 +1,11 @@
+namespace ERP.Constants;
+
+public enum TipoPago
+{
+    Efectivo = 0,
+    ChequesAbonarse = 1,
+    ChequeRecibido = 2,
+    TransferenciaBancaria = 3,
+    TarjetaCredito = 4,
+    TarjetaDebito = 5,
+}

@@ -1,0 +1,7 @@
+namespace ERP.Constants;
+
+public enum TipoPagoEnum
+{
+    ChequePosfechado = 0,
+    ChequeTransfer = 1,
+}

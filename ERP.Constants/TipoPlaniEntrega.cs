@@ -1,0 +1,8 @@
+namespace ERP.Constants;
+
+public static class TipoPlaniEntrega
+{
+    public static readonly CodNom Facturacion = new CodNom("Facturacion", "Facturacion");
+    public static readonly CodNom Documentacion = new CodNom("Documentacion", "Documentacion");
+    public static readonly CodNom Pedidos = new CodNom("Pedidos", "Pedidos");
+}

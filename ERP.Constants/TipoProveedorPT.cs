@@ -1,0 +1,9 @@
+namespace ERP.Constants;
+
+public enum TipoProveedorPT
+{
+    EDocuments = 0,
+    OBVIFEN = 1,
+    OBLELOR = 2,
+    EDOCUMENTS = 3,
+}

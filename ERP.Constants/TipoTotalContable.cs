@@ -1,0 +1,10 @@
+namespace ERP.Constants;
+
+public enum TipoTotalContable
+{
+    Igual = 0,
+    Debito = 1,
+    IgualDebito = 2,
+    Credito = 3,
+    IgualCredito = 4,
+}

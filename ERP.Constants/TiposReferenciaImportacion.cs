@@ -1,0 +1,6 @@
+namespace ERP.Constants;
+
+public static class TiposReferenciaImportacion
+{
+    public static readonly CodNom VentaPrograma = new CodNom("VentaPrograma", "Venta programa");
+}

@@ -1,0 +1,6 @@
+namespace ERP.Constants;
+
+public static class TiposServicioArt
+{
+    public static readonly CodNom Compra = new CodNom("Compra", "Compra");
+}
