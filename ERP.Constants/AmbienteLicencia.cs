@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Ambiente de la licencia.</summary>
 public static class AmbienteLicencia
 {
     public static readonly CodNom NoDefinido = new CodNom("NoDefinido", "No definido");

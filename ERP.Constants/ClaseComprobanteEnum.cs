@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Clase de comprobante como enumeración (ClaseComprobante.Enumeracion).</summary>
 public enum ClaseComprobanteEnum
 {
     CompraOEntradaDeMercancia = 0,

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Clases de concepto de nómina (conceptonomina.clase). Código: el texto guardado en la columna clase.</summary>
 public static class ClaseConceptoNomina
 {
     public static readonly CodNom Salario = new CodNom("Salario", "Salario");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Clase de grupo de cuentas (grupoctas.clase).</summary>
 public static class ClaseGrupoCtas
 {
     public static readonly CodNom ProductosManufacturadosEmpresa = new CodNom("ProductosManufacturadosEmpresa", "Productos manufacturados empresa");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Régimen tributario (empresa.regimen).</summary>
 public static class ClasesRegimen
 {
     public static readonly CodNom Simplificado = new CodNom("Simplificado", "Simplificado");

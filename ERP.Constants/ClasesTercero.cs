@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Clases de tercero (filtro de búsqueda).</summary>
 public enum ClasesTercero
 {
 }

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Error de costeo.</summary>
 public enum CostErrorEnum
 {
     NegativeStock = 0,

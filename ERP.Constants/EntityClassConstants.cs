@@ -1,10 +1,11 @@
 namespace ERP.Constants;
 
-public enum EntityClassConstants
+/// <summary>Nombre de la entidad (tabla) cuyos registros borrados se buscan en la sincronización POS.</summary>
+public static class EntityClassConstants
 {
-    Condicionpromo = 0,
-    Limitepromo = 1,
-    Tercerobase = 2,
-    Cliente = 3,
-    Tergrupo = 4,
+    public const string Condicionpromo = "condicionpromo";
+    public const string Limitepromo = "limitepromo";
+    public const string Tercerobase = "tercerobase";
+    public const string Cliente = "cliente";
+    public const string Tergrupo = "tergrupo";
 }

@@ -1,6 +1,7 @@
 namespace ERP.Constants;
 
-public enum EstadoDocControl
+/// <summary>Estados con que se controla un documento leído como número (DocumentResult.Estado).</summary>
+public static class EstadoDocControl
 {
-    Aprobado = 0,
+    public const int Aprobado = (int)EstadoDocumento.Aprobado;
 }

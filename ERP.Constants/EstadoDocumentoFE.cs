@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Estado de la factura electrónica (documento.estadofe).</summary>
 public enum EstadoDocumentoFE
 {
     Cargado_Exitoso = 0,

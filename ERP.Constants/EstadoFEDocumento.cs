@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Estado de la factura electrónica de un documento WMS.</summary>
 public enum EstadoFEDocumento
 {
     NoAplica = 0,

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Estado de proceso de un documento o pedido.</summary>
 public enum EstadoProceso
 {
     PendienteValidacionYActualizacion = 0,

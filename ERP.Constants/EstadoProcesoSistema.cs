@@ -1,12 +1,13 @@
 namespace ERP.Constants;
 
+/// <summary>Estado del procesamiento de un documento (documento.estadoproceso, proceso.estado). 3 = error y 4 = procesando, como escribe ProcessTaskManagerExecute.</summary>
 public enum EstadoProcesoSistema
 {
-    Procesando = 0,
-    NoProcesado = 1,
+    INICIAL = 0,
+    ENESPERA = 1,
     Procesado = 2,
-    INICIAL = 3,
-    ENESPERA = 4,
-    ERROR = 5,
-    Si = 6,
+    ERROR = 3,
+    Procesando = 4,
+    NoProcesado = 5,
+    Si = 2,
 }

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Estados del cheque (cheque.estado).</summary>
 public static class EstadosCheque
 {
     public static readonly CodNom RecibidoPosfecha = new CodNom("RecibidoPosfecha", "Recibido posfecha");

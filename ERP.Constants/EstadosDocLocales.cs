@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Estado local de un documento del móvil.</summary>
 public static class EstadosDocLocales
 {
     public static readonly CodNom ErrorDeComunicacion = new CodNom("ErrorDeComunicacion", "Error de comunicacion");

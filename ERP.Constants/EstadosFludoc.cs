@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Estados del flujo de documento (documento.estadofludoc).</summary>
 public static class EstadosFludoc
 {
     public static readonly CodNom SeparacionIniciada = new CodNom("SeparacionIniciada", "Separacion iniciada");
@@ -24,8 +25,8 @@ public static class EstadosFludoc
     public static readonly CodNom EnRutado = new CodNom("EnRutado", "En rutado");
     public static readonly CodNom ReDespacho = new CodNom("ReDespacho", "Re despacho");
     public static readonly CodNom EnviadoAERPExterno = new CodNom("EnviadoAERPExterno", "Enviado aerpexterno");
-    public static readonly CodNom Woocommerce_Processing = new CodNom("Woocommerce_Processing", "Woocommerce processing");
-    public static readonly CodNom Woocommerce_Completed = new CodNom("Woocommerce_Completed", "Woocommerce completed");
+    public static readonly CodNom Woocommerce_Processing = new CodNom("processing", "Woocommerce processing");
+    public static readonly CodNom Woocommerce_Completed = new CodNom("completed", "Woocommerce completed");
 
     /// <summary>Todos los valores, en el orden de declaración; el indexador busca por código.</summary>
     public static readonly CodNomCollec Coleccion = new CodNomCollec { SeparacionIniciada, SeparacionConfirmada, ReciboPosfechado, AprobadoCompleto, RecibidoEnServidor, EjecutaAprobacion, AprobaComercial, AprobaCartera, DocBodegaDual, DevueltoInconformidad, SinEstado, LegalizacionEnCurso, Entregado, PedidoAFactura, CotizacionAFactura, TrasladoDeInventarioDespachado, EntradaRecibidaFisica, ReciboInvalidado, LegalizacionFinalizada, EnRutado, ReDespacho, EnviadoAERPExterno, Woocommerce_Processing, Woocommerce_Completed };

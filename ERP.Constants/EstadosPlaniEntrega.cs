@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Estados de la planilla de entrega (planientrega.estado).</summary>
 public static class EstadosPlaniEntrega
 {
     public static readonly CodNom Cerrada = new CodNom("Cerrada", "Cerrada");

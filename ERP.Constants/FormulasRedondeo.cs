@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Fórmulas de redondeo (modelo de precios, empresa).</summary>
 public static class FormulasRedondeo
 {
     public static readonly CodNom Redondear = new CodNom("Redondear", "Redondear");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Subtipos de documento de nómina (tipodoc.subtipodoc).</summary>
 public static class SubTiposNomina
 {
     public static readonly CodNom LiquidacionFinal = new CodNom("LiquidacionFinal", "Liquidacion final");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tendencia de un precio frente al anterior.</summary>
 public enum TendenciaPrecio
 {
     Nuevo = 0,

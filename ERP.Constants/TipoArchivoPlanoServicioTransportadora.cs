@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Formato de archivo plano de cada transportadora.</summary>
 public enum TipoArchivoPlanoServicioTransportadora
 {
     CyrivikFormatoDetalleSaferbo = 0,

@@ -1,16 +1,17 @@
 namespace ERP.Constants;
 
+/// <summary>Cómo se asigna el consecutivo al guardar un documento nuevo (DocSaveManager).</summary>
 public enum TipoConsecNuevoDoc
 {
-    Anular = 0,
-    ExternoPedido = 1,
-    ExternoNuevo = 2,
-    Historico = 3,
-    ConsecAutomatico = 4,
-    ConsecFueManual = 5,
-    ConceptoCompr = 6,
-    NuevoNumeroPrincipal = 7,
-    Normal = 8,
+    Normal = 0,
+    Anular = 1,
+    ExternoPedido = 2,
+    ExternoNuevo = 3,
+    Historico = 4,
+    ConsecAutomatico = 5,
+    ConsecFueManual = 6,
+    ConceptoCompr = 7,
+    NuevoNumeroPrincipal = 8,
     Siguiente = 9,
     Automatico = 10,
     Documento = 11,

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Costo base del cálculo de precios (modelopre.tipocostobase).</summary>
 public static class TipoCostBaseCalcPrecio
 {
     public static readonly CodNom ListaDePrecios = new CodNom("ListaDePrecios", "Lista de precios");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Qué costo de compra se lee (InventoryUtility.GetUltcostcompra).</summary>
 public enum TipoCostoCompra
 {
     CXA = 0,

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de cuenta bancaria del tercero (tercero.tipoctabanco).</summary>
 public static class TipoCuentaBancaria
 {
     public static readonly CodNom Ahorros = new CodNom("Ahorros", "Ahorros");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipos de cuenta contable; el nombre de cada valor es el texto que se busca en las cuentas (GetCtasPorTipoJoin).</summary>
 public enum TipoCuentaEnum
 {
     PagoAnticipadoCXP = 0,

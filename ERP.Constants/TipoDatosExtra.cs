@@ -1,7 +1,8 @@
 namespace ERP.Constants;
 
-public enum TipoDatosExtra
+/// <summary>Código de tipo de los datos extra (DatosExtra.TipoId); los mismos números que ERP.Core.DatosExtra.TiposDatosExtra.</summary>
+public static class TipoDatosExtra
 {
-    Ajuste_Documento = 0,
-    ConfiguracionProcesoOrdenCompra = 1,
+    public const int Ajuste_Documento = 26;
+    public const int ConfiguracionProcesoOrdenCompra = 22;
 }

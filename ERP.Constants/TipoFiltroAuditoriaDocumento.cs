@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Filtro de la auditoría de documentos.</summary>
 public enum TipoFiltroAuditoriaDocumento
 {
     DocumentosSinContabilizacion = 0,

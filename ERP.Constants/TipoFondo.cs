@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de fondo del empleado (fondoempleado.tipo).</summary>
 public static class TipoFondo
 {
     public static readonly CodNom Pension = new CodNom("Pension", "Pension");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de forma de pago (fpago.tipo).</summary>
 public enum TipoFormaPago
 {
     Credito = 0,

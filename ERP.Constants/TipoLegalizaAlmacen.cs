@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de legalización en almacén (documento.legaliza1).</summary>
 public static class TipoLegalizaAlmacen
 {
     public static readonly CodNom DevolVentaTotal = new CodNom("DevolVentaTotal", "Devol venta total");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Operaciones del registro de auditoría (logtran.tipooper).</summary>
 public static class TipoOperacionLog
 {
     public static readonly CodNom Proceso = new CodNom("Proceso", "Proceso");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de pago de una forma de pago (itfpago.tipopago).</summary>
 public enum TipoPago
 {
     Efectivo = 0,

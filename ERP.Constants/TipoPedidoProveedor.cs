@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de pedido a proveedor.</summary>
 public static class TipoPedidoProveedor
 {
     public static readonly CodNom PedidoAProveedor = new CodNom("PedidoAProveedor", "Pedido aproveedor");

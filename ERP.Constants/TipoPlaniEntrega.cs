@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de planilla de entrega (planientrega.tipo).</summary>
 public static class TipoPlaniEntrega
 {
     public static readonly CodNom Facturacion = new CodNom("Facturacion", "Facturacion");

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de promoción (promocion.tipo).</summary>
 public static class TipoPromocion
 {
     public static readonly CodNom TopeDtoManual = new CodNom("TopeDtoManual", "Tope dto manual");

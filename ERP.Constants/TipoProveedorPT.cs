@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Proveedor tecnológico de facturación electrónica.</summary>
 public enum TipoProveedorPT
 {
     EDocuments = 0,

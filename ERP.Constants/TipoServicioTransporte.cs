@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de servicio de transporte.</summary>
 public enum TipoServicioTransporte
 {
     Mensajeria = 0,

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Cómo se totaliza el asiento de un documento.</summary>
 public enum TipoTotalContable
 {
     Igual = 0,

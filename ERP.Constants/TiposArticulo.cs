@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipos de artículo (articulo.tipo).</summary>
 public static class TiposArticulo
 {
     public static readonly CodNom Kit = new CodNom("Kit", "Kit");

@@ -1,12 +1,13 @@
 namespace ERP.Constants;
 
-public enum TiposClasesDocInvoice
+/// <summary>Clases de documento que se facturan electrónicamente (tipodoc.clasedoc).</summary>
+public static class TiposClasesDocInvoice
 {
-    FACTURA_VENTA = 0,
-    DEVOLUCION_VENTA = 1,
-    NOTA_DEBITO_VENTA = 2,
-    FACTURA_POS = 3,
-    DEVOLUCION_POS = 4,
-    COMPRAS = 5,
-    DEVOLUCION_COMPRAS = 6,
+    public const string FACTURA_VENTA = "FACTURA_VENTA";
+    public const string DEVOLUCION_VENTA = "DEVOLUCION_VENTA";
+    public const string NOTA_DEBITO_VENTA = "NOTA_DEBITO_VENTA";
+    public const string FACTURA_POS = "FACTURA_POS";
+    public const string DEVOLUCION_POS = "DEVOLUCION_POS";
+    public const string COMPRAS = "COMPRAS";
+    public const string DEVOLUCION_COMPRAS = "DEVOLUCION_COMPRAS";
 }

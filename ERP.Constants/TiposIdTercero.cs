@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Clases de identificación del tercero (tercero.claseid).</summary>
 public static class TiposIdTercero
 {
     public static readonly CodNom Nit = new CodNom("Nit", "Nit");

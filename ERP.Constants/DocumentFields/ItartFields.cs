@@ -1,5 +1,6 @@
 namespace ERP.Constants.DocumentFields;
 
+/// <summary>Campo del ítem que el usuario cambió (cálculo horizontal del ítem). 0 = ninguno.</summary>
 public enum ItartFields
 {
     Undefined = 0,

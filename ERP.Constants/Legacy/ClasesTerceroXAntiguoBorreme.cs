@@ -1,5 +1,6 @@
 namespace ERP.Constants.Legacy;
 
+/// <summary>Clases de tercero del esquema antiguo.</summary>
 public static class ClasesTerceroXAntiguoBorreme
 {
     public static readonly CodNom Cliente = new CodNom("Cliente", "Cliente");

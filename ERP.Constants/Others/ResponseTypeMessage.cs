@@ -1,5 +1,6 @@
 namespace ERP.Constants.Others;
 
+/// <summary>Tipo de mensaje de una respuesta de la API de integración.</summary>
 public enum ResponseTypeMessage
 {
     Ok = 0,

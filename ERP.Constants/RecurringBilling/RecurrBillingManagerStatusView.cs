@@ -1,5 +1,6 @@
 namespace ERP.Constants.RecurringBilling;
 
+/// <summary>Vista de la facturación recurrente.</summary>
 public enum RecurrBillingManagerStatusView
 {
     Facturas = 0,

@@ -1,5 +1,6 @@
 namespace ERP.Constants.RecurringBilling;
 
+/// <summary>Operación de la facturación recurrente.</summary>
 public enum RecurrBillingManagerTypeOperation
 {
     PreInvoiceAsSent = 0,

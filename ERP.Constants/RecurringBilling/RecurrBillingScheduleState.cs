@@ -1,5 +1,6 @@
 namespace ERP.Constants.RecurringBilling;
 
+/// <summary>Estado de una programación de facturación recurrente (favrecurrprogramacion.estado).</summary>
 public enum RecurrBillingScheduleState
 {
     TODO = 0,

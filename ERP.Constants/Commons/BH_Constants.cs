@@ -1,0 +1,6 @@
+namespace ERP.Constants.Commons;
+
+/// <summary>Constantes comunes. 022 CafeSync/tmpTercero_synchronizer.cs la importa con <c>using static</c>; no lee ningún miembro.</summary>
+public static class BH_Constants
+{
+}
