@@ -80,12 +80,6 @@ namespace ERP.Constants.Sales
     internal static class NamespaceMarker { }
 }
 
-// 022_ERPIntegration/WoocommerceSync/artatributo_synchornizer.cs
-namespace ERP.Constants.WooCommerce
-{
-    internal static class NamespaceMarker { }
-}
-
 // 021_PritetraWelneDor/ImpuFaventa.2.cs
 namespace ERP.Constants.Global
 {

@@ -1,13 +1,13 @@
 namespace ERP.Constants;
 
-/// <summary>Clases de documento que se facturan electrónicamente (tipodoc.clasedoc).</summary>
+/// <summary>Clases de documento (tipodoc.clasedoc) que se envían como factura electrónica; los mismos códigos que ClasesComprobante.</summary>
 public static class TiposClasesDocInvoice
 {
-    public const string FACTURA_VENTA = "FACTURA_VENTA";
-    public const string DEVOLUCION_VENTA = "DEVOLUCION_VENTA";
-    public const string NOTA_DEBITO_VENTA = "NOTA_DEBITO_VENTA";
-    public const string FACTURA_POS = "FACTURA_POS";
-    public const string DEVOLUCION_POS = "DEVOLUCION_POS";
-    public const string COMPRAS = "COMPRAS";
-    public const string DEVOLUCION_COMPRAS = "DEVOLUCION_COMPRAS";
+    public const string FACTURA_VENTA = "FV";
+    public const string DEVOLUCION_VENTA = "DV";
+    public const string NOTA_DEBITO_VENTA = "ND";
+    public const string FACTURA_POS = "FP";
+    public const string DEVOLUCION_POS = "DP";
+    public const string COMPRAS = "FC";
+    public const string DEVOLUCION_COMPRAS = "DevolucionEnCompra";
 }
