@@ -1,6 +1,6 @@
 namespace ERP.Constants;
 
-/// <summary>Clases de identificación del tercero (tercero.claseid).</summary>
+/// <summary>Clases de identificación del tercero (tercero.claseid). "C" (cédula) es la clase con que las integraciones crean clientes.</summary>
 public static class TiposIdTercero
 {
     public static readonly CodNom Nit = new CodNom("Nit", "Nit");
@@ -8,7 +8,7 @@ public static class TiposIdTercero
     public static readonly CodNom CedulaExtranjeria = new CodNom("CedulaExtranjeria", "Cedula extranjeria");
     public static readonly CodNom RegistroCivilNacimiento = new CodNom("RegistroCivilNacimiento", "Registro civil nacimiento");
     public static readonly CodNom TarjetaIdentidad = new CodNom("TarjetaIdentidad", "Tarjeta identidad");
-    public static readonly CodNom CedulaCiudadania = new CodNom("CedulaCiudadania", "Cedula ciudadania");
+    public static readonly CodNom CedulaCiudadania = new CodNom("C", "Cedula ciudadania");
     public static readonly CodNom Soc1ExtranjeroSintNitEnColombia = new CodNom("Soc1ExtranjeroSintNitEnColombia", "Soc1extranjero sint nit en colombia");
     public static readonly CodNom Pasaporte = new CodNom("Pasaporte", "Pasaporte");
     public static readonly CodNom PermisoProteccionTemporal = new CodNom("PermisoProteccionTemporal", "Permiso proteccion temporal");
