@@ -1,6 +1,7 @@
 namespace ERP.Constants;
 
+/// <summary>Estado de proceso de un documento integrado; se guarda también como estado del documento.</summary>
 public enum EstadoDocumentoProceso
 {
-    Cerrado = 0,
+    Cerrado = EstadoDocumento.Cerrado,
 }

@@ -1,6 +1,6 @@
 namespace ERP.Constants;
 
-/// <summary>Tipo de ítem (itart.tipoit).</summary>
+/// <summary>Tipo de línea del ítem (itart.tipoit): 0 = ítem normal.</summary>
 public enum TipItart
 {
     Normal = 0,

@@ -1,5 +1,6 @@
 namespace ERP.Constants;
 
+/// <summary>Tipo de línea del ítem (itart.tipoit): 0 = ítem normal.</summary>
 public enum TiposItem
 {
     Normal = 0,
