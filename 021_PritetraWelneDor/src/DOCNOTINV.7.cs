@@ -13,7 +13,7 @@ using System.Linq;
 
 namespace Pritetra.WelneDor
 {
-    public class DocNotinv : DocumentBuilderItartBase
+    public partial class DocNotinv : DocumentBuilderItartBase
     {
         /// <summary>
         /// Realiza la validación de existencias de inventario a las transferencias con destino área de producción.

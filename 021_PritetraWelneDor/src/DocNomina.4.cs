@@ -22,13 +22,12 @@ namespace Pritetra.WelneDor
     /// Builds the payroll settlement document for one pay period, assembling concept lines per
     /// employment contract and salary change.
     /// </summary>
-    public class DocNomina : DocumentBuilderBase
+    public partial class DocNomina : DocumentBuilderBase
     {
         public List<ERP.Entities.DTO.Payroll.ItNomiDTO> ItnomiPeriodonominaSinDocActualDTO { get; set; }
         public List<ctasconceptonomi> CtasconceptonomiTodoDTO { get; set; }
         public List<PeriodoNomiDTO> periodonomiTodoDTO { get; set; }
 
-        public IEnumerable<itnomi> Itnomis { get { return (IEnumerable<itnomi>)Documento.itnomi; } }
 
         /// <summary>
         /// Loan balances are taken as of the period's end date, using both as start and end, so

@@ -34,7 +34,6 @@ namespace Pritetra.WelneDor
         public List<ContratoDTO> ContratosVigentesDTO { get; set; }
         public List<ItNomiDTO> ItnomiVacacionesTodoDTO { get; set; }
         public List<ItnomiResult> ItnomiDevengosDesdeFechaTodoResult { get; set; }
-        public List<ItNomiDTO> ItnomiPeriodonominaSinDocActualDTO { get; set; }
         public List<ItnomiResult> ItnomiPrestacionesDTO { get; set; } = new List<ItnomiResult>();
         public List<ItnomiResult> ItnomiPrestacionesConsolidadasDTO { get; set; } = new List<ItnomiResult>();
         public List<ItNomiDTO> ItnomiMesTodoDTO { get; set; }
@@ -51,14 +50,12 @@ namespace Pritetra.WelneDor
         public List<HistoSalarioDTO> histosalarioTodoDTO { get; set; }
 
         public List<ConceptonominaResult> ConceptosnomiDTO { get; set; }
-        public List<ctasconceptonomi> CtasconceptonomiTodoDTO { get; set; }
         public List<FondoEmpleadoDTO> FondosempleadosTodoDTO { get; set; }
         public List<ConceptoFijoDTO> ConceptofijoTodoDTO { get; set; }
         public List<ConceptoNovDTO> ConceptonovTodoDTO { get; set; }
         public List<ConceptoNovDTO> ConceptosNovEspecialesTodoDTO { get; set; }
         public List<ItFormulaDTO> ItformulaTodoDTO { get; set; }
         public PeriodoNomiDTO PeriodonomiDTO { get; set; }
-        public List<PeriodoNomiDTO> periodonomiTodoDTO { get; set; }
         public List<ItNomiDTO> LicenciasNoRemuneradasHistoricoDTO { get; set; }
         public List<ResulComiDTO> resulcomiDTO { get; set; }
         public PayRollSettings PayRollSettings { get; set; }
@@ -72,7 +69,6 @@ namespace Pritetra.WelneDor
 
         public List<conceptosporausentismo> conceptosporausentismoResult { get; set; }
         private List<HistoSalarioDTO> VariacionSalario { get; set; }
-        private List<ValorParaPromedio> ValoresParaPromedio { get; set; }
         public List<NomiSaldoPrestamosDCEmpleados_Result> NomiSaldoPrestamosDCEmpleados { get; set; }
         public List<itnomiViewModel> ItnomiViewModel { get; set; }
 

@@ -9,7 +9,7 @@ namespace Pritetra.WelneDor
 {
 
 
-    public class DocNotinv : DocumentBuilderItartBase
+    public partial class DocNotinv : DocumentBuilderItartBase
     {
 
         //DocumentBuilder Class

@@ -13,7 +13,7 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Linq;
 namespace Pritetra.WelneDor;
-public class DocNotinv : DocumentBuilderItartBase
+public partial class DocNotinv : DocumentBuilderItartBase
 {
     public bool Totalizar { get; set; } = true;
 

@@ -929,16 +929,12 @@ public partial class FuncionNomi
     /// stay null unless they are assigned in a static constructor or initializer of this partial
     /// class.
     /// </summary>
-    public static FuncionNomi DiasVacacionesReconocidosPorCadaPeriodoLaborado { get; }
-    public static FuncionNomi PeriodoEnDiasNecesarioParaAdquirirNuevasVacaciones { get; }
 
     /// <summary>
     /// Get-only auto-properties for detecting a dependent concept that is repeated, or one that
     /// exists elsewhere but was left out of the current settlement. Like the two above, they are
     /// null unless assigned during static initialization.
     /// </summary>
-    public static FuncionNomi ExisteOtroConceptoIgualDependienteDeUnaNovedadEnLiqActual { get; }
-    public static FuncionNomi EsteConceptoTambienExisteComoDependienteEnElSistemaPeroNoFueAgregadoAEstaLiquidacion { get; }
 
     /// <summary>
     /// Retorna la forma de promediar true o false.

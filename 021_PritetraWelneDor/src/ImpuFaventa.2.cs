@@ -45,7 +45,7 @@ namespace Pritetra.WelneDor {
     /// Posts the accounting entries for a goods-dispatch document and rebuilds its automatic ledger
     /// lines from scratch.
     /// </summary>
-    internal class ImpuFaventa {
+    internal partial class ImpuFaventa {
 
         public static bool ImputarRemisionParaDespachoPedidoDeVenta(int documentoID, Func<UnitOfWorkEF> delegateCreateUoW, UnitOfWorkEF UoWex = null) {
             UnitOfWorkEF uow = UoWex ?? delegateCreateUoW.Invoke();

@@ -12,7 +12,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Pritetra.WelneDor
 {
-    internal class ImpuFaventa
+    internal partial class ImpuFaventa
     {
         /// <summary>
         /// Metodo para imputar un documento de Factuprog

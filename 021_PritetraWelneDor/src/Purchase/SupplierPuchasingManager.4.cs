@@ -14,14 +14,6 @@ namespace Pritetra.WelneDor.Purchase
 {
     public partial class SupplierPuchasingManager : BindableBase
     {
-        public enum MetodoPedidoProv
-        {
-            SaldosMinMaxPorArticulo = 1,
-            RotacionDiariaEnVentas = 2,
-            SaldosMinMaxPorRotacionDiaria = 3,
-            NoSugerirCantidadPedido = 4,
-            DesdePedidoDeClientes = 5
-        }
         public delegate void DocProcesadoEventHandler(string mensaje);
 
         /// <summary>

@@ -31,13 +31,16 @@ namespace Pritetra.WelneDor.Purchase
         /// </summary>
         public enum MetodoPedidoProv
         {
-            DesdePedidoDeClientes,
+            SaldosMinMaxPorArticulo = 1,
+            RotacionDiariaEnVentas = 2,
+            SaldosMinMaxPorRotacionDiaria = 3,
+            NoSugerirCantidadPedido = 4,
+            DesdePedidoDeClientes = 5,
             ReposicionMinima,
             Presupuesto,
-            PlanMaestroDeProduccion
+            PlanMaestroDeProduccion,
+            PedidoVentaWeb
         }
-
-        public delegate void DocProcesadoEventHandler(object sender, DocumentoEventArgs e);
         #endregion
 
         #region CAMPOS

@@ -25,7 +25,10 @@ namespace Pritetra.WelneDor.ViewModels
             RotacionDiariaEnVentas = 2,
             SaldosMinMaxPorRotacionDiaria = 3,
             NoSugerirCantidadPedido = 4,
-            DesdePedidoDeClientes = 5
+            DesdePedidoDeClientes = 5,
+            PedidoPrimeraVez,
+            DesdeRotacionParaProveedor,
+            DesdeRotacionParaProveedorArchivoExterno
         }
 		
         public delegate void DocProcesadoEventHandler(string mensaje);
