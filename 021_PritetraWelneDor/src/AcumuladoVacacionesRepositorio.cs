@@ -140,7 +140,7 @@ namespace Pritetra.WelneDor
                         // A fresh stack and expression context per contract keep formula
                         // evaluation state from leaking between contracts.
                         Stack<string> pila = new Stack<string>(0);
-                        Ciloci.Flee.ExpressionContext ec = FormulaNomiUtil.NuevoEC();
+                        ExpressionContext ec = FormulaNomiUtil.NuevoEC();
 
                         info.ContratoDTO = Contrato;
                         info.SMLV = !string.IsNullOrEmpty(res) ? Convert.ToDecimal(res) : 0;

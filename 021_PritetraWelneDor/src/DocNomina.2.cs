@@ -7,10 +7,10 @@ using ERP.DAL.Repositories;
 using ERP.Constants;
 using Fennetix.Common.Core.Extensions;
 using ERP.Core;
-using Entities = ERP.Entities;
 
 namespace Pritetra.WelneDor
 {
+    using Entities = ERP.Entities; // inside the namespace: a root namespace Entities (022) would clash with a file-level alias
     public partial class DocNomina : DocumentBuilderBase
     {
         /// <summary>

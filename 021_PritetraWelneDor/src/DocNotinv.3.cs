@@ -23,7 +23,7 @@ using ERP.Core.Errors;
 
 using ERP.BusinessComponent;
 using ERP.DAL.Core;
-using Fennetix.Common.Core.Enum;
+using Fennetix.Common.Core.Enums;
 
 using Fennetix.Common.Core.Extensions;
 using ERP.Entities.Results.SRI;

@@ -137,7 +137,7 @@ namespace Pritetra.WelneDor
             // When a main form exists the context is built through its Invoke, so creation happens
             // on that form's thread.
             if (ERPApplication.Current.FormularioPrincipal != null)
-                ec = ERPApplication.Current.FormularioPrincipal.Invoke(crearec, null) as Ciloci.Flee.ExpressionContext;
+                ec = ERPApplication.Current.FormularioPrincipal.Invoke(crearec, null) as ExpressionContext;
             else
                 ec = NuevoEC();
 

@@ -1,4 +1,4 @@
-using Pritetra.Constants;
+using ERP.Constants; // was Pritetra.Constants (no type used from it): a namespace Pritetra.Constants would hide ERP's Constants in Pritetra.WelneDor
 using Microsoft.EntityFrameworkCore;
 using ERP.Core;
 using ERP.DAL;
@@ -6,7 +6,7 @@ using ERP.DAL.Core;
 using ERP.DAL.Repositories;
 using ERP.Entities;
 using ERP.Entities.Results.Document;
-using Pritetra.Constants;
+using ERP.Constants;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -17,7 +17,7 @@ using ERP.Entities.Results;
 using System.Data;
 using Fennetix.Common.Core.Extensions;
 using ERP.Entities.Results.Document;
-using static Fennetix.Common.Core.FormatStrings;
+using Fennetix.Common.Core.FormatStrings;
 
 namespace Pritetra.WelneDor.ViewModels
 {
