@@ -13,6 +13,8 @@ namespace Ciloci.Flee { }
 namespace Fennetix.Common.Flee { }
 
 namespace AppEFCore.Comunications.Logic { }
+namespace BasesG.Utilidades { }
+namespace BasesG.Utilidades.Enums { }
 namespace CrudProg.Servicios.Comun { }
 namespace ERP.BC { }
 namespace ERP.BL.BD { }
@@ -22,10 +24,10 @@ namespace ERP.BL.Sales.Resolution { }
 namespace ERP.BL.Threads.ProcessBussines.Abstract { }
 namespace ERP.BL.WCFServices.ERPServices.SalesIntegrated { }
 namespace ERP.BLL { }
-namespace ERP.BLL.EDocumentos { }
 namespace ERP.BLL.Barcodes { }
 namespace ERP.BLL.Barcodes.Tags { }
 namespace ERP.BLL.CompleRecep { }
+namespace ERP.BLL.EDocumentos { }
 namespace ERP.BLL.Handlers { }
 namespace ERP.BLL.RealStore { }
 namespace ERP.BOL.Implementations.Comisiones { }
@@ -51,6 +53,7 @@ namespace ERP.Constants.Sales { }
 namespace ERP.Constants.SalesOrderManagement { }
 namespace ERP.Core { }
 namespace ERP.Core.BaseTableValidators { }
+namespace ERP.Core.Categorization { }
 namespace ERP.Core.Collections { }
 namespace ERP.Core.Constants { }
 namespace ERP.Core.ConsultasVariables { }
@@ -63,6 +66,7 @@ namespace ERP.Core.DatosExtra.Pellarel { }
 namespace ERP.Core.DatosIntegracion { }
 namespace ERP.Core.Documents { }
 namespace ERP.Core.Documents.Clone { }
+namespace ERP.Core.Dto { }
 namespace ERP.Core.Enums.Payroll { }
 namespace ERP.Core.Errors { }
 namespace ERP.Core.Exceptions { }
@@ -76,6 +80,7 @@ namespace ERP.Core.Interfaces { }
 namespace ERP.Core.Inventory { }
 namespace ERP.Core.Local { }
 namespace ERP.Core.Misc { }
+namespace ERP.Core.Model { }
 namespace ERP.Core.Purchase { }
 namespace ERP.Core.Result { }
 namespace ERP.Core.SalesOrderManagement { }
@@ -122,6 +127,7 @@ namespace ERP.DAL.UI { }
 namespace ERP.DAL.UnitOfWork { }
 namespace ERP.EB.Parametros { }
 namespace ERP.EB.Procesos { }
+namespace ERP.EB.Purchase { }
 namespace ERP.EB.Utiles { }
 namespace ERP.Entities { }
 namespace ERP.Entities.Clases { }
@@ -150,6 +156,7 @@ namespace ERP.Entities.DTO.ThirdParty { }
 namespace ERP.Entities.DTOs { }
 namespace ERP.Entities.Document { }
 namespace ERP.Entities.Documentos { }
+namespace ERP.Entities.Dto.Accounting { }
 namespace ERP.Entities.Enum { }
 namespace ERP.Entities.Extensions { }
 namespace ERP.Entities.Filter { }
@@ -216,20 +223,25 @@ namespace ERP.EntityManagers.Purchases { }
 namespace ERP.EntityManagers.Sales { }
 namespace ERP.EntityManagers.Variables { }
 namespace ERP.Ex { }
+namespace ERP.Finance { }
 namespace ERP.Integration.Contabilidad { }
 namespace ERP.Integration.EDocuments { }
 namespace ERP.Integration.EDocuments.Entities { }
 namespace ERP.Integration.Model.Approval { }
 namespace ERP.Integration.Util { }
 namespace ERP.Interfaces { }
+namespace ERP.Inventory { }
 namespace ERP.Library { }
 namespace ERP.Localization { }
 namespace ERP.Maestros.Persistence { }
 namespace ERP.Maestros.Persistence.Queries { }
+namespace ERP.Mailings { }
+namespace ERP.Mailings.Model { }
 namespace ERP.Mensajeria { }
 namespace ERP.Payroll { }
 namespace ERP.Procesos.Cargos { }
 namespace ERP.Procesos.Mipyme.DeterioroCartera.Objetos { }
+namespace ERP.Purchase { }
 namespace ERP.RRHH.Helpers { }
 namespace ERP.RRHH.Models { }
 namespace ERP.Reporteria.Entities { }
@@ -249,9 +261,11 @@ namespace ERP.Services.Client { }
 namespace ERP.Tax { }
 namespace ERP.Tax.Entities { }
 namespace ERP.Transactions { }
+namespace ERP.Transport { }
 namespace ERP.Utilities { }
 namespace ERP.Utilities.Extensions { }
 namespace ERP.Utils { }
+namespace ERP.WSGateways.ERPPagosPSE { }
 namespace FactusHelper { }
 namespace Fennetix.Common.Core.CashFlow { }
 namespace Fennetix.Common.Core.Data { }
@@ -271,6 +285,8 @@ namespace Fennetix.Common.DAL.UnitOfWork { }
 namespace Fennetix.Common.Data.Core.Clauses { }
 namespace Fennetix.Common.Data.Core.Entities { }
 namespace Fennetix.Common.Data.Core.Exceptions { }
+namespace Fennetix.Common.Data.Core.Interfaces { }
+namespace Fennetix.Common.Data.Core.Mappers { }
 namespace Fennetix.Common.Data.Core.Repositories.CUD.Delete { }
 namespace Fennetix.Common.Data.Core.Repositories.CUD.Update { }
 namespace Fennetix.Common.Data.Core.Repositories.Queries { }
@@ -286,6 +302,8 @@ namespace Fennetix.Common.Global { }
 namespace Fennetix.Common.MVVM.ViewModels { }
 namespace Fennetix.Common.Sistema { }
 namespace Fennetix.Common.Sistema.Constantes { }
+namespace Fennetix.Common.WebApi.Client.Entities.RequestForDocuments { }
+namespace Fennetix.Common.WebApi.Client.Entities.Result { }
 namespace Fennetix.Common.WebApi.Client.Methods { }
 namespace Fennetix.Common.WebApi.Client.Responses { }
 namespace Fennetix.EDocuments.Entities.Client.DIAN { }
@@ -314,6 +332,5 @@ namespace Pritetra.WelneDor.Utilidades { }
 namespace Service.Integrations.Minvivienda { }
 namespace Service.Integrations.Realstore { }
 namespace ShCore { }
-namespace TrackDocument { }
 namespace System.Xml.Serialization.Advanced { }
-namespace ERP.WSGateways.ERPPagosPSE { }
+namespace TrackDocument { }

@@ -92,6 +92,67 @@ public partial class SupplierPuchasingManager : BindableBase
         return _ordenesCompraPreliminar;
     }
 
+    /// <summary>
+    /// Preliminary purchase orders for the customer-order method: the lines built from the sales
+    /// orders (CrearPedidoAProveedorDesdePedidosDeVenta) carry the product, the pending quantity and
+    /// the sales order's warehouse but no supplier-order detail yet, so one is made per selected line
+    /// with a pending quantity, and the lines are grouped into one order per warehouse of the sales
+    /// orders, all addressed to the supplier of this supplier order.
+    /// </summary>
+    public List<PediprovOrdenCompraPreliminarResult> GenerarOrdenesCompraMetodoPedidosVentasPreliminar()
+    {
+        if (string.IsNullOrEmpty(ParametrosCompra.TipodocOrdenCompraAprovisionaPedidoVenta.Value))
+            throw new ValidationException("No ha especificado el tipo de documento para orden de compra. Para configurarlo, ingrese a parametros de empresa, opción Compras");
+        string tipodoc = ParametrosCompra.TipodocOrdenCompraAprovisionaPedidoVenta.Value;
+        _ordenesCompraPreliminar = [];
+        var lineas = PediProvDetResults.Where(t => t.sel && t.cantidadpedida > 0).ToList();
+        foreach (var det in lineas)
+        {
+            det.proveedorID ??= pediProv.proveedorID;
+            det.nomproveedor ??= ProveedorArticulo?.nombrecompleto;
+            det.bodegaID ??= det.pediprovBodegaCodigo;
+            det.cantidadpres = det.cantidadpedida;
+            det.pediprovdet ??= new pediprovdet
+            {
+                pediprovID = pediProv.id,
+                articuloID = det.produ.invref,
+                factorpres = 1,
+                presentacion = null,
+                proveedorID = det.proveedorID,
+                bodegaID = det.bodegaID,
+                vrcostounit = det.costocompra,
+                cantidadpressugerida = det.cantidadpedida,
+                cantidadpres = det.cantidadpedida,
+                despachodirecto = false
+            };
+        }
+        foreach (var g in lineas.GroupBy(det => new { det.proveedorID, det.nomproveedor, det.bodegaID }))
+        {
+            _ordenesCompraPreliminar.Add(new PediprovOrdenCompraPreliminarResult
+            {
+                tipodocID = tipodoc,
+                nomproveedor = g.Key.nomproveedor,
+                proveedorID = g.Key.proveedorID,
+                BodegaID = g.Key.bodegaID,
+                BodegaOrigenID = g.Key.bodegaID,
+                pediprovdetResults = g.ToList()
+            });
+        }
+        return _ordenesCompraPreliminar;
+    }
+
+    /// <summary>
+    /// Suggested order from the sales rotation (minimum replenishment, budget and production plan
+    /// methods): the suggestion routine of SupplierPuchasingManager.3.cs, named BtnSugerirPedido
+    /// after the screen button that ran it.
+    /// </summary>
+    public Task CrearPedidoAProveedorDesdeRotacionVentas() => BtnSugerirPedido();
+
+    /// <summary>
+    /// When set, the rotation suggestion uses the categorised variant of the supplier-order query.
+    /// </summary>
+    public bool PedidoPreferenciasDetalle { get; set; }
+
 
     public async Task<List<string>> GenerarOrdenCompra()
     {
