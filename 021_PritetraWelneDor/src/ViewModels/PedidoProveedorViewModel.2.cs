@@ -118,6 +118,109 @@ namespace Pritetra.WelneDor.ViewModels
             return _ordenesCompraPreliminar;
         }
 
+        /// <summary>
+        /// Preliminary purchase orders for the customer-order method: a supplier-order detail is
+        /// made for each selected line with a pending quantity (those lines come from the sales
+        /// orders and carry none), and the lines are grouped into one order per warehouse of the
+        /// sales orders, addressed to the supplier of this supplier order.
+        /// </summary>
+        public List<PediprovOrdenCompraPreliminarResult> GenerarOrdenesCompraMetodoPedidosVentasPreliminar()
+        {
+            if (string.IsNullOrEmpty(ParametrosCompra.TipodocOrdenCompraAprovisionaPedidoVenta.Value))
+            {
+                throw new ValidationException("No ha especificado el tipo de documento para orden de compra. Para configurarlo, ingrese a parametros de empresa, opción Compras", null);
+            }
+            string tipodoc = ParametrosCompra.TipodocOrdenCompraAprovisionaPedidoVenta.Value;
+            _ordenesCompraPreliminar = new List<PediprovOrdenCompraPreliminarResult>();
+            var lineas = PediProvDetResults.Where(t => t.sel && t.cantidadpedida > 0).ToList();
+            foreach (var det in lineas)
+            {
+                det.proveedorID ??= pediProv.proveedorID;
+                det.nomproveedor ??= ProveedorArticulo?.nombrecompleto;
+                det.bodegaID ??= det.pediprovBodegaCodigo;
+                det.cantidadpres = det.cantidadpedida;
+                det.pediprovdet ??= new pediprovdet
+                {
+                    pediprovID = pediProv.id,
+                    articuloID = det.produ.invref,
+                    factorpres = 1,
+                    presentacion = null,
+                    proveedorID = det.proveedorID,
+                    bodegaID = det.bodegaID,
+                    vrcostounit = det.costocompra,
+                    cantidadpressugerida = det.cantidadpedida,
+                    cantidadpres = det.cantidadpedida,
+                    despachodirecto = false
+                };
+            }
+            foreach (var g in lineas.GroupBy(det => new { det.proveedorID, det.nomproveedor, det.bodegaID }))
+            {
+                _ordenesCompraPreliminar.Add(new PediprovOrdenCompraPreliminarResult
+                {
+                    tipodocID = tipodoc,
+                    nomproveedor = g.Key.nomproveedor,
+                    proveedorID = g.Key.proveedorID,
+                    BodegaID = g.Key.bodegaID,
+                    BodegaOrigenID = g.Key.bodegaID,
+                    pediprovdetResults = g.ToList()
+                });
+            }
+            return _ordenesCompraPreliminar;
+        }
+
+        /// <summary>
+        /// Suggested order from the sales rotation: CargarDocumentoPedidoProveedor builds it.
+        /// </summary>
+        public Task CrearPedidoAProveedorDesdeRotacionVentas() => CargarDocumentoPedidoProveedor();
+
+        /// <summary>
+        /// Adds to the suggested order the quantities still pending on the selected customer orders
+        /// (PedidosClientes unless a list is passed): ordered minus invoiced, less what supplier
+        /// orders already cover. Lines are merged by product reference; a new line takes the
+        /// warehouse and date of the first order that brings it. Then filters and totals.
+        /// </summary>
+        public async Task CrearPedidoAProveedorDesdePedidosDeVenta(List<PedidoVentaAprobaResult> pedidoVentaAprobaResults = null)
+        {
+            pedidoVentaAprobaResults ??= PedidosClientes;
+            if (pedidoVentaAprobaResults == null)
+                return;
+            foreach (var pedidoVentaApResult in pedidoVentaAprobaResults.Where(x => x.sel))
+            {
+                var pedidodet = await UoW.PedidoVentaDetRepo.DbSet.Where(x => x.doctoid == pedidoVentaApResult.docped.doctoid).ToListAsync();
+                var bodega = await UoW.PedidoVentaRepo.DbSet.Where(x => x.doctoid == pedidoVentaApResult.docped.doctoid).Select(x => x.bodega).FirstOrDefaultAsync();
+                var fechaPedido = await UoW.PedidoVentaRepo.DbSet.Where(x => x.doctoid == pedidoVentaApResult.docped.doctoid).Select(x => x.fecha).FirstOrDefaultAsync();
+                foreach (var pedidodetInfo in pedidodet)
+                {
+                    var cantidadpedida = pedidodetInfo.cantidadpedida - pedidodetInfo.cantidadfacturada;
+                    cantidadpedida -= UoW.PedidoVentaPedProvRepo.DbSet.Where(x => x.pedidoventadetid == pedidodetInfo.pedidoventadetid)
+                        .Select(x => x.cantidad - x.cantidadfacturada).ToList().Sum();
+                    if (cantidadpedida <= 0)
+                        continue;
+                    var detRelacion = PediProvDetResults.FirstOrDefault(x => x.produ != null && x.produ.invref == pedidodetInfo.invrefcodigo);
+                    if (detRelacion != null)
+                    {
+                        detRelacion.cantidadpedida += cantidadpedida;
+                        continue;
+                    }
+                    var invRefCodigo = pedidodetInfo.invref.codigo;
+                    var pedidodetResult = new PediprovdetResult
+                    {
+                        sel = true,
+                        produ = UoW.ProduRepo.DbSet.Where(x => x.invref == invRefCodigo).FirstOrDefault(),
+                        nombreProducto = pedidodetInfo.invref.nombre
+                    };
+                    pedidodetResult.produ.invref = invRefCodigo;
+                    pedidodetResult.cantidadpedida = cantidadpedida;
+                    pedidodetResult.bodegasugerida = bodega.Codigo + " - " + bodega.Nombre;
+                    pedidodetResult.pediprovBodegaCodigo = bodega.Codigo;
+                    pedidodetResult.fechaPedido = fechaPedido;
+                    PediProvDetResults.Add(pedidodetResult);
+                }
+            }
+            Filtrar();
+            Calcular();
+        }
+
         public async Task<int> GenerarPedidoABodega()
         {
             int nCreadas = 0;

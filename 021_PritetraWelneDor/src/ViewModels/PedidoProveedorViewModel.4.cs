@@ -68,6 +68,13 @@ namespace Pritetra.WelneDor.ViewModels
                 articuloIdsSeparatedQuote = String.Join(",", articuloIds.ToArray());
             }
             List<PedProv_Result> lstPedidoProveedor_Result = null;
+            // Loads the suggestion rows for the filters worked out above (run on a worker thread below).
+            void LoadDataPedidoXArticulos() => lstPedidoProveedor_Result = this.UoW.PedidoProveedorRepo.GetPedidoProveedor(
+                this.Tipo == TipoPedidoProveedor.PedidoAProveedor.Codigo, ProveedorArticulo != null ? ProveedorArticulo.id : null,
+                permuestradesde: this.FiltroFechaVentaDesde, permuestrahasta: this.FiltroFechaVentaHasta, sumarMeses: 0,
+                fecSaldoCantidadHasta: this.FiltroFechaSaldoInventarioHasta, bodegaids: bodegasSaldosIds, bodegasRotacionids: bodegasRotacionIds,
+                restarSaldoPedSugerido: restaSaldoPedSugerido, diasMinimoCalculado: diasMinimoCalculado, diasMaximoCalculado: diasMaximoCalculado,
+                articuloIdsSeparatedQuote: articuloIdsSeparatedQuote);
             await Task.Run(() => LoadDataPedidoXArticulos());
             await this.CargarSaldosInventario();
             foreach (var r in lstPedidoProveedor_Result)
