@@ -640,6 +640,67 @@ namespace Pritetra.WelneDor
             return itcon;
 
         }
+
+        /// <summary>
+        /// Imputa las formas de pago (itfpago) del documento: una línea automática por forma de pago
+        /// con valor, en la cuenta de la forma de pago. Entradas (ventas, recibos de caja, notas
+        /// débito de cartera) debitan esa cuenta; las demás clases (egresos, compras, devoluciones,
+        /// notas crédito) la acreditan. El resto de los datos (detalle, centro de costo, tercero,
+        /// documento) los pone SetDatItfpago. DocIDAlterno guarda las líneas bajo otro documento
+        /// (el padre, para los documentos hijos).
+        /// </summary>
+        public static void ImputarFormaPago(UnitOfWorkEF UoW, DocumentContabResult docResult, SalesCompanySettings salesSettings = null, int? DocIDAlterno = null)
+        {
+            foreach (var itcon in LineasFormaPago(docResult, salesSettings, (itfp, itcon, padre) => SetDatItfpago(UoW, itfp, itcon, docResult, padre, DocIDAlterno)))
+                UoW.DC.itcontab.Add(itcon);
+        }
+
+        /// <summary>
+        /// Como ImputarFormaPago, con SetDatItfpagoOld; las líneas se agregan al contexto.
+        /// </summary>
+        public static void ImputarFormaPagoOld(UnitOfWorkEF UoW, DocumentContabResult docResult, SalesCompanySettings salesSettings = null, int? DocIDAlterno = null)
+        {
+            foreach (var itcon in LineasFormaPago(docResult, salesSettings, (itfp, itcon, padre) => SetDatItfpagoOld(UoW.DC, itfp, itcon, docResult, padre, DocIDAlterno)))
+                UoW.DC.itcontab.Add(itcon);
+        }
+
+        /// <summary>
+        /// Como ImputarFormaPago, pero las líneas se agregan a la lista del llamador y no al contexto.
+        /// </summary>
+        public static void ImputarFormaPagoOld(List<itcontab> litItContab, DocumentContabResult docResult, SalesCompanySettings salesSettings = null)
+        {
+            litItContab.AddRange(LineasFormaPago(docResult, salesSettings, (itfp, itcon, padre) => SetDatItfpagoOld(null, itfp, itcon, docResult, padre)));
+        }
+
+        private static List<itcontab> LineasFormaPago(DocumentContabResult docResult, SalesCompanySettings salesSettings, Func<ItFpagoInfoResult, itcontab, bool, itcontab> setDatos)
+        {
+            var lineas = new List<itcontab>();
+            if (docResult.ItFpagoInfoResults == null)
+                return lineas;
+            bool imputarSucursalConTerceroPadre = salesSettings != null && salesSettings.ImputarSucursalConTerceroPadre.Value == true;
+            ClaseComprobanteEnum tipoclase = ClasesComprobante.Coleccion[docResult.ClaseDoc].Enumeracion;
+            bool debita = tipoclase == ClaseComprobanteEnum.FacturaVenta || tipoclase == ClaseComprobanteEnum.Ventas
+                || tipoclase == ClaseComprobanteEnum.RemisionPorVentaRealizada || tipoclase == ClaseComprobanteEnum.ReciboDeCaja
+                || tipoclase == ClaseComprobanteEnum.ReciboDeCajaTarjeta || tipoclase == ClaseComprobanteEnum.RecibosParciales
+                || tipoclase == ClaseComprobanteEnum.NotaDebitoCausacionCxC;
+            foreach (var itfp in docResult.ItFpagoInfoResults)
+            {
+                if (itfp.vrfpago == 0)
+                    continue;
+                if (string.IsNullOrEmpty(itfp.cuentaID))
+                    throw new ApplicationException($"La forma de pago '{itfp.fpagoID}' del documento {docResult.Tipo}-{docResult.Numero} no tiene cuenta contable");
+                var itcon = new itcontab
+                {
+                    auto = true,
+                    areadatosID = docResult.AreadatosID,
+                    cuentaID = itfp.cuentaID,
+                    debito = debita ? itfp.vrfpago : 0,
+                    credito = debita ? 0 : itfp.vrfpago
+                };
+                lineas.Add(setDatos(itfp, itcon, imputarSucursalConTerceroPadre));
+            }
+            return lineas;
+        }
         /// <summary>
         /// Retorna el ctainventID inicial de itart o el valor configurado en el grupo de cuentas a nivel de producto.
         /// </summary>
