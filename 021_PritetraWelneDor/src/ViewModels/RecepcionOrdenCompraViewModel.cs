@@ -140,6 +140,23 @@ namespace Pritetra.WelneDor.ViewModels
             }
         }
 
+        /// <summary>
+        /// Loads into the order line the sales-order lines tied to it, ordered by line id, and marks
+        /// them loaded so each order line is loaded once. Unlike the order update screen, sales-order
+        /// lines not tied to this order are not offered here: reception only follows what was ordered.
+        /// </summary>
+        public async Task LoadItPedidoVentaViewModels(ItartOrdenCompraViewModel itcompraVM)
+        {
+            var relacionados = new List<ItartPedidoVentaViewModel>();
+            var itartsID = UoW.ItArtRepo.GetItArtDescripcionPadreID(itcompraVM.id, fkDocTypeIDPadre: (int)DocTypeEnum.PedidoVenta);
+            if (itartsID != null)
+                relacionados.AddRange(await new ItartPedidoVentaViewModel().LoadItartsPedidoVentaVMs(itartsID));
+            itcompraVM.ItartsPedidoVentaVMs.Clear();
+            foreach (var itPedidoVentaVM in relacionados.OrderBy(it => it.It.id))
+                itcompraVM.ItartsPedidoVentaVMs.Add(itPedidoVentaVM);
+            itcompraVM.CargadosItartsPedidoVentaVM = true;
+        }
+
         public async Task ComandoIniciarRecepcionCompraDirecta(string numExternoSugerido, DateTime? fechaRegistroSugerida)
         {
             short estadoProcesoSistema = await DC.documento.Where(d => d.id == this.CurrentOrdenCompraVM.documentoID).Select(d => d.estadoproceso).SingleOrDefaultAsync();

@@ -411,6 +411,13 @@ namespace Pritetra.WelneDor.ViewModels
 
         public string? estadonom { get; set; }
         public decimal VrUnit => It.vrunit;
+        /// <summary>
+        /// Value of what this line receives now: unit value times the quantity received (null counts
+        /// as 0), and its VAT at the line's rate, e.g. 3 × 100 = 300 and 57 at 19%. Both follow
+        /// cantidadrecibe, whose setter raises their change.
+        /// </summary>
+        public decimal VrCostoTotalRecepcion => Math.Round(It.vrunit * (It.cantidadrecibe ?? 0), 2);
+        public decimal VrIvaTotalRecepcion => Math.Round(VrCostoTotalRecepcion * Convert.ToDecimal(It.piva) / 100, 2);
         public bool OtrosCostos => It.otroscostos ?? false;
         public int? OrdenPadre => It.ordenpadre;
 
