@@ -324,5 +324,27 @@ namespace Pritetra.WelneDor
             await SepararItartsPedidoVenta(itartsToChange, itartsResto);
             await CompleteOperation();
         }
+
+        /// <summary>
+        /// Reserves stock (separado) for the sales-order lines that this purchase leaves ready to
+        /// dispatch (post-canal state, or every linked line on direct dispatch), one sales order at
+        /// a time, once the purchase is in stock. Only lines still alive in their order are taken
+        /// (itartsResto holds the non-cancelled lines of the affected orders). Nothing is reserved
+        /// when the company does not reserve stock for sales orders or stock control is off.
+        /// </summary>
+        private async Task SepararItartsPedidoVenta(List<itart> itartsToChange, List<itart> itartsResto)
+        {
+            if (!SeparaInvenPediven || !controlExistenciasActivado || !itartsToChange.Any())
+                return;
+            var fecha = GetNewServerDateWithElapsedTime(-1);
+            var fechaHastaSaldo = new DateTime(fecha.Year, fecha.Month, DateTime.DaysInMonth(fecha.Year, fecha.Month));
+            foreach (var pedido in itartsToChange.Where(it => itartsResto.Contains(it)).GroupBy(it => it.documento))
+            {
+                using var docVenta = ERP.Sales.SalesDocumentFactory.Create(pedido.Key, UOW, DelegateCreateUoW, false);
+                using var wmsPick = ERP.Sales.WMS.SalesOrderPickingFactory.Create(UOW, docVenta, fechaHastaSaldo, ProcesoDocumento.usuario);
+                await wmsPick.ValidarExistenciaYSepararPedidoVenta(pedido.ToList(), new List<separado>(), new List<Tuple<itart, string, separado>>());
+            }
+            await OC.SaveChangesAsync();
+        }
     }
 }

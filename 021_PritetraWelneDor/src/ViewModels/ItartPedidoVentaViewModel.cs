@@ -321,6 +321,13 @@ using System.Runtime.CompilerServices;
 
 		public int? CyrivikCompraID => It.itpedreladoccedi?.itcompraID;
 
+		// The purchase-order reception screen reads the same data under the loyalty program's name
+		// (Valemas); these are the Cyrivik members above under that name.
+		public ERP.Core.DatosExtra.ItartPedidoVentaCyrivikDatosExtra ItartPedidoValemasDatosEx => ItartPedidoCyrivikDatosEx;
+		public string ValemasNumeroExternoRemisionFactura => CyrivikNumeroExternoRemisionFactura;
+		public int? ValemasRemisionDespachoPedidoID => CyrivikRemisionDespachoPedidoID;
+		public int? ValemasCompraID => CyrivikCompraID;
+
 		#endregion viewModel Datos Extra Cyrivik
 		#endregion CODE - FIN.
 	}
