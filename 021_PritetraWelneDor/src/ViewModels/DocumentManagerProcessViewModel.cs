@@ -317,11 +317,11 @@ namespace Pritetra.WelneDor.ViewModels
 
         private void Imputar(int documentoID, String clasedoc, bool inventariado, ERP.DAL.Repositories.UnitOfWorkEF UoW)
         {
-            contabUtil.Imputar(documentoID, clasedoc, inventariado, UoW: UoW);
+            contabUtil.Imputar(documentoID, clasedoc, inventariado, null, UoWex: UoW);
         }
-        private void ImputarCostoVenta(int documentoID, ERP.Core.Extensions.contabUtil.TipoImpuCosteoEnum tipoimpucosteo, UnitOfWorkEF UoW)
+        private void ImputarCostoVenta(int documentoID, contabUtil.TipoImpuCosteoEnum tipoimpucosteo, UnitOfWorkEF UoW)
         {
-            contabUtil.ImputarInventarioEnVentas(documentoID, UoW: UoW, tipoimpu: tipoimpucosteo);
+            contabUtil.ImputarInventarioEnVentas(documentoID, null, UoWex: UoW, tipocosteo: tipoimpucosteo);
         }
     }
 }
