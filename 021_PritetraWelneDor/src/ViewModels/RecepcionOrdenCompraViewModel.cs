@@ -148,7 +148,7 @@ namespace Pritetra.WelneDor.ViewModels
         public async Task LoadItPedidoVentaViewModels(ItartOrdenCompraViewModel itcompraVM)
         {
             var relacionados = new List<ItartPedidoVentaViewModel>();
-            var itartsID = UoW.ItArtRepo.GetItArtDescripcionPadreID(itcompraVM.id, fkDocTypeIDPadre: (int)DocTypeEnum.PedidoVenta);
+            var itartsID = UoW.ItArtRepo.GetItArtDescripcionPadreID(itcompraVM.id, fkDocTypeIDPadre: (int)ERP.Constants.SalesOrderManagement.DocTypeEnum.PedidoVenta);
             if (itartsID != null)
                 relacionados.AddRange(await new ItartPedidoVentaViewModel().LoadItartsPedidoVentaVMs(itartsID));
             itcompraVM.ItartsPedidoVentaVMs.Clear();
