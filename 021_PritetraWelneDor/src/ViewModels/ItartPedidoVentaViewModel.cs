@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
+using Microsoft.EntityFrameworkCore;
 #endregion USINGS - FIN
 	/// <summary>
 	/// Row model for one sales-order line. It wraps the itart entity and its Cyrivik extra data,
@@ -46,6 +47,60 @@ using System.Runtime.CompilerServices;
 			ItartPedidoCyrivikDatosEx = ERP.Core.DatosExtra.DatosExtraHelper.FindObject<ERP.Core.DatosExtra.ItartPedidoVentaCyrivikDatosExtra>(It.datosextra);
 			if (ItartPedidoCyrivikDatosEx == null)
 				ItartPedidoCyrivikDatosEx = new ERP.Core.DatosExtra.ItartPedidoVentaCyrivikDatosExtra();
+		}
+		/// <summary>
+		/// Loader host: the purchase-order screens build the row models of sales-order lines
+		/// through LoadItartsPedidoVentaVMs and LoadItartVentasDisponiblesToCompra.
+		/// </summary>
+		public ItartPedidoVentaViewModel()
+		{
+		}
+
+		/// <summary>
+		/// One row model per sales-order line given (its document, customer, article and warehouse
+		/// loaded), with the order's type, number, external number, date and customer and the
+		/// line's article and warehouse names. No order view model is attached (PedidoVM is null),
+		/// so selecting a line does not cascade to sub-lines.
+		/// </summary>
+		public Task<List<ItartPedidoVentaViewModel>> LoadItartsPedidoVentaVMs(IEnumerable<ERP.Entities.itart> itartsPedidoVenta)
+		{
+			var vms = itartsPedidoVenta.Select(it => new ItartPedidoVentaViewModel(null, it.documento?.datosextra, it)
+			{
+				Tipo = it.documento?.tipo,
+				Numero = it.documento?.numero,
+				NumExterno = it.documento?.numexterno,
+				fecha = it.documento?.fecha ?? default,
+				clienteID = it.documento?.terceroID1,
+				nomcliente = it.documento?.tercero?.nombrecompleto,
+				tiponumeropedido = $"{it.documento?.tipo}-{it.documento?.numero}",
+				nomarticulo = it.articulo?.detalle,
+				nombodega = it.bodega?.nombre
+			}).ToList();
+			return Task.FromResult(vms);
+		}
+
+		/// <summary>
+		/// Sales-order lines a purchase order to the supplier fkTercero can still take: lines of
+		/// sales orders not cancelled, not tied to a purchase order yet, whose article the supplier
+		/// provides (provart); the supplier's reference of the article is shown with each line.
+		/// </summary>
+		public async Task<List<ItartPedidoVentaViewModel>> LoadItartVentasDisponiblesToCompra(ERP.DAL.Repositories.UnitOfWorkEF UoW, string fkTercero)
+		{
+			var provarts = await UoW.DC.provart.Where(p => p.proveedorID == fkTercero).ToListAsync();
+			var articuloIDs = provarts.Select(p => p.articuloID).Distinct().ToList();
+			var its = await UoW.DC.itart
+				.Include(t => t.documento).ThenInclude(d => d.tercero)
+				.Include(t => t.articulo)
+				.Include(t => t.bodega)
+				.Where(t => t.documento.tipodoc.clasedoc == ClasesComprobante.Pedido.Codigo
+					&& !t.documento.anulado && t.estado != (short)EstadoDocumento.Anulado
+					&& (t.itpedreladoccedi == null || t.itpedreladoccedi.itordcompraID == null)
+					&& articuloIDs.Contains(t.articuloID))
+				.ToListAsync();
+			var vms = await LoadItartsPedidoVentaVMs(its);
+			foreach (var vm in vms)
+				vm.refprovee = provarts.FirstOrDefault(p => p.articuloID == vm.articuloID)?.refprovee;
+			return vms;
 		}
 		#endregion CONSTRUCTOR - FIN.
 		#region CODE - INI.
