@@ -168,6 +168,39 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
             return pedidoRDespachoResults;
         }
+
+        /// <summary>
+        /// Programme invoices still in process: documents of the given type (the default programme
+        /// invoice type) that are neither cancelled nor posted yet, newest number first, with the
+        /// same header data the other billing views list.
+        /// </summary>
+        private async Task<List<ERP.Entities.Results.Document.PedidoVentaResult>> getPedidosFactuProgPendientes(string tipodocID)
+        {
+            if (string.IsNullOrEmpty(tipodocID))
+                return new List<ERP.Entities.Results.Document.PedidoVentaResult>();
+            return await DC.documento
+                .Where(d => d.tipo == tipodocID && !d.anulado && d.estado != (short)EstadoDocumento.Imputado)
+                .OrderByDescending(d => d.numero)
+                .Select(d => new ERP.Entities.Results.Document.PedidoVentaResult
+                {
+                    documentID = d.id,
+                    tipo = d.tipo,
+                    numero = d.numero,
+                    numexterno = d.numexterno,
+                    fecha = d.fecha,
+                    terceroID = d.terceroID1,
+                    nomcliente = d.tercero.nombrecompleto,
+                    estadodoc = (int)d.estado,
+                    FideProgramaID = d.fideprogramaID,
+                    NomFidePrograma = d.fideprograma.nombre,
+                    datosextra = d.datosextra,
+                    despachodirecto = d.despachodirecto,
+                    vrsubtotal = d.vrsubtotal,
+                    vriva = d.vriva,
+                    vrtotal = d.vrtotal
+                })
+                .ToListAsync();
+        }
         #endregion
     }
 }
