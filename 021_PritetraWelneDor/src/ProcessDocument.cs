@@ -39,7 +39,7 @@ namespace Pritetra.WelneDor
         private const short EstadoProcesoSinProcesar = 0;
         private const short EstadoProcesoDesmarcado = 2;
 
-        protected DAL.Core.ERPContext OC;
+        protected ERP.DAL.Core.ERPContext OC;
         protected UnitOfWorkEF UOW;
         protected Func<UnitOfWorkEF> DelegateCreateUoW;
         protected QueueDocument DocQueue;
