@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Data;
 using ERP.DAL;
+using ERP.DAL.Core;
 using ERP.Entities;
 using ERP.Constants;
 using ERP.Core;

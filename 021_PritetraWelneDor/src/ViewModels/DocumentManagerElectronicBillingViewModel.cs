@@ -13,6 +13,7 @@ using ERP.EB;
 using ERP.EB.EDocuments;
 using ERP.EB.OblelorIntegration;
 using ERP.EB.ObvifenIntegration;
+using ObvifenIntegration = ERP.EB.ObvifenIntegration;
 using ERP.Entities;
 using ERP.Entities.Queries.Common;
 using ERP.Entities.Results.BillingElectronic;

@@ -2,6 +2,7 @@ using Fennetix.Common.Core;
 using ERP.Constants;
 using ERP.Core;
 using ERP.Core.Exceptions;
+using ERP.DAL.Core;
 using ERP.DAL.Repositories;
 using ERP.Entities;
 using Microsoft.EntityFrameworkCore;
