@@ -811,6 +811,30 @@ namespace Pritetra.WelneDor
             return true;
         }
 
+        /// <summary>
+        /// Last step of the flow. When the company approves and confirms the physical separation
+        /// without running the flow, the order is approved commercially and by portfolio and goes
+        /// to Aprobado and then Despachado, as the portfolio step does when it approves; a voided
+        /// order is left as it is. Then every change the steps made is saved in the caller's
+        /// transaction. An order no step approved keeps the EnAprobacion state set at the start,
+        /// which EjecutarAprobacionPedido reports as "No aprobado".
+        /// </summary>
+        private async Task EjecutarPasoConfirmacionFinal(SalesDocument docBVenta)
+        {
+            var doc = docBVenta.Documento;
+            var docid = doc.tipo + "-" + doc.numero;
+            WorkFlowManager.RaiseReportProgressApproval(docid, "Confirmando despacho de unidades físicas..");
+            if (WorkFlowManager.ApprovalFlowSett.ApproveAndConfirmPhysicalSeparationWithoutRunningFlow && !doc.anulado)
+            {
+                doc.apropedcomer = true;
+                doc.apropedcarte = true;
+                WorkFlowHelper.ChangeStatusDocument(DC, doc, EstadoDocumento.Aprobado, DC.CurrentUser, null, DC.GetDateTimeWithElapsedTime());
+                WorkFlowHelper.ChangeStatusDocument(DC, doc, EstadoDocumento.Despachado, DC.CurrentUser, null, DC.GetDateTimeWithElapsedTime(500));
+                WorkFlowManager.RegisterLog("Aprobado y confirmado sin ejecutar el flujo de aprobación");
+            }
+            await UoW.BulkSaveChangesAsync();
+        }
+
         private async Task EjecutarPasoAsignacionPedidosAPrefacturar(SalesDocument docBVenta)
         {
             WorkFlowManager.RaiseReportProgressApproval($"{docBVenta.Documento.tipo}-{docBVenta.Documento.numero}", "Asignando estado prefactura");
