@@ -413,6 +413,16 @@ namespace Pritetra.WelneDor
         }
 
         /// <summary>
+        /// A line is associated with another when it was liquidated as its dependent
+        /// (PreLiquidarConceptosDependientes): its parent line is that one, by reference or, once
+        /// saved, by id.
+        /// </summary>
+        private static bool EsItemAsociado(itnomi itPadre, itnomi it)
+        {
+            return it != itPadre && (it.itnomipadre == itPadre || (itPadre.id != 0 && it.itnomipadreID == itPadre.id));
+        }
+
+        /// <summary>
         /// Removes a payroll line together with its resolved formula and the lines associated with
         /// it. The line is removed from the document and from the repository.
         /// </summary>

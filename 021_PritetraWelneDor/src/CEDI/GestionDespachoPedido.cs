@@ -124,6 +124,26 @@ namespace Pritetra.WelneDor.CEDI
             return list;
         }
 
+        /// <summary>
+        /// Lines of the given sales orders, narrowed to the given line states when there are any,
+        /// to the lines tied to the purchase order document ordenCompraID when given, and to the
+        /// lines tied to purchase orders of the supplier ordenCompraProveedorID when given.
+        /// </summary>
+        private IQueryable<itart> GetItartFilterQuery(EstadoDocumento[] estadosItDoc, List<int> documentIds, int? ordenCompraID, string ordenCompraProveedorID)
+        {
+            IQueryable<itart> query = DC.itart.Where(it => documentIds.Contains(it.documentID));
+            if (estadosItDoc != null && estadosItDoc.Length > 0)
+            {
+                var estados = estadosItDoc.Select(e => (short)e).ToList();
+                query = query.Where(it => estados.Contains(it.estado));
+            }
+            if (ordenCompraID != null)
+                query = query.Where(it => it.itpedreladoccedi.itordcompra.documentID == ordenCompraID);
+            if (!string.IsNullOrEmpty(ordenCompraProveedorID))
+                query = query.Where(it => it.itpedreladoccedi.itordcompra.documento.terceroID1 == ordenCompraProveedorID);
+            return query;
+        }
+
         public async Task<List<ItartPedidoVentaResult>> GetItartPedidoVentaResults(List<PedidoVentaResult> pedidoVentaResults,EstadoDocumento[] estadosItDoc = null,int? ordenCompraID = null,bool entidadCompleta = false,string ordenCompraProveedorID = null)
         {
             if (pedidoVentaResults == null)

@@ -115,6 +115,26 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
         /// Returns only items whose price differs from the expected one, with the expected price;
         /// lookup failures go to ErrorValidations instead.
         /// </summary>
+        /// <summary>
+        /// Loads the lines of the given documents (as the loyalty-programme billing manager does)
+        /// and hangs each document's lines on it, each line pointing back to its document, so the
+        /// screen can show them under their remittance or order. Returns all the lines.
+        /// </summary>
+        public async Task<List<ItartPedidoVentaResult>> GetItartPedidoVentaResults(List<PedidoVentaResult> pedidoVentaResults)
+        {
+            var documentIds = pedidoVentaResults.Select(t => t.documentID).ToList();
+            var itartPedidoVentaResults = (await UoW.ItartRepo.GetAsync(filter: t => documentIds.Contains(t.documentoID), includeProperties: "tarea"))
+                .GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
+            foreach (var pedidoVentaResult in pedidoVentaResults)
+            {
+                pedidoVentaResult.ItartPedidoVentaResults = new System.ComponentModel.BindingList<ItartPedidoVentaResult>(
+                    itartPedidoVentaResults.Where(t => t.documentID == pedidoVentaResult.documentID).ToList());
+                foreach (var itPedResult in pedidoVentaResult.ItartPedidoVentaResults)
+                    itPedResult.PedidoVentaResult = pedidoVentaResult;
+            }
+            return itartPedidoVentaResults;
+        }
+
         public async Task<List<ItartPedidoVentaResult>> ValidateAndObtainOrderItemsToBeRecalculateSalesPrices(List<int> itartIds)
         {
             List<ItartPedidoVentaResult> errorValidations = new List<ItartPedidoVentaResult>();
