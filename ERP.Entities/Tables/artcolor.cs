@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table artcolor of the ERP database.</summary>
+    public partial class artcolor
+    {
+        public int id { get; set; }
+        public string nombre { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table artgrupodimalmacenamientoconfig of the ERP database.</summary>
+    public partial class artgrupodimalmacenamientoconfig
+    {
+        public int id { get; set; }
+        public bool activo { get; set; }
+        public int dimensionid { get; set; }
+        public int grupodimalmacenamientoID { get; set; }
+        public string inventariofinanciero { get; set; }
+        public string inventariofisico { get; set; }
+        public string numerolinea { get; set; }
+        public string plancoberturadimension { get; set; }
+        public decimal preciocompra { get; set; }
+        public decimal precioventa { get; set; }
+        public string recepcionblanco { get; set; }
+        public string salidablanco { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table artgrupodimarticulo of the ERP database.</summary>
+    public partial class artgrupodimarticulo
+    {
+        public int id { get; set; }
+        public string descripcion { get; set; }
+        public string nombre { get; set; }
+    }
+}

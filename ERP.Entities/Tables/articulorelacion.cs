@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table articulorelacion of the ERP database.</summary>
+    public partial class articulorelacion
+    {
+        public int id { get; set; }
+        public string articulo1ID { get; set; }
+        public string articulo2ID { get; set; }
+        public string articuloID { get; set; }
+        public string articulon1 { get; set; }
+        public int articulotiporelacionID { get; set; }
+        public string stockInd { get; set; }
+        public string TargetOps { get; set; }
+        public string tipo { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table artkit of the ERP database.</summary>
+    public partial class artkit
+    {
+        public int id { get; set; }
+        public string articuloID { get; set; }
+        public decimal cantidad { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fechacreacion { get; set; }
+        public DateTime fupdate { get; set; }
+        public string kit { get; set; }
+        public int kitID { get; set; }
+        public decimal? valor { get; set; }
+        public virtual articulo articulo { get; set; }
+        public virtual presentacion presentacion { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table artvariantecombinacion of the ERP database.</summary>
+    public partial class artvariantecombinacion
+    {
+        public int id { get; set; }
+        public string artatributo { get; set; }
+        public string articulobase { get; set; }
+        public int articulobasevarianteID { get; set; }
+        public string artvalor { get; set; }
+        public int atributoID { get; set; }
+        public string codigo_externo { get; set; }
+        public int valorID { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table cajamenor of the ERP database.</summary>
+    public partial class cajamenor
+    {
+        public int id { get; set; }
+        public string itcajamenores { get; set; }
+        public bool reembolsado { get; set; }
+        public int responsableID { get; set; }
+    }
+}

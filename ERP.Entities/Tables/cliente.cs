@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table cliente of the ERP database.</summary>
+    public partial class cliente
+    {
+        public int id { get; set; }
+        public bool aplicafactorprecio { get; set; }
+        public string cupo { get; set; }
+        public string cupo2 { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fupdate { get; set; }
+        public string IdToDelete { get; set; }
+        public bool inactivo { get; set; }
+        public string listprecioID { get; set; }
+        public bool permcartvencidatmp { get; set; }
+        public int plazo { get; set; }
+        public string zonaID { get; set; }
+        public virtual tercero tercero { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table codbar of the ERP database.</summary>
+    public partial class codbar
+    {
+        public int id { get; set; }
+        public string articuloID { get; set; }
+        public decimal cantidad { get; set; }
+        public string codbarra { get; set; }
+        public string codigo { get; set; }
+        public int empresaID { get; set; }
+        public string generado { get; set; }
+        public string mercancia { get; set; }
+        public int presentacionID { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table codeudor of the ERP database.</summary>
+    public partial class codeudor
+    {
+        public int id { get; set; }
+        public int codeudorID { get; set; }
+        public int deudorID { get; set; }
+    }
+}

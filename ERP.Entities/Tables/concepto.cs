@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table concepto of the ERP database.</summary>
+    public partial class concepto
+    {
+        public string codigo { get; set; }
+        public string cuenta2ID { get; set; }
+        public string cuentaID { get; set; }
+        public string detalle { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fupdate { get; set; }
+        public string tipo { get; set; }
+    }
+}

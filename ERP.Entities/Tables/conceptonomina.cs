@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table conceptonomina of the ERP database.</summary>
+    public partial class conceptonomina
+    {
+        public string codigo { get; set; }
+        public string ajustemensual { get; set; }
+        public string ccostoID { get; set; }
+        public string clase { get; set; }
+        public int coddianID { get; set; }
+        public string ctasconceptonomis { get; set; }
+        public bool esdiaslab { get; set; }
+        public int formulaID { get; set; }
+        public string nombre { get; set; }
+        public string subclase { get; set; }
+        public string terceroID { get; set; }
+        public string tipo { get; set; }
+        public string tipofondo { get; set; }
+        public string varbase { get; set; }
+        public string varporcen { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table condicionpromo of the ERP database.</summary>
+    public partial class condicionpromo
+    {
+        public condicionpromo()
+        {
+            empleados = new HashSet<empleado>();
+        }
+
+        public int id { get; set; }
+        public string antiguedadcli { get; set; }
+        public string ciudadID { get; set; }
+        public int clienteID { get; set; }
+        public bool cumpleanoscli { get; set; }
+        public int dptoID { get; set; }
+        public string exigirtodos { get; set; }
+        public DateTime fcreo { get; set; }
+        public string fpagoID { get; set; }
+        public DateTime fupdate { get; set; }
+        public string grupoterID { get; set; }
+        public bool inactivo { get; set; }
+        public decimal montocant { get; set; }
+        public decimal montovalor { get; set; }
+        public string soloartspromo { get; set; }
+        public bool tarjetahabientes { get; set; }
+        public string tipodocgrupoID { get; set; }
+        public string tipodocID { get; set; }
+        public string vendedorID { get; set; }
+        public virtual ICollection<empleado> empleados { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table direccionpostal of the ERP database.</summary>
+    public partial class direccionpostal
+    {
+        public int id { get; set; }
+        public string building { get; set; }
+        public string calle { get; set; }
+        public string ciudadID { get; set; }
+        public string cod_tipo { get; set; }
+        public string codigoexterno { get; set; }
+        public string codigopostal { get; set; }
+        public string countryregion { get; set; }
+        public int dircontactbaseID { get; set; }
+        public string direccion { get; set; }
+        public string direccion1 { get; set; }
+        public string latitud { get; set; }
+        public string longitud { get; set; }
+        public string numcalle { get; set; }
+        public string state { get; set; }
+        public string street { get; set; }
+        public string streetnumber { get; set; }
+        public string streettype { get; set; }
+        public DateTime validodesde { get; set; }
+        public DateTime validohasta { get; set; }
+        public virtual ciudad ciudad { get; set; }
+        public virtual dircontactbase dircontactbase { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table docuref of the ERP database.</summary>
+    public partial class docuref
+    {
+        public int id { get; set; }
+        public string nombre { get; set; }
+        public int orden { get; set; }
+        public int refid { get; set; }
+        public int refstrid { get; set; }
+        public string reftabla { get; set; }
+        public string url { get; set; }
+    }
+}

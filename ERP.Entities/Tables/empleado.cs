@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table empleado of the ERP database.</summary>
+    public partial class empleado
+    {
+        public int id { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table favrecurrplantilladetalle of the ERP database.</summary>
+    public partial class favrecurrplantilladetalle
+    {
+        public int id { get; set; }
+        public int articulo_articuloID { get; set; }
+        public int favrecurrplantillaID { get; set; }
+    }
+}

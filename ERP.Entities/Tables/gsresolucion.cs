@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table gsresolucion of the ERP database.</summary>
+    public partial class gsresolucion
+    {
+        public int id { get; set; }
+        public string codigo { get; set; }
+        public int empresaID { get; set; }
+        public string lastsyncversion { get; set; }
+        public string mainaccount { get; set; }
+        public string nombre { get; set; }
+        public string objetoservicio { get; set; }
+        public string updating { get; set; }
+    }
+}

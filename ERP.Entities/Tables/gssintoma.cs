@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table gssintoma of the ERP database.</summary>
+    public partial class gssintoma
+    {
+        public int id { get; set; }
+        public int areasintomaID { get; set; }
+        public string codigo { get; set; }
+        public int empresaID { get; set; }
+        public string lastsyncversion { get; set; }
+        public string mainaccount { get; set; }
+        public string nombre { get; set; }
+        public string objetoservicio { get; set; }
+        public string resolucion { get; set; }
+        public string updating { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table infocontacto of the ERP database.</summary>
+    public partial class infocontacto
+    {
+        public int id { get; set; }
+        public string datocontacto { get; set; }
+        public string descripcion { get; set; }
+        public int dircontactbaseID { get; set; }
+        public bool esprincipal { get; set; }
+        public string tipo { get; set; }
+        public virtual dircontactbase dircontactbase { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table itcajamenor of the ERP database.</summary>
+    public partial class itcajamenor
+    {
+        public int id { get; set; }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table itcontab of the ERP database.</summary>
+    public partial class itcontab
+    {
+        public int id { get; set; }
+        public string a { get; set; }
+        public int areadatosID { get; set; }
+        public bool auto { get; set; }
+        public decimal @base { get; set; }
+        public decimal base2 { get; set; }
+        public decimal cantidad { get; set; }
+        public string ccostoID { get; set; }
+        public string costerror { get; set; }
+        public string credito { get; set; }
+        public string cuentaID { get; set; }
+        public string cuotadocr { get; set; }
+        public decimal debito { get; set; }
+        public string detalle { get; set; }
+        public int? docrelaID { get; set; }
+        public int documentID { get; set; }
+        public int empresaID { get; set; }
+        public int itemsID { get; set; }
+        public int? itfpagoID { get; set; }
+        public bool nodeduc { get; set; }
+        public string numdocr { get; set; }
+        public int orden { get; set; }
+        public string ref1 { get; set; }
+        public string ref2 { get; set; }
+        public string ref3 { get; set; }
+        public string tdr { get; set; }
+        public string terceroID { get; set; }
+        public string tipoimpexogena { get; set; }
+        public decimal valor { get; set; }
+        public decimal? valorex { get; set; }
+        public virtual areadatos areadatos { get; set; }
+        public virtual ccosto ccosto { get; set; }
+        public virtual cuenta cuenta { get; set; }
+        public virtual documento documento { get; set; }
+        public virtual documento documentorela { get; set; }
+        public virtual tercero tercero { get; set; }
+    }
+}

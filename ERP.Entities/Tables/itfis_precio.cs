@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table itfis_precio of the ERP database.</summary>
+    public partial class itfis_precio
+    {
+        public int id { get; set; }
+        public decimal? ivaprecio { get; set; }
+        public decimal precioprinc { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table itfpago of the ERP database.</summary>
+    public partial class itfpago
+    {
+        public int id { get; set; }
+        public int areadatosID { get; set; }
+        public string bancotransacbancaria { get; set; }
+        public string ccostoID { get; set; }
+        public int? chequeID { get; set; }
+        public string condipagoID { get; set; }
+        public string cuotadocr { get; set; }
+        public int docrelaID { get; set; }
+        public int documentID { get; set; }
+        public string documentorela { get; set; }
+        public string fechaven { get; set; }
+        public string fpagoID { get; set; }
+        public string num { get; set; }
+        public int orden { get; set; }
+        public decimal pdtocond { get; set; }
+        public int plazo { get; set; }
+        public string terceroID { get; set; }
+        public string transacbancariacliente { get; set; }
+        public string voucher { get; set; }
+        public decimal vrdtocond { get; set; }
+        public decimal vrfpago { get; set; }
+        public decimal? vrfpagoex { get; set; }
+        public virtual cheque cheque { get; set; }
+        public virtual documento documento { get; set; }
+        public virtual fpago fpago { get; set; }
+        public virtual tercero tercero { get; set; }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table itnomi of the ERP database.</summary>
+    public partial class itnomi
+    {
+        public int id { get; set; }
+        public decimal @base { get; set; }
+        public string cada { get; set; }
+        public bool calculado { get; set; }
+        public decimal cantdiaslab { get; set; }
+        public decimal canthoraslab { get; set; }
+        public int conceptofijoID { get; set; }
+        public string conceptoID { get; set; }
+        public decimal conceptonov { get; set; }
+        public int contratoID { get; set; }
+        public string cuentaID { get; set; }
+        public decimal cuota { get; set; }
+        public decimal? dias { get; set; }
+        public decimal diasfiscal { get; set; }
+        public decimal diasmeslaboral { get; set; }
+        public string docrela { get; set; }
+        public int? docrelaID { get; set; }
+        public int documentID { get; set; }
+        public bool esnovedad { get; set; }
+        public DateTime fechafinnov { get; set; }
+        public DateTime fechaininov { get; set; }
+        public decimal? horas { get; set; }
+        public DateTime horasfiscal { get; set; }
+        public DateTime horasmeslaboral { get; set; }
+        public DateTime horasturnolaboral { get; set; }
+        public DateTime horasturnolaboralapagar { get; set; }
+        public string itnomipadre { get; set; }
+        public int itnomipadreID { get; set; }
+        public string ncuota { get; set; }
+        public string nota { get; set; }
+        public int novedadID { get; set; }
+        public decimal? porcen { get; set; }
+        public decimal salariobasico { get; set; }
+        public bool solotiempo { get; set; }
+        public int? tercerofondoID { get; set; }
+        public decimal valor { get; set; }
+        public virtual conceptonomina conceptonomina { get; set; }
+        public virtual contrato contrato { get; set; }
+        public virtual documento documento { get; set; }
+        public virtual itnomiresolformula itnomiresolformula { get; set; }
+    }
+}

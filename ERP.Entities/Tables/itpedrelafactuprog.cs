@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table itpedrelafactuprog of the ERP database.</summary>
+    public partial class itpedrelafactuprog
+    {
+        public int id { get; set; }
+        public decimal factordistrib { get; set; }
+        public string itfactura { get; set; }
+        public int? itfacturaID { get; set; }
+        public string itped { get; set; }
+        public int? itpedID { get; set; }
+        public string itprefactura { get; set; }
+        public int itprefacturaID { get; set; }
+    }
+}

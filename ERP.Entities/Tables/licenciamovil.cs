@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table licenciamovil of the ERP database.</summary>
+    public partial class licenciamovil
+    {
+        public int id { get; set; }
+        public string licencia { get; set; }
+        public virtual pda pda { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table licrecursoempresa of the ERP database.</summary>
+    public partial class licrecursoempresa
+    {
+        public int id { get; set; }
+        public string cadenaconexiondb { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table metaitem of the ERP database.</summary>
+    public partial class metaitem
+    {
+        public int id { get; set; }
+    }
+}

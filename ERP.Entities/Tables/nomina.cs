@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table nomina of the ERP database.</summary>
+    public partial class nomina
+    {
+        public string codigo { get; set; }
+        public string areacostoID { get; set; }
+        public string estado { get; set; }
+        public string grupoctasID { get; set; }
+        public string nombre { get; set; }
+        public int patronalID { get; set; }
+        public string periocidadnominaID { get; set; }
+    }
+}

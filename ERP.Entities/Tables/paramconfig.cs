@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table paramconfig of the ERP database.</summary>
+    public partial class paramconfig
+    {
+        public int id { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fupdate { get; set; }
+        public decimal valor { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table pediprov of the ERP database.</summary>
+    public partial class pediprov
+    {
+        public pediprov()
+        {
+            pediprovdets = new HashSet<pediprovdet>();
+        }
+
+        public int id { get; set; }
+        public string datosextra { get; set; }
+        public DateTime fecha { get; set; }
+        public string fsaldocanthasta { get; set; }
+        public string nombre { get; set; }
+        public string permuestradesde { get; set; }
+        public string permuestrahasta { get; set; }
+        public string proveedorID { get; set; }
+        public string tipo { get; set; }
+        public virtual ICollection<pediprovdet> pediprovdets { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table presentacion of the ERP database.</summary>
+    public partial class presentacion
+    {
+        public int id { get; set; }
+        public string articuloID { get; set; }
+        public bool esembalaje { get; set; }
+        public decimal factor { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fupdate { get; set; }
+        public string modifipor { get; set; }
+        public string nombrepres { get; set; }
+        public string predet { get; set; }
+        public virtual articulo articulo { get; set; }
+    }
+}

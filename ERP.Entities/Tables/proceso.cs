@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table proceso of the ERP database.</summary>
+    public partial class proceso
+    {
+        public int id { get; set; }
+        public string estado { get; set; }
+        public DateTime fechahora { get; set; }
+        public string idpadre { get; set; }
+        public string parametros { get; set; }
+        public string proceso_idpadre { get; set; }
+        public string resultado { get; set; }
+        public virtual usuario usuario { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table regla of the ERP database.</summary>
+    public partial class regla
+    {
+        public regla()
+        {
+            reglaarts = new HashSet<reglaart>();
+        }
+
+        public int id { get; set; }
+        public string activa { get; set; }
+        public string gruporegla { get; set; }
+        public int gruporeglaID { get; set; }
+        public string grupoter { get; set; }
+        public string grupovendedor { get; set; }
+        public int? grupovendID { get; set; }
+        public string meta { get; set; }
+        public string metaitems { get; set; }
+        public string niveldetalle { get; set; }
+        public string nombre { get; set; }
+        public string tergrupos { get; set; }
+        public string tertransfer { get; set; }
+        public virtual formula formula { get; set; }
+        public virtual ICollection<reglaart> reglaarts { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table tarbomb of the ERP database.</summary>
+    public partial class tarbomb
+    {
+        public string codigo { get; set; }
+        public string cuentaID { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fupdate { get; set; }
+        public string nombre { get; set; }
+        public decimal porcentaje { get; set; }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table tariva of the ERP database.</summary>
+    public partial class tariva
+    {
+        public string codigo { get; set; }
+        public bool aplica_envio { get; set; }
+        public decimal baseminima { get; set; }
+        public string clase { get; set; }
+        public string codigo_externo { get; set; }
+        public bool compuesto { get; set; }
+        public int ctaivaasumidoID { get; set; }
+        public int ctaivacompraID { get; set; }
+        public int ctaivaconsumoID { get; set; }
+        public int ctaivadevcompraID { get; set; }
+        public int ctaivadevventaID { get; set; }
+        public int ctaivaventaID { get; set; }
+        public string datosextra { get; set; }
+        public int empresaID { get; set; }
+        public bool esinc { get; set; }
+        public string estado_provincia_dpto { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fupdate { get; set; }
+        public int imptoimpuestoID { get; set; }
+        public int? impuestoID { get; set; }
+        public string letra { get; set; }
+        public string nombre { get; set; }
+        public int orden { get; set; }
+        public int paisID { get; set; }
+        public decimal? piva { get; set; }
+        public decimal pjlFile { get; set; }
+        public string priodidad { get; set; }
+        public string sku { get; set; }
+        public string TargetOps { get; set; }
+        public string tarivaID { get; set; }
+        public decimal valorventa1 { get; set; }
+        public string versionfila { get; set; }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table tercero of the ERP database.</summary>
+    public partial class tercero
+    {
+        public tercero()
+        {
+            tergrupos = new HashSet<tergrupo>();
+        }
+
+        public string id { get; set; }
+        public string apellido1 { get; set; }
+        public string apellido2 { get; set; }
+        public string ccostoID { get; set; }
+        public string ciudadID { get; set; }
+        public string claseid { get; set; }
+        public string claseter { get; set; }
+        public string codigo { get; set; }
+        public int? condipago_condipagoID { get; set; }
+        public string condipagoID { get; set; }
+        public string datosextra { get; set; }
+        public string digver { get; set; }
+        public string direccion { get; set; }
+        public string direccion2 { get; set; }
+        public int documentoID { get; set; }
+        public string email { get; set; }
+        public int empresaID { get; set; }
+        public bool escaja { get; set; }
+        public bool escliente { get; set; }
+        public bool esempleado { get; set; }
+        public bool esparafiscal { get; set; }
+        public bool espension { get; set; }
+        public bool esrepvend { get; set; }
+        public bool esriesgo { get; set; }
+        public bool essalud { get; set; }
+        public bool esvendedor { get; set; }
+        public decimal factorprecio { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fechacreacion { get; set; }
+        public DateTime fupdate { get; set; }
+        public bool grancontr { get; set; }
+        public string idpadre { get; set; }
+        public bool inactivo { get; set; }
+        public bool noiva { get; set; }
+        public string nombre { get; set; }
+        public string nombre2 { get; set; }
+        public string nombrec { get; set; }
+        public string nombrecompleto { get; set; }
+        public string observa { get; set; }
+        public bool perjuridic { get; set; }
+        public string postcode { get; set; }
+        public string regimen { get; set; }
+        public string regimensimpletributacion { get; set; }
+        public string repvend { get; set; }
+        public int repvendID { get; set; }
+        public bool retefte { get; set; }
+        public int retefteventaID { get; set; }
+        public string retetodo { get; set; }
+        public string sitioweb { get; set; }
+        public string taricaID { get; set; }
+        public string telefono { get; set; }
+        public string telefono2 { get; set; }
+        public int? tercerobaseID { get; set; }
+        public string tervend_cliente { get; set; }
+        public string tipoctabanco { get; set; }
+        public virtual ciudad ciudad { get; set; }
+        public virtual cliente cliente { get; set; }
+        public virtual movil movil { get; set; }
+        public virtual tercerobase tercerobase { get; set; }
+        public virtual ICollection<tergrupo> tergrupos { get; set; }
+    }
+}

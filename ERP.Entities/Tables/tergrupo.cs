@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table tergrupo of the ERP database.</summary>
+    public partial class tergrupo
+    {
+        public int id { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fupdate { get; set; }
+        public string grupoterID { get; set; }
+        public string terceroID { get; set; }
+    }
+}

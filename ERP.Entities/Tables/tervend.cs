@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table tervend of the ERP database.</summary>
+    public partial class tervend
+    {
+        public int id { get; set; }
+        public int clienteID { get; set; }
+        public string terceroext { get; set; }
+        public string vendedorID { get; set; }
+    }
+}

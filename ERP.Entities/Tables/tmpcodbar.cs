@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table tmpcodbar of the ERP database.</summary>
+    public partial class tmpcodbar
+    {
+        public int id { get; set; }
+        public string articuloID { get; set; }
+        public virtual codbar codbar1 { get; set; }
+    }
+}

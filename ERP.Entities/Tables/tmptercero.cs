@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table tmptercero of the ERP database.</summary>
+    public partial class tmptercero
+    {
+        public string codigo { get; set; }
+        public string apellido1 { get; set; }
+        public string apellido2 { get; set; }
+        public string ciudadID { get; set; }
+        public int claseid { get; set; }
+        public string cod_subcanal { get; set; }
+        public string cupo { get; set; }
+        public string digver { get; set; }
+        public string direccion { get; set; }
+        public string email { get; set; }
+        public string listprecioID { get; set; }
+        public string nom_canal { get; set; }
+        public string nombre { get; set; }
+        public string nombre2 { get; set; }
+        public string nombrec { get; set; }
+        public string observa { get; set; }
+        public string perjuridic { get; set; }
+        public string telefono { get; set; }
+        public string vendedorID { get; set; }
+        public string zonaID { get; set; }
+        public virtual movil movil { get; set; }
+    }
+}

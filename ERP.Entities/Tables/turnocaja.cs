@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table turnocaja of the ERP database.</summary>
+    public partial class turnocaja
+    {
+        public int id { get; set; }
+        public DateTime? fechacierre { get; set; }
+        public DateTime fechainicio { get; set; }
+        public string fpagoID { get; set; }
+        public string pc { get; set; }
+        public bool sincronizado { get; set; }
+        public virtual usuario usuario { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Table versionsincro of the ERP database.</summary>
+    public partial class versionsincro
+    {
+        public int id { get; set; }
+        public DateTime? fechahora { get; set; }
+        public string numversion { get; set; }
+        public string tabla { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Row of the stored procedure / query result wms_confirmacion_dev_cliente_cabecera_result</summary>
+    public partial class wms_confirmacion_dev_cliente_cabecera_result
+    {
+        public string codigo { get; set; }
+        public string detalles { get; set; }
+        public string id { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Row of the stored procedure / query result wms_orden_cabecera_result</summary>
+    public partial class wms_orden_cabecera_result
+    {
+        public decimal bolsas { get; set; }
+        public string cajaco { get; set; }
+        public string cajare { get; set; }
+        public string canast { get; set; }
+        public string codcot { get; set; }
+        public string detalles { get; set; }
+        public string estado { get; set; }
+        public string id { get; set; }
+        public string numext { get; set; }
+        public string numfic { get; set; }
+        public string pesped { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace ERP.Entities
+{
+    /// <summary>Row of the stored procedure / query result wms_planilladetalle_result</summary>
+    public partial class wms_planilladetalle_result
+    {
+        public string codcot { get; set; }
+    }
+}
