@@ -515,7 +515,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.ciudad).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.cobrador).WithMany().HasForeignKey(e => e.cobradorID);
             modelBuilder.Entity<documento>().HasOne(e => e.devolcausal).WithMany().HasForeignKey(e => e.devolcausalID);
-            modelBuilder.Entity<documento>().HasOne(e => e.docrela1).WithMany().HasForeignKey(e => e.docrela1ID);
+            modelBuilder.Entity<documento>().HasOne(e => e.docrela1).WithMany(e => e.docrelahijos1).HasForeignKey(e => e.docrela1ID);
             modelBuilder.Entity<documento>().HasOne(e => e.empresa).WithMany().HasForeignKey(e => e.empresaID);
             modelBuilder.Entity<documento>().HasOne(e => e.estadofludoc).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.fideprograma).WithMany().HasForeignKey(e => e.fideprogramaID);
@@ -524,11 +524,11 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.precio).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.sucursal).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
-            modelBuilder.Entity<documento>().HasOne(e => e.tareteiva).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.tareteiva).WithMany().HasForeignKey(e => e.tarete_ivaID);
             modelBuilder.Entity<documento>().HasOne(e => e.tarica).WithMany().HasForeignKey(e => e.taricaID);
             modelBuilder.Entity<documento>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<documento>().HasOne(e => e.tercero1).WithMany().HasForeignKey(e => e.terceroID1);
-            modelBuilder.Entity<documento>().HasOne(e => e.tipodoc).WithMany().HasForeignKey(e => e.tipodocID);
+            modelBuilder.Entity<documento>().HasOne(e => e.tipodoc).WithMany().HasForeignKey(e => e.tipo);
             modelBuilder.Entity<documento>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itcontab_aux).WithMany();
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itfpago_aux).WithMany();
@@ -556,7 +556,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<itart>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<itart>().HasOne(e => e.devolcausal).WithMany();
-            modelBuilder.Entity<itart>().HasOne(e => e.documento).WithMany(e => e.itarts).HasForeignKey(e => e.documentoID);
+            modelBuilder.Entity<itart>().HasOne(e => e.documento).WithMany(e => e.itarts).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itart>().HasOne(e => e.itpedreladoccedi).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<itart>().HasOne(e => e.presentacion).WithMany();
@@ -568,7 +568,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itcontab>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.cuentaID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.documento).WithMany(e => e.itcontabs).HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<itcontab>().HasOne(e => e.documentorela).WithMany();
+            modelBuilder.Entity<itcontab>().HasOne(e => e.documentorela).WithMany(e => e.itcontabsdocrela).HasForeignKey(e => e.docrelaID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itcontabrela>().HasOne(e => e.documento).WithMany();
             modelBuilder.Entity<itestadofe>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
@@ -585,7 +585,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomiresolformula).WithMany();
             modelBuilder.Entity<itprestacionsocial>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<ittran>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.cuentaID);
-            modelBuilder.Entity<ittran>().HasOne(e => e.documento).WithMany(e => e.ittrans);
+            modelBuilder.Entity<ittran>().HasOne(e => e.documento).WithMany(e => e.ittrans).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
             modelBuilder.Entity<licenciamovil>().HasOne(e => e.pda).WithMany();
@@ -622,9 +622,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<condicionpromo>().HasMany(e => e.empleados).WithOne();
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
-            modelBuilder.Entity<documento>().HasMany(e => e.docrelahijos1).WithOne();
-            modelBuilder.Entity<documento>().HasMany(e => e.itcontabsdocrela).WithOne();
-            modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne();
+            modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class artdimvariantearticulo
     {
         public int id { get; set; }
-        public int articulobaseID { get; set; }
+        public int? articulobaseID { get; set; }
         public int colorID { get; set; }
         public int configuracionID { get; set; }
         public string dimensionarticulo { get; set; }

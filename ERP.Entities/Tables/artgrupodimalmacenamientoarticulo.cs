@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class artgrupodimalmacenamientoarticulo
     {
         public int id { get; set; }
-        public int articulobaseID { get; set; }
+        public int? articulobaseID { get; set; }
         public int grupodimalmacenamientoID { get; set; }
     }
 }

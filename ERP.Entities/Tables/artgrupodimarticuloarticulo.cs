@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class artgrupodimarticuloarticulo
     {
         public int id { get; set; }
-        public int articulobaseID { get; set; }
+        public int? articulobaseID { get; set; }
         public int grupodimarticuloID { get; set; }
     }
 }

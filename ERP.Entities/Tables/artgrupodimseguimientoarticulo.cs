@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class artgrupodimseguimientoarticulo
     {
         public int id { get; set; }
-        public int articulobaseID { get; set; }
+        public int? articulobaseID { get; set; }
         public int grupodimseguimientoID { get; set; }
     }
 }

@@ -13,20 +13,18 @@ namespace ERP.Entities
         }
 
         public string id { get; set; }
-        public string a { get; set; }
         public decimal alto { get; set; }
         public decimal altocosto { get; set; }
         public decimal ancho { get; set; }
         public string anexo { get; set; }
         public string anexo2 { get; set; }
-        public int articulobaseID { get; set; }
+        public int? articulobaseID { get; set; }
         public int articuloClaseTextilID { get; set; }
         public DateTime articuloFechaIni { get; set; }
         public string articuloID { get; set; }
         public int articuloPadreID { get; set; }
         public int articuloTipoID { get; set; }
         public int artkits_kitID { get; set; }
-        public decimal b { get; set; }
         public bool caduca { get; set; }
         public string campoLibre6 { get; set; }
         public decimal cantpeso { get; set; }
@@ -53,7 +51,7 @@ namespace ERP.Entities
         public string genero { get; set; }
         public string grupoctasID { get; set; }
         public string grupoID { get; set; }
-        public int grupoimptoID { get; set; }
+        public int? grupoimptoID { get; set; }
         public bool impoconsumo { get; set; }
         public bool inactivo { get; set; }
         public string LINBENCOD { get; set; }

@@ -11,7 +11,7 @@ namespace ERP.Entities
         public string articulo2ID { get; set; }
         public string articuloID { get; set; }
         public string articulon1 { get; set; }
-        public int articulotiporelacionID { get; set; }
+        public int? articulotiporelacionID { get; set; }
         public string stockInd { get; set; }
         public string TargetOps { get; set; }
         public string tipo { get; set; }

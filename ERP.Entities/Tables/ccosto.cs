@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public string codigo { get; set; }
         public string areadatos { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string ccostopadre { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }

@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int bancoID { get; set; }
         public string beneficiarioID { get; set; }
-        public int chequeID { get; set; }
+        public int? chequeID { get; set; }
         public string chequenum { get; set; }
         public string codi_bant { get; set; }
         public string codi_cli { get; set; }

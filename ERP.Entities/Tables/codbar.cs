@@ -14,6 +14,6 @@ namespace ERP.Entities
         public int empresaID { get; set; }
         public string generado { get; set; }
         public string mercancia { get; set; }
-        public int presentacionID { get; set; }
+        public int? presentacionID { get; set; }
     }
 }

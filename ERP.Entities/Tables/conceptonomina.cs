@@ -10,10 +10,10 @@ namespace ERP.Entities
         public string ajustemensual { get; set; }
         public string ccostoID { get; set; }
         public string clase { get; set; }
-        public int coddianID { get; set; }
+        public int? coddianID { get; set; }
         public string ctasconceptonomis { get; set; }
         public bool esdiaslab { get; set; }
-        public int formulaID { get; set; }
+        public int? formulaID { get; set; }
         public string nombre { get; set; }
         public string subclase { get; set; }
         public string terceroID { get; set; }

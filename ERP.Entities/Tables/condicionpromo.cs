@@ -14,9 +14,9 @@ namespace ERP.Entities
         public int id { get; set; }
         public string antiguedadcli { get; set; }
         public string ciudadID { get; set; }
-        public int clienteID { get; set; }
+        public int? clienteID { get; set; }
         public bool cumpleanoscli { get; set; }
-        public int dptoID { get; set; }
+        public int? dptoID { get; set; }
         public string exigirtodos { get; set; }
         public DateTime fcreo { get; set; }
         public string fpagoID { get; set; }

@@ -11,7 +11,7 @@ namespace ERP.Entities
         public string conceptonomina { get; set; }
         public string conceptonominaID { get; set; }
         public string contrato { get; set; }
-        public int contratoID { get; set; }
+        public int? contratoID { get; set; }
         public string ctaAjuCE { get; set; }
         public string ctaAjuIC { get; set; }
         public string ctaAjuPR { get; set; }

@@ -26,7 +26,7 @@ namespace ERP.Entities
         public bool anulado { get; set; }
         public bool? apropedcarte { get; set; }
         public bool? apropedcomer { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public int areaID { get; set; }
         public string articulo { get; set; }
         public int añogen { get; set; }
@@ -36,7 +36,7 @@ namespace ERP.Entities
         public string calculan { get; set; }
         public decimal canastas { get; set; }
         public string ccostoID { get; set; }
-        public int chequeid { get; set; }
+        public int? chequeid { get; set; }
         public string clasedocrecepcionordencompra { get; set; }
         public string cobradorID { get; set; }
         public string conceptoID { get; set; }
@@ -50,7 +50,7 @@ namespace ERP.Entities
         public decimal descuento4 { get; set; }
         public decimal descuentofac { get; set; }
         public bool despachodirecto { get; set; }
-        public int devolcausalID { get; set; }
+        public int? devolcausalID { get; set; }
         public string direccion { get; set; }
         public string direccionpostalcobro { get; set; }
         public string direccionpostalenvio { get; set; }
@@ -79,7 +79,7 @@ namespace ERP.Entities
         public DateTime? fecharecibe { get; set; }
         public DateTime fechavence { get; set; }
         public DateTime fecsist { get; set; }
-        public int fideprogramaID { get; set; }
+        public int? fideprogramaID { get; set; }
         public bool? forzarNumeracion { get; set; }
         public string fpago { get; set; }
         public string fpagoID { get; set; }

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public bool anulado { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string cobradorID { get; set; }
         public int empresaID { get; set; }
         public DateTime? fechaentrega { get; set; }

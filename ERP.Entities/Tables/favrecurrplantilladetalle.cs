@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class favrecurrplantilladetalle
     {
         public int id { get; set; }
-        public int articulo_articuloID { get; set; }
-        public int favrecurrplantillaID { get; set; }
+        public int? articulo_articuloID { get; set; }
+        public int? favrecurrplantillaID { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace ERP.Entities
         public bool estadoi { get; set; }
         public DateTime fechahora { get; set; }
         public string observac { get; set; }
-        public int planientregaID { get; set; }
+        public int? planientregaID { get; set; }
         public virtual documento documento { get; set; }
         public virtual itart itart { get; set; }
         public virtual planientrega planientrega { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class formdiandet
     {
         public int id { get; set; }
-        public int coddianID { get; set; }
+        public int? coddianID { get; set; }
         public string cuentaID { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace ERP.Entities
         public decimal cantestimada { get; set; }
         public decimal cantidad { get; set; }
         public string categoriaproyecto { get; set; }
-        public int categoriaproyectoID { get; set; }
+        public int? categoriaproyectoID { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }
         public bool esReprogramacion { get; set; }
@@ -22,7 +22,7 @@ namespace ERP.Entities
         public DateTime horaterminaantes { get; set; }
         public string IDARTICULO { get; set; }
         public string idexterno { get; set; }
-        public int inventdimID { get; set; }
+        public int? inventdimID { get; set; }
         public string lastsyncversion { get; set; }
         public string lineaPV { get; set; }
         public string mainaccount { get; set; }

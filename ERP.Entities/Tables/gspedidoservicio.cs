@@ -14,7 +14,7 @@ namespace ERP.Entities
 
         public int id { get; set; }
         public string centropedido { get; set; }
-        public int clienteID { get; set; }
+        public int? clienteID { get; set; }
         public string clienteNombre { get; set; }
         public string codigo { get; set; }
         public string cp { get; set; }

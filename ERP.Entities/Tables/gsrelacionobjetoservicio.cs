@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int activoID { get; set; }
         public string claveactivo { get; set; }
-        public int clienteID { get; set; }
+        public int? clienteID { get; set; }
         public string codigo { get; set; }
         public int direccionpostalservID { get; set; }
         public int empresaID { get; set; }
@@ -21,7 +21,7 @@ namespace ERP.Entities
         public string grupoobjetoservicioequivalenteRecidref { get; set; }
         public string gspedidoservicioTrack { get; set; }
         public string idexterno { get; set; }
-        public int inventdimID { get; set; }
+        public int? inventdimID { get; set; }
         public string lastsyncversion { get; set; }
         public string llaverela { get; set; }
         public string mainaccount { get; set; }

@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public string codigo { get; set; }
         public bool esLibroVentas { get; set; }
-        public int imptoimpuestoID { get; set; }
+        public int? imptoimpuestoID { get; set; }
         public string nombre { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace ERP.Entities
         public int configID { get; set; }
         public int empresaID { get; set; }
         public string estado { get; set; }
-        public int inventdimID { get; set; }
+        public int? inventdimID { get; set; }
         public int sptfichatecnicaID { get; set; }
         public int talla1ID { get; set; }
         public int talla3ID { get; set; }

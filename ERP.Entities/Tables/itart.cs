@@ -36,7 +36,6 @@ namespace ERP.Entities
         public bool? despachodirecto { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }
-        public int documentoID { get; set; }
         public bool? especial { get; set; }
         public string estado { get; set; }
         public bool estadofactuprog { get; set; }
@@ -45,7 +44,7 @@ namespace ERP.Entities
         public decimal factorpres { get; set; }
         public DateTime fechaestado { get; set; }
         public DateTime fechsist { get; set; }
-        public int grupoimptoID { get; set; }
+        public int? grupoimptoID { get; set; }
         public decimal imp_carteraiva { get; set; }
         public int itartpID { get; set; }
         public int? itartrID { get; set; }

@@ -7,8 +7,7 @@ namespace ERP.Entities
     public partial class itcontab
     {
         public int id { get; set; }
-        public string a { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public bool auto { get; set; }
         public decimal @base { get; set; }
         public decimal base2 { get; set; }

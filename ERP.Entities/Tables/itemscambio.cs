@@ -10,5 +10,6 @@ namespace ERP.Entities
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public decimal cantidad { get; set; }
+        public int documentID { get; set; }
     }
 }

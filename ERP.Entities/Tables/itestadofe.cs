@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class itestadofe
     {
         public int id { get; set; }
-        public int docnomicontratoID { get; set; }
+        public int? docnomicontratoID { get; set; }
         public int documentID { get; set; }
         public bool estadofe { get; set; }
         public DateTime fechahora { get; set; }

@@ -12,10 +12,10 @@ namespace ERP.Entities
         public bool calculado { get; set; }
         public decimal cantdiaslab { get; set; }
         public decimal canthoraslab { get; set; }
-        public int conceptofijoID { get; set; }
+        public int? conceptofijoID { get; set; }
         public string conceptoID { get; set; }
         public decimal conceptonov { get; set; }
-        public int contratoID { get; set; }
+        public int? contratoID { get; set; }
         public string cuentaID { get; set; }
         public decimal cuota { get; set; }
         public decimal? dias { get; set; }

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string claseconcepto { get; set; }
-        public int contratoID { get; set; }
+        public int? contratoID { get; set; }
         public decimal dias { get; set; }
         public decimal diasfiscal { get; set; }
         public int documentID { get; set; }

@@ -7,11 +7,12 @@ namespace ERP.Entities
     public partial class ittran
     {
         public int id { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string cuentacontrap { get; set; }
         public int? cuentacontrapID { get; set; }
         public string cuentaID { get; set; }
         public string detalle { get; set; }
+        public int documentID { get; set; }
         public int orden { get; set; }
         public decimal porcenimpuesto { get; set; }
         public string tareteID { get; set; }

@@ -13,10 +13,10 @@ namespace ERP.Entities
         public int? documentID { get; set; }
         public DateTime fechahora { get; set; }
         public string listprecioID { get; set; }
-        public int precioID { get; set; }
+        public int? precioID { get; set; }
         public decimal preciomivanuevo { get; set; }
         public decimal precionuevo { get; set; }
-        public int presentacionID { get; set; }
+        public int? presentacionID { get; set; }
         public string putilauto { get; set; }
         public bool restric { get; set; }
     }

@@ -18,7 +18,7 @@ namespace ERP.Entities
         public decimal factorpres { get; set; }
         public string maximo { get; set; }
         public string minimo { get; set; }
-        public int pediprovID { get; set; }
+        public int? pediprovID { get; set; }
         public int presentaembalajeID { get; set; }
         public string proveedorID { get; set; }
         public decimal saldocant { get; set; }

@@ -27,7 +27,7 @@ namespace ERP.Entities
         public bool usaserviciomensajeria { get; set; }
         public bool usaserviciopaqueteo { get; set; }
         public bool usaserviciovalores { get; set; }
-        public int vehiculoID { get; set; }
+        public int? vehiculoID { get; set; }
         public decimal vrtotalfacturas { get; set; }
         public virtual ICollection<planientregadt> planientregadts { get; set; }
         public virtual vehiculo vehiculo { get; set; }

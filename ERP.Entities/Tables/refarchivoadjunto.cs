@@ -10,6 +10,6 @@ namespace ERP.Entities
         public int filarelacionadaID { get; set; }
         public string nombretablarelacionada { get; set; }
         public string refarchivo { get; set; }
-        public int refarchivoID { get; set; }
+        public int? refarchivoID { get; set; }
     }
 }

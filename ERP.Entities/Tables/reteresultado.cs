@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public int claseretecodigoid { get; set; }
-        public int contratoID { get; set; }
+        public int? contratoID { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }
         public int empresaID { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class rutaentrega
     {
         public int id { get; set; }
-        public int clienteID { get; set; }
+        public int? clienteID { get; set; }
         public DateTime fcrea { get; set; }
         public int orden { get; set; }
         public string planillas { get; set; }

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string cada { get; set; }
-        public int clienteID { get; set; }
+        public int? clienteID { get; set; }
         public string diames { get; set; }
         public decimal diasemana { get; set; }
         public string dom { get; set; }
@@ -20,7 +20,7 @@ namespace ERP.Entities
         public string mar { get; set; }
         public string mie { get; set; }
         public int orden { get; set; }
-        public int rutavenID { get; set; }
+        public int? rutavenID { get; set; }
         public string sab { get; set; }
         public string tipoprogramacion { get; set; }
         public string vie { get; set; }

@@ -24,12 +24,12 @@ namespace ERP.Entities
         public string estado_provincia_dpto { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
-        public int imptoimpuestoID { get; set; }
+        public int? imptoimpuestoID { get; set; }
         public int? impuestoID { get; set; }
         public string letra { get; set; }
         public string nombre { get; set; }
         public int orden { get; set; }
-        public int paisID { get; set; }
+        public int? paisID { get; set; }
         public decimal? piva { get; set; }
         public decimal pjlFile { get; set; }
         public string priodidad { get; set; }

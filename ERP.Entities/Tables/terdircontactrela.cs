@@ -7,9 +7,9 @@ namespace ERP.Entities
     public partial class terdircontactrela
     {
         public int id { get; set; }
-        public int dircontactbaseID { get; set; }
+        public int? dircontactbaseID { get; set; }
         public bool esdireccion { get; set; }
         public bool esprincipal { get; set; }
-        public int tercerobaseID { get; set; }
+        public int? tercerobaseID { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public string codigo { get; set; }
         public bool aplicatasacambio { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string bodegaID { get; set; }
         public string bodegaitem { get; set; }
         public string ccostoID { get; set; }

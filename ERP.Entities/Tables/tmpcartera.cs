@@ -7,12 +7,12 @@ namespace ERP.Entities
     public partial class tmpcartera
     {
         public int id { get; set; }
-        public int clienteID { get; set; }
+        public int? clienteID { get; set; }
         public decimal dias1sipagaAntesDe { get; set; }
         public decimal dias2sipagaAntesDe { get; set; }
         public decimal dias3sipagaAntesDe { get; set; }
         public decimal dias4sipagaAntesDe { get; set; }
-        public DateTime? fecha { get; set; }
+        public DateTime fecha { get; set; }
         public string fechaven { get; set; }
         public string nomvendedor { get; set; }
         public string numero { get; set; }

@@ -10,8 +10,8 @@ namespace ERP.Entities
         public string articuloID { get; set; }
         public decimal? cantidad { get; set; }
         public string clase { get; set; }
-        public int clienteID { get; set; }
-        public DateTime? fecha { get; set; }
+        public int? clienteID { get; set; }
+        public DateTime fecha { get; set; }
         public string numero { get; set; }
         public string numeroped { get; set; }
         public string tipo { get; set; }
