@@ -505,7 +505,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<consservicio>().HasOne(e => e.articulo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.cargo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.tercero1).WithMany();
-            modelBuilder.Entity<direccionpostal>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID);
             modelBuilder.Entity<direccionpostal>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
             modelBuilder.Entity<docnomicontrato>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<documento>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
@@ -517,7 +516,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.devolcausal).WithMany().HasForeignKey(e => e.devolcausalID);
             modelBuilder.Entity<documento>().HasOne(e => e.docrela1).WithMany(e => e.docrelahijos1).HasForeignKey(e => e.docrela1ID);
             modelBuilder.Entity<documento>().HasOne(e => e.empresa).WithMany().HasForeignKey(e => e.empresaID);
-            modelBuilder.Entity<documento>().HasOne(e => e.estadofludoc).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.fideprograma).WithMany().HasForeignKey(e => e.fideprogramaID);
             modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany();
@@ -544,8 +542,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<formula>().HasOne(e => e.grupo).WithMany();
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany();
-            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gspedidoservicio).WithMany(e => e.gsitpedidoservicios);
-            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
             modelBuilder.Entity<gspedidoservicio>().HasOne(e => e.cliente).WithMany().HasForeignKey(e => e.clienteID);
             modelBuilder.Entity<gspedidoservicio>().HasOne(e => e.contacto).WithMany();
             modelBuilder.Entity<gspedidoservicio>().HasOne(e => e.pais).WithMany();
@@ -559,8 +555,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.documento).WithMany(e => e.itarts).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itart>().HasOne(e => e.itpedreladoccedi).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
-            modelBuilder.Entity<itart>().HasOne(e => e.presentacion).WithMany();
-            modelBuilder.Entity<itart>().HasOne(e => e.separado).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.documento).WithMany(e => e.itartimptos).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
@@ -588,7 +582,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittran>().HasOne(e => e.documento).WithMany(e => e.ittrans).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
-            modelBuilder.Entity<licenciamovil>().HasOne(e => e.pda).WithMany();
             modelBuilder.Entity<logtransac>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany();
             modelBuilder.Entity<pediprovdet>().HasOne(e => e.presentacion).WithMany();
@@ -618,12 +611,11 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<tipodoc>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<tmpcodbar>().HasOne(e => e.codbar1).WithMany();
             modelBuilder.Entity<tmptercero>().HasOne(e => e.movil).WithMany();
-            modelBuilder.Entity<turnocaja>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
-            modelBuilder.Entity<condicionpromo>().HasMany(e => e.empleados).WithOne();
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
             modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne();
+            modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
             modelBuilder.Entity<promocion>().HasMany(e => e.artspromos).WithOne().HasForeignKey(e => e.promocionID);

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table artcolor of the ERP database.</summary>
     public partial class artcolor
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string nombre { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table artconfiguracion of the ERP database.</summary>
     public partial class artconfiguracion
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string nombre { get; set; }
     }
 }

@@ -6,13 +6,13 @@ namespace ERP.Entities
     /// <summary>Table artdimvariantearticulo of the ERP database.</summary>
     public partial class artdimvariantearticulo
     {
-        public int id { get; set; }
-        public int? articulobaseID { get; set; }
-        public int colorID { get; set; }
-        public int configuracionID { get; set; }
-        public string dimensionarticulo { get; set; }
-        public int estiloID { get; set; }
-        public string relacioninstancia { get; set; }
-        public int tamanoID { get; set; }
+        public long id { get; set; }
+        public int articulobaseID { get; set; }
+        public long? colorID { get; set; }
+        public long? configuracionID { get; set; }
+        public long dimensionarticulo { get; set; }
+        public long? estiloID { get; set; }
+        public long relacioninstancia { get; set; }
+        public long? tamanoID { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table artestilo of the ERP database.</summary>
     public partial class artestilo
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string nombre { get; set; }
     }
 }

@@ -6,8 +6,8 @@ namespace ERP.Entities
     /// <summary>Table artgrupodimalmacenamientoarticulo of the ERP database.</summary>
     public partial class artgrupodimalmacenamientoarticulo
     {
-        public int id { get; set; }
-        public int? articulobaseID { get; set; }
-        public int grupodimalmacenamientoID { get; set; }
+        public long id { get; set; }
+        public long articulobaseID { get; set; }
+        public long grupodimalmacenamientoID { get; set; }
     }
 }

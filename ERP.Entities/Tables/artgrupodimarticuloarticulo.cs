@@ -6,8 +6,8 @@ namespace ERP.Entities
     /// <summary>Table artgrupodimarticuloarticulo of the ERP database.</summary>
     public partial class artgrupodimarticuloarticulo
     {
-        public int id { get; set; }
-        public int? articulobaseID { get; set; }
-        public int grupodimarticuloID { get; set; }
+        public long id { get; set; }
+        public long articulobaseID { get; set; }
+        public long grupodimarticuloID { get; set; }
     }
 }

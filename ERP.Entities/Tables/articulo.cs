@@ -39,7 +39,7 @@ namespace ERP.Entities
         public decimal costo { get; set; }
         public string detalle { get; set; }
         public int empresaID { get; set; }
-        public bool entidadderivada { get; set; }
+        public int entidadderivada { get; set; }
         public bool esbonovalor { get; set; }
         public bool? esplural { get; set; }
         public decimal factorpeso { get; set; }
@@ -52,7 +52,7 @@ namespace ERP.Entities
         public string grupoctasID { get; set; }
         public string grupoID { get; set; }
         public int? grupoimptoID { get; set; }
-        public bool impoconsumo { get; set; }
+        public decimal impoconsumo { get; set; }
         public bool inactivo { get; set; }
         public string LINBENCOD { get; set; }
         public string lineaID { get; set; }

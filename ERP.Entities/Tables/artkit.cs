@@ -13,8 +13,8 @@ namespace ERP.Entities
         public DateTime fechacreacion { get; set; }
         public DateTime fupdate { get; set; }
         public string kit { get; set; }
-        public int kitID { get; set; }
-        public decimal? valor { get; set; }
+        public string kitID { get; set; }
+        public decimal valor { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual presentacion presentacion { get; set; }
     }

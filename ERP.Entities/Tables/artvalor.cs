@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class artvalor
     {
         public int id { get; set; }
-        public bool entidadderivada { get; set; }
+        public int entidadderivada { get; set; }
         public virtual artvalortexto artvalortexto { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class artvalortexto
     {
         public int id { get; set; }
-        public decimal valortexto { get; set; }
+        public string valortexto { get; set; }
         public virtual artvalor artvalor { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class cheque
     {
         public int id { get; set; }
-        public int bancoID { get; set; }
+        public string bancoID { get; set; }
         public string beneficiarioID { get; set; }
         public int? chequeID { get; set; }
         public string chequenum { get; set; }

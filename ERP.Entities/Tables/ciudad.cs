@@ -6,13 +6,13 @@ namespace ERP.Entities
     /// <summary>Table ciudad of the ERP database.</summary>
     public partial class ciudad
     {
-        public string id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
         public int? dptoID { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string nombre { get; set; }
-        public string posicion { get; set; }
+        public int posicion { get; set; }
         public virtual dpto dpto { get; set; }
     }
 }

@@ -6,10 +6,10 @@ namespace ERP.Entities
     /// <summary>Table cliente of the ERP database.</summary>
     public partial class cliente
     {
-        public int id { get; set; }
+        public string id { get; set; }
         public bool aplicafactorprecio { get; set; }
-        public string cupo { get; set; }
-        public string cupo2 { get; set; }
+        public decimal cupo { get; set; }
+        public int cupo2 { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string IdToDelete { get; set; }

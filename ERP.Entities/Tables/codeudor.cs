@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class codeudor
     {
         public int id { get; set; }
-        public int? codeudorID { get; set; }
-        public int deudorID { get; set; }
+        public string codeudorID { get; set; }
+        public string deudorID { get; set; }
     }
 }

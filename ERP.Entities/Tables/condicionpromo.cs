@@ -6,17 +6,13 @@ namespace ERP.Entities
     /// <summary>Table condicionpromo of the ERP database.</summary>
     public partial class condicionpromo
     {
-        public condicionpromo()
-        {
-            empleados = new HashSet<empleado>();
-        }
-
         public int id { get; set; }
-        public string antiguedadcli { get; set; }
+        public int antiguedadcli { get; set; }
         public string ciudadID { get; set; }
-        public int? clienteID { get; set; }
+        public string clienteID { get; set; }
         public bool cumpleanoscli { get; set; }
-        public int? dptoID { get; set; }
+        public string dptoID { get; set; }
+        public bool empleados { get; set; }
         public string exigirtodos { get; set; }
         public DateTime fcreo { get; set; }
         public string fpagoID { get; set; }
@@ -30,6 +26,5 @@ namespace ERP.Entities
         public string tipodocgrupoID { get; set; }
         public string tipodocID { get; set; }
         public string vendedorID { get; set; }
-        public virtual ICollection<empleado> empleados { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace ERP.Entities
         public string terceroID { get; set; }
         public string tipocontrato { get; set; }
         public string tipocotizante { get; set; }
-        public decimal tipoliquidacion { get; set; }
+        public string tipoliquidacion { get; set; }
         public virtual cargo cargo { get; set; }
         public virtual tercero tercero1 { get; set; }
     }

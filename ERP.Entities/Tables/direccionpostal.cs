@@ -6,9 +6,10 @@ namespace ERP.Entities
     /// <summary>Table direccionpostal of the ERP database.</summary>
     public partial class direccionpostal
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string building { get; set; }
         public string calle { get; set; }
+        public long? ciudad { get; set; }
         public string ciudadID { get; set; }
         public string cod_tipo { get; set; }
         public string codigoexterno { get; set; }
@@ -17,8 +18,8 @@ namespace ERP.Entities
         public int? dircontactbaseID { get; set; }
         public string direccion { get; set; }
         public string direccion1 { get; set; }
-        public string latitud { get; set; }
-        public string longitud { get; set; }
+        public decimal latitud { get; set; }
+        public decimal longitud { get; set; }
         public string numcalle { get; set; }
         public string state { get; set; }
         public string street { get; set; }
@@ -26,7 +27,6 @@ namespace ERP.Entities
         public string streettype { get; set; }
         public DateTime validodesde { get; set; }
         public DateTime validohasta { get; set; }
-        public virtual ciudad ciudad { get; set; }
         public virtual dircontactbase dircontactbase { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace ERP.Entities
         public int? contratoID { get; set; }
         public string cune { get; set; }
         public int? documentID { get; set; }
-        public bool estadone { get; set; }
+        public int estadone { get; set; }
         public virtual documento documento { get; set; }
         public virtual ICollection<itestadofe> itestadofes { get; set; }
     }

@@ -20,13 +20,13 @@ namespace ERP.Entities
             ittrans = new HashSet<ittran>();
         }
 
-        public int id { get; set; }
+        public short id { get; set; }
         public string agente { get; set; }
         public string anulable { get; set; }
         public bool anulado { get; set; }
         public bool? apropedcarte { get; set; }
         public bool? apropedcomer { get; set; }
-        public int? areadatosID { get; set; }
+        public int areadatosID { get; set; }
         public int areaID { get; set; }
         public string articulo { get; set; }
         public int añogen { get; set; }
@@ -34,10 +34,10 @@ namespace ERP.Entities
         public string bodegaID { get; set; }
         public decimal bolsas { get; set; }
         public string calculan { get; set; }
-        public decimal canastas { get; set; }
+        public string canastas { get; set; }
         public string ccostoID { get; set; }
         public int? chequeid { get; set; }
-        public string clasedocrecepcionordencompra { get; set; }
+        public short clasedocrecepcionordencompra { get; set; }
         public string cobradorID { get; set; }
         public string conceptoID { get; set; }
         public string consecutivo { get; set; }
@@ -60,16 +60,17 @@ namespace ERP.Entities
         public int empresaID { get; set; }
         public bool enviodocumento { get; set; }
         public bool EsNuevoDoc { get; set; }
-        public string estado { get; set; }
-        public bool estadoadicional { get; set; }
-        public bool? estadofe { get; set; }
-        public bool estadohistorico { get; set; }
+        public int estado { get; set; }
+        public int estadoadicional { get; set; }
+        public short estadofe { get; set; }
+        public int estadofludoc { get; set; }
+        public string estadohistorico { get; set; }
         public bool estadolocal { get; set; }
-        public bool estadoproceso { get; set; }
+        public int estadoproceso { get; set; }
         public DateTime fecentreal { get; set; }
         public DateTime fecha { get; set; }
         public DateTime? fecha1 { get; set; }
-        public DateTime fecha2 { get; set; }
+        public DateTime? fecha2 { get; set; }
         public DateTime fechaent { get; set; }
         public DateTime? fechaentrega { get; set; }
         public DateTime? fechaestado { get; set; }
@@ -85,7 +86,7 @@ namespace ERP.Entities
         public string fpagoID { get; set; }
         public string geocoordenadas { get; set; }
         public string idexterno { get; set; }
-        public bool imputado { get; set; }
+        public bool? imputado { get; set; }
         public string infocontactocobro { get; set; }
         public string infocontactoenvio { get; set; }
         public bool inventariado { get; set; }
@@ -117,7 +118,7 @@ namespace ERP.Entities
         public bool pendiente { get; set; }
         public int periodoID { get; set; }
         public string periodonomi { get; set; }
-        public decimal? peso { get; set; }
+        public string peso { get; set; }
         public DateTime phora { get; set; }
         public string planentrega { get; set; }
         public string planientrega { get; set; }
@@ -149,7 +150,7 @@ namespace ERP.Entities
         public string reftipodoc3 { get; set; }
         public string reftipodoc4 { get; set; }
         public string reftipodoc5 { get; set; }
-        public int? repvendID { get; set; }
+        public string repvendID { get; set; }
         public bool? revisado { get; set; }
         public bool separacionconfirmada { get; set; }
         public bool? sincfox { get; set; }
@@ -171,8 +172,8 @@ namespace ERP.Entities
         public string tipo { get; set; }
         public string tipodocID { get; set; }
         public string tiporeferido { get; set; }
-        public decimal? totalcajas { get; set; }
-        public decimal? totalvarios { get; set; }
+        public string totalcajas { get; set; }
+        public string totalvarios { get; set; }
         public int usuariofludocid { get; set; }
         public string usuariofludocnombre { get; set; }
         public decimal valorcheque { get; set; }
@@ -208,7 +209,6 @@ namespace ERP.Entities
         public virtual documento docrela1 { get; set; }
         public virtual ICollection<documento> docrelahijos1 { get; set; }
         public virtual empresa empresa { get; set; }
-        public virtual estadofludoc estadofludoc { get; set; }
         public virtual fideprograma fideprograma { get; set; }
         public virtual ICollection<flujodoc> flujodocs { get; set; }
         public virtual ICollection<itartimpto> itartimptos { get; set; }

@@ -16,7 +16,7 @@ namespace ERP.Entities
         public bool imputado { get; set; }
         public DateTime? logfecreopkt { get; set; }
         public string numero { get; set; }
-        public int repvendID { get; set; }
+        public string repvendID { get; set; }
         public bool? revisado { get; set; }
         public bool sincronizado { get; set; }
         public string terceroID1 { get; set; }

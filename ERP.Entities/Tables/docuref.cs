@@ -11,7 +11,7 @@ namespace ERP.Entities
         public int orden { get; set; }
         public int refid { get; set; }
         public int refstrid { get; set; }
-        public string reftabla { get; set; }
+        public int reftabla { get; set; }
         public string url { get; set; }
     }
 }

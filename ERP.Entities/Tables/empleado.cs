@@ -6,6 +6,6 @@ namespace ERP.Entities
     /// <summary>Table empleado of the ERP database.</summary>
     public partial class empleado
     {
-        public int id { get; set; }
+        public string id { get; set; }
     }
 }

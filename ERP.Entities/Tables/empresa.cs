@@ -29,7 +29,7 @@ namespace ERP.Entities
         public bool grancontr { get; set; }
         public bool inveperio { get; set; }
         public bool inveperiox { get; set; }
-        public string maxfacturarclientesv { get; set; }
+        public int maxfacturarclientesv { get; set; }
         public string modpiva { get; set; }
         public string modpivav { get; set; }
         public string nit { get; set; }
@@ -39,8 +39,8 @@ namespace ERP.Entities
         public string NumDecimalesCant { get; set; }
         public int periodo { get; set; }
         public bool perjuridica { get; set; }
-        public decimal porcerenta { get; set; }
-        public string RedondearIva { get; set; }
+        public bool porcerenta { get; set; }
+        public bool? RedondearIva { get; set; }
         public string regimen { get; set; }
         public string replegal { get; set; }
         public string reteftedescon { get; set; }
@@ -56,7 +56,7 @@ namespace ERP.Entities
         public string tipoempresa { get; set; }
         public string tipopuc { get; set; }
         public string tprevfiscal { get; set; }
-        public string UtilizaPreciosPOS { get; set; }
+        public bool UtilizaPreciosPOS { get; set; }
         public string utjorfis { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string cierradocumento { get; set; }
-        public bool enviaemail { get; set; }
+        public bool? enviaemail { get; set; }
         public string nombre { get; set; }
     }
 }

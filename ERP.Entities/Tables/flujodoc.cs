@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int documentID { get; set; }
         public string estado { get; set; }
-        public bool estadoi { get; set; }
+        public short estadoi { get; set; }
         public DateTime fechahora { get; set; }
         public string observac { get; set; }
         public int? planientregaID { get; set; }

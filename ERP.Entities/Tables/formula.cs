@@ -12,7 +12,7 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public string redondeo { get; set; }
         public string redondespecial { get; set; }
-        public decimal valoranual { get; set; }
+        public bool valoranual { get; set; }
         public virtual grupo grupo { get; set; }
     }
 }

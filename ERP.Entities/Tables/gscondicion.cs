@@ -6,11 +6,11 @@ namespace ERP.Entities
     /// <summary>Table gscondicion of the ERP database.</summary>
     public partial class gscondicion
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
-        public int empresaID { get; set; }
+        public long empresaID { get; set; }
         public string nombre { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
     }
 }

@@ -12,6 +12,6 @@ namespace ERP.Entities
         public string descripcion { get; set; }
         public int empresaID { get; set; }
         public string nombre { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
     }
 }

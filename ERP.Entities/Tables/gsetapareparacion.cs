@@ -12,6 +12,6 @@ namespace ERP.Entities
         public int empresaID { get; set; }
         public string finalizada { get; set; }
         public string nombre { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
     }
 }

@@ -11,6 +11,6 @@ namespace ERP.Entities
         public string descripcion { get; set; }
         public int empresaID { get; set; }
         public DateTime fechacreacion { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
     }
 }

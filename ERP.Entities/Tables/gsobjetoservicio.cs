@@ -6,16 +6,16 @@ namespace ERP.Entities
     /// <summary>Table gsobjetoservicio of the ERP database.</summary>
     public partial class gsobjetoservicio
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string articuloID { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
-        public int empresaID { get; set; }
+        public long empresaID { get; set; }
         public DateTime fechacreacion { get; set; }
         public int grupoobjetoservicioID { get; set; }
         public string lastsyncversion { get; set; }
         public string mainaccount { get; set; }
         public string nombre { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace ERP.Entities
             gsitreparapedidoservicios = new HashSet<gsitreparapedidoservicio>();
         }
 
-        public int id { get; set; }
+        public long id { get; set; }
         public string centropedido { get; set; }
         public int? clienteID { get; set; }
         public string clienteNombre { get; set; }
@@ -22,8 +22,8 @@ namespace ERP.Entities
         public string descripcion { get; set; }
         public string direccion { get; set; }
         public string direccionfacturacion { get; set; }
-        public int direccionpostalservID { get; set; }
-        public int empresaID { get; set; }
+        public long? direccionpostalservID { get; set; }
+        public long empresaID { get; set; }
         public string estado { get; set; }
         public DateTime? fechaentrega { get; set; }
         public DateTime fechaservicio { get; set; }
@@ -36,9 +36,9 @@ namespace ERP.Entities
         public string muestraFactura { get; set; }
         public string muestraPedidoVenta { get; set; }
         public string nombre { get; set; }
-        public int numcasoID { get; set; }
+        public long? numcasoID { get; set; }
         public string numero { get; set; }
-        public int objetoservicioID { get; set; }
+        public long? objetoservicioID { get; set; }
         public string observacion { get; set; }
         public string observacionescli { get; set; }
         public string observacionesint { get; set; }
@@ -50,14 +50,14 @@ namespace ERP.Entities
         public string poblacionfacturacion { get; set; }
         public string provincia { get; set; }
         public string provinciafacturacion { get; set; }
-        public int resolucionID { get; set; }
+        public long? resolucionID { get; set; }
         public string servicioextinventory { get; set; }
-        public int sintomaID { get; set; }
+        public long? sintomaID { get; set; }
         public string tareaservicio { get; set; }
         public string telefono { get; set; }
         public string tipoPedido { get; set; }
         public string ultimoAlbaranServ { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
         public string zonaenvio { get; set; }
         public virtual cliente cliente { get; set; }
         public virtual contacto contacto { get; set; }

@@ -6,13 +6,13 @@ namespace ERP.Entities
     /// <summary>Table gsresolucion of the ERP database.</summary>
     public partial class gsresolucion
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
-        public int empresaID { get; set; }
+        public long empresaID { get; set; }
         public string lastsyncversion { get; set; }
         public string mainaccount { get; set; }
         public string nombre { get; set; }
         public string objetoservicio { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
     }
 }

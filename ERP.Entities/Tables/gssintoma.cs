@@ -6,15 +6,15 @@ namespace ERP.Entities
     /// <summary>Table gssintoma of the ERP database.</summary>
     public partial class gssintoma
     {
-        public int id { get; set; }
-        public int areasintomaID { get; set; }
+        public long id { get; set; }
+        public long areasintomaID { get; set; }
         public string codigo { get; set; }
-        public int empresaID { get; set; }
+        public long empresaID { get; set; }
         public string lastsyncversion { get; set; }
         public string mainaccount { get; set; }
         public string nombre { get; set; }
         public string objetoservicio { get; set; }
         public string resolucion { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
     }
 }

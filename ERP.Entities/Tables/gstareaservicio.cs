@@ -6,14 +6,14 @@ namespace ERP.Entities
     /// <summary>Table gstareaservicio of the ERP database.</summary>
     public partial class gstareaservicio
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
-        public int empresaID { get; set; }
+        public long empresaID { get; set; }
         public string lastsyncversion { get; set; }
         public string mainaccount { get; set; }
         public string nombre { get; set; }
         public string objetoservicio { get; set; }
-        public string updating { get; set; }
+        public DateTime updating { get; set; }
     }
 }

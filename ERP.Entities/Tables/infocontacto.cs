@@ -11,7 +11,7 @@ namespace ERP.Entities
         public string descripcion { get; set; }
         public int? dircontactbaseID { get; set; }
         public bool esprincipal { get; set; }
-        public string tipo { get; set; }
+        public int tipo { get; set; }
         public virtual dircontactbase dircontactbase { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class itart
     {
         public int id { get; set; }
-        public string _SaldoBod { get; set; }
+        public int _SaldoBod { get; set; }
         public string _saldoG { get; set; }
         public string aptnap { get; set; }
         public int areadatosID { get; set; }
@@ -18,29 +18,29 @@ namespace ERP.Entities
         public string bodegaID { get; set; }
         public decimal cajas { get; set; }
         public string canrea { get; set; }
-        public decimal? cantcruza { get; set; }
+        public string cantcruza { get; set; }
         public decimal? cantidad { get; set; }
         public decimal? cantidadoriginal { get; set; }
         public decimal cantidadpres { get; set; }
         public decimal? cantidadrecibe { get; set; }
         public decimal? cantidadsugerida { get; set; }
         public int catalogoID { get; set; }
-        public string causalcancelacion { get; set; }
+        public short causalcancelacion { get; set; }
         public int causalestadoID { get; set; }
         public string ccostoID { get; set; }
-        public string costerror { get; set; }
+        public short? costerror { get; set; }
         public bool? cruzado { get; set; }
-        public int ctasalidaID { get; set; }
+        public string ctasalidaID { get; set; }
         public string datosextra { get; set; }
         public string descripcion { get; set; }
         public bool? despachodirecto { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }
         public bool? especial { get; set; }
-        public string estado { get; set; }
-        public bool estadofactuprog { get; set; }
-        public bool estadohistorico { get; set; }
-        public bool estadoproceso { get; set; }
+        public int estado { get; set; }
+        public int estadofactuprog { get; set; }
+        public string estadohistorico { get; set; }
+        public int estadoproceso { get; set; }
         public decimal factorpres { get; set; }
         public DateTime fechaestado { get; set; }
         public DateTime fechsist { get; set; }
@@ -55,10 +55,10 @@ namespace ERP.Entities
         public string limiteidaplicado { get; set; }
         public string listprecioID { get; set; }
         public bool? noaplicarpromos { get; set; }
-        public bool noiva { get; set; }
+        public int noiva { get; set; }
         public string numfic { get; set; }
         public int orden { get; set; }
-        public string ordenpadre { get; set; }
+        public int? ordenpadre { get; set; }
         public bool origenreajustecosto { get; set; }
         public int originalID { get; set; }
         public bool? otroscostos { get; set; }
@@ -69,15 +69,17 @@ namespace ERP.Entities
         public decimal? pdtoe { get; set; }
         public decimal peso { get; set; }
         public decimal piva { get; set; }
+        public string presentacion { get; set; }
         public string productoID { get; set; }
         public string promosaplicadas { get; set; }
         public string ref1 { get; set; }
         public string ref2 { get; set; }
         public string ref3 { get; set; }
+        public bool? separado { get; set; }
         public bool? sincfoxc { get; set; }
         public string tareterentaID { get; set; }
         public string tarivaID { get; set; }
-        public string tipoit { get; set; }
+        public int tipoit { get; set; }
         public decimal undsueltas { get; set; }
         public decimal vrcosto { get; set; }
         public decimal vrcostototal { get; set; }
@@ -109,8 +111,6 @@ namespace ERP.Entities
         public virtual documento documento { get; set; }
         public virtual itpedreladoccedi itpedreladoccedi { get; set; }
         public virtual listprecio listprecio { get; set; }
-        public virtual presentacion presentacion { get; set; }
-        public virtual separado separado { get; set; }
         public virtual tariva tariva { get; set; }
     }
 }

@@ -10,11 +10,11 @@ namespace ERP.Entities
         public int? areadatosID { get; set; }
         public bool auto { get; set; }
         public decimal @base { get; set; }
-        public decimal base2 { get; set; }
+        public decimal? base2 { get; set; }
         public decimal cantidad { get; set; }
         public string ccostoID { get; set; }
         public string costerror { get; set; }
-        public string credito { get; set; }
+        public decimal credito { get; set; }
         public string cuentaID { get; set; }
         public string cuotadocr { get; set; }
         public decimal debito { get; set; }
@@ -29,7 +29,7 @@ namespace ERP.Entities
         public int orden { get; set; }
         public string ref1 { get; set; }
         public string ref2 { get; set; }
-        public string ref3 { get; set; }
+        public decimal ref3 { get; set; }
         public string tdr { get; set; }
         public string terceroID { get; set; }
         public string tipoimpexogena { get; set; }

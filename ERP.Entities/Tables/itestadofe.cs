@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int? docnomicontratoID { get; set; }
         public int documentID { get; set; }
-        public bool estadofe { get; set; }
+        public short estadofe { get; set; }
         public DateTime fechahora { get; set; }
         public string observac { get; set; }
         public virtual documento documento { get; set; }

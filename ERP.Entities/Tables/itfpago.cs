@@ -16,14 +16,14 @@ namespace ERP.Entities
         public int docrelaID { get; set; }
         public int documentID { get; set; }
         public string documentorela { get; set; }
-        public string fechaven { get; set; }
+        public DateTime? fechaven { get; set; }
         public string fpagoID { get; set; }
         public string num { get; set; }
         public int orden { get; set; }
         public decimal pdtocond { get; set; }
         public int plazo { get; set; }
         public string terceroID { get; set; }
-        public string transacbancariacliente { get; set; }
+        public bool transacbancariacliente { get; set; }
         public string voucher { get; set; }
         public decimal vrdtocond { get; set; }
         public decimal vrfpago { get; set; }

@@ -7,17 +7,17 @@ namespace ERP.Entities
     public partial class itnomi
     {
         public int id { get; set; }
-        public decimal @base { get; set; }
-        public string cada { get; set; }
+        public decimal? @base { get; set; }
+        public int cada { get; set; }
         public bool calculado { get; set; }
         public decimal cantdiaslab { get; set; }
         public decimal canthoraslab { get; set; }
         public int? conceptofijoID { get; set; }
         public string conceptoID { get; set; }
         public decimal conceptonov { get; set; }
-        public int? contratoID { get; set; }
+        public int contratoID { get; set; }
         public string cuentaID { get; set; }
-        public decimal cuota { get; set; }
+        public string cuota { get; set; }
         public decimal? dias { get; set; }
         public decimal diasfiscal { get; set; }
         public decimal diasmeslaboral { get; set; }
@@ -25,10 +25,10 @@ namespace ERP.Entities
         public int? docrelaID { get; set; }
         public int documentID { get; set; }
         public bool esnovedad { get; set; }
-        public DateTime fechafinnov { get; set; }
-        public DateTime fechaininov { get; set; }
+        public DateTime? fechafinnov { get; set; }
+        public DateTime? fechaininov { get; set; }
         public decimal? horas { get; set; }
-        public DateTime horasfiscal { get; set; }
+        public decimal horasfiscal { get; set; }
         public DateTime horasmeslaboral { get; set; }
         public DateTime horasturnolaboral { get; set; }
         public DateTime horasturnolaboralapagar { get; set; }

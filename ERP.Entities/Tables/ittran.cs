@@ -7,9 +7,9 @@ namespace ERP.Entities
     public partial class ittran
     {
         public int id { get; set; }
-        public int? areadatosID { get; set; }
+        public int areadatosID { get; set; }
         public string cuentacontrap { get; set; }
-        public int? cuentacontrapID { get; set; }
+        public string cuentacontrapID { get; set; }
         public string cuentaID { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public int activoID { get; set; }
-        public string tipotransac { get; set; }
+        public int tipotransac { get; set; }
         public virtual atfactivo atfactivo { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class logtransac
     {
         public int id { get; set; }
-        public DateTime fechadoc { get; set; }
+        public DateTime? fechadoc { get; set; }
         public DateTime fechaoper { get; set; }
         public string logpcname { get; set; }
         public string numero { get; set; }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table pais of the ERP database.</summary>
     public partial class pais
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
         public string nombre { get; set; }
     }

@@ -6,9 +6,9 @@ namespace ERP.Entities
     /// <summary>Table paramconfig of the ERP database.</summary>
     public partial class paramconfig
     {
-        public int id { get; set; }
+        public string id { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
-        public decimal valor { get; set; }
+        public string valor { get; set; }
     }
 }

@@ -14,10 +14,10 @@ namespace ERP.Entities
         public int id { get; set; }
         public string datosextra { get; set; }
         public DateTime fecha { get; set; }
-        public string fsaldocanthasta { get; set; }
+        public DateTime? fsaldocanthasta { get; set; }
         public string nombre { get; set; }
-        public string permuestradesde { get; set; }
-        public string permuestrahasta { get; set; }
+        public DateTime? permuestradesde { get; set; }
+        public DateTime? permuestrahasta { get; set; }
         public string proveedorID { get; set; }
         public string tipo { get; set; }
         public virtual ICollection<pediprovdet> pediprovdets { get; set; }

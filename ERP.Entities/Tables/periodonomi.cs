@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class periodonomi
     {
         public int id { get; set; }
-        public decimal diasapagar { get; set; }
+        public int? diasapagar { get; set; }
         public DateTime fechafin { get; set; }
         public DateTime fechainicio { get; set; }
         public string finaño { get; set; }

@@ -18,8 +18,8 @@ namespace ERP.Entities
         public DateTime fecha { get; set; }
         public DateTime fechacreacion { get; set; }
         public DateTime fechalegaliza { get; set; }
-        public string ncajastotal { get; set; }
-        public string numfacturas { get; set; }
+        public int ncajastotal { get; set; }
+        public int numfacturas { get; set; }
         public decimal pesofacturas { get; set; }
         public string tipo { get; set; }
         public string transportador { get; set; }

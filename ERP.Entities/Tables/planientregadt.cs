@@ -12,8 +12,8 @@ namespace ERP.Entities
         public string observac { get; set; }
         public int orden { get; set; }
         public decimal pesodoc { get; set; }
-        public string serviciotransporte { get; set; }
-        public string tipoempaque { get; set; }
+        public int serviciotransporte { get; set; }
+        public int tipoempaque { get; set; }
         public decimal vrtotaldoc { get; set; }
         public virtual documento documento { get; set; }
         public virtual planientrega planientrega { get; set; }

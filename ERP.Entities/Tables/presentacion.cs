@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public string articuloID { get; set; }
         public bool esembalaje { get; set; }
-        public decimal factor { get; set; }
+        public int? factor { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string modifipor { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class proceso
     {
         public int id { get; set; }
-        public string estado { get; set; }
+        public int estado { get; set; }
         public DateTime fechahora { get; set; }
         public string idpadre { get; set; }
         public string parametros { get; set; }

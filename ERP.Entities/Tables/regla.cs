@@ -17,7 +17,7 @@ namespace ERP.Entities
         public int gruporeglaID { get; set; }
         public string grupoter { get; set; }
         public string grupovendedor { get; set; }
-        public int? grupovendID { get; set; }
+        public string grupovendID { get; set; }
         public string meta { get; set; }
         public string metaitems { get; set; }
         public string niveldetalle { get; set; }

@@ -7,9 +7,9 @@ namespace ERP.Entities
     public partial class rutaentrega
     {
         public int id { get; set; }
-        public int? clienteID { get; set; }
+        public string clienteID { get; set; }
         public DateTime fcrea { get; set; }
-        public int orden { get; set; }
-        public string planillas { get; set; }
+        public decimal orden { get; set; }
+        public int planillas { get; set; }
     }
 }

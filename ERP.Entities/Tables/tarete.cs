@@ -8,12 +8,12 @@ namespace ERP.Entities
     {
         public string codigo { get; set; }
         public decimal baseminima { get; set; }
-        public string claseimpuesto { get; set; }
+        public int claseimpuesto { get; set; }
         public string cuentaID { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string nombre { get; set; }
         public decimal porcentaje { get; set; }
-        public string tiporetencion { get; set; }
+        public int tiporetencion { get; set; }
     }
 }

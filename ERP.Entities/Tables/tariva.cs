@@ -30,7 +30,7 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public int orden { get; set; }
         public int? paisID { get; set; }
-        public decimal? piva { get; set; }
+        public decimal piva { get; set; }
         public decimal pjlFile { get; set; }
         public string priodidad { get; set; }
         public string sku { get; set; }

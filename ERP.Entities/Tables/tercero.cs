@@ -53,12 +53,12 @@ namespace ERP.Entities
         public bool perjuridic { get; set; }
         public string postcode { get; set; }
         public string regimen { get; set; }
-        public string regimensimpletributacion { get; set; }
+        public bool regimensimpletributacion { get; set; }
         public string repvend { get; set; }
-        public int repvendID { get; set; }
+        public string repvendID { get; set; }
         public bool retefte { get; set; }
-        public int retefteventaID { get; set; }
-        public string retetodo { get; set; }
+        public string retefteventaID { get; set; }
+        public bool retetodo { get; set; }
         public string sitioweb { get; set; }
         public string taricaID { get; set; }
         public string telefono { get; set; }

@@ -7,6 +7,6 @@ namespace ERP.Entities
     public partial class tercob
     {
         public int id { get; set; }
-        public int? clienteID { get; set; }
+        public string clienteID { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class tervend
     {
         public int id { get; set; }
-        public int? clienteID { get; set; }
+        public string clienteID { get; set; }
         public string terceroext { get; set; }
         public string vendedorID { get; set; }
     }

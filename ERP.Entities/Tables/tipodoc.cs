@@ -8,12 +8,12 @@ namespace ERP.Entities
     {
         public string codigo { get; set; }
         public bool aplicatasacambio { get; set; }
-        public int? areadatosID { get; set; }
+        public int areadatosID { get; set; }
         public string bodegaID { get; set; }
         public string bodegaitem { get; set; }
         public string ccostoID { get; set; }
         public string clasedoc { get; set; }
-        public string consec { get; set; }
+        public decimal consec { get; set; }
         public bool consecman { get; set; }
         public string contabtr { get; set; }
         public bool costeoauto { get; set; }
@@ -25,7 +25,7 @@ namespace ERP.Entities
         public string encabe4 { get; set; }
         public bool? eselectronica { get; set; }
         public DateTime fcreo { get; set; }
-        public DateTime fechadocserv { get; set; }
+        public bool fechadocserv { get; set; }
         public DateTime fechresol { get; set; }
         public string forbodega { get; set; }
         public bool forfpago { get; set; }

@@ -6,12 +6,12 @@ namespace ERP.Entities
     /// <summary>Table turnocaja of the ERP database.</summary>
     public partial class turnocaja
     {
-        public int id { get; set; }
+        public Guid id { get; set; }
         public DateTime? fechacierre { get; set; }
         public DateTime fechainicio { get; set; }
         public string fpagoID { get; set; }
         public string pc { get; set; }
         public bool sincronizado { get; set; }
-        public virtual usuario usuario { get; set; }
+        public string usuario { get; set; }
     }
 }

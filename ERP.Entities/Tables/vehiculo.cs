@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class vehiculo
     {
         public int id { get; set; }
-        public string capacicarga { get; set; }
+        public int capacicarga { get; set; }
         public string placa { get; set; }
         public string transportaID { get; set; }
     }

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public DateTime? fechahora { get; set; }
-        public string numversion { get; set; }
+        public int numversion { get; set; }
         public string tabla { get; set; }
     }
 }

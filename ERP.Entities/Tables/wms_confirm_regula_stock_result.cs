@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
-        public decimal? cantidad { get; set; }
+        public decimal cantidad { get; set; }
         public string clasedoc { get; set; }
         public string conceptoID { get; set; }
         public DateTime fecha { get; set; }

@@ -8,6 +8,6 @@ namespace ERP.Entities
     {
         public string codigo { get; set; }
         public string detalles { get; set; }
-        public string id { get; set; }
+        public int id { get; set; }
     }
 }

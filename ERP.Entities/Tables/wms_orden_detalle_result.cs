@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Row of the stored procedure / query result wms_orden_detalle_result</summary>
     public partial class wms_orden_detalle_result
     {
-        public int? documentoID { get; set; }
+        public int documentoID { get; set; }
         public string numfic { get; set; }
     }
 }
