@@ -51,7 +51,6 @@ namespace ERP.DAL.Core
         public virtual DbSet<artvaloratributoarticulomaestro> artvaloratributoarticulomaestro { get; set; }
         public virtual DbSet<artvalortexto> artvalortexto { get; set; }
         public virtual DbSet<artvariantecombinacion> artvariantecombinacion { get; set; }
-        public virtual DbSet<atfTipoTransaccion> atfTipoTransaccion { get; set; }
         public virtual DbSet<atfactivo> atfactivo { get; set; }
         public virtual DbSet<atfctasperfilcontab> atfctasperfilcontab { get; set; }
         public virtual DbSet<atfperfilcontab> atfperfilcontab { get; set; }
@@ -75,6 +74,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<concepto> concepto { get; set; }
         public virtual DbSet<conceptofijo> conceptofijo { get; set; }
         public virtual DbSet<conceptonomina> conceptonomina { get; set; }
+        public virtual DbSet<conceptonov> conceptonov { get; set; }
         public virtual DbSet<conceptosporausentismo> conceptosporausentismo { get; set; }
         public virtual DbSet<condicionpromo> condicionpromo { get; set; }
         public virtual DbSet<condipago> condipago { get; set; }
@@ -114,6 +114,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<grupoimpto> grupoimpto { get; set; }
         public virtual DbSet<grupoimptodetalle> grupoimptodetalle { get; set; }
         public virtual DbSet<grupopromo> grupopromo { get; set; }
+        public virtual DbSet<gruporegla> gruporegla { get; set; }
         public virtual DbSet<grupoter> grupoter { get; set; }
         public virtual DbSet<gsareadiagnostico> gsareadiagnostico { get; set; }
         public virtual DbSet<gsareasintoma> gsareasintoma { get; set; }
@@ -170,6 +171,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<logpreciopendiente> logpreciopendiente { get; set; }
         public virtual DbSet<logtransac> logtransac { get; set; }
         public virtual DbSet<marca> marca { get; set; }
+        public virtual DbSet<meta> meta { get; set; }
         public virtual DbSet<metaitem> metaitem { get; set; }
         public virtual DbSet<movil> movil { get; set; }
         public virtual DbSet<niiftaxocomponente> niiftaxocomponente { get; set; }
@@ -213,6 +215,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<rutaentrega> rutaentrega { get; set; }
         public virtual DbSet<rutaven> rutaven { get; set; }
         public virtual DbSet<rutavendet> rutavendet { get; set; }
+        public virtual DbSet<rutavenprogramacion> rutavenprogramacion { get; set; }
         public virtual DbSet<seguimientoruta> seguimientoruta { get; set; }
         public virtual DbSet<separado> separado { get; set; }
         public virtual DbSet<tarbomb> tarbomb { get; set; }
@@ -281,7 +284,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<artvaloratributoarticulomaestro>().HasKey(e => e.id);
             modelBuilder.Entity<artvalortexto>().HasKey(e => e.id);
             modelBuilder.Entity<artvariantecombinacion>().HasKey(e => e.id);
-            modelBuilder.Entity<atfTipoTransaccion>().HasKey(e => e.id);
             modelBuilder.Entity<atfactivo>().HasKey(e => e.id);
             modelBuilder.Entity<atfctasperfilcontab>().HasKey(e => e.id);
             modelBuilder.Entity<atfperfilcontab>().HasKey(e => e.id);
@@ -305,6 +307,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<concepto>().HasKey(e => e.codigo);
             modelBuilder.Entity<conceptofijo>().HasKey(e => e.id);
             modelBuilder.Entity<conceptonomina>().HasKey(e => e.codigo);
+            modelBuilder.Entity<conceptonov>().HasKey(e => e.id);
             modelBuilder.Entity<conceptosporausentismo>().HasKey(e => e.id);
             modelBuilder.Entity<condicionpromo>().HasKey(e => e.id);
             modelBuilder.Entity<condipago>().HasKey(e => e.codigo);
@@ -344,6 +347,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<grupoimpto>().HasKey(e => e.id);
             modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.id);
             modelBuilder.Entity<grupopromo>().HasKey(e => e.id);
+            modelBuilder.Entity<gruporegla>().HasKey(e => e.id);
             modelBuilder.Entity<grupoter>().HasKey(e => e.codigo);
             modelBuilder.Entity<gsareadiagnostico>().HasKey(e => e.id);
             modelBuilder.Entity<gsareasintoma>().HasKey(e => e.id);
@@ -400,6 +404,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<logpreciopendiente>().HasKey(e => e.id);
             modelBuilder.Entity<logtransac>().HasKey(e => e.id);
             modelBuilder.Entity<marca>().HasKey(e => e.codigo);
+            modelBuilder.Entity<meta>().HasKey(e => e.id);
             modelBuilder.Entity<metaitem>().HasKey(e => e.id);
             modelBuilder.Entity<movil>().HasKey(e => e.id);
             modelBuilder.Entity<niiftaxocomponente>().HasKey(e => e.id);
@@ -443,6 +448,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<rutaentrega>().HasKey(e => e.id);
             modelBuilder.Entity<rutaven>().HasKey(e => e.id);
             modelBuilder.Entity<rutavendet>().HasKey(e => e.id);
+            modelBuilder.Entity<rutavenprogramacion>().HasKey(e => e.id);
             modelBuilder.Entity<seguimientoruta>().HasKey(e => e.id);
             modelBuilder.Entity<separado>().HasKey(e => e.id);
             modelBuilder.Entity<tarbomb>().HasKey(e => e.codigo);
@@ -488,8 +494,11 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoimpto).WithMany().HasForeignKey(e => e.grupoimptoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.linea).WithMany().HasForeignKey(e => e.lineaID);
             modelBuilder.Entity<articulo>().HasOne(e => e.marca).WithMany().HasForeignKey(e => e.marcaID);
+            modelBuilder.Entity<articulo>().HasOne(e => e.producto).WithMany().HasForeignKey(e => e.productoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
+            modelBuilder.Entity<articulobase>().HasOne(e => e.articulobasepadre).WithMany().HasForeignKey(e => e.articulobasepadreID);
             modelBuilder.Entity<artkit>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<artkit>().HasOne(e => e.kit).WithMany().HasForeignKey(e => e.kitID);
             modelBuilder.Entity<artkit>().HasOne(e => e.presentacion).WithMany();
             modelBuilder.Entity<artopcionesvalortipoatributo>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<artspromo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
@@ -497,14 +506,18 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artatributo).WithMany();
             modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<artvalortexto>().HasOne(e => e.artvalor).WithMany();
+            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artatributo).WithMany();
+            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.cuentacontrapartida).WithMany();
             modelBuilder.Entity<atfperfilcontab>().HasOne(e => e.atfctasperfilcontab).WithMany();
             modelBuilder.Entity<cajapos>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<ciudad>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID);
             modelBuilder.Entity<cliente>().HasOne(e => e.tercero).WithMany();
-            modelBuilder.Entity<coddian>().HasOne(e => e.grupo).WithMany();
             modelBuilder.Entity<consservicio>().HasOne(e => e.articulo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.cargo).WithMany();
+            modelBuilder.Entity<contrato>().HasOne(e => e.nomina).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.tercero1).WithMany();
+            modelBuilder.Entity<ctasconceptonomi>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptonominaID);
             modelBuilder.Entity<direccionpostal>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
             modelBuilder.Entity<docnomicontrato>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<documento>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
@@ -514,14 +527,23 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.ciudad).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.cobrador).WithMany().HasForeignKey(e => e.cobradorID);
             modelBuilder.Entity<documento>().HasOne(e => e.devolcausal).WithMany().HasForeignKey(e => e.devolcausalID);
+            modelBuilder.Entity<documento>().HasOne(e => e.direccionpostalcobro).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.direccionpostalenvio).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.docrela1).WithMany(e => e.docrelahijos1).HasForeignKey(e => e.docrela1ID);
             modelBuilder.Entity<documento>().HasOne(e => e.empresa).WithMany().HasForeignKey(e => e.empresaID);
+            modelBuilder.Entity<documento>().HasOne(e => e.estadofludoc).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.fideprograma).WithMany().HasForeignKey(e => e.fideprogramaID);
+            modelBuilder.Entity<documento>().HasOne(e => e.infocontactocobro).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.infocontactoenvio).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
             modelBuilder.Entity<documento>().HasOne(e => e.precio).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.sucursal).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
+            modelBuilder.Entity<documento>().HasOne(e => e.taretecree).WithMany().HasForeignKey(e => e.taretecreeID);
             modelBuilder.Entity<documento>().HasOne(e => e.tareteiva).WithMany().HasForeignKey(e => e.tarete_ivaID);
             modelBuilder.Entity<documento>().HasOne(e => e.tarica).WithMany().HasForeignKey(e => e.taricaID);
             modelBuilder.Entity<documento>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
@@ -531,6 +553,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itcontab_aux).WithMany();
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itfpago_aux).WithMany();
             modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID);
+            modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany();
+            modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany();
             modelBuilder.Entity<fideprograma>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<fideprograma>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<flujodoc>().HasOne(e => e.documento).WithMany(e => e.flujodocs).HasForeignKey(e => e.documentID);
@@ -539,15 +563,14 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<flujodoc>().HasOne(e => e.planientregadt).WithMany();
             modelBuilder.Entity<flujodoc>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
-            modelBuilder.Entity<formula>().HasOne(e => e.grupo).WithMany();
+            modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercerofondo).WithMany();
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany();
-            modelBuilder.Entity<gspedidoservicio>().HasOne(e => e.cliente).WithMany().HasForeignKey(e => e.clienteID);
-            modelBuilder.Entity<gspedidoservicio>().HasOne(e => e.contacto).WithMany();
-            modelBuilder.Entity<gspedidoservicio>().HasOne(e => e.pais).WithMany();
-            modelBuilder.Entity<gsrelacionobjetoservicio>().HasOne(e => e.cliente).WithMany().HasForeignKey(e => e.clienteID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
             modelBuilder.Entity<infocontacto>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
             modelBuilder.Entity<itart>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
+            modelBuilder.Entity<itart>().HasOne(e => e.artcatalogo).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<itart>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<itart>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
@@ -555,6 +578,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.documento).WithMany(e => e.itarts).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itart>().HasOne(e => e.itpedreladoccedi).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
+            modelBuilder.Entity<itart>().HasOne(e => e.presentacion).WithMany();
+            modelBuilder.Entity<itart>().HasOne(e => e.separado).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.documento).WithMany(e => e.itartimptos).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
@@ -568,48 +593,62 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itestadofe>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.cheque).WithMany().HasForeignKey(e => e.chequeID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.documento).WithMany(e => e.itfpagos).HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany();
             modelBuilder.Entity<itfpago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentoID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.itart).WithMany();
             modelBuilder.Entity<itimptorete>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany();
+            modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany();
             modelBuilder.Entity<itnomi>().HasOne(e => e.contrato).WithMany().HasForeignKey(e => e.contratoID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.documento).WithMany(e => e.itnomis).HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<itnomi>().HasOne(e => e.itnomipadre).WithMany().HasForeignKey(e => e.itnomipadreID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomiresolformula).WithMany();
+            modelBuilder.Entity<itpedrelafactuprog>().HasOne(e => e.itfactura).WithMany().HasForeignKey(e => e.itfacturaID);
+            modelBuilder.Entity<itpedrelafactuprog>().HasOne(e => e.itped).WithMany().HasForeignKey(e => e.itpedID);
+            modelBuilder.Entity<itpedrelafactuprog>().HasOne(e => e.itprefactura).WithMany().HasForeignKey(e => e.itprefacturaID);
             modelBuilder.Entity<itprestacionsocial>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<ittran>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.cuentaID);
+            modelBuilder.Entity<ittran>().HasOne(e => e.cuentacontrap).WithMany().HasForeignKey(e => e.cuentacontrapID);
             modelBuilder.Entity<ittran>().HasOne(e => e.documento).WithMany(e => e.ittrans).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
+            modelBuilder.Entity<licenciamovil>().HasOne(e => e.pda).WithMany();
             modelBuilder.Entity<logtransac>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany();
             modelBuilder.Entity<pediprovdet>().HasOne(e => e.presentacion).WithMany();
             modelBuilder.Entity<permiso>().HasOne(e => e.usuario).WithMany().HasForeignKey(e => e.usuarioID);
+            modelBuilder.Entity<planientrega>().HasOne(e => e.transportador).WithMany();
             modelBuilder.Entity<planientrega>().HasOne(e => e.vehiculo).WithMany().HasForeignKey(e => e.vehiculoID);
             modelBuilder.Entity<planientregadt>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<planientregadt>().HasOne(e => e.planientrega).WithMany(e => e.planientregadts);
             modelBuilder.Entity<precio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<precio>().HasOne(e => e.precio1).WithMany();
             modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<proceso>().HasOne(e => e.proceso_idpadre).WithMany();
             modelBuilder.Entity<proceso>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.articulo).WithMany(e => e.productloyaltyprograms);
             modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.fideprograma).WithMany();
+            modelBuilder.Entity<promocion>().HasOne(e => e.grupopromo).WithMany();
             modelBuilder.Entity<provart>().HasOne(e => e.tercero).WithMany();
-            modelBuilder.Entity<regla>().HasOne(e => e.formula).WithMany();
+            modelBuilder.Entity<refarchivoadjunto>().HasOne(e => e.refarchivo).WithMany().HasForeignKey(e => e.refarchivoID);
+            modelBuilder.Entity<regla>().HasOne(e => e.gruporegla).WithMany().HasForeignKey(e => e.gruporeglaID);
+            modelBuilder.Entity<reglaart>().HasOne(e => e.meta).WithMany();
             modelBuilder.Entity<reteresultado>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<revelacion>().HasOne(e => e.documento).WithMany();
+            modelBuilder.Entity<seguimientoruta>().HasOne(e => e.rutavenprogramacion).WithMany();
+            modelBuilder.Entity<tarica>().HasOne(e => e.cuenta).WithMany();
             modelBuilder.Entity<tarica>().HasOne(e => e.tarbomb).WithMany().HasForeignKey(e => e.tarbombID);
             modelBuilder.Entity<tercero>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID);
             modelBuilder.Entity<tercero>().HasOne(e => e.cliente).WithMany();
-            modelBuilder.Entity<tercero>().HasOne(e => e.movil).WithMany();
+            modelBuilder.Entity<tercero>().HasOne(e => e.condipago_condipagoID).WithMany();
             modelBuilder.Entity<tercero>().HasOne(e => e.tercerobase).WithMany().HasForeignKey(e => e.tercerobaseID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
-            modelBuilder.Entity<tmpcodbar>().HasOne(e => e.codbar1).WithMany();
             modelBuilder.Entity<tmptercero>().HasOne(e => e.movil).WithMany();
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
@@ -617,6 +656,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();
+            modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
             modelBuilder.Entity<promocion>().HasMany(e => e.artspromos).WithOne().HasForeignKey(e => e.promocionID);
             modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne();

@@ -12,6 +12,6 @@ namespace ERP.Entities
         public DateTime fechadesde { get; set; }
         public DateTime fechahasta { get; set; }
         public DateTime fupdate { get; set; }
-        public decimal vrcostopromedio { get; set; }
+        public decimal? vrcostopromedio { get; set; }
     }
 }

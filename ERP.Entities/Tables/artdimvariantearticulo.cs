@@ -7,12 +7,12 @@ namespace ERP.Entities
     public partial class artdimvariantearticulo
     {
         public long id { get; set; }
-        public int articulobaseID { get; set; }
-        public long? colorID { get; set; }
-        public long? configuracionID { get; set; }
-        public long dimensionarticulo { get; set; }
-        public long? estiloID { get; set; }
-        public long relacioninstancia { get; set; }
-        public long? tamanoID { get; set; }
+        public long articulobaseID { get; set; }
+        public int colorID { get; set; }
+        public int configuracionID { get; set; }
+        public int dimensionarticulo { get; set; }
+        public int estiloID { get; set; }
+        public int relacioninstancia { get; set; }
+        public int tamanoID { get; set; }
     }
 }

@@ -6,17 +6,17 @@ namespace ERP.Entities
     /// <summary>Table artgrupodimalmacenamientoconfig of the ERP database.</summary>
     public partial class artgrupodimalmacenamientoconfig
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public bool activo { get; set; }
         public int dimensionid { get; set; }
-        public int grupodimalmacenamientoID { get; set; }
-        public string inventariofinanciero { get; set; }
-        public string inventariofisico { get; set; }
-        public string numerolinea { get; set; }
-        public string plancoberturadimension { get; set; }
-        public decimal preciocompra { get; set; }
-        public decimal precioventa { get; set; }
-        public string recepcionblanco { get; set; }
-        public string salidablanco { get; set; }
+        public long grupodimalmacenamientoID { get; set; }
+        public bool inventariofinanciero { get; set; }
+        public bool inventariofisico { get; set; }
+        public int numerolinea { get; set; }
+        public bool plancoberturadimension { get; set; }
+        public bool preciocompra { get; set; }
+        public bool precioventa { get; set; }
+        public bool recepcionblanco { get; set; }
+        public bool salidablanco { get; set; }
     }
 }

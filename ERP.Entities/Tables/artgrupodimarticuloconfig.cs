@@ -6,12 +6,12 @@ namespace ERP.Entities
     /// <summary>Table artgrupodimarticuloconfig of the ERP database.</summary>
     public partial class artgrupodimarticuloconfig
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public bool activo { get; set; }
         public int dimensionid { get; set; }
-        public int grupodimarticuloID { get; set; }
-        public string numerolinea { get; set; }
-        public decimal preciocompra { get; set; }
-        public decimal precioventa { get; set; }
+        public long grupodimarticuloID { get; set; }
+        public int numerolinea { get; set; }
+        public bool preciocompra { get; set; }
+        public bool precioventa { get; set; }
     }
 }

@@ -18,7 +18,7 @@ namespace ERP.Entities
         public decimal ancho { get; set; }
         public string anexo { get; set; }
         public string anexo2 { get; set; }
-        public int? articulobaseID { get; set; }
+        public long? articulobaseID { get; set; }
         public int articuloClaseTextilID { get; set; }
         public DateTime articuloFechaIni { get; set; }
         public string articuloID { get; set; }
@@ -66,7 +66,6 @@ namespace ERP.Entities
         public bool permitedevol { get; set; }
         public decimal peso { get; set; }
         public string presentaciones { get; set; }
-        public string producto { get; set; }
         public string productoID { get; set; }
         public decimal profundidad { get; set; }
         public string refagru { get; set; }
@@ -92,6 +91,7 @@ namespace ERP.Entities
         public virtual linea linea { get; set; }
         public virtual marca marca { get; set; }
         public virtual ICollection<productloyaltyprogram> productloyaltyprograms { get; set; }
+        public virtual articulo producto { get; set; }
         public virtual ICollection<provart> provarts { get; set; }
         public virtual tariva tariva { get; set; }
     }

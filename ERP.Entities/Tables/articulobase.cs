@@ -7,7 +7,6 @@ namespace ERP.Entities
     public partial class articulobase
     {
         public long id { get; set; }
-        public string articulobasepadre { get; set; }
         public long? articulobasepadreID { get; set; }
         public string articulobases { get; set; }
         public string codigo { get; set; }
@@ -19,5 +18,6 @@ namespace ERP.Entities
         public string nombrebusqueda { get; set; }
         public int relacioninstanciatipo { get; set; }
         public int tipoproducto { get; set; }
+        public virtual articulobase articulobasepadre { get; set; }
     }
 }

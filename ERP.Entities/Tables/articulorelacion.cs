@@ -12,8 +12,8 @@ namespace ERP.Entities
         public string articuloID { get; set; }
         public string articulon1 { get; set; }
         public int? articulotiporelacionID { get; set; }
-        public string stockInd { get; set; }
+        public int stockInd { get; set; }
         public string TargetOps { get; set; }
-        public string tipo { get; set; }
+        public int tipo { get; set; }
     }
 }

@@ -12,10 +12,10 @@ namespace ERP.Entities
         public DateTime fcreo { get; set; }
         public DateTime fechacreacion { get; set; }
         public DateTime fupdate { get; set; }
-        public string kit { get; set; }
         public string kitID { get; set; }
-        public decimal valor { get; set; }
+        public decimal? valor { get; set; }
         public virtual articulo articulo { get; set; }
+        public virtual articulo kit { get; set; }
         public virtual presentacion presentacion { get; set; }
     }
 }

@@ -7,12 +7,12 @@ namespace ERP.Entities
     public partial class artvariantecombinacion
     {
         public int id { get; set; }
-        public string artatributo { get; set; }
-        public string articulobase { get; set; }
         public int articulobasevarianteID { get; set; }
         public string artvalor { get; set; }
         public int atributoID { get; set; }
         public string codigo_externo { get; set; }
         public int valorID { get; set; }
+        public virtual artatributo artatributo { get; set; }
+        public virtual articulobase articulobase { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class atfctasperfilcontab
     {
         public int id { get; set; }
-        public string cuentacontrapartida { get; set; }
         public int? grupoactivoID { get; set; }
+        public virtual cuenta cuentacontrapartida { get; set; }
     }
 }

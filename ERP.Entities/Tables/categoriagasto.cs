@@ -13,7 +13,7 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public string notaGasto { get; set; }
         public string tipo { get; set; }
-        public DateTime updating { get; set; }
+        public string updating { get; set; }
         public string usogasto { get; set; }
         public string usoproduccion { get; set; }
         public string usoproyecto { get; set; }

@@ -7,14 +7,14 @@ namespace ERP.Entities
     public partial class categoriaproyecto
     {
         public long id { get; set; }
-        public string agrupar { get; set; }
-        public int autonomoID { get; set; }
+        public int agrupar { get; set; }
+        public long? autonomoID { get; set; }
         public long categoriagastoID { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }
         public int? paisID { get; set; }
         public int tipo { get; set; }
-        public DateTime updating { get; set; }
+        public string updating { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table chequecausaldev of the ERP database.</summary>
     public partial class chequecausaldev
     {
-        public string codigo { get; set; }
+        public int codigo { get; set; }
         public string nombre { get; set; }
     }
 }

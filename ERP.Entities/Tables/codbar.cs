@@ -12,8 +12,8 @@ namespace ERP.Entities
         public string codbarra { get; set; }
         public string codigo { get; set; }
         public int empresaID { get; set; }
-        public string generado { get; set; }
-        public string mercancia { get; set; }
+        public int generado { get; set; }
+        public int mercancia { get; set; }
         public int? presentacionID { get; set; }
     }
 }

@@ -8,8 +8,8 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string codigo { get; set; }
-        public int formatoID { get; set; }
+        public int? formatoID { get; set; }
+        public string grupo { get; set; }
         public string nombre { get; set; }
-        public virtual grupo grupo { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class conceptonomina
     {
         public string codigo { get; set; }
-        public string ajustemensual { get; set; }
+        public bool ajustemensual { get; set; }
         public string ccostoID { get; set; }
         public string clase { get; set; }
         public int? coddianID { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class condipago
     {
         public string codigo { get; set; }
-        public string cupo { get; set; }
+        public int cupo { get; set; }
         public decimal dtofin { get; set; }
         public DateTime fcreo { get; set; }
         public string fpago { get; set; }

@@ -9,13 +9,13 @@ namespace ERP.Entities
         public int id { get; set; }
         public DateTime fechafin { get; set; }
         public DateTime fechaini { get; set; }
-        public string nomina { get; set; }
         public string subtipocotizante { get; set; }
         public string terceroID { get; set; }
         public string tipocontrato { get; set; }
         public string tipocotizante { get; set; }
         public string tipoliquidacion { get; set; }
         public virtual cargo cargo { get; set; }
+        public virtual nomina nomina { get; set; }
         public virtual tercero tercero1 { get; set; }
     }
 }

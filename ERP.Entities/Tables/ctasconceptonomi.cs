@@ -8,7 +8,6 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string areacostoID { get; set; }
-        public string conceptonomina { get; set; }
         public string conceptonominaID { get; set; }
         public string contrato { get; set; }
         public int? contratoID { get; set; }
@@ -26,5 +25,6 @@ namespace ERP.Entities
         public int ctaprovprID { get; set; }
         public int ctaprovvaID { get; set; }
         public int ctavacacionpagarID { get; set; }
+        public virtual conceptonomina conceptonomina { get; set; }
     }
 }

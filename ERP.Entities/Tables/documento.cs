@@ -20,7 +20,7 @@ namespace ERP.Entities
             ittrans = new HashSet<ittran>();
         }
 
-        public short id { get; set; }
+        public int id { get; set; }
         public string agente { get; set; }
         public string anulable { get; set; }
         public bool anulado { get; set; }
@@ -52,8 +52,6 @@ namespace ERP.Entities
         public bool despachodirecto { get; set; }
         public int? devolcausalID { get; set; }
         public string direccion { get; set; }
-        public string direccionpostalcobro { get; set; }
-        public string direccionpostalenvio { get; set; }
         public string dispositivoLlave { get; set; }
         public int? docrela1ID { get; set; }
         public string documentorela { get; set; }
@@ -63,7 +61,6 @@ namespace ERP.Entities
         public int estado { get; set; }
         public int estadoadicional { get; set; }
         public short estadofe { get; set; }
-        public int estadofludoc { get; set; }
         public string estadohistorico { get; set; }
         public bool estadolocal { get; set; }
         public int estadoproceso { get; set; }
@@ -87,12 +84,9 @@ namespace ERP.Entities
         public string geocoordenadas { get; set; }
         public string idexterno { get; set; }
         public bool? imputado { get; set; }
-        public string infocontactocobro { get; set; }
-        public string infocontactoenvio { get; set; }
-        public bool inventariado { get; set; }
+        public bool? inventariado { get; set; }
         public string lattitud { get; set; }
         public string legaliza1 { get; set; }
-        public string listprecio { get; set; }
         public string listprecioID { get; set; }
         public DateTime? logfecreo { get; set; }
         public DateTime? logfecreopkt { get; set; }
@@ -117,11 +111,9 @@ namespace ERP.Entities
         public int originalID { get; set; }
         public bool pendiente { get; set; }
         public int periodoID { get; set; }
-        public string periodonomi { get; set; }
-        public string peso { get; set; }
+        public decimal? peso { get; set; }
         public DateTime phora { get; set; }
         public string planentrega { get; set; }
-        public string planientrega { get; set; }
         public int? planientregaID { get; set; }
         public string plazoadd { get; set; }
         public string plazoind { get; set; }
@@ -160,7 +152,6 @@ namespace ERP.Entities
         public string sucursalref1 { get; set; }
         public string sucursalref2 { get; set; }
         public string tarete_ivaID { get; set; }
-        public string taretecree { get; set; }
         public string taretecreeID { get; set; }
         public string tareteID { get; set; }
         public string taricaID { get; set; }
@@ -172,8 +163,8 @@ namespace ERP.Entities
         public string tipo { get; set; }
         public string tipodocID { get; set; }
         public string tiporeferido { get; set; }
-        public string totalcajas { get; set; }
-        public string totalvarios { get; set; }
+        public decimal? totalcajas { get; set; }
+        public decimal? totalvarios { get; set; }
         public int usuariofludocid { get; set; }
         public string usuariofludocnombre { get; set; }
         public decimal valorcheque { get; set; }
@@ -206,11 +197,16 @@ namespace ERP.Entities
         public virtual ciudad ciudad { get; set; }
         public virtual tercero cobrador { get; set; }
         public virtual devolcausal devolcausal { get; set; }
+        public virtual direccionpostal direccionpostalcobro { get; set; }
+        public virtual direccionpostal direccionpostalenvio { get; set; }
         public virtual documento docrela1 { get; set; }
         public virtual ICollection<documento> docrelahijos1 { get; set; }
         public virtual empresa empresa { get; set; }
+        public virtual estadofludoc estadofludoc { get; set; }
         public virtual fideprograma fideprograma { get; set; }
         public virtual ICollection<flujodoc> flujodocs { get; set; }
+        public virtual infocontacto infocontactocobro { get; set; }
+        public virtual infocontacto infocontactoenvio { get; set; }
         public virtual ICollection<itartimpto> itartimptos { get; set; }
         public virtual ICollection<itart> itarts { get; set; }
         public virtual ICollection<itcontab> itcontabs { get; set; }
@@ -219,11 +215,15 @@ namespace ERP.Entities
         public virtual ICollection<itfpago> itfpagos { get; set; }
         public virtual ICollection<itnomi> itnomis { get; set; }
         public virtual ICollection<ittran> ittrans { get; set; }
+        public virtual listprecio listprecio { get; set; }
         public virtual pais pais { get; set; }
+        public virtual periodonomi periodonomi { get; set; }
         public virtual placa placa { get; set; }
+        public virtual planientrega planientrega { get; set; }
         public virtual precio precio { get; set; }
         public virtual tercero sucursal { get; set; }
         public virtual tarete tarete { get; set; }
+        public virtual tarete taretecree { get; set; }
         public virtual tarete tareteiva { get; set; }
         public virtual tarica tarica { get; set; }
         public virtual tercero tercero { get; set; }

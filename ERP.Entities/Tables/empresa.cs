@@ -37,13 +37,11 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public string nombrec { get; set; }
         public string NumDecimalesCant { get; set; }
-        public int periodo { get; set; }
         public bool perjuridica { get; set; }
         public bool porcerenta { get; set; }
-        public bool? RedondearIva { get; set; }
+        public string RedondearIva { get; set; }
         public string regimen { get; set; }
         public string replegal { get; set; }
-        public string reteftedescon { get; set; }
         public string reteica { get; set; }
         public string reteicadescontID { get; set; }
         public string reteivadescontID { get; set; }
@@ -58,5 +56,7 @@ namespace ERP.Entities
         public string tprevfiscal { get; set; }
         public bool UtilizaPreciosPOS { get; set; }
         public string utjorfis { get; set; }
+        public virtual periodos periodo { get; set; }
+        public virtual tarete reteftedescon { get; set; }
     }
 }

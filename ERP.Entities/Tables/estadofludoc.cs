@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class estadofludoc
     {
         public int id { get; set; }
-        public string cierradocumento { get; set; }
+        public bool cierradocumento { get; set; }
         public bool? enviaemail { get; set; }
         public string nombre { get; set; }
     }

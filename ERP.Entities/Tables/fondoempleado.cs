@@ -9,10 +9,10 @@ namespace ERP.Entities
         public int id { get; set; }
         public string codigoEPSTrasladaAfiliado { get; set; }
         public DateTime fdesde { get; set; }
-        public string fhasta { get; set; }
-        public string tercerofondo { get; set; }
+        public DateTime fhasta { get; set; }
         public string terceroID { get; set; }
         public string tipo { get; set; }
         public virtual tercero tercero { get; set; }
+        public virtual tercero tercerofondo { get; set; }
     }
 }

@@ -9,10 +9,10 @@ namespace ERP.Entities
         public int id { get; set; }
         public string codigo { get; set; }
         public string conceptonominas { get; set; }
+        public string grupo { get; set; }
         public string nombre { get; set; }
-        public string redondeo { get; set; }
-        public string redondespecial { get; set; }
+        public int redondeo { get; set; }
+        public bool redondespecial { get; set; }
         public bool valoranual { get; set; }
-        public virtual grupo grupo { get; set; }
     }
 }

@@ -21,8 +21,8 @@ namespace ERP.Entities
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string redondefectifpago { get; set; }
-        public string tipo { get; set; }
-        public int? tipopago { get; set; }
+        public int tipo { get; set; }
+        public string tipopago { get; set; }
         public virtual tercero tercero { get; set; }
     }
 }

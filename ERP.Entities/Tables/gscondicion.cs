@@ -9,8 +9,8 @@ namespace ERP.Entities
         public long id { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
-        public long empresaID { get; set; }
+        public int empresaID { get; set; }
         public string nombre { get; set; }
-        public DateTime updating { get; set; }
+        public string updating { get; set; }
     }
 }

@@ -6,11 +6,11 @@ namespace ERP.Entities
     /// <summary>Table gsgrupoobjetoservicio of the ERP database.</summary>
     public partial class gsgrupoobjetoservicio
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }
         public DateTime fechacreacion { get; set; }
-        public DateTime updating { get; set; }
+        public string updating { get; set; }
     }
 }

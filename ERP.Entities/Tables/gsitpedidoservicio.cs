@@ -7,37 +7,37 @@ namespace ERP.Entities
     public partial class gsitpedidoservicio
     {
         public long id { get; set; }
-        public string articulo { get; set; }
         public string articuloID { get; set; }
         public decimal cantestimada { get; set; }
         public decimal cantidad { get; set; }
         public string categoriaproyecto { get; set; }
-        public int? categoriaproyectoID { get; set; }
+        public long categoriaproyectoID { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }
         public bool esReprogramacion { get; set; }
-        public string gsobjetoservicio { get; set; }
         public long? gspedidoservicio { get; set; }
         public long gsrelacionobjetoservicio { get; set; }
         public string gstareaservicio { get; set; }
         public DateTime horaempezardespues { get; set; }
         public DateTime horaterminaantes { get; set; }
-        public string IDARTICULO { get; set; }
+        public long? IDARTICULO { get; set; }
         public long? idexterno { get; set; }
-        public int? inventdimID { get; set; }
-        public string lastsyncversion { get; set; }
-        public string lineaPV { get; set; }
+        public long? inventdimID { get; set; }
+        public int? lastsyncversion { get; set; }
+        public int lineaPV { get; set; }
         public string mainaccount { get; set; }
-        public int objetoservicioID { get; set; }
+        public long? objetoservicioID { get; set; }
         public int? orden { get; set; }
         public long pedidoservicioID { get; set; }
-        public int relacionobjetoservicioID { get; set; }
-        public int serieid { get; set; }
-        public int tareaservicioID { get; set; }
+        public long? relacionobjetoservicioID { get; set; }
+        public string serieid { get; set; }
+        public long? tareaservicioID { get; set; }
         public int tipotransaccion { get; set; }
         public string trabajador { get; set; }
-        public int trabajadorID { get; set; }
-        public DateTime updating { get; set; }
+        public string trabajadorID { get; set; }
+        public string updating { get; set; }
         public decimal vrtotal { get; set; }
+        public virtual articulo articulo { get; set; }
+        public virtual gsobjetoservicio gsobjetoservicio { get; set; }
     }
 }

@@ -10,12 +10,12 @@ namespace ERP.Entities
         public string articuloID { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
-        public long empresaID { get; set; }
+        public int empresaID { get; set; }
         public DateTime fechacreacion { get; set; }
-        public int grupoobjetoservicioID { get; set; }
-        public string lastsyncversion { get; set; }
+        public long grupoobjetoservicioID { get; set; }
+        public int? lastsyncversion { get; set; }
         public string mainaccount { get; set; }
         public string nombre { get; set; }
-        public DateTime updating { get; set; }
+        public string updating { get; set; }
     }
 }

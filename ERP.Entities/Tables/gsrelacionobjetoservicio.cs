@@ -7,31 +7,31 @@ namespace ERP.Entities
     public partial class gsrelacionobjetoservicio
     {
         public long id { get; set; }
-        public int activoID { get; set; }
+        public string activoID { get; set; }
         public string claveactivo { get; set; }
-        public int? clienteID { get; set; }
+        public string cliente { get; set; }
+        public string clienteID { get; set; }
         public string codigo { get; set; }
-        public int direccionpostalservID { get; set; }
-        public long empresaID { get; set; }
+        public long? direccionpostalservID { get; set; }
+        public int empresaID { get; set; }
         public DateTime? fechafin { get; set; }
         public DateTime? fechainicio { get; set; }
-        public int grupoobjetoservicioarticuloID { get; set; }
-        public string grupoobjetoservicioarticuloRecidref { get; set; }
-        public int grupoobjetoservicioequivalenteID { get; set; }
-        public string grupoobjetoservicioequivalenteRecidref { get; set; }
+        public long grupoobjetoservicioarticuloID { get; set; }
+        public long grupoobjetoservicioarticuloRecidref { get; set; }
+        public long grupoobjetoservicioequivalenteID { get; set; }
+        public long grupoobjetoservicioequivalenteRecidref { get; set; }
         public string gspedidoservicioTrack { get; set; }
-        public string idexterno { get; set; }
+        public long? idexterno { get; set; }
         public long inventdimID { get; set; }
-        public string lastsyncversion { get; set; }
+        public int? lastsyncversion { get; set; }
         public string llaverela { get; set; }
         public string mainaccount { get; set; }
         public string nombre { get; set; }
-        public int objetoservicioID { get; set; }
+        public long objetoservicioID { get; set; }
         public string observacion { get; set; }
         public string serie { get; set; }
-        public string status { get; set; }
-        public string tablarela { get; set; }
-        public DateTime updating { get; set; }
-        public virtual cliente cliente { get; set; }
+        public int status { get; set; }
+        public int tablarela { get; set; }
+        public string updating { get; set; }
     }
 }

@@ -9,11 +9,11 @@ namespace ERP.Entities
         public long id { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
-        public long empresaID { get; set; }
-        public string lastsyncversion { get; set; }
+        public int empresaID { get; set; }
+        public int? lastsyncversion { get; set; }
         public string mainaccount { get; set; }
         public string nombre { get; set; }
-        public string objetoservicio { get; set; }
-        public DateTime updating { get; set; }
+        public long? objetoservicio { get; set; }
+        public string updating { get; set; }
     }
 }

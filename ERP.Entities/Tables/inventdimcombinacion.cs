@@ -18,6 +18,6 @@ namespace ERP.Entities
         public int sptfichatecnicaID { get; set; }
         public int talla1ID { get; set; }
         public int talla3ID { get; set; }
-        public DateTime updating { get; set; }
+        public string updating { get; set; }
     }
 }

@@ -10,16 +10,15 @@ namespace ERP.Entities
         public int _SaldoBod { get; set; }
         public string _saldoG { get; set; }
         public string aptnap { get; set; }
-        public int areadatosID { get; set; }
-        public string artcatalogo { get; set; }
+        public int? areadatosID { get; set; }
         public string articu { get; set; }
         public int articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public decimal cajas { get; set; }
         public string canrea { get; set; }
-        public string cantcruza { get; set; }
-        public decimal? cantidad { get; set; }
+        public decimal? cantcruza { get; set; }
+        public decimal cantidad { get; set; }
         public decimal? cantidadoriginal { get; set; }
         public decimal cantidadpres { get; set; }
         public decimal? cantidadrecibe { get; set; }
@@ -28,7 +27,7 @@ namespace ERP.Entities
         public short causalcancelacion { get; set; }
         public int causalestadoID { get; set; }
         public string ccostoID { get; set; }
-        public short? costerror { get; set; }
+        public int? costerror { get; set; }
         public bool? cruzado { get; set; }
         public string ctasalidaID { get; set; }
         public string datosextra { get; set; }
@@ -55,10 +54,10 @@ namespace ERP.Entities
         public string limiteidaplicado { get; set; }
         public string listprecioID { get; set; }
         public bool? noaplicarpromos { get; set; }
-        public int noiva { get; set; }
+        public bool noiva { get; set; }
         public string numfic { get; set; }
         public int orden { get; set; }
-        public int? ordenpadre { get; set; }
+        public string ordenpadre { get; set; }
         public bool origenreajustecosto { get; set; }
         public int originalID { get; set; }
         public bool? otroscostos { get; set; }
@@ -69,13 +68,11 @@ namespace ERP.Entities
         public decimal? pdtoe { get; set; }
         public decimal peso { get; set; }
         public decimal piva { get; set; }
-        public string presentacion { get; set; }
         public string productoID { get; set; }
         public string promosaplicadas { get; set; }
         public string ref1 { get; set; }
         public string ref2 { get; set; }
         public string ref3 { get; set; }
-        public bool? separado { get; set; }
         public bool? sincfoxc { get; set; }
         public string tareterentaID { get; set; }
         public string tarivaID { get; set; }
@@ -104,6 +101,7 @@ namespace ERP.Entities
         public decimal? vrvalor2 { get; set; }
         public decimal? vrvalor3 { get; set; }
         public virtual areadatos areadatos { get; set; }
+        public virtual artcatalogo artcatalogo { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual bodega bodega { get; set; }
         public virtual ccosto ccosto { get; set; }
@@ -111,6 +109,8 @@ namespace ERP.Entities
         public virtual documento documento { get; set; }
         public virtual itpedreladoccedi itpedreladoccedi { get; set; }
         public virtual listprecio listprecio { get; set; }
+        public virtual presentacion presentacion { get; set; }
+        public virtual separado separado { get; set; }
         public virtual tariva tariva { get; set; }
     }
 }

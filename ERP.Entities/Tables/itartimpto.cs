@@ -7,9 +7,9 @@ namespace ERP.Entities
     public partial class itartimpto
     {
         public int id { get; set; }
-        public int documentID { get; set; }
+        public int? documentID { get; set; }
         public int? imptoimpuestoID { get; set; }
-        public decimal imptoundcantidad { get; set; }
+        public string imptoundcantidad { get; set; }
         public string imptoundvalor { get; set; }
         public int? itartID { get; set; }
         public decimal tasa { get; set; }

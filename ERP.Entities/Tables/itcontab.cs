@@ -29,7 +29,7 @@ namespace ERP.Entities
         public int orden { get; set; }
         public string ref1 { get; set; }
         public string ref2 { get; set; }
-        public decimal ref3 { get; set; }
+        public string ref3 { get; set; }
         public string tdr { get; set; }
         public string terceroID { get; set; }
         public string tipoimpexogena { get; set; }

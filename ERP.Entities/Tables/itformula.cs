@@ -7,9 +7,9 @@ namespace ERP.Entities
     public partial class itformula
     {
         public int id { get; set; }
-        public int año { get; set; }
+        public int? año { get; set; }
         public string expresion { get; set; }
         public int? formulaID { get; set; }
-        public string vigente { get; set; }
+        public bool vigente { get; set; }
     }
 }

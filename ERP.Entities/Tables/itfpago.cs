@@ -15,7 +15,6 @@ namespace ERP.Entities
         public string cuotadocr { get; set; }
         public int docrelaID { get; set; }
         public int documentID { get; set; }
-        public string documentorela { get; set; }
         public DateTime? fechaven { get; set; }
         public string fpagoID { get; set; }
         public string num { get; set; }
@@ -30,6 +29,7 @@ namespace ERP.Entities
         public decimal? vrfpagoex { get; set; }
         public virtual cheque cheque { get; set; }
         public virtual documento documento { get; set; }
+        public virtual documento documentorela { get; set; }
         public virtual fpago fpago { get; set; }
         public virtual tercero tercero { get; set; }
     }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class itimptorete
     {
         public int id { get; set; }
-        public int? documentoID { get; set; }
+        public int documentoID { get; set; }
         public int empresaID { get; set; }
         public int orden { get; set; }
         public decimal porcevalor { get; set; }

@@ -14,7 +14,6 @@ namespace ERP.Entities
         public decimal canthoraslab { get; set; }
         public int? conceptofijoID { get; set; }
         public string conceptoID { get; set; }
-        public decimal conceptonov { get; set; }
         public int contratoID { get; set; }
         public string cuentaID { get; set; }
         public string cuota { get; set; }
@@ -32,8 +31,7 @@ namespace ERP.Entities
         public DateTime horasmeslaboral { get; set; }
         public DateTime horasturnolaboral { get; set; }
         public DateTime horasturnolaboralapagar { get; set; }
-        public string itnomipadre { get; set; }
-        public int itnomipadreID { get; set; }
+        public int? itnomipadreID { get; set; }
         public string ncuota { get; set; }
         public string nota { get; set; }
         public int novedadID { get; set; }
@@ -43,8 +41,10 @@ namespace ERP.Entities
         public int? tercerofondoID { get; set; }
         public decimal valor { get; set; }
         public virtual conceptonomina conceptonomina { get; set; }
+        public virtual conceptonov conceptonov { get; set; }
         public virtual contrato contrato { get; set; }
         public virtual documento documento { get; set; }
+        public virtual itnomi itnomipadre { get; set; }
         public virtual itnomiresolformula itnomiresolformula { get; set; }
     }
 }

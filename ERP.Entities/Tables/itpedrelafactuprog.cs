@@ -8,11 +8,11 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public decimal factordistrib { get; set; }
-        public string itfactura { get; set; }
         public int? itfacturaID { get; set; }
-        public string itped { get; set; }
         public int? itpedID { get; set; }
-        public string itprefactura { get; set; }
-        public int itprefacturaID { get; set; }
+        public int? itprefacturaID { get; set; }
+        public virtual itart itfactura { get; set; }
+        public virtual itart itped { get; set; }
+        public virtual itart itprefactura { get; set; }
     }
 }

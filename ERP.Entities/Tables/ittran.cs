@@ -8,7 +8,6 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public int areadatosID { get; set; }
-        public string cuentacontrap { get; set; }
         public string cuentacontrapID { get; set; }
         public string cuentaID { get; set; }
         public string detalle { get; set; }
@@ -23,6 +22,7 @@ namespace ERP.Entities
         public decimal vrdebito { get; set; }
         public decimal vrimpuesto { get; set; }
         public virtual cuenta cuenta { get; set; }
+        public virtual cuenta cuentacontrap { get; set; }
         public virtual documento documento { get; set; }
         public virtual ittranactivo ittranactivo { get; set; }
     }

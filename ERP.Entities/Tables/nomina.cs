@@ -11,7 +11,7 @@ namespace ERP.Entities
         public string estado { get; set; }
         public string grupoctasID { get; set; }
         public string nombre { get; set; }
-        public int patronalID { get; set; }
-        public string periocidadnominaID { get; set; }
+        public string patronalID { get; set; }
+        public int periocidadnominaID { get; set; }
     }
 }

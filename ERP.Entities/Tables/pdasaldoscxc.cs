@@ -11,11 +11,11 @@ namespace ERP.Entities
         public int? areadatosID { get; set; }
         public string codpda { get; set; }
         public string cuentaID { get; set; }
-        public decimal? cuota { get; set; }
+        public string cuota { get; set; }
         public int? docrelaID { get; set; }
         public int empresaID { get; set; }
         public DateTime fechadoc { get; set; }
-        public string fechaven { get; set; }
+        public DateTime fechaven { get; set; }
         public string mora { get; set; }
         public string numero { get; set; }
         public string numexterno { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class pediprovdet
     {
         public int id { get; set; }
-        public int? articuloID { get; set; }
+        public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public decimal cantidadpres { get; set; }
         public decimal cantidadpressugerida { get; set; }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table periocidadnomina of the ERP database.</summary>
     public partial class periocidadnomina
     {
-        public string codigo { get; set; }
+        public int codigo { get; set; }
         public decimal dias { get; set; }
         public decimal diaspagar { get; set; }
         public DateTime fechainicio { get; set; }

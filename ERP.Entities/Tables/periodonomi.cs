@@ -10,11 +10,11 @@ namespace ERP.Entities
         public int? diasapagar { get; set; }
         public DateTime fechafin { get; set; }
         public DateTime fechainicio { get; set; }
-        public string finaño { get; set; }
-        public string finmes { get; set; }
-        public string inicioaño { get; set; }
-        public string iniciomes { get; set; }
-        public string numeroperiodo { get; set; }
-        public string periocidadnominaID { get; set; }
+        public bool finaño { get; set; }
+        public bool finmes { get; set; }
+        public bool inicioaño { get; set; }
+        public bool iniciomes { get; set; }
+        public int numeroperiodo { get; set; }
+        public int periocidadnominaID { get; set; }
     }
 }

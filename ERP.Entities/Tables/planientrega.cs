@@ -13,7 +13,7 @@ namespace ERP.Entities
 
         public int id { get; set; }
         public string ciudaddestinoIds { get; set; }
-        public int ciudadorigenID { get; set; }
+        public string ciudadorigenID { get; set; }
         public string estado { get; set; }
         public DateTime fecha { get; set; }
         public DateTime fechacreacion { get; set; }
@@ -22,7 +22,6 @@ namespace ERP.Entities
         public int numfacturas { get; set; }
         public decimal pesofacturas { get; set; }
         public string tipo { get; set; }
-        public string transportador { get; set; }
         public string transportaID { get; set; }
         public bool usaserviciomensajeria { get; set; }
         public bool usaserviciopaqueteo { get; set; }
@@ -30,6 +29,7 @@ namespace ERP.Entities
         public int? vehiculoID { get; set; }
         public decimal vrtotalfacturas { get; set; }
         public virtual ICollection<planientregadt> planientregadts { get; set; }
+        public virtual tercero transportador { get; set; }
         public virtual vehiculo vehiculo { get; set; }
     }
 }

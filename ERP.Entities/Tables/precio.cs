@@ -25,7 +25,7 @@ namespace ERP.Entities
         public bool restric { get; set; }
         public string TargetOps { get; set; }
         public decimal valor { get; set; }
-        public decimal valormiva { get; set; }
+        public decimal? valormiva { get; set; }
         public DateTime vigenciaFinal { get; set; }
         public DateTime vigenciaInicial { get; set; }
         public virtual articulo articulo { get; set; }

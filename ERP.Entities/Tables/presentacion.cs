@@ -9,12 +9,12 @@ namespace ERP.Entities
         public int id { get; set; }
         public string articuloID { get; set; }
         public bool esembalaje { get; set; }
-        public int? factor { get; set; }
+        public decimal? factor { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string modifipor { get; set; }
         public string nombrepres { get; set; }
-        public string predet { get; set; }
+        public bool predet { get; set; }
         public virtual articulo articulo { get; set; }
     }
 }

@@ -11,8 +11,8 @@ namespace ERP.Entities
         public DateTime fechahora { get; set; }
         public string idpadre { get; set; }
         public string parametros { get; set; }
-        public string proceso_idpadre { get; set; }
         public string resultado { get; set; }
+        public virtual proceso proceso_idpadre { get; set; }
         public virtual usuario usuario { get; set; }
     }
 }

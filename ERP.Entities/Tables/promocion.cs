@@ -14,7 +14,7 @@ namespace ERP.Entities
 
         public int id { get; set; }
         public string activa { get; set; }
-        public string acumulable { get; set; }
+        public bool acumulable { get; set; }
         public string articulo { get; set; }
         public string articulobase { get; set; }
         public string bodega { get; set; }
@@ -28,7 +28,6 @@ namespace ERP.Entities
         public string fpago { get; set; }
         public DateTime fupdate { get; set; }
         public string grupo { get; set; }
-        public string grupopromo { get; set; }
         public string grupoter { get; set; }
         public string hdesde { get; set; }
         public string hhasta { get; set; }
@@ -50,5 +49,6 @@ namespace ERP.Entities
         public decimal VrVeneficioDefinitivo { get; set; }
         public virtual ICollection<artspromo> artspromos { get; set; }
         public virtual ICollection<condicionpromo> condicionpromos { get; set; }
+        public virtual grupopromo grupopromo { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public decimal cantidadcumplealcorte { get; set; }
         public int? contratoID { get; set; }
-        public decimal diascalendariodisfrutadosperiodo { get; set; }
+        public decimal? diascalendariodisfrutadosperiodo { get; set; }
         public decimal diascompletosdisfrutados { get; set; }
         public decimal diasdescontablesdisfrutadosperiodo { get; set; }
         public decimal diashabilescumplidosalcorte { get; set; }

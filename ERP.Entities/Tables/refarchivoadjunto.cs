@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int filarelacionadaID { get; set; }
         public string nombretablarelacionada { get; set; }
-        public string refarchivo { get; set; }
         public int? refarchivoID { get; set; }
+        public virtual refarchivo refarchivo { get; set; }
     }
 }

@@ -13,8 +13,8 @@ namespace ERP.Entities
 
         public int id { get; set; }
         public string activa { get; set; }
-        public string gruporegla { get; set; }
-        public int gruporeglaID { get; set; }
+        public string formula { get; set; }
+        public int? gruporeglaID { get; set; }
         public string grupoter { get; set; }
         public string grupovendedor { get; set; }
         public string grupovendID { get; set; }
@@ -24,7 +24,7 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public string tergrupos { get; set; }
         public string tertransfer { get; set; }
-        public virtual formula formula { get; set; }
+        public virtual gruporegla gruporegla { get; set; }
         public virtual ICollection<reglaart> reglaarts { get; set; }
     }
 }

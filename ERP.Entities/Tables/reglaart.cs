@@ -7,6 +7,6 @@ namespace ERP.Entities
     public partial class reglaart
     {
         public int id { get; set; }
-        public string meta { get; set; }
+        public virtual meta meta { get; set; }
     }
 }

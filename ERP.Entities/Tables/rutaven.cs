@@ -7,6 +7,6 @@ namespace ERP.Entities
     public partial class rutaven
     {
         public int id { get; set; }
-        public int? vendedorID { get; set; }
+        public string vendedorID { get; set; }
     }
 }

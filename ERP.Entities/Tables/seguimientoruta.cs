@@ -14,9 +14,9 @@ namespace ERP.Entities
         public string numero { get; set; }
         public string observacion { get; set; }
         public string origen { get; set; }
-        public string rutavenprogramacion { get; set; }
         public string terceroID { get; set; }
         public string tipo { get; set; }
         public string vendedorID { get; set; }
+        public virtual rutavenprogramacion rutavenprogramacion { get; set; }
     }
 }

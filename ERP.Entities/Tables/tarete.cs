@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public string codigo { get; set; }
         public decimal baseminima { get; set; }
-        public int claseimpuesto { get; set; }
+        public int? claseimpuesto { get; set; }
         public string cuentaID { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }

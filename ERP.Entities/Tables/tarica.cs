@@ -7,14 +7,14 @@ namespace ERP.Entities
     public partial class tarica
     {
         public string codigo { get; set; }
-        public int ctareticaID { get; set; }
-        public string cuenta { get; set; }
+        public string ctareticaID { get; set; }
         public string detalle { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public decimal monto { get; set; }
         public decimal pica { get; set; }
         public string tarbombID { get; set; }
+        public virtual cuenta cuenta { get; set; }
         public virtual tarbomb tarbomb { get; set; }
     }
 }

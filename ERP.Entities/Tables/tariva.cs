@@ -13,11 +13,11 @@ namespace ERP.Entities
         public string codigo_externo { get; set; }
         public bool compuesto { get; set; }
         public int ctaivaasumidoID { get; set; }
-        public int ctaivacompraID { get; set; }
+        public string ctaivacompraID { get; set; }
         public int ctaivaconsumoID { get; set; }
-        public int ctaivadevcompraID { get; set; }
-        public int ctaivadevventaID { get; set; }
-        public int ctaivaventaID { get; set; }
+        public string ctaivadevcompraID { get; set; }
+        public string ctaivadevventaID { get; set; }
+        public string ctaivaventaID { get; set; }
         public string datosextra { get; set; }
         public int empresaID { get; set; }
         public bool esinc { get; set; }
@@ -29,10 +29,10 @@ namespace ERP.Entities
         public string letra { get; set; }
         public string nombre { get; set; }
         public int orden { get; set; }
-        public int? paisID { get; set; }
+        public string paisID { get; set; }
         public decimal piva { get; set; }
-        public decimal pjlFile { get; set; }
-        public string priodidad { get; set; }
+        public string pjlFile { get; set; }
+        public int priodidad { get; set; }
         public string sku { get; set; }
         public string TargetOps { get; set; }
         public string tarivaID { get; set; }

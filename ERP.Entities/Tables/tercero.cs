@@ -15,11 +15,10 @@ namespace ERP.Entities
         public string apellido1 { get; set; }
         public string apellido2 { get; set; }
         public string ccostoID { get; set; }
-        public string ciudadID { get; set; }
+        public long? ciudadID { get; set; }
         public string claseid { get; set; }
         public string claseter { get; set; }
         public string codigo { get; set; }
-        public int? condipago_condipagoID { get; set; }
         public string condipagoID { get; set; }
         public string datosextra { get; set; }
         public string digver { get; set; }
@@ -44,6 +43,7 @@ namespace ERP.Entities
         public bool grancontr { get; set; }
         public string idpadre { get; set; }
         public bool inactivo { get; set; }
+        public string movil { get; set; }
         public bool noiva { get; set; }
         public string nombre { get; set; }
         public string nombre2 { get; set; }
@@ -63,12 +63,12 @@ namespace ERP.Entities
         public string taricaID { get; set; }
         public string telefono { get; set; }
         public string telefono2 { get; set; }
-        public int? tercerobaseID { get; set; }
+        public int tercerobaseID { get; set; }
         public string tervend_cliente { get; set; }
         public string tipoctabanco { get; set; }
         public virtual ciudad ciudad { get; set; }
         public virtual cliente cliente { get; set; }
-        public virtual movil movil { get; set; }
+        public virtual condipago condipago_condipagoID { get; set; }
         public virtual tercerobase tercerobase { get; set; }
         public virtual ICollection<tergrupo> tergrupos { get; set; }
     }

@@ -8,9 +8,9 @@ namespace ERP.Entities
     {
         public string codigo { get; set; }
         public bool aplicatasacambio { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string bodegaID { get; set; }
-        public string bodegaitem { get; set; }
+        public bool bodegaitem { get; set; }
         public string ccostoID { get; set; }
         public string clasedoc { get; set; }
         public decimal consec { get; set; }
@@ -27,7 +27,7 @@ namespace ERP.Entities
         public DateTime fcreo { get; set; }
         public bool fechadocserv { get; set; }
         public DateTime fechresol { get; set; }
-        public string forbodega { get; set; }
+        public bool forbodega { get; set; }
         public bool forfpago { get; set; }
         public string forvende { get; set; }
         public string fpagoID { get; set; }

@@ -8,6 +8,6 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string articuloID { get; set; }
-        public virtual codbar codbar1 { get; set; }
+        public string codbar1 { get; set; }
     }
 }

@@ -7,7 +7,8 @@ namespace ERP.Entities
     public partial class wms_confirmacion_dev_cliente_cabecera_result
     {
         public string codigo { get; set; }
-        public string detalles { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public List<wms_confirmacion_dev_cliente_detalle_result> detalles { get; set; }
         public int id { get; set; }
     }
 }

@@ -7,11 +7,12 @@ namespace ERP.Entities
     public partial class wms_orden_cabecera_result
     {
         public decimal bolsas { get; set; }
-        public decimal? cajaco { get; set; }
-        public decimal? cajare { get; set; }
+        public string cajaco { get; set; }
+        public string cajare { get; set; }
         public string canast { get; set; }
         public string codcot { get; set; }
-        public string detalles { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public List<wms_orden_detalle_result> detalles { get; set; }
         public string estado { get; set; }
         public int id { get; set; }
         public string numext { get; set; }

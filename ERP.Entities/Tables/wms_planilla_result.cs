@@ -9,6 +9,7 @@ namespace ERP.Entities
         public string codcot { get; set; }
         public string matcot { get; set; }
         public string volume { get; set; }
-        public string wmsplanilladetalles { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public List<wms_planilladetalle_result> wmsplanilladetalles { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace ERP.Entities
         public string codigo { get; set; }
         public string codigoPadre { get; set; }
         public string nombre { get; set; }
-        public decimal pjlFile { get; set; }
+        public string pjlFile { get; set; }
         public string TargetOps { get; set; }
     }
 }

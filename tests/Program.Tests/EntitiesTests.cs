@@ -21,7 +21,7 @@ public class EntitiesTests
             context.areadatos.Add(new areadatos { id = 1 });
             context.tipodoc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta" });
             context.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz" });
-            var doc = new documento { empresaID = 1, tipo = "FV", numero = "100", fecha = new DateTime(2024, 3, 1) };
+            var doc = new documento { empresaID = 1, areadatosID = 1, tipo = "FV", numero = "100", fecha = new DateTime(2024, 3, 1) };
             doc.itarts.Add(new itart { areadatosID = 1, articuloID = "A1", cantidad = 2m, vrunit = 1500m, vrtotal = 3000m, orden = 1 });
             doc.itarts.Add(new itart { areadatosID = 1, articuloID = "A1", cantidad = 1m, vrunit = 1500m, vrtotal = 1500m, orden = 2 });
             context.documento.Add(doc);
