@@ -8,5 +8,6 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string codigoexterno { get; set; }
+        public string nombre { get; set; }
     }
 }

@@ -31,12 +31,14 @@ namespace ERP.Entities
         public string categoria { get; set; }
         public string ccosto { get; set; }
         public string ccostoID { get; set; }
+        public string clasepremio { get; set; }
         public string codbarra { get; set; }
         public string codigo { get; set; }
         public string codigo2 { get; set; }
         public string codigoext { get; set; }
         public string color { get; set; }
         public decimal costo { get; set; }
+        public string creadopor { get; set; }
         public string detalle { get; set; }
         public int empresaID { get; set; }
         public int entidadderivada { get; set; }
@@ -48,7 +50,7 @@ namespace ERP.Entities
         public DateTime fechafinvig { get; set; }
         public DateTime fechainivig { get; set; }
         public DateTime fupdate { get; set; }
-        public string genero { get; set; }
+        public int? genero { get; set; }
         public string grupoctasID { get; set; }
         public string grupoID { get; set; }
         public int? grupoimptoID { get; set; }
@@ -79,6 +81,7 @@ namespace ERP.Entities
         public string TargetOps { get; set; }
         public string tarivaID { get; set; }
         public string tipo { get; set; }
+        public string ubica { get; set; }
         public decimal ultcosto { get; set; }
         public string unidad { get; set; }
         public decimal valor { get; set; }

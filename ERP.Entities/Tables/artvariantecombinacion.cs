@@ -8,11 +8,11 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public int articulobasevarianteID { get; set; }
-        public string artvalor { get; set; }
         public int atributoID { get; set; }
         public string codigo_externo { get; set; }
         public int valorID { get; set; }
         public virtual artatributo artatributo { get; set; }
         public virtual articulobase articulobase { get; set; }
+        public virtual artvalor artvalor { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace ERP.Entities
     public partial class barrio
     {
         public int id { get; set; }
+        public string codigo { get; set; }
     }
 }

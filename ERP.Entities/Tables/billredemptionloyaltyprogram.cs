@@ -7,5 +7,6 @@ namespace ERP.Entities
     public partial class billredemptionloyaltyprogram
     {
         public int id { get; set; }
+        public string BillingRedemptionLoyaltyProgramTypeOperation { get; set; }
     }
 }

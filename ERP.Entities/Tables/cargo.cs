@@ -10,5 +10,6 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public string riesgoID { get; set; }
         public string tipo { get; set; }
+        public virtual riesgo riesgo { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public long id { get; set; }
         public string codigo { get; set; }
-        public int? dptoID { get; set; }
+        public string dptoID { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string nombre { get; set; }

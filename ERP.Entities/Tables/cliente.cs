@@ -8,6 +8,7 @@ namespace ERP.Entities
     {
         public string id { get; set; }
         public bool aplicafactorprecio { get; set; }
+        public bool cambiaprecio { get; set; }
         public decimal cupo { get; set; }
         public int cupo2 { get; set; }
         public DateTime fcreo { get; set; }

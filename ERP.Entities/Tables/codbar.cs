@@ -12,8 +12,11 @@ namespace ERP.Entities
         public string codbarra { get; set; }
         public string codigo { get; set; }
         public int empresaID { get; set; }
+        public DateTime fcreo { get; set; }
+        public DateTime fupdate { get; set; }
         public int generado { get; set; }
         public int mercancia { get; set; }
         public int? presentacionID { get; set; }
+        public virtual articulo articulo { get; set; }
     }
 }

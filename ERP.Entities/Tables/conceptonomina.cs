@@ -21,5 +21,6 @@ namespace ERP.Entities
         public string tipofondo { get; set; }
         public string varbase { get; set; }
         public string varporcen { get; set; }
+        public virtual formula formula { get; set; }
     }
 }

@@ -26,5 +26,15 @@ namespace ERP.Entities
         public string tipodocgrupoID { get; set; }
         public string tipodocID { get; set; }
         public string vendedorID { get; set; }
+        public virtual articulobase articulobase { get; set; }
+        public virtual ciudad ciudad { get; set; }
+        public virtual cliente cliente { get; set; }
+        public virtual dpto dpto { get; set; }
+        public virtual fpago fpago { get; set; }
+        public virtual grupoter grupoter { get; set; }
+        public virtual listprecio listprecio { get; set; }
+        public virtual tipodoc tipodoc { get; set; }
+        public virtual tipodocgrupo tipodocgrupo { get; set; }
+        public virtual tercero vendedor { get; set; }
     }
 }

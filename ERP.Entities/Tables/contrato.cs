@@ -7,8 +7,11 @@ namespace ERP.Entities
     public partial class contrato
     {
         public int id { get; set; }
+        public int? areadatosID { get; set; }
+        public string ccostoID { get; set; }
         public DateTime fechafin { get; set; }
         public DateTime fechaini { get; set; }
+        public string numcontrato { get; set; }
         public string subtipocotizante { get; set; }
         public string terceroID { get; set; }
         public string tipocontrato { get; set; }

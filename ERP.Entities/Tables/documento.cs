@@ -16,6 +16,7 @@ namespace ERP.Entities
             itcontabsdocrela = new HashSet<itcontab>();
             itemscambios = new HashSet<itemscambio>();
             itfpagos = new HashSet<itfpago>();
+            itfpagosdocrela = new HashSet<itfpago>();
             itnomis = new HashSet<itnomi>();
             ittrans = new HashSet<ittran>();
         }
@@ -61,8 +62,9 @@ namespace ERP.Entities
         public int estado { get; set; }
         public int estadoadicional { get; set; }
         public short estadofe { get; set; }
+        public string estadofludoc { get; set; }
         public string estadohistorico { get; set; }
-        public bool estadolocal { get; set; }
+        public string estadolocal { get; set; }
         public int estadoproceso { get; set; }
         public DateTime fecentreal { get; set; }
         public DateTime fecha { get; set; }
@@ -202,7 +204,6 @@ namespace ERP.Entities
         public virtual documento docrela1 { get; set; }
         public virtual ICollection<documento> docrelahijos1 { get; set; }
         public virtual empresa empresa { get; set; }
-        public virtual estadofludoc estadofludoc { get; set; }
         public virtual fideprograma fideprograma { get; set; }
         public virtual ICollection<flujodoc> flujodocs { get; set; }
         public virtual infocontacto infocontactocobro { get; set; }
@@ -213,6 +214,7 @@ namespace ERP.Entities
         public virtual ICollection<itcontab> itcontabsdocrela { get; set; }
         public virtual ICollection<itemscambio> itemscambios { get; set; }
         public virtual ICollection<itfpago> itfpagos { get; set; }
+        public virtual ICollection<itfpago> itfpagosdocrela { get; set; }
         public virtual ICollection<itnomi> itnomis { get; set; }
         public virtual ICollection<ittran> ittrans { get; set; }
         public virtual listprecio listprecio { get; set; }

@@ -11,7 +11,7 @@ namespace ERP.Entities
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string nombre { get; set; }
-        public long? paisID { get; set; }
+        public string paisID { get; set; }
         public virtual pais pais { get; set; }
     }
 }

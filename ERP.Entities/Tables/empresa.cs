@@ -22,6 +22,8 @@ namespace ERP.Entities
         public decimal dtofccom { get; set; }
         public decimal dtofin_com { get; set; }
         public int empresapadreID { get; set; }
+        public decimal FactorRedondPrecio { get; set; }
+        public decimal FactorRedondVrTotalFacturacion { get; set; }
         public bool favmprecos { get; set; }
         public bool favmprecos2 { get; set; }
         public string favnega { get; set; }
@@ -40,6 +42,7 @@ namespace ERP.Entities
         public bool perjuridica { get; set; }
         public bool porcerenta { get; set; }
         public string RedondearIva { get; set; }
+        public bool RedondeoPrecioAuto { get; set; }
         public string regimen { get; set; }
         public string replegal { get; set; }
         public string reteica { get; set; }
@@ -50,7 +53,7 @@ namespace ERP.Entities
         public string sum_impocon_inve { get; set; }
         public string taricaID { get; set; }
         public string telefono1 { get; set; }
-        public string tipocalcdtofin { get; set; }
+        public int? tipocalcdtofin { get; set; }
         public string tipoempresa { get; set; }
         public string tipopuc { get; set; }
         public string tprevfiscal { get; set; }

@@ -7,5 +7,6 @@ namespace ERP.Entities
     public partial class favrecurrplantilla
     {
         public int id { get; set; }
+        public string nombre { get; set; }
     }
 }

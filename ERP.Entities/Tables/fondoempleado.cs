@@ -10,6 +10,7 @@ namespace ERP.Entities
         public string codigoEPSTrasladaAfiliado { get; set; }
         public DateTime fdesde { get; set; }
         public DateTime fhasta { get; set; }
+        public string fondoID { get; set; }
         public string terceroID { get; set; }
         public string tipo { get; set; }
         public virtual tercero tercero { get; set; }

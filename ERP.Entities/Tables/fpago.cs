@@ -22,7 +22,7 @@ namespace ERP.Entities
         public DateTime fupdate { get; set; }
         public string redondefectifpago { get; set; }
         public int tipo { get; set; }
-        public string tipopago { get; set; }
+        public int? tipopago { get; set; }
         public virtual tercero tercero { get; set; }
     }
 }

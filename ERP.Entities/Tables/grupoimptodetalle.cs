@@ -9,6 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
+        public int? grupoimptoID { get; set; }
         public virtual imptoimpuesto imptoimpuesto { get; set; }
     }
 }

@@ -16,8 +16,6 @@ namespace ERP.Entities
         public int empresaID { get; set; }
         public bool esReprogramacion { get; set; }
         public long? gspedidoservicio { get; set; }
-        public long gsrelacionobjetoservicio { get; set; }
-        public string gstareaservicio { get; set; }
         public DateTime horaempezardespues { get; set; }
         public DateTime horaterminaantes { get; set; }
         public long? IDARTICULO { get; set; }
@@ -39,5 +37,7 @@ namespace ERP.Entities
         public decimal vrtotal { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual gsobjetoservicio gsobjetoservicio { get; set; }
+        public virtual gsrelacionobjetoservicio gsrelacionobjetoservicio { get; set; }
+        public virtual gstareaservicio gstareaservicio { get; set; }
     }
 }

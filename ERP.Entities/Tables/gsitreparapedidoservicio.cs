@@ -11,15 +11,15 @@ namespace ERP.Entities
         public int? condicionID { get; set; }
         public string descripcion { get; set; }
         public int? diagnosticoID { get; set; }
-        public string gsareadiagnostico { get; set; }
-        public string gsareasintoma { get; set; }
-        public string gscondicion { get; set; }
-        public string gsdiagnostico { get; set; }
-        public string gsetapareparacion { get; set; }
-        public string gsobjetoservicio { get; set; }
-        public string gsrelacionobjetoservicio { get; set; }
-        public string gsresolucion { get; set; }
         public int? resolucionID { get; set; }
         public int? trabajadorID { get; set; }
+        public virtual gsareadiagnostico gsareadiagnostico { get; set; }
+        public virtual gsareasintoma gsareasintoma { get; set; }
+        public virtual gscondicion gscondicion { get; set; }
+        public virtual gsdiagnostico gsdiagnostico { get; set; }
+        public virtual gsetapareparacion gsetapareparacion { get; set; }
+        public virtual gsobjetoservicio gsobjetoservicio { get; set; }
+        public virtual gsrelacionobjetoservicio gsrelacionobjetoservicio { get; set; }
+        public virtual gsresolucion gsresolucion { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace ERP.Entities
         public int _SaldoBod { get; set; }
         public string _saldoG { get; set; }
         public string aptnap { get; set; }
-        public int? areadatosID { get; set; }
+        public int areadatosID { get; set; }
         public string articu { get; set; }
         public int articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
@@ -18,7 +18,7 @@ namespace ERP.Entities
         public decimal cajas { get; set; }
         public string canrea { get; set; }
         public decimal? cantcruza { get; set; }
-        public decimal cantidad { get; set; }
+        public decimal? cantidad { get; set; }
         public decimal? cantidadoriginal { get; set; }
         public decimal cantidadpres { get; set; }
         public decimal? cantidadrecibe { get; set; }
@@ -35,6 +35,7 @@ namespace ERP.Entities
         public bool? despachodirecto { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }
+        public int? documentoID { get; set; }
         public bool? especial { get; set; }
         public int estado { get; set; }
         public int estadofactuprog { get; set; }
@@ -57,7 +58,7 @@ namespace ERP.Entities
         public bool noiva { get; set; }
         public string numfic { get; set; }
         public int orden { get; set; }
-        public string ordenpadre { get; set; }
+        public int? ordenpadre { get; set; }
         public bool origenreajustecosto { get; set; }
         public int originalID { get; set; }
         public bool? otroscostos { get; set; }
@@ -68,11 +69,13 @@ namespace ERP.Entities
         public decimal? pdtoe { get; set; }
         public decimal peso { get; set; }
         public decimal piva { get; set; }
+        public string presentacion { get; set; }
         public string productoID { get; set; }
         public string promosaplicadas { get; set; }
         public string ref1 { get; set; }
         public string ref2 { get; set; }
         public string ref3 { get; set; }
+        public bool? separado { get; set; }
         public bool? sincfoxc { get; set; }
         public string tareterentaID { get; set; }
         public string tarivaID { get; set; }
@@ -109,8 +112,6 @@ namespace ERP.Entities
         public virtual documento documento { get; set; }
         public virtual itpedreladoccedi itpedreladoccedi { get; set; }
         public virtual listprecio listprecio { get; set; }
-        public virtual presentacion presentacion { get; set; }
-        public virtual separado separado { get; set; }
         public virtual tariva tariva { get; set; }
     }
 }

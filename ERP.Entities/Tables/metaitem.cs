@@ -7,5 +7,8 @@ namespace ERP.Entities
     public partial class metaitem
     {
         public int id { get; set; }
+        public decimal valorcumplido { get; set; }
+        public decimal valormeta { get; set; }
+        public string vendedorID { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class movil
     {
         public int id { get; set; }
-        public string movil_especial { get; set; }
+        public bool? movil_especial { get; set; }
         public string serial1 { get; set; }
         public string serial2 { get; set; }
     }

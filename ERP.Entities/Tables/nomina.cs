@@ -8,10 +8,12 @@ namespace ERP.Entities
     {
         public string codigo { get; set; }
         public string areacostoID { get; set; }
+        public string ccostoID { get; set; }
         public string estado { get; set; }
         public string grupoctasID { get; set; }
         public string nombre { get; set; }
         public string patronalID { get; set; }
         public int periocidadnominaID { get; set; }
+        public virtual grupoctas grupoctas { get; set; }
     }
 }

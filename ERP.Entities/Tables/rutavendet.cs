@@ -24,5 +24,6 @@ namespace ERP.Entities
         public string sab { get; set; }
         public string tipoprogramacion { get; set; }
         public string vie { get; set; }
+        public virtual tercero tercero { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace ERP.Entities
     public partial class rutavenprogramacion
     {
         public int id { get; set; }
+        public virtual rutavendet rutavendet { get; set; }
     }
 }

@@ -12,6 +12,7 @@ namespace ERP.Entities
         public string cuentaID { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
+        public int? impuestoID { get; set; }
         public string nombre { get; set; }
         public decimal porcentaje { get; set; }
         public int tiporetencion { get; set; }

@@ -7,5 +7,7 @@ namespace ERP.Entities
     public partial class tarjetapuntocliente
     {
         public int id { get; set; }
+        public string clienteID { get; set; }
+        public int? tarjetaID { get; set; }
     }
 }

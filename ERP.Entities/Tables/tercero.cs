@@ -14,12 +14,14 @@ namespace ERP.Entities
         public string id { get; set; }
         public string apellido1 { get; set; }
         public string apellido2 { get; set; }
+        public int? barrioID { get; set; }
         public string ccostoID { get; set; }
-        public long? ciudadID { get; set; }
+        public string ciudadID { get; set; }
         public string claseid { get; set; }
         public string claseter { get; set; }
         public string codigo { get; set; }
         public string condipagoID { get; set; }
+        public string creadopor { get; set; }
         public string datosextra { get; set; }
         public string digver { get; set; }
         public string direccion { get; set; }
@@ -63,7 +65,7 @@ namespace ERP.Entities
         public string taricaID { get; set; }
         public string telefono { get; set; }
         public string telefono2 { get; set; }
-        public int tercerobaseID { get; set; }
+        public int? tercerobaseID { get; set; }
         public string tervend_cliente { get; set; }
         public string tipoctabanco { get; set; }
         public virtual ciudad ciudad { get; set; }

@@ -17,6 +17,7 @@ namespace ERP.Entities
         public bool consecman { get; set; }
         public string contabtr { get; set; }
         public bool costeoauto { get; set; }
+        public string creadopor { get; set; }
         public decimal diasplazo { get; set; }
         public int empresaID { get; set; }
         public string encabe1 { get; set; }

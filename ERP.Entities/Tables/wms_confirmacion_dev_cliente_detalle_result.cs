@@ -6,6 +6,10 @@ namespace ERP.Entities
     /// <summary>Row of the stored procedure / query result wms_confirmacion_dev_cliente_detalle_result</summary>
     public partial class wms_confirmacion_dev_cliente_detalle_result
     {
+        public string articuloID { get; set; }
+        public decimal cantidad { get; set; }
+        public decimal cantmalestado { get; set; }
+        public int? causalID { get; set; }
         public string codigo { get; set; }
     }
 }

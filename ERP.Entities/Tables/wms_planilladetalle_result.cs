@@ -7,5 +7,9 @@ namespace ERP.Entities
     public partial class wms_planilladetalle_result
     {
         public string codcot { get; set; }
+        public int codped { get; set; }
+        public int? docrelaID { get; set; }
+        public string estado { get; set; }
+        public int orden { get; set; }
     }
 }
