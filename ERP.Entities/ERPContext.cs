@@ -101,6 +101,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<favrecurrplantilla> favrecurrplantilla { get; set; }
         public virtual DbSet<favrecurrplantilladetalle> favrecurrplantilladetalle { get; set; }
         public virtual DbSet<fideprograma> fideprograma { get; set; }
+        public virtual DbSet<fisico> fisico { get; set; }
         public virtual DbSet<flujodoc> flujodoc { get; set; }
         public virtual DbSet<fondoempleado> fondoempleado { get; set; }
         public virtual DbSet<formatodian> formatodian { get; set; }
@@ -334,6 +335,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<favrecurrplantilla>().HasKey(e => e.id);
             modelBuilder.Entity<favrecurrplantilladetalle>().HasKey(e => e.id);
             modelBuilder.Entity<fideprograma>().HasKey(e => e.id);
+            modelBuilder.Entity<fisico>().HasKey(e => e.id);
             modelBuilder.Entity<flujodoc>().HasKey(e => e.id);
             modelBuilder.Entity<fondoempleado>().HasKey(e => e.id);
             modelBuilder.Entity<formatodian>().HasKey(e => e.id);
@@ -344,8 +346,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<grupo>().HasKey(e => e.codigo);
             modelBuilder.Entity<grupoctas>().HasKey(e => e.id);
             modelBuilder.Entity<grupoctasfideprograma>().HasKey(e => e.id);
-            modelBuilder.Entity<grupoimpto>().HasKey(e => e.id);
-            modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.id);
+            modelBuilder.Entity<grupoimpto>().HasKey(e => e.Id);
+            modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.Id);
             modelBuilder.Entity<grupopromo>().HasKey(e => e.id);
             modelBuilder.Entity<gruporegla>().HasKey(e => e.id);
             modelBuilder.Entity<grupoter>().HasKey(e => e.codigo);
@@ -432,7 +434,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<presentacion>().HasKey(e => e.id);
             modelBuilder.Entity<proceso>().HasKey(e => e.id);
             modelBuilder.Entity<produ>().HasKey(e => e.id);
-            modelBuilder.Entity<productloyaltyprogram>().HasKey(e => e.id);
+            modelBuilder.Entity<productloyaltyprogram>().HasKey(e => e.Id);
             modelBuilder.Entity<promocion>().HasKey(e => e.id);
             modelBuilder.Entity<provart>().HasKey(e => e.id);
             modelBuilder.Entity<provartdetalle>().HasKey(e => e.id);
@@ -525,6 +527,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<cliente>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<codbar>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<conceptonomina>().HasOne(e => e.formula).WithMany().HasForeignKey(e => e.formulaID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulobase).WithMany();
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.cliente).WithMany().HasForeignKey(e => e.clienteID);
@@ -621,6 +624,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itcontab>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itcontabrela>().HasOne(e => e.documento).WithMany();
             modelBuilder.Entity<itestadofe>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<itfis_precio>().HasOne(e => e.fisico).WithMany().HasForeignKey(e => e.fisicoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.cheque).WithMany().HasForeignKey(e => e.chequeID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.documento).WithMany(e => e.itfpagos).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany(e => e.itfpagosdocrela);
@@ -656,7 +660,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<planientregadt>().HasOne(e => e.planientrega).WithMany(e => e.planientregadts);
             modelBuilder.Entity<precio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<precio>().HasOne(e => e.precio1).WithMany();
-            modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany(e => e.presentaciones).HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<proceso>().HasOne(e => e.proceso_idpadre).WithMany();
             modelBuilder.Entity<proceso>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.articulo).WithMany(e => e.productloyaltyprograms);

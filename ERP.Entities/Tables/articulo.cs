@@ -8,6 +8,7 @@ namespace ERP.Entities
     {
         public articulo()
         {
+            presentaciones = new HashSet<presentacion>();
             productloyaltyprograms = new HashSet<productloyaltyprogram>();
             provarts = new HashSet<provart>();
         }
@@ -67,7 +68,6 @@ namespace ERP.Entities
         public string obsgarantia { get; set; }
         public bool permitedevol { get; set; }
         public decimal peso { get; set; }
-        public string presentaciones { get; set; }
         public string productoID { get; set; }
         public decimal profundidad { get; set; }
         public string refagru { get; set; }
@@ -93,6 +93,7 @@ namespace ERP.Entities
         public virtual grupoimpto grupoimpto { get; set; }
         public virtual linea linea { get; set; }
         public virtual marca marca { get; set; }
+        public virtual ICollection<presentacion> presentaciones { get; set; }
         public virtual ICollection<productloyaltyprogram> productloyaltyprograms { get; set; }
         public virtual articulo producto { get; set; }
         public virtual ICollection<provart> provarts { get; set; }

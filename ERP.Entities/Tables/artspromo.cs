@@ -7,11 +7,9 @@ namespace ERP.Entities
     public partial class artspromo
     {
         public int id { get; set; }
-        public bool _TodosLosArts { get; set; }
         public int articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
-        public bool debeReconstruirTodosArts { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string grupoID { get; set; }

@@ -8,12 +8,14 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public int antiguedadcli { get; set; }
+        public string articuloID { get; set; }
         public string ciudadID { get; set; }
         public string clienteID { get; set; }
         public bool cumpleanoscli { get; set; }
         public string dptoID { get; set; }
+        public bool dtocomovalor { get; set; }
         public bool empleados { get; set; }
-        public string exigirtodos { get; set; }
+        public bool exigirtodos { get; set; }
         public DateTime fcreo { get; set; }
         public string fpagoID { get; set; }
         public DateTime fupdate { get; set; }
@@ -21,11 +23,13 @@ namespace ERP.Entities
         public bool inactivo { get; set; }
         public decimal montocant { get; set; }
         public decimal montovalor { get; set; }
-        public string soloartspromo { get; set; }
+        public bool soloartspromo { get; set; }
         public bool tarjetahabientes { get; set; }
         public string tipodocgrupoID { get; set; }
         public string tipodocID { get; set; }
         public string vendedorID { get; set; }
+        public decimal vrveneficio { get; set; }
+        public virtual articulo articulo { get; set; }
         public virtual articulobase articulobase { get; set; }
         public virtual ciudad ciudad { get; set; }
         public virtual cliente cliente { get; set; }

@@ -58,7 +58,6 @@ namespace ERP.Entities
         public string documentorela { get; set; }
         public int empresaID { get; set; }
         public bool enviodocumento { get; set; }
-        public bool EsNuevoDoc { get; set; }
         public int estado { get; set; }
         public int estadoadicional { get; set; }
         public short estadofe { get; set; }

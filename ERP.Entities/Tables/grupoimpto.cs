@@ -11,7 +11,7 @@ namespace ERP.Entities
             grupoimptodetalles = new HashSet<grupoimptodetalle>();
         }
 
-        public int id { get; set; }
+        public int Id { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string nombre { get; set; }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table grupoimptodetalle of the ERP database.</summary>
     public partial class grupoimptodetalle
     {
-        public int id { get; set; }
+        public int Id { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public int? grupoimptoID { get; set; }

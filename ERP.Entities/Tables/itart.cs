@@ -7,8 +7,6 @@ namespace ERP.Entities
     public partial class itart
     {
         public int id { get; set; }
-        public int _SaldoBod { get; set; }
-        public string _saldoG { get; set; }
         public string aptnap { get; set; }
         public int areadatosID { get; set; }
         public string articu { get; set; }

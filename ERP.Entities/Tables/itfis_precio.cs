@@ -7,7 +7,10 @@ namespace ERP.Entities
     public partial class itfis_precio
     {
         public int id { get; set; }
+        public int? fisicoID { get; set; }
         public decimal? ivaprecio { get; set; }
+        public string listprecioID { get; set; }
         public decimal precioprinc { get; set; }
+        public virtual fisico fisico { get; set; }
     }
 }

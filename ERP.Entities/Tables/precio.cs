@@ -17,6 +17,7 @@ namespace ERP.Entities
         public DateTime fupdate { get; set; }
         public string listprecio { get; set; }
         public string listprecioID { get; set; }
+        public string listprecioprincID { get; set; }
         public string modifipor { get; set; }
         public int precioTipoID { get; set; }
         public int? presentacionID { get; set; }

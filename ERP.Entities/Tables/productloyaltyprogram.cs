@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table productloyaltyprogram of the ERP database.</summary>
     public partial class productloyaltyprogram
     {
-        public int id { get; set; }
+        public int Id { get; set; }
         public string active { get; set; }
         public int loyaltyprogramId { get; set; }
         public virtual articulo articulo { get; set; }

@@ -1,0 +1,20 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace ERP.Entities
+{
+    public partial class documento
+    {
+        /// <summary>True while the document is being created (not yet stored); not a column.</summary>
+        [NotMapped]
+        public bool EsNuevoDoc { get; set; }
+
+        /// <summary>
+        /// Display form of a document reference, "tipo-numero" (for example "FV-100"), the form the
+        /// parts use in their messages.
+        /// </summary>
+        public static string FormatDoc(string tipo, string numero)
+        {
+            return $"{tipo}-{numero}";
+        }
+    }
+}
