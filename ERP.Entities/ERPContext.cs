@@ -249,7 +249,7 @@ namespace ERP.DAL.Core
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
-            modelBuilder.Entity<alca>().HasKey(e => e.id);
+            modelBuilder.Entity<alca>().HasKey(e => e.Key);
             modelBuilder.Entity<areacosto>().HasKey(e => e.codigo);
             modelBuilder.Entity<areadatos>().HasKey(e => e.id);
             modelBuilder.Entity<artatributo>().HasKey(e => e.id);
@@ -490,6 +490,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<wms_planilla_result>().HasNoKey();
             modelBuilder.Entity<wms_planilladetalle_result>().HasNoKey();
             modelBuilder.Entity<zona>().HasKey(e => e.codigo);
+            modelBuilder.Entity<alca>().HasOne(e => e.documentoreferenciaini).WithMany();
             modelBuilder.Entity<articulo>().HasOne(e => e.articulobase).WithMany().HasForeignKey(e => e.articulobaseID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
@@ -564,6 +565,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.planentrega).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
             modelBuilder.Entity<documento>().HasOne(e => e.precio).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.sucursal).WithMany();
@@ -690,6 +692,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
             modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne().HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<grupo>().HasMany(e => e.grupos).WithOne().HasForeignKey(e => e.grupopadre);
             modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne().HasForeignKey(e => e.grupoimptoID);
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();

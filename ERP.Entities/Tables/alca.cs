@@ -6,6 +6,11 @@ namespace ERP.Entities
     /// <summary>Table alca of the ERP database.</summary>
     public partial class alca
     {
-        public int id { get; set; }
+        public int Key { get; set; }
+        public int alca_id { get; set; }
+        public string detalle { get; set; }
+        public decimal entrega { get; set; }
+        public decimal entregaoriginal { get; set; }
+        public virtual documento documentoreferenciaini { get; set; }
     }
 }

@@ -114,7 +114,6 @@ namespace ERP.Entities
         public int periodoID { get; set; }
         public decimal? peso { get; set; }
         public DateTime phora { get; set; }
-        public string planentrega { get; set; }
         public int? planientregaID { get; set; }
         public string plazoadd { get; set; }
         public string plazoind { get; set; }
@@ -220,6 +219,7 @@ namespace ERP.Entities
         public virtual pais pais { get; set; }
         public virtual periodonomi periodonomi { get; set; }
         public virtual placa placa { get; set; }
+        public virtual alca planentrega { get; set; }
         public virtual planientrega planientrega { get; set; }
         public virtual precio precio { get; set; }
         public virtual tercero sucursal { get; set; }
