@@ -97,6 +97,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<empleado> empleado { get; set; }
         public virtual DbSet<empresa> empresa { get; set; }
         public virtual DbSet<enumeracion> enumeracion { get; set; }
+        public virtual DbSet<enviodocumento> enviodocumento { get; set; }
         public virtual DbSet<estadofludoc> estadofludoc { get; set; }
         public virtual DbSet<favrecurrplantilla> favrecurrplantilla { get; set; }
         public virtual DbSet<favrecurrplantilladetalle> favrecurrplantilladetalle { get; set; }
@@ -164,6 +165,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<ittranactivo> ittranactivo { get; set; }
         public virtual DbSet<licencia> licencia { get; set; }
         public virtual DbSet<licenciamovil> licenciamovil { get; set; }
+        public virtual DbSet<licmoduloempresa> licmoduloempresa { get; set; }
         public virtual DbSet<licrecursoempresa> licrecursoempresa { get; set; }
         public virtual DbSet<licusuariomodulo> licusuariomodulo { get; set; }
         public virtual DbSet<limitepromo> limitepromo { get; set; }
@@ -331,6 +333,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<empleado>().HasKey(e => e.id);
             modelBuilder.Entity<empresa>().HasKey(e => e.id);
             modelBuilder.Entity<enumeracion>().HasKey(e => e.id);
+            modelBuilder.Entity<enviodocumento>().HasKey(e => e.id);
             modelBuilder.Entity<estadofludoc>().HasKey(e => e.id);
             modelBuilder.Entity<favrecurrplantilla>().HasKey(e => e.id);
             modelBuilder.Entity<favrecurrplantilladetalle>().HasKey(e => e.id);
@@ -398,6 +401,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittranactivo>().HasKey(e => e.id);
             modelBuilder.Entity<licencia>().HasKey(e => e.id);
             modelBuilder.Entity<licenciamovil>().HasKey(e => e.id);
+            modelBuilder.Entity<licmoduloempresa>().HasKey(e => e.id);
             modelBuilder.Entity<licrecursoempresa>().HasKey(e => e.id);
             modelBuilder.Entity<licusuariomodulo>().HasKey(e => e.id);
             modelBuilder.Entity<limitepromo>().HasKey(e => e.id);
@@ -492,6 +496,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<zona>().HasKey(e => e.codigo);
             modelBuilder.Entity<alca>().HasOne(e => e.documentoreferenciaini).WithMany();
             modelBuilder.Entity<articulo>().HasOne(e => e.articulobase).WithMany().HasForeignKey(e => e.articulobaseID);
+            modelBuilder.Entity<articulo>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoimpto).WithMany().HasForeignKey(e => e.grupoimptoID);
@@ -568,7 +573,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.planentrega).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
             modelBuilder.Entity<documento>().HasOne(e => e.precio).WithMany();
-            modelBuilder.Entity<documento>().HasOne(e => e.sucursal).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<documento>().HasOne(e => e.taretecree).WithMany().HasForeignKey(e => e.taretecreeID);
             modelBuilder.Entity<documento>().HasOne(e => e.tareteiva).WithMany().HasForeignKey(e => e.tarete_ivaID);
@@ -594,6 +598,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany();
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.categoriaproyecto).WithMany().HasForeignKey(e => e.categoriaproyectoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gstareaservicio).WithMany();
@@ -651,6 +656,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
             modelBuilder.Entity<licenciamovil>().HasOne(e => e.pda).WithMany();
+            modelBuilder.Entity<licmoduloempresa>().HasOne(e => e.licrecursoempresa).WithMany();
+            modelBuilder.Entity<licusuariomodulo>().HasOne(e => e.licmoduloempresa).WithMany();
             modelBuilder.Entity<logtransac>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany();
             modelBuilder.Entity<nomina>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
@@ -691,11 +698,13 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<tmptercero>().HasOne(e => e.movil).WithMany();
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
+            modelBuilder.Entity<documento>().HasMany(e => e.enviodocumento).WithOne().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<grupo>().HasMany(e => e.grupos).WithOne().HasForeignKey(e => e.grupopadre);
             modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne().HasForeignKey(e => e.grupoimptoID);
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();
+            modelBuilder.Entity<itart>().HasMany(e => e.itordcomprarelaitpedidos_itordcompraID).WithOne();
             modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
             modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne();

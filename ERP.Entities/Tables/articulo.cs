@@ -30,7 +30,6 @@ namespace ERP.Entities
         public string campoLibre6 { get; set; }
         public decimal cantpeso { get; set; }
         public string categoria { get; set; }
-        public string ccosto { get; set; }
         public string ccostoID { get; set; }
         public string clasepremio { get; set; }
         public string codbarra { get; set; }
@@ -88,6 +87,7 @@ namespace ERP.Entities
         public decimal volumen { get; set; }
         public decimal vrunitibua { get; set; }
         public virtual articulobase articulobase { get; set; }
+        public virtual ccosto ccosto { get; set; }
         public virtual grupo grupo { get; set; }
         public virtual grupoctas grupoctas { get; set; }
         public virtual grupoimpto grupoimpto { get; set; }

@@ -9,6 +9,6 @@ namespace ERP.Entities
         public int id { get; set; }
         public string itcajamenores { get; set; }
         public bool reembolsado { get; set; }
-        public int responsableID { get; set; }
+        public string responsableID { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table dircontactbase of the ERP database.</summary>
     public partial class dircontactbase
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string creadopor { get; set; }
         public string descripcion { get; set; }
         public int dircontactbasepadreID { get; set; }

@@ -15,7 +15,7 @@ namespace ERP.Entities
         public string codigoexterno { get; set; }
         public string codigopostal { get; set; }
         public string countryregion { get; set; }
-        public int dircontactbaseID { get; set; }
+        public long dircontactbaseID { get; set; }
         public string direccion { get; set; }
         public string direccion1 { get; set; }
         public decimal latitud { get; set; }

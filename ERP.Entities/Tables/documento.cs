@@ -9,6 +9,7 @@ namespace ERP.Entities
         public documento()
         {
             docrelahijos1 = new HashSet<documento>();
+            enviodocumento = new HashSet<enviodocumento>();
             flujodocs = new HashSet<flujodoc>();
             itartimptos = new HashSet<itartimpto>();
             itarts = new HashSet<itart>();
@@ -27,7 +28,7 @@ namespace ERP.Entities
         public bool anulado { get; set; }
         public bool? apropedcarte { get; set; }
         public bool? apropedcomer { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public int areaID { get; set; }
         public string articulo { get; set; }
         public int añogen { get; set; }
@@ -57,7 +58,6 @@ namespace ERP.Entities
         public int? docrela1ID { get; set; }
         public string documentorela { get; set; }
         public int empresaID { get; set; }
-        public bool enviodocumento { get; set; }
         public int estado { get; set; }
         public int estadoadicional { get; set; }
         public short estadofe { get; set; }
@@ -149,6 +149,7 @@ namespace ERP.Entities
         public bool sincronizado { get; set; }
         public string sistemaorigen { get; set; }
         public string subzona { get; set; }
+        public string sucursal { get; set; }
         public string sucursalref1 { get; set; }
         public string sucursalref2 { get; set; }
         public string tarete_ivaID { get; set; }
@@ -202,6 +203,7 @@ namespace ERP.Entities
         public virtual documento docrela1 { get; set; }
         public virtual ICollection<documento> docrelahijos1 { get; set; }
         public virtual empresa empresa { get; set; }
+        public virtual ICollection<enviodocumento> enviodocumento { get; set; }
         public virtual fideprograma fideprograma { get; set; }
         public virtual ICollection<flujodoc> flujodocs { get; set; }
         public virtual infocontacto infocontactocobro { get; set; }
@@ -222,7 +224,6 @@ namespace ERP.Entities
         public virtual alca planentrega { get; set; }
         public virtual planientrega planientrega { get; set; }
         public virtual precio precio { get; set; }
-        public virtual tercero sucursal { get; set; }
         public virtual tarete tarete { get; set; }
         public virtual tarete taretecree { get; set; }
         public virtual tarete tareteiva { get; set; }

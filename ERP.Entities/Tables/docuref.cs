@@ -10,7 +10,7 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public int orden { get; set; }
         public int refid { get; set; }
-        public int refstrid { get; set; }
+        public string refstrid { get; set; }
         public int reftabla { get; set; }
         public string url { get; set; }
     }

@@ -10,7 +10,6 @@ namespace ERP.Entities
         public string articuloID { get; set; }
         public decimal cantestimada { get; set; }
         public decimal cantidad { get; set; }
-        public string categoriaproyecto { get; set; }
         public long categoriaproyectoID { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }
@@ -36,6 +35,7 @@ namespace ERP.Entities
         public string updating { get; set; }
         public decimal vrtotal { get; set; }
         public virtual articulo articulo { get; set; }
+        public virtual categoriaproyecto categoriaproyecto { get; set; }
         public virtual gsobjetoservicio gsobjetoservicio { get; set; }
         public virtual gsrelacionobjetoservicio gsrelacionobjetoservicio { get; set; }
         public virtual gstareaservicio gstareaservicio { get; set; }

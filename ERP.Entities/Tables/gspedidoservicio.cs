@@ -26,7 +26,7 @@ namespace ERP.Entities
         public string direccionfacturacion { get; set; }
         public long? direccionpostalservID { get; set; }
         public int empresaID { get; set; }
-        public int estado { get; set; }
+        public string estado { get; set; }
         public DateTime? fechaentrega { get; set; }
         public DateTime? fechaservicio { get; set; }
         public long? idexterno { get; set; }

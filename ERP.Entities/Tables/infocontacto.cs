@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public string datocontacto { get; set; }
         public string descripcion { get; set; }
-        public int? dircontactbaseID { get; set; }
+        public long? dircontactbaseID { get; set; }
         public bool esprincipal { get; set; }
         public int tipo { get; set; }
         public virtual dircontactbase dircontactbase { get; set; }

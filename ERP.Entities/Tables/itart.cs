@@ -6,11 +6,16 @@ namespace ERP.Entities
     /// <summary>Table itart of the ERP database.</summary>
     public partial class itart
     {
+        public itart()
+        {
+            itordcomprarelaitpedidos_itordcompraID = new HashSet<itordcomprarelaitpedido>();
+        }
+
         public int id { get; set; }
         public string aptnap { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string articu { get; set; }
-        public int articulobasevarianteID { get; set; }
+        public long? articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public decimal cajas { get; set; }
@@ -48,9 +53,8 @@ namespace ERP.Entities
         public int? itartrID { get; set; }
         public string itfacdes { get; set; }
         public string itfacturares { get; set; }
-        public int itordcomprarelaitpedidos_itordcompraID { get; set; }
         public decimal? iva { get; set; }
-        public string limiteidaplicado { get; set; }
+        public int? limiteidaplicado { get; set; }
         public string listprecioID { get; set; }
         public bool? noaplicarpromos { get; set; }
         public bool noiva { get; set; }
@@ -108,6 +112,7 @@ namespace ERP.Entities
         public virtual ccosto ccosto { get; set; }
         public virtual devolcausal devolcausal { get; set; }
         public virtual documento documento { get; set; }
+        public virtual ICollection<itordcomprarelaitpedido> itordcomprarelaitpedidos_itordcompraID { get; set; }
         public virtual itpedreladoccedi itpedreladoccedi { get; set; }
         public virtual listprecio listprecio { get; set; }
         public virtual tariva tariva { get; set; }

@@ -9,8 +9,8 @@ namespace ERP.Entities
         public int id { get; set; }
         public int? documentID { get; set; }
         public int? imptoimpuestoID { get; set; }
-        public string imptoundcantidad { get; set; }
-        public string imptoundvalor { get; set; }
+        public decimal imptoundcantidad { get; set; }
+        public decimal imptoundvalor { get; set; }
         public int? itartID { get; set; }
         public decimal tasa { get; set; }
         public decimal vrbase { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class licusuariomodulo
     {
         public int id { get; set; }
-        public string licmoduloempresa { get; set; }
         public string tercerousuario { get; set; }
+        public virtual licmoduloempresa licmoduloempresa { get; set; }
     }
 }

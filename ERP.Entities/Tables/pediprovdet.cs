@@ -23,7 +23,7 @@ namespace ERP.Entities
         public string proveedorID { get; set; }
         public decimal saldocant { get; set; }
         public decimal saldocantembalaje { get; set; }
-        public int tarivafleteID { get; set; }
+        public string tarivafleteID { get; set; }
         public decimal vrcostoflete { get; set; }
         public decimal vrcostounit { get; set; }
         public virtual presentacion presentacion { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class permiso
     {
         public int id { get; set; }
-        public string crear { get; set; }
+        public bool crear { get; set; }
         public string datos { get; set; }
         public bool editar { get; set; }
         public bool eliminar { get; set; }

@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int estado { get; set; }
         public DateTime fechahora { get; set; }
-        public string idpadre { get; set; }
+        public int? idpadre { get; set; }
         public string parametros { get; set; }
         public string resultado { get; set; }
         public virtual proceso proceso_idpadre { get; set; }

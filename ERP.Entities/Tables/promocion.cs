@@ -13,7 +13,7 @@ namespace ERP.Entities
         }
 
         public int id { get; set; }
-        public string activa { get; set; }
+        public bool activa { get; set; }
         public bool acumulable { get; set; }
         public string articulo { get; set; }
         public string articulobase { get; set; }

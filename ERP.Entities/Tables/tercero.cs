@@ -65,7 +65,7 @@ namespace ERP.Entities
         public string taricaID { get; set; }
         public string telefono { get; set; }
         public string telefono2 { get; set; }
-        public int? tercerobaseID { get; set; }
+        public long? tercerobaseID { get; set; }
         public string tervend_cliente { get; set; }
         public string tipoctabanco { get; set; }
         public virtual ciudad ciudad { get; set; }

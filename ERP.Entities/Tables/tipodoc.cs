@@ -59,7 +59,7 @@ namespace ERP.Entities
         public string retiva { get; set; }
         public string subtipodoc { get; set; }
         public string tareteID { get; set; }
-        public int tareteIvaID { get; set; }
+        public string tareteIvaID { get; set; }
         public string terceroID { get; set; }
         public string tipodocgrupoID { get; set; }
         public string tipotraslcuenta { get; set; }

@@ -7,8 +7,8 @@ namespace ERP.Entities
     public partial class wms_orden_cabecera_result
     {
         public decimal bolsas { get; set; }
-        public string cajaco { get; set; }
-        public string cajare { get; set; }
+        public decimal? cajaco { get; set; }
+        public decimal? cajare { get; set; }
         public string canast { get; set; }
         public string codcot { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
@@ -17,6 +17,6 @@ namespace ERP.Entities
         public int id { get; set; }
         public string numext { get; set; }
         public string numfic { get; set; }
-        public string pesped { get; set; }
+        public decimal? pesped { get; set; }
     }
 }
