@@ -171,6 +171,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<limitepromo> limitepromo { get; set; }
         public virtual DbSet<linea> linea { get; set; }
         public virtual DbSet<listprecio> listprecio { get; set; }
+        public virtual DbSet<logoempresa> logoempresa { get; set; }
         public virtual DbSet<logpreciopendiente> logpreciopendiente { get; set; }
         public virtual DbSet<logtransac> logtransac { get; set; }
         public virtual DbSet<marca> marca { get; set; }
@@ -407,6 +408,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<limitepromo>().HasKey(e => e.id);
             modelBuilder.Entity<linea>().HasKey(e => e.codigo);
             modelBuilder.Entity<listprecio>().HasKey(e => e.codigo);
+            modelBuilder.Entity<logoempresa>().HasKey(e => e.id);
             modelBuilder.Entity<logpreciopendiente>().HasKey(e => e.id);
             modelBuilder.Entity<logtransac>().HasKey(e => e.id);
             modelBuilder.Entity<marca>().HasKey(e => e.codigo);
@@ -711,6 +713,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne();
             modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne();
             modelBuilder.Entity<tercero>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.terceroID);
+            ConfigureQueryTypes(modelBuilder);
             OnModelCreatingPartial(modelBuilder);
         }
 
