@@ -30,7 +30,6 @@ namespace ERP.Entities
         public bool? apropedcomer { get; set; }
         public int? areadatosID { get; set; }
         public int areaID { get; set; }
-        public string articulo { get; set; }
         public int añogen { get; set; }
         public string bodega2ID { get; set; }
         public string bodegaID { get; set; }
@@ -56,7 +55,6 @@ namespace ERP.Entities
         public string direccion { get; set; }
         public string dispositivoLlave { get; set; }
         public int? docrela1ID { get; set; }
-        public string documentorela { get; set; }
         public int empresaID { get; set; }
         public int estado { get; set; }
         public int estadoadicional { get; set; }
@@ -80,7 +78,6 @@ namespace ERP.Entities
         public DateTime fecsist { get; set; }
         public int? fideprogramaID { get; set; }
         public bool? forzarNumeracion { get; set; }
-        public string fpago { get; set; }
         public string fpagoID { get; set; }
         public string geocoordenadas { get; set; }
         public string idexterno { get; set; }

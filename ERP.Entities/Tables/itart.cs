@@ -12,14 +12,11 @@ namespace ERP.Entities
         }
 
         public int id { get; set; }
-        public string aptnap { get; set; }
         public int? areadatosID { get; set; }
-        public string articu { get; set; }
         public long? articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public decimal cajas { get; set; }
-        public string canrea { get; set; }
         public decimal? cantcruza { get; set; }
         public decimal? cantidad { get; set; }
         public decimal? cantidadoriginal { get; set; }
@@ -34,7 +31,6 @@ namespace ERP.Entities
         public bool? cruzado { get; set; }
         public string ctasalidaID { get; set; }
         public string datosextra { get; set; }
-        public string descripcion { get; set; }
         public bool? despachodirecto { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }
@@ -58,7 +54,6 @@ namespace ERP.Entities
         public string listprecioID { get; set; }
         public bool? noaplicarpromos { get; set; }
         public bool noiva { get; set; }
-        public string numfic { get; set; }
         public int orden { get; set; }
         public int? ordenpadre { get; set; }
         public bool origenreajustecosto { get; set; }

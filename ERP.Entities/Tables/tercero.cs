@@ -26,7 +26,6 @@ namespace ERP.Entities
         public string digver { get; set; }
         public string direccion { get; set; }
         public string direccion2 { get; set; }
-        public int? documentoID { get; set; }
         public string email { get; set; }
         public int empresaID { get; set; }
         public bool escaja { get; set; }
