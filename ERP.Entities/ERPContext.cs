@@ -163,9 +163,11 @@ namespace ERP.DAL.Core
         public virtual DbSet<itprestacionsocial> itprestacionsocial { get; set; }
         public virtual DbSet<ittran> ittran { get; set; }
         public virtual DbSet<ittranactivo> ittranactivo { get; set; }
+        public virtual DbSet<liccuentausuario> liccuentausuario { get; set; }
         public virtual DbSet<licencia> licencia { get; set; }
         public virtual DbSet<licenciamovil> licenciamovil { get; set; }
         public virtual DbSet<licmoduloempresa> licmoduloempresa { get; set; }
+        public virtual DbSet<licrecurso> licrecurso { get; set; }
         public virtual DbSet<licrecursoempresa> licrecursoempresa { get; set; }
         public virtual DbSet<licusuariomodulo> licusuariomodulo { get; set; }
         public virtual DbSet<limitepromo> limitepromo { get; set; }
@@ -400,9 +402,11 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itprestacionsocial>().HasKey(e => e.id);
             modelBuilder.Entity<ittran>().HasKey(e => e.id);
             modelBuilder.Entity<ittranactivo>().HasKey(e => e.id);
+            modelBuilder.Entity<liccuentausuario>().HasKey(e => e.id);
             modelBuilder.Entity<licencia>().HasKey(e => e.id);
             modelBuilder.Entity<licenciamovil>().HasKey(e => e.id);
             modelBuilder.Entity<licmoduloempresa>().HasKey(e => e.id);
+            modelBuilder.Entity<licrecurso>().HasKey(e => e.id);
             modelBuilder.Entity<licrecursoempresa>().HasKey(e => e.id);
             modelBuilder.Entity<licusuariomodulo>().HasKey(e => e.id);
             modelBuilder.Entity<limitepromo>().HasKey(e => e.id);
@@ -531,6 +535,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<atfperfilcontab>().HasOne(e => e.atfctasperfilcontab).WithMany();
             modelBuilder.Entity<cajapos>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<cargo>().HasOne(e => e.riesgo).WithMany().HasForeignKey(e => e.riesgoID);
+            modelBuilder.Entity<categoriaproyecto>().HasOne(e => e.categoriagasto).WithMany().HasForeignKey(e => e.categoriagastoID);
+            modelBuilder.Entity<ccosto>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<ciudad>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<cliente>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<codbar>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
@@ -588,13 +594,13 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany();
             modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany();
+            modelBuilder.Entity<empresa>().HasOne(e => e.reteftepagar).WithMany();
             modelBuilder.Entity<fideprograma>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<fideprograma>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<flujodoc>().HasOne(e => e.documento).WithMany(e => e.flujodocs).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<flujodoc>().HasOne(e => e.itart).WithMany();
             modelBuilder.Entity<flujodoc>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
             modelBuilder.Entity<flujodoc>().HasOne(e => e.planientregadt).WithMany();
-            modelBuilder.Entity<flujodoc>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercerofondo).WithMany();
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
@@ -648,22 +654,24 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itnomi>().HasOne(e => e.documento).WithMany(e => e.itnomis).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomipadre).WithMany().HasForeignKey(e => e.itnomipadreID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomiresolformula).WithMany();
+            modelBuilder.Entity<itpedreladoccedi>().HasOne(e => e.itcompra).WithMany().HasForeignKey(e => e.itcompraID);
+            modelBuilder.Entity<itpedreladoccedi>().HasOne(e => e.itdevolremidesp).WithMany().HasForeignKey(e => e.itdevolremidespID);
+            modelBuilder.Entity<itpedreladoccedi>().HasOne(e => e.itordcompra).WithMany().HasForeignKey(e => e.itordcompraID);
+            modelBuilder.Entity<itpedreladoccedi>().HasOne(e => e.itremidesp).WithMany().HasForeignKey(e => e.itremidespID);
             modelBuilder.Entity<itpedrelafactuprog>().HasOne(e => e.itfactura).WithMany().HasForeignKey(e => e.itfacturaID);
             modelBuilder.Entity<itpedrelafactuprog>().HasOne(e => e.itped).WithMany().HasForeignKey(e => e.itpedID);
             modelBuilder.Entity<itpedrelafactuprog>().HasOne(e => e.itprefactura).WithMany().HasForeignKey(e => e.itprefacturaID);
-            modelBuilder.Entity<itprestacionsocial>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<ittran>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.cuentaID);
             modelBuilder.Entity<ittran>().HasOne(e => e.cuentacontrap).WithMany().HasForeignKey(e => e.cuentacontrapID);
             modelBuilder.Entity<ittran>().HasOne(e => e.documento).WithMany(e => e.ittrans).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
-            modelBuilder.Entity<licenciamovil>().HasOne(e => e.pda).WithMany();
             modelBuilder.Entity<licmoduloempresa>().HasOne(e => e.licrecursoempresa).WithMany();
+            modelBuilder.Entity<licrecurso>().HasOne(e => e.liccuentausuario).WithMany();
+            modelBuilder.Entity<licrecursoempresa>().HasOne(e => e.licrecurso).WithMany();
             modelBuilder.Entity<licusuariomodulo>().HasOne(e => e.licmoduloempresa).WithMany();
-            modelBuilder.Entity<logtransac>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany();
             modelBuilder.Entity<nomina>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
-            modelBuilder.Entity<pediprovdet>().HasOne(e => e.presentacion).WithMany();
             modelBuilder.Entity<permiso>().HasOne(e => e.usuario).WithMany().HasForeignKey(e => e.usuarioID);
             modelBuilder.Entity<planientrega>().HasOne(e => e.transportador).WithMany();
             modelBuilder.Entity<planientrega>().HasOne(e => e.vehiculo).WithMany().HasForeignKey(e => e.vehiculoID);
@@ -673,7 +681,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<precio>().HasOne(e => e.precio1).WithMany();
             modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany(e => e.presentaciones).HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<proceso>().HasOne(e => e.proceso_idpadre).WithMany();
-            modelBuilder.Entity<proceso>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.articulo).WithMany(e => e.productloyaltyprograms);
             modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.fideprograma).WithMany();
             modelBuilder.Entity<promocion>().HasOne(e => e.grupopromo).WithMany();

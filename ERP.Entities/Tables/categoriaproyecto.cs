@@ -9,12 +9,13 @@ namespace ERP.Entities
         public long id { get; set; }
         public int agrupar { get; set; }
         public long? autonomoID { get; set; }
-        public long categoriagastoID { get; set; }
+        public int categoriagastoID { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }
         public int? paisID { get; set; }
         public int tipo { get; set; }
         public string updating { get; set; }
+        public virtual categoriagasto categoriagasto { get; set; }
     }
 }

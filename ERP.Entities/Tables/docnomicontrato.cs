@@ -12,7 +12,7 @@ namespace ERP.Entities
         }
 
         public int id { get; set; }
-        public int? contratoID { get; set; }
+        public int contratoID { get; set; }
         public string cune { get; set; }
         public int? documentID { get; set; }
         public int estadone { get; set; }

@@ -80,7 +80,7 @@ namespace ERP.Entities
         public bool? forzarNumeracion { get; set; }
         public string fpagoID { get; set; }
         public string geocoordenadas { get; set; }
-        public string idexterno { get; set; }
+        public long? idexterno { get; set; }
         public bool? imputado { get; set; }
         public bool? inventariado { get; set; }
         public string lattitud { get; set; }
@@ -168,7 +168,7 @@ namespace ERP.Entities
         public decimal valorcheque { get; set; }
         public decimal valorflete { get; set; }
         public string vendedorID { get; set; }
-        public string versionfila { get; set; }
+        public byte[] versionfila { get; set; }
         public string viapago { get; set; }
         public decimal vrbomberil { get; set; }
         public decimal vrdifcontabmanual { get; set; }

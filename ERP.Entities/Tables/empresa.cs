@@ -16,11 +16,13 @@ namespace ERP.Entities
         public string ccrevfiscal { get; set; }
         public string ciudadID { get; set; }
         public string cod_td_nsd { get; set; }
+        public string conexfactuelectro { get; set; }
         public string contador { get; set; }
         public string digver { get; set; }
         public string direccion { get; set; }
         public decimal dtofccom { get; set; }
         public decimal dtofin_com { get; set; }
+        public string email { get; set; }
         public int empresapadreID { get; set; }
         public decimal FactorRedondPrecio { get; set; }
         public decimal FactorRedondVrTotalFacturacion { get; set; }
@@ -28,6 +30,12 @@ namespace ERP.Entities
         public bool favmprecos2 { get; set; }
         public string favnega { get; set; }
         public string favnegab { get; set; }
+        public bool forciudad { get; set; }
+        public bool? forclaseter { get; set; }
+        public bool fordir8 { get; set; }
+        public bool fornacio { get; set; }
+        public bool forsegnom { get; set; }
+        public bool fortel { get; set; }
         public bool grancontr { get; set; }
         public bool inveperio { get; set; }
         public bool inveperiox { get; set; }
@@ -53,6 +61,7 @@ namespace ERP.Entities
         public string sum_impocon_inve { get; set; }
         public string taricaID { get; set; }
         public string telefono1 { get; set; }
+        public string telmovil { get; set; }
         public int? tipocalcdtofin { get; set; }
         public string tipoempresa { get; set; }
         public string tipopuc { get; set; }
@@ -61,5 +70,6 @@ namespace ERP.Entities
         public string utjorfis { get; set; }
         public virtual periodos periodo { get; set; }
         public virtual tarete reteftedescon { get; set; }
+        public virtual tarete reteftepagar { get; set; }
     }
 }

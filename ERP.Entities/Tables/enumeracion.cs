@@ -8,6 +8,6 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string descripcion { get; set; }
-        public string idenum { get; set; }
+        public int idenum { get; set; }
     }
 }

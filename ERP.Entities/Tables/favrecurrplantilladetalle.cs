@@ -10,7 +10,7 @@ namespace ERP.Entities
         public int? articulo_articuloID { get; set; }
         public string articuloID { get; set; }
         public decimal cantidadpres { get; set; }
-        public int? favrecurrplantillaID { get; set; }
+        public int favrecurrplantillaID { get; set; }
         public int? recursoID { get; set; }
         public decimal valor { get; set; }
     }

@@ -13,10 +13,10 @@ namespace ERP.Entities
         public DateTime fechahora { get; set; }
         public string observac { get; set; }
         public int? planientregaID { get; set; }
+        public string usuario { get; set; }
         public virtual documento documento { get; set; }
         public virtual itart itart { get; set; }
         public virtual planientrega planientrega { get; set; }
         public virtual planientregadt planientregadt { get; set; }
-        public virtual usuario usuario { get; set; }
     }
 }

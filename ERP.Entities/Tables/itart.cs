@@ -36,7 +36,7 @@ namespace ERP.Entities
         public int documentID { get; set; }
         public int? documentoID { get; set; }
         public bool? especial { get; set; }
-        public int estado { get; set; }
+        public short estado { get; set; }
         public int estadofactuprog { get; set; }
         public string estadohistorico { get; set; }
         public int estadoproceso { get; set; }
@@ -76,7 +76,7 @@ namespace ERP.Entities
         public bool? sincfoxc { get; set; }
         public string tareterentaID { get; set; }
         public string tarivaID { get; set; }
-        public int tipoit { get; set; }
+        public short tipoit { get; set; }
         public decimal undsueltas { get; set; }
         public decimal vrcosto { get; set; }
         public decimal vrcostototal { get; set; }

@@ -16,12 +16,13 @@ namespace ERP.Entities
         public string costerror { get; set; }
         public decimal credito { get; set; }
         public string cuentaID { get; set; }
-        public string cuotadocr { get; set; }
+        public decimal cuotadocr { get; set; }
         public decimal debito { get; set; }
         public string detalle { get; set; }
         public int? docrelaID { get; set; }
         public int documentID { get; set; }
         public int empresaID { get; set; }
+        public int itcrelaordenfvid { get; set; }
         public int itemsID { get; set; }
         public int? itfpagoID { get; set; }
         public bool nodeduc { get; set; }

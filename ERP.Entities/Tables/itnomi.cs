@@ -28,9 +28,9 @@ namespace ERP.Entities
         public DateTime? fechaininov { get; set; }
         public decimal? horas { get; set; }
         public decimal horasfiscal { get; set; }
-        public DateTime horasmeslaboral { get; set; }
-        public DateTime horasturnolaboral { get; set; }
-        public DateTime horasturnolaboralapagar { get; set; }
+        public decimal horasmeslaboral { get; set; }
+        public decimal horasturnolaboral { get; set; }
+        public decimal horasturnolaboralapagar { get; set; }
         public int? itnomipadreID { get; set; }
         public string ncuota { get; set; }
         public string nota { get; set; }

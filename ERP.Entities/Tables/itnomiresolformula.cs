@@ -7,6 +7,6 @@ namespace ERP.Entities
     public partial class itnomiresolformula
     {
         public int id { get; set; }
-        public string resolucionformula { get; set; }
+        public byte[] resolucionformula { get; set; }
     }
 }

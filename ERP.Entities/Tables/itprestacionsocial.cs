@@ -12,12 +12,12 @@ namespace ERP.Entities
         public decimal dias { get; set; }
         public decimal diasfiscal { get; set; }
         public int documentID { get; set; }
+        public string documento { get; set; }
         public int empresaID { get; set; }
         public DateTime fecha { get; set; }
         public int itnomiid { get; set; }
         public string subclaseconcepto { get; set; }
         public string subtipodoc { get; set; }
         public decimal valor { get; set; }
-        public virtual documento documento { get; set; }
     }
 }

@@ -8,6 +8,6 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string licencia { get; set; }
-        public virtual pda pda { get; set; }
+        public string pda { get; set; }
     }
 }

@@ -8,5 +8,8 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string cadenaconexiondb { get; set; }
+        public string descripcion { get; set; }
+        public string seriallicencia { get; set; }
+        public virtual licrecurso licrecurso { get; set; }
     }
 }

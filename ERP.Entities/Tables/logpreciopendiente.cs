@@ -17,7 +17,7 @@ namespace ERP.Entities
         public decimal preciomivanuevo { get; set; }
         public decimal precionuevo { get; set; }
         public int? presentacionID { get; set; }
-        public int putilauto { get; set; }
+        public decimal putilauto { get; set; }
         public bool restric { get; set; }
     }
 }

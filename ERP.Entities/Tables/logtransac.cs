@@ -14,6 +14,6 @@ namespace ERP.Entities
         public string observa { get; set; }
         public string tipo { get; set; }
         public string tipooper { get; set; }
-        public virtual usuario usuario { get; set; }
+        public string usuario { get; set; }
     }
 }

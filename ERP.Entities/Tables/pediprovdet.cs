@@ -16,9 +16,10 @@ namespace ERP.Entities
         public string datosextra { get; set; }
         public bool despachodirecto { get; set; }
         public decimal factorpres { get; set; }
-        public string maximo { get; set; }
-        public string minimo { get; set; }
+        public decimal maximo { get; set; }
+        public decimal minimo { get; set; }
         public int? pediprovID { get; set; }
+        public string presentacion { get; set; }
         public int presentaembalajeID { get; set; }
         public string proveedorID { get; set; }
         public decimal saldocant { get; set; }
@@ -26,6 +27,5 @@ namespace ERP.Entities
         public string tarivafleteID { get; set; }
         public decimal vrcostoflete { get; set; }
         public decimal vrcostounit { get; set; }
-        public virtual presentacion presentacion { get; set; }
     }
 }

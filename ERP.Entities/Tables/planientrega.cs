@@ -19,6 +19,7 @@ namespace ERP.Entities
         public DateTime fechacreacion { get; set; }
         public DateTime fechalegaliza { get; set; }
         public int ncajastotal { get; set; }
+        public string numexterno { get; set; }
         public int numfacturas { get; set; }
         public decimal pesofacturas { get; set; }
         public string tipo { get; set; }

@@ -25,8 +25,9 @@ namespace ERP.Entities
         public decimal putilidadauto2 { get; set; }
         public bool restric { get; set; }
         public string TargetOps { get; set; }
-        public decimal valor { get; set; }
+        public decimal? valor { get; set; }
         public decimal? valormiva { get; set; }
+        public decimal? valormivaincl { get; set; }
         public DateTime vigenciaFinal { get; set; }
         public DateTime vigenciaInicial { get; set; }
         public virtual articulo articulo { get; set; }

@@ -12,7 +12,7 @@ namespace ERP.Entities
         public int? idpadre { get; set; }
         public string parametros { get; set; }
         public string resultado { get; set; }
+        public string usuario { get; set; }
         public virtual proceso proceso_idpadre { get; set; }
-        public virtual usuario usuario { get; set; }
     }
 }

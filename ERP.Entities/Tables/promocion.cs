@@ -18,12 +18,12 @@ namespace ERP.Entities
         public bool dom { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime? fdesde { get; set; }
-        public string fhasta { get; set; }
+        public DateTime fhasta { get; set; }
         public DateTime fupdate { get; set; }
-        public string hdesde { get; set; }
-        public string hhasta { get; set; }
+        public TimeSpan? hdesde { get; set; }
+        public TimeSpan? hhasta { get; set; }
         public bool jue { get; set; }
-        public string lun { get; set; }
+        public bool lun { get; set; }
         public bool mar { get; set; }
         public bool mie { get; set; }
         public string nombre { get; set; }

@@ -16,11 +16,11 @@ namespace ERP.Entities
         public decimal diashabilescumplidoshistorico { get; set; }
         public decimal diashabilesdisfrutados { get; set; }
         public decimal diaspendientes { get; set; }
-        public string estadocontrato { get; set; }
+        public bool estadocontrato { get; set; }
         public DateTime fechacorte { get; set; }
         public DateTime fechafincontrato { get; set; }
         public DateTime fechainicontrato { get; set; }
-        public string nominaID { get; set; }
+        public int nominaID { get; set; }
         public string nomnomina { get; set; }
         public string nomter { get; set; }
         public string numcontrato { get; set; }

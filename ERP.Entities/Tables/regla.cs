@@ -12,7 +12,7 @@ namespace ERP.Entities
         }
 
         public int id { get; set; }
-        public string activa { get; set; }
+        public bool activa { get; set; }
         public string formula { get; set; }
         public int? gruporeglaID { get; set; }
         public string grupoter { get; set; }

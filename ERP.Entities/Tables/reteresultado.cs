@@ -14,7 +14,7 @@ namespace ERP.Entities
         public int empresaID { get; set; }
         public DateTime fecha { get; set; }
         public int orden { get; set; }
-        public string procedimiento { get; set; }
+        public short procedimiento { get; set; }
         public string terceroID { get; set; }
         public decimal valor { get; set; }
         public virtual documento documento { get; set; }

@@ -37,6 +37,6 @@ namespace ERP.Entities
         public string TargetOps { get; set; }
         public string tarivaID { get; set; }
         public decimal valorventa1 { get; set; }
-        public string versionfila { get; set; }
+        public byte[] versionfila { get; set; }
     }
 }

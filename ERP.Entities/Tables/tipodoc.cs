@@ -35,7 +35,7 @@ namespace ERP.Entities
         public DateTime fupdate { get; set; }
         public bool inactivo { get; set; }
         public bool inveperio { get; set; }
-        public decimal ivaconsumo { get; set; }
+        public bool ivaconsumo { get; set; }
         public string listpreciofij { get; set; }
         public string listprecioID { get; set; }
         public bool lretefte { get; set; }
@@ -44,7 +44,7 @@ namespace ERP.Entities
         public string maneserv { get; set; }
         public int maxitems { get; set; }
         public string modo { get; set; }
-        public bool noimpdoc { get; set; }
+        public string noimpdoc { get; set; }
         public bool noiva { get; set; }
         public string nombre { get; set; }
         public bool nomodcosto { get; set; }
