@@ -16,5 +16,14 @@ namespace ERP.Entities
         {
             return $"{tipo}-{numero}";
         }
+
+        /// <summary>
+        /// Shallow copy of the document's values (same id and references), a snapshot to compare
+        /// against after the document has been changed; the copy is not tracked by the context.
+        /// </summary>
+        public documento Clone()
+        {
+            return (documento)MemberwiseClone();
+        }
     }
 }

@@ -77,6 +77,7 @@ namespace ERP.Entities
         public DateTime fechavence { get; set; }
         public DateTime fecsist { get; set; }
         public int? fideprogramaID { get; set; }
+        public int? FormaPagoID { get; set; }
         public bool? forzarNumeracion { get; set; }
         public string fpagoID { get; set; }
         public string geocoordenadas { get; set; }
