@@ -651,6 +651,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany();
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany();
             modelBuilder.Entity<itnomi>().HasOne(e => e.contrato).WithMany().HasForeignKey(e => e.contratoID);
+            modelBuilder.Entity<itnomi>().HasOne(e => e.docrela).WithMany().HasForeignKey(e => e.docrelaID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.documento).WithMany(e => e.itnomis).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomipadre).WithMany().HasForeignKey(e => e.itnomipadreID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomiresolformula).WithMany();

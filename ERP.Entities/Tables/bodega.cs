@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class bodega
     {
         public string codigo { get; set; }
-        public string areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string creadopor { get; set; }
         public int? dptoID { get; set; }
         public DateTime fcreo { get; set; }

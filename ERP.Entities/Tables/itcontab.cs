@@ -16,7 +16,7 @@ namespace ERP.Entities
         public string costerror { get; set; }
         public decimal credito { get; set; }
         public string cuentaID { get; set; }
-        public decimal cuotadocr { get; set; }
+        public string cuotadocr { get; set; }
         public decimal debito { get; set; }
         public string detalle { get; set; }
         public int? docrelaID { get; set; }

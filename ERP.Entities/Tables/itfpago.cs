@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class itfpago
     {
         public int id { get; set; }
-        public string areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string bancotransacbancaria { get; set; }
         public string ccostoID { get; set; }
         public int? chequeID { get; set; }

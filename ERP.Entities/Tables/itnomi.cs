@@ -20,7 +20,6 @@ namespace ERP.Entities
         public decimal? dias { get; set; }
         public decimal diasfiscal { get; set; }
         public decimal diasmeslaboral { get; set; }
-        public string docrela { get; set; }
         public int? docrelaID { get; set; }
         public int documentID { get; set; }
         public bool esnovedad { get; set; }
@@ -43,6 +42,7 @@ namespace ERP.Entities
         public virtual conceptonomina conceptonomina { get; set; }
         public virtual conceptonov conceptonov { get; set; }
         public virtual contrato contrato { get; set; }
+        public virtual documento docrela { get; set; }
         public virtual documento documento { get; set; }
         public virtual itnomi itnomipadre { get; set; }
         public virtual itnomiresolformula itnomiresolformula { get; set; }
