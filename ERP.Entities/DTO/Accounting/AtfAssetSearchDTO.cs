@@ -1,0 +1,6 @@
+namespace ERP.Entities.DTO.Accounting;
+
+public partial class AtfAssetSearchDTO
+{
+
+}

@@ -1,0 +1,36 @@
+namespace ERP.Entities.DTO.Payroll;
+
+public partial class ContratoDTO
+{
+    public int areacostoID { get; set; }
+    public string auxtransAplica { get; set; }
+    public decimal? DiasLiquidar { get; set; }
+    public decimal DiasMesLaboral { get; set; }
+    public decimal Diasparavaca { get; set; }
+    public decimal Diasvaca { get; set; }
+    public bool estado { get; set; }
+    public DateTime fechafin { get; set; }
+    public DateTime fechaini { get; set; }
+    public string Ffinindemnizacion { get; set; }
+    public decimal HorasMesLaboral { get; set; }
+    public decimal HorasTurnoLaboral { get; set; }
+    public decimal HorasTurnoLaboralAPagar { get; set; }
+    public int id { get; set; }
+    public string InfoAjusteFinal { get; set; }
+    public string Motivoretiro { get; set; }
+    public string nomareacosto { get; set; }
+    public string nomempleado { get; set; }
+    public int NominaID { get; set; }
+    public string nomnomina { get; set; }
+    public string NumContrato { get; set; }
+    public decimal porceriesgo { get; set; }
+    public decimal saldo { get; set; }
+    public string salfacprestAplica { get; set; }
+    public decimal sueldobasicoperiodo { get; set; }
+    public List<object> SueldosbasicosAplican { get; set; }
+    public string TerceroID { get; set; }
+    public string Tipocontrato { get; set; }
+    public string tipocotizante { get; set; }
+    public string Tipoliquidacion { get; set; }
+    public string Tipovinculacion { get; set; }
+}

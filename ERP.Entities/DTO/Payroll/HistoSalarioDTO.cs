@@ -1,0 +1,9 @@
+namespace ERP.Entities.DTO.Payroll;
+
+public partial class HistoSalarioDTO
+{
+    public DateTime fechadesde { get; set; }
+    public DateTime fechahasta { get; set; }
+    public string histosalario { get; set; }
+    public decimal salariobasico { get; set; }
+}

@@ -1,0 +1,27 @@
+namespace ERP.Entities.DTO.Payroll;
+
+public partial class ItNomiDTO
+{
+    public decimal cantdiaslab { get; set; }
+    public decimal canthoraslab { get; set; }
+    public string clasecn { get; set; }
+    public string conceptonomiDTO { get; set; }
+    public string contratoDTO { get; set; }
+    public int contratoID { get; set; }
+    public decimal dias { get; set; }
+    public decimal DiasVacCumplidos { get; set; }
+    public decimal diasvacpendientes { get; set; }
+    public int documentID { get; set; }
+    public bool esdialab { get; set; }
+    public DateTime? fecha { get; set; }
+    public DateTime FechaInicioPeriodonomi { get; set; }
+    public decimal? horas { get; set; }
+    public decimal itnomi { get; set; }
+    public int novedadID { get; set; }
+    public string subtipodoc { get; set; }
+    public decimal SueldosbasicosAplican { get; set; }
+    public string terceroDTO { get; set; }
+    public string tipocotizante { get; set; }
+    public string tiponumdocrela { get; set; }
+    public decimal valor { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace ERP.Entities.DTO.Payroll;
+
+public partial class Tercero2DTO
+{
+    public int id { get; set; }
+    public string nombrecompleto { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace ERP.Entities.DTO.ThirdParty;
+
+public partial class TerceroSearchDTO
+{
+    public string id { get; set; }
+    public string nombrecompleto { get; set; }
+    public decimal retetodo { get; set; }
+}

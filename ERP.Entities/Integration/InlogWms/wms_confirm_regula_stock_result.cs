@@ -1,0 +1,16 @@
+namespace ERP.Entities.Integration.InlogWms;
+
+public partial class wms_confirm_regula_stock_result
+{
+    public string articuloID { get; set; }
+    public int bodegaID { get; set; }
+    public decimal cantidad { get; set; }
+    public decimal cantidadunds { get; set; }
+    public decimal cantmalestado { get; set; }
+    public int conceptoID { get; set; }
+    public DateTime fecha { get; set; }
+    public string numfic { get; set; }
+    public string numreg { get; set; }
+    public string observac { get; set; }
+    public string signoa { get; set; }
+}

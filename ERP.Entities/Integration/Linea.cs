@@ -1,0 +1,7 @@
+namespace ERP.Entities.Integration;
+
+public partial class Linea
+{
+    public decimal CloneTo { get; set; }
+    public string codigo { get; set; }
+}

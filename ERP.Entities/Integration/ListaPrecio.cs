@@ -1,0 +1,6 @@
+namespace ERP.Entities.Integration;
+
+public partial class ListaPrecio
+{
+    public string codigo { get; set; }
+}

@@ -1,0 +1,46 @@
+namespace ERP.Entities.Integration;
+
+public partial class PedidoVenta
+{
+    public bool anulado { get; set; }
+    public string areadatosID { get; set; }
+    public string bodegaID { get; set; }
+    public decimal CloneTo { get; set; }
+    public int? cobradorID { get; set; }
+    public string codigoexterno { get; set; }
+    public bool CrearTer { get; set; }
+    public bool CrearTerEstablecimiento { get; set; }
+    public string datosextra { get; set; }
+    public string DetallesImpuesto { get; set; }
+    public List<object> DetallesPago { get; set; }
+    public List<object> DetallesPedido { get; set; }
+    public string docrelaID { get; set; }
+    public int empresaID { get; set; }
+    public string estado { get; set; }
+    public short estadoproceso { get; set; }
+    public string fecha { get; set; }
+    public DateTime fechacreacion { get; set; }
+    public int? FideProgramaID { get; set; }
+    public bool GenerarOrdenDeCompraAutomatica { get; set; }
+    public string geocoordenadas { get; set; }
+    public int id { get; set; }
+    public long? idexterno { get; set; }
+    public string monedaext { get; set; }
+    public string numero { get; set; }
+    public string numexterno { get; set; }
+    public string observacion { get; set; }
+    public string observacion2 { get; set; }
+    public bool OmitirCreacionPorError { get; set; }
+    public string terceroID1 { get; set; }
+    public string terceroID2 { get; set; }
+    public string TerceroPedido { get; set; }
+    public string TerceroPedidoEstablecimiento { get; set; }
+    public string tipo { get; set; }
+    public string vendedorID { get; set; }
+    public decimal vrdescuento { get; set; }
+    public decimal vrenvio { get; set; }
+    public decimal vrimpuesto { get; set; }
+    public decimal vrimpuestoenvio { get; set; }
+    public decimal vrsubtotal { get; set; }
+    public decimal vrtotal { get; set; }
+}

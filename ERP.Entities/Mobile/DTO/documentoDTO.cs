@@ -1,0 +1,9 @@
+namespace ERP.Entities.Mobile.DTO;
+
+public partial class documentoDTO
+{
+    public decimal CloneTo { get; set; }
+    public List<object> Itarts { get; set; }
+    public List<object> Itcontabs { get; set; }
+    public List<object> Itfpagos { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ERP.Entities.Mobile;
+
+public partial class grupoter
+{
+
+}

@@ -1,0 +1,8 @@
+namespace ERP.Entities.Mobile;
+
+public partial class logoempresa
+{
+    public int empresaID { get; set; }
+    public int id { get; set; }
+    public string logo { get; set; }
+}

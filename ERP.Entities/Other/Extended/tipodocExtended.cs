@@ -1,0 +1,6 @@
+namespace ERP.Entities.Extended;
+
+public partial class tipodocExtended
+{
+
+}

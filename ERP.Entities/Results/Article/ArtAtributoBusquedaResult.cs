@@ -1,0 +1,7 @@
+namespace ERP.Entities.Results.Article;
+
+public partial class ArtAtributoBusquedaResult
+{
+    public int id { get; set; }
+    public int tipoatributoID { get; set; }
+}

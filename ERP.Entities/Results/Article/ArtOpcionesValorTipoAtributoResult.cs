@@ -1,0 +1,6 @@
+namespace ERP.Entities.Results.Article;
+
+public partial class ArtOpcionesValorTipoAtributoResult
+{
+    public string artopcionvalortipoatributo { get; set; }
+}

@@ -1,0 +1,13 @@
+namespace ERP.Entities.Results.Article;
+
+public partial class ArticuloResult
+{
+    public int articuloID { get; set; }
+    public string codigo { get; set; }
+    public string detalle { get; set; }
+    public string grupoID { get; set; }
+    public string impoconsumo { get; set; }
+    public string lineaID { get; set; }
+    public string marcaID { get; set; }
+    public decimal piva { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ERP.Entities.Results.CEDI;
+
+public partial class ItartGeneralResult
+{
+
+}

@@ -1,0 +1,7 @@
+namespace ERP.Entities.Results.CEDI;
+
+public partial class PlanientregaResult
+{
+    public int id { get; set; }
+    public int transportaID { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace ERP.Entities.Results.Document;
+
+public partial class GrupoCtasResult
+{
+    public string ctainventID { get; set; }
+    public string ctaipoconID { get; set; }
+    public List<object> CtasIngreDevResults { get; set; }
+    public string nombre { get; set; }
+}

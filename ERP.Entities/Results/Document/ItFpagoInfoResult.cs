@@ -1,0 +1,9 @@
+namespace ERP.Entities.Results.Document;
+
+public partial class ItFpagoInfoResult
+{
+    public string ccostoID { get; set; }
+    public int id { get; set; }
+    public string num { get; set; }
+    public string terceroID { get; set; }
+}

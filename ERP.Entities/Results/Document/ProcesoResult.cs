@@ -1,0 +1,17 @@
+namespace ERP.Entities.Results.Document;
+
+public partial class ProcesoResult
+{
+    public string ConfigProcesoDocumento { get; set; }
+    public bool estado { get; set; }
+    public bool estadonom { get; set; }
+    public string estadonuevo { get; set; }
+    public int id { get; set; }
+    public string idpadre { get; set; }
+    public string parametros { get; set; }
+    public string resultado { get; set; }
+    public string resultadonuevo { get; set; }
+    public string tarea { get; set; }
+    public int tipo { get; set; }
+    public string versionfila { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace ERP.Entities.Results;
+
+public partial class DocumentVerifierItartResult
+{
+    public int articuloID { get; set; }
+    public decimal cantidadpres { get; set; }
+    public decimal SaldoB { get; set; }
+}

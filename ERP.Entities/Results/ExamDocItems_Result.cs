@@ -1,0 +1,6 @@
+namespace ERP.Entities.Results;
+
+public partial class ExamDocItems_Result
+{
+
+}

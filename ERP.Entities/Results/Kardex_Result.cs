@@ -1,0 +1,29 @@
+namespace ERP.Entities.Results;
+
+public partial class Kardex_Result
+{
+    public int? areadatosID { get; set; }
+    public string areadatosoriID { get; set; }
+    public int articuloID { get; set; }
+    public decimal? cantentradaReal { get; set; }
+    public decimal? cantidad { get; set; }
+    public decimal? cantsalidaReal { get; set; }
+    public string clasedoc { get; set; }
+    public bool? costear { get; set; }
+    public string costerror { get; set; }
+    public decimal costoparcial { get; set; }
+    public decimal costopromedio { get; set; }
+    public int? documentID { get; set; }
+    public int empresaID { get; set; }
+    public DateTime fecha { get; set; }
+    public int itcontabID { get; set; }
+    public int itemsID { get; set; }
+    public string numero { get; set; }
+    public string operadescrip { get; set; }
+    public int? ordenpadre { get; set; }
+    public string percerrado { get; set; }
+    public decimal? SaldoCant { get; set; }
+    public decimal? saldocosto { get; set; }
+    public string tipo { get; set; }
+    public decimal? valores { get; set; }
+}

@@ -1,0 +1,27 @@
+namespace ERP.Entities.Results;
+
+public partial class NomiResuLiquidaNomina_Result
+{
+    public string clase { get; set; }
+    public string codigo { get; set; }
+    public string conceptonomina { get; set; }
+    public string contrato { get; set; }
+    public int contratoID { get; set; }
+    public string ctaAjuCE { get; set; }
+    public string ctaAjuIC { get; set; }
+    public string ctaAjuPR { get; set; }
+    public string ctaAjuVA { get; set; }
+    public int ctacesantiapagarID { get; set; }
+    public int ctainterescesantiapagarID { get; set; }
+    public int ctaprimapagarID { get; set; }
+    public int ctaprovceID { get; set; }
+    public int ctaprovicID { get; set; }
+    public int ctaprovprID { get; set; }
+    public int ctaprovvaID { get; set; }
+    public int ctavacacionpagarID { get; set; }
+    public decimal? valorConsolAñosAntVL { get; set; }
+    public decimal? valorprovCE { get; set; }
+    public decimal? valorprovIC { get; set; }
+    public decimal? valorprovPR { get; set; }
+    public decimal? valorprovVA { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ERP.Entities.Results.Payments;
+
+public partial class PaymentsResult
+{
+
+}

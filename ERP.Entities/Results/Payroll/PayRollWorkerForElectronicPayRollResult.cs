@@ -1,0 +1,28 @@
+namespace ERP.Entities.Results.Payroll;
+
+public partial class PayRollWorkerForElectronicPayRollResult
+{
+    public string AltoRiesgoDePension { get; set; }
+    public string CodigoCiudadDeTrabajo { get; set; }
+    public string CodigoTrabajador { get; set; }
+    public bool ContratoId { get; set; }
+    public string Direccion { get; set; }
+    public string Email { get; set; }
+    public bool EsSalarioIntegral { get; set; }
+    public DateTime FechaFinContrato { get; set; }
+    public decimal FechaInicioContrato { get; set; }
+    public string MedioPago { get; set; }
+    public string NombreBanco { get; set; }
+    public string NumeroCuentaBancaria { get; set; }
+    public string NumeroIdentificacion { get; set; }
+    public string OtrosNombres { get; set; }
+    public string PrimerApellido { get; set; }
+    public string PrimerNombre { get; set; }
+    public string SegundoApellido { get; set; }
+    public string SubTipoTrabajador { get; set; }
+    public string TipoContrato { get; set; }
+    public string TipoCuentaBanco { get; set; }
+    public string TipoIdentificacion { get; set; }
+    public string TipoTrabajador { get; set; }
+    public string TipoVinculacion { get; set; }
+}

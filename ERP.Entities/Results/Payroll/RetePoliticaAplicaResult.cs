@@ -1,0 +1,8 @@
+namespace ERP.Entities.Results.Payroll;
+
+public partial class RetePoliticaAplicaResult
+{
+    public DateTime fechainicio { get; set; }
+    public string procedimiento { get; set; }
+    public int terceroID { get; set; }
+}

@@ -1,0 +1,12 @@
+namespace ERP.Entities.Results.Purchase;
+
+public partial class PediprovOrdenCompraPreliminarResult
+{
+    public string BodegaID { get; set; }
+    public int BodegaOrigenID { get; set; }
+    public string nomproveedor { get; set; }
+    public string observacion { get; set; }
+    public string pediprovdetResults { get; set; }
+    public string proveedorID { get; set; }
+    public string tipodocID { get; set; }
+}

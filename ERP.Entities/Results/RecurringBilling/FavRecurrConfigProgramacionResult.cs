@@ -1,0 +1,6 @@
+namespace ERP.Entities.Results.RecurringBilling;
+
+public partial class FavRecurrConfigProgramacionResult
+{
+
+}

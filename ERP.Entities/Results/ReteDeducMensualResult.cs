@@ -1,0 +1,6 @@
+namespace ERP.Entities.Results;
+
+public partial class ReteDeducMensualResult
+{
+    public decimal retededucmensual { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ERP.Entities.Results.Sales.Promotions;
+
+public partial class ArtsPromoResult
+{
+
+}

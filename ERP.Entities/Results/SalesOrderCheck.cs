@@ -1,0 +1,7 @@
+namespace ERP.Entities.Results;
+
+public partial class SalesOrderCheck
+{
+    public int DocumentID { get; set; }
+    public string VersionFila { get; set; }
+}
