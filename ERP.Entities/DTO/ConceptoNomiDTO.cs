@@ -2,6 +2,5 @@ namespace ERP.Entities.DTO;
 
 public partial class ConceptoNomiDTO
 {
-    public string conceptofijo { get; set; }
     public string conceptonomina { get; set; }
 }

@@ -3,6 +3,7 @@ namespace ERP.Entities.DTO;
 public partial class SalesHeaderDto
 {
     public string CentralCostCode { get; set; }
+    public string codigo { get; set; }
     public int CustomerId { get; set; }
     public string CustomerName { get; set; }
     public string DataAreaCode { get; set; }

@@ -7,7 +7,7 @@ public partial class ItartPedidoVenta
     public string articuloID { get; set; }
     public string bodegaID { get; set; }
     public decimal cantidadpres { get; set; }
-    public int catalogoID { get; set; }
+    public int? catalogoID { get; set; }
     public bool Crear { get; set; }
     public string datosextra { get; set; }
     public string detalle { get; set; }

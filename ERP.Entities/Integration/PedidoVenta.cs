@@ -8,6 +8,7 @@ public partial class PedidoVenta
     public decimal CloneTo { get; set; }
     public int? cobradorID { get; set; }
     public string codigoexterno { get; set; }
+    public decimal consec { get; set; }
     public bool CrearTer { get; set; }
     public bool CrearTerEstablecimiento { get; set; }
     public string datosextra { get; set; }

@@ -2,24 +2,18 @@ namespace ERP.Entities.Results;
 
 public partial class DocumentVerifierResult
 {
-    public bool anulado { get; set; }
     public int bodegaOrigenID { get; set; }
     public string clasedoc { get; set; }
-    public int empresaID { get; set; }
-    public string estado { get; set; }
-    public bool estadofludoc { get; set; }
+    public bool estado { get; set; }
     public DateTime fecha { get; set; }
     public int id { get; set; }
     public List<object> Itarts { get; set; }
-    public List<object> itarts { get; set; }
-    public DateTime logfecreo { get; set; }
     public string MensajeEstado { get; set; }
     public bool modifidenegada { get; set; }
     public string numero { get; set; }
     public string numexterno { get; set; }
     public string observacanulacion { get; set; }
     public bool sel { get; set; }
-    public bool sincronizado { get; set; }
     public string tipo { get; set; }
     public string versionfila { get; set; }
 }

@@ -2,7 +2,7 @@ namespace ERP.Entities.Results;
 
 public partial class InventSaldosInventario_Result
 {
-    public int articuloID { get; set; }
+    public string articuloID { get; set; }
     public int bodegaID { get; set; }
     public decimal saldocantidad { get; set; }
 }

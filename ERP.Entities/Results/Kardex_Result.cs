@@ -22,8 +22,8 @@ public partial class Kardex_Result
     public string operadescrip { get; set; }
     public int? ordenpadre { get; set; }
     public string percerrado { get; set; }
-    public decimal? SaldoCant { get; set; }
-    public decimal? saldocosto { get; set; }
+    public decimal SaldoCant { get; set; }
+    public decimal saldocosto { get; set; }
     public string tipo { get; set; }
     public decimal? valores { get; set; }
 }

@@ -2,16 +2,13 @@ namespace ERP.Entities.Results;
 
 public partial class NomiResuLiquidaNomina_Result
 {
-    public string clase { get; set; }
-    public string codigo { get; set; }
-    public string conceptonomina { get; set; }
-    public string contrato { get; set; }
     public int contratoID { get; set; }
     public string ctaAjuCE { get; set; }
     public string ctaAjuIC { get; set; }
     public string ctaAjuPR { get; set; }
     public string ctaAjuVA { get; set; }
     public int ctacesantiapagarID { get; set; }
+    public string ctainterescesantia { get; set; }
     public int ctainterescesantiapagarID { get; set; }
     public int ctaprimapagarID { get; set; }
     public int ctaprovceID { get; set; }
@@ -19,9 +16,9 @@ public partial class NomiResuLiquidaNomina_Result
     public int ctaprovprID { get; set; }
     public int ctaprovvaID { get; set; }
     public int ctavacacionpagarID { get; set; }
-    public decimal? valorConsolAñosAntVL { get; set; }
-    public decimal? valorprovCE { get; set; }
-    public decimal? valorprovIC { get; set; }
-    public decimal? valorprovPR { get; set; }
-    public decimal? valorprovVA { get; set; }
+    public decimal valorConsolAñosAntVL { get; set; }
+    public decimal valorprovCE { get; set; }
+    public decimal valorprovIC { get; set; }
+    public decimal valorprovPR { get; set; }
+    public decimal valorprovVA { get; set; }
 }

@@ -2,9 +2,6 @@ namespace ERP.Entities.Results;
 
 public partial class PedProv_Result
 {
-    public string ArtBaseVariante { get; set; }
-    public ERP.Entities.Integration.Articulo Articulo { get; set; }
-    public decimal ArticuloBase { get; set; }
     public string articuloID { get; set; }
     public string bodegarotacionID { get; set; }
     public decimal cantidadpres { get; set; }
@@ -12,7 +9,6 @@ public partial class PedProv_Result
     public decimal cantpromvta { get; set; }
     public decimal cantventaneta { get; set; }
     public decimal factorembalaje { get; set; }
-    public string Itart { get; set; }
     public decimal Maximo { get; set; }
     public decimal Minimo { get; set; }
     public string nomarticulo { get; set; }
@@ -22,5 +18,4 @@ public partial class PedProv_Result
     public string nommarca { get; set; }
     public decimal SaldoCant { get; set; }
     public string ultcostocompra { get; set; }
-    public string ValMov2 { get; set; }
 }

@@ -5,9 +5,6 @@ public partial class PediprovdetCantidadBodegaOrdenCompraResult
     public string BodegaID { get; set; }
     public int? BodegaOrigenID { get; set; }
     public decimal CantidadPres { get; set; }
-    public string datosextra { get; set; }
     public decimal FactorPres { get; set; }
-    public string pediprovdet { get; set; }
-    public List<object> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; }
     public string Presentacion { get; set; }
 }

@@ -3,7 +3,6 @@ namespace ERP.Entities.Results;
 public partial class SaldosCXCP_TRM_Result
 {
     public int? areadatosID { get; set; }
-    public string codigo { get; set; }
     public int cuentaID { get; set; }
     public decimal cuotadocr { get; set; }
     public int docrelaID { get; set; }

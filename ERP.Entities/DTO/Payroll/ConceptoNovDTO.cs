@@ -5,9 +5,6 @@ public partial class ConceptoNovDTO
     public bool anuladodocrela { get; set; }
     public int areadatosdocrelaID { get; set; }
     public string claseconceptonomina { get; set; }
-    public string conceptofijo { get; set; }
-    public string conceptonomina { get; set; }
-    public int conceptonominaID { get; set; }
     public decimal? conceptonov { get; set; }
     public string ConceptosDependientes { get; set; }
     public int docrelaID { get; set; }

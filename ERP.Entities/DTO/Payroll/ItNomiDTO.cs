@@ -2,7 +2,6 @@ namespace ERP.Entities.DTO.Payroll;
 
 public partial class ItNomiDTO
 {
-    public decimal cantdiaslab { get; set; }
     public decimal canthoraslab { get; set; }
     public string clasecn { get; set; }
     public string conceptonomiDTO { get; set; }
@@ -14,14 +13,11 @@ public partial class ItNomiDTO
     public int documentID { get; set; }
     public bool esdialab { get; set; }
     public DateTime? fecha { get; set; }
-    public DateTime FechaInicioPeriodonomi { get; set; }
-    public decimal? horas { get; set; }
-    public decimal itnomi { get; set; }
+    public decimal horas { get; set; }
+    public string itnomi { get; set; }
     public int novedadID { get; set; }
     public string subtipodoc { get; set; }
-    public decimal SueldosbasicosAplican { get; set; }
     public string terceroDTO { get; set; }
-    public string tipocotizante { get; set; }
     public string tiponumdocrela { get; set; }
     public decimal valor { get; set; }
 }

@@ -5,10 +5,10 @@ public partial class wms_confirm_regula_stock_result
     public string articuloID { get; set; }
     public int bodegaID { get; set; }
     public decimal cantidad { get; set; }
-    public decimal cantidadunds { get; set; }
-    public decimal cantmalestado { get; set; }
+    public string clasedoc { get; set; }
     public int conceptoID { get; set; }
     public DateTime fecha { get; set; }
+    public List<object> Group { get; set; }
     public string numfic { get; set; }
     public string numreg { get; set; }
     public string observac { get; set; }

@@ -2,5 +2,5 @@ namespace ERP.Entities.Mobile.DTO;
 
 public partial class itfpagoDTO
 {
-
+    public int documentID { get; set; }
 }

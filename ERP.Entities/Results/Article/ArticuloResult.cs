@@ -2,7 +2,6 @@ namespace ERP.Entities.Results.Article;
 
 public partial class ArticuloResult
 {
-    public int articuloID { get; set; }
     public string codigo { get; set; }
     public string detalle { get; set; }
     public string grupoID { get; set; }

@@ -4,9 +4,7 @@ public partial class ProvArtResult
 {
     public int artbasevarianteID { get; set; }
     public int articuloID { get; set; }
-    public string Asignacionpedidoventa { get; set; }
     public DateTime fechadesde { get; set; }
-    public string Itart { get; set; }
     public int orden { get; set; }
     public string pIvaArt { get; set; }
     public int proveedorID { get; set; }

@@ -4,7 +4,6 @@ public partial class DocumentContabResult
 {
     public int AreadatosID { get; set; }
     public string CcostoID { get; set; }
-    public int ccostoID { get; set; }
     public string ClaseDoc { get; set; }
     public string ConceptoID { get; set; }
     public bool EmpresaInveperio { get; set; }
@@ -12,7 +11,6 @@ public partial class DocumentContabResult
     public bool EstadoFludoc { get; set; }
     public int Id { get; set; }
     public string ImptoTarResult { get; set; }
-    public bool imputado { get; set; }
     public List<object> ItartsForContabResults { get; set; }
     public List<object> Itcontabsauto { get; set; }
     public List<ItFpagoInfoResult> ItFpagoInfoResults { get; set; }

@@ -20,7 +20,6 @@ public partial class DocumentElectronicBillingResult
     public string DocRela1NumResolHasta { get; set; }
     public string DocRela1TipodocResol { get; set; }
     public string EbDocumentid { get; set; }
-    public string EDocumentStatus { get; set; }
     public string EmpresaCodCiudad { get; set; }
     public string EmpresaCodDpto { get; set; }
     public string EmpresaCodPais { get; set; }

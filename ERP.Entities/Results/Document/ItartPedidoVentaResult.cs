@@ -8,30 +8,21 @@ public partial class ItartPedidoVentaResult
     public decimal cantidadpres { get; set; }
     public decimal cantidadsugerida { get; set; }
     public string clienteID { get; set; }
-    public string codigo { get; set; }
     public string datosextra { get; set; }
     public string descripcion { get; set; }
     public decimal DespachoDirecto { get; set; }
     public decimal DiasEstadoActual { get; set; }
     public int documentID { get; set; }
-    public string documento { get; set; }
-    public string Entity { get; set; }
     public bool Estado { get; set; }
     public string estado { get; set; }
     public bool estadonom { get; set; }
     public short estadoproceso { get; set; }
-    public decimal Factor { get; set; }
     public DateTime fecha { get; set; }
-    public string fideprograma { get; set; }
-    public int FideProgramaId { get; set; }
-    public string fpago { get; set; }
     public int id { get; set; }
     public int iddocPadre { get; set; }
     public string ItartFull { get; set; }
     public string ItartPedidoCyrivikExtraResult { get; set; }
     public string ItartPedidoVentaPadreResult { get; set; }
-    public int? itartrID { get; set; }
-    public List<object> itarts { get; set; }
     public int ItCompraID { get; set; }
     public int ItDevoRemiDespID { get; set; }
     public int itemID { get; set; }
@@ -47,17 +38,11 @@ public partial class ItartPedidoVentaResult
     public string NumExterno { get; set; }
     public int orden { get; set; }
     public DateTime OrdenCompraFecha { get; set; }
-    public int OrdenPadre { get; set; }
+    public int? OrdenPadre { get; set; }
     public decimal originalvringresopuntos { get; set; }
     public PedidoVentaResult PedidoVentaResult { get; set; }
     public string presentacion { get; set; }
     public string refprovee { get; set; }
-    public bool Sel { get; set; }
-    public bool sel { get; set; }
-    public bool Selecciona { get; set; }
-    public byte State { get; set; }
-    public string tarete { get; set; }
-    public int TerceroID { get; set; }
     public string Tipo { get; set; }
     public string tipoComprobantePadre { get; set; }
     public string tiponumeropedido { get; set; }

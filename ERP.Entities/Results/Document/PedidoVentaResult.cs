@@ -2,80 +2,41 @@ namespace ERP.Entities.Results.Document;
 
 public partial class PedidoVentaResult
 {
-    public int areadatosID { get; set; }
-    public bool artfacturarconpreciokit { get; set; }
-    public int articulo_articuloID { get; set; }
-    public int articuloID { get; set; }
-    public int bodegaID { get; set; }
     public string clasedoc { get; set; }
-    public string codCentroCosto { get; set; }
-    public string codigo { get; set; }
     public string datosextra { get; set; }
     public bool despachodirecto { get; set; }
     public decimal diasestadodoc { get; set; }
-    public string docnumero { get; set; }
     public string docRela1Numero { get; set; }
     public string docRela1TipoNumero { get; set; }
     public string docRela2Numero { get; set; }
     public string docRela2TipoNumero { get; set; }
     public string docRela3Numero { get; set; }
     public string docRela3TipoNumero { get; set; }
-    public string doctipo { get; set; }
     public int documentID { get; set; }
     public string DocumentIDsExceptTop1 { get; set; }
-    public string documento { get; set; }
     public string DocumentoFull { get; set; }
-    public int documentoID { get; set; }
-    public bool Estado { get; set; }
     public int estadodoc { get; set; }
     public bool estadoproceso { get; set; }
-    public decimal Factor { get; set; }
-    public decimal factor { get; set; }
     public DateTime fecha { get; set; }
-    public string fideprograma { get; set; }
     public int FideProgramaID { get; set; }
-    public int FideProgramaId { get; set; }
-    public int fideprogramaID { get; set; }
-    public string fpago { get; set; }
-    public int id { get; set; }
-    public int itartID { get; set; }
     public List<ItartPedidoVentaResult> ItartPedidoVentaResults { get; set; }
-    public int? itartrID { get; set; }
     public List<object> itarts { get; set; }
-    public string Item1 { get; set; }
     public List<object> itfpagos { get; set; }
-    public string itped { get; set; }
-    public int itprefacturaID { get; set; }
-    public string itRes { get; set; }
-    public string Key { get; set; }
     public DateTime? logfecreo { get; set; }
     public int nitems { get; set; }
-    public string nomarticulo { get; set; }
     public string nomcliente { get; set; }
     public string nomestadodoc { get; set; }
     public string NomFidePrograma { get; set; }
-    public decimal NumDocsRepetidos { get; set; }
+    public string NumDocsRepetidos { get; set; }
     public string numero { get; set; }
     public int numeroint { get; set; }
     public string numexterno { get; set; }
-    public int orden { get; set; }
-    public int OrdenPadre { get; set; }
-    public int? ordenpadre { get; set; }
-    public int originalID { get; set; }
-    public string pedRes { get; set; }
-    public bool sel { get; set; }
+    public bool Seleccion { get; set; }
     public bool Selecciona { get; set; }
-    public string tarete { get; set; }
-    public int TerceroID { get; set; }
     public string terceroID { get; set; }
     public string tipo { get; set; }
-    public string tipodocID_Excluded { get; set; }
-    public string tipoit { get; set; }
-    public string TiposDocAdmitidosIDs { get; set; }
     public byte[] versionfila { get; set; }
-    public decimal vrcostototal { get; set; }
     public decimal vriva { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
-    public decimal? vrvalor1 { get; set; }
 }

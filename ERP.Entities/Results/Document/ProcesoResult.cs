@@ -5,7 +5,7 @@ public partial class ProcesoResult
     public string ConfigProcesoDocumento { get; set; }
     public bool estado { get; set; }
     public bool estadonom { get; set; }
-    public string estadonuevo { get; set; }
+    public bool estadonuevo { get; set; }
     public int id { get; set; }
     public string idpadre { get; set; }
     public string parametros { get; set; }

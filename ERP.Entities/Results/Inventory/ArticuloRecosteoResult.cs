@@ -3,13 +3,10 @@ namespace ERP.Entities.Results.Inventory;
 public partial class ArticuloRecosteoResult
 {
     public string ArticuloID { get; set; }
-    public int articuloID { get; set; }
     public string codigo { get; set; }
     public string detalle { get; set; }
     public int EmpresaID { get; set; }
-    public DateTime fecha { get; set; }
     public DateTime FechaDesdeRecosteo { get; set; }
-    public DateTime fechadesdeRecosteo { get; set; }
     public DateTime FechaHastaRecosteo { get; set; }
     public string NomArticulo { get; set; }
     public bool RecosteoCompletado { get; set; }

@@ -6,8 +6,6 @@ public partial class ConceptonominaResult
     public string codigo { get; set; }
     public string codigoformula { get; set; }
     public string conceptonomina { get; set; }
-    public int conceptonominaID { get; set; }
-    public string conceptonov { get; set; }
     public string ConceptosDependientes { get; set; }
     public decimal factorparticularredondeo { get; set; }
     public decimal factorparticularredondeobase { get; set; }

@@ -4,30 +4,21 @@ public partial class PediprovdetResult
 {
     public int articulobasevarianteID { get; set; }
     public string articuloID { get; set; }
-    public string bodega { get; set; }
     public string bodegaID { get; set; }
     public int BodegaOrigenID { get; set; }
     public string bodegasugerida { get; set; }
-    public decimal cantidad { get; set; }
-    public decimal cantidadfacturada { get; set; }
     public decimal cantidadpedida { get; set; }
     public decimal cantidadpres { get; set; }
     public decimal cantidadpressugerida { get; set; }
     public decimal cantpromvta { get; set; }
     public decimal cantventaneta { get; set; }
-    public string clasedoc { get; set; }
-    public string codigo { get; set; }
     public decimal costocompra { get; set; }
     public string datosextra { get; set; }
     public bool despachodirecto { get; set; }
-    public string doctoid { get; set; }
     public decimal factorembalaje { get; set; }
     public int FactorPres { get; set; }
-    public DateTime fecha { get; set; }
     public DateTime fechaPedido { get; set; }
-    public List<object> gPediprovDets { get; set; }
     public int id { get; set; }
-    public string invref { get; set; }
     public decimal maximo { get; set; }
     public decimal minimo { get; set; }
     public string nomarticulo { get; set; }
@@ -39,18 +30,14 @@ public partial class PediprovdetResult
     public string nomlinea { get; set; }
     public string nommarca { get; set; }
     public string nomproveedor { get; set; }
-    public decimal pedidoventadetid { get; set; }
     public string pediprovBodegaCodigo { get; set; }
     public string pediprovdet { get; set; }
     public List<object> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; }
-    public decimal piva { get; set; }
-    public string pproveedorid { get; set; }
     public int presentaembalajeID { get; set; }
     public string produ { get; set; }
     public string proveedorID { get; set; }
     public decimal saldocant { get; set; }
     public decimal saldocantembalaje { get; set; }
     public bool sel { get; set; }
-    public decimal Sum { get; set; }
     public decimal VrCostoCompraConIVA { get; set; }
 }

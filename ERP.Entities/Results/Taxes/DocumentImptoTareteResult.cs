@@ -4,7 +4,7 @@ public partial class DocumentImptoTareteResult
 {
     public int TareteCuentaID { get; set; }
     public int TareteCuentaInversaID { get; set; }
-    public int TareteID { get; set; }
+    public string TareteID { get; set; }
     public string TaretePorcent { get; set; }
     public string TareteVrBaseImponible { get; set; }
     public decimal VrRetef { get; set; }

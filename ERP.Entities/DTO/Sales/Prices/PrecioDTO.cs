@@ -2,18 +2,12 @@ namespace ERP.Entities.DTO.Sales.Prices;
 
 public partial class PrecioDTO
 {
-    public string articuloID { get; set; }
     public decimal CompraPdtoCondicionado { get; set; }
     public decimal costobase { get; set; }
-    public decimal factor { get; set; }
     public decimal factorpres { get; set; }
-    public List<object> grupos { get; set; }
-    public int id { get; set; }
     public string impconsumoArticulo { get; set; }
-    public int modeloprecioID { get; set; }
     public string ModelPrecioResult { get; set; }
     public string nomarticulo { get; set; }
-    public string nombrepres { get; set; }
     public string nomlistprecio { get; set; }
     public string nompresentacion { get; set; }
     public decimal pivaarticulo { get; set; }
@@ -21,7 +15,6 @@ public partial class PrecioDTO
     public bool sel { get; set; }
     public string tendencia { get; set; }
     public decimal vrcostobaseconIVA { get; set; }
-    public decimal vrcostopromedio { get; set; }
     public decimal vrPorcenTendencia { get; set; }
     public decimal vrprecioanterior { get; set; }
     public decimal vrprecionuevo { get; set; }
