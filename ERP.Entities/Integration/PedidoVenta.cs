@@ -41,7 +41,7 @@ public partial class PedidoVenta
     public decimal vrdescuento { get; set; }
     public decimal vrenvio { get; set; }
     public decimal vrimpuesto { get; set; }
-    public decimal vrimpuestoenvio { get; set; }
+    public int vrimpuestoenvio { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
 }

@@ -7,7 +7,7 @@ public partial class documento
     public int areadatos { get; set; }
     public int areaID { get; set; }
     public string calculan { get; set; }
-    public int ccostoID { get; set; }
+    public string ccostoID { get; set; }
     public string cheque { get; set; }
     public string ciudad { get; set; }
     public string consignacion { get; set; }
@@ -19,21 +19,21 @@ public partial class documento
     public decimal descuentofac { get; set; }
     public string direccion { get; set; }
     public bool EsNuevoDoc { get; set; }
-    public bool estadofludoc { get; set; }
+    public string estadofludoc { get; set; }
     public bool estadolocal { get; set; }
     public DateTime? fecha { get; set; }
     public DateTime fechaent { get; set; }
     public DateTime fechaordencom { get; set; }
     public DateTime fechavence { get; set; }
     public string forzarNumeracion { get; set; }
-    public int fpagoID { get; set; }
+    public string fpagoID { get; set; }
     public int id { get; set; }
     public List<object> itartimptos { get; set; }
     public List<itart> itarts { get; set; }
     public List<itcontab> itcontabs { get; set; }
     public List<itfpago> itfpagos { get; set; }
     public string lattitud { get; set; }
-    public int listprecioID { get; set; }
+    public string listprecioID { get; set; }
     public string longitud { get; set; }
     public string lugarentrega { get; set; }
     public decimal? meta { get; set; }
@@ -72,13 +72,13 @@ public partial class documento
     public string sucursalref1 { get; set; }
     public string sucursalref2 { get; set; }
     public int? tercero1 { get; set; }
-    public int terceroID { get; set; }
+    public string terceroID { get; set; }
     public string tipo { get; set; }
     public string tipodoc { get; set; }
-    public int tipodocID { get; set; }
+    public string tipodocID { get; set; }
     public string tiporeferido { get; set; }
     public string usuariofludocid { get; set; }
     public decimal valorflete { get; set; }
-    public int vendedorID { get; set; }
+    public string vendedorID { get; set; }
     public string viapago { get; set; }
 }

@@ -3,6 +3,6 @@ namespace ERP.Entities.Results;
 public partial class BloquearExistencias_Result
 {
     public bool articuloID { get; set; }
-    public int bodegaID { get; set; }
+    public string bodegaID { get; set; }
     public decimal? cantidad { get; set; }
 }

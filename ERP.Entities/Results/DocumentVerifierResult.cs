@@ -4,7 +4,7 @@ public partial class DocumentVerifierResult
 {
     public int bodegaOrigenID { get; set; }
     public string clasedoc { get; set; }
-    public bool estado { get; set; }
+    public string estado { get; set; }
     public DateTime fecha { get; set; }
     public int id { get; set; }
     public List<object> Itarts { get; set; }
@@ -15,5 +15,5 @@ public partial class DocumentVerifierResult
     public string observacanulacion { get; set; }
     public bool sel { get; set; }
     public string tipo { get; set; }
-    public string versionfila { get; set; }
+    public byte[] versionfila { get; set; }
 }

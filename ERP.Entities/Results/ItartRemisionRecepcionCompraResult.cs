@@ -5,6 +5,6 @@ public partial class ItartRemisionRecepcionCompraResult
     public decimal cantidadpres { get; set; }
     public int documentoID { get; set; }
     public int id { get; set; }
-    public int proveedorID { get; set; }
+    public string proveedorID { get; set; }
     public bool seleccion { get; set; }
 }

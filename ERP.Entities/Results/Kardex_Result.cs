@@ -2,9 +2,9 @@ namespace ERP.Entities.Results;
 
 public partial class Kardex_Result
 {
-    public int? areadatosID { get; set; }
+    public string areadatosID { get; set; }
     public string areadatosoriID { get; set; }
-    public int articuloID { get; set; }
+    public string articuloID { get; set; }
     public decimal? cantentradaReal { get; set; }
     public decimal? cantidad { get; set; }
     public decimal? cantsalidaReal { get; set; }

@@ -3,21 +3,21 @@ namespace ERP.Entities.Results;
 public partial class PedidoVentaAprobaResult
 {
     public string Bodega { get; set; }
-    public int bodegaID { get; set; }
-    public int? ciudadID { get; set; }
+    public string bodegaID { get; set; }
+    public string ciudadID { get; set; }
     public string ClaseDoc { get; set; }
     public string Doc { get; set; }
     public string docped { get; set; }
     public int documentID { get; set; }
     public string estado { get; set; }
-    public bool estadofludoc { get; set; }
+    public string estadofludoc { get; set; }
     public List<object> Itarts { get; set; }
     public decimal IvaProveedor { get; set; }
     public string numero { get; set; }
     public string pedV { get; set; }
-    public int ProveedorID { get; set; }
+    public string ProveedorID { get; set; }
     public List<object> remPedvs { get; set; }
     public bool sel { get; set; }
     public string tipo { get; set; }
-    public string versionfila { get; set; }
+    public byte[] versionfila { get; set; }
 }

@@ -7,9 +7,9 @@ public partial class RecaudoComi_Result
     public decimal dias { get; set; }
     public decimal diasmora { get; set; }
     public decimal DiasVencidaFactura { get; set; }
-    public int fpagoID { get; set; }
+    public string fpagoID { get; set; }
     public int grupovendID { get; set; }
-    public int listprecioID { get; set; }
+    public string listprecioID { get; set; }
     public string pRecaudoPeriodo { get; set; }
     public decimal RecaudoTotalPeriodo { get; set; }
     public decimal saldo { get; set; }

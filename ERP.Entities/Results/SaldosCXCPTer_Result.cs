@@ -2,9 +2,9 @@ namespace ERP.Entities.Results;
 
 public partial class SaldosCXCPTer_Result
 {
-    public int? areadatosID { get; set; }
-    public int cuentaID { get; set; }
-    public decimal cuotadocr { get; set; }
+    public string areadatosID { get; set; }
+    public string cuentaID { get; set; }
+    public string cuotadocr { get; set; }
     public int docrelaID { get; set; }
     public DateTime? fecha { get; set; }
     public string nomcopropiedad { get; set; }
@@ -12,6 +12,6 @@ public partial class SaldosCXCPTer_Result
     public string numexterno { get; set; }
     public decimal? saldo { get; set; }
     public string tdr { get; set; }
-    public int terceroID { get; set; }
-    public int vendedorID { get; set; }
+    public string terceroID { get; set; }
+    public string vendedorID { get; set; }
 }

@@ -2,7 +2,7 @@ namespace ERP.Entities.Results;
 
 public partial class SaldosCXCP_Result
 {
-    public int cuentaID { get; set; }
+    public string cuentaID { get; set; }
     public string mora { get; set; }
     public string nomsucursal { get; set; }
     public string nomter { get; set; }

@@ -2,9 +2,9 @@ namespace ERP.Entities.Results;
 
 public partial class SaldosCXCP_TRM_Result
 {
-    public int? areadatosID { get; set; }
-    public int cuentaID { get; set; }
-    public decimal cuotadocr { get; set; }
+    public string areadatosID { get; set; }
+    public string cuentaID { get; set; }
+    public string cuotadocr { get; set; }
     public int docrelaID { get; set; }
     public string nomtipocta { get; set; }
     public string numdocr { get; set; }
@@ -12,7 +12,7 @@ public partial class SaldosCXCP_TRM_Result
     public decimal? saldoextranjero { get; set; }
     public decimal? tasacambiof { get; set; }
     public string tdr { get; set; }
-    public int terceroID { get; set; }
+    public string terceroID { get; set; }
     public object tipocuentaEnum { get; set; }
     public decimal? vrajuste { get; set; }
 }

@@ -3,17 +3,17 @@ namespace ERP.Entities.Results;
 public partial class VentasComi_Result
 {
     public string AntiguedadClienteEnMeses { get; set; }
-    public int articuloID { get; set; }
-    public int bodegaID { get; set; }
+    public string articuloID { get; set; }
+    public string bodegaID { get; set; }
     public decimal cantidadkilos { get; set; }
     public decimal cantidadpres { get; set; }
     public string clasedoc { get; set; }
     public string formasdepagocodigoAGG { get; set; }
-    public int grupoID { get; set; }
+    public string grupoID { get; set; }
     public int grupovendID { get; set; }
-    public int lineaID { get; set; }
-    public int listprecioID { get; set; }
-    public int marcaID { get; set; }
+    public string lineaID { get; set; }
+    public string listprecioID { get; set; }
+    public string marcaID { get; set; }
     public decimal pdto { get; set; }
     public string putilidaditem { get; set; }
     public string tipo { get; set; }

@@ -8,7 +8,7 @@ public partial class ContratoDTO
     public decimal DiasMesLaboral { get; set; }
     public decimal Diasparavaca { get; set; }
     public decimal Diasvaca { get; set; }
-    public bool estado { get; set; }
+    public string estado { get; set; }
     public DateTime fechafin { get; set; }
     public DateTime fechaini { get; set; }
     public string Ffinindemnizacion { get; set; }

@@ -6,6 +6,6 @@ public partial class FondoEmpleadoDTO
     public DateTime fhasta { get; set; }
     public int fondoID { get; set; }
     public string nomfondo { get; set; }
-    public int terceroID { get; set; }
+    public string terceroID { get; set; }
     public string tipo { get; set; }
 }

@@ -3,6 +3,6 @@ namespace ERP.Entities.DTO.Taxes;
 public partial class TaReteSearchDTO
 {
     public string codigo { get; set; }
-    public int cuentaID { get; set; }
+    public string cuentaID { get; set; }
     public decimal porcentaje { get; set; }
 }

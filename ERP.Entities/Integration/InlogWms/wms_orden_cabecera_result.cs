@@ -8,7 +8,7 @@ public partial class wms_orden_cabecera_result
     public string canast { get; set; }
     public string codcot { get; set; }
     public string detalles { get; set; }
-    public bool estado { get; set; }
+    public string estado { get; set; }
     public int id { get; set; }
     public string numext { get; set; }
     public string numfic { get; set; }

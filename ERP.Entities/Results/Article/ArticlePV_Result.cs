@@ -19,7 +19,7 @@ public partial class ArticlePV_Result
     public decimal Minimosmaximosconsumo { get; set; }
     public string ModelItems { get; set; }
     public string MonedaCod { get; set; }
-    public int ProveedorID { get; set; }
+    public string ProveedorID { get; set; }
     public string RemisionV { get; set; }
     public string sinexistencias { get; set; }
     public int TerceroID { get; set; }

@@ -6,7 +6,7 @@ public partial class ActividadResult
     public string descripcion { get; set; }
     public string emailcliente { get; set; }
     public string emailresponsa { get; set; }
-    public bool estado { get; set; }
+    public string estado { get; set; }
     public DateTime fechainicio { get; set; }
     public int id { get; set; }
     public DateTime? logfecreo { get; set; }

@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.CRM;
 
 public partial class FaqSearchResult
 {
-    public bool estado { get; set; }
+    public string estado { get; set; }
     public int id { get; set; }
     public string logfechacreo { get; set; }
     public string nomusucreo { get; set; }

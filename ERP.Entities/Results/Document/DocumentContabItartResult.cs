@@ -4,9 +4,9 @@ public partial class DocumentContabItartResult
 {
     public int AreadatosEmpresaID { get; set; }
     public int AreaDatosID { get; set; }
-    public int ArticuloID { get; set; }
+    public string ArticuloID { get; set; }
     public decimal Cantidad { get; set; }
-    public int ccostoID { get; set; }
+    public string ccostoID { get; set; }
     public string CtaSalidaID { get; set; }
     public string Detalle { get; set; }
     public GrupoCtasResult GrupoCtasResult { get; set; }

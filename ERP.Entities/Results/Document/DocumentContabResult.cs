@@ -7,7 +7,7 @@ public partial class DocumentContabResult
     public string ClaseDoc { get; set; }
     public string ConceptoID { get; set; }
     public bool EmpresaInveperio { get; set; }
-    public bool Estado { get; set; }
+    public int Estado { get; set; }
     public bool EstadoFludoc { get; set; }
     public int Id { get; set; }
     public string ImptoTarResult { get; set; }

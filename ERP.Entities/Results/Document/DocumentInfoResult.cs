@@ -2,5 +2,5 @@ namespace ERP.Entities.Results.Document;
 
 public partial class DocumentInfoResult
 {
-    public int ccostoID { get; set; }
+    public string ccostoID { get; set; }
 }

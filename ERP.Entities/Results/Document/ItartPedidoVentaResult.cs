@@ -10,12 +10,12 @@ public partial class ItartPedidoVentaResult
     public string clienteID { get; set; }
     public string datosextra { get; set; }
     public string descripcion { get; set; }
-    public decimal DespachoDirecto { get; set; }
-    public decimal DiasEstadoActual { get; set; }
+    public string DespachoDirecto { get; set; }
+    public int DiasEstadoActual { get; set; }
     public int documentID { get; set; }
-    public bool Estado { get; set; }
+    public int Estado { get; set; }
     public string estado { get; set; }
-    public bool estadonom { get; set; }
+    public string estadonom { get; set; }
     public short estadoproceso { get; set; }
     public DateTime fecha { get; set; }
     public int id { get; set; }

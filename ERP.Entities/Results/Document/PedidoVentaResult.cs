@@ -5,7 +5,7 @@ public partial class PedidoVentaResult
     public string clasedoc { get; set; }
     public string datosextra { get; set; }
     public bool despachodirecto { get; set; }
-    public decimal diasestadodoc { get; set; }
+    public int diasestadodoc { get; set; }
     public string docRela1Numero { get; set; }
     public string docRela1TipoNumero { get; set; }
     public string docRela2Numero { get; set; }
@@ -16,7 +16,7 @@ public partial class PedidoVentaResult
     public string DocumentIDsExceptTop1 { get; set; }
     public string DocumentoFull { get; set; }
     public int estadodoc { get; set; }
-    public bool estadoproceso { get; set; }
+    public short estadoproceso { get; set; }
     public DateTime fecha { get; set; }
     public int FideProgramaID { get; set; }
     public List<ItartPedidoVentaResult> ItartPedidoVentaResults { get; set; }

@@ -3,8 +3,8 @@ namespace ERP.Entities.Results.Document;
 public partial class ProcesoResult
 {
     public string ConfigProcesoDocumento { get; set; }
-    public bool estado { get; set; }
-    public bool estadonom { get; set; }
+    public string estado { get; set; }
+    public string estadonom { get; set; }
     public bool estadonuevo { get; set; }
     public int id { get; set; }
     public string idpadre { get; set; }
@@ -13,5 +13,5 @@ public partial class ProcesoResult
     public string resultadonuevo { get; set; }
     public string tarea { get; set; }
     public int tipo { get; set; }
-    public string versionfila { get; set; }
+    public byte[] versionfila { get; set; }
 }

@@ -4,11 +4,11 @@ public partial class QueueDocument
 {
     public string documento { get; set; }
     public bool documentoID { get; set; }
-    public bool? estadofludoc { get; set; }
-    public bool estadoproceso { get; set; }
+    public string estadofludoc { get; set; }
+    public short estadoproceso { get; set; }
     public bool estadoshistoricos { get; set; }
     public string numero { get; set; }
     public string tipo { get; set; }
     public string TipoDoc { get; set; }
-    public string versionfila { get; set; }
+    public byte[] versionfila { get; set; }
 }

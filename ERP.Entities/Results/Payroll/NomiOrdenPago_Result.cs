@@ -9,7 +9,7 @@ public partial class NomiOrdenPago_Result
     public string email { get; set; }
     public string nomter { get; set; }
     public string telefono { get; set; }
-    public int terceroID { get; set; }
+    public string terceroID { get; set; }
     public string tipocuenta { get; set; }
     public string totpagar { get; set; }
 }

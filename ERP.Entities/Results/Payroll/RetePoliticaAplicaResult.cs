@@ -4,5 +4,5 @@ public partial class RetePoliticaAplicaResult
 {
     public DateTime fechainicio { get; set; }
     public string procedimiento { get; set; }
-    public int terceroID { get; set; }
+    public string terceroID { get; set; }
 }

@@ -5,14 +5,14 @@ public partial class FavRecurrProgramacionResult
     public int ClienteID { get; set; }
     public string CondiPagoID { get; set; }
     public string DistribFact { get; set; }
-    public bool Estado { get; set; }
+    public int Estado { get; set; }
     public DateTime FechaProgramacion { get; set; }
     public int FideProgramaID { get; set; }
     public int Id { get; set; }
     public string observac { get; set; }
     public int PlantillaID { get; set; }
     public int tareteCreeID { get; set; }
-    public int tareteID { get; set; }
+    public string tareteID { get; set; }
     public int taricaID { get; set; }
-    public int tarivaID { get; set; }
+    public string tarivaID { get; set; }
 }

@@ -11,7 +11,7 @@ public partial class VisionReciboCajaResult
     public DateTime fechaven { get; set; }
     public string numero { get; set; }
     public string numerodocrela { get; set; }
-    public int terceroID { get; set; }
+    public string terceroID { get; set; }
     public string tipo { get; set; }
     public string tipodocrela { get; set; }
     public decimal vrDto { get; set; }

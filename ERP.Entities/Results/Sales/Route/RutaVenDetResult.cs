@@ -3,7 +3,7 @@ namespace ERP.Entities.Results.Sales.Route;
 public partial class RutaVenDetResult
 {
     public string cada { get; set; }
-    public int clienteID { get; set; }
+    public string clienteID { get; set; }
     public string diames { get; set; }
     public decimal diasemana { get; set; }
     public string dom { get; set; }
