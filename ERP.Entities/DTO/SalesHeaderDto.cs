@@ -4,7 +4,7 @@ public partial class SalesHeaderDto
 {
     public string CentralCostCode { get; set; }
     public string codigo { get; set; }
-    public int CustomerId { get; set; }
+    public bool CustomerId { get; set; }
     public string CustomerName { get; set; }
     public string DataAreaCode { get; set; }
     public string ExternalNumber { get; set; }
@@ -18,8 +18,8 @@ public partial class SalesHeaderDto
     public int ProgramId { get; set; }
     public DateTime SalesDate { get; set; }
     public string SalesNumber { get; set; }
-    public int SalesPersonId { get; set; }
-    public bool SalesType { get; set; }
+    public bool SalesPersonId { get; set; }
+    public string SalesType { get; set; }
     public int Status { get; set; }
     public decimal SubTotalAmount { get; set; }
     public decimal TotalAmount { get; set; }

@@ -13,8 +13,8 @@ public partial class PedidoVenta
     public bool CrearTerEstablecimiento { get; set; }
     public string datosextra { get; set; }
     public string DetallesImpuesto { get; set; }
-    public List<object> DetallesPago { get; set; }
-    public List<object> DetallesPedido { get; set; }
+    public List<ItfpagoPedidoVenta> DetallesPago { get; set; }
+    public List<ItartPedidoVenta> DetallesPedido { get; set; }
     public string docrelaID { get; set; }
     public int empresaID { get; set; }
     public string estado { get; set; }

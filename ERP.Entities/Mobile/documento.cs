@@ -8,7 +8,7 @@ public partial class documento
     public int areaID { get; set; }
     public string calculan { get; set; }
     public string ccostoID { get; set; }
-    public string cheque { get; set; }
+    public bool? cheque { get; set; }
     public string ciudad { get; set; }
     public string consignacion { get; set; }
     public string depto { get; set; }
@@ -44,7 +44,7 @@ public partial class documento
     public string pais { get; set; }
     public decimal? pendiente { get; set; }
     public string placa { get; set; }
-    public string planentrega { get; set; }
+    public bool? planentrega { get; set; }
     public string plazoadd { get; set; }
     public string plazoind { get; set; }
     public string plazomed { get; set; }
@@ -77,7 +77,7 @@ public partial class documento
     public string tipodoc { get; set; }
     public string tipodocID { get; set; }
     public string tiporeferido { get; set; }
-    public string usuariofludocid { get; set; }
+    public bool usuariofludocid { get; set; }
     public decimal valorflete { get; set; }
     public string vendedorID { get; set; }
     public string viapago { get; set; }

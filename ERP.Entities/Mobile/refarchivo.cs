@@ -3,10 +3,10 @@ namespace ERP.Entities.Mobile;
 public partial class refarchivo
 {
     public string categoria { get; set; }
-    public int id { get; set; }
-    public decimal miniatura { get; set; }
+    public bool id { get; set; }
+    public bool miniatura { get; set; }
     public decimal nombre { get; set; }
-    public string operacion { get; set; }
+    public bool operacion { get; set; }
     public string reladocnumero { get; set; }
     public string reladoctipo { get; set; }
     public string tamano { get; set; }

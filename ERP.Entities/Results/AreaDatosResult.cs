@@ -2,6 +2,6 @@ namespace ERP.Entities.Results;
 
 public partial class AreaDatosResult
 {
-    public int id { get; set; }
+    public bool id { get; set; }
     public int padreID { get; set; }
 }

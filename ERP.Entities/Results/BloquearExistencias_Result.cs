@@ -2,7 +2,7 @@ namespace ERP.Entities.Results;
 
 public partial class BloquearExistencias_Result
 {
-    public bool articuloID { get; set; }
+    public string articuloID { get; set; }
     public string bodegaID { get; set; }
     public decimal? cantidad { get; set; }
 }

@@ -10,5 +10,5 @@ public partial class DocumentRevisedResult
     public List<object> Itfpagos { get; set; }
     public string numero { get; set; }
     public bool revisado { get; set; }
-    public bool tipo { get; set; }
+    public string tipo { get; set; }
 }

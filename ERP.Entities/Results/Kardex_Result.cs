@@ -8,11 +8,11 @@ public partial class Kardex_Result
     public decimal? cantentradaReal { get; set; }
     public decimal? cantidad { get; set; }
     public decimal? cantsalidaReal { get; set; }
-    public string clasedoc { get; set; }
+    public bool clasedoc { get; set; }
     public bool? costear { get; set; }
     public string costerror { get; set; }
-    public decimal costoparcial { get; set; }
-    public decimal costopromedio { get; set; }
+    public bool costoparcial { get; set; }
+    public bool costopromedio { get; set; }
     public int? documentID { get; set; }
     public int empresaID { get; set; }
     public DateTime fecha { get; set; }
@@ -23,7 +23,7 @@ public partial class Kardex_Result
     public int? ordenpadre { get; set; }
     public string percerrado { get; set; }
     public decimal SaldoCant { get; set; }
-    public decimal saldocosto { get; set; }
+    public bool saldocosto { get; set; }
     public string tipo { get; set; }
-    public decimal? valores { get; set; }
+    public bool? valores { get; set; }
 }

@@ -3,7 +3,7 @@ namespace ERP.Entities.Results;
 public partial class PedProv_Result
 {
     public string articuloID { get; set; }
-    public string bodegarotacionID { get; set; }
+    public bool bodegarotacionID { get; set; }
     public decimal cantidadpres { get; set; }
     public decimal? cantidadpressugerida { get; set; }
     public decimal cantpromvta { get; set; }

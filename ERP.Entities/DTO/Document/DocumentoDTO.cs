@@ -3,6 +3,6 @@ namespace ERP.Entities.DTO.Document;
 public partial class DocumentoDTO
 {
     public string clasedoc { get; set; }
-    public string documento { get; set; }
+    public bool documento { get; set; }
     public List<object> itcontabsauto { get; set; }
 }

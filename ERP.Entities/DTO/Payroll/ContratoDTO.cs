@@ -20,14 +20,14 @@ public partial class ContratoDTO
     public string Motivoretiro { get; set; }
     public string nomareacosto { get; set; }
     public string nomempleado { get; set; }
-    public int NominaID { get; set; }
+    public bool NominaID { get; set; }
     public string nomnomina { get; set; }
     public string NumContrato { get; set; }
     public decimal porceriesgo { get; set; }
     public decimal saldo { get; set; }
     public string salfacprestAplica { get; set; }
     public decimal sueldobasicoperiodo { get; set; }
-    public List<object> SueldosbasicosAplican { get; set; }
+    public List<HistoSalarioDTO> SueldosbasicosAplican { get; set; }
     public string TerceroID { get; set; }
     public string Tipocontrato { get; set; }
     public string tipocotizante { get; set; }

@@ -4,7 +4,7 @@ public partial class ItnomiResult
 {
     public decimal @base { get; set; }
     public decimal cantdiaslab { get; set; }
-    public string clasecn { get; set; }
+    public bool clasecn { get; set; }
     public string conceptoID { get; set; }
     public int contratoID { get; set; }
     public decimal dias { get; set; }

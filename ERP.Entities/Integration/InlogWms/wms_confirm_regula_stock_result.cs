@@ -10,7 +10,7 @@ public partial class wms_confirm_regula_stock_result
     public DateTime fecha { get; set; }
     public List<object> Group { get; set; }
     public string numfic { get; set; }
-    public string numreg { get; set; }
+    public bool numreg { get; set; }
     public string observac { get; set; }
     public string signoa { get; set; }
 }

@@ -4,6 +4,6 @@ public partial class wms_planilla_result
 {
     public string codcot { get; set; }
     public string matcot { get; set; }
-    public string volume { get; set; }
+    public bool volume { get; set; }
     public List<object> wmsplanilladetalles { get; set; }
 }

@@ -2,5 +2,5 @@ namespace ERP.Entities.Results.Article;
 
 public partial class ArtOpcionesValorTipoAtributoResult
 {
-    public string artopcionvalortipoatributo { get; set; }
+    public bool artopcionvalortipoatributo { get; set; }
 }

@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Article;
 
 public partial class ArtValorAtributoArticuloMaestroResult
 {
-    public string artvaloratributoarticulomaestro { get; set; }
-    public bool atributoID { get; set; }
+    public bool artvaloratributoarticulomaestro { get; set; }
+    public int atributoID { get; set; }
     public int valorID { get; set; }
 }

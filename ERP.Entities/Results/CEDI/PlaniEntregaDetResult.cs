@@ -3,7 +3,7 @@ namespace ERP.Entities.Results.CEDI;
 public partial class PlaniEntregaDetResult
 {
     public decimal CloneTo { get; set; }
-    public int documentID { get; set; }
+    public bool documentID { get; set; }
     public int id { get; set; }
     public List<object> ItartsContieneIds { get; set; }
     public string observac { get; set; }

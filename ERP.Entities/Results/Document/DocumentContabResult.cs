@@ -11,11 +11,11 @@ public partial class DocumentContabResult
     public bool EstadoFludoc { get; set; }
     public int Id { get; set; }
     public string ImptoTarResult { get; set; }
-    public List<object> ItartsForContabResults { get; set; }
+    public List<DocumentContabItartResult> ItartsForContabResults { get; set; }
     public List<object> Itcontabsauto { get; set; }
     public List<ItFpagoInfoResult> ItFpagoInfoResults { get; set; }
     public string NombreConcepto { get; set; }
-    public string Numero { get; set; }
+    public bool Numero { get; set; }
     public string Observac { get; set; }
     public string ProgramaCcostoID { get; set; }
     public string SubTipoDoc { get; set; }

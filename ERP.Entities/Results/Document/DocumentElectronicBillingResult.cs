@@ -3,8 +3,8 @@ namespace ERP.Entities.Results.Document;
 public partial class DocumentElectronicBillingResult
 {
     public string Bolsas { get; set; }
-    public string ClaseDoc { get; set; }
-    public string ClaveTecResol { get; set; }
+    public bool ClaseDoc { get; set; }
+    public bool ClaveTecResol { get; set; }
     public string Cufe { get; set; }
     public int? DocNomiContratoId { get; set; }
     public string DocRela1ClaseDoc { get; set; }
@@ -14,12 +14,12 @@ public partial class DocumentElectronicBillingResult
     public DateTime DocRela1Fecha { get; set; }
     public string DocRela1FechaResolDesde { get; set; }
     public string DocRela1FechaResolHasta { get; set; }
-    public bool? DocRela1ID { get; set; }
+    public int? DocRela1ID { get; set; }
     public string DocRela1Num { get; set; }
     public string DocRela1NumResolDesde { get; set; }
     public string DocRela1NumResolHasta { get; set; }
     public string DocRela1TipodocResol { get; set; }
-    public string EbDocumentid { get; set; }
+    public bool EbDocumentid { get; set; }
     public string EmpresaCodCiudad { get; set; }
     public string EmpresaCodDpto { get; set; }
     public string EmpresaCodPais { get; set; }
@@ -29,20 +29,20 @@ public partial class DocumentElectronicBillingResult
     public bool EsFacturaDeObsequio { get; set; }
     public object EstadoDocFE { get; set; }
     public DateTime? Fecha { get; set; }
-    public bool? FechaResolDesde { get; set; }
+    public DateTime? FechaResolDesde { get; set; }
     public DateTime? FechaResolHasta { get; set; }
-    public int Id { get; set; }
+    public bool Id { get; set; }
     public decimal ImptoForElectronicBillingResult { get; set; }
     public string Imputado { get; set; }
-    public List<object> ItartForElectronicBillingResult { get; set; }
+    public List<ItartForElectronicBillingResult> ItartForElectronicBillingResult { get; set; }
     public List<ItFpagoForElectronicBillingResult> ItFpagoForElectronicBillingResults { get; set; }
-    public bool? LogFeCreoDocumento { get; set; }
+    public string LogFeCreoDocumento { get; set; }
     public string NomEstadoDocumentoFE { get; set; }
     public string NomTercero { get; set; }
     public string Numero { get; set; }
     public string NumeroOrdenCompra { get; set; }
-    public string NumResolDesde { get; set; }
-    public string NumResolHasta { get; set; }
+    public bool NumResolDesde { get; set; }
+    public bool NumResolHasta { get; set; }
     public string Observac { get; set; }
     public decimal Peso { get; set; }
     public string PieDePagina { get; set; }
@@ -55,7 +55,7 @@ public partial class DocumentElectronicBillingResult
     public string TerceroApellido2 { get; set; }
     public string TerceroApeVendedor { get; set; }
     public bool TerceroAutoRete { get; set; }
-    public int TerceroClaseID { get; set; }
+    public bool TerceroClaseID { get; set; }
     public string TerceroCodCiudad { get; set; }
     public string TerceroCodDpto { get; set; }
     public string TerceroCodPais { get; set; }
@@ -63,7 +63,7 @@ public partial class DocumentElectronicBillingResult
     public string TerceroDireccion2 { get; set; }
     public string TerceroEmail { get; set; }
     public bool TerceroGranContr { get; set; }
-    public string TerceroID1 { get; set; }
+    public bool TerceroID1 { get; set; }
     public string TerceroID1DigVer { get; set; }
     public string TerceroMovil { get; set; }
     public string TerceroNombre1 { get; set; }
@@ -72,7 +72,7 @@ public partial class DocumentElectronicBillingResult
     public string TerceroNomDpto { get; set; }
     public string TerceroNomVendedor { get; set; }
     public bool TerceroPerjuridic { get; set; }
-    public string TerceroRegimen { get; set; }
+    public bool TerceroRegimen { get; set; }
     public bool TerceroRegimenSimpleTributacion { get; set; }
     public string TerceroSucursalNomComercial { get; set; }
     public string TerceroTelefono { get; set; }
@@ -80,7 +80,7 @@ public partial class DocumentElectronicBillingResult
     public string TipodocCodigo { get; set; }
     public bool TipodocContingenciaFE { get; set; }
     public bool TipodocExportacion { get; set; }
-    public string TipodocPreConIva { get; set; }
+    public bool TipodocPreConIva { get; set; }
     public string TipodocPrefijResol { get; set; }
     public string TipodocResol { get; set; }
     public string VendedorID { get; set; }

@@ -22,7 +22,7 @@ public partial class ItartPedidoVentaResult
     public int iddocPadre { get; set; }
     public string ItartFull { get; set; }
     public string ItartPedidoCyrivikExtraResult { get; set; }
-    public string ItartPedidoVentaPadreResult { get; set; }
+    public bool? ItartPedidoVentaPadreResult { get; set; }
     public int ItCompraID { get; set; }
     public int ItDevoRemiDespID { get; set; }
     public int itemID { get; set; }
@@ -43,6 +43,7 @@ public partial class ItartPedidoVentaResult
     public PedidoVentaResult PedidoVentaResult { get; set; }
     public string presentacion { get; set; }
     public string refprovee { get; set; }
+    public bool sel { get; set; }
     public string Tipo { get; set; }
     public string tipoComprobantePadre { get; set; }
     public string tiponumeropedido { get; set; }

@@ -5,7 +5,7 @@ public partial class PedidoVentaResult
     public string clasedoc { get; set; }
     public string datosextra { get; set; }
     public bool despachodirecto { get; set; }
-    public int diasestadodoc { get; set; }
+    public long diasestadodoc { get; set; }
     public string docRela1Numero { get; set; }
     public string docRela1TipoNumero { get; set; }
     public string docRela2Numero { get; set; }
@@ -13,25 +13,21 @@ public partial class PedidoVentaResult
     public string docRela3Numero { get; set; }
     public string docRela3TipoNumero { get; set; }
     public int documentID { get; set; }
-    public string DocumentIDsExceptTop1 { get; set; }
     public string DocumentoFull { get; set; }
     public int estadodoc { get; set; }
-    public short estadoproceso { get; set; }
+    public ERP.Constants.EstadoProcesoSistema estadoproceso { get; set; }
     public DateTime fecha { get; set; }
-    public int FideProgramaID { get; set; }
+    public int? FideProgramaID { get; set; }
     public List<ItartPedidoVentaResult> ItartPedidoVentaResults { get; set; }
-    public List<object> itarts { get; set; }
-    public List<object> itfpagos { get; set; }
     public DateTime? logfecreo { get; set; }
     public int nitems { get; set; }
     public string nomcliente { get; set; }
     public string nomestadodoc { get; set; }
     public string NomFidePrograma { get; set; }
-    public string NumDocsRepetidos { get; set; }
+    public int NumDocsRepetidos { get; set; }
     public string numero { get; set; }
     public int numeroint { get; set; }
     public string numexterno { get; set; }
-    public bool Seleccion { get; set; }
     public bool Selecciona { get; set; }
     public string terceroID { get; set; }
     public string tipo { get; set; }
@@ -39,4 +35,5 @@ public partial class PedidoVentaResult
     public decimal vriva { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
+    public string DocumentIDs { get; set; }
 }

@@ -6,9 +6,9 @@ public partial class ProcesoResult
     public string estado { get; set; }
     public string estadonom { get; set; }
     public bool estadonuevo { get; set; }
-    public int id { get; set; }
+    public bool id { get; set; }
     public string idpadre { get; set; }
-    public string parametros { get; set; }
+    public bool parametros { get; set; }
     public string resultado { get; set; }
     public string resultadonuevo { get; set; }
     public string tarea { get; set; }

@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Document;
 
 public partial class QueueDocument
 {
-    public string documento { get; set; }
+    public bool documento { get; set; }
     public bool documentoID { get; set; }
     public string estadofludoc { get; set; }
     public short estadoproceso { get; set; }

@@ -7,7 +7,7 @@ public partial class DocumentForElectronicPayRollResult
     public EmployedForElectronicPayRollResult EmployedForElectronicPayRollResult { get; set; }
     public string EmpresaCodCiudad { get; set; }
     public DateTime Fecha { get; set; }
-    public int Id { get; set; }
+    public bool Id { get; set; }
     public List<object> ItnomiForElectronicPayRollResults { get; set; }
     public string Numero { get; set; }
     public PayRollPeriodForElectronicPayRollResult PayRollPeriodForElectronicPayRollResult { get; set; }

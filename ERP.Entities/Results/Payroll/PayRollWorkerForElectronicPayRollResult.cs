@@ -5,7 +5,7 @@ public partial class PayRollWorkerForElectronicPayRollResult
     public string AltoRiesgoDePension { get; set; }
     public string CodigoCiudadDeTrabajo { get; set; }
     public string CodigoTrabajador { get; set; }
-    public bool ContratoId { get; set; }
+    public int ContratoId { get; set; }
     public string Direccion { get; set; }
     public string Email { get; set; }
     public bool EsSalarioIntegral { get; set; }
@@ -14,7 +14,7 @@ public partial class PayRollWorkerForElectronicPayRollResult
     public string MedioPago { get; set; }
     public string NombreBanco { get; set; }
     public string NumeroCuentaBancaria { get; set; }
-    public string NumeroIdentificacion { get; set; }
+    public bool NumeroIdentificacion { get; set; }
     public string OtrosNombres { get; set; }
     public string PrimerApellido { get; set; }
     public string PrimerNombre { get; set; }

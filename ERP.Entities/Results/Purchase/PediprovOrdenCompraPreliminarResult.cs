@@ -2,8 +2,8 @@ namespace ERP.Entities.Results.Purchase;
 
 public partial class PediprovOrdenCompraPreliminarResult
 {
-    public string BodegaID { get; set; }
-    public int BodegaOrigenID { get; set; }
+    public bool BodegaID { get; set; }
+    public bool BodegaOrigenID { get; set; }
     public string nomproveedor { get; set; }
     public string observacion { get; set; }
     public string pediprovdetResults { get; set; }

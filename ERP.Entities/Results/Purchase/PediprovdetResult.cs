@@ -13,7 +13,7 @@ public partial class PediprovdetResult
     public decimal cantpromvta { get; set; }
     public decimal cantventaneta { get; set; }
     public decimal costocompra { get; set; }
-    public string datosextra { get; set; }
+    public bool datosextra { get; set; }
     public bool despachodirecto { get; set; }
     public decimal factorembalaje { get; set; }
     public int FactorPres { get; set; }
@@ -32,7 +32,7 @@ public partial class PediprovdetResult
     public string nomproveedor { get; set; }
     public string pediprovBodegaCodigo { get; set; }
     public string pediprovdet { get; set; }
-    public List<object> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; }
+    public List<ERP.Entities.Results.PediprovdetCantidadBodegaOrdenCompraResult> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; }
     public int presentaembalajeID { get; set; }
     public string produ { get; set; }
     public string proveedorID { get; set; }

@@ -7,7 +7,7 @@ public partial class FavRecurrProgramacionResult
     public string DistribFact { get; set; }
     public int Estado { get; set; }
     public DateTime FechaProgramacion { get; set; }
-    public int FideProgramaID { get; set; }
+    public bool FideProgramaID { get; set; }
     public int Id { get; set; }
     public string observac { get; set; }
     public int PlantillaID { get; set; }

@@ -2,5 +2,5 @@ namespace ERP.Entities.Results.SQL;
 
 public partial class ChangeTrackingTableName
 {
-    public string tablename { get; set; }
+    public bool tablename { get; set; }
 }

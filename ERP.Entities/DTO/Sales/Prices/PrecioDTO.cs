@@ -11,7 +11,7 @@ public partial class PrecioDTO
     public string nomlistprecio { get; set; }
     public string nompresentacion { get; set; }
     public decimal pivaarticulo { get; set; }
-    public decimal precio { get; set; }
+    public bool precio { get; set; }
     public bool sel { get; set; }
     public string tendencia { get; set; }
     public decimal vrcostobaseconIVA { get; set; }

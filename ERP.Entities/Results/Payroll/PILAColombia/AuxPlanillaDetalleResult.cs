@@ -4,7 +4,7 @@ public partial class AuxPlanillaDetalleResult
 {
     public decimal Base { get; set; }
     public decimal CantDiasLab { get; set; }
-    public string ClaseConcepto { get; set; }
+    public bool ClaseConcepto { get; set; }
     public string Clasepadre { get; set; }
     public int ContratoID { get; set; }
     public decimal Dias { get; set; }
