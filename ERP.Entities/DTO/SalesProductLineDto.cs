@@ -9,11 +9,11 @@ public partial class SalesProductLineDto
     public string LineTotalAmount { get; set; }
     public int Position { get; set; }
     public string PriceListCode { get; set; }
-    public int ProductVariantId { get; set; }
+    public string ProductVariantId { get; set; }
     public int SalesHeaderId { get; set; }
     public decimal SpecialDiscountPercent { get; set; }
     public int Status { get; set; }
-    public DateTime StatusDate { get; set; }
+    public DateTime? StatusDate { get; set; }
     public int TaxGroupID { get; set; }
     public string UnitAmount { get; set; }
     public string UnitPrice { get; set; }

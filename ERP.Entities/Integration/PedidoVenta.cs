@@ -35,7 +35,7 @@ public partial class PedidoVenta
     public string terceroID1 { get; set; }
     public string terceroID2 { get; set; }
     public string TerceroPedido { get; set; }
-    public string TerceroPedidoEstablecimiento { get; set; }
+    public int? TerceroPedidoEstablecimiento { get; set; }
     public string tipo { get; set; }
     public string vendedorID { get; set; }
     public decimal vrdescuento { get; set; }

@@ -22,7 +22,7 @@ public partial class Kardex_Result
     public string operadescrip { get; set; }
     public int? ordenpadre { get; set; }
     public string percerrado { get; set; }
-    public decimal SaldoCant { get; set; }
+    public decimal? SaldoCant { get; set; }
     public bool saldocosto { get; set; }
     public string tipo { get; set; }
     public bool? valores { get; set; }

@@ -16,9 +16,9 @@ public partial class NomiResuLiquidaNomina_Result
     public int ctaprovprID { get; set; }
     public int ctaprovvaID { get; set; }
     public int ctavacacionpagarID { get; set; }
-    public decimal valorConsolAñosAntVL { get; set; }
-    public decimal valorprovCE { get; set; }
-    public decimal valorprovIC { get; set; }
-    public decimal valorprovPR { get; set; }
-    public decimal valorprovVA { get; set; }
+    public decimal? valorConsolAñosAntVL { get; set; }
+    public decimal? valorprovCE { get; set; }
+    public decimal? valorprovIC { get; set; }
+    public decimal? valorprovPR { get; set; }
+    public decimal? valorprovVA { get; set; }
 }

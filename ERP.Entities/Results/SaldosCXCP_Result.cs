@@ -7,6 +7,6 @@ public partial class SaldosCXCP_Result
     public string nomsucursal { get; set; }
     public string nomter { get; set; }
     public string numdocr { get; set; }
-    public decimal saldo { get; set; }
+    public decimal? saldo { get; set; }
     public string tdr { get; set; }
 }

@@ -24,7 +24,7 @@ public partial class ContratoDTO
     public string nomnomina { get; set; }
     public string NumContrato { get; set; }
     public decimal porceriesgo { get; set; }
-    public decimal saldo { get; set; }
+    public decimal? saldo { get; set; }
     public string salfacprestAplica { get; set; }
     public decimal sueldobasicoperiodo { get; set; }
     public List<HistoSalarioDTO> SueldosbasicosAplican { get; set; }

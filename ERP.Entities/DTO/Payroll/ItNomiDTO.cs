@@ -13,7 +13,7 @@ public partial class ItNomiDTO
     public int documentID { get; set; }
     public bool esdialab { get; set; }
     public DateTime? fecha { get; set; }
-    public decimal horas { get; set; }
+    public decimal? horas { get; set; }
     public string itnomi { get; set; }
     public int novedadID { get; set; }
     public string subtipodoc { get; set; }

@@ -6,7 +6,7 @@ public partial class ArticlePV_Result
     public string _PedidoV { get; set; }
     public string alma01 { get; set; }
     public string asignacionividadPedido { get; set; }
-    public int BodegaID { get; set; }
+    public string BodegaID { get; set; }
     public string bodegaMultipleViewModel { get; set; }
     public decimal CargeIVA { get; set; }
     public string ConsecutivoItemPedido { get; set; }

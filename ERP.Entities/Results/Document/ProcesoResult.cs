@@ -7,7 +7,7 @@ public partial class ProcesoResult
     public string estadonom { get; set; }
     public bool estadonuevo { get; set; }
     public bool id { get; set; }
-    public string idpadre { get; set; }
+    public int? idpadre { get; set; }
     public bool parametros { get; set; }
     public string resultado { get; set; }
     public string resultadonuevo { get; set; }

@@ -11,5 +11,5 @@ public partial class NomiOrdenPago_Result
     public string telefono { get; set; }
     public string terceroID { get; set; }
     public string tipocuenta { get; set; }
-    public string totpagar { get; set; }
+    public decimal? totpagar { get; set; }
 }

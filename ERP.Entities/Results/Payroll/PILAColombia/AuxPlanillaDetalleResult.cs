@@ -11,8 +11,8 @@ public partial class AuxPlanillaDetalleResult
     public bool EsNovedad { get; set; }
     public DateTime FechaFinNov { get; set; }
     public DateTime FechaIniNov { get; set; }
-    public int ItnomiPadreID { get; set; }
-    public int NovedadID { get; set; }
+    public int? ItnomiPadreID { get; set; }
+    public int? NovedadID { get; set; }
     public decimal Porcen { get; set; }
     public object SalarioBasico { get; set; }
     public string TipoConcepto { get; set; }
