@@ -1,6 +1,8 @@
+// hand-written: the product variant as the integration API returns it (NewSalesOrderService.GetProductVariantById),
+// the variant DTO plus its custom attribute values.
 namespace ERP.Entities.DTO;
 
-public partial class ArticuloDTO
+public partial class ArticuloDTO : ProductVariantDto
 {
-    public List<object> ProductCustomAttributeValues { get; set; }
+    public List<ProductCustomAttributeValueDto> ProductCustomAttributeValues { get; set; } = new List<ProductCustomAttributeValueDto>();
 }

@@ -1,10 +1,11 @@
+// hand-written: mapped by ERP.Mappers.EntityToDtoProfile (020); members pair with the entity members named there.
 namespace ERP.Entities.DTO;
 
 public partial class SalesPaymentLineDto
 {
-    public decimal Amount { get; set; }
     public int Id { get; set; }
-    public int PaymentMethodId { get; set; }
-    public int Position { get; set; }
     public int SalesHeaderId { get; set; }
+    public int Position { get; set; }
+    public string PaymentMethodId { get; set; }
+    public decimal Amount { get; set; }
 }

@@ -1,3 +1,4 @@
+// hand-written
 namespace ERP.Entities.DTO.Results;
 
 public partial class SalesOrderLineStatusResult
@@ -5,7 +6,7 @@ public partial class SalesOrderLineStatusResult
     public string ExtraData { get; set; }
     public int Id { get; set; }
     public int Position { get; set; }
-    public int ProductVariantId { get; set; }
+    public string ProductVariantId { get; set; }
     public string SalesHeaderId { get; set; }
     public string SalesOrderNumber { get; set; }
     public int Status { get; set; }
