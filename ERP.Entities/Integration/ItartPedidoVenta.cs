@@ -13,7 +13,7 @@ public partial class ItartPedidoVenta
     public string detalle { get; set; }
     public int documentID { get; set; }
     public int id { get; set; }
-    public object listprecioID { get; set; }
+    public string listprecioID { get; set; }
     public string Nit_TerceroPasivoPtos { get; set; }
     public string NombreCatalogo { get; set; }
     public int orden { get; set; }

@@ -6,7 +6,7 @@ public partial class PedidoVenta
     public string areadatosID { get; set; }
     public string bodegaID { get; set; }
     public decimal CloneTo { get; set; }
-    public int? cobradorID { get; set; }
+    public string cobradorID { get; set; }
     public string codigoexterno { get; set; }
     public decimal consec { get; set; }
     public bool CrearTer { get; set; }
@@ -15,7 +15,7 @@ public partial class PedidoVenta
     public string DetallesImpuesto { get; set; }
     public List<ItfpagoPedidoVenta> DetallesPago { get; set; }
     public List<ItartPedidoVenta> DetallesPedido { get; set; }
-    public string docrelaID { get; set; }
+    public int? docrelaID { get; set; }
     public int empresaID { get; set; }
     public string estado { get; set; }
     public short estadoproceso { get; set; }

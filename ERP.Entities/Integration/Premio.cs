@@ -20,7 +20,7 @@ public partial class Premio
     public DateTime FechaInicioVigencia { get; set; }
     public short IDGenero { get; set; }
     public long IDPremio { get; set; }
-    public string IDPremioHomologo { get; set; }
+    public long IDPremioHomologo { get; set; }
     public string imagen { get; set; }
     public decimal largo { get; set; }
     public string marca { get; set; }
@@ -31,5 +31,5 @@ public partial class Premio
     public string Observaciones { get; set; }
     public string ObsGarantia { get; set; }
     public bool PermiteDevolucion { get; set; }
-    public decimal? peso { get; set; }
+    public decimal peso { get; set; }
 }

@@ -2,5 +2,5 @@ namespace ERP.Entities.Mobile;
 
 public partial class articulotiporelacion
 {
-
+    public int id { get; set; }
 }

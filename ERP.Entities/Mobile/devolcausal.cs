@@ -2,5 +2,6 @@ namespace ERP.Entities.Mobile;
 
 public partial class devolcausal
 {
-
+    public int id { get; set; }
+    public string codigo { get; set; }
 }

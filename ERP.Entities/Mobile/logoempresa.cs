@@ -2,7 +2,7 @@ namespace ERP.Entities.Mobile;
 
 public partial class logoempresa
 {
-    public int empresaID { get; set; }
     public int id { get; set; }
-    public string logo { get; set; }
+    public int empresaID { get; set; }
+    public byte[] logo { get; set; }
 }

@@ -14,5 +14,5 @@ public partial class DocumentoProcesoResult
     public string ProcessException { get; set; }
     public string ResultadoProceso { get; set; }
     public bool Seleccionado { get; set; }
-    public byte[] versionfila { get; set; }
+    public string versionfila { get; set; }
 }

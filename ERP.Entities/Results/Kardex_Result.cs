@@ -10,7 +10,7 @@ public partial class Kardex_Result
     public decimal? cantsalidaReal { get; set; }
     public bool clasedoc { get; set; }
     public bool? costear { get; set; }
-    public string costerror { get; set; }
+    public int costerror { get; set; }
     public bool costoparcial { get; set; }
     public bool costopromedio { get; set; }
     public int? documentID { get; set; }

@@ -7,15 +7,15 @@ public partial class NomiResuLiquidaNomina_Result
     public string ctaAjuIC { get; set; }
     public string ctaAjuPR { get; set; }
     public string ctaAjuVA { get; set; }
-    public int ctacesantiapagarID { get; set; }
+    public string ctacesantiapagarID { get; set; }
     public string ctainterescesantia { get; set; }
-    public int ctainterescesantiapagarID { get; set; }
-    public int ctaprimapagarID { get; set; }
+    public string ctainterescesantiapagarID { get; set; }
+    public string ctaprimapagarID { get; set; }
     public int ctaprovceID { get; set; }
     public int ctaprovicID { get; set; }
     public int ctaprovprID { get; set; }
     public int ctaprovvaID { get; set; }
-    public int ctavacacionpagarID { get; set; }
+    public string ctavacacionpagarID { get; set; }
     public decimal? valorConsolAñosAntVL { get; set; }
     public decimal? valorprovCE { get; set; }
     public decimal? valorprovIC { get; set; }

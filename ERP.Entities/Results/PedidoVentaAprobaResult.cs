@@ -19,5 +19,5 @@ public partial class PedidoVentaAprobaResult
     public List<object> remPedvs { get; set; }
     public bool sel { get; set; }
     public string tipo { get; set; }
-    public byte[] versionfila { get; set; }
+    public string versionfila { get; set; }
 }

@@ -8,7 +8,7 @@ public partial class RecaudoComi_Result
     public decimal diasmora { get; set; }
     public decimal DiasVencidaFactura { get; set; }
     public string fpagoID { get; set; }
-    public int grupovendID { get; set; }
+    public string grupovendID { get; set; }
     public string listprecioID { get; set; }
     public string pRecaudoPeriodo { get; set; }
     public decimal RecaudoTotalPeriodo { get; set; }

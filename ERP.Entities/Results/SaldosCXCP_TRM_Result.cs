@@ -13,6 +13,6 @@ public partial class SaldosCXCP_TRM_Result
     public decimal? tasacambiof { get; set; }
     public string tdr { get; set; }
     public string terceroID { get; set; }
-    public object tipocuentaEnum { get; set; }
+    public int tipocuentaEnum { get; set; }
     public decimal? vrajuste { get; set; }
 }

@@ -10,7 +10,7 @@ public partial class VentasComi_Result
     public string clasedoc { get; set; }
     public string formasdepagocodigoAGG { get; set; }
     public string grupoID { get; set; }
-    public int grupovendID { get; set; }
+    public string grupovendID { get; set; }
     public string lineaID { get; set; }
     public string listprecioID { get; set; }
     public string marcaID { get; set; }

@@ -8,7 +8,7 @@ public partial class ConceptoNovDTO
     public decimal? conceptonov { get; set; }
     public string ConceptosDependientes { get; set; }
     public int docrelaID { get; set; }
-    public int empleadoID { get; set; }
+    public string empleadoID { get; set; }
     public int tercerodocrelaID { get; set; }
     public decimal? vrtotaldocrela { get; set; }
 }

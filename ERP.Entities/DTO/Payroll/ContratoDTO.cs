@@ -2,7 +2,7 @@ namespace ERP.Entities.DTO.Payroll;
 
 public partial class ContratoDTO
 {
-    public int areacostoID { get; set; }
+    public string areacostoID { get; set; }
     public string auxtransAplica { get; set; }
     public decimal? DiasLiquidar { get; set; }
     public decimal DiasMesLaboral { get; set; }
@@ -20,7 +20,7 @@ public partial class ContratoDTO
     public string Motivoretiro { get; set; }
     public string nomareacosto { get; set; }
     public string nomempleado { get; set; }
-    public bool NominaID { get; set; }
+    public int NominaID { get; set; }
     public string nomnomina { get; set; }
     public string NumContrato { get; set; }
     public decimal porceriesgo { get; set; }

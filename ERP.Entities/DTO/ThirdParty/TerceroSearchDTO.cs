@@ -4,5 +4,5 @@ public partial class TerceroSearchDTO
 {
     public string id { get; set; }
     public string nombrecompleto { get; set; }
-    public decimal retetodo { get; set; }
+    public bool retetodo { get; set; }
 }

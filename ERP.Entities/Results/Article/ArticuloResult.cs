@@ -5,7 +5,7 @@ public partial class ArticuloResult
     public string codigo { get; set; }
     public string detalle { get; set; }
     public bool grupoID { get; set; }
-    public string impoconsumo { get; set; }
+    public decimal impoconsumo { get; set; }
     public string lineaID { get; set; }
     public string marcaID { get; set; }
     public decimal piva { get; set; }

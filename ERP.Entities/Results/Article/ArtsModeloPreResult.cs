@@ -7,7 +7,7 @@ public partial class ArtsModeloPreResult
     public decimal factor2 { get; set; }
     public string grupoID { get; set; }
     public string lineaID { get; set; }
-    public object listprecioID { get; set; }
+    public string listprecioID { get; set; }
     public string marcaID { get; set; }
     public int modelopreID { get; set; }
     public bool tomarputilidadprecio { get; set; }

@@ -3,5 +3,5 @@ namespace ERP.Entities.Results.CEDI;
 public partial class PlanientregaResult
 {
     public int id { get; set; }
-    public int transportaID { get; set; }
+    public string transportaID { get; set; }
 }

@@ -16,21 +16,21 @@ public partial class ItartPedidoVentaResult
     public int Estado { get; set; }
     public string estado { get; set; }
     public string estadonom { get; set; }
-    public short estadoproceso { get; set; }
+    public int estadoproceso { get; set; }
     public DateTime fecha { get; set; }
     public int id { get; set; }
     public int iddocPadre { get; set; }
     public string ItartFull { get; set; }
     public string ItartPedidoCyrivikExtraResult { get; set; }
     public bool? ItartPedidoVentaPadreResult { get; set; }
-    public int ItCompraID { get; set; }
-    public int ItDevoRemiDespID { get; set; }
+    public int? ItCompraID { get; set; }
+    public int? ItDevoRemiDespID { get; set; }
     public int itemID { get; set; }
     public int ItOrdCompraID { get; set; }
     public string ItOrdCompraTipoNumero { get; set; }
     public int? ItRemiDespachoID { get; set; }
-    public int ItRemisionCompraID { get; set; }
-    public decimal iva { get; set; }
+    public int? ItRemisionCompraID { get; set; }
+    public decimal? iva { get; set; }
     public string nomarticulo { get; set; }
     public string nombodega { get; set; }
     public string Numero { get; set; }

@@ -7,11 +7,11 @@ public partial class ProcesoResult
     public string estadonom { get; set; }
     public bool estadonuevo { get; set; }
     public bool id { get; set; }
-    public int? idpadre { get; set; }
+    public string idpadre { get; set; }
     public bool parametros { get; set; }
     public string resultado { get; set; }
     public string resultadonuevo { get; set; }
     public string tarea { get; set; }
     public int tipo { get; set; }
-    public byte[] versionfila { get; set; }
+    public string versionfila { get; set; }
 }

@@ -2,8 +2,8 @@ namespace ERP.Entities.Results.Payroll;
 
 public partial class NomiOrdenPago_Result
 {
-    public int? bancoID { get; set; }
-    public string claseid { get; set; }
+    public string bancoID { get; set; }
+    public int claseid { get; set; }
     public string codigo { get; set; }
     public string cuentabancaria { get; set; }
     public string email { get; set; }

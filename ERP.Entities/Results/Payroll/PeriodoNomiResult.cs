@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Payroll;
 
 public partial class PeriodoNomiResult
 {
-    public decimal diasapagar { get; set; }
+    public int diasapagar { get; set; }
     public DateTime fechafin { get; set; }
     public DateTime fechainicio { get; set; }
     public int id { get; set; }

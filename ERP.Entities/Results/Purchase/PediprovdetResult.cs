@@ -16,7 +16,7 @@ public partial class PediprovdetResult
     public bool datosextra { get; set; }
     public bool despachodirecto { get; set; }
     public decimal factorembalaje { get; set; }
-    public int FactorPres { get; set; }
+    public decimal FactorPres { get; set; }
     public DateTime fechaPedido { get; set; }
     public int id { get; set; }
     public decimal maximo { get; set; }

@@ -7,6 +7,6 @@ public partial class FavRecurrPlantillaDetalleResult
     public int FavRecurrPlantillaID { get; set; }
     public int Id { get; set; }
     public string NomArticulo { get; set; }
-    public int RecursoID { get; set; }
+    public int? RecursoID { get; set; }
     public decimal Valor { get; set; }
 }

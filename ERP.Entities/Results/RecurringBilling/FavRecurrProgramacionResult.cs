@@ -13,6 +13,6 @@ public partial class FavRecurrProgramacionResult
     public int PlantillaID { get; set; }
     public int tareteCreeID { get; set; }
     public string tareteID { get; set; }
-    public int taricaID { get; set; }
+    public string taricaID { get; set; }
     public string tarivaID { get; set; }
 }

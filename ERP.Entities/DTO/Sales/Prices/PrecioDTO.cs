@@ -5,7 +5,7 @@ public partial class PrecioDTO
     public decimal CompraPdtoCondicionado { get; set; }
     public decimal costobase { get; set; }
     public decimal factorpres { get; set; }
-    public string impconsumoArticulo { get; set; }
+    public decimal impconsumoArticulo { get; set; }
     public string ModelPrecioResult { get; set; }
     public string nomarticulo { get; set; }
     public string nomlistprecio { get; set; }

@@ -3,7 +3,7 @@ namespace ERP.Entities.Results.Integration.Vision;
 public partial class VisionReciboCajaResult
 {
     public string clasedoc { get; set; }
-    public int cobradorID { get; set; }
+    public string cobradorID { get; set; }
     public string detalle { get; set; }
     public bool docrelaID { get; set; }
     public bool documentID { get; set; }
