@@ -1,0 +1,7 @@
+namespace ERP.Entities.Results;
+
+public partial class DocumentVerifierItartResult
+{
+    public string articuloID { get; set; }
+    public decimal SaldoB { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace ERP.Entities.Results.Payroll;
+
+public partial class RetePoliticaAplicaResult
+{
+    public DateTime fechainicio { get; set; }
+    public short procedimiento { get; set; }
+    public string terceroID { get; set; }
+}
