@@ -1,0 +1,407 @@
+using System.Data;
+using System.Data.Common;
+using System.Diagnostics;
+using Fennetix.Common.Data.Context;
+using Microsoft.Data.SqlClient;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.ChangeTracking;
+
+namespace ERP.DAL.Core
+{
+    /// <summary>
+    /// The ERP database (SQL Server in production). Built by DCUtil.CrearOC / CreateOC2; on a
+    /// SQLite stand-in (a "Data Source=....db" connection string) the same model is used and the
+    /// schema is created from it. Raw T-SQL and stored procedures are sent as given: on SQLite they
+    /// fail where they are reached.
+    /// </summary>
+    public partial class ERPContext : CommonDbContext
+    {
+        public const string SqliteProviderName = "Microsoft.EntityFrameworkCore.Sqlite";
+        public const string SqlServerProviderName = "Microsoft.EntityFrameworkCore.SqlServer";
+
+        private DateTime? _serverDateTimeBase;
+        private Stopwatch _serverDateTimeWatch;
+        private int? _primaryEnterpriseID;
+
+        public ERPContext(DbContextOptions options)
+            : base(options)
+        {
+        }
+
+        public ERPContext(DbContextOptions options, bool isLocalPOS)
+            : base(options)
+        {
+            IsLocalPOS = isLocalPOS;
+        }
+
+        /// <summary>True when the context works on the database of an offline point of sale.</summary>
+        public bool IsLocalPOS { get; set; }
+
+        /// <summary>True when the context runs on the SQLite stand-in instead of SQL Server.</summary>
+        public bool IsSqlite => Database.ProviderName == SqliteProviderName;
+
+        public bool IsSqlServer => Database.ProviderName == SqlServerProviderName;
+
+        /// <summary>User and enterprise settings; null until SetConfigAppDataAccess is called.</summary>
+        public ConfigAppDataAccess AppDataAccessInfo { get; private set; }
+
+        public void SetConfigAppDataAccess(ConfigAppDataAccess configAppDataAccess)
+        {
+            AppDataAccessInfo = configAppDataAccess;
+        }
+
+        /// <summary>
+        /// Login of the current user: the one set in AppDataAccessInfo, else the User ID of the
+        /// connection string, else the operating system user (integrated security, SQLite).
+        /// </summary>
+        public string CurrentUser
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(AppDataAccessInfo?.CurrentUser))
+                    return AppDataAccessInfo.CurrentUser;
+                string userID = GetConnectionUserID();
+                return !string.IsNullOrEmpty(userID) ? userID : Environment.UserName;
+            }
+        }
+
+        /// <summary>Enterprise of the current transactions: the configured one or the primary one.</summary>
+        public int CurrentTransactionEnterpriseID
+        {
+            get
+            {
+                if (AppDataAccessInfo != null && AppDataAccessInfo.CurrentTransactionEnterpriseID != 0)
+                    return AppDataAccessInfo.CurrentTransactionEnterpriseID;
+                return PrimaryEnterpriseID;
+            }
+        }
+
+        /// <summary>CurrentTransactionEnterpriseID as text, the form the stored procedures take.</summary>
+        public string CurrentTransactionStrEnterpriseID => CurrentTransactionEnterpriseID.ToString();
+
+        /// <summary>The first enterprise of the database (lowest empresa.id), read once.</summary>
+        public int PrimaryEnterpriseID
+        {
+            get
+            {
+                if (_primaryEnterpriseID == null)
+                {
+                    _primaryEnterpriseID = empresa.AsNoTracking().OrderBy(e => e.id).Select(e => e.id).FirstOrDefault();
+                }
+                return _primaryEnterpriseID.Value;
+            }
+        }
+
+        public string CurrentAppVersion
+        {
+            get => AppDataAccessInfo?.CurrentAppVersion;
+        }
+
+        /// <summary>
+        /// Last day of the accounting period of the current enterprise, or of the current month when
+        /// the enterprise has no period.
+        /// </summary>
+        public DateTime CurrentPeriodLastDay
+        {
+            get
+            {
+                int enterpriseID = CurrentTransactionEnterpriseID;
+                var resultPeriodo = empresa.AsNoTracking().Where(e => e.id == enterpriseID)
+                    .Select(e => new { ano = e.periodo.ano, mes = e.periodo.mes })
+                    .FirstOrDefault();
+                DateTime first = resultPeriodo != null
+                    ? new DateTime(resultPeriodo.ano, resultPeriodo.mes, 1)
+                    : new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
+                return first.AddMonths(1).AddDays(-1);
+            }
+        }
+
+        /// <summary>Date and time of the database server.</summary>
+        public DateTime? ServerDateTime => GetDateTime();
+
+        /// <summary>Database principal id of the current user (SQL Server).</summary>
+        public int CurrentUserId => ExecuteDbCommandScalar<int>("SELECT DATABASE_PRINCIPAL_ID()");
+
+        public int CurrentUserID => CurrentUserId;
+
+        /// <summary>Principal id of the first database role the current user belongs to (SQL Server).</summary>
+        public int CurrentUserRoleId => ExecuteDbCommandScalar<int>(
+            "SELECT TOP 1 m.role_principal_id FROM sys.database_role_members m WHERE m.member_principal_id = DATABASE_PRINCIPAL_ID() ORDER BY m.role_principal_id");
+
+        /// <summary>Current date and time of the database server.</summary>
+        public DateTime GetDateTime()
+        {
+            if (IsSqlite)
+                return DateTime.Parse(ExecuteDbCommandScalar<string>("SELECT strftime('%Y-%m-%d %H:%M:%f','now','localtime')"), System.Globalization.CultureInfo.InvariantCulture);
+            return ExecuteDbCommandScalar<DateTime>("SELECT GETDATE()");
+        }
+
+        /// <summary>Current date of the database server (its time part included, as GETDATE gives it).</summary>
+        public DateTime GetDate()
+        {
+            return GetDateTime();
+        }
+
+        /// <summary>
+        /// Server time read once per context plus the time elapsed since then, so one server read
+        /// gives rising timestamps. A negative value is added as milliseconds (a stamp just before
+        /// now); a positive value first waits that many milliseconds, so the next stamp is later.
+        /// </summary>
+        public DateTime GetDateTimeWithElapsedTime(int milliseconds = 0)
+        {
+            if (_serverDateTimeBase == null)
+            {
+                _serverDateTimeBase = GetDateTime();
+                _serverDateTimeWatch = Stopwatch.StartNew();
+            }
+
+            if (milliseconds > 0)
+            {
+                Thread.Sleep(milliseconds);
+            }
+
+            DateTime now = _serverDateTimeBase.Value.AddMilliseconds(_serverDateTimeWatch.Elapsed.TotalMilliseconds);
+            return milliseconds < 0 ? now.AddMilliseconds(milliseconds) : now;
+        }
+
+        /// <summary>
+        /// Runs a scalar command on the context's connection (inside its transaction if any).
+        /// DbParameter values are passed as they are; other values become @p0, @p1 ...
+        /// </summary>
+        public T ExecuteDbCommandScalar<T>(string sqlCommand, params object[] parameters)
+        {
+            var connection = Database.GetDbConnection();
+            bool shouldClose = false;
+            try
+            {
+                using var cmd = CreateCommand(sqlCommand, parameters);
+                if (connection.State == ConnectionState.Closed)
+                {
+                    connection.Open();
+                    shouldClose = true;
+                }
+                return ConvertScalar<T>(cmd.ExecuteScalar());
+            }
+            finally
+            {
+                if (shouldClose)
+                    connection.Close();
+            }
+        }
+
+        public async Task<T> ExecuteDbCommandScalarAsync<T>(string sqlCommand, params object[] parameters)
+        {
+            var connection = Database.GetDbConnection();
+            bool shouldClose = false;
+            try
+            {
+                using var cmd = CreateCommand(sqlCommand, parameters);
+                if (connection.State == ConnectionState.Closed)
+                {
+                    await connection.OpenAsync();
+                    shouldClose = true;
+                }
+                return ConvertScalar<T>(await cmd.ExecuteScalarAsync());
+            }
+            finally
+            {
+                if (shouldClose)
+                    await connection.CloseAsync();
+            }
+        }
+
+        /// <summary>Current change tracking version of the database (SQL Server change tracking).</summary>
+        public long GetChangeTrackingCurrentVersion()
+        {
+            return ExecuteDbCommandScalar<long>("SELECT CHANGE_TRACKING_CURRENT_VERSION()");
+        }
+
+        /// <summary>
+        /// Takes the application lock that serialises document writes, owned by the current
+        /// transaction: exclusive when <paramref name="exclusive"/> is true, shared otherwise.
+        /// Returns false when the lock could not be granted. On SQLite the write transaction
+        /// already locks the whole database, so nothing more is needed.
+        /// </summary>
+        public bool GetLockIndicator(bool exclusive = false)
+        {
+            if (!IsSqlServer)
+                return true;
+            int result = ExecuteDbCommandScalar<int>(LockIndicatorSql, LockIndicatorParameters(exclusive));
+            return result >= 0;
+        }
+
+        public async Task<bool> GetLockIndicatorAsync(bool exclusive = false)
+        {
+            if (!IsSqlServer)
+                return true;
+            int result = await ExecuteDbCommandScalarAsync<int>(LockIndicatorSql, LockIndicatorParameters(exclusive));
+            return result >= 0;
+        }
+
+        private const string LockIndicatorSql =
+            "DECLARE @r int; EXEC @r = sp_getapplock @Resource = @resource, @LockMode = @mode, @LockOwner = 'Transaction'; SELECT @r";
+
+        private object[] LockIndicatorParameters(bool exclusive)
+        {
+            return new object[]
+            {
+                CreateParameter("@resource", "ERPLockIndicator"),
+                CreateParameter("@mode", exclusive ? "Exclusive" : "Shared")
+            };
+        }
+
+        /// <summary>
+        /// True when the current user is a member of the database role named after the permission
+        /// (a member of that role is denied the operation).
+        /// </summary>
+        public bool CurrentUserIsMemberRoleDenied(Enum rolePermiso, bool showMessage = true)
+        {
+            return CurrentUserIsMember(rolePermiso.ToString());
+        }
+
+        /// <summary>True when the current user is a member of the database role (IS_ROLEMEMBER).</summary>
+        public bool CurrentUserIsMember(string roleName)
+        {
+            int? result = ExecuteDbCommandScalar<int?>("SELECT IS_ROLEMEMBER(@role)", CreateParameter("@role", roleName));
+            return result == 1;
+        }
+
+        /// <summary>The table of an entity type, for querying or adding.</summary>
+        public DbSet<TEntity> GetTable<TEntity>() where TEntity : class
+        {
+            return Set<TEntity>();
+        }
+
+        /// <summary>
+        /// Stops tracking a document and, as asked, its lines (itart), payments (itfpago),
+        /// accounting (itcontab), inventory (itinvent) and workflow (flujodoc) rows, so the next
+        /// read loads them fresh from the database.
+        /// </summary>
+        public void DetachDocumento(int documentID, bool detachItarts = true, bool detachItfpagos = true,
+            bool detachItcontabs = true, bool detachItinvents = true, bool detachFlujodocs = true)
+        {
+            var selected = new List<string>();
+            if (detachItarts) selected.Add("itart");
+            if (detachItfpagos) selected.Add("itfpago");
+            if (detachItcontabs) selected.Add("itcontab");
+            if (detachItinvents) selected.Add("itinvent");
+            if (detachFlujodocs) selected.Add("flujodoc");
+
+            foreach (EntityEntry entry in ChangeTracker.Entries().ToList())
+            {
+                string typeName = entry.Metadata.ClrType.Name;
+                if (typeName == "documento")
+                {
+                    if (Equals(entry.Property("id").CurrentValue, documentID))
+                        entry.State = EntityState.Detached;
+                }
+                else if (selected.Contains(typeName))
+                {
+                    var prop = entry.Metadata.FindProperty("documentID");
+                    if (prop != null && Equals(entry.Property("documentID").CurrentValue, documentID))
+                        entry.State = EntityState.Detached;
+                }
+            }
+        }
+
+        public void DetachDocumento(ERP.Entities.documento doc, bool detachItarts = true, bool detachItfpagos = true,
+            bool detachItcontabs = true, bool detachItinvents = true, bool detachFlujodocs = true)
+        {
+            if (doc == null)
+                return;
+            DetachDocumento(doc.id, detachItarts, detachItfpagos, detachItcontabs, detachItinvents, detachFlujodocs);
+            var entry = Entry(doc);
+            if (entry.State != EntityState.Detached)
+                entry.State = EntityState.Detached;
+        }
+
+        /// <summary>
+        /// A second context on this context's connection and transaction, with the same settings,
+        /// for writes that must not carry this context's pending changes.
+        /// </summary>
+        public ERPContext CreateContextOnSameConnection()
+        {
+            var connection = Database.GetDbConnection();
+            var builder = new DbContextOptionsBuilder<ERPContext>();
+            if (IsSqlite)
+                builder.UseSqlite(connection);
+            else
+                builder.UseSqlServer(connection);
+            var other = new ERPContext(builder.Options, IsLocalPOS);
+            other.AppDataAccessInfo = AppDataAccessInfo;
+            if (Database.CurrentTransaction != null)
+                other.Database.UseTransaction(Microsoft.EntityFrameworkCore.Storage.DbContextTransactionExtensions.GetDbTransaction(Database.CurrentTransaction));
+            return other;
+        }
+
+        /// <summary>A parameter of the context's provider; null becomes DBNull.</summary>
+        public DbParameter CreateParameter(string name, object value)
+        {
+            using var cmd = Database.GetDbConnection().CreateCommand();
+            var p = cmd.CreateParameter();
+            p.ParameterName = name;
+            p.Value = value ?? DBNull.Value;
+            return p;
+        }
+
+        private DbCommand CreateCommand(string sqlCommand, object[] parameters)
+        {
+            var connection = Database.GetDbConnection();
+            var cmd = connection.CreateCommand();
+            cmd.CommandText = sqlCommand;
+            cmd.CommandTimeout = Database.GetCommandTimeout() ?? 30;
+            if (Database.CurrentTransaction != null)
+                cmd.Transaction = Microsoft.EntityFrameworkCore.Storage.DbContextTransactionExtensions.GetDbTransaction(Database.CurrentTransaction);
+            if (parameters != null)
+            {
+                for (int i = 0; i < parameters.Length; i++)
+                {
+                    if (parameters[i] is DbParameter dbp)
+                    {
+                        // a parameter built for another provider is copied into this one
+                        var own = cmd.CreateParameter();
+                        own.ParameterName = dbp.ParameterName;
+                        own.Value = dbp.Value ?? DBNull.Value;
+                        own.Direction = dbp.Direction;
+                        cmd.Parameters.Add(own);
+                    }
+                    else
+                    {
+                        var p = cmd.CreateParameter();
+                        p.ParameterName = $"@p{i}";
+                        p.Value = parameters[i] ?? DBNull.Value;
+                        cmd.Parameters.Add(p);
+                    }
+                }
+            }
+            return cmd;
+        }
+
+        private static T ConvertScalar<T>(object result)
+        {
+            if (result == null || result is DBNull)
+                return default;
+            if (result is T t)
+                return t;
+            Type target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (target == typeof(DateTime) && result is string s)
+                return (T)(object)DateTime.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+            return (T)Convert.ChangeType(result, target, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private string GetConnectionUserID()
+        {
+            try
+            {
+                if (!IsSqlServer)
+                    return null;
+                var builder = new SqlConnectionStringBuilder(Database.GetConnectionString());
+                return builder.UserID;
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+        }
+    }
+}
