@@ -20,7 +20,7 @@ namespace ERP.DAL.Repositories
         }
 
         /// <summary>The ERP context the repository works on.</summary>
-        public ERPContext DC => (ERPContext)Context;
+        public ERPContext DC => ((ERPCommonDbContext)Context).DC;
 
         /// <summary>The table, for queries the repository methods do not cover.</summary>
         public DbSet<TEntity> DbSet => DBSet;

@@ -15,7 +15,7 @@ namespace ERP.DAL.Repositories
         private readonly Dictionary<Type, object> _extraRepositories = new();
 
         public UnitOfWorkEF(ERPContext context)
-            : base(context)
+            : base(new ERPCommonDbContext(context))
         {
             DC = context;
             SetRepositoryAliases();

@@ -1,53 +1,58 @@
 using System.Data;
 using System.Data.Common;
 using System.Diagnostics;
-using Fennetix.Common.Data.Context;
+using System.Runtime.CompilerServices;
+using ERP.DAL.Core;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 
-namespace ERP.DAL.Core
+/// <summary>
+/// What the ERP parts use on the ERP context beyond its tables (ERPContext, the model, is in
+/// ERP.Entities): the current user and enterprise, the server clock, scalar commands, the
+/// document lock, and the stored procedures. C# extension members, declared outside any namespace
+/// so that every file that holds an ERPContext sees them. Raw T-SQL is sent as given: on the
+/// SQLite stand-in it fails where it is reached.
+/// </summary>
+public static partial class ERPContextExtensions
 {
-    /// <summary>
-    /// The ERP database (SQL Server in production). Built by DCUtil.CrearOC / CreateOC2; on a
-    /// SQLite stand-in (a "Data Source=....db" connection string) the same model is used and the
-    /// schema is created from it. Raw T-SQL and stored procedures are sent as given: on SQLite they
-    /// fail where they are reached.
-    /// </summary>
-    public partial class ERPContext : CommonDbContext
+    public const string SqliteProviderName = "Microsoft.EntityFrameworkCore.Sqlite";
+    public const string SqlServerProviderName = "Microsoft.EntityFrameworkCore.SqlServer";
+
+    /// <summary>Settings and caches of one context instance.</summary>
+    private sealed class ContextState
     {
-        public const string SqliteProviderName = "Microsoft.EntityFrameworkCore.Sqlite";
-        public const string SqlServerProviderName = "Microsoft.EntityFrameworkCore.SqlServer";
+        public bool IsLocalPOS;
+        public ConfigAppDataAccess AppDataAccessInfo;
+        public DateTime? ServerDateTimeBase;
+        public Stopwatch ServerDateTimeWatch;
+        public int? PrimaryEnterpriseID;
+    }
 
-        private DateTime? _serverDateTimeBase;
-        private Stopwatch _serverDateTimeWatch;
-        private int? _primaryEnterpriseID;
+    private static readonly ConditionalWeakTable<ERPContext, ContextState> States = new();
 
-        public ERPContext(DbContextOptions options)
-            : base(options)
-        {
-        }
+    private static ContextState State(ERPContext dc) => States.GetValue(dc, _ => new ContextState());
 
-        public ERPContext(DbContextOptions options, bool isLocalPOS)
-            : base(options)
-        {
-            IsLocalPOS = isLocalPOS;
-        }
-
+    extension(ERPContext dc)
+    {
         /// <summary>True when the context works on the database of an offline point of sale.</summary>
-        public bool IsLocalPOS { get; set; }
+        public bool IsLocalPOS
+        {
+            get => State(dc).IsLocalPOS;
+            set => State(dc).IsLocalPOS = value;
+        }
 
         /// <summary>True when the context runs on the SQLite stand-in instead of SQL Server.</summary>
-        public bool IsSqlite => Database.ProviderName == SqliteProviderName;
+        public bool IsSqlite => dc.Database.ProviderName == SqliteProviderName;
 
-        public bool IsSqlServer => Database.ProviderName == SqlServerProviderName;
+        public bool IsSqlServer => dc.Database.ProviderName == SqlServerProviderName;
 
         /// <summary>User and enterprise settings; null until SetConfigAppDataAccess is called.</summary>
-        public ConfigAppDataAccess AppDataAccessInfo { get; private set; }
+        public ConfigAppDataAccess AppDataAccessInfo => State(dc).AppDataAccessInfo;
 
         public void SetConfigAppDataAccess(ConfigAppDataAccess configAppDataAccess)
         {
-            AppDataAccessInfo = configAppDataAccess;
+            State(dc).AppDataAccessInfo = configAppDataAccess;
         }
 
         /// <summary>
@@ -58,9 +63,9 @@ namespace ERP.DAL.Core
         {
             get
             {
-                if (!string.IsNullOrEmpty(AppDataAccessInfo?.CurrentUser))
-                    return AppDataAccessInfo.CurrentUser;
-                string userID = GetConnectionUserID();
+                if (!string.IsNullOrEmpty(dc.AppDataAccessInfo?.CurrentUser))
+                    return dc.AppDataAccessInfo.CurrentUser;
+                string userID = GetConnectionUserID(dc);
                 return !string.IsNullOrEmpty(userID) ? userID : Environment.UserName;
             }
         }
@@ -70,31 +75,32 @@ namespace ERP.DAL.Core
         {
             get
             {
-                if (AppDataAccessInfo != null && AppDataAccessInfo.CurrentTransactionEnterpriseID != 0)
-                    return AppDataAccessInfo.CurrentTransactionEnterpriseID;
-                return PrimaryEnterpriseID;
+                if (dc.AppDataAccessInfo != null && dc.AppDataAccessInfo.CurrentTransactionEnterpriseID != 0)
+                    return dc.AppDataAccessInfo.CurrentTransactionEnterpriseID;
+                return dc.PrimaryEnterpriseID;
             }
         }
 
         /// <summary>CurrentTransactionEnterpriseID as text, the form the stored procedures take.</summary>
-        public string CurrentTransactionStrEnterpriseID => CurrentTransactionEnterpriseID.ToString();
+        public string CurrentTransactionStrEnterpriseID => dc.CurrentTransactionEnterpriseID.ToString();
 
         /// <summary>The first enterprise of the database (lowest empresa.id), read once.</summary>
         public int PrimaryEnterpriseID
         {
             get
             {
-                if (_primaryEnterpriseID == null)
+                var state = State(dc);
+                if (state.PrimaryEnterpriseID == null)
                 {
-                    _primaryEnterpriseID = empresa.AsNoTracking().OrderBy(e => e.id).Select(e => e.id).FirstOrDefault();
+                    state.PrimaryEnterpriseID = dc.empresa.AsNoTracking().OrderBy(e => e.id).Select(e => e.id).FirstOrDefault();
                 }
-                return _primaryEnterpriseID.Value;
+                return state.PrimaryEnterpriseID.Value;
             }
         }
 
         public string CurrentAppVersion
         {
-            get => AppDataAccessInfo?.CurrentAppVersion;
+            get => dc.AppDataAccessInfo?.CurrentAppVersion;
         }
 
         /// <summary>
@@ -105,8 +111,8 @@ namespace ERP.DAL.Core
         {
             get
             {
-                int enterpriseID = CurrentTransactionEnterpriseID;
-                var resultPeriodo = empresa.AsNoTracking().Where(e => e.id == enterpriseID)
+                int enterpriseID = dc.CurrentTransactionEnterpriseID;
+                var resultPeriodo = dc.empresa.AsNoTracking().Where(e => e.id == enterpriseID)
                     .Select(e => new { ano = e.periodo.ano, mes = e.periodo.mes })
                     .FirstOrDefault();
                 DateTime first = resultPeriodo != null
@@ -117,29 +123,29 @@ namespace ERP.DAL.Core
         }
 
         /// <summary>Date and time of the database server.</summary>
-        public DateTime? ServerDateTime => GetDateTime();
+        public DateTime? ServerDateTime => dc.GetDateTime();
 
         /// <summary>Database principal id of the current user (SQL Server).</summary>
-        public int CurrentUserId => ExecuteDbCommandScalar<int>("SELECT DATABASE_PRINCIPAL_ID()");
+        public int CurrentUserId => dc.ExecuteDbCommandScalar<int>("SELECT DATABASE_PRINCIPAL_ID()");
 
-        public int CurrentUserID => CurrentUserId;
+        public int CurrentUserID => dc.CurrentUserId;
 
         /// <summary>Principal id of the first database role the current user belongs to (SQL Server).</summary>
-        public int CurrentUserRoleId => ExecuteDbCommandScalar<int>(
+        public int CurrentUserRoleId => dc.ExecuteDbCommandScalar<int>(
             "SELECT TOP 1 m.role_principal_id FROM sys.database_role_members m WHERE m.member_principal_id = DATABASE_PRINCIPAL_ID() ORDER BY m.role_principal_id");
 
         /// <summary>Current date and time of the database server.</summary>
         public DateTime GetDateTime()
         {
-            if (IsSqlite)
-                return DateTime.Parse(ExecuteDbCommandScalar<string>("SELECT strftime('%Y-%m-%d %H:%M:%f','now','localtime')"), System.Globalization.CultureInfo.InvariantCulture);
-            return ExecuteDbCommandScalar<DateTime>("SELECT GETDATE()");
+            if (dc.IsSqlite)
+                return DateTime.Parse(dc.ExecuteDbCommandScalar<string>("SELECT strftime('%Y-%m-%d %H:%M:%f','now','localtime')"), System.Globalization.CultureInfo.InvariantCulture);
+            return dc.ExecuteDbCommandScalar<DateTime>("SELECT GETDATE()");
         }
 
         /// <summary>Current date of the database server (its time part included, as GETDATE gives it).</summary>
         public DateTime GetDate()
         {
-            return GetDateTime();
+            return dc.GetDateTime();
         }
 
         /// <summary>
@@ -149,10 +155,11 @@ namespace ERP.DAL.Core
         /// </summary>
         public DateTime GetDateTimeWithElapsedTime(int milliseconds = 0)
         {
-            if (_serverDateTimeBase == null)
+            var state = State(dc);
+            if (state.ServerDateTimeBase == null)
             {
-                _serverDateTimeBase = GetDateTime();
-                _serverDateTimeWatch = Stopwatch.StartNew();
+                state.ServerDateTimeBase = dc.GetDateTime();
+                state.ServerDateTimeWatch = Stopwatch.StartNew();
             }
 
             if (milliseconds > 0)
@@ -160,7 +167,7 @@ namespace ERP.DAL.Core
                 Thread.Sleep(milliseconds);
             }
 
-            DateTime now = _serverDateTimeBase.Value.AddMilliseconds(_serverDateTimeWatch.Elapsed.TotalMilliseconds);
+            DateTime now = state.ServerDateTimeBase.Value.AddMilliseconds(state.ServerDateTimeWatch.Elapsed.TotalMilliseconds);
             return milliseconds < 0 ? now.AddMilliseconds(milliseconds) : now;
         }
 
@@ -170,11 +177,11 @@ namespace ERP.DAL.Core
         /// </summary>
         public T ExecuteDbCommandScalar<T>(string sqlCommand, params object[] parameters)
         {
-            var connection = Database.GetDbConnection();
+            var connection = dc.Database.GetDbConnection();
             bool shouldClose = false;
             try
             {
-                using var cmd = CreateCommand(sqlCommand, parameters);
+                using var cmd = CreateCommand(dc, sqlCommand, parameters);
                 if (connection.State == ConnectionState.Closed)
                 {
                     connection.Open();
@@ -191,11 +198,11 @@ namespace ERP.DAL.Core
 
         public async Task<T> ExecuteDbCommandScalarAsync<T>(string sqlCommand, params object[] parameters)
         {
-            var connection = Database.GetDbConnection();
+            var connection = dc.Database.GetDbConnection();
             bool shouldClose = false;
             try
             {
-                using var cmd = CreateCommand(sqlCommand, parameters);
+                using var cmd = CreateCommand(dc, sqlCommand, parameters);
                 if (connection.State == ConnectionState.Closed)
                 {
                     await connection.OpenAsync();
@@ -213,7 +220,7 @@ namespace ERP.DAL.Core
         /// <summary>Current change tracking version of the database (SQL Server change tracking).</summary>
         public long GetChangeTrackingCurrentVersion()
         {
-            return ExecuteDbCommandScalar<long>("SELECT CHANGE_TRACKING_CURRENT_VERSION()");
+            return dc.ExecuteDbCommandScalar<long>("SELECT CHANGE_TRACKING_CURRENT_VERSION()");
         }
 
         /// <summary>
@@ -224,30 +231,18 @@ namespace ERP.DAL.Core
         /// </summary>
         public bool GetLockIndicator(bool exclusive = false)
         {
-            if (!IsSqlServer)
+            if (!dc.IsSqlServer)
                 return true;
-            int result = ExecuteDbCommandScalar<int>(LockIndicatorSql, LockIndicatorParameters(exclusive));
+            int result = dc.ExecuteDbCommandScalar<int>(LockIndicatorSql, LockIndicatorParameters(dc, exclusive));
             return result >= 0;
         }
 
         public async Task<bool> GetLockIndicatorAsync(bool exclusive = false)
         {
-            if (!IsSqlServer)
+            if (!dc.IsSqlServer)
                 return true;
-            int result = await ExecuteDbCommandScalarAsync<int>(LockIndicatorSql, LockIndicatorParameters(exclusive));
+            int result = await dc.ExecuteDbCommandScalarAsync<int>(LockIndicatorSql, LockIndicatorParameters(dc, exclusive));
             return result >= 0;
-        }
-
-        private const string LockIndicatorSql =
-            "DECLARE @r int; EXEC @r = sp_getapplock @Resource = @resource, @LockMode = @mode, @LockOwner = 'Transaction'; SELECT @r";
-
-        private object[] LockIndicatorParameters(bool exclusive)
-        {
-            return new object[]
-            {
-                CreateParameter("@resource", "ERPLockIndicator"),
-                CreateParameter("@mode", exclusive ? "Exclusive" : "Shared")
-            };
         }
 
         /// <summary>
@@ -256,20 +251,20 @@ namespace ERP.DAL.Core
         /// </summary>
         public bool CurrentUserIsMemberRoleDenied(Enum rolePermiso, bool showMessage = true)
         {
-            return CurrentUserIsMember(rolePermiso.ToString());
+            return dc.CurrentUserIsMember(rolePermiso.ToString());
         }
 
         /// <summary>True when the current user is a member of the database role (IS_ROLEMEMBER).</summary>
         public bool CurrentUserIsMember(string roleName)
         {
-            int? result = ExecuteDbCommandScalar<int?>("SELECT IS_ROLEMEMBER(@role)", CreateParameter("@role", roleName));
+            int? result = dc.ExecuteDbCommandScalar<int?>("SELECT IS_ROLEMEMBER(@role)", dc.CreateParameter("@role", roleName));
             return result == 1;
         }
 
         /// <summary>The table of an entity type, for querying or adding.</summary>
         public DbSet<TEntity> GetTable<TEntity>() where TEntity : class
         {
-            return Set<TEntity>();
+            return dc.Set<TEntity>();
         }
 
         /// <summary>
@@ -287,7 +282,7 @@ namespace ERP.DAL.Core
             if (detachItinvents) selected.Add("itinvent");
             if (detachFlujodocs) selected.Add("flujodoc");
 
-            foreach (EntityEntry entry in ChangeTracker.Entries().ToList())
+            foreach (EntityEntry entry in dc.ChangeTracker.Entries().ToList())
             {
                 string typeName = entry.Metadata.ClrType.Name;
                 if (typeName == "documento")
@@ -309,8 +304,8 @@ namespace ERP.DAL.Core
         {
             if (doc == null)
                 return;
-            DetachDocumento(doc.id, detachItarts, detachItfpagos, detachItcontabs, detachItinvents, detachFlujodocs);
-            var entry = Entry(doc);
+            dc.DetachDocumento(doc.id, detachItarts, detachItfpagos, detachItcontabs, detachItinvents, detachFlujodocs);
+            var entry = dc.Entry(doc);
             if (entry.State != EntityState.Detached)
                 entry.State = EntityState.Detached;
         }
@@ -321,87 +316,100 @@ namespace ERP.DAL.Core
         /// </summary>
         public ERPContext CreateContextOnSameConnection()
         {
-            var connection = Database.GetDbConnection();
+            var connection = dc.Database.GetDbConnection();
             var builder = new DbContextOptionsBuilder<ERPContext>();
-            if (IsSqlite)
+            if (dc.IsSqlite)
                 builder.UseSqlite(connection);
             else
                 builder.UseSqlServer(connection);
-            var other = new ERPContext(builder.Options, IsLocalPOS);
-            other.AppDataAccessInfo = AppDataAccessInfo;
-            if (Database.CurrentTransaction != null)
-                other.Database.UseTransaction(Microsoft.EntityFrameworkCore.Storage.DbContextTransactionExtensions.GetDbTransaction(Database.CurrentTransaction));
+            var other = new ERPContext(builder.Options);
+            other.IsLocalPOS = dc.IsLocalPOS;
+            other.SetConfigAppDataAccess(dc.AppDataAccessInfo);
+            if (dc.Database.CurrentTransaction != null)
+                other.Database.UseTransaction(Microsoft.EntityFrameworkCore.Storage.DbContextTransactionExtensions.GetDbTransaction(dc.Database.CurrentTransaction));
             return other;
         }
 
         /// <summary>A parameter of the context's provider; null becomes DBNull.</summary>
         public DbParameter CreateParameter(string name, object value)
         {
-            using var cmd = Database.GetDbConnection().CreateCommand();
+            using var cmd = dc.Database.GetDbConnection().CreateCommand();
             var p = cmd.CreateParameter();
             p.ParameterName = name;
             p.Value = value ?? DBNull.Value;
             return p;
         }
+    }
 
-        private DbCommand CreateCommand(string sqlCommand, object[] parameters)
+    private const string LockIndicatorSql =
+        "DECLARE @r int; EXEC @r = sp_getapplock @Resource = @resource, @LockMode = @mode, @LockOwner = 'Transaction'; SELECT @r";
+
+    private static object[] LockIndicatorParameters(ERPContext dc, bool exclusive)
+    {
+        return new object[]
         {
-            var connection = Database.GetDbConnection();
-            var cmd = connection.CreateCommand();
-            cmd.CommandText = sqlCommand;
-            cmd.CommandTimeout = Database.GetCommandTimeout() ?? 30;
-            if (Database.CurrentTransaction != null)
-                cmd.Transaction = Microsoft.EntityFrameworkCore.Storage.DbContextTransactionExtensions.GetDbTransaction(Database.CurrentTransaction);
-            if (parameters != null)
+            dc.CreateParameter("@resource", "ERPLockIndicator"),
+            dc.CreateParameter("@mode", exclusive ? "Exclusive" : "Shared")
+        };
+    }
+
+    private static DbCommand CreateCommand(ERPContext dc, string sqlCommand, object[] parameters)
+    {
+        var connection = dc.Database.GetDbConnection();
+        var cmd = connection.CreateCommand();
+        cmd.CommandText = sqlCommand;
+        cmd.CommandTimeout = dc.Database.GetCommandTimeout() ?? 30;
+        if (dc.Database.CurrentTransaction != null)
+            cmd.Transaction = Microsoft.EntityFrameworkCore.Storage.DbContextTransactionExtensions.GetDbTransaction(dc.Database.CurrentTransaction);
+        if (parameters != null)
+        {
+            for (int i = 0; i < parameters.Length; i++)
             {
-                for (int i = 0; i < parameters.Length; i++)
+                if (parameters[i] is DbParameter dbp)
                 {
-                    if (parameters[i] is DbParameter dbp)
-                    {
-                        // a parameter built for another provider is copied into this one
-                        var own = cmd.CreateParameter();
-                        own.ParameterName = dbp.ParameterName;
-                        own.Value = dbp.Value ?? DBNull.Value;
-                        own.Direction = dbp.Direction;
-                        cmd.Parameters.Add(own);
-                    }
-                    else
-                    {
-                        var p = cmd.CreateParameter();
-                        p.ParameterName = $"@p{i}";
-                        p.Value = parameters[i] ?? DBNull.Value;
-                        cmd.Parameters.Add(p);
-                    }
+                    // a parameter built for another provider is copied into this one
+                    var own = cmd.CreateParameter();
+                    own.ParameterName = dbp.ParameterName;
+                    own.Value = dbp.Value ?? DBNull.Value;
+                    own.Direction = dbp.Direction;
+                    cmd.Parameters.Add(own);
+                }
+                else
+                {
+                    var p = cmd.CreateParameter();
+                    p.ParameterName = $"@p{i}";
+                    p.Value = parameters[i] ?? DBNull.Value;
+                    cmd.Parameters.Add(p);
                 }
             }
-            return cmd;
         }
+        return cmd;
+    }
 
-        private static T ConvertScalar<T>(object result)
-        {
-            if (result == null || result is DBNull)
-                return default;
-            if (result is T t)
-                return t;
-            Type target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-            if (target == typeof(DateTime) && result is string s)
-                return (T)(object)DateTime.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
-            return (T)Convert.ChangeType(result, target, System.Globalization.CultureInfo.InvariantCulture);
-        }
+    private static T ConvertScalar<T>(object result)
+    {
+        if (result == null || result is DBNull)
+            return default;
+        if (result is T t)
+            return t;
+        Type target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+        if (target == typeof(DateTime) && result is string s)
+            return (T)(object)DateTime.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+        return (T)Convert.ChangeType(result, target, System.Globalization.CultureInfo.InvariantCulture);
+    }
 
-        private string GetConnectionUserID()
+    private static string GetConnectionUserID(ERPContext dc)
+    {
+        try
         {
-            try
-            {
-                if (!IsSqlServer)
-                    return null;
-                var builder = new SqlConnectionStringBuilder(Database.GetConnectionString());
-                return builder.UserID;
-            }
-            catch (ArgumentException)
-            {
+            if (!dc.IsSqlServer)
                 return null;
-            }
+            var builder = new SqlConnectionStringBuilder(dc.Database.GetConnectionString());
+            return builder.UserID;
+        }
+        catch (ArgumentException)
+        {
+            return null;
         }
     }
 }
