@@ -3,7 +3,6 @@ namespace ERP.DAL.Repositories
     // Named repositories of the unit of work, one per entity; the base UnitOfWork creates them.
     public partial class UnitOfWorkEF
     {
-        public ActividadRepositoryEF ActividadRepo { get; set; }
         public AreaDatosRepositoryEF AreaDatosRepo { get; set; }
         public ArtAtributoRepositoryEF ArtAtributoRepo { get; set; }
         public RepositoryEF<ERP.Entities.artcostoarticulo> ArtCostoArticuloRepo { get; set; }
@@ -16,7 +15,6 @@ namespace ERP.DAL.Repositories
         public RepositoryEF<ERP.Entities.articulorelacion> ArticuloRelacionRepo { get; set; }
         public ArticuloRepositoryEF ArticuloRepo { get; set; }
         public RepositoryEF<ERP.Entities.articulotiporelacion> ArticuloTipoRelacionRepo { get; set; }
-        public ArtsModeloPreRepositoryEF ArtsModeloPreRepo { get; set; }
         public RepositoryEF<ERP.Entities.artspromo> ArtsPromoRepo { get; set; }
         public AtfActivoRepositoryEF AtfActivoRepo { get; set; }
         public RepositoryEF<ERP.Entities.atfperfilcontab> AtfPerfilContabRepo { get; set; }
@@ -27,9 +25,7 @@ namespace ERP.DAL.Repositories
         public RepositoryEF<ERP.Entities.codbar> CodbarRepo { get; set; }
         public ConceptoFijoRepositoryEF ConceptoFijoRepo { get; set; }
         public ConceptoNominaRepositoryEF ConceptoNominaRepo { get; set; }
-        public ConceptoNovRepositoryEF ConceptoNovRepo { get; set; }
         public RepositoryEF<ERP.Entities.concepto> ConceptoRepo { get; set; }
-        public ConceptoReteCodRepositoryEF ConceptoReteCodRepo { get; set; }
         public RepositoryEF<ERP.Entities.condipago> CondiPagoRepo { get; set; }
         public RepositoryEF<ERP.Entities.condicionpromo> CondicionPromoRepo { get; set; }
         public RepositoryEF<ERP.Entities.contacto> ContactoRepo { get; set; }
@@ -41,7 +37,6 @@ namespace ERP.DAL.Repositories
         public DocumentRepositoryEF DocumentoRepo { get; set; }
         public RepositoryEF<ERP.Entities.dpto> DptoRepo { get; set; }
         public EmpresaRepositoryEF EmpresaRepo { get; set; }
-        public RepositoryEF<ERP.Entities.enviodocumentopendiente> EnvioDocumentoPendienteRepo { get; set; }
         public RepositoryEF<ERP.Entities.estadofludoc> EstadoFludocRepo { get; set; }
         public FPagoRepositoryEF FPagoRepo { get; set; }
         public RepositoryEF<ERP.Entities.fideprograma> FideProgramaRepo { get; set; }
@@ -53,8 +48,6 @@ namespace ERP.DAL.Repositories
         public RepositoryEF<ERP.Entities.grupoimpto> GrupoImptoRepo { get; set; }
         public RepositoryEF<ERP.Entities.grupopromo> GrupoPromoRepo { get; set; }
         public GrupoRepositoryEF GrupoRepo { get; set; }
-        public HistoSalarioRepositoryEF HistoSalarioRepo { get; set; }
-        public HorasLabRepositoryEF HorasLabRepo { get; set; }
         public RepositoryEF<ERP.Entities.imptoimpuesto> ImptoImpuestoRepo { get; set; }
         public IncidenciaRepositoryEF IncidenciaRepo { get; set; }
         public InfoRiesgoRepositoryEF InfoRiesgoRepo { get; set; }
@@ -75,24 +68,17 @@ namespace ERP.DAL.Repositories
         public RepositoryEF<ERP.Entities.itnomiresolformula> ItnomiresolformulaRepo { get; set; }
         public ItprestacionsocialRepositoryEF ItprestacionsocialRepo { get; set; }
         public RepositoryEF<ERP.Entities.licrecursoempresa> LicRecursoEmpresa { get; set; }
-        public LicVersionAplicacionRepositoryEF LicVersionAplicacionRepo { get; set; }
         public RepositoryEF<ERP.Entities.limitepromo> LimitePromoRepo { get; set; }
-        public LimiteRepositoryEF LimiteRepo { get; set; }
         public RepositoryEF<ERP.Entities.linea> LineaRepo { get; set; }
         public ListPrecioRepositoryEF ListPrecioRepo { get; set; }
         public RepositoryEF<ERP.Entities.logtransac> LogTransacRepo { get; set; }
         public MarcaRepositoryEF MarcaRepo { get; set; }
         public MetaItemRepositoryEF MetaItemRepo { get; set; }
-        public MetaRepositoryEF MetaRepo { get; set; }
-        public ModeloPrecioRepositoryEF ModeloPrecioRepo { get; set; }
         public RepositoryEF<ERP.Entities.niiftaxocomponente> NiifTaxoComponenteRepo { get; set; }
         public RepositoryEF<ERP.Entities.niifxbrlc> NiifXBRLcRepo { get; set; }
         public RepositoryEF<ERP.Entities.pais> PaisRepo { get; set; }
         public RepositoryEF<ERP.Entities.pediprov> PediProvRepo { get; set; }
         public PedidoProveedorRepositoryEF PedidoProveedorRepo { get; set; }
-        public RepositoryEF<ERP.Entities.pedidoventadet> PedidoVentaDetRepo { get; set; }
-        public RepositoryEF<ERP.Entities.pedidoventapedprov> PedidoVentaPedProvRepo { get; set; }
-        public RepositoryEF<ERP.Entities.pedidoventa> PedidoVentaRepo { get; set; }
         public PeriodoNomiRepositoryEF PeriodoNomiRepo { get; set; }
         public PeriodoRepositoryEF PeriodosRepo { get; set; }
         public RepositoryEF<ERP.Entities.permisoapp> PermisoAppRepo { get; set; }
@@ -106,16 +92,9 @@ namespace ERP.DAL.Repositories
         public RepositoryEF<ERP.Entities.refarchivoadjunto> RefArchivoAdjuntoRepo { get; set; }
         public RepositoryEF<ERP.Entities.refarchivo> RefArchivoRepo { get; set; }
         public ReglaRepositoryEF ReglaRepo { get; set; }
-        public ResulComiRepositoryEF ResulComiRepo { get; set; }
-        public ReteCodigoRepositoryEF ReteCodigoRepo { get; set; }
-        public ReteDeducMensualRepositoryEF ReteDeducMensualRepo { get; set; }
-        public RetePoliticaAplicaRepositoryEF RetePoliticaAplicaRepo { get; set; }
-        public RetePorceFijoRepositoryEF RetePorceFijoRepo { get; set; }
         public ReteResultadoRepositoryEF ReteResultadoRepo { get; set; }
-        public RetencionMinimaRepositoryEF RetencionMinimaRepo { get; set; }
         public RepositoryEF<ERP.Entities.revelacion> RevelacionRepo { get; set; }
         public RepositoryEF<ERP.Entities.rutavendet> RutaVenDetRepo { get; set; }
-        public RutaVenProgramacionRepositoryEF RutaVenProgramacionRepo { get; set; }
         public RutaVenRepositoryEF RutaVenRepo { get; set; }
         public TAreteRepositoryEF TaReteRepo { get; set; }
         public RepositoryEF<ERP.Entities.tarbomb> TarBombRepo { get; set; }
@@ -128,7 +107,6 @@ namespace ERP.DAL.Repositories
         public TipoDocRepositoryEF TipoDocRepo { get; set; }
         public RepositoryEF<ERP.Entities.turnocaja> TurnoCajaRepo { get; set; }
         public RepositoryEF<ERP.Entities.usuario> UsuarioRepo { get; set; }
-        public UvtRepositoryEF UvtRepo { get; set; }
         public RepositoryEF<ERP.Entities.zona> ZonaRepo { get; set; }
         public RepositoryEF<ERP.Entities.artcolor> artcolorRepo { get; set; }
         public RepositoryEF<ERP.Entities.artconfiguracion> artconfiguracionRepo { get; set; }
@@ -183,8 +161,50 @@ namespace ERP.DAL.Repositories
         public RepositoryEF<ERP.Entities.tmpcodbar> tmpcodbarRepo { get; set; }
         public RepositoryEF<ERP.Entities.tmprecio> tmprecioRepo { get; set; }
         public RepositoryEF<ERP.Entities.vehiculo> vehiculoRepo { get; set; }
-        public RepositoryEF<ERP.Entities.ventasdw> ventasDwRepo { get; set; }
+        public RepositoryEF<ERP.Entities.ventasDw> ventasDwRepo { get; set; }
         public RepositoryEF<ERP.Entities.versionsincro> versionsincroRepo { get; set; }
+
+        // Repositories that only run queries (no table of their own): created here, not by the base.
+        public ActividadRepositoryEF ActividadRepo { get; private set; }
+        public ArtsModeloPreRepositoryEF ArtsModeloPreRepo { get; private set; }
+        public ConceptoNovRepositoryEF ConceptoNovRepo { get; private set; }
+        public ConceptoReteCodRepositoryEF ConceptoReteCodRepo { get; private set; }
+        public HistoSalarioRepositoryEF HistoSalarioRepo { get; private set; }
+        public HorasLabRepositoryEF HorasLabRepo { get; private set; }
+        public LicVersionAplicacionRepositoryEF LicVersionAplicacionRepo { get; private set; }
+        public LimiteRepositoryEF LimiteRepo { get; private set; }
+        public MetaRepositoryEF MetaRepo { get; private set; }
+        public ModeloPrecioRepositoryEF ModeloPrecioRepo { get; private set; }
+        public ResulComiRepositoryEF ResulComiRepo { get; private set; }
+        public ReteCodigoRepositoryEF ReteCodigoRepo { get; private set; }
+        public ReteDeducMensualRepositoryEF ReteDeducMensualRepo { get; private set; }
+        public RetePoliticaAplicaRepositoryEF RetePoliticaAplicaRepo { get; private set; }
+        public RetePorceFijoRepositoryEF RetePorceFijoRepo { get; private set; }
+        public RetencionMinimaRepositoryEF RetencionMinimaRepo { get; private set; }
+        public RutaVenProgramacionRepositoryEF RutaVenProgramacionRepo { get; private set; }
+        public UvtRepositoryEF UvtRepo { get; private set; }
+
+        private void CreateQueryRepositories()
+        {
+            ActividadRepo = new ActividadRepositoryEF(DC);
+            ArtsModeloPreRepo = new ArtsModeloPreRepositoryEF(DC);
+            ConceptoNovRepo = new ConceptoNovRepositoryEF(DC);
+            ConceptoReteCodRepo = new ConceptoReteCodRepositoryEF(DC);
+            HistoSalarioRepo = new HistoSalarioRepositoryEF(DC);
+            HorasLabRepo = new HorasLabRepositoryEF(DC);
+            LicVersionAplicacionRepo = new LicVersionAplicacionRepositoryEF(DC);
+            LimiteRepo = new LimiteRepositoryEF(DC);
+            MetaRepo = new MetaRepositoryEF(DC);
+            ModeloPrecioRepo = new ModeloPrecioRepositoryEF(DC);
+            ResulComiRepo = new ResulComiRepositoryEF(DC);
+            ReteCodigoRepo = new ReteCodigoRepositoryEF(DC);
+            ReteDeducMensualRepo = new ReteDeducMensualRepositoryEF(DC);
+            RetePoliticaAplicaRepo = new RetePoliticaAplicaRepositoryEF(DC);
+            RetePorceFijoRepo = new RetePorceFijoRepositoryEF(DC);
+            RetencionMinimaRepo = new RetencionMinimaRepositoryEF(DC);
+            RutaVenProgramacionRepo = new RutaVenProgramacionRepositoryEF(DC);
+            UvtRepo = new UvtRepositoryEF(DC);
+        }
 
         // Second names the parts use for a repository above. Fields, not properties: the base
         // UnitOfWork keeps one repository per entity and would create a second one for a property.

@@ -19,6 +19,7 @@ namespace ERP.DAL.Repositories
         {
             DC = context;
             SetRepositoryAliases();
+            CreateQueryRepositories();
         }
 
         /// <summary>
