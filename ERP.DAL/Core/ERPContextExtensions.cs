@@ -112,8 +112,11 @@ public static partial class ERPContextExtensions
             get
             {
                 int enterpriseID = dc.CurrentTransactionEnterpriseID;
-                var resultPeriodo = dc.empresa.AsNoTracking().Where(e => e.id == enterpriseID)
-                    .Select(e => new { ano = e.periodo.ano, mes = e.periodo.mes })
+                // empresa.periodo holds the id of the enterprise's current row in periodos
+                var resultPeriodo = (from e in dc.empresa.AsNoTracking()
+                                     join p in dc.periodos.AsNoTracking() on e.periodo equals p.id
+                                     where e.id == enterpriseID
+                                     select new { p.ano, p.mes })
                     .FirstOrDefault();
                 DateTime first = resultPeriodo != null
                     ? new DateTime(resultPeriodo.ano, resultPeriodo.mes, 1)

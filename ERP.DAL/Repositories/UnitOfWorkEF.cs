@@ -65,7 +65,7 @@ namespace ERP.DAL.Repositories
             {
                 if (!_extraRepositories.TryGetValue(typeof(TEntity), out object repo))
                 {
-                    repo = new RepositoryEF<TEntity>(DC);
+                    repo = new RepositoryEF<TEntity>(Context);
                     _extraRepositories.Add(typeof(TEntity), repo);
                 }
                 return (RepositoryEF<TEntity>)repo;
