@@ -41,6 +41,23 @@ namespace ERP.DAL.Repositories
         }
 
         /// <summary>
+        /// Adds an Include of the navigation path when every step of it is a navigation of the model
+        /// (paths the model does not have are left out instead of failing the query).
+        /// </summary>
+        protected IQueryable<TEntity> IncludeIfMapped(IQueryable<TEntity> query, string path)
+        {
+            var entityType = DC.Model.FindEntityType(typeof(TEntity));
+            foreach (string step in path.Split('.'))
+            {
+                var navigation = (Microsoft.EntityFrameworkCore.Metadata.INavigationBase)entityType?.FindNavigation(step) ?? entityType?.FindSkipNavigation(step);
+                if (navigation == null)
+                    return query;
+                entityType = navigation.TargetEntityType;
+            }
+            return query.Include(path);
+        }
+
+        /// <summary>
         /// Stops tracking the rows of this table that match the filter (all of them when null),
         /// so the next read loads them fresh.
         /// </summary>
