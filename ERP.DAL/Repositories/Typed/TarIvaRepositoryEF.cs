@@ -1,6 +1,9 @@
+using ERP.DAL.Core;
+using ERP.DAL.Core.Extensions;
 using ERP.DAL.Repositories;
 using ERP.Entities;
 using Fennetix.Common.Data.Core.Context;
+using Microsoft.EntityFrameworkCore;
 
 namespace ERP.DAL
 {
@@ -9,6 +12,12 @@ namespace ERP.DAL
         public TarIvaRepositoryEF(ICommonDbContext context)
             : base(context)
         {
+        }
+
+        /// <summary>All the VAT rates, read without tracking.</summary>
+        public List<tariva> GetTarIvaResults()
+        {
+            return DbSet.AsNoTracking().ToList();
         }
     }
 }
