@@ -1,14 +1,36 @@
+using ERP.DAL.Core;
+using ERP.DAL.Core.Extensions;
 using ERP.DAL.Repositories;
 using ERP.Entities;
 using Fennetix.Common.Data.Core.Context;
+using Microsoft.EntityFrameworkCore;
+
+using ERP.Entities.DTO.Taxes;
 
 namespace ERP.DAL
 {
+    /// <summary>Repository of the withholding taxes (tarete).</summary>
     public partial class TAreteRepositoryEF : RepositoryEF<tarete>
     {
         public TAreteRepositoryEF(ICommonDbContext context)
             : base(context)
         {
+        }
+
+        /// <summary>Code of the CREE withholding of the current enterprise (function ReteCreeEmpresa).</summary>
+        public string ReteCreeEmpresa()
+        {
+            return DC.ExecuteScalarFunction<string>("ReteCreeEmpresa", ("empresaID", DC.CurrentTransactionEnterpriseID));
+        }
+
+        /// <summary>The withholdings with those codes, for the search boxes of the documents.</summary>
+        public List<TaReteSearchDTO> GetTareteSearchDTOs(IEnumerable<string> tareteIDs)
+        {
+            var ids = tareteIDs?.ToList();
+            IQueryable<tarete> query = DbSet.AsNoTracking();
+            if (ids != null)
+                query = query.Where(t => ids.Contains(t.codigo));
+            return query.ProjectByName<tarete, TaReteSearchDTO>().ToList();
         }
     }
 }

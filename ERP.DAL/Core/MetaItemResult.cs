@@ -1,0 +1,33 @@
+using ERP.Entities;
+
+namespace ERP.DAL.Core
+{
+    /// <summary>
+    /// One item of a sales goal (metaitem) with the names of its seller, brand and group, as the goal
+    /// sheet shows it. MetaItem is the stored row; it is null for an item not saved yet.
+    /// </summary>
+    public class MetaItemResult
+    {
+        public int Id { get; set; }
+        public int? MetaID { get; set; }
+        public string VendedorID { get; set; }
+        public string VendedorNombre { get; set; }
+        public string ArticuloID { get; set; }
+        public string GrupoID { get; set; }
+        public string GrupoNombre { get; set; }
+        public string MarcaID { get; set; }
+        public string MarcaNombre { get; set; }
+        public DateTime? Fdesde { get; set; }
+        public DateTime? Fhasta { get; set; }
+        public metaitem MetaItem { get; set; }
+    }
+
+    /// <summary>What a sales goal measures: per seller, or per seller and article, group or brand.</summary>
+    public enum DimensionMeta
+    {
+        Vendedor = 1,
+        VendedorArticulo = 2,
+        VendedorGrupo = 3,
+        VendedorMarca = 4
+    }
+}
