@@ -1,6 +1,22 @@
+using ERP.DAL.Core;
+using ERP.DAL.Core.Extensions;
 using ERP.DAL.Repositories;
 using ERP.Entities;
+using ERP.Entities.DTO.Accounting;
+using ERP.Entities.DTO.Payroll;
+using ERP.Entities.DTO.Sales.Prices;
+using ERP.Entities.Results;
+using ERP.Entities.Results.Article;
+using ERP.Entities.Results.CEDI;
+using ERP.Entities.Results.CRM;
+using ERP.Entities.Results.Document;
+using ERP.Entities.Results.Integration.Vision;
+using ERP.Entities.Results.Inventory;
+using ERP.Entities.Results.Payroll;
+using ERP.Entities.Results.Payroll.Taxes;
+using ERP.Entities.Results.Sales.Route;
 using Fennetix.Common.Data.Core.Context;
+using Microsoft.EntityFrameworkCore;
 
 namespace ERP.DAL
 {
@@ -9,6 +25,18 @@ namespace ERP.DAL
         public PedidoProveedorRepositoryEF(ICommonDbContext context)
             : base(context)
         {
+        }
+
+        /// <summary>Suggested supplier order per article from the sales of the sample period.</summary>
+        public List<PedProv_Result> GetPedidoProveedor(bool esPedidoAProveedor, string proveedorID, DateTime? permuestradesde = null, DateTime? permuestrahasta = null, object sumaDias = null, string bodegasIds = null, string articuloIdsSeparatedQuote = null)
+        {
+            return DC.ExecuteProcedure<PedProv_Result>("GetPedidoProveedor", ("esPedidoAProveedor", esPedidoAProveedor), ("proveedorID", proveedorID), ("permuestradesde", permuestradesde), ("permuestrahasta", permuestrahasta), ("sumaDias", sumaDias?.ToString()), ("bodegasIds", bodegasIds), ("articuloIdsSeparatedQuote", articuloIdsSeparatedQuote));
+        }
+
+        /// <summary>Suggested supplier order per category from the sales of the sample period.</summary>
+        public List<PedProv_Result> GetPedidoProveedorCategoria(bool esPedidoAProveedor, string proveedorID, DateTime? permuestradesde = null, DateTime? permuestrahasta = null, object sumaDias = null, string bodegasIds = null, string articuloIdsSeparatedQuote = null)
+        {
+            return DC.ExecuteProcedure<PedProv_Result>("GetPedidoProveedorCategoria", ("esPedidoAProveedor", esPedidoAProveedor), ("proveedorID", proveedorID), ("permuestradesde", permuestradesde), ("permuestrahasta", permuestrahasta), ("sumaDias", sumaDias?.ToString()), ("bodegasIds", bodegasIds), ("articuloIdsSeparatedQuote", articuloIdsSeparatedQuote));
         }
     }
 }
