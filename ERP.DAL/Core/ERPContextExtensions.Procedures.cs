@@ -172,9 +172,16 @@ public static partial class ERPContextExtensions
                 return DateTime.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
             if (t == typeof(string))
                 return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-            if (value is IConvertible)
-                return Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture);
-            return null;
+            try
+            {
+                if (value is IConvertible)
+                    return Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            catch (Exception ex) when (ex is InvalidCastException || ex is FormatException)
+            {
+                // a column whose value does not fit the property's type leaves the property as it was built
+            }
+            return target.IsValueType && underlying == null ? Activator.CreateInstance(target) : null;
         }
     }
 }

@@ -104,13 +104,13 @@ namespace ERP.DAL
             return query;
         }
 
-        /// <summary>The document with its lines and their articles, as a job of the process queue needs it.</summary>
-        public documento GetDocumentItartEntityForProcess(int documentoID, bool tracking)
+        /// <summary>The document with its type, lines and their articles, as a job of the process queue needs it.</summary>
+        public Task<documento> GetDocumentItartEntityForProcess(int documentoID, bool tracking)
         {
             IQueryable<documento> query = tracking ? DbSet : DbSet.AsNoTracking();
             query = IncludeIfMapped(query, "tipodoc");
             query = IncludeIfMapped(query, "itarts.articulo");
-            return query.FirstOrDefault(d => d.id == documentoID);
+            return query.FirstOrDefaultAsync(d => d.id == documentoID);
         }
 
         /// <summary>Header of a document for electronic billing (stored procedure).</summary>
