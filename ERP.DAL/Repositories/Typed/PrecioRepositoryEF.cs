@@ -39,5 +39,52 @@ namespace ERP.DAL
         {
             return DC.ExecuteProcedure<PrecioDTO>("GetPreciosDTOs", ("articulos", articulos == null ? null : string.Join(",", articulos)), ("listas", listas == null ? null : string.Join(",", listas)));
         }
+
+        /// <summary>
+        /// Price of the article in the list from the given price rows: the row for the
+        /// presentation (or without one), for the largest quantity not above the one sold, in force
+        /// today; when the article has none, the row of its base parent article
+        /// (nombreEtiquetaArticuloBasePadre). With or without VAT, less the formula discount (percent).
+        /// </summary>
+        public decimal ObtenerPrecio(articulo articulo, IEnumerable<precio> precios, bool precioConIva, string listprecioID, presentacion presentacion,
+            decimal descuentoFormula = 0, string nombreEtiquetaArticuloBasePadre = null, decimal cantidadpres = 0)
+        {
+            if (articulo == null || precios == null)
+                return 0m;
+            var precio = SeleccionarPrecio(precios.Where(p => p.articuloID == articulo.id), listprecioID, presentacion, cantidadpres)
+                ?? (nombreEtiquetaArticuloBasePadre == null ? null
+                    : SeleccionarPrecio(precios.Where(p => p.articuloID == nombreEtiquetaArticuloBasePadre), listprecioID, presentacion, cantidadpres));
+            if (precio == null)
+                return 0m;
+            decimal valor = precioConIva ? precio.valormiva : precio.valor;
+            return descuentoFormula == 0 ? valor : valor * (1 - descuentoFormula / 100m);
+        }
+
+        /// <summary>Price of the article (by code) in the list, read from the database (see the overload above).</summary>
+        public decimal ObtenerPrecio(string articuloID, bool precioConIva, string listprecioID, presentacion presentacion, decimal cantidadpres,
+            string articuloBasePadreID = null)
+        {
+            var precios = DbSet.AsNoTracking()
+                .Where(p => p.listprecioID == listprecioID && (p.articuloID == articuloID || (articuloBasePadreID != null && p.articuloID == articuloBasePadreID)))
+                .ToList();
+            var precio = SeleccionarPrecio(precios.Where(p => p.articuloID == articuloID), listprecioID, presentacion, cantidadpres)
+                ?? (articuloBasePadreID == null ? null : SeleccionarPrecio(precios.Where(p => p.articuloID == articuloBasePadreID), listprecioID, presentacion, cantidadpres));
+            if (precio == null)
+                return 0m;
+            return precioConIva ? precio.valormiva : precio.valor;
+        }
+
+        private static precio SeleccionarPrecio(IEnumerable<precio> precios, string listprecioID, presentacion presentacion, decimal cantidadpres)
+        {
+            DateTime hoy = DateTime.Today;
+            var vigentes = precios.Where(p => p.listprecioID == listprecioID
+                && p.vigenciaInicial <= hoy && (p.vigenciaFinal >= hoy || p.vigenciaFinal == default(DateTime))).ToList();
+            int? presentacionID = presentacion?.id;
+            var candidatos = vigentes.Where(p => p.presentacionID == presentacionID).ToList();
+            if (candidatos.Count == 0)
+                candidatos = vigentes.Where(p => p.presentacionID == null).ToList();
+            return candidatos.Where(p => (p.cantidad ?? 0) <= cantidadpres).OrderByDescending(p => p.cantidad ?? 0).FirstOrDefault()
+                ?? candidatos.OrderBy(p => p.cantidad ?? 0).FirstOrDefault();
+        }
     }
 }
