@@ -139,5 +139,55 @@ public static partial class ERPContextExtensions
         {
             return dc.ExecuteScalarFunction<int>("GetAreadatosniifID", ("areadatosID", areadatosID));
         }
+
+        /// <summary>Sales summary of the period (documents), per third party, document types, sellers and data area.</summary>
+        public IEnumerable<ResumenVentasWP_Result> GetResumenVentasWP(DateTime perini, DateTime perfin, string terceroID, string tipodocs, string vendedores, string areadatosID, string empresaID)
+        {
+            return dc.ExecuteProcedure<ResumenVentasWP_Result>("GetResumenVentasWP", ("perini", perini), ("perfin", perfin), ("terceroID", terceroID),
+                ("tipodocs", tipodocs), ("vendedores", vendedores), ("areadatosID", areadatosID), ("empresaID", empresaID));
+        }
+
+        /// <summary>Sales summary of the period per VAT rate.</summary>
+        public IEnumerable<ResumenVentasWPIvas_Result> GetResumenVentasWPIvas(DateTime perini, DateTime perfin, string terceroID, string tipodocs, string vendedores, string areadatosID, string empresaID)
+        {
+            return dc.ExecuteProcedure<ResumenVentasWPIvas_Result>("GetResumenVentasWPIvas", ("perini", perini), ("perfin", perfin), ("terceroID", terceroID),
+                ("tipodocs", tipodocs), ("vendedores", vendedores), ("areadatosID", areadatosID), ("empresaID", empresaID));
+        }
+
+        /// <summary>Sales summary of the period: the discounts per article.</summary>
+        public IEnumerable<ResumenVentasWPDto_Result> GetResumenVentasWPDto(DateTime perini, DateTime perfin, string terceroID, string tipodocs, string vendedores, string areadatosID, string empresaID)
+        {
+            return dc.ExecuteProcedure<ResumenVentasWPDto_Result>("GetResumenVentasWPDto", ("perini", perini), ("perfin", perfin), ("terceroID", terceroID),
+                ("tipodocs", tipodocs), ("vendedores", vendedores), ("areadatosID", areadatosID), ("empresaID", empresaID));
+        }
+
+        /// <summary>Sales summary of the period: the accounting per account.</summary>
+        public IEnumerable<ResumenVentasWPContab_Result> GetResumenVentasWPContab(DateTime perini, DateTime perfin, string terceroID, string tipodocs, string vendedores, string areadatosID, string empresaID)
+        {
+            return dc.ExecuteProcedure<ResumenVentasWPContab_Result>("GetResumenVentasWPContab", ("perini", perini), ("perfin", perfin), ("terceroID", terceroID),
+                ("tipodocs", tipodocs), ("vendedores", vendedores), ("areadatosID", areadatosID), ("empresaID", empresaID));
+        }
+
+        /// <summary>Sales summary of the period: the cash (advances, discounts, withholdings).</summary>
+        public IEnumerable<ResumenVentasWPCaja_Result> GetResumenVentasWPCaja(DateTime perini, DateTime perfin, string terceroID, string tipodocs, string vendedores, string areadatosID, string empresaID)
+        {
+            return dc.ExecuteProcedure<ResumenVentasWPCaja_Result>("GetResumenVentasWPCaja", ("perini", perini), ("perfin", perfin), ("terceroID", terceroID),
+                ("tipodocs", tipodocs), ("vendedores", vendedores), ("areadatosID", areadatosID), ("empresaID", empresaID));
+        }
+
+        /// <summary>The cash count lines from the counted amounts.</summary>
+        public IEnumerable<ConteoCaja_Result> GetConteoCaja(string vrEfectivo, string vrTarjetas, string vrOtros, string tarjetas, string otros, string vrTotalConteo, string vrBase)
+        {
+            return dc.ExecuteProcedure<ConteoCaja_Result>("GetConteoCaja", ("vrEfectivo", vrEfectivo), ("vrTarjetas", vrTarjetas), ("vrOtros", vrOtros),
+                ("tarjetas", tarjetas), ("otros", otros), ("vrTotalConteo", vrTotalConteo), ("vrBase", vrBase));
+        }
+
+        /// <summary>Collections of the period per age band of the collected documents (limits p1..p3 in days).</summary>
+        public IEnumerable<RecaudoxEdades_Result> GetRecaudoxEdades(DateTime perini, DateTime perfin, int p1, int p2, int p3, string vendedores, string cobradores,
+            string ciudad, string zona, string areadatosID, string empresaID)
+        {
+            return dc.ExecuteProcedure<RecaudoxEdades_Result>("GetRecaudoxEdades", ("perini", perini), ("perfin", perfin), ("p1", p1), ("p2", p2), ("p3", p3),
+                ("vendedores", vendedores), ("cobradores", cobradores), ("ciudad", ciudad), ("zona", zona), ("areadatosID", areadatosID), ("empresaID", empresaID));
+        }
     }
 }

@@ -129,5 +129,26 @@ namespace ERP.DAL
                 query = query.Where(t => t.id.Contains(searchText) || t.nombre.Contains(searchText));
             return query.ProjectByName<tercero, TerceroSearchDTO>().ToList();
         }
+
+        /// <summary>
+        /// Third parties whose id (exactly, when matchOnlyExactId) or name matches the text, of the
+        /// given classes (tercero.claseter), for the integration API.
+        /// </summary>
+        public async Task<List<terceroDTO>> SearchAsync(string searchText = null, bool matchOnlyExactId = false, ERP.Constants.ClasesTercero[] thirdClasses = null)
+        {
+            IQueryable<tercero> query = DbSet.AsNoTracking();
+            if (!string.IsNullOrWhiteSpace(searchText))
+            {
+                query = matchOnlyExactId
+                    ? query.Where(t => t.id == searchText)
+                    : query.Where(t => t.id.Contains(searchText) || t.nombre.Contains(searchText) || t.nombrecompleto.Contains(searchText));
+            }
+            if (thirdClasses != null && thirdClasses.Length > 0)
+            {
+                var clases = thirdClasses.Select(c => c.ToString()).ToList();
+                query = query.Where(t => clases.Contains(t.claseter));
+            }
+            return await query.ProjectByName<tercero, terceroDTO>().ToListAsync();
+        }
     }
 }

@@ -38,5 +38,12 @@ namespace ERP.DAL
         {
             return DC.tipodoc.Find(tipodocID);
         }
+
+        /// <summary>The sales document type of the business-to-business app (procedure GetTipdocForSalesA2B gives its code).</summary>
+        public async Task<tipodoc> GetTipdocForSalesA2B()
+        {
+            string codigo = (await DC.ExecuteProcedureAsync<string>("GetTipdocForSalesA2B")).FirstOrDefault();
+            return codigo == null ? null : await DC.tipodoc.AsNoTracking().FirstOrDefaultAsync(t => t.codigo == codigo);
+        }
     }
 }
