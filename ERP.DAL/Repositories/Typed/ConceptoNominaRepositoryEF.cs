@@ -79,10 +79,12 @@ namespace ERP.DAL
         /// <summary>Classes of the items paid only in the final settlement of a contract.</summary>
         public string[] conceptosLiquidablesFinales => Codes(C.PrimaLiquidada, C.CesantiasLiquidadas, C.InteresesCesantiasLiquidados, C.CesantiasLiquidadasPagadasEfectivamenteAlEmpleado, C.VacacionesLiquidadasPagadasEnDinero, C.Indemnizacion, C.BonoDeRetiro);
 
-        /// <summary>The payroll concepts (optionally only those computed, or not, within the payroll run).</summary>
-        public List<ConceptonominaResult> GetConceptosnomiResult(bool? enTiempoNomina = null)
+        /// <summary>The payroll concepts (optionally only those computed, or not, within the payroll run; or only one).</summary>
+        public List<ConceptonominaResult> GetConceptosnomiResult(bool? enTiempoNomina = null, string conceptoId = null)
         {
             IQueryable<conceptonomina> query = DbSet.AsNoTracking();
+            if (conceptoId != null)
+                query = query.Where(c => c.codigo == conceptoId);
             if (enTiempoNomina != null)
                 query = query.Where(c => EF.Property<bool?>(c, "entiemponomina") == enTiempoNomina);
             return query.ProjectByName<conceptonomina, ConceptonominaResult>().ToList();

@@ -20,14 +20,14 @@ namespace ERP.DAL
         /// </summary>
         public List<ContratoDTO> GetContratosNomina(int mesesParaPromediarLiquidacionesPrimas, bool validarHorasMaximasxQuincenaOPeriodo, string subtipodoc,
             DateTime fechainicio, DateTime fechafin, int? periodonomiID = null, int? periocidadnominaID = null, string nominas = null,
-            string terceroID = null, int? documentoID = null, bool cargarInfoAjusteFinal = false, bool noPeriodica = true,
-            bool activosDuranteUltimoAño = false)
+            int? contratoID = null, int? documentoID = null, bool cargarInfoAjusteFinal = false, bool noPeriodica = true,
+            string terceroID = null, bool activosDuranteUltimoAño = false, bool vigentesPeriodo = false)
         {
             return DC.ExecuteProcedure<ContratoDTO>("GetContratosNomina", ("mesesParaPromediarLiquidacionesPrimas", mesesParaPromediarLiquidacionesPrimas),
                 ("validarHorasMaximasxQuincenaOPeriodo", validarHorasMaximasxQuincenaOPeriodo), ("subtipodoc", subtipodoc), ("fechainicio", fechainicio),
                 ("fechafin", fechafin), ("periodonomiID", periodonomiID), ("periocidadnominaID", periocidadnominaID), ("nominas", nominas),
-                ("terceroID", terceroID), ("documentoID", documentoID), ("cargarInfoAjusteFinal", cargarInfoAjusteFinal), ("noPeriodica", noPeriodica),
-                ("activosDuranteUltimoAnio", activosDuranteUltimoAño));
+                ("contratoID", contratoID), ("documentoID", documentoID), ("cargarInfoAjusteFinal", cargarInfoAjusteFinal), ("noPeriodica", noPeriodica),
+                ("terceroID", terceroID), ("activosDuranteUltimoAnio", activosDuranteUltimoAño), ("vigentesPeriodo", vigentesPeriodo));
         }
     }
 }

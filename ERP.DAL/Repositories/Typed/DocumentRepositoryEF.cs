@@ -76,10 +76,14 @@ namespace ERP.DAL
         public Task<documento> GetWithDetailsAsync(int id, bool includeDetails = false, bool includeTipodoc = false, bool includeTareas = false,
             bool includeTareteIva = false, bool includeItarts = false, bool includeItcontabs = false, bool includeFpagos = false,
             bool includeProceso = false, bool includeTerceros1 = false, bool includeTerceros2 = false, bool includeTerceros3 = false,
-            bool includeTerceros4 = false, bool includeMovil = false, bool includeMovilDeviceType = false)
+            bool includeTerceros4 = false, bool includeMovil = false, bool includeMovilDeviceType = false, bool detpagos = false, bool separados = false,
+            bool flujodocs = false)
         {
-            return WithDetails(id, includeDetails, includeTipodoc, includeTareas, includeTareteIva, includeItarts, includeItcontabs, includeFpagos,
-                includeProceso, includeTerceros1, includeTerceros2, includeTerceros3, includeTerceros4, includeMovil, includeMovilDeviceType).FirstOrDefaultAsync();
+            var query = WithDetails(id, includeDetails, includeTipodoc, includeTareas, includeTareteIva, includeItarts, includeItcontabs, includeFpagos || detpagos,
+                includeProceso, includeTerceros1, includeTerceros2, includeTerceros3, includeTerceros4, includeMovil, includeMovilDeviceType);
+            if (separados) query = IncludeIfMapped(query, "itarts.separados");
+            if (flujodocs) query = IncludeIfMapped(query, "flujodocs");
+            return query.FirstOrDefaultAsync();
         }
 
         private IQueryable<documento> WithDetails(int id, bool includeDetails, bool includeTipodoc, bool includeTareas,

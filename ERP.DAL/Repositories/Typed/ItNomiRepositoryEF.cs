@@ -43,16 +43,17 @@ namespace ERP.DAL
             MesesDados("GetValorIncapacidadesYLicRemDesdeMesesDadosList", fecha, mesesAtras);
 
         /// <summary>The values the formula sums read, up to the cut-off date.</summary>
-        public IQueryable<ItnomiResult> GetValoresParaSumatoriasQuery(DateTime fechaCorte) =>
-            DC.ExecuteProcedure<ItnomiResult>("GetValoresParaSumatoriasQuery", ("fechaCorte", fechaCorte)).AsQueryable();
+        public IQueryable<ItnomiResult> GetValoresParaSumatoriasQuery(DateTime fechaCorte, int? documentoActualID = null) =>
+            DC.ExecuteProcedure<ItnomiResult>("GetValoresParaSumatoriasQuery", ("fechaCorte", fechaCorte), ("documentoActualID", documentoActualID)).AsQueryable();
 
         /// <summary>Every payroll line of the employee (of one contract when given).</summary>
         public List<ItNomiDTO> GetItNomiTodo(string terceroID, int? contratoID = null) =>
             DC.ExecuteProcedure<ItNomiDTO>("GetItNomiTodo", ("terceroID", terceroID), ("contratoID", contratoID));
 
         /// <summary>The earnings since the date.</summary>
-        public List<ItnomiResult> GetItnomiDevengosDesdeFecha(DateTime fechaDesde) =>
-            DC.ExecuteProcedure<ItnomiResult>("GetItnomiDevengosDesdeFecha", ("fechaDesde", fechaDesde));
+        public List<ItnomiResult> GetItnomiDevengosDesdeFecha(DateTime fechaDesde, int? documentoActualID = null, int? documentoRelaID = null) =>
+            DC.ExecuteProcedure<ItnomiResult>("GetItnomiDevengosDesdeFecha", ("fechaDesde", fechaDesde), ("documentoActualID", documentoActualID),
+                ("documentoRelaID", documentoRelaID));
 
         /// <summary>The payroll lines of the month (without the document being settled).</summary>
         public List<ItNomiDTO> GetItnomiMes(int mes, int ano, bool incluirDocumentoActual, int? documentoActualID) =>
@@ -60,9 +61,10 @@ namespace ERP.DAL
                 ("documentoActualID", documentoActualID));
 
         /// <summary>The history of unpaid leave novelties up to the date.</summary>
-        public List<ItNomiDTO> GetItnomiNovedadesLicenciasNoRemuneradasHistorico(bool fechaPeriodoEspecifico, DateTime? fechaMaxCorte) =>
+        public List<ItNomiDTO> GetItnomiNovedadesLicenciasNoRemuneradasHistorico(bool fechaPeriodoEspecifico, DateTime? fechaMaxCorte,
+            int? documentoActualID = null, int? documentoRelaID = null) =>
             DC.ExecuteProcedure<ItNomiDTO>("GetItnomiNovedadesLicenciasNoRemuneradasHistorico", ("fechaPeriodoEspecifico", fechaPeriodoEspecifico),
-                ("fechaMaxCorte", fechaMaxCorte));
+                ("fechaMaxCorte", fechaMaxCorte), ("documentoActualID", documentoActualID), ("documentoRelaID", documentoRelaID));
 
         /// <summary>The vacation novelties (of a period, up to a cut-off date, of a contract, without a document).</summary>
         public List<ItNomiDTO> GetItnomiNovedadesVacaciones(bool fechaPeriodoEspecifico = false, DateTime? fechaMaxCorte = null,

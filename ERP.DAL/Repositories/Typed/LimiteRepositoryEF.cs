@@ -28,7 +28,7 @@ namespace ERP.DAL
         }
 
         /// <summary>The payroll tax limits of a year (all when null).</summary>
-        public List<LimiteResult> GetLimiteResults(int? ano)
+        public List<LimiteResult> GetLimiteResults(int? ano = null)
         {
             return DC.ExecuteProcedure<LimiteResult>("GetLimiteResults", ("ano", ano));
         }

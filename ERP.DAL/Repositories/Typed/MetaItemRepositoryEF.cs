@@ -36,10 +36,10 @@ namespace ERP.DAL
         /// GetMetaItemResults); each comes with its stored metaitem row.
         /// </summary>
         public async Task<List<MetaItemResult>> GetMetaItemResults(int? metaID, DateTime? fechaDesde, DateTime? fechaHasta,
-            bool negativesAreZero = false, string vendedorID = null)
+            bool negativesAreZero = false, string vendedorID = null, int? tipo = null)
         {
             var rows = await DC.ExecuteProcedureAsync<MetaItemRow>("GetMetaItemResults", ("metaID", metaID), ("fechaDesde", fechaDesde),
-                ("fechaHasta", fechaHasta), ("negativesAreZero", negativesAreZero), ("vendedorID", vendedorID));
+                ("fechaHasta", fechaHasta), ("negativesAreZero", negativesAreZero), ("vendedorID", vendedorID), ("tipo", tipo));
             var ids = rows.Select(r => r.Id).ToList();
             var items = await DbSet.Where(m => ids.Contains(m.id)).ToDictionaryAsync(m => m.id);
             return rows.Select(r => new MetaItemResult

@@ -28,15 +28,15 @@ namespace ERP.DAL
         }
 
         /// <summary>Suggested supplier order per article from the sales of the sample period.</summary>
-        public List<PedProv_Result> GetPedidoProveedor(bool esPedidoAProveedor, string proveedorID, DateTime? permuestradesde = null, DateTime? permuestrahasta = null, object sumaDias = null, string bodegasIds = null, string articuloIdsSeparatedQuote = null)
+        public List<PedProv_Result> GetPedidoProveedor(bool esPedidoAProveedor, string proveedorID, DateTime? permuestradesde = null, DateTime? permuestrahasta = null, int sumarMeses = 0, DateTime? fecSaldoCantidadHasta = null, string bodegaids = null, string bodegasRotacionids = null, bool? restarSaldoPedSugerido = null, int? diasMinimoCalculado = null, int? diasMaximoCalculado = null, string articuloIdsSeparatedQuote = null)
         {
-            return DC.ExecuteProcedure<PedProv_Result>("GetPedidoProveedor", ("esPedidoAProveedor", esPedidoAProveedor), ("proveedorID", proveedorID), ("permuestradesde", permuestradesde), ("permuestrahasta", permuestrahasta), ("sumaDias", sumaDias?.ToString()), ("bodegasIds", bodegasIds), ("articuloIdsSeparatedQuote", articuloIdsSeparatedQuote));
+            return DC.ExecuteProcedure<PedProv_Result>("GetPedidoProveedor", ("esPedidoAProveedor", esPedidoAProveedor), ("proveedorID", proveedorID), ("permuestradesde", permuestradesde), ("permuestrahasta", permuestrahasta), ("sumarMeses", sumarMeses), ("fecSaldoCantidadHasta", fecSaldoCantidadHasta), ("bodegaids", bodegaids), ("bodegasRotacionids", bodegasRotacionids), ("restarSaldoPedSugerido", restarSaldoPedSugerido), ("diasMinimoCalculado", diasMinimoCalculado), ("diasMaximoCalculado", diasMaximoCalculado), ("articuloIdsSeparatedQuote", articuloIdsSeparatedQuote));
         }
 
         /// <summary>Suggested supplier order per category from the sales of the sample period.</summary>
-        public List<PedProv_Result> GetPedidoProveedorCategoria(bool esPedidoAProveedor, string proveedorID, DateTime? permuestradesde = null, DateTime? permuestrahasta = null, object sumaDias = null, string bodegasIds = null, string articuloIdsSeparatedQuote = null)
+        public List<PedProv_Result> GetPedidoProveedorCategoria(bool esPedidoAProveedor, string proveedorID, DateTime? permuestradesde = null, DateTime? permuestrahasta = null, int sumarMeses = 0, DateTime? fecSaldoCantidadHasta = null, string bodegaids = null, string bodegasRotacionids = null, bool? restarSaldoPedSugerido = null, int? diasMinimoCalculado = null, int? diasMaximoCalculado = null, string articuloIdsSeparatedQuote = null)
         {
-            return DC.ExecuteProcedure<PedProv_Result>("GetPedidoProveedorCategoria", ("esPedidoAProveedor", esPedidoAProveedor), ("proveedorID", proveedorID), ("permuestradesde", permuestradesde), ("permuestrahasta", permuestrahasta), ("sumaDias", sumaDias?.ToString()), ("bodegasIds", bodegasIds), ("articuloIdsSeparatedQuote", articuloIdsSeparatedQuote));
+            return DC.ExecuteProcedure<PedProv_Result>("GetPedidoProveedorCategoria", ("esPedidoAProveedor", esPedidoAProveedor), ("proveedorID", proveedorID), ("permuestradesde", permuestradesde), ("permuestrahasta", permuestrahasta), ("sumarMeses", sumarMeses), ("fecSaldoCantidadHasta", fecSaldoCantidadHasta), ("bodegaids", bodegaids), ("bodegasRotacionids", bodegasRotacionids), ("restarSaldoPedSugerido", restarSaldoPedSugerido), ("diasMinimoCalculado", diasMinimoCalculado), ("diasMaximoCalculado", diasMaximoCalculado), ("articuloIdsSeparatedQuote", articuloIdsSeparatedQuote));
         }
     }
 }

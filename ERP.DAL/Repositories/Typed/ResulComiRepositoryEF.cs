@@ -28,9 +28,9 @@ namespace ERP.DAL
         }
 
         /// <summary>The commission results for the payroll period.</summary>
-        public List<ResulComiDTO> GetResulcomiDTO(object periodonomi, bool cancelarComisionElMismoMes)
+        public List<ResulComiDTO> GetResulcomiDTO(PeriodoNomiDTO periodonomi, bool cancelarComisionElMismoMes)
         {
-            return DC.ExecuteProcedure<ResulComiDTO>("GetResulcomiDTO", ("periodonomi", periodonomi?.ToString()), ("cancelarComisionElMismoMes", cancelarComisionElMismoMes));
+            return DC.ExecuteProcedure<ResulComiDTO>("GetResulcomiDTO", ("fechainicio", periodonomi?.fechainicio), ("fechafin", periodonomi?.fechafin), ("cancelarComisionElMismoMes", cancelarComisionElMismoMes));
         }
     }
 }

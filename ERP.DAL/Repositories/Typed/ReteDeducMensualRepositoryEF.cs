@@ -28,9 +28,9 @@ namespace ERP.DAL
         }
 
         /// <summary>The monthly deductions of the employee.</summary>
-        public List<ReteDeducMensualResult> GetReteDeducMensualResults(string terceroID, object periodonomi, DateTime? fechaDesde, DateTime? fechaHasta)
+        public List<ReteDeducMensualResult> GetReteDeducMensualResults(string terceroID, PeriodoNomiDTO periodonomi, DateTime? fechaDesde = null, DateTime? fechaHasta = null)
         {
-            return DC.ExecuteProcedure<ReteDeducMensualResult>("GetReteDeducMensualResults", ("terceroID", terceroID), ("periodonomi", periodonomi?.ToString()), ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta));
+            return DC.ExecuteProcedure<ReteDeducMensualResult>("GetReteDeducMensualResults", ("terceroID", terceroID), ("periodoInicio", periodonomi?.fechainicio), ("periodoFin", periodonomi?.fechafin), ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta));
         }
     }
 }
