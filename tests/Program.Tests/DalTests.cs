@@ -137,4 +137,47 @@ public class DalTests : IDisposable
             Assert.Equal(new[] { "M1", "M2" }, uow.MarcaRepo.GetQuery().Select(m => m.codigo).OrderBy(c => c).ToArray());
         }
     }
+
+    [Fact]
+    public async Task Generic_repository_of_an_entity_without_a_named_one_saves_and_reads()
+    {
+        // the table-sync engine asks the unit of work for the repository of any local entity
+        using (var uow = NewUnitOfWork())
+        {
+            RepositoryEF<cargo> repo = uow.GetRepository<cargo>();
+            Assert.Same(repo, uow.GetRepository<cargo>());
+            repo.Add(new cargo { codigo = "C1", nombre = "Cajero" });
+            repo.Add(new cargo { codigo = "C2", nombre = "Bodeguero" });
+            Assert.Equal(2, await uow.SaveAsync());
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            Assert.Equal(2, await uow.GetRepository<cargo>().CountAsync());
+            Assert.Equal("C2", (await uow.GetRepository<cargo>().GetAsync(c => c.nombre == "Bodeguero")).codigo);
+        }
+    }
+
+    private sealed class SaldoRow
+    {
+        public string Codigo { get; set; }
+        public decimal Saldo { get; set; }
+        public DateTime Fecha { get; set; }
+        public List<string> Detalles { get; set; } = new();
+    }
+
+    [Fact]
+    public void Procedure_rows_are_read_into_the_result_by_column_name()
+    {
+        using var uow = NewUnitOfWork();
+        var rows = uow.DC.ReadRows<SaldoRow>(
+            "SELECT @p0 AS codigo, 12.5 AS SALDO, '2024-03-01 00:00:00' AS fecha, 'x' AS otra UNION ALL SELECT 'B', NULL, '2024-03-02 00:00:00', 'y'", "A");
+        Assert.Equal(2, rows.Count);
+        Assert.Equal("A", rows[0].Codigo);
+        Assert.Equal(12.5m, rows[0].Saldo);
+        Assert.Equal(new DateTime(2024, 3, 1), rows[0].Fecha);
+        Assert.Equal(0m, rows[1].Saldo);
+        Assert.Empty(rows[1].Detalles);
+        Assert.Equal(new[] { "A", "B" }, uow.DC.ReadRows<string>("SELECT @p0 UNION ALL SELECT 'B'", "A"));
+    }
 }
