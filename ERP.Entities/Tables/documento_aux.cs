@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public bool anulado { get; set; }
-        public int areadatosID { get; set; }
+        public int? areadatosID { get; set; }
         public string cobradorID { get; set; }
         public int empresaID { get; set; }
         public DateTime? fechaentrega { get; set; }
@@ -16,7 +16,7 @@ namespace ERP.Entities
         public bool imputado { get; set; }
         public DateTime? logfecreopkt { get; set; }
         public string numero { get; set; }
-        public int repvendID { get; set; }
+        public string repvendID { get; set; }
         public bool? revisado { get; set; }
         public bool sincronizado { get; set; }
         public string terceroID1 { get; set; }

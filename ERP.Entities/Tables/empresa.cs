@@ -22,6 +22,8 @@ namespace ERP.Entities
         public decimal dtofccom { get; set; }
         public decimal dtofin_com { get; set; }
         public int empresapadreID { get; set; }
+        public decimal FactorRedondPrecio { get; set; }
+        public decimal FactorRedondVrTotalFacturacion { get; set; }
         public bool favmprecos { get; set; }
         public bool favmprecos2 { get; set; }
         public string favnega { get; set; }
@@ -29,7 +31,7 @@ namespace ERP.Entities
         public bool grancontr { get; set; }
         public bool inveperio { get; set; }
         public bool inveperiox { get; set; }
-        public string maxfacturarclientesv { get; set; }
+        public int maxfacturarclientesv { get; set; }
         public string modpiva { get; set; }
         public string modpivav { get; set; }
         public string nit { get; set; }
@@ -37,13 +39,12 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public string nombrec { get; set; }
         public string NumDecimalesCant { get; set; }
-        public int periodo { get; set; }
         public bool perjuridica { get; set; }
-        public decimal porcerenta { get; set; }
+        public bool porcerenta { get; set; }
         public string RedondearIva { get; set; }
+        public bool RedondeoPrecioAuto { get; set; }
         public string regimen { get; set; }
         public string replegal { get; set; }
-        public string reteftedescon { get; set; }
         public string reteica { get; set; }
         public string reteicadescontID { get; set; }
         public string reteivadescontID { get; set; }
@@ -52,11 +53,13 @@ namespace ERP.Entities
         public string sum_impocon_inve { get; set; }
         public string taricaID { get; set; }
         public string telefono1 { get; set; }
-        public string tipocalcdtofin { get; set; }
+        public int? tipocalcdtofin { get; set; }
         public string tipoempresa { get; set; }
         public string tipopuc { get; set; }
         public string tprevfiscal { get; set; }
-        public string UtilizaPreciosPOS { get; set; }
+        public bool UtilizaPreciosPOS { get; set; }
         public string utjorfis { get; set; }
+        public virtual periodos periodo { get; set; }
+        public virtual tarete reteftedescon { get; set; }
     }
 }

@@ -18,12 +18,12 @@ namespace ERP.Entities
         public decimal factorpres { get; set; }
         public string maximo { get; set; }
         public string minimo { get; set; }
-        public int pediprovID { get; set; }
+        public int? pediprovID { get; set; }
         public int presentaembalajeID { get; set; }
         public string proveedorID { get; set; }
         public decimal saldocant { get; set; }
         public decimal saldocantembalaje { get; set; }
-        public int tarivafleteID { get; set; }
+        public string tarivafleteID { get; set; }
         public decimal vrcostoflete { get; set; }
         public decimal vrcostounit { get; set; }
         public virtual presentacion presentacion { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class permiso
     {
         public int id { get; set; }
-        public string crear { get; set; }
+        public bool crear { get; set; }
         public string datos { get; set; }
         public bool editar { get; set; }
         public bool eliminar { get; set; }
@@ -16,7 +16,7 @@ namespace ERP.Entities
         public string idrol { get; set; }
         public string idusuario { get; set; }
         public string operacionID { get; set; }
-        public int usuarioID { get; set; }
+        public int? usuarioID { get; set; }
         public virtual usuario usuario { get; set; }
     }
 }

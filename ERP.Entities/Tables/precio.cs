@@ -17,6 +17,7 @@ namespace ERP.Entities
         public DateTime fupdate { get; set; }
         public string listprecio { get; set; }
         public string listprecioID { get; set; }
+        public string listprecioprincID { get; set; }
         public string modifipor { get; set; }
         public int precioTipoID { get; set; }
         public int? presentacionID { get; set; }
@@ -25,7 +26,7 @@ namespace ERP.Entities
         public bool restric { get; set; }
         public string TargetOps { get; set; }
         public decimal valor { get; set; }
-        public decimal valormiva { get; set; }
+        public decimal? valormiva { get; set; }
         public DateTime vigenciaFinal { get; set; }
         public DateTime vigenciaInicial { get; set; }
         public virtual articulo articulo { get; set; }

@@ -7,12 +7,12 @@ namespace ERP.Entities
     public partial class proceso
     {
         public int id { get; set; }
-        public string estado { get; set; }
+        public int estado { get; set; }
         public DateTime fechahora { get; set; }
-        public string idpadre { get; set; }
+        public int? idpadre { get; set; }
         public string parametros { get; set; }
-        public string proceso_idpadre { get; set; }
         public string resultado { get; set; }
+        public virtual proceso proceso_idpadre { get; set; }
         public virtual usuario usuario { get; set; }
     }
 }
