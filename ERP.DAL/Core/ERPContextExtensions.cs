@@ -112,11 +112,8 @@ public static partial class ERPContextExtensions
             get
             {
                 int enterpriseID = dc.CurrentTransactionEnterpriseID;
-                // empresa.periodo holds the id of the enterprise's current row in periodos
-                var resultPeriodo = (from e in dc.empresa.AsNoTracking()
-                                     join p in dc.periodos.AsNoTracking() on e.periodo equals p.id
-                                     where e.id == enterpriseID
-                                     select new { p.ano, p.mes })
+                var resultPeriodo = dc.empresa.AsNoTracking().Where(e => e.id == enterpriseID && e.periodo != null)
+                    .Select(e => new { e.periodo.ano, e.periodo.mes })
                     .FirstOrDefault();
                 DateTime first = resultPeriodo != null
                     ? new DateTime(resultPeriodo.ano, resultPeriodo.mes, 1)

@@ -84,9 +84,10 @@ public class DalTests : IDisposable
     {
         using (var uow = NewUnitOfWork())
         {
+            var marzo = new periodos { id = 11, empresaID = 1, ano = 2024, mes = 3 };
             uow.PeriodosRepo.Add(new periodos { id = 10, empresaID = 1, ano = 2024, mes = 2 });
-            uow.PeriodosRepo.Add(new periodos { id = 11, empresaID = 1, ano = 2024, mes = 3 });
-            uow.EmpresaRepo.Add(new empresa { id = 1, nombre = "Empresa", periodo = 11 });
+            uow.PeriodosRepo.Add(marzo);
+            uow.EmpresaRepo.Add(new empresa { id = 1, nombre = "Empresa", periodo = marzo });
             await uow.SaveAsync();
         }
 

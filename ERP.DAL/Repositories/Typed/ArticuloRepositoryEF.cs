@@ -52,7 +52,7 @@ namespace ERP.DAL
                 .FirstOrDefault() ?? candidatos.OrderBy(p => p.cantidad ?? 0).FirstOrDefault();
             if (precio == null)
                 return 0m;
-            return precioConIVA ? precio.valormiva : precio.valor;
+            return precioConIVA ? precio.valormiva ?? precio.valor : precio.valor;
         }
 
         /// <summary>The quantity expressed in packages: divided by the factor of the article's packaging presentation.</summary>
@@ -62,7 +62,7 @@ namespace ERP.DAL
                 return cantidad;
             decimal factor = DC.presentacion.AsNoTracking()
                 .Where(p => p.articuloID == articulo.id && p.esembalaje)
-                .Select(p => p.factor).FirstOrDefault();
+                .Select(p => p.factor).FirstOrDefault() ?? 0m;
             return factor > 0 ? cantidad / factor : cantidad;
         }
 

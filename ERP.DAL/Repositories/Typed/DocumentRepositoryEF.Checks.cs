@@ -72,7 +72,7 @@ namespace ERP.DAL
         /// <summary>Documents in the workflow state from the date.</summary>
         public Task<List<documento>> GetDocumentosPorEstadoFludoc(string estadofludoc, DateTime? fechaDesde)
         {
-            IQueryable<documento> query = DbSet.Where(d => d.estado == estadofludoc);
+            IQueryable<documento> query = DbSet.Where(d => d.estadofludoc == estadofludoc);
             if (fechaDesde != null)
                 query = query.Where(d => d.fecha >= fechaDesde.Value);
             return query.ToListAsync();

@@ -51,13 +51,14 @@ namespace ERP.DAL
         /// </summary>
         public bool DocumentoProcesadoEnServidor(string tipo, string numero)
         {
-            return DbSet.AsNoTracking().Any(d => d.tipo == tipo && d.numero == numero && (d.anulado || d.inventariado || d.imputado));
+            return DbSet.AsNoTracking().Any(d => d.tipo == tipo && d.numero == numero && (d.anulado || d.inventariado == true || d.imputado == true));
         }
 
-        /// <summary>True when the document with that type and number was issued electronically.</summary>
+        /// <summary>True when the document with that type and number was sent as an electronic document (has enviodocumento rows).</summary>
         public bool DocumentoEmitidoElectronicamente(string tipo, string numero)
         {
-            return DbSet.AsNoTracking().Any(d => d.tipo == tipo && d.numero == numero && d.estadofe == true);
+            return DbSet.AsNoTracking().Any(d => d.tipo == tipo && d.numero == numero
+                && DC.enviodocumento.Any(e => e.documentID == d.id));
         }
 
         /// <summary>

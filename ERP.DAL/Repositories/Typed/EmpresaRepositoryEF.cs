@@ -31,7 +31,8 @@ namespace ERP.DAL
         /// <summary>The city of the current enterprise.</summary>
         public ciudad CiudadEmpresa()
         {
-            return GetEmpresaQueryable().Join(DC.ciudad, e => e.ciudadID, c => c.id, (e, c) => c).FirstOrDefault();
+            string ciudadID = GetEmpresaQueryable().Select(e => e.ciudadID).FirstOrDefault();
+            return ciudadID == null ? null : DC.ciudad.FirstOrDefault(c => c.codigo == ciudadID);
         }
     }
 }

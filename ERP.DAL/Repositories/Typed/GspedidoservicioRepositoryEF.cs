@@ -26,7 +26,7 @@ namespace ERP.DAL
         /// <summary>The service orders with those external ids, with their lines loaded.</summary>
         public async Task<List<gspedidoservicio>> GetAllWithDetailsAsync(List<long> idsExternos)
         {
-            var keys = idsExternos.Select(k => k.ToString()).ToList();
+            var keys = idsExternos.Select(k => (long?)k).ToList();
             IQueryable<gspedidoservicio> query = DbSet.Where(g => keys.Contains(g.idexterno));
             query = IncludeIfMapped(query, "gsitpedidoservicios");
             query = IncludeIfMapped(query, "gsitreparapedidoservicios");

@@ -9,8 +9,7 @@ namespace ERP.DAL
 {
     /// <summary>
     /// Repository of the accounting periods (periodos: one row per enterprise, year and month).
-    /// The enterprise's current period is the one its empresa.periodo points to; the periods before
-    /// it are closed.
+    /// The enterprise's current period is its empresa.periodo; the periods before it are closed.
     /// </summary>
     public partial class PeriodoRepositoryEF : RepositoryEF<periodos>
     {
@@ -33,10 +32,8 @@ namespace ERP.DAL
         public bool PeriodoCerrado(int ano, int mes)
         {
             int empresaID = DC.CurrentTransactionEnterpriseID;
-            var actual = (from e in DC.empresa.AsNoTracking()
-                          join p in DC.periodos.AsNoTracking() on e.periodo equals p.id
-                          where e.id == empresaID
-                          select new { p.ano, p.mes }).FirstOrDefault();
+            var actual = DC.empresa.AsNoTracking().Where(e => e.id == empresaID && e.periodo != null)
+                .Select(e => new { e.periodo.ano, e.periodo.mes }).FirstOrDefault();
             if (actual == null)
                 return false;
             return ano * 12 + mes < actual.ano * 12 + actual.mes;

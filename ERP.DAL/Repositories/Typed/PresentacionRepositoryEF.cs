@@ -29,7 +29,7 @@ namespace ERP.DAL
         /// <summary>Units of the article in the presentation; 1 without a presentation.</summary>
         public static int ObtenerFactorPresentacion(presentacion presentacion)
         {
-            return presentacion == null || presentacion.factor <= 0 ? 1 : (int)presentacion.factor;
+            return presentacion?.factor == null || presentacion.factor <= 0 ? 1 : (int)presentacion.factor.Value;
         }
 
         /// <summary>Units of the article in the presentation with that id; 1 when there is none.</summary>
