@@ -28,7 +28,7 @@ namespace ERP.DAL
         }
 
         /// <summary>The prices of the article (only those in force when asked).</summary>
-        public List<precio> GetPreciosArtResults(string articuloID, int? areadatosID, bool soloVigentes)
+        public List<precio> GetPreciosArtResults(string articuloID, object areadatosID, bool soloVigentes)
         {
             DateTime hoy = DateTime.Today;
             return DC.precio.Where(p => p.articuloID == articuloID && (!soloVigentes || (p.vigenciaInicial <= hoy && p.vigenciaFinal >= hoy))).ToList();

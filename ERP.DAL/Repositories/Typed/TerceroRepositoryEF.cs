@@ -77,7 +77,7 @@ namespace ERP.DAL
         /// <summary>Accounts payable list with its filters (procedure GetCuentasPorPagar).</summary>
         public Task<List<PaymentsResult>> GetCuentasPorPagar(DateTime? perini, DateTime? perfin, string cuentas, string terceros, string ccostos,
             string ciudades, string documentos, int? p1, int? p2, int? p3, int? p4, int? p5, bool? vencidas, bool? novencidas, bool? vercuota,
-            int? dias, string tipolike, int? areadatosID, int? empresaID, bool? vercarterasuc, string asunto, string mensaje, string cuentaEmpresa, string ctaCR)
+            int? dias, string tipolike, object areadatosID, object empresaID, bool? vercarterasuc, string asunto, string mensaje, string cuentaEmpresa, string ctaCR)
         {
             return DC.ExecuteProcedureAsync<PaymentsResult>("GetCuentasPorPagar", ("perini", perini), ("perfin", perfin), ("cuentas", cuentas),
                 ("terceros", terceros), ("ccostos", ccostos), ("ciudades", ciudades), ("documentos", documentos), ("p1", p1), ("p2", p2),
