@@ -181,4 +181,16 @@ public class DalTests : IDisposable
         Assert.Empty(rows[1].Detalles);
         Assert.Equal(new[] { "A", "B" }, uow.DC.ReadRows<string>("SELECT @p0 UNION ALL SELECT 'B'", "A"));
     }
+
+    [Fact]
+    public void Server_clock_is_read_once_and_stamps_rise_with_elapsed_time()
+    {
+        using var uow = NewUnitOfWork();
+        DateTime before = DateTime.Now.AddSeconds(-5);
+        DateTime first = uow.DC.GetDateTimeWithElapsedTime(-1);
+        DateTime later = uow.DC.GetDateTimeWithElapsedTime(200);
+        Assert.InRange(first, before, DateTime.Now.AddSeconds(5));
+        Assert.True((later - first).TotalMilliseconds >= 200);
+        Assert.InRange(uow.DC.GetDateTime(), before, DateTime.Now.AddSeconds(5));
+    }
 }
