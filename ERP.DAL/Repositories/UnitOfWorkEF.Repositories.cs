@@ -11,7 +11,7 @@ namespace ERP.DAL.Repositories
         public ArtValorAtributoArticuloMaestroRepositoryEF ArtValorAtributoArticuloMaestroRepo { get; set; }
         public RepositoryEF<ERP.Entities.artvalortexto> ArtValorTextoRepo { get; set; }
         public RepositoryEF<ERP.Entities.artvariantecombinacion> ArtVarianteCombinacionRepo { get; set; }
-        public RepositoryEF<ERP.Entities.articulobase> ArticuloBaseRepo { get; set; }
+        public ArticulobaseRepositoryEF ArticuloBaseRepo { get; set; }
         public RepositoryEF<ERP.Entities.articulorelacion> ArticuloRelacionRepo { get; set; }
         public ArticuloRepositoryEF ArticuloRepo { get; set; }
         public RepositoryEF<ERP.Entities.articulotiporelacion> ArticuloTipoRelacionRepo { get; set; }

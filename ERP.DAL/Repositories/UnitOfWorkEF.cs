@@ -10,7 +10,7 @@ namespace ERP.DAL.Repositories
     /// repository of any entity, and saving. Built on 018's UnitOfWork, which creates the
     /// repository properties; it is the IUnitOfWork (008) the parts pass around.
     /// </summary>
-    public partial class UnitOfWorkEF : UnitOfWork
+    public partial class UnitOfWorkEF : UnitOfWork, IUnitOfWork
     {
         private readonly Dictionary<Type, object> _extraRepositories = new();
 
@@ -71,6 +71,10 @@ namespace ERP.DAL.Repositories
                 return (RepositoryEF<TEntity>)repo;
             }
         }
+
+        // Callers that hold the unit of work as IUnitOfWork get the same repositories, the generic
+        // one included for an entity without a named repository.
+        IRepository<TEntity> IUnitOfWork.GetRepository<TEntity>() => GetRepository<TEntity>();
 
         /// <summary>Saves the pending changes of the context.</summary>
         public int SaveChanges() => DC.SaveChanges();

@@ -56,6 +56,16 @@ public class DalTests : IDisposable
             // the generic repository of documento is the named one, usable as IDocumentoRepository
             Assert.Same(uow.DocumentoRepo, uow.GetRepository<documento>());
             Assert.Same(doc, ((IDocumentoRepository)uow.GetRepository<documento>()).GetById(id.Value));
+
+            // the sales documents hold the unit of work as IUnitOfWork and cast the repositories
+            Fennetix.Common.Data.Core.Repositories.IUnitOfWork iuow = uow;
+            Assert.IsAssignableFrom<ITerceroRepository>(iuow.GetRepository<tercero>());
+            Assert.IsAssignableFrom<IArticuloRepository>(iuow.GetRepository<articulo>());
+            Assert.IsAssignableFrom<IArticulobaseRepository>(iuow.GetRepository<articulobase>());
+            Assert.IsAssignableFrom<IGrupoRepository>(iuow.GetRepository<grupo>());
+            Assert.IsAssignableFrom<IPromocionRepository>(iuow.GetRepository<promocion>());
+            Assert.Equal("Cliente 1", iuow.GetRepository<tercero>().GetById("C1").nombre);
+            Assert.Equal(0, iuow.GetRepository<cargo>().Count());
         }
     }
 
