@@ -236,5 +236,14 @@ namespace ERP.DAL
             }
             return rows;
         }
+
+        /// <summary>The fixed-asset transactions of the document, summed for their posting.</summary>
+        public List<ItTransActivoResumidoResult> GetItTransActivoResumido(int documentoID) =>
+            DC.ExecuteProcedure<ItTransActivoResumidoResult>("GetItTransActivoResumido", ("documentoID", documentoID));
+
+        /// <summary>The transaction lines of the document (each with its account, debit and credit), in their order.</summary>
+        public List<ItTransContableResult> GetItTransContable(int documentoID) =>
+            DC.ittran.Where(t => t.documentID == documentoID).OrderBy(t => t.orden)
+                .Select(t => new ItTransContableResult { ittranx = t }).ToList();
     }
 }
