@@ -94,5 +94,16 @@ namespace ERP.DAL
                 query = query.Where(a => lineas.Contains(a.lineaID));
             return await query.Select(a => a.id).ToListAsync();
         }
+
+        /// <summary>Articles of a type (TiposArticulo code), only the active ones when soloVendibles, as ArticuloResult.</summary>
+        public List<ERP.Entities.Results.Article.ArticuloResult> FindArticuloMetodo2Results(bool soloVendibles = true, string tipo = null)
+        {
+            IQueryable<articulo> query = DbSet.AsNoTracking();
+            if (soloVendibles)
+                query = query.Where(a => !a.inactivo);
+            if (tipo != null)
+                query = query.Where(a => a.tipo == tipo);
+            return query.ProjectByName<articulo, ERP.Entities.Results.Article.ArticuloResult>().ToList();
+        }
     }
 }
