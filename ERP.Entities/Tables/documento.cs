@@ -30,7 +30,6 @@ namespace ERP.Entities
         public bool? apropedcomer { get; set; }
         public int? areadatosID { get; set; }
         public int areaID { get; set; }
-        public string articulo { get; set; }
         public int añogen { get; set; }
         public string bodega2ID { get; set; }
         public string bodegaID { get; set; }
@@ -56,7 +55,6 @@ namespace ERP.Entities
         public string direccion { get; set; }
         public string dispositivoLlave { get; set; }
         public int? docrela1ID { get; set; }
-        public string documentorela { get; set; }
         public int empresaID { get; set; }
         public int estado { get; set; }
         public int estadoadicional { get; set; }
@@ -80,10 +78,9 @@ namespace ERP.Entities
         public DateTime fecsist { get; set; }
         public int? fideprogramaID { get; set; }
         public bool? forzarNumeracion { get; set; }
-        public string fpago { get; set; }
         public string fpagoID { get; set; }
         public string geocoordenadas { get; set; }
-        public string idexterno { get; set; }
+        public long? idexterno { get; set; }
         public bool? imputado { get; set; }
         public bool? inventariado { get; set; }
         public string lattitud { get; set; }
@@ -171,7 +168,7 @@ namespace ERP.Entities
         public decimal valorcheque { get; set; }
         public decimal valorflete { get; set; }
         public string vendedorID { get; set; }
-        public string versionfila { get; set; }
+        public byte[] versionfila { get; set; }
         public string viapago { get; set; }
         public decimal vrbomberil { get; set; }
         public decimal vrdifcontabmanual { get; set; }
