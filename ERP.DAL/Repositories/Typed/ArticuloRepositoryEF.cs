@@ -52,7 +52,7 @@ namespace ERP.DAL
                 .FirstOrDefault() ?? candidatos.OrderBy(p => p.cantidad ?? 0).FirstOrDefault();
             if (precio == null)
                 return 0m;
-            return precioConIVA ? precio.valormiva ?? precio.valor : precio.valor;
+            return Convert.ToDecimal((object)(precioConIVA ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
         }
 
         /// <summary>The quantity expressed in packages: divided by the factor of the article's packaging presentation.</summary>

@@ -56,7 +56,7 @@ namespace ERP.DAL
                     : SeleccionarPrecio(precios.Where(p => p.articuloID == nombreEtiquetaArticuloBasePadre), listprecioID, presentacion, cantidadpres));
             if (precio == null)
                 return 0m;
-            decimal valor = precioConIva ? precio.valormiva ?? precio.valor : precio.valor;
+            decimal valor = Convert.ToDecimal((object)(precioConIva ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
             return descuentoFormula == 0 ? valor : valor * (1 - descuentoFormula / 100m);
         }
 
@@ -71,7 +71,7 @@ namespace ERP.DAL
                 ?? (articuloBasePadreID == null ? null : SeleccionarPrecio(precios.Where(p => p.articuloID == articuloBasePadreID), listprecioID, presentacion, cantidadpres));
             if (precio == null)
                 return 0m;
-            return precioConIva ? precio.valormiva ?? precio.valor : precio.valor;
+            return Convert.ToDecimal((object)(precioConIva ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
         }
 
         private static precio SeleccionarPrecio(IEnumerable<precio> precios, string listprecioID, presentacion presentacion, decimal cantidadpres)
