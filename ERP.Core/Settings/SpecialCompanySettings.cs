@@ -1,0 +1,44 @@
+using Fennetix.Common.Data.Core.Repositories;
+
+namespace ERP.Core
+{
+    /// <summary>
+    /// Configuración especial de la empresa (integraciones, seguimiento de estados, concurrencia).
+    /// Values in table paramconfig (id = property name); see <see cref="CompanySettingsBase"/>.
+    /// </summary>
+    public partial class SpecialCompanySettings : CompanySettingsBase
+    {
+        /// <summary>Configuración (XML) de la integración con Siesa UNO Enterprise; la clave SQL va cifrada.</summary>
+        public CompanySetting<string> ConfiguracionIntegracionSiesaUnoEnterprise { get; }
+        public CompanySetting<bool> IntegracionSiesaUnoEnterprise { get; }
+        public CompanySetting<bool> SeguimientoEstadosDocumentosNivelDetalle { get; }
+        /// <summary>JSON de InformationProcessCompactAccounting.</summary>
+        public CompanySetting<string> ProcesoCompactacionContabilidad { get; }
+        public CompanySetting<bool> DesactivadaConcurrenciaCRUDDocumentos { get; }
+        public CompanySetting<bool> UsaIntegracionSiigo { get; }
+        public CompanySetting<bool> AlAplicarImpoconValidarDptoBodegaYCliente { get; }
+        public CompanySetting<bool> AreaDatos { get; }
+        /// <summary>JSON de la conexión con Pellarel.</summary>
+        public CompanySetting<string> ConfiguracionIntegracionPellarel { get; }
+        public CompanySetting<bool> RecibirCorreoConCopiaDeLaFacturaElectronica { get; }
+        /// <summary>Dirección remitente de los correos de notificación de la empresa.</summary>
+        public CompanySetting<string> CorreoNotificacionesEmpresa { get; }
+
+        public SpecialCompanySettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
+            : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
+        {
+            ConfiguracionIntegracionSiesaUnoEnterprise = Setting<string>(nameof(ConfiguracionIntegracionSiesaUnoEnterprise), null);
+            IntegracionSiesaUnoEnterprise = Setting<bool>(nameof(IntegracionSiesaUnoEnterprise), false);
+            SeguimientoEstadosDocumentosNivelDetalle = Setting<bool>(nameof(SeguimientoEstadosDocumentosNivelDetalle), false);
+            ProcesoCompactacionContabilidad = Setting<string>(nameof(ProcesoCompactacionContabilidad), null);
+            DesactivadaConcurrenciaCRUDDocumentos = Setting<bool>(nameof(DesactivadaConcurrenciaCRUDDocumentos), false);
+            UsaIntegracionSiigo = Setting<bool>(nameof(UsaIntegracionSiigo), false);
+            AlAplicarImpoconValidarDptoBodegaYCliente = Setting<bool>(nameof(AlAplicarImpoconValidarDptoBodegaYCliente), false);
+            AreaDatos = Setting<bool>(nameof(AreaDatos), false);
+            ConfiguracionIntegracionPellarel = Setting<string>(nameof(ConfiguracionIntegracionPellarel), null);
+            RecibirCorreoConCopiaDeLaFacturaElectronica = Setting<bool>(nameof(RecibirCorreoConCopiaDeLaFacturaElectronica), false);
+            CorreoNotificacionesEmpresa = Setting<string>(nameof(CorreoNotificacionesEmpresa), null);
+            Initialize();
+        }
+    }
+}
