@@ -3,7 +3,7 @@ namespace ERP.Core.Exceptions
     /// <summary>Un dato del documento o de la entidad no cumple una regla de negocio; el mensaje se muestra al usuario.</summary>
     public class ValidationException : ApplicationException
     {
-        public ValidationException(string message) : this(message, null) { }
+        public ValidationException(string message) : this(message, (IEnumerable<string>)null) { }
 
         public ValidationException(string message, IEnumerable<string> validations) : base(message)
         {
