@@ -8,6 +8,7 @@ namespace ERP.Core
     /// </summary>
     public partial class FiscalSettings : CompanySettingsBase
     {
+        public CompanySetting<string> ReteFteAnticipadaAutoAplicadaVenta { get; }
         public CompanySetting<bool> RegimenSimpleTributacion { get; }
         public CompanySetting<bool> AutoRetenerEnVentaRegSimple { get; }
         public CompanySetting<string> AutoReteICAInversa { get; }
@@ -19,6 +20,7 @@ namespace ERP.Core
         public FiscalSettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
             : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
         {
+            ReteFteAnticipadaAutoAplicadaVenta = Setting<string>(nameof(ReteFteAnticipadaAutoAplicadaVenta), null);
             RegimenSimpleTributacion = Setting<bool>(nameof(RegimenSimpleTributacion), false);
             AutoRetenerEnVentaRegSimple = Setting<bool>(nameof(AutoRetenerEnVentaRegSimple), false);
             AutoReteICAInversa = Setting<string>(nameof(AutoReteICAInversa), null);

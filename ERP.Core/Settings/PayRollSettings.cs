@@ -8,6 +8,8 @@ namespace ERP.Core
     /// </summary>
     public partial class PayRollSettings : CompanySettingsBase
     {
+        public CompanySetting<bool> LiquidarUnMismoConceptoEnUnMismoPeriodoDifsComprobantes { get; }
+        public CompanySetting<bool> PreliquidarParametrosPorAusentismo { get; }
         public CompanySetting<bool> IncluirMesActualEnSumatoriasParaCalcularPrestacionesSociales { get; }
         public CompanySetting<string> ClaseConceptoBase1 { get; }
         public CompanySetting<string> ClaseConceptoBase2 { get; }
@@ -55,6 +57,8 @@ namespace ERP.Core
         public PayRollSettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
             : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
         {
+            LiquidarUnMismoConceptoEnUnMismoPeriodoDifsComprobantes = Setting<bool>(nameof(LiquidarUnMismoConceptoEnUnMismoPeriodoDifsComprobantes), false);
+            PreliquidarParametrosPorAusentismo = Setting<bool>(nameof(PreliquidarParametrosPorAusentismo), false);
             IncluirMesActualEnSumatoriasParaCalcularPrestacionesSociales = Setting<bool>(nameof(IncluirMesActualEnSumatoriasParaCalcularPrestacionesSociales), false);
             ClaseConceptoBase1 = Setting<string>(nameof(ClaseConceptoBase1), null);
             ClaseConceptoBase2 = Setting<string>(nameof(ClaseConceptoBase2), null);

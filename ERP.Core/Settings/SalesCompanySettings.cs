@@ -8,6 +8,13 @@ namespace ERP.Core
     /// </summary>
     public partial class SalesCompanySettings : CompanySettingsBase
     {
+        public CompanySetting<bool> AsignarPesoManual { get; }
+        public CompanySetting<bool> BonificacionManual { get; }
+        public CompanySetting<bool> CalcularImpuestoALaBolsaAsociadoAUnProducto { get; }
+        public CompanySetting<bool> ManejarDescuentos100ComoBonificados { get; }
+        public CompanySetting<bool> NoPermitirCambiarClienteEnVentas { get; }
+        public CompanySetting<bool> NumExternoObligatorio { get; }
+        public CompanySetting<bool> PermitirValidarCupoCarteraPedido { get; }
         public CompanySetting<bool> AplicarProductosBonificadosComoObsequio { get; }
         public CompanySetting<bool> AsumirIVAVentaProductoBonificado { get; }
         public CompanySetting<string> FavRecurrTipodocParaFactura { get; }
@@ -35,6 +42,13 @@ namespace ERP.Core
         public SalesCompanySettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
             : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
         {
+            AsignarPesoManual = Setting<bool>(nameof(AsignarPesoManual), false);
+            BonificacionManual = Setting<bool>(nameof(BonificacionManual), false);
+            CalcularImpuestoALaBolsaAsociadoAUnProducto = Setting<bool>(nameof(CalcularImpuestoALaBolsaAsociadoAUnProducto), false);
+            ManejarDescuentos100ComoBonificados = Setting<bool>(nameof(ManejarDescuentos100ComoBonificados), false);
+            NoPermitirCambiarClienteEnVentas = Setting<bool>(nameof(NoPermitirCambiarClienteEnVentas), false);
+            NumExternoObligatorio = Setting<bool>(nameof(NumExternoObligatorio), false);
+            PermitirValidarCupoCarteraPedido = Setting<bool>(nameof(PermitirValidarCupoCarteraPedido), false);
             AplicarProductosBonificadosComoObsequio = Setting<bool>(nameof(AplicarProductosBonificadosComoObsequio), false);
             AsumirIVAVentaProductoBonificado = Setting<bool>(nameof(AsumirIVAVentaProductoBonificado), false);
             FavRecurrTipodocParaFactura = Setting<string>(nameof(FavRecurrTipodocParaFactura), null);

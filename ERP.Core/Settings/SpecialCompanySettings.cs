@@ -8,6 +8,8 @@ namespace ERP.Core
     /// </summary>
     public partial class SpecialCompanySettings : CompanySettingsBase
     {
+        /// <summary>Grupo de promociones del día sin IVA.</summary>
+        public CompanySetting<string> GrupoPromoDiaSinIva { get; }
         /// <summary>Configuración (XML) de la integración con Siesa UNO Enterprise; la clave SQL va cifrada.</summary>
         public CompanySetting<string> ConfiguracionIntegracionSiesaUnoEnterprise { get; }
         public CompanySetting<bool> IntegracionSiesaUnoEnterprise { get; }
@@ -27,6 +29,7 @@ namespace ERP.Core
         public SpecialCompanySettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
             : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
         {
+            GrupoPromoDiaSinIva = Setting<string>(nameof(GrupoPromoDiaSinIva), null);
             ConfiguracionIntegracionSiesaUnoEnterprise = Setting<string>(nameof(ConfiguracionIntegracionSiesaUnoEnterprise), null);
             IntegracionSiesaUnoEnterprise = Setting<bool>(nameof(IntegracionSiesaUnoEnterprise), false);
             SeguimientoEstadosDocumentosNivelDetalle = Setting<bool>(nameof(SeguimientoEstadosDocumentosNivelDetalle), false);
