@@ -70,8 +70,8 @@ namespace ERP.Core
             var missing = keys.Where(k => preloaded == null || !preloaded.ContainsKey(k)).ToList();
             if (missing.Count > 0 && UnitOfWork != null)
             {
-                var rows = UnitOfWork.GetRepository<paramconfig>().GetQuery(t => missing.Contains(t.id)).ToList();
-                foreach (var row in rows) loadedValues[row.id] = row.valor;
+                var rows = UnitOfWork.GetRepository<paramconfig>().GetQuery(ParamConfigAccess.IdIn(missing)).ToList();
+                foreach (var row in rows) loadedValues[ParamConfigAccess.GetId(row)] = ParamConfigAccess.GetValor(row);
                 foreach (var k in missing.Where(k => !loadedValues.ContainsKey(k))) loadedValues[k] = null;
             }
             if (preloaded != null)
@@ -97,7 +97,8 @@ namespace ERP.Core
             }
             if (!bulkLoaded && InitInmediately) LoadAll();
             if (loadedValues.TryGetValue(key, out v)) return v;
-            v = UnitOfWork?.GetRepository<paramconfig>().GetQuery(t => t.id == key).Select(t => t.valor).FirstOrDefault();
+            var found = UnitOfWork?.GetRepository<paramconfig>().GetQuery(ParamConfigAccess.IdEquals(key)).FirstOrDefault();
+            v = found == null ? null : ParamConfigAccess.GetValor(found);
             loadedValues[key] = v;
             return v;
         }
@@ -118,15 +119,17 @@ namespace ERP.Core
         {
             if (UnitOfWork == null) throw new InvalidOperationException("No hay unidad de trabajo para guardar el parámetro " + key);
             var repo = UnitOfWork.GetRepository<paramconfig>();
-            var row = repo.Get(t => t.id == key);
+            var row = repo.Get(ParamConfigAccess.IdEquals(key));
             if (row == null)
             {
-                row = new paramconfig { id = key, valor = text };
+                row = new paramconfig();
+                ParamConfigAccess.SetId(row, key);
+                ParamConfigAccess.SetValor(row, text);
                 repo.Add(row);
             }
             else
             {
-                row.valor = text;
+                ParamConfigAccess.SetValor(row, text);
                 repo.Update(row);
             }
             loadedValues[key] = text;
