@@ -1,5 +1,6 @@
 using Fennetix.Common.WebApi.Client;
 using ERP.EB.ObvifenIntegration;
+using Fennetix.EDocuments.Entities.Client;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+using Fennetix.EDocuments.Constants;
 using Fennetix.EDocuments.Entities.Client;
 using Fennetix.EDocuments.Entities.Client.Dian;
 using Fennetix.EDocuments.Entities.Client.DianPayRoll;

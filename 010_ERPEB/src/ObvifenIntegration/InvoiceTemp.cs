@@ -4,6 +4,7 @@ using ERP.DAL;
 using ERP.DAL.Repositories;
 using ERP.EB.EBCommon;
 using ERP.Entities;
+using Fennetix.EDocuments.Entities.Client;
 using ERP.Entities.Results.Document;
 using Microsoft.EntityFrameworkCore;
 using System;

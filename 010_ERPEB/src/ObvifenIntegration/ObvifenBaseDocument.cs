@@ -1,5 +1,6 @@
 using ERP.Constants;
 using ERP.DAL;
+using Fennetix.EDocuments.Entities.Client;
 using System;
 using System.Threading.Tasks;
 
