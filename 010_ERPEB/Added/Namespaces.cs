@@ -60,3 +60,4 @@ namespace ERP.ExportTool { }
 namespace ERP.EB.Models.v2 { }
 namespace ERP.EB.Resources.Abstractions { }
 namespace ERP.Entities.Tools { }
+namespace ERP.EB.ObvifenIntegration { }

@@ -181,6 +181,21 @@ namespace ERP.EB.Resources.Abstractions
             }
         }
 
+        /// <summary>Exports the table of a process from the services database of the environment.</summary>
+        protected Task<IActionResult> ExportEvo(string ambiente, string service, string cveCompany, string option, string process, string table, string tunnel, string keyTable)
+        {
+            try
+            {
+                Microsoft.EntityFrameworkCore.DbContext conn = CreateConnServices(service, ambiente);
+                return ExportEvo(conn, cveCompany, option, process, table, tunnel, "", null, "", keyTable);
+            }
+            catch (Exception ex)
+            {
+                traceServices?.TraceError("ExportEvo Export {@exMesagge}", ex.Message);
+                return Task.FromResult<IActionResult>(StatusCode(500, ex.Message));
+            }
+        }
+
         /// <summary>Exports the table of a process from the connection as CSV (the process's image format from cor_procesos).</summary>
         protected Task<IActionResult> ExportEvo(Microsoft.EntityFrameworkCore.DbContext conn, string cveCompany, string option, string process, string table, string tunnel, string folderFiles, object datosCustom, string format, string keyTable)
             => ExportEvo(conn, cveCompany, option, process, table, tunnel, folderFiles, datosCustom, format, keyTable, 0);

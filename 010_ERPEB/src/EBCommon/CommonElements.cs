@@ -24,8 +24,8 @@ namespace ERP.EB.EBCommon
             // Sales and export invoices report every buyer as NIT except foreign NIT and foreign
             // ID card holders, which fall through to the checks below. Other document types never
             // take this shortcut.
-            if (documentType == Fennetix.EDocuments.Constants.DianUbl.DocumentType.Invoice
-                || documentType == Fennetix.EDocuments.Constants.DianUbl.DocumentType.ExportInvoice)
+            if (documentType == Fennetix.EDocuments.Constants.DianUbl.DocumentType.FacturaDeVenta
+                || documentType == Fennetix.EDocuments.Constants.DianUbl.DocumentType.FacturaDeExportacion)
             {
                 // Because of this check, a CedulaCiudadania or Pasaporte on an invoice still maps
                 // to NIT, not to its own code.
@@ -37,10 +37,10 @@ namespace ERP.EB.EBCommon
                 return IdentificationType.RegistroCivil;
 
             if (claseid == TiposIdTercero.TarjetaIdentidad.Codigo)
-                return IdentificationType.TarjetaIdentidad;
+                return IdentificationType.TarjetaDeIdentidad;
 
             if (claseid == TiposIdTercero.CedulaCiudadania.Codigo)
-                return IdentificationType.CedulaCiudadania;
+                return IdentificationType.CedulaDeCiudadania;
 
             // The checks run in order and the first match wins, so the same code tested again
             // further down for NitOtroPais is never reached and that branch can never return.
@@ -48,7 +48,7 @@ namespace ERP.EB.EBCommon
                 return IdentificationType.TarjetaDeExtranjeria;
 
             if (claseid == TiposIdTercero.CedulaExtranjeria.Codigo)
-                return IdentificationType.CedulaExtranjeria;
+                return IdentificationType.CedulaDeExtranjeria;
 
             if (claseid == TiposIdTercero.Nit.Codigo)
                 return IdentificationType.NIT;
@@ -57,15 +57,15 @@ namespace ERP.EB.EBCommon
                 return IdentificationType.Pasaporte;
 
             if (claseid == TiposIdTercero.NitExtranjeria.Codigo)
-                return IdentificationType.DocExtranjero;
+                return IdentificationType.DocumentoDeIdentificacionExtranjero;
 
             // PermisoProteccionTemporal shares DocExtranjero with NitExtranjeria; the two cannot
             // be told apart in the output.
             if (claseid == TiposIdTercero.PermisoProteccionTemporal.Codigo)
-                return IdentificationType.DocExtranjero;
+                return IdentificationType.DocumentoDeIdentificacionExtranjero;
 
             if (claseid == TiposIdTercero.Soc1ExtranjeroSintNitEnColombia.Codigo)
-                return IdentificationType.NitOtroPais;
+                return IdentificationType.NITDeOtroPais;
 
             if (claseid == TiposIdTercero.Nuip.Codigo)
                 return IdentificationType.NUIP;

@@ -100,11 +100,11 @@ public class EDocumentsModel : BaseErpSecuredHttpModel
         string uri = null;
         // A Normal payroll goes to the plain endpoint. An Adjust payroll also needs a NoteType of
         // Replace or Delete. Any other combination leaves uri null.
-        if (payRollDocument.PayRollType == PayRollTypeXML.Normal)
+        if (payRollDocument.PayRollType == PayRollTypeXML.IndividualPayroll)
         {
             uri = "/api/EPayroll/Dian/SendIndividualPayroll";
         }
-        else if (payRollDocument.PayRollType == PayRollTypeXML.Adjust)
+        else if (payRollDocument.PayRollType == PayRollTypeXML.IndividualPayrollAdjustment)
         {
             if (payRollDocument.NoteType == PayrollAdjustmentTypeAccountingNote.Replace)
             {
@@ -130,14 +130,14 @@ public class EDocumentsModel : BaseErpSecuredHttpModel
         // Routing uses only the first document's type and note type, so a mixed list goes entirely
         // to that document's endpoint. First() throws InvalidOperationException on an empty list
         // before any request is made.
-        if (payRollDocuments.First().PayRollType == PayRollTypeXML.Normal)
+        if (payRollDocuments.First().PayRollType == PayRollTypeXML.IndividualPayroll)
         {
             // The plural endpoint applies only to Normal payrolls. Adjust batches post the whole
             // list to the same single-document adjust endpoints used by SendIndividualPayRoll, but
             // expect a list back.
             uri = "/api/EPayroll/Dian/SendIndividualPayrolls";
         }
-        else if (payRollDocuments.First().PayRollType == PayRollTypeXML.Adjust)
+        else if (payRollDocuments.First().PayRollType == PayRollTypeXML.IndividualPayrollAdjustment)
         {
             if (payRollDocuments.First().NoteType == PayrollAdjustmentTypeAccountingNote.Replace)
             {
