@@ -1,0 +1,171 @@
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Text;
+using ERP.Core;
+using ERP.EB;
+using ERP.EB.EDocuments;
+using Fennetix.EDocuments.Constants;
+using Fennetix.EDocuments.Constants.DianPayRoll;
+using Fennetix.EDocuments.Entities.Client;
+using Fennetix.EDocuments.Entities.Client.DianPayRoll;
+using Newtonsoft.Json.Linq;
+
+namespace Program.Tests;
+
+// E1–E3: the e-invoice clients of 010 against a local HTTP listener on 127.0.0.1 that stands in
+// for the providers (token server, e-documents API, Obvifen API, IxmeRel SOAP service). Each test
+// checks what the client sent (JSON, headers, SOAP text) and what it read back.
+public class EBEDocumentsTests : IDisposable
+{
+    private sealed record Seen(string Method, string PathAndQuery, string Body, string Authorization, string Tenant, string SoapAction);
+
+    private readonly HttpListener listener = new();
+    private readonly string baseUrl;
+    private readonly List<Seen> seen = new();
+
+    public EBEDocumentsTests()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        baseUrl = $"http://127.0.0.1:{port}/";
+        listener.Prefixes.Add(baseUrl);
+        listener.Start();
+        _ = Task.Run(ServeAsync);
+    }
+
+    private async Task ServeAsync()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext ctx;
+            try { ctx = await listener.GetContextAsync(); }
+            catch { return; }
+            var req = ctx.Request;
+            var body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
+            lock (seen)
+                seen.Add(new Seen(req.HttpMethod, req.Url.PathAndQuery, body, req.Headers["Authorization"], req.Headers["TenantId"], req.Headers["SOAPAction"]));
+            var (status, type, text) = (req.HttpMethod, req.Url.AbsolutePath) switch
+            {
+                ("POST", "/connect/token") => (200, "application/json", "{\"access_token\":\"tok-123\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
+                ("POST", "/api/Factus/Dian/SendIndividualInvoice") => (200, "application/json",
+                    "{\"Cufe\":\"cufe-abc\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesado\",\"IsSuccessful\":true,\"ErrorMessages\":[]}"),
+                ("POST", "/api/EPayroll/Dian/SendIndividualAdjustReplacePayroll") => (200, "application/json",
+                    "{\"Cufe\":\"cune-xyz\",\"EDocumentStatus\":45,\"StatusMessage\":\"Rechazado\",\"ErrorMessages\":[\"Regla 90\"]}"),
+                ("POST", "/api/login") => (200, "application/json", "\"obv-tok\""),
+                ("POST", "/api/InsertInvoice") => (200, "application/json", "{\"DocumentId\":\"6f1c2a4e-0000-4000-8000-000000000042\"}"),
+                ("POST", "/ws/cfd") => (200, "text/xml; charset=utf-8",
+                    "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" +
+                    "<procesarTextoPlanoResponse xmlns=\"http://edixcfdisecure.oblelor.com/\"><procesarTextoPlanoResult>&lt;Resultado&gt;&lt;UUID&gt;uuid-77&lt;/UUID&gt;&lt;/Resultado&gt;</procesarTextoPlanoResult></procesarTextoPlanoResponse>" +
+                    "</soap:Body></soap:Envelope>"),
+                _ => (404, "text/plain", ""),
+            };
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentType = type;
+            var bytes = Encoding.UTF8.GetBytes(text);
+            ctx.Response.ContentLength64 = bytes.Length;
+            await ctx.Response.OutputStream.WriteAsync(bytes);
+            ctx.Response.Close();
+        }
+    }
+
+    public void Dispose() => listener.Close();
+
+    private Seen Last(string path) { lock (seen) return seen.Last(s => s.PathAndQuery.StartsWith(path)); }
+
+    [Fact]
+    public async Task E1_invoice_sent_with_token_and_tenant_and_its_status_read_back()
+    {
+        var model = new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 77);
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 77 };
+        var invoice = new Invoice
+        {
+            CustomerInformation = new CustomerInformation { Identification = "900123456", Dv = 7, RegistrationName = "Cliente SAS", IdentificationType = IdentificationType.NIT },
+            InvoiceGeneralInformation = new Invoicegeneralinformation { InvoiceNumber = "1001", Currency = "COP" },
+            InvoiceTotal = new Invoicetotal { PayableAmount = 119000m },
+        };
+
+        var response = await model.SendIndividualFactus(invoice, connection, "EnviarSetTestData");
+
+        Assert.Equal("cufe-abc", response.Cufe);
+        Assert.Equal(EDocumentStatus.SuccessfullyProcessed, response.EDocumentStatus);
+        var sent = Last("/api/Factus/Dian/SendIndividualInvoice");
+        Assert.Contains("actionCommand=EnviarSetTestData", sent.PathAndQuery);
+        Assert.Equal("Bearer tok-123", sent.Authorization);
+        Assert.Equal("77", sent.Tenant);
+        var json = JObject.Parse(sent.Body);
+        Assert.Equal("900123456", (string)json["CustomerInformation"]["Identification"]);
+        Assert.Equal("1001", (string)json["InvoiceGeneralInformation"]["InvoiceNumber"]);
+        Assert.Equal(119000m, (decimal)json["InvoiceTotal"]["PayableAmount"]);
+        var token = Last("/connect/token");
+        Assert.Contains("grant_type=client_credentials", token.Body);
+        Assert.Contains("scope=EDocumentsWebApi.write", token.Body);
+    }
+
+    [Fact]
+    public async Task E1_payroll_adjustment_goes_to_the_replace_endpoint_and_rejection_is_read()
+    {
+        var model = new EDocumentsModel(baseUrl, ApplicationEnvironment.Production, 5);
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Production, TenantId = 5 };
+        var payroll = new PayRollDocument
+        {
+            PayRollType = PayRollTypeXML.IndividualPayrollAdjustment,
+            NoteType = PayrollAdjustmentTypeAccountingNote.Replace,
+            DocumentID = 314,
+            TotalDocument = 2500000m,
+        };
+
+        var response = await model.SendIndividualPayRoll(payroll, connection);
+
+        Assert.Equal("cune-xyz", response.Cufe);
+        Assert.Equal(EDocumentStatus.DocumentRejectedByFiscalAuthority, response.EDocumentStatus);
+        Assert.Equal(new[] { "Regla 90" }, response.ErrorMessages);
+        var json = JObject.Parse(Last("/api/EPayroll/Dian/SendIndividualAdjustReplacePayroll").Body);
+        Assert.Equal(314, (int)json["DocumentID"]);
+        Assert.Equal(2500000m, (decimal)json["TotalDocument"]);
+
+        // A payroll with no type has no endpoint and is refused before anything is sent.
+        await Assert.ThrowsAsync<InvalidOperationException>(() => model.SendIndividualPayRoll(new PayRollDocument(), connection));
+    }
+
+    [Fact]
+    public void E2_plain_text_goes_through_the_IxmeRel_SOAP_client_and_the_signed_xml_comes_back()
+    {
+        var client = new IxmeRel.WSCFDBuilderPlusSoapClient(new BasicHttpBinding(), new EndpointAddress(baseUrl + "ws/cfd"));
+        var text = "~01|1001|Cliente SAS[@@CRLF]¬ITEM|1|Producto[@@CRLF]";
+
+        var xml = client.procesarTextoPlano("usuario", "clave", "900123456", text);
+
+        Assert.Equal("<Resultado><UUID>uuid-77</UUID></Resultado>", xml);
+        var sent = Last("/ws/cfd");
+        Assert.Contains("procesarTextoPlano", sent.SoapAction);
+        Assert.Contains("<textoPlano>" + System.Security.SecurityElement.Escape(text) + "</textoPlano>", sent.Body);
+        Assert.Contains("<id>900123456</id>", sent.Body);
+    }
+
+    [Fact]
+    public async Task E3_Obvifen_login_then_invoice_insertion_with_its_token_and_document_id_read()
+    {
+        var model = new ObviFenModel(baseUrl);
+        await model.LoginAndSetAutorization("ana", "s&cret");
+        Assert.Equal("obv-tok", model.AuthorizationToken);
+        Assert.Contains("username=ana&password=s%26cret", Last("/api/login").PathAndQuery);
+
+        var invoice = new Invoice
+        {
+            CustomerInformation = new CustomerInformation { Identification = "800200300", RegistrationName = "Comprador" },
+            InvoiceGeneralInformation = new Invoicegeneralinformation { PreinvoiceNumber = "42", Currency = "COP" },
+        };
+        var response = await model.InvoiceInsertion(invoice, 31, "900123456");
+
+        Assert.Equal(Guid.Parse("6f1c2a4e-0000-4000-8000-000000000042"), response.DocumentId);
+        var sent = Last("/api/InsertInvoice");
+        Assert.Equal("/api/InsertInvoice?SchemaID=31&IDNumber=900123456", sent.PathAndQuery);
+        Assert.Equal("misfacturas obv-tok", sent.Authorization);
+        var json = JObject.Parse(sent.Body);
+        Assert.Equal("42", (string)json["InvoiceGeneralInformation"]["PreinvoiceNumber"]);
+        Assert.Equal("800200300", (string)json["CustomerInformation"]["Identification"]);
+    }
+}
