@@ -46,9 +46,9 @@ namespace ERP.EB.ObvifenIntegration
             Inv.CustomerInformation.IdentificationType = r.TerceroClaseID.ClaseidToTipoidentificacion();
             // Convert.ToInt32 throws on non-numeric ids and on ids above Int32.MaxValue,
             // 2147483647.
-            Inv.CustomerInformation.Identification = Convert.ToInt32(r.TerceroID1);
+            Inv.CustomerInformation.Identification = Convert.ToInt32(r.TerceroID1).ToString();
             // The check digit is only sent for NIT identification.
-            if (Inv.CustomerInformation.IdentificationType == Fennetix.EDocuments.Constants.IdentificationType.Nit)
+            if (Inv.CustomerInformation.IdentificationType == Fennetix.EDocuments.Constants.IdentificationType.NIT)
                 Inv.CustomerInformation.Dv = Convert.ToInt32(r.TerceroID1DigVer);
             // "2" selects the person-name layout: surnames first, then first name, with the outer
             // spaces trimmed.
@@ -60,7 +60,7 @@ namespace ERP.EB.ObvifenIntegration
             {
                 Inv.CustomerInformation.RegistrationName = Convert.ToString(r.TerceroNomComercial).Trim(' ');
             }
-            Inv.CustomerInformation.CountryCode = 107;
+            Inv.CustomerInformation.CountryCode = "107";
             Inv.CustomerInformation.CountryName = "Colombia";
             Inv.CustomerInformation.SubdivisionCode = r.TerceroCodDpto;
             Inv.CustomerInformation.SubdivisionName = r.TerceroNomDpto;
@@ -69,14 +69,15 @@ namespace ERP.EB.ObvifenIntegration
             Inv.CustomerInformation.AddressLine = Convert.ToString(r.TerceroDireccion).Trim(' ');
             // Falls back to the mobile only when the phone is null. An empty phone string makes
             // Convert.ToInt64 throw, and both null gives 0.
-            Inv.CustomerInformation.Telephone = Convert.ToInt64(r.TerceroTelefono == null ? r.TerceroMovil : r.TerceroTelefono);
+            Inv.CustomerInformation.Telephone = Convert.ToInt64(r.TerceroTelefono == null ? r.TerceroMovil : r.TerceroTelefono).ToString();
             Inv.CustomerInformation.Email = Convert.ToString(r.TerceroEmail).Trim(' ');
             Inv.CustomerInformation.TaxLevelCodeListName = "";
             // Reuses the person-type code, so it must stay numeric text.
-            Inv.CustomerInformation.AdditionalAccountID = Convert.ToInt32(r.TerceroPerjuridic.EsperjuridicToTipoPersona());
-            Inv.CustomerInformation.CustomerCode = r.TerceroID1;
+            Inv.CustomerInformation.AdditionalAccountID = (Fennetix.EDocuments.Constants.DianUbl.LegalOrganizationType)Convert.ToInt32(r.TerceroPerjuridic.EsperjuridicToTipoPersona());
+            Inv.CustomerInformation.CustomerCode = Convert.ToInt32(r.TerceroID1);
 
-            Inv.PaymentSummary = new PaymentSummary();
+            var paymentSummary = new PaymentMean();
+            Inv.PaymentMeans.Add(paymentSummary);
 
             // Any line with tipopago 1 marks the sale as credit; the longest Plazo is chosen but
             // only its presence matters.
@@ -87,15 +88,15 @@ namespace ERP.EB.ObvifenIntegration
             {
                 // Cash gives type 1 and credit gives type 2. Both branches send the same cash
                 // payment means.
-                Inv.PaymentSummary.PaymentType = Convert.ToInt32("1");
-                Inv.PaymentSummary.PaymentMeans = TipoFormaPago.Efectivo.MetodosPago().ToString();
-                Inv.PaymentSummary.PaymentNote = r.Observac;
+                paymentSummary.PaymentType = (Fennetix.EDocuments.Constants.PaymentType)Convert.ToInt32("1");
+                paymentSummary.PaymentMeansCode = TipoFormaPago.Efectivo.MetodosPago().ToString();
+                paymentSummary.PaymentNote = r.Observac;
             }
             else
             {
-                Inv.PaymentSummary.PaymentType = Convert.ToInt32("2");
-                Inv.PaymentSummary.PaymentMeans = TipoFormaPago.Efectivo.MetodosPago().ToString();
-                Inv.PaymentSummary.PaymentNote = r.Observac;
+                paymentSummary.PaymentType = (Fennetix.EDocuments.Constants.PaymentType)Convert.ToInt32("2");
+                paymentSummary.PaymentMeansCode = TipoFormaPago.Efectivo.MetodosPago().ToString();
+                paymentSummary.PaymentNote = r.Observac;
             }
 
             Inv.InvoiceGeneralInformation = new Invoicegeneralinformation();
@@ -111,7 +112,7 @@ namespace ERP.EB.ObvifenIntegration
                 // documents reach the code below.
                 throw new NotImplementedException("Se debe descomentarear y analizar. el siguiente bloque de código. hay algunos campos incompatibles como ArticuloID (string) e ItemReference (double)");
             }
-            Inv.ItemInformation = Itlist.ToArray();
+            Inv.DocumentItems = Itlist;
 
             // Withholdings are added only when their amount is above zero; a zero amount leaves
             // that entry out.
@@ -119,15 +120,15 @@ namespace ERP.EB.ObvifenIntegration
             if (r.ImptoForElectronicBillingResult.VrRetef > 0)
             {
                 TaxesInformation Te = new TaxesInformation();
-                Te.Id = "06";
+                Te.Id = Fennetix.EDocuments.Constants.DianUbl.TaxTributeCode.ReteRenta; // "06"
 
-                Te.Percent = (double)r.ImptoForElectronicBillingResult.TaretePorcent;
+                Te.Percent = (decimal)r.ImptoForElectronicBillingResult.TaretePorcent;
 
                 Te.TaxEvidenceIndicator = true;
                 // Source withholding uses the subtotal as its base; VAT withholding further down
                 // uses the VAT amount.
-                Te.TaxableAmount = (double)r.VrSubtotal;
-                Te.TaxAmount = (double)r.ImptoForElectronicBillingResult.VrRetef;
+                Te.TaxableAmount = (decimal)r.VrSubtotal;
+                Te.TaxAmount = (decimal)r.ImptoForElectronicBillingResult.VrRetef;
 
                 LsT.Add(Te);
             }
@@ -135,11 +136,11 @@ namespace ERP.EB.ObvifenIntegration
             if (r.ImptoForElectronicBillingResult.VrReteIc > 0)
             {
                 TaxesInformation Te = new TaxesInformation();
-                Te.Id = "03";
-                Te.Percent = (double)r.ImptoForElectronicBillingResult.TaricaPorcent;
+                Te.Id = Fennetix.EDocuments.Constants.DianUbl.TaxTributeCode.ICA; // "03"
+                Te.Percent = (decimal)r.ImptoForElectronicBillingResult.TaricaPorcent;
                 Te.TaxEvidenceIndicator = true;
-                Te.TaxableAmount = (double)r.VrSubtotal;
-                Te.TaxAmount = (double)r.ImptoForElectronicBillingResult.VrReteIc;
+                Te.TaxableAmount = (decimal)r.VrSubtotal;
+                Te.TaxAmount = (decimal)r.ImptoForElectronicBillingResult.VrReteIc;
 
                 LsT.Add(Te);
             }
@@ -147,37 +148,37 @@ namespace ERP.EB.ObvifenIntegration
             if (r.ImptoForElectronicBillingResult.VrReteI > 0)
             {
                 TaxesInformation Te = new TaxesInformation();
-                Te.Id = "01";
+                Te.Id = Fennetix.EDocuments.Constants.DianUbl.TaxTributeCode.IVA; // "01"
 
-                Te.Percent = (double)r.ImptoForElectronicBillingResult.TareteIVAporcen;
+                Te.Percent = (decimal)r.ImptoForElectronicBillingResult.TareteIVAporcen;
 
                 Te.TaxEvidenceIndicator = true;
-                Te.TaxableAmount = (double)r.ImptoForElectronicBillingResult.VrIva;
-                Te.TaxAmount = (double)r.ImptoForElectronicBillingResult.VrReteI;
+                Te.TaxableAmount = (decimal)r.ImptoForElectronicBillingResult.VrIva;
+                Te.TaxAmount = (decimal)r.ImptoForElectronicBillingResult.VrReteI;
 
                 LsT.Add(Te);
             }
 
             // These taxes go on Itm, which is never added to Itlist, so they are not part of the
             // sent invoice.
-            Itm.TaxesInformation = LsT.ToArray();
+            Itm.TaxesInformation = LsT;
 
             Inv.InvoiceTotal = new Invoicetotal();
 
             //lo que va antes de impuestos
-            Inv.InvoiceTotal.LineExtensionAmount = (double)r.VrSubtotal;
+            Inv.InvoiceTotal.LineExtensionAmount = (decimal)r.VrSubtotal;
 
             //la sumatoria de los impuestos - va en un mismo campo
-            Inv.InvoiceTotal.TaxExclusiveAmount = (double)(r.ImptoForElectronicBillingResult.VrIva + r.ImptoForElectronicBillingResult.VrReteI + r.ImptoForElectronicBillingResult.VrBomberil + r.ImptoForElectronicBillingResult.VrImpBolsa + r.ImptoForElectronicBillingResult.VrRetef + r.ImptoForElectronicBillingResult.VrReteIc);
+            Inv.InvoiceTotal.TaxExclusiveAmount = (decimal)(r.ImptoForElectronicBillingResult.VrIva + r.ImptoForElectronicBillingResult.VrReteI + r.ImptoForElectronicBillingResult.VrBomberil + r.ImptoForElectronicBillingResult.VrImpBolsa + r.ImptoForElectronicBillingResult.VrRetef + r.ImptoForElectronicBillingResult.VrReteIc);
 
             //total de la factura
-            Inv.InvoiceTotal.TaxInclusiveAmount = (double)r.VrTotal;
+            Inv.InvoiceTotal.TaxInclusiveAmount = (decimal)r.VrTotal;
 
             //valor del descuento
-            Inv.InvoiceTotal.AllowanceTotalAmount = (double)r.VrDescuento;
+            Inv.InvoiceTotal.AllowanceTotalAmount = (decimal)r.VrDescuento;
 
             // total a cobrar
-            Inv.InvoiceTotal.PayableAmount = (double)r.VrTotal;
+            Inv.InvoiceTotal.PayableAmount = (decimal)r.VrTotal;
             return Inv;
         }
 

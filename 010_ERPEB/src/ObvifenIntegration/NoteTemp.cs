@@ -37,12 +37,12 @@ namespace ERP.EB.ObvifenIntegration
             Note crediNote = new Note();
             crediNote.CustomerInformation = new CustomerInformation();
             crediNote.CustomerInformation.IdentificationType = r.TerceroClaseID.ClaseidToTipoidentificacion();
-            crediNote.CustomerInformation.Identification = Convert.ToInt32(r.TerceroID1);
-            if (crediNote.CustomerInformation.IdentificationType == Fennetix.EDocuments.Constants.IdentificationType.Nit)
+            crediNote.CustomerInformation.Identification = Convert.ToInt32(r.TerceroID1).ToString();
+            if (crediNote.CustomerInformation.IdentificationType == Fennetix.EDocuments.Constants.IdentificationType.NIT)
                 crediNote.CustomerInformation.Dv = Convert.ToInt32(r.TerceroID1DigVer);
             // Repeats the lines above, and the Dv assignment here also runs for non-NIT ids.
             crediNote.CustomerInformation.IdentificationType = r.TerceroClaseID.ClaseidToTipoidentificacion();
-            crediNote.CustomerInformation.Identification = Convert.ToInt32(r.TerceroID1);
+            crediNote.CustomerInformation.Identification = Convert.ToInt32(r.TerceroID1).ToString();
             crediNote.CustomerInformation.Dv = Convert.ToInt32(r.TerceroID1DigVer);
             if (r.TerceroPerjuridic.EsperjuridicToTipoPersona() == "2")
             {
@@ -52,18 +52,18 @@ namespace ERP.EB.ObvifenIntegration
             {
                 crediNote.CustomerInformation.RegistrationName = Convert.ToString(r.TerceroNomComercial).Trim(' ');
             }
-            crediNote.CustomerInformation.CountryCode = 107;
+            crediNote.CustomerInformation.CountryCode = "107";
             crediNote.CustomerInformation.CountryName = "Colombia";
             crediNote.CustomerInformation.SubdivisionCode = r.TerceroCodDpto;
             crediNote.CustomerInformation.SubdivisionName = r.TerceroNomDpto;
             crediNote.CustomerInformation.CityCode = r.TerceroCodCiudad;
             crediNote.CustomerInformation.CityName = r.TerceroNomCiudad;
             crediNote.CustomerInformation.AddressLine = Convert.ToString(r.TerceroDireccion).Trim(' ');
-            crediNote.CustomerInformation.Telephone = Convert.ToInt64(r.TerceroTelefono == null ? r.TerceroMovil : r.TerceroTelefono);
+            crediNote.CustomerInformation.Telephone = Convert.ToInt64(r.TerceroTelefono == null ? r.TerceroMovil : r.TerceroTelefono).ToString();
             crediNote.CustomerInformation.Email = Convert.ToString(r.TerceroEmail).Trim(' ');
             crediNote.CustomerInformation.TaxLevelCodeListName = "";
-            crediNote.CustomerInformation.AdditionalAccountID = Convert.ToInt32(r.TerceroPerjuridic.EsperjuridicToTipoPersona());
-            crediNote.CustomerInformation.CustomerCode = r.TerceroID1;
+            crediNote.CustomerInformation.AdditionalAccountID = (Fennetix.EDocuments.Constants.DianUbl.LegalOrganizationType)Convert.ToInt32(r.TerceroPerjuridic.EsperjuridicToTipoPersona());
+            crediNote.CustomerInformation.CustomerCode = Convert.ToInt32(r.TerceroID1);
             // Always throws, so SendDocument(int) never gets as far as sending.
             throw new NotImplementedException("Se debe descomentarear y analizar.");
         }
