@@ -52,7 +52,7 @@ namespace ERP.EB.EDocuments
             // predecessor. Subtypes outside these three branches return null, not an empty list.
             if (new string[] { SubTiposNomina.LiquidacionFinal.Codigo, SubTiposNomina.LiquidacionPeriodica.Codigo, SubTiposNomina.LiquidacionPrimas.Codigo, SubTiposNomina.LiquidacionVacaciones.Codigo, SubTiposNomina.RetroactivoNomina.Codigo, SubTiposNomina.ConsolidarPrestaciones.Codigo}.Contains(nominaDTO.SubTipodoc))
             {
-                payRollDocuments = GetIndividualPayrolls(nominaDTO, null, employedForElectronicPayRollResult, payRollPeriodForElectronicPayRollResult, PayRollTypeXML.Individual);
+                payRollDocuments = GetIndividualPayrolls(nominaDTO, null, employedForElectronicPayRollResult, payRollPeriodForElectronicPayRollResult, PayRollTypeXML.IndividualPayroll);
             }
             else if (nominaDTO.SubTipodoc == SubTiposNomina.NominaIndividualEActualizacionR.Codigo)
             {
@@ -61,7 +61,7 @@ namespace ERP.EB.EDocuments
                 if (nominaDTO.DocRela1ID.HasValue == false)
                     throw new ApplicationException($"Un documento antecesor para reemplazar debe traer el documento de reemplazo documentID");
 
-                payRollDocuments = GetIndividualPayrolls(nominaDTO, docAntecesorParaRemplazarDTO, employedForElectronicPayRollResult, payRollPeriodForElectronicPayRollResult, PayRollTypeXML.IndividualRemplazar, PayrollAdjustmentTypeAccountingNote.Replacement);
+                payRollDocuments = GetIndividualPayrolls(nominaDTO, docAntecesorParaRemplazarDTO, employedForElectronicPayRollResult, payRollPeriodForElectronicPayRollResult, PayRollTypeXML.IndividualPayrollAdjustment, PayrollAdjustmentTypeAccountingNote.Replace);
             }
             else if (nominaDTO.SubTipodoc == SubTiposNomina.NominaIndividualEActualizacionE.Codigo)
             {
@@ -69,7 +69,7 @@ namespace ERP.EB.EDocuments
                 // no HasValue guard on this branch, so a missing predecessor surfaces there as
                 // InvalidOperationException. Both note kinds use the IndividualRemplazar document
                 // type, and the note type tells them apart.
-                payRollDocuments = GetIndividualPayrolls(nominaDTO, docAntecesorParaRemplazarDTO, employedForElectronicPayRollResult, payRollPeriodForElectronicPayRollResult, PayRollTypeXML.IndividualRemplazar, PayrollAdjustmentTypeAccountingNote.Removal);
+                payRollDocuments = GetIndividualPayrolls(nominaDTO, docAntecesorParaRemplazarDTO, employedForElectronicPayRollResult, payRollPeriodForElectronicPayRollResult, PayRollTypeXML.IndividualPayrollAdjustment, PayrollAdjustmentTypeAccountingNote.Delete);
             }
 
             return payRollDocuments;
@@ -124,7 +124,7 @@ namespace ERP.EB.EDocuments
                     if (docnomicontrato == null)
                         continue;
 
-                    if (payrollAdjustmentTypeAccountingNote == PayrollAdjustmentTypeAccountingNote.Replacement)
+                    if (payrollAdjustmentTypeAccountingNote == PayrollAdjustmentTypeAccountingNote.Replace)
                     {
                         payRollDocument.ReplacingPredecessor = new PayRollReplacingPredecessor
                         {
@@ -134,7 +134,7 @@ namespace ERP.EB.EDocuments
                         };
                     }
 
-                    if (payrollAdjustmentTypeAccountingNote == PayrollAdjustmentTypeAccountingNote.Removal)
+                    if (payrollAdjustmentTypeAccountingNote == PayrollAdjustmentTypeAccountingNote.Delete)
                     {
                         payRollDocument.DeletingPredecessor = new PayRollDeletingPredecessor
                         {
@@ -144,8 +144,8 @@ namespace ERP.EB.EDocuments
                             Notes = docAntecesorParaRemplazarDTO.observac ?? null,
                             PayRollEmployer = GetPayRollPart.Employer(employedForElectronicPayRollResult),
                             PayRollGenerationCityCode = nominaDTO.EmpresaCodCiudad,
-                            PayRollSequenceNumber = GetPayRollPart.SequenceNumber(nominaDTO, PayRollTypeXML.IndividualRemplazar, docnomicontrato, worker: worker),
-                            PayRollType = PayRollTypeXML.IndividualRemplazar
+                            PayRollSequenceNumber = GetPayRollPart.SequenceNumber(nominaDTO, PayRollTypeXML.IndividualPayrollAdjustment, docnomicontrato, worker: worker),
+                            PayRollType = PayRollTypeXML.IndividualPayrollAdjustment
                         };
                     }
 
@@ -173,7 +173,7 @@ namespace ERP.EB.EDocuments
 
                 payRollDocument.PayRollPayment = new PayRollPayment
                 {
-                    TermOfPayment = Fennetix.EDocuments.Constants.DianPayRoll.PayRollTermOfPayment.Casheado,
+                    TermOfPayment = Fennetix.EDocuments.Constants.DianPayRoll.PayRollTermOfPayment.CashPayment,
                     Method = worker.MedioPago == 5 ? PayRollPaymentMethod.Deposit :
                                 worker.MedioPago == 2 ? PayRollPaymentMethod.BankTransfer :
                                 worker.MedioPago == 6 ? PayRollPaymentMethod.BankTransfer :
@@ -807,7 +807,7 @@ namespace ERP.EB.EDocuments
                 // bonus runs get 77/"PR", final settlements get 66/"LF", and vacation runs get
                 // 55/"VA". Every other case, including replacement and deletion notes, falls to
                 // 88/"NR".
-                if (payRollType == PayRollTypeXML.Individual && nominaDTO.SubTipodoc != SubTiposNomina.LiquidacionPrimas.Codigo && nominaDTO.SubTipodoc != SubTiposNomina.LiquidacionFinal.Codigo && nominaDTO.SubTipodoc != SubTiposNomina.LiquidacionVacaciones.Codigo)
+                if (payRollType == PayRollTypeXML.IndividualPayroll && nominaDTO.SubTipodoc != SubTiposNomina.LiquidacionPrimas.Codigo && nominaDTO.SubTipodoc != SubTiposNomina.LiquidacionFinal.Codigo && nominaDTO.SubTipodoc != SubTiposNomina.LiquidacionVacaciones.Codigo)
                 {
                     // Prepends the lead to the up-to-10-digit value and truncates to 10 characters
                     // again. Only the first 8 characters of the concatenated id value survive.
@@ -816,17 +816,17 @@ namespace ERP.EB.EDocuments
                     number = Strings.Left($"99{numeroContraloIdPeriodoIdContratoId}", 10);
                     prefix = "A";
                 }
-                else if (payRollType == PayRollTypeXML.Individual && nominaDTO.SubTipodoc == SubTiposNomina.LiquidacionPrimas.Codigo)
+                else if (payRollType == PayRollTypeXML.IndividualPayroll && nominaDTO.SubTipodoc == SubTiposNomina.LiquidacionPrimas.Codigo)
                 {
                     number = Strings.Left($"77{numeroContraloIdPeriodoIdContratoId}", 10);
                     prefix = "PR";
                 }
-                else if (payRollType == PayRollTypeXML.Individual && nominaDTO.SubTipodoc == SubTiposNomina.LiquidacionFinal.Codigo)
+                else if (payRollType == PayRollTypeXML.IndividualPayroll && nominaDTO.SubTipodoc == SubTiposNomina.LiquidacionFinal.Codigo)
                 {
                     number = Strings.Left($"66{numeroContraloIdPeriodoIdContratoId}", 10);
                     prefix = "LF";
                 }
-                else if (payRollType == PayRollTypeXML.Individual && nominaDTO.SubTipodoc == SubTiposNomina.LiquidacionVacaciones.Codigo)
+                else if (payRollType == PayRollTypeXML.IndividualPayroll && nominaDTO.SubTipodoc == SubTiposNomina.LiquidacionVacaciones.Codigo)
                 {
                     number = Strings.Left($"55{numeroContraloIdPeriodoIdContratoId}", 10);
                     prefix = "VA";
