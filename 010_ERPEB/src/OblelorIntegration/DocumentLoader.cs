@@ -19,6 +19,7 @@ using ERP.Core.Exceptions;
 using ERP.DAL.Core.Helpers;
 using Fennetix.Common.Data.Core.Repositories;
 using Fennetix.Common.Core;
+using Microsoft.EntityFrameworkCore;
 
 namespace ERP.EB.OblelorIntegration
 {
