@@ -23,6 +23,11 @@ public static class ErpEbHost
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
         configure?.Invoke(builder.Configuration);
 
+        // Token servers of the e-documents API by environment (EDocuments:Authority:Production|Test).
+        foreach (var env in Enum.GetValues<ERP.Core.ApplicationEnvironment>())
+            if (builder.Configuration[$"EDocuments:Authority:{env}"] is { Length: > 0 } authority)
+                ERP.Core.Proxies.BaseErpSecuredHttpModel.AuthorityUrls[env] = authority;
+
         builder.Services.AddControllers().AddApplicationPart(typeof(ERP.EB.Controllers.FacturasCabeceroController).Assembly);
         builder.Services.AddHttpContextAccessor();
         builder.Services.AddAuthentication(ApiKeyAuthenticationHandler.SchemeName)
