@@ -146,6 +146,29 @@ public class EBEDocumentsTests : IDisposable
     }
 
     [Fact]
+    public void E2_tax_records_are_written_pipe_delimited_with_point_decimals_as_the_provider_reads_them()
+    {
+        var engine = new FileHelpers.FileHelperEngine<ERP.EB.OblelorIntegration.Impuestos>();
+        engine.NewLineForWrite = "[@@CRLF]";
+        var text = engine.WriteString(new[]
+        {
+            new ERP.EB.OblelorIntegration.Impuestos
+            {
+                Impuesto_TipoImpuesto = "01", Impuesto_Descripcion = "IVA", Impuesto_Monto_Importe = 19000.50m,
+                Impuesto_UnitCode = "94", Impuesto_TaxableAmount = 100002.63m, Impuesto_Monto_TaxTotal = 19000.50m,
+            }
+        });
+
+        var fields = text.Replace("[@@CRLF]", "").Split('|');
+        Assert.Equal("01", fields[0]);
+        Assert.Equal("IVA", fields[1]);
+        Assert.Equal("19000.50", fields[2]);
+        Assert.Equal("94", fields[5]);
+        Assert.Equal("100002.63", fields[7]);
+        Assert.EndsWith("[@@CRLF]", text);
+    }
+
+    [Fact]
     public async Task E3_Obvifen_login_then_invoice_insertion_with_its_token_and_document_id_read()
     {
         var model = new ObviFenModel(baseUrl);
