@@ -102,6 +102,16 @@ public class EBHostTests : IClassFixture<EBHostFixture>
 
         var refused = await host.Client.PostAsync("api/FactorizajeMovimientos/pruebas/ConsultarFacturas?cRFCEmisor=EMI&cSerie=FM", Json(Array.Empty<object>()));
         Assert.Equal(HttpStatusCode.Unauthorized, refused.StatusCode);
+
+        // The export of a table of the services database comes back as a CSV attachment.
+        var export = new HttpRequestMessage(HttpMethod.Get, "api/FactorizajeMovimientos/pruebas/Exportar/Services/C1/FACTURAS/facturas_cabecero");
+        export.Headers.Add("X-Api-Key", EBHostFixture.ApiKey);
+        var csv = await host.Client.SendAsync(export);
+        Assert.Equal(HttpStatusCode.OK, csv.StatusCode);
+        Assert.Equal("text/csv", csv.Content.Headers.ContentType.MediaType);
+        var lines = (await csv.Content.ReadAsStringAsync()).Split("\r\n", StringSplitOptions.RemoveEmptyEntries);
+        Assert.StartsWith("Id,Serie,Folio", lines[0]);
+        Assert.Contains(lines, l => l.Contains(",FM,2,") && l.Contains("CLI2"));
     }
 
     [Fact]
