@@ -25,6 +25,8 @@ namespace ERP.Core
         public CompanySetting<bool> RecibirCorreoConCopiaDeLaFacturaElectronica { get; }
         /// <summary>Dirección remitente de los correos de notificación de la empresa.</summary>
         public CompanySetting<string> CorreoNotificacionesEmpresa { get; }
+        /// <summary>Destinatarios (separados por ; o ,) de los informes de error de las integraciones.</summary>
+        public CompanySetting<string> CorreosNotificacionIntegracion { get; }
 
         public SpecialCompanySettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
             : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
@@ -41,6 +43,7 @@ namespace ERP.Core
             ConfiguracionIntegracionPellarel = Setting<string>(nameof(ConfiguracionIntegracionPellarel), null);
             RecibirCorreoConCopiaDeLaFacturaElectronica = Setting<bool>(nameof(RecibirCorreoConCopiaDeLaFacturaElectronica), false);
             CorreoNotificacionesEmpresa = Setting<string>(nameof(CorreoNotificacionesEmpresa), null);
+            CorreosNotificacionIntegracion = Setting<string>(nameof(CorreosNotificacionIntegracion), null);
             Initialize();
         }
     }
