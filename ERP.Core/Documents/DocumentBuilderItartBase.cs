@@ -1,0 +1,331 @@
+using System.Collections.Concurrent;
+using System.Collections.Specialized;
+using System.Reflection;
+using ERP.Constants;
+using ERP.Constants.DocumentFields;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using Fennetix.Common.Core.Extensions;
+using Fennetix.Common.Data.Core.Repositories;
+
+namespace ERP.Core
+{
+    /// <summary>
+    /// Base of the builders of documents with article items (itart): sales documents, inventory
+    /// notes, purchases. Adds the item operations (article, presentation, quantity, warehouse) and
+    /// the horizontal calculation of an item: quantity = presented quantity x presentation factor;
+    /// discount = presented quantity x list price x discount %; line base = net unit price x
+    /// presented quantity (VAT taken out when the type's prices include VAT); VAT = base x VAT % (or
+    /// the rest of the rounded gross when prices include VAT); line total with VAT = base + VAT + ICO.
+    /// The document totals are the sums over the items (see <see cref="CalculoVertical"/>).
+    /// </summary>
+    public abstract class DocumentBuilderItartBase : DocumentBuilderBase
+    {
+        protected DocumentBuilderItartBase(IUnitOfWork uow, string tipodocID, string machineName, Func<IUnitOfWork> delegateCreateUoW = null)
+            : base(uow, tipodocID, machineName, delegateCreateUoW) { }
+
+        protected DocumentBuilderItartBase(IUnitOfWork uow, int documentoID, Func<IUnitOfWork> delegateCreateUoW = null)
+            : base(uow, documentoID, delegateCreateUoW) { }
+
+        protected DocumentBuilderItartBase(IUnitOfWork uow, documento doc, Func<IUnitOfWork> delegateCreateUoW)
+            : base(uow, doc, delegateCreateUoW) { }
+
+        protected DocumentBuilderItartBase(IUnitOfWork uow, DocumentBuilderElements elements)
+            : base(uow, elements) { }
+
+        protected DocumentBuilderItartBase(IUnitOfWork uow, string serializedDocument)
+            : base(uow, serializedDocument) { }
+
+        #region Repositories and state
+
+        public IRepository<itart> ItartRep { get; protected set; }
+        public ITerceroRepository TerceroRep { get; protected set; }
+        public IArticuloRepository articuloRep { get; protected set; }
+        public IArticulobaseRepository articulobaseRep { get; protected set; }
+        public IGrupoRepository grupoRep { get; protected set; }
+        public IRepository<tarbomb> tarbomRep { get; protected set; }
+        public IRepository<tariva> tarivaRep { get; protected set; }
+        public IRepository<presentacion> presentacionRep { get; protected set; }
+        public IRepository<itimptorete> ItImptoReteRep { get; protected set; }
+        public IRepository<itartimpto> ItartImptoRep { get; protected set; }
+        public IRepository<tarete> TareteRep { get; protected set; }
+        public IRepository<tarica> TaricaRep { get; protected set; }
+
+        public override void InitializeRepositories()
+        {
+            base.InitializeRepositories();
+            ItartRep = UOW.GetRepository<itart>();
+            TerceroRep = UOW.GetRepository<tercero>() as ITerceroRepository;
+            articuloRep = UOW.GetRepository<articulo>() as IArticuloRepository;
+            articulobaseRep = UOW.GetRepository<articulobase>() as IArticulobaseRepository;
+            grupoRep = UOW.GetRepository<grupo>() as IGrupoRepository;
+            tarbomRep = UOW.GetRepository<tarbomb>();
+            tarivaRep = UOW.GetRepository<tariva>();
+            presentacionRep = UOW.GetRepository<presentacion>();
+            ItImptoReteRep = UOW.GetRepository<itimptorete>();
+            ItartImptoRep = UOW.GetRepository<itartimpto>();
+            TareteRep = UOW.GetRepository<tarete>();
+            TaricaRep = UOW.GetRepository<tarica>();
+        }
+
+        /// <summary>Item being filled in by the user before it is added.</summary>
+        public itart CurrentNewItart { get; set; }
+
+        /// <summary>Variant base articles of the document's items (loaded by <see cref="CargarVariantes"/>).</summary>
+        public List<articulobase> ArticulosBaseVariantes { get; set; } = new List<articulobase>();
+
+        /// <summary>Withholding rows of the document.</summary>
+        public List<itimptorete> ItImptoRetes { get; protected set; } = new List<itimptorete>();
+
+        /// <summary>Tax rows of the items.</summary>
+        public IEnumerable<itartimpto> ItartImptos => Documento?.itartimptos ?? Enumerable.Empty<itartimpto>();
+
+        /// <summary>True: adding an item does not look up its stock.</summary>
+        public bool OmitirPonerInfoStockEnItem { get; set; }
+
+        /// <summary>True: items are renumbered (orden) when one is removed.</summary>
+        public bool ReasignarOrdenIts { get; set; } = true;
+
+        /// <summary>Warehouse a new item takes (the document's when null).</summary>
+        public string BodegaPredetNuevoItartID { get; set; }
+
+        /// <summary>Rounding multiple of line totals (1 = whole units).</summary>
+        public decimal FactorRedondVrTotalFacturacion { get; set; } = 1m;
+
+        /// <summary>True: VAT is rounded to whole units.</summary>
+        public bool RedondearIva { get; set; }
+
+        #endregion
+
+        #region Item operations
+
+        /// <summary>New item of the document (not yet added) with the document's warehouse, price list and data area.</summary>
+        public virtual itart CreateItart()
+        {
+            return new itart
+            {
+                documento = Documento,
+                documentID = Documento.id,
+                bodegaID = BodegaPredetNuevoItartID ?? Documento.bodegaID,
+                listprecioID = Documento.listprecioID,
+                ccostoID = Documento.ccostoID,
+                areadatosID = Documento.areadatosID ?? 0,
+                factorpres = 1m,
+                orden = Itarts.Any() ? Itarts.Max(i => i.orden) + 1 : 1,
+            };
+        }
+
+        /// <summary>Adds the item to the document and recalculates it.</summary>
+        public virtual void AddItartBase(itart it, bool totalizar = true)
+        {
+            if (it == null) throw new ArgumentNullException(nameof(it));
+            if (Itarts.Contains(it)) return;
+            OnDetailChanged(DetailChangeType.Adding, it);
+            it.documento = Documento;
+            if (it.orden == 0) it.orden = Itarts.Any() ? Itarts.Max(i => i.orden) + 1 : 1;
+            Documento.itarts.Add(it);
+            Itarts.Add(it);
+            if (!OmitirPonerInfoStockEnItem) PonerInfoStock(it);
+            CalculoHorzItart(it, ItartFields.Undefined, totalizar);
+            OnDetailChanged(DetailChangeType.Added, it);
+        }
+
+        /// <summary>Removes the item (and its tax rows) from the document.</summary>
+        public virtual void RemoveItart(itart it, bool ignoreCheckChildItem = false, bool totalize = true)
+        {
+            if (it == null) return;
+            OnDetailChanged(DetailChangeType.Deleting, it);
+            Itarts.Remove(it);
+            Documento.itarts.Remove(it);
+            var state = ItartRep.GetRepositoryEntityState(it);
+            if (it.id != 0 && state != RepositoryEntityState.Added) ItartRep.Remove(it);
+            else if (state == RepositoryEntityState.Added) ItartRep.Detach(it);
+            foreach (var imp in ItartImptos.Where(i => i.itart == it).ToList()) Documento.itartimptos.Remove(imp);
+            if (ReasignarOrdenIts)
+            {
+                int orden = 1;
+                foreach (var i in Itarts.OrderBy(i => i.orden)) i.orden = orden++;
+            }
+            OnDetailChanged(DetailChangeType.Removed, it);
+            if (totalize) Totalize();
+        }
+
+        /// <summary>Article of the item; its data is taken with <see cref="ProcesarArticulo"/>.</summary>
+        public void SetArticulo(articulo art, itart it)
+        {
+            it.articulo = art;
+            it.articuloID = art?.codigo;
+            ProcesarArticulo(it);
+        }
+
+        /// <summary>Takes from the article: description, VAT rate, presentation factor; a missing article leaves the item empty.</summary>
+        public virtual void ProcesarArticulo(itart it, bool editando = false)
+        {
+            var art = it.articulo;
+            if (art == null)
+            {
+                it.articuloID = null;
+                it.descripcion = null;
+                it.tarivaID = null;
+                it.piva = 0m;
+                return;
+            }
+            it.articuloID = art.codigo;
+            if (!editando || string.IsNullOrEmpty(it.descripcion)) it.descripcion = art.nombre;
+            var tar = art.tariva ?? (string.IsNullOrEmpty(art.tarivaID) ? null : tarivaRep?.Get(t => t.codigo == art.tarivaID));
+            if (tar != null)
+            {
+                it.tarivaID = tar.codigo;
+                it.piva = tar.piva ?? 0m;
+            }
+            if (it.factorpres == 0) it.factorpres = 1m;
+            if (string.IsNullOrEmpty(it.bodegaID)) it.bodegaID = BodegaPredetNuevoItartID ?? Documento.bodegaID;
+        }
+
+        /// <summary>Presentation of the item (null: the unit, factor 1).</summary>
+        public void SetPresentacion(presentacion pres, itart it, bool totalizar = false)
+        {
+            it.presentacion = pres;
+            it.factorpres = pres?.factor is decimal f && f > 0 ? f : 1m;
+            ProcesarFactorpres(it, totalizar);
+        }
+
+        /// <summary>Quantity in the item's presentation.</summary>
+        public void SetCantidadPres(decimal cantidadpres, itart it, bool totalizar = false)
+        {
+            it.cantidadpres = cantidadpres;
+            ProcesarCantidadPres(it, totalizar);
+        }
+
+        /// <summary>Units from the presented quantity: cantidad = cantidadpres x factorpres.</summary>
+        public virtual void ProcesarCantidadPres(itart it, bool totalizar = false)
+        {
+            if (it.factorpres == 0) it.factorpres = 1m;
+            it.cantidad = it.cantidadpres * it.factorpres;
+        }
+
+        public virtual void ProcesarFactorpres(itart it, bool totalizar = true)
+        {
+            if (it.factorpres == 0) it.factorpres = 1m;
+            it.cantidad = it.cantidadpres * it.factorpres;
+        }
+
+        public void SetBodegaItem(itart it, string bodegaID)
+        {
+            it.bodegaID = string.IsNullOrWhiteSpace(bodegaID) ? Documento.bodegaID : bodegaID;
+            if (!OmitirPonerInfoStockEnItem) PonerInfoStock(it);
+        }
+
+        /// <summary>Stock of the item's article in its warehouse and overall, as of the document date (kept as text on the item).</summary>
+        public virtual void PonerInfoStock(itart it)
+        {
+            if (OC == null || string.IsNullOrEmpty(it.articuloID)) return;
+            var fecha = Documento.fecha == default ? DateTime.Today : Documento.fecha;
+            it._SaldoBod = InventoryUtility.GetSaldoCant(OC, it.articuloID, it.bodegaID, fecha, Documento.id == 0 ? null : Documento.id).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            it._saldoG = InventoryUtility.GetSaldoCant(OC, it.articuloID, null, fecha, Documento.id == 0 ? null : Documento.id).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Loads the variant base articles the items refer to.</summary>
+        public void CargarVariantes()
+        {
+            var ids = Itarts.Where(i => i.articulobasevarianteID != 0).Select(i => (long)i.articulobasevarianteID).Distinct().ToList();
+            var faltan = ids.Where(id => !ArticulosBaseVariantes.Any(a => a.id == id)).ToList();
+            if (!faltan.Any()) return;
+            var repo = (IRepository<articulobase>)articulobaseRep ?? UOW.GetRepository<articulobase>();
+            ArticulosBaseVariantes.AddRange(repo.GetQuery().Where(a => faltan.Contains(a.id)).ToList());
+        }
+
+        #endregion
+
+        #region Calculation
+
+        /// <summary>
+        /// Horizontal calculation of an item after a change of <paramref name="campo"/>; with
+        /// totalizar the document totals follow.
+        /// </summary>
+        public virtual void CalculoHorzItart(itart it, ItartFields campo, bool totalizar = false)
+        {
+            if (it == null) return;
+            if (it.factorpres == 0) it.factorpres = 1m;
+            it.cantidad = it.cantidadpres * it.factorpres;
+
+            bool preconiva = TipDoc?.preconiva ?? Documento.preconiva;
+            decimal factor = FactorRedondVrTotalFacturacion <= 0 ? 1m : FactorRedondVrTotalFacturacion;
+
+            // Net unit price from the list price and the successive discounts.
+            decimal pdto = it.pdto;
+            decimal pdtoe = it.pdtoe.GetValueOrDefault();
+            decimal pdtoTotal = pdtoe != 0 ? (pdto.ToPercent() + (1 - pdto.ToPercent()) * pdtoe.ToPercent()) * 100m : pdto;
+            if (campo != ItartFields.vrunit && campo != ItartFields.vrtotal && it.vrprecio != 0)
+                it.vrunit = Math.Round(it.vrprecio * (1 - pdtoTotal.ToPercent()), 4);
+            it.vrdto = decimal.Round(it.cantidadpres * it.vrprecio * -pdtoTotal.ToPercent(), 0);
+            it.vrsubtotal = Math.Round(it.cantidadpres * it.vrprecio, 2);
+
+            // Consumption tax (per unit x units).
+            it.vrico = it.cantidad.GetValueOrDefault() * it.vrunit == 0 ? 0m : it.vricouni * it.cantidad.GetValueOrDefault();
+
+            // Line base (VAT excluded).
+            decimal gross = MatheUtility.RoundCustom(it.vrunit * it.cantidadpres, Convert.ToInt32(factor), FormulasRedondeo.Redondmult.Codigo);
+            decimal vrtotal = preconiva
+                ? MatheUtility.RoundCustom((gross - it.vrico) / (1 + it.piva.ToPercent()), RedondearIva ? Convert.ToInt32(factor) : 2,
+                    RedondearIva ? FormulasRedondeo.Redondmult.Codigo : FormulasRedondeo.Redondear.Codigo)
+                : gross;
+            it.vrtotal = vrtotal;
+            it.VrNetoTotal = vrtotal;
+
+            // VAT.
+            if (it.noiva || it.piva == 0) it.vriva = 0m;
+            else if (preconiva) it.vriva = gross - vrtotal - it.vrico;
+            else it.vriva = decimal.Round(vrtotal * it.piva.ToPercent(), RedondearIva ? 0 : 2);
+
+            it.vrtotalconiva = it.vrtotal + it.vriva + it.vrico;
+
+            if (totalizar) Totalize();
+        }
+
+        private static readonly ConcurrentDictionary<Type, MethodInfo> verticalMethods = new();
+
+        /// <summary>
+        /// Recalculates the document totals: the subclass's own vertical calculation
+        /// (CalculoVerticalItart) when it has one, else <see cref="CalculoVertical"/>.
+        /// </summary>
+        protected void Totalize()
+        {
+            var m = verticalMethods.GetOrAdd(GetType(), t => t.GetMethod("CalculoVerticalItart", BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes));
+            if (m != null && m.DeclaringType != typeof(DocumentBuilderItartBase)) m.Invoke(this, null);
+            else CalculoVertical();
+        }
+
+        /// <summary>
+        /// Document totals from the items: subtotal (sum of line bases), discount, VAT, consumption
+        /// tax, taxed and exempt bases; total = subtotal + VAT + ICO. Then the payment difference.
+        /// </summary>
+        public virtual void CalculoVertical()
+        {
+            var its = Itarts.ToList();
+            Documento.vrsubtotal = its.Sum(i => i.vrtotal);
+            Documento.vrdto = its.Sum(i => i.vrdto);
+            Documento.vriva = its.Sum(i => i.vriva);
+            Documento.vripocon = its.Sum(i => i.vrico);
+            Documento.vrgravado = its.Where(i => i.piva != 0).Sum(i => i.vrtotal);
+            Documento.vrexcento = its.Where(i => i.piva == 0).Sum(i => i.vrtotal);
+            Documento.vrtotal = Documento.vrsubtotal + Documento.vriva + Documento.vripocon;
+            OnTotalDocChanged();
+            CalcularDiferenciaVrfpago();
+        }
+
+        /// <summary>Consumption tax of an item of a product made by the company: per-unit tax of its article x units.</summary>
+        public void CalcularVrImptoIxreTec(itart it)
+        {
+            if (it?.articulo == null) return;
+            it.vribuaicui = Math.Round(it.articulo.vrunitibua * it.cantidad.GetValueOrDefault(), 2);
+        }
+
+        #endregion
+
+        public override void Dispose()
+        {
+            base.Dispose();
+        }
+    }
+}
