@@ -152,7 +152,7 @@ namespace ERP.Core
             {
                 if (empresaCache == null)
                 {
-                    var repo = UOW.GetRepository<empresa>();
+                    var repo = UOW.Repo<empresa>();
                     int? id = documento?.empresaID;
                     empresaCache = (id.HasValue && id.Value != 0 ? repo.Get(e => e.id == id.Value) : null) ?? repo.GetQuery().FirstOrDefault();
                 }
@@ -174,7 +174,7 @@ namespace ERP.Core
         protected virtual tipodoc LoadTipodoc(string tipodocID)
         {
             if (string.IsNullOrEmpty(tipodocID)) return null;
-            return UOW.GetRepository<tipodoc>().Get(t => t.codigo == tipodocID);
+            return UOW.Repo<tipodoc>().Get(t => t.codigo == tipodocID);
         }
 
         protected virtual documento LoadDocumento(int documentoID)
@@ -189,7 +189,7 @@ namespace ERP.Core
                     .Include(d => d.itcontabs)
                     .FirstOrDefault(d => d.id == documentoID);
             }
-            var doc = UOW.GetRepository<documento>().Get(d => d.id == documentoID);
+            var doc = UOW.Repo<documento>().Get(d => d.id == documentoID);
             if (doc != null && doc.tipodoc == null) doc.tipodoc = LoadTipodoc(doc.tipo);
             return doc;
         }
@@ -231,7 +231,7 @@ namespace ERP.Core
         {
             int consec = 0;
             if (!string.IsNullOrWhiteSpace(tp.consec)) int.TryParse(tp.consec.Trim(), out consec);
-            var numeros = UOW.GetRepository<documento>().GetQuery(d => d.tipo == tp.codigo).Select(d => d.numero).ToList();
+            var numeros = UOW.Repo<documento>().GetQuery(d => d.tipo == tp.codigo).Select(d => d.numero).ToList();
             int max = numeros.Select(n => int.TryParse(n, out var v) ? v : 0).DefaultIfEmpty(0).Max();
             return Math.Max(consec, max + 1);
         }
@@ -280,8 +280,8 @@ namespace ERP.Core
         /// <summary>Repositories of the builder; subclasses add theirs.</summary>
         public virtual void InitializeRepositories()
         {
-            DocumentoRep = UOW.GetRepository<documento>();
-            ChequeRep = UOW.GetRepository<cheque>();
+            DocumentoRep = UOW.Repo<documento>();
+            ChequeRep = UOW.Repo<cheque>();
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace ERP.Core
         /// <summary>Payment methods the document type admits (the sales ones for sales documents).</summary>
         public virtual List<fpago> GetValidFpagos()
         {
-            var q = UOW.GetRepository<fpago>().GetQuery();
+            var q = UOW.Repo<fpago>().GetQuery();
             return q.ToList();
         }
 
@@ -474,14 +474,14 @@ namespace ERP.Core
             OnDetailChanged(DetailChangeType.Deleting, itf);
             Itfpagos.Remove(itf);
             Documento.itfpagos.Remove(itf);
-            if (itf.id != 0) UOW.GetRepository<itfpago>().Remove(itf);
+            if (itf.id != 0) UOW.Repo<itfpago>().Remove(itf);
             OnDetailChanged(DetailChangeType.Removed, itf);
             if (totalizar) CalcularDiferenciaVrfpago();
         }
 
         public void SetFpago(string fpagoID, itfpago itf)
         {
-            var fp = string.IsNullOrEmpty(fpagoID) ? null : UOW.GetRepository<fpago>().Get(f => f.codigo == fpagoID)
+            var fp = string.IsNullOrEmpty(fpagoID) ? null : UOW.Repo<fpago>().Get(f => f.codigo == fpagoID)
                      ?? throw new Exceptions.ValidationException($"No existe la forma de pago '{fpagoID}'.");
             itf.fpago = fp;
             itf.fpagoID = fp?.codigo;
@@ -519,10 +519,10 @@ namespace ERP.Core
             if (cliente == null) return;
             Documento.terceroID1 = cliente.id;
             if (!reemplazarFormasPago) return;
-            condipago cp = string.IsNullOrEmpty(cliente.condipagoID) ? null : UOW.GetRepository<condipago>().Get(c => c.codigo == cliente.condipagoID);
+            condipago cp = string.IsNullOrEmpty(cliente.condipagoID) ? null : UOW.Repo<condipago>().Get(c => c.codigo == cliente.condipagoID);
             if (cp == null) return;
             foreach (var itf in Itfpagos.ToList()) RemoveItfpago(itf, false);
-            var nuevo = AddItfpago(string.IsNullOrEmpty(cp.fpagoID) ? null : UOW.GetRepository<fpago>().Get(f => f.codigo == cp.fpagoID));
+            var nuevo = AddItfpago(string.IsNullOrEmpty(cp.fpagoID) ? null : UOW.Repo<fpago>().Get(f => f.codigo == cp.fpagoID));
             SetPlazofpago(cp.plazo, nuevo);
         }
 
@@ -530,7 +530,7 @@ namespace ERP.Core
         public virtual void SetFormadePagoPredeterminada()
         {
             if (Itfpagos.Any() || string.IsNullOrEmpty(TipDoc?.fpagoID)) return;
-            AddItfpago(UOW.GetRepository<fpago>().Get(f => f.codigo == TipDoc.fpagoID));
+            AddItfpago(UOW.Repo<fpago>().Get(f => f.codigo == TipDoc.fpagoID));
         }
 
         /// <summary>Financial discount of the payment terms (condipago.dtofin) over the document subtotal.</summary>
@@ -538,7 +538,7 @@ namespace ERP.Core
         {
             foreach (var itf in Itfpagos.Where(f => !string.IsNullOrEmpty(f.condipagoID)))
             {
-                var cp = UOW.GetRepository<condipago>().Get(c => c.codigo == itf.condipagoID);
+                var cp = UOW.Repo<condipago>().Get(c => c.codigo == itf.condipagoID);
                 if (cp == null) continue;
                 itf.pdtocond = cp.dtofin;
                 itf.vrdtocond = Math.Round(Documento.vrsubtotal * cp.dtofin / 100m, 2);
@@ -581,7 +581,7 @@ namespace ERP.Core
             if (itt == null) return;
             ItTrans.Remove(itt);
             Documento.ittrans.Remove(itt);
-            if (itt.id != 0) UOW.GetRepository<ittran>().Remove(itt);
+            if (itt.id != 0) UOW.Repo<ittran>().Remove(itt);
             OnDetailChanged(DetailChangeType.Removed, itt);
             CalculoVerticalItTrans();
         }

@@ -54,18 +54,18 @@ namespace ERP.Core
         public override void InitializeRepositories()
         {
             base.InitializeRepositories();
-            ItartRep = UOW.GetRepository<itart>();
-            TerceroRep = UOW.GetRepository<tercero>() as ITerceroRepository;
-            articuloRep = UOW.GetRepository<articulo>() as IArticuloRepository;
-            articulobaseRep = UOW.GetRepository<articulobase>() as IArticulobaseRepository;
-            grupoRep = UOW.GetRepository<grupo>() as IGrupoRepository;
-            tarbomRep = UOW.GetRepository<tarbomb>();
-            tarivaRep = UOW.GetRepository<tariva>();
-            presentacionRep = UOW.GetRepository<presentacion>();
-            ItImptoReteRep = UOW.GetRepository<itimptorete>();
-            ItartImptoRep = UOW.GetRepository<itartimpto>();
-            TareteRep = UOW.GetRepository<tarete>();
-            TaricaRep = UOW.GetRepository<tarica>();
+            ItartRep = UOW.Repo<itart>();
+            TerceroRep = UOW.Repo<tercero>() as ITerceroRepository;
+            articuloRep = UOW.Repo<articulo>() as IArticuloRepository;
+            articulobaseRep = UOW.Repo<articulobase>() as IArticulobaseRepository;
+            grupoRep = UOW.Repo<grupo>() as IGrupoRepository;
+            tarbomRep = UOW.Repo<tarbomb>();
+            tarivaRep = UOW.Repo<tariva>();
+            presentacionRep = UOW.Repo<presentacion>();
+            ItImptoReteRep = UOW.Repo<itimptorete>();
+            ItartImptoRep = UOW.Repo<itartimpto>();
+            TareteRep = UOW.Repo<tarete>();
+            TaricaRep = UOW.Repo<tarica>();
         }
 
         /// <summary>Item being filled in by the user before it is added.</summary>
@@ -231,7 +231,7 @@ namespace ERP.Core
             var ids = Itarts.Where(i => i.articulobasevarianteID != 0).Select(i => (long)i.articulobasevarianteID).Distinct().ToList();
             var faltan = ids.Where(id => !ArticulosBaseVariantes.Any(a => a.id == id)).ToList();
             if (!faltan.Any()) return;
-            var repo = (IRepository<articulobase>)articulobaseRep ?? UOW.GetRepository<articulobase>();
+            var repo = (IRepository<articulobase>)articulobaseRep ?? UOW.Repo<articulobase>();
             ArticulosBaseVariantes.AddRange(repo.GetQuery().Where(a => faltan.Contains(a.id)).ToList());
         }
 

@@ -6,7 +6,7 @@ namespace ERP.Core
     /// <summary>
     /// Cifra y descifra valores de configuración (por ejemplo la clave SQL de una integración guardada
     /// en los parámetros especiales) con TripleDES y la clave que pasa quien llama.
-    /// Formato: clave TripleDES de 16 bytes = MD5 de la clave en UTF-8; modo ECB, relleno PKCS7;
+    /// Formato: clave TripleDES de dos claves = MD5 de la clave en UTF-8 (K1 K2 K1); modo ECB, relleno PKCS7;
     /// el texto en UTF-8 y el resultado en Base64.
     /// </summary>
     public static class EncriptadorTripleDES
@@ -33,7 +33,12 @@ namespace ERP.Core
         {
             if (string.IsNullOrEmpty(clave)) throw new ArgumentException("Se requiere la clave de cifrado.", nameof(clave));
             var tdes = TripleDES.Create();
-            tdes.Key = MD5.HashData(Encoding.UTF8.GetBytes(clave));
+            // Two-key TripleDES (K1, K2, K1) written as a 24-byte key.
+            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(clave));
+            byte[] key = new byte[24];
+            Buffer.BlockCopy(hash, 0, key, 0, 16);
+            Buffer.BlockCopy(hash, 0, key, 16, 8);
+            tdes.Key = key;
             return tdes;
         }
     }

@@ -48,7 +48,7 @@ namespace ERP.Core
             string name = null;
             try
             {
-                name = unitOfWork.GetRepository<empresa>().GetQuery().Select(e => e.nombre).FirstOrDefault();
+                name = unitOfWork.Repo<empresa>().GetQuery().Select(e => e.nombre).FirstOrDefault();
             }
             catch (Exception)
             {

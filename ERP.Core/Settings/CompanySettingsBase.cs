@@ -70,7 +70,7 @@ namespace ERP.Core
             var missing = keys.Where(k => preloaded == null || !preloaded.ContainsKey(k)).ToList();
             if (missing.Count > 0 && UnitOfWork != null)
             {
-                var rows = UnitOfWork.GetRepository<paramconfig>().GetQuery(ParamConfigAccess.IdIn(missing)).ToList();
+                var rows = UnitOfWork.Repo<paramconfig>().GetQuery(ParamConfigAccess.IdIn(missing)).ToList();
                 foreach (var row in rows) loadedValues[ParamConfigAccess.GetId(row)] = ParamConfigAccess.GetValor(row);
                 foreach (var k in missing.Where(k => !loadedValues.ContainsKey(k))) loadedValues[k] = null;
             }
@@ -97,7 +97,7 @@ namespace ERP.Core
             }
             if (!bulkLoaded && InitInmediately) LoadAll();
             if (loadedValues.TryGetValue(key, out v)) return v;
-            var found = UnitOfWork?.GetRepository<paramconfig>().GetQuery(ParamConfigAccess.IdEquals(key)).FirstOrDefault();
+            var found = UnitOfWork?.Repo<paramconfig>().GetQuery(ParamConfigAccess.IdEquals(key)).FirstOrDefault();
             v = found == null ? null : ParamConfigAccess.GetValor(found);
             loadedValues[key] = v;
             return v;
@@ -118,7 +118,7 @@ namespace ERP.Core
         private void WriteRow(string key, string text)
         {
             if (UnitOfWork == null) throw new InvalidOperationException("No hay unidad de trabajo para guardar el parámetro " + key);
-            var repo = UnitOfWork.GetRepository<paramconfig>();
+            var repo = UnitOfWork.Repo<paramconfig>();
             var row = repo.Get(ParamConfigAccess.IdEquals(key));
             if (row == null)
             {
