@@ -23,6 +23,8 @@ namespace ERP.Core
         /// <summary>JSON de la conexión con Pellarel.</summary>
         public CompanySetting<string> ConfiguracionIntegracionPellarel { get; }
         public CompanySetting<bool> RecibirCorreoConCopiaDeLaFacturaElectronica { get; }
+        /// <summary>URL del webhook que recibe los cambios de estado de los productos de los pedidos.</summary>
+        public CompanySetting<string> EndPointNotificacionEstadoProductosProductoServicioWebHook { get; }
         /// <summary>Dirección remitente de los correos de notificación de la empresa.</summary>
         public CompanySetting<string> CorreoNotificacionesEmpresa { get; }
         /// <summary>Destinatarios (separados por ; o ,) de los informes de error de las integraciones.</summary>
@@ -42,6 +44,7 @@ namespace ERP.Core
             AreaDatos = Setting<bool>(nameof(AreaDatos), false);
             ConfiguracionIntegracionPellarel = Setting<string>(nameof(ConfiguracionIntegracionPellarel), null);
             RecibirCorreoConCopiaDeLaFacturaElectronica = Setting<bool>(nameof(RecibirCorreoConCopiaDeLaFacturaElectronica), false);
+            EndPointNotificacionEstadoProductosProductoServicioWebHook = Setting<string>(nameof(EndPointNotificacionEstadoProductosProductoServicioWebHook), null);
             CorreoNotificacionesEmpresa = Setting<string>(nameof(CorreoNotificacionesEmpresa), null);
             CorreosNotificacionIntegracion = Setting<string>(nameof(CorreosNotificacionIntegracion), null);
             Initialize();
