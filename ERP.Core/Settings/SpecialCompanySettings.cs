@@ -23,8 +23,12 @@ namespace ERP.Core
         /// <summary>JSON de la conexión con Pellarel.</summary>
         public CompanySetting<string> ConfiguracionIntegracionPellarel { get; }
         public CompanySetting<bool> RecibirCorreoConCopiaDeLaFacturaElectronica { get; }
+        /// <summary>URL del webhook que recibe los cambios de estado de los productos de los pedidos.</summary>
+        public CompanySetting<string> EndPointNotificacionEstadoProductosProductoServicioWebHook { get; }
         /// <summary>Dirección remitente de los correos de notificación de la empresa.</summary>
         public CompanySetting<string> CorreoNotificacionesEmpresa { get; }
+        /// <summary>Destinatarios (separados por ; o ,) de los informes de error de las integraciones.</summary>
+        public CompanySetting<string> CorreosNotificacionIntegracion { get; }
 
         public SpecialCompanySettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
             : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
@@ -40,7 +44,9 @@ namespace ERP.Core
             AreaDatos = Setting<bool>(nameof(AreaDatos), false);
             ConfiguracionIntegracionPellarel = Setting<string>(nameof(ConfiguracionIntegracionPellarel), null);
             RecibirCorreoConCopiaDeLaFacturaElectronica = Setting<bool>(nameof(RecibirCorreoConCopiaDeLaFacturaElectronica), false);
+            EndPointNotificacionEstadoProductosProductoServicioWebHook = Setting<string>(nameof(EndPointNotificacionEstadoProductosProductoServicioWebHook), null);
             CorreoNotificacionesEmpresa = Setting<string>(nameof(CorreoNotificacionesEmpresa), null);
+            CorreosNotificacionIntegracion = Setting<string>(nameof(CorreosNotificacionIntegracion), null);
             Initialize();
         }
     }
