@@ -35,7 +35,7 @@ public static class ErpEbHost
         builder.Services.AddAuthorization();
 
         builder.Services.AddSingleton<IResourcesProvider, ResourcesProvider>();
-        builder.Services.AddSingleton<ILogService, LogService>();
+        builder.Services.AddSingleton<ILogService>(new LogService(builder.Configuration["Logging:Folder"]));
 
         // Services database of the default environment, opened on first use within the request.
         builder.Services.AddScoped(sp => DefaultServicesConnection.Open(sp));

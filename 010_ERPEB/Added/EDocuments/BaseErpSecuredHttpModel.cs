@@ -27,6 +27,9 @@ public class BaseErpSecuredHttpModel : HttpModelBase
 
     public const string TenantHeaderName = "TenantId";
 
+    /// <summary>Token server of this client; when empty, the one of AuthorityUrls for the environment.</summary>
+    public string AuthorityUrl { get; set; }
+
     public ApplicationEnvironment ApplicationEnvironment { get; }
     public int TenantId { get; }
     /// <summary>Token in use; given at construction or obtained by GetAuthorizationToken.</summary>
@@ -63,7 +66,8 @@ public class BaseErpSecuredHttpModel : HttpModelBase
         if (givenToken)
             return null;
 
-        if (!AuthorityUrls.TryGetValue(applicationEnvironment, out var authority) || string.IsNullOrEmpty(authority))
+        var authority = AuthorityUrl;
+        if (string.IsNullOrEmpty(authority) && (!AuthorityUrls.TryGetValue(applicationEnvironment, out authority) || string.IsNullOrEmpty(authority)))
             authority = ServiceUri;
         var address = authority.TrimEnd('/') + TokenEndpointPath;
 

@@ -95,20 +95,6 @@ namespace ERP.Entities.Tools
     }
 }
 
-namespace ERP.Entities.Tools.Extensions
-{
-    public static class StringEnumExtensions
-    {
-        /// <summary>Parses an enum member by name, ignoring case; an unknown or empty name throws ArgumentException.</summary>
-        public static T ParseEnum<T>(this string value) where T : struct, Enum
-        {
-            if (string.IsNullOrWhiteSpace(value) || !Enum.TryParse<T>(value.Trim(), true, out var result) || !Enum.IsDefined(typeof(T), result))
-                throw new ArgumentException($"'{value}' no es un valor válido de {typeof(T).Name}.", nameof(value));
-            return result;
-        }
-    }
-}
-
 namespace ERP.ResourcesURL
 {
     /// <summary>Names used on the HTTP side of the exports.</summary>
