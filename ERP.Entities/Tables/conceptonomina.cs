@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class conceptonomina
     {
         public string codigo { get; set; }
-        public string ajustemensual { get; set; }
+        public bool ajustemensual { get; set; }
         public string ccostoID { get; set; }
         public string clase { get; set; }
         public int? coddianID { get; set; }
@@ -21,5 +21,6 @@ namespace ERP.Entities
         public string tipofondo { get; set; }
         public string varbase { get; set; }
         public string varporcen { get; set; }
+        public virtual formula formula { get; set; }
     }
 }

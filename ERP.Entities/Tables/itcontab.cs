@@ -10,11 +10,11 @@ namespace ERP.Entities
         public int? areadatosID { get; set; }
         public bool auto { get; set; }
         public decimal @base { get; set; }
-        public decimal base2 { get; set; }
+        public decimal? base2 { get; set; }
         public decimal cantidad { get; set; }
         public string ccostoID { get; set; }
         public string costerror { get; set; }
-        public string credito { get; set; }
+        public decimal credito { get; set; }
         public string cuentaID { get; set; }
         public string cuotadocr { get; set; }
         public decimal debito { get; set; }

@@ -15,21 +15,21 @@ namespace ERP.Entities
         public string cuotadocr { get; set; }
         public int docrelaID { get; set; }
         public int documentID { get; set; }
-        public string documentorela { get; set; }
-        public string fechaven { get; set; }
+        public DateTime? fechaven { get; set; }
         public string fpagoID { get; set; }
         public string num { get; set; }
         public int orden { get; set; }
         public decimal pdtocond { get; set; }
         public int plazo { get; set; }
         public string terceroID { get; set; }
-        public string transacbancariacliente { get; set; }
+        public bool transacbancariacliente { get; set; }
         public string voucher { get; set; }
         public decimal vrdtocond { get; set; }
         public decimal vrfpago { get; set; }
         public decimal? vrfpagoex { get; set; }
         public virtual cheque cheque { get; set; }
         public virtual documento documento { get; set; }
+        public virtual documento documentorela { get; set; }
         public virtual fpago fpago { get; set; }
         public virtual tercero tercero { get; set; }
     }

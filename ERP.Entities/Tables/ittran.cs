@@ -7,9 +7,8 @@ namespace ERP.Entities
     public partial class ittran
     {
         public int id { get; set; }
-        public int? areadatosID { get; set; }
-        public string cuentacontrap { get; set; }
-        public int? cuentacontrapID { get; set; }
+        public int areadatosID { get; set; }
+        public string cuentacontrapID { get; set; }
         public string cuentaID { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }
@@ -23,6 +22,7 @@ namespace ERP.Entities
         public decimal vrdebito { get; set; }
         public decimal vrimpuesto { get; set; }
         public virtual cuenta cuenta { get; set; }
+        public virtual cuenta cuentacontrap { get; set; }
         public virtual documento documento { get; set; }
         public virtual ittranactivo ittranactivo { get; set; }
     }

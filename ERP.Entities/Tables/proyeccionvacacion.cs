@@ -9,14 +9,14 @@ namespace ERP.Entities
         public int id { get; set; }
         public decimal cantidadcumplealcorte { get; set; }
         public int? contratoID { get; set; }
-        public decimal diascalendariodisfrutadosperiodo { get; set; }
+        public decimal? diascalendariodisfrutadosperiodo { get; set; }
         public decimal diascompletosdisfrutados { get; set; }
         public decimal diasdescontablesdisfrutadosperiodo { get; set; }
         public decimal diashabilescumplidosalcorte { get; set; }
         public decimal diashabilescumplidoshistorico { get; set; }
         public decimal diashabilesdisfrutados { get; set; }
         public decimal diaspendientes { get; set; }
-        public bool estadocontrato { get; set; }
+        public string estadocontrato { get; set; }
         public DateTime fechacorte { get; set; }
         public DateTime fechafincontrato { get; set; }
         public DateTime fechainicontrato { get; set; }
