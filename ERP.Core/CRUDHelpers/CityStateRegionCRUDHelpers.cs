@@ -32,14 +32,17 @@ namespace ERP.Core
     {
         public CityCRUDHelper(ERPContext dc) : base(dc) { }
 
-        private City ToDto(ciudad c, Dictionary<int, string> dptos) => new City
-        {
-            Code = c.codigo,
-            Name = c.nombre,
-            StateRegionCode = c.dptoID.HasValue && dptos.TryGetValue(c.dptoID.Value, out var d) ? d : null,
-        };
+        /// <summary>ciudad.dptoID names the department by its id or by its code, as the entity keeps it.</summary>
+        private static string Key(object v) => v == null ? null : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
 
-        private Task<Dictionary<int, string>> DptoCodes() => DC.Set<dpto>().AsNoTracking().ToDictionaryAsync(d => d.id, d => d.codigo);
+        private City ToDto(ciudad c, List<dpto> dptos)
+        {
+            var ref_ = Key(EntityMapper.Get(c, "dptoID"));
+            var d = ref_ == null ? null : dptos.FirstOrDefault(x => Key(x.id) == ref_ || x.codigo == ref_);
+            return new City { Code = c.codigo, Name = c.nombre, StateRegionCode = d?.codigo };
+        }
+
+        private Task<List<dpto>> DptoCodes() => DC.Set<dpto>().AsNoTracking().ToListAsync();
 
         public async Task<IEnumerable<City>> GetIntegrationCities()
         {
@@ -62,27 +65,28 @@ namespace ERP.Core
             foreach (var dto in cities)
             {
                 if (string.IsNullOrWhiteSpace(dto?.Code)) throw new Exceptions.ValidationException("La ciudad no tiene código.");
-                int? dptoID = null;
+                dpto dp = null;
                 if (!string.IsNullOrWhiteSpace(dto.StateRegionCode))
                 {
-                    dptoID = dptos.FirstOrDefault(d => d.codigo == dto.StateRegionCode)?.id
-                             ?? throw new Exceptions.ValidationException($"No existe el departamento '{dto.StateRegionCode}' de la ciudad {dto.Code}.");
+                    dp = dptos.FirstOrDefault(d => d.codigo == dto.StateRegionCode)
+                         ?? throw new Exceptions.ValidationException($"No existe el departamento '{dto.StateRegionCode}' de la ciudad {dto.Code}.");
                 }
                 var c = await Get(dto.Code);
                 if (c == null)
                 {
-                    c = new ciudad { id = dto.Code, codigo = dto.Code };
+                    c = new ciudad { codigo = dto.Code };
+                    EntityMapper.Set(c, "id", dto.Code);
                     Stamp(c, true);
                     Set.Add(c);
                 }
                 c.nombre = dto.Name;
-                c.dptoID = dptoID;
+                var dptoProp = typeof(ciudad).GetProperty("dptoID");
+                EntityMapper.Set(c, "dptoID", dp == null ? null : dptoProp?.PropertyType == typeof(string) ? dp.codigo : dp.id);
                 Stamp(c, false);
                 result.Add(c);
             }
             await DC.SaveChangesAsync();
-            var codes = dptos.ToDictionary(d => d.id, d => d.codigo);
-            return result.Select(c => ToDto(c, codes)).ToList();
+            return result.Select(c => ToDto(c, dptos)).ToList();
         }
 
         public async Task DeleteCities(List<string> codigos)
@@ -104,7 +108,7 @@ namespace ERP.Core.CRUDHelpers
     {
         public StateRegionCRUDHelper(ERPContext dc) : base(dc) { }
 
-        private static StateRegion ToDto(dpto d) => new StateRegion { Code = d.codigo, Name = d.nombre, CountryId = d.paisID };
+        private static StateRegion ToDto(dpto d) => new StateRegion { Code = d.codigo, Name = d.nombre, CountryId = int.TryParse(Convert.ToString(EntityMapper.Get(d, "paisID")), out var p) ? p : null };
 
         public async Task<IEnumerable<StateRegion>> GetIntegrationStateRegions() => (await Get()).Select(ToDto).ToList();
 
@@ -130,7 +134,7 @@ namespace ERP.Core.CRUDHelpers
                     Set.Add(d);
                 }
                 d.nombre = dto.Name;
-                if (dto.CountryId.HasValue) d.paisID = dto.CountryId;
+                if (dto.CountryId.HasValue) EntityMapper.Set(d, "paisID", dto.CountryId.Value);
                 Stamp(d, false);
                 result.Add(d);
             }

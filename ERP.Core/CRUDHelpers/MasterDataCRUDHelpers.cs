@@ -147,8 +147,8 @@ namespace ERP.Core
             if (!string.IsNullOrWhiteSpace(direccion.nomciudad))
             {
                 var nombre = direccion.nomciudad.Trim().ToLower();
-                var ciudadID = DC.Set<ciudad>().Where(c => c.nombre.ToLower() == nombre).Select(c => c.id).FirstOrDefault();
-                if (ciudadID != null) dp.ciudadID = ciudadID;
+                var ciudad = DC.Set<ciudad>().Where(c => c.nombre.ToLower() == nombre).FirstOrDefault();
+                if (ciudad != null) EntityMapper.Set(dp, "ciudadID", EntityMapper.Get(ciudad, "id"));
             }
             if (ter != null)
             {

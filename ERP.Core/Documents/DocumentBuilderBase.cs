@@ -230,7 +230,8 @@ namespace ERP.Core
         protected virtual int NextConsec(tipodoc tp)
         {
             int consec = 0;
-            if (!string.IsNullOrWhiteSpace(tp.consec)) int.TryParse(tp.consec.Trim(), out consec);
+            var consecText = Convert.ToString(EntityMapper.Get(tp, "consec"), System.Globalization.CultureInfo.InvariantCulture);
+            if (!string.IsNullOrWhiteSpace(consecText) && decimal.TryParse(consecText.Trim(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var c)) consec = (int)c;
             var numeros = UOW.Repo<documento>().GetQuery(d => d.tipo == tp.codigo).Select(d => d.numero).ToList();
             int max = numeros.Select(n => int.TryParse(n, out var v) ? v : 0).DefaultIfEmpty(0).Max();
             return Math.Max(consec, max + 1);
@@ -435,8 +436,8 @@ namespace ERP.Core
                 terceroID = Documento.terceroID1,
                 ccostoID = Documento.ccostoID,
                 areadatosID = Documento.areadatosID,
-                fechaven = Documento.fecha.ToString("yyyy-MM-dd"),
             };
+            EntityMapper.Set(itf, "fechaven", Documento.fecha);
             if (!string.IsNullOrEmpty(fpagoID)) SetFpago(fpagoID, itf);
             return itf;
         }
@@ -498,12 +499,12 @@ namespace ERP.Core
         {
             if (plazo < 0) throw new Exceptions.ValidationException("El plazo no puede ser negativo.");
             itf.plazo = plazo;
-            itf.fechaven = Documento.fecha.AddDays(plazo).ToString("yyyy-MM-dd");
+            EntityMapper.Set(itf, "fechaven", Documento.fecha.AddDays(plazo));
         }
 
         protected void RecalcularFechasVencimiento()
         {
-            foreach (var itf in Itfpagos) itf.fechaven = Documento.fecha.AddDays(itf.plazo).ToString("yyyy-MM-dd");
+            foreach (var itf in Itfpagos) EntityMapper.Set(itf, "fechaven", Documento.fecha.AddDays(itf.plazo));
         }
 
         /// <summary>Checks one payment row: method given, value not negative.</summary>

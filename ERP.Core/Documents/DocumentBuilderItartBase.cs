@@ -176,7 +176,7 @@ namespace ERP.Core
             if (tar != null)
             {
                 it.tarivaID = tar.codigo;
-                it.piva = tar.piva ?? 0m;
+                it.piva = Convert.ToDecimal(EntityMapper.Get(tar, "piva") ?? 0m);
             }
             if (it.factorpres == 0) it.factorpres = 1m;
             if (string.IsNullOrEmpty(it.bodegaID)) it.bodegaID = BodegaPredetNuevoItartID ?? Documento.bodegaID;
@@ -185,7 +185,7 @@ namespace ERP.Core
         /// <summary>Presentation of the item (null: the unit, factor 1).</summary>
         public void SetPresentacion(presentacion pres, itart it, bool totalizar = false)
         {
-            it.presentacion = pres;
+            SetPresentacionRef(it, pres);
             it.factorpres = pres?.factor is decimal f && f > 0 ? f : 1m;
             ProcesarFactorpres(it, totalizar);
         }
@@ -210,6 +210,14 @@ namespace ERP.Core
             it.cantidad = it.cantidadpres * it.factorpres;
         }
 
+        /// <summary>Presentation of the item: the entity when the item holds it, its id otherwise.</summary>
+        protected static void SetPresentacionRef(itart it, presentacion pres)
+        {
+            var prop = typeof(itart).GetProperty("presentacion");
+            if (prop != null && prop.PropertyType.IsAssignableFrom(typeof(presentacion))) prop.SetValue(it, pres);
+            EntityMapper.Set(it, "presentacionID", pres?.id);
+        }
+
         public void SetBodegaItem(itart it, string bodegaID)
         {
             it.bodegaID = string.IsNullOrWhiteSpace(bodegaID) ? Documento.bodegaID : bodegaID;
@@ -221,8 +229,8 @@ namespace ERP.Core
         {
             if (OC == null || string.IsNullOrEmpty(it.articuloID)) return;
             var fecha = Documento.fecha == default ? DateTime.Today : Documento.fecha;
-            it._SaldoBod = InventoryUtility.GetSaldoCant(OC, it.articuloID, it.bodegaID, fecha, Documento.id == 0 ? null : Documento.id).ToString(System.Globalization.CultureInfo.InvariantCulture);
-            it._saldoG = InventoryUtility.GetSaldoCant(OC, it.articuloID, null, fecha, Documento.id == 0 ? null : Documento.id).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            EntityMapper.Set(it, "_SaldoBod", InventoryUtility.GetSaldoCant(OC, it.articuloID, it.bodegaID, fecha, Documento.id == 0 ? null : Documento.id));
+            EntityMapper.Set(it, "_saldoG", InventoryUtility.GetSaldoCant(OC, it.articuloID, null, fecha, Documento.id == 0 ? null : Documento.id));
         }
 
         /// <summary>Loads the variant base articles the items refer to.</summary>

@@ -112,7 +112,7 @@ namespace ERP.Core
         /// <summary>Presentation of the item given by its factor.</summary>
         public void SetPresentacion(presentacion pres, decimal factorpres, itart it, bool totalizar = false)
         {
-            it.presentacion = pres;
+            SetPresentacionRef(it, pres);
             it.factorpres = factorpres > 0 ? factorpres : 1m;
             ProcesarFactorpres(it, totalizar);
             CalculoHorzItart(it, ERP.Constants.DocumentFields.ItartFields.Undefined, totalizar);

@@ -69,7 +69,7 @@ namespace ERP.Core
                     where it.articuloID == articuloID && !d.anulado && d.fecha < hasta
                     select new { it.bodegaID, it.cantidad, it.vrcostototal, d.bodega2ID, d.fecha, d.id, d.inventariado, t.clasedoc };
             if (documentoExcluirID.HasValue) q = q.Where(x => x.id != documentoExcluirID.Value);
-            if (soloInventariados) q = q.Where(x => x.inventariado);
+            if (soloInventariados) q = q.Where(x => x.inventariado == true);
             return q.AsNoTracking().ToList().Select(x => new Mov
             {
                 clasedoc = x.clasedoc,

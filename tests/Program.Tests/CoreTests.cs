@@ -98,7 +98,9 @@ public class CoreTests : IDisposable
 
     private static void SeedTipodoc(UnitOfWorkEF uow, bool preconiva)
     {
-        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "FV", nombre = "Factura", clasedoc = "FV", consec = "41", preconiva = preconiva, bodegaID = "B1" });
+        var tp = new tipodoc { codigo = "FV", nombre = "Factura", clasedoc = "FV", preconiva = preconiva, bodegaID = "B1" };
+        EntityMapper.Set(tp, "consec", 41);
+        uow.GetRepository<tipodoc>().Add(tp);
         uow.GetRepository<fpago>().Add(new fpago { codigo = "EF", detalle = "Efectivo" });
         uow.Save();
     }
