@@ -7,14 +7,14 @@ namespace ERP.Entities
     public partial class periodonomi
     {
         public int id { get; set; }
-        public decimal diasapagar { get; set; }
+        public int? diasapagar { get; set; }
         public DateTime fechafin { get; set; }
         public DateTime fechainicio { get; set; }
-        public string finaño { get; set; }
-        public string finmes { get; set; }
-        public string inicioaño { get; set; }
-        public string iniciomes { get; set; }
-        public string numeroperiodo { get; set; }
-        public string periocidadnominaID { get; set; }
+        public bool finaño { get; set; }
+        public bool finmes { get; set; }
+        public bool inicioaño { get; set; }
+        public bool iniciomes { get; set; }
+        public int numeroperiodo { get; set; }
+        public int periocidadnominaID { get; set; }
     }
 }

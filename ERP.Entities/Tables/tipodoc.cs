@@ -10,13 +10,14 @@ namespace ERP.Entities
         public bool aplicatasacambio { get; set; }
         public int? areadatosID { get; set; }
         public string bodegaID { get; set; }
-        public string bodegaitem { get; set; }
+        public bool bodegaitem { get; set; }
         public string ccostoID { get; set; }
         public string clasedoc { get; set; }
-        public string consec { get; set; }
+        public decimal consec { get; set; }
         public bool consecman { get; set; }
         public string contabtr { get; set; }
         public bool costeoauto { get; set; }
+        public string creadopor { get; set; }
         public decimal diasplazo { get; set; }
         public int empresaID { get; set; }
         public string encabe1 { get; set; }
@@ -25,9 +26,9 @@ namespace ERP.Entities
         public string encabe4 { get; set; }
         public bool? eselectronica { get; set; }
         public DateTime fcreo { get; set; }
-        public DateTime fechadocserv { get; set; }
+        public bool fechadocserv { get; set; }
         public DateTime fechresol { get; set; }
-        public string forbodega { get; set; }
+        public bool forbodega { get; set; }
         public bool forfpago { get; set; }
         public string forvende { get; set; }
         public string fpagoID { get; set; }
@@ -58,7 +59,7 @@ namespace ERP.Entities
         public string retiva { get; set; }
         public string subtipodoc { get; set; }
         public string tareteID { get; set; }
-        public int tareteIvaID { get; set; }
+        public string tareteIvaID { get; set; }
         public string terceroID { get; set; }
         public string tipodocgrupoID { get; set; }
         public string tipotraslcuenta { get; set; }

@@ -77,7 +77,7 @@ namespace ERP.DAL
         /// <summary>Accounts payable list with its filters (procedure GetCuentasPorPagar).</summary>
         public Task<List<PaymentsResult>> GetCuentasPorPagar(DateTime? perini, DateTime? perfin, string cuentas, string terceros, string ccostos,
             string ciudades, string documentos, int? p1, int? p2, int? p3, int? p4, int? p5, bool? vencidas, bool? novencidas, bool? vercuota,
-            int? dias, string tipolike, int? areadatosID, int? empresaID, bool? vercarterasuc, string asunto, string mensaje, string cuentaEmpresa, string ctaCR)
+            int? dias, string tipolike, object areadatosID, object empresaID, bool? vercarterasuc, string asunto, string mensaje, string cuentaEmpresa, string ctaCR)
         {
             return DC.ExecuteProcedureAsync<PaymentsResult>("GetCuentasPorPagar", ("perini", perini), ("perfin", perfin), ("cuentas", cuentas),
                 ("terceros", terceros), ("ccostos", ccostos), ("ciudades", ciudades), ("documentos", documentos), ("p1", p1), ("p2", p2),
@@ -128,6 +128,27 @@ namespace ERP.DAL
             if (!string.IsNullOrWhiteSpace(searchText))
                 query = query.Where(t => t.id.Contains(searchText) || t.nombre.Contains(searchText));
             return query.ProjectByName<tercero, TerceroSearchDTO>().ToList();
+        }
+
+        /// <summary>
+        /// Third parties whose id (exactly, when matchOnlyExactId) or name matches the text, of the
+        /// given classes (tercero.claseter), for the integration API.
+        /// </summary>
+        public async Task<List<terceroDTO>> SearchAsync(string searchText = null, bool matchOnlyExactId = false, ERP.Constants.ClasesTercero[] thirdClasses = null)
+        {
+            IQueryable<tercero> query = DbSet.AsNoTracking();
+            if (!string.IsNullOrWhiteSpace(searchText))
+            {
+                query = matchOnlyExactId
+                    ? query.Where(t => t.id == searchText)
+                    : query.Where(t => t.id.Contains(searchText) || t.nombre.Contains(searchText) || t.nombrecompleto.Contains(searchText));
+            }
+            if (thirdClasses != null && thirdClasses.Length > 0)
+            {
+                var clases = thirdClasses.Select(c => c.ToString()).ToList();
+                query = query.Where(t => clases.Contains(t.claseter));
+            }
+            return await query.ProjectByName<tercero, terceroDTO>().ToListAsync();
         }
     }
 }
