@@ -26,7 +26,7 @@ public static class ErpEbHost
         // Token servers of the e-documents API by environment (EDocuments:Authority:Production|Test).
         foreach (var env in Enum.GetValues<ERP.Core.ApplicationEnvironment>())
             if (builder.Configuration[$"EDocuments:Authority:{env}"] is { Length: > 0 } authority)
-                ERP.Core.Proxies.BaseErpSecuredHttpModel.AuthorityUrls[env] = authority;
+                ERP.Core.BaseErpSecuredHttpModel.AuthorityUrls[env] = authority;
 
         builder.Services.AddControllers().AddApplicationPart(typeof(ERP.EB.Controllers.FacturasCabeceroController).Assembly);
         builder.Services.AddHttpContextAccessor();

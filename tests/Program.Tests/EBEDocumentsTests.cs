@@ -78,7 +78,8 @@ public class EBEDocumentsTests : IDisposable
     [Fact]
     public async Task E1_invoice_sent_with_token_and_tenant_and_its_status_read_back()
     {
-        var model = new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 77) { AuthorityUrl = baseUrl };
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var model = new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 77);
         var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 77 };
         var invoice = new Invoice
         {
@@ -107,7 +108,8 @@ public class EBEDocumentsTests : IDisposable
     [Fact]
     public async Task E1_payroll_adjustment_goes_to_the_replace_endpoint_and_rejection_is_read()
     {
-        var model = new EDocumentsModel(baseUrl, ApplicationEnvironment.Production, 5) { AuthorityUrl = baseUrl };
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Production] = baseUrl;
+        var model = new EDocumentsModel(baseUrl, ApplicationEnvironment.Production, 5);
         var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Production, TenantId = 5 };
         var payroll = new PayRollDocument
         {

@@ -21,7 +21,7 @@ namespace ERP.EB.EDocuments;
 /// Wraps the electronic-documents web API. Each sending or status method requests an access token
 /// for the connection's environment before calling the service.
 /// </summary>
-public class EDocumentsModel : BaseErpSecuredHttpModel
+public partial class EDocumentsModel : BaseErpSecuredHttpModel
 {
     public EDocumentsModel(string serviceUri, ApplicationEnvironment applicationEnvironment, int tenantId, string authToken = null) : base(serviceUri, applicationEnvironment, tenantId, authToken)
     {
