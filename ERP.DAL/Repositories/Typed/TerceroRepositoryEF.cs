@@ -113,7 +113,7 @@ namespace ERP.DAL
             if (!string.IsNullOrWhiteSpace(searchText))
                 query = query.Where(t => t.id.Contains(searchText) || t.nombre.Contains(searchText) || t.nombrecompleto.Contains(searchText));
             return await query.OrderBy(t => t.nombre)
-                .Select(t => new vendedorDTO { VendedorID = t.id, VendedorNombre = t.nombre, nombrecompleto = t.nombrecompleto })
+                .Select(t => new vendedorDTO { nombrecompleto = t.nombrecompleto })
                 .ToListAsync();
         }
 
