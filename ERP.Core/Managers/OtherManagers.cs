@@ -1,0 +1,237 @@
+using ERP.DAL.Core;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using Fennetix.Common.Data.Core.Repositories;
+using Microsoft.EntityFrameworkCore;
+
+namespace ERP.Core
+{
+    /// <summary>Sales routes: visit programming (seguimientoruta) generated from the route details.</summary>
+    public class SalesRouteManager
+    {
+        public SalesRouteManager(UnitOfWorkEF uow)
+        {
+            UoW = uow ?? throw new ArgumentNullException(nameof(uow));
+        }
+
+        public UnitOfWorkEF UoW { get; }
+
+        public Task GenerateProgramacionByRutaVen(IEnumerable<rutaven> rutas, DateTime desde, DateTime hasta)
+            => throw new NotSupportedException("La programación de visitas por ruta no está escrita en ERP.Core.");
+
+        public Task GenerateProgramacionByRutaVenDet(IEnumerable<object> rutaVenDets, DateTime desde, bool detachEntries = false)
+            => throw new NotSupportedException("La programación de visitas por detalle de ruta no está escrita en ERP.Core.");
+
+        public Task RemoveRutaVenDetWithProgramacion(object rutaVenDet)
+            => throw new NotSupportedException("Quitar un detalle de ruta con su programación no está escrito en ERP.Core.");
+
+        public Task<List<seguimientoruta>> RemoveAllRutaVenDetWithProgramacion(IEnumerable<object> rutaVenDets)
+            => throw new NotSupportedException("Quitar los detalles de ruta con su programación no está escrito en ERP.Core.");
+    }
+
+    /// <summary>Transport services of a carrier and the cost of shipping the dispatch list.</summary>
+    public class TransportShippingManagement
+    {
+        public TransportShippingManagement(UnitOfWorkEF uow)
+        {
+            UoW = uow ?? throw new ArgumentNullException(nameof(uow));
+        }
+
+        public UnitOfWorkEF UoW { get; }
+
+        /// <summary>Services the carrier offers (from its datos extra), loaded by <see cref="LoadInfoThirdServiceTransport"/>.</summary>
+        public ThirdServiceTransportInfo ThirdServiceTransport { get; private set; }
+
+        /// <summary>Reads the transport services of the carrier (tercero.datosextra); null when it has none.</summary>
+        public async Task LoadInfoThirdServiceTransport(string transportadorID)
+        {
+            var datos = await UoW.DC.Set<tercero>().Where(t => t.id == transportadorID).Select(t => t.datosextra).FirstOrDefaultAsync();
+            ThirdServiceTransport = string.IsNullOrWhiteSpace(datos) ? null : DatosExtra.DatosExtraHelper.FindObject<ThirdServiceTransportInfo>(datos);
+        }
+
+        public Task<List<object>> CalculateTransportation(string transportadorID, object servicios, string ciudadOrigenID, List<string> ciudadesDestinoIds, bool condicionExcluyente, object items)
+            => throw new NotSupportedException("El cálculo del transporte no está escrito en ERP.Core.");
+
+        public void ExportToExcel(SimpleExcelExporter excel, System.Collections.IEnumerable planilla, System.Collections.IEnumerable items)
+        {
+            excel.Write(planilla.Cast<object>().ToList());
+        }
+    }
+
+    /// <summary>Transport services of a carrier (datos extra of the third party).</summary>
+    public class ThirdServiceTransportInfo
+    {
+        public string CiudadOrigenID { get; set; }
+        public bool CondicionCiudadDestinoEsEscluyente { get; set; }
+        public List<string> CiudadesDestinoPreferenciaIds { get; set; } = new List<string>();
+        public bool OfreceServicioMensajeria { get; set; }
+        public bool OfreceServicioPaqueteo { get; set; }
+        public bool OfreceServicioValores { get; set; }
+        public int PlanoServicioTransportadora { get; set; }
+    }
+
+    /// <summary>Search of purchase-receipt remissions of a supplier.</summary>
+    public class DocSearch
+    {
+        public DocSearch(UnitOfWorkEF uow)
+        {
+            UoW = uow ?? throw new ArgumentNullException(nameof(uow));
+        }
+
+        public UnitOfWorkEF UoW { get; }
+
+        /// <summary>Filter: the document whose fields are searched (its tercero is the supplier).</summary>
+        public documento documento { get; } = new documento();
+
+        /// <summary>Items of the supplier's receipt remissions (class RemisionRecepcionOrdenDeCompra) not cancelled.</summary>
+        public async Task<List<ERP.Entities.Results.ItartRemisionRecepcionCompraResult>> GetItartRemisionRecepcionCompraByProvId()
+        {
+            var proveedorID = documento.tercero?.id ?? documento.terceroID1;
+            var clase = ERP.Constants.ClasesComprobante.RemisionRecepcionOrdenDeCompra.Codigo;
+            var q = from it in UoW.DC.Set<itart>()
+                    join d in UoW.DC.Set<documento>() on it.documentID equals d.id
+                    join t in UoW.DC.Set<tipodoc>() on d.tipo equals t.codigo
+                    where t.clasedoc == clase && !d.anulado && d.terceroID1 == proveedorID
+                    select new { it, d };
+            var rows = await q.AsNoTracking().ToListAsync();
+            return rows.Select(r =>
+            {
+                var res = EntityMapper.CopyTo(r.it, new ERP.Entities.Results.ItartRemisionRecepcionCompraResult());
+                EntityMapper.Set(res, "documentoID", r.d.id);
+                EntityMapper.Set(res, "proveedorID", r.d.terceroID1);
+                EntityMapper.Set(res, "tipo", r.d.tipo);
+                EntityMapper.Set(res, "numero", r.d.numero);
+                return res;
+            }).ToList();
+        }
+    }
+
+    /// <summary>Search of the items of given receipt remissions (for purchase returns).</summary>
+    public class DocDevolucionCompraRemisionRecepcionSearch
+    {
+        public DocDevolucionCompraRemisionRecepcionSearch(UnitOfWorkEF uow)
+        {
+            UoW = uow ?? throw new ArgumentNullException(nameof(uow));
+        }
+
+        public UnitOfWorkEF UoW { get; }
+
+        public documento documento { get; } = new documento();
+
+        /// <summary>Receipt remissions whose items are searched.</summary>
+        public List<documento> ListaRemisionRecepcionCompra1 { get; set; } = new List<documento>();
+
+        public async Task<List<ERP.Entities.Results.ItartRemisionRecepcionCompraResult>> GetItartRemisionRecepcionbyProvId()
+        {
+            var ids = ListaRemisionRecepcionCompra1.Select(d => d.id).ToList();
+            var rows = await UoW.DC.Set<itart>().AsNoTracking().Where(i => ids.Contains(i.documentID)).ToListAsync();
+            return rows.Select(i =>
+            {
+                var res = EntityMapper.CopyTo(i, new ERP.Entities.Results.ItartRemisionRecepcionCompraResult());
+                EntityMapper.Set(res, "documentoID", i.documentID);
+                EntityMapper.Set(res, "proveedorID", documento.tercero?.id);
+                return res;
+            }).ToList();
+        }
+    }
+
+    /// <summary>Result of an electronic issuance run.</summary>
+    public class ElectronicIssuanceResult
+    {
+        public int estado { get; set; }
+        public string resultado { get; set; }
+    }
+
+    /// <summary>Task that issues the pending electronic documents (the electronic-billing model does the sending).</summary>
+    public class ElectronicDocumentIssuanceTask
+    {
+        public ElectronicDocumentIssuanceTask(UnitOfWorkEF uow, Func<UnitOfWorkEF> createUoW)
+        {
+            UoW = uow;
+            CreateUoW = createUoW;
+        }
+
+        public UnitOfWorkEF UoW { get; }
+        public Func<UnitOfWorkEF> CreateUoW { get; }
+        public LogFactory.ILogService Logger { get; set; } = new LogFactory.LogService();
+
+        /// <summary>Issuer registered by the electronic-billing layer; it sends the pending documents.</summary>
+        public static Func<UnitOfWorkEF, Task<ElectronicIssuanceResult>> Issuer { get; set; }
+
+        public async Task<ElectronicIssuanceResult> Ejecutar()
+        {
+            if (Issuer == null) throw new InvalidOperationException("No hay un emisor de documentos electrónicos registrado (ElectronicDocumentIssuanceTask.Issuer).");
+            try
+            {
+                return await Issuer(UoW);
+            }
+            catch (Exception ex)
+            {
+                Logger.TraceError("Emisión electrónica {@error}", ex);
+                throw;
+            }
+        }
+    }
+
+    /// <summary>Reports to the credit bureaus.</summary>
+    public class CentralesDeRiesgoManager
+    {
+        public CentralesDeRiesgoManager(UnitOfWorkEF uow)
+        {
+            UoW = uow;
+        }
+
+        public UnitOfWorkEF UoW { get; }
+
+        public Task GenerateDataCredito(object infoRiesgo, bool guardar)
+            => throw new NotSupportedException("El informe de DataCrédito no está escrito en ERP.Core.");
+    }
+
+    /// <summary>Query of loyalty-redemption sales orders (duplicates by consecutive, filters).</summary>
+    public class HashQueryGeneratorPedidoLealtad
+    {
+        public HashQueryGeneratorPedidoLealtad(IEnumerable<string> tipodocIDs, object operadorMatematico, object valor, object programas)
+        {
+            TipodocIDs = tipodocIDs?.ToList() ?? new List<string>();
+        }
+
+        public List<string> TipodocIDs { get; }
+
+        public string queryStrConsecutive { get; set; }
+
+        public HashQueryGeneratorPedidoLealtad GeneraConsecutivoTipodocsQueryStr()
+            => throw new NotSupportedException("La consulta de pedidos de lealtad no está escrita en ERP.Core.");
+
+        public string HashQueryGeneratorFilters(object consecutivos)
+            => throw new NotSupportedException("La consulta de pedidos de lealtad no está escrita en ERP.Core.");
+
+        public Task<List<T>> GetResultsAsync<T>(System.Data.Common.DbConnection connection)
+            => throw new NotSupportedException("La consulta de pedidos de lealtad no está escrita en ERP.Core.");
+    }
+
+    /// <summary>Sales document built and calculated from a stored document (registered by the sales layer).</summary>
+    public static class SalesDocumentCreatorAndCalc
+    {
+        /// <summary>Creator registered by the sales layer (it builds its sales document and calculates it).</summary>
+        public static Func<documento, ERPContext, bool, bool, bool, bool, DocumentBuilderItartBase> Creator { get; set; }
+
+        public static DocumentBuilderItartBase Calculate(documento doc, ERPContext dc, bool recalcularPrecios, bool aplicarPromociones, bool calcularImpuestos, bool totalizar)
+        {
+            if (Creator == null) throw new InvalidOperationException("No hay un creador de documentos de venta registrado (SalesDocumentCreatorAndCalc.Creator).");
+            return Creator(doc, dc, recalcularPrecios, aplicarPromociones, calcularImpuestos, totalizar);
+        }
+    }
+}
+
+namespace ERP.Core.RecurringBilling
+{
+    /// <summary>Schedule of recurring billing.</summary>
+    public static class RecurringBillingSchedulerManager
+    {
+        public static Task<List<object>> GetConfigProgramacionResults()
+            => throw new NotSupportedException("La programación de facturación recurrente no está escrita en ERP.Core.");
+
+        public static Task<List<object>> GetProgramacionResults(DateTime diaFacturacion)
+            => throw new NotSupportedException("La programación de facturación recurrente no está escrita en ERP.Core.");
+    }
+}
