@@ -138,3 +138,6 @@ namespace ERP.Util { internal static class NamespaceMarker { } }
 namespace ERP.Util.Helpers { internal static class NamespaceMarker { } }
 namespace ERP.Util.WorkFlow { internal static class NamespaceMarker { } }
 namespace ERP.V40.API.Models { internal static class NamespaceMarker { } }
+namespace ERP.Core.CommandsServer.Commands.ContabilizadorCommands { internal static class NamespaceMarker { } }
+namespace ERP.Core.CommandsServer.Commands.InvProcessor { internal static class NamespaceMarker { } }
+namespace ERP.Core.CommandsServer.Results.Inventario { internal static class NamespaceMarker { } }

@@ -663,6 +663,9 @@ namespace ERP.Core
 
         #endregion
 
+        /// <summary>True when the payroll line hangs from the other one (itnomipadreID).</summary>
+        public bool EsItemAsociado(itnomi padre, itnomi item) => padre != null && item != null && !ReferenceEquals(padre, item) && item.itnomipadreID == padre.id && padre.id != 0;
+
         #region Validation, save, serialization
 
         /// <summary>Checks the document before saving; subclasses add their rules.</summary>

@@ -322,6 +322,30 @@ namespace ERP.Core
             CalcularDiferenciaVrfpago();
         }
 
+        /// <summary>
+        /// True when the document (or only the given item) meets the promotion condition: the value
+        /// (with VAT and ICO) or the units of the items without special price reach the condition's
+        /// amount (montovalor when it is a value condition, montocant otherwise), or exceed it when
+        /// the condition is not "greater or equal". The total is kept in <paramref name="totales"/>
+        /// (condition -> total) for the next conditions.
+        /// </summary>
+        public bool EsValidaCondicionPromoParaDoc(ERP.Entities.Results.Sales.Promotions.CondicionPromoResult condicion, object totales, itart itunico = null)
+        {
+            if (condicion == null) return false;
+            var cache = totales as System.Collections.IDictionary;
+            decimal total;
+            if (itunico == null && cache != null && cache.Contains(condicion)) total = Convert.ToDecimal(cache[condicion]);
+            else
+            {
+                var its = (itunico != null ? new List<itart> { itunico } : Itarts.ToList())
+                    .Where(i => !(i.especial ?? false) && !(i.noaplicarpromos ?? false)).ToList();
+                total = condicion.EsMontoValor ? its.Sum(i => i.vrtotal + i.vriva + i.vrico) : its.Sum(i => i.cantidad.GetValueOrDefault());
+                if (itunico == null && cache != null && !cache.Contains(condicion)) cache.Add(condicion, total);
+            }
+            decimal umbral = condicion.EsMontoValor ? condicion.montovalor : condicion.montocant;
+            return condicion.montomayoi ? total >= umbral : total > umbral;
+        }
+
         /// <summary>Consumption tax of an item of a product made by the company: per-unit tax of its article x units.</summary>
         public void CalcularVrImptoIxreTec(itart it)
         {
