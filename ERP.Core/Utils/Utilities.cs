@@ -241,3 +241,15 @@ namespace ERP.Core.Taxes
         }
     }
 }
+
+namespace ERP.Core
+{
+    /// <summary>Identity of the user the process runs for.</summary>
+    public static class SecurityManager
+    {
+        /// <summary>Login of the current user: the ERP session's when started, else the operating-system user.</summary>
+        public static string UserLogin => Pritetra.WelneDor.ERPApplication.IsStarted && !string.IsNullOrEmpty(Pritetra.WelneDor.ERPApplication.Current.CurrentUser)
+            ? Pritetra.WelneDor.ERPApplication.Current.CurrentUser
+            : Environment.UserName;
+    }
+}
