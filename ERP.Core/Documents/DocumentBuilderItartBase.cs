@@ -165,13 +165,13 @@ namespace ERP.Core
             if (art == null)
             {
                 it.articuloID = null;
-                it.descripcion = null;
+                EntityMapper.Set(it, "descripcion", null);
                 it.tarivaID = null;
                 it.piva = 0m;
                 return;
             }
             it.articuloID = art.codigo;
-            if (!editando || string.IsNullOrEmpty(it.descripcion)) it.descripcion = art.nombre;
+            if (!editando || string.IsNullOrEmpty(Convert.ToString(EntityMapper.Get(it, "descripcion")))) EntityMapper.Set(it, "descripcion", art.nombre);
             var tar = art.tariva ?? (string.IsNullOrEmpty(art.tarivaID) ? null : tarivaRep?.Get(t => t.codigo == art.tarivaID));
             if (tar != null)
             {
@@ -339,11 +339,21 @@ namespace ERP.Core
             {
                 var its = (itunico != null ? new List<itart> { itunico } : Itarts.ToList())
                     .Where(i => !(i.especial ?? false) && !(i.noaplicarpromos ?? false)).ToList();
-                total = condicion.EsMontoValor ? its.Sum(i => i.vrtotal + i.vriva + i.vrico) : its.Sum(i => i.cantidad.GetValueOrDefault());
+                total = EsMontoValor(condicion) ? its.Sum(i => i.vrtotal + i.vriva + i.vrico) : its.Sum(i => i.cantidad.GetValueOrDefault());
                 if (itunico == null && cache != null && !cache.Contains(condicion)) cache.Add(condicion, total);
             }
-            decimal umbral = condicion.EsMontoValor ? condicion.montovalor : condicion.montocant;
-            return condicion.montomayoi ? total >= umbral : total > umbral;
+            decimal umbral = Convert.ToDecimal(EntityMapper.Get(condicion, EsMontoValor(condicion) ? "montovalor" : "montocant") ?? 0m);
+            return Convert.ToBoolean(EntityMapper.Get(condicion, "montomayoi") ?? false) ? total >= umbral : total > umbral;
+        }
+
+        /// <summary>True when the condition is on value (EsMontoValor, a property or a method of the result).</summary>
+        private static bool EsMontoValor(object condicion)
+        {
+            var t = condicion.GetType();
+            var p = t.GetProperty("EsMontoValor");
+            if (p != null) return Convert.ToBoolean(p.GetValue(condicion) ?? false);
+            var m = t.GetMethod("EsMontoValor", Type.EmptyTypes);
+            return m != null && Convert.ToBoolean(m.Invoke(condicion, null) ?? false);
         }
 
         /// <summary>Consumption tax of an item of a product made by the company: per-unit tax of its article x units.</summary>
