@@ -5,7 +5,7 @@ using System.Text;
 using ERP.Core;
 using ERP.DAL.Repositories;
 using ERP.Integration.Core;
-using ERP.Integration.UltimateAffiliatePro.UltimateAffiliateProIntegrationServices;
+using static ERP.Integration.UltimateAffiliatePro.UltimateAffiliateProIntegrationServices;
 
 /// <summary>
 /// Reads affiliates and referrals from the affiliate service and joins them into commission rows

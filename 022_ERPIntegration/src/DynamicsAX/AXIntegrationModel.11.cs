@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 
 namespace ERP.Integration.DynamicsAX
 {
-    public class AXIntegrationModel : IntegrationModelBase
+    public partial class AXIntegrationModel : IntegrationModelBase
     {
         /// <summary>
         /// Fetches service orders and their lines changed since the last sync, or all of them on an

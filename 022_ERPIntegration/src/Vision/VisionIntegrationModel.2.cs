@@ -16,9 +16,8 @@ namespace ERP.Integration.Vision
     /// Reads the stock-balance text export and turns its rows into article records for
     /// synchronisation; only the file contents and the database lookups drive the result.
     /// </summary>
-    public class VisionIntegrationModel : IntegrationModelBase
+    public partial class VisionIntegrationModel : IntegrationModelBase
     {
-        string PathFile;
        
        
         /// <summary>

@@ -30,7 +30,7 @@ namespace ERP.Integration.Vision
         }
 
         // Retorna la coleccion de lo remoto a sincronizar
-        public virtual async Task<List<TRemote>> GetRemoteTable<TLocal, TRemote>(Type localType, List<TLocal> localEntities, bool changesOnly, int last_Sync_Version, DateTime last_Sync_Date)
+        public override async Task<List<TRemote>> GetRemoteTable<TLocal, TRemote>(Type localType, List<TLocal> localEntities, bool changesOnly, int last_Sync_Version, DateTime last_Sync_Date)
         {
             dynamic result = null;
 
