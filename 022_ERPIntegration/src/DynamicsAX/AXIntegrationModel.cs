@@ -135,7 +135,7 @@ namespace ERP.Integration.DynamicsAX
                 itemServicio.ProjCategoryId = itemservicio_.categoriaproyecto.categoriagasto.codigo;
                 itemServicio.ServiceOrderId = gspedidoservicio.numero;
                 itemServicio.Qty = itemservicio_.cantidad;
-                itemServicio.BRARODEXEstimatedQty = itemservicio_.cantestimada;
+                itemServicio.SRFEstimatedQty = itemservicio_.cantestimada;
                 itemServicio.ProjSalesPrice = itemservicio_.vrtotal;
                 itemServicio.Worker = itemservicio_.trabajador.codigo;
 
