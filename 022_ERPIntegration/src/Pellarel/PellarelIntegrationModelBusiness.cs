@@ -33,7 +33,7 @@ using Fennetix.Common.Data.Core.Repositories;
 using ERP.Integration.Model.ExternalERPs;
 using Fennetix.Common.Synchronization;
 using Microsoft.Data.SqlClient;
-using ERP.Integration.Pellarel.GalnoLio;
+using GalnoLio;
 
 
 namespace ERP.Integration.Pellarel
@@ -142,8 +142,8 @@ namespace ERP.Integration.Pellarel
         /// IDPedido, and an order in Delete state only removes it. Returns the whole merged list,
         /// including orders stored by earlier runs.
         /// </summary>
-        public async Task<List<ERP.Integration.Pellarel.GalnoLio.PedidosLogisticaEntity>> UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource(
-            List<ERP.Integration.Pellarel.GalnoLio.PedidosLogisticaEntity> changedSalesOrders)
+        public async Task<List<GalnoLio.PedidosLogisticaEntity>> UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource(
+            List<GalnoLio.PedidosLogisticaEntity> changedSalesOrders)
         {
             PellarelPriteLorSalesOrderDataSource pellarelPriteLorSalesOrderDataSource = new PellarelPriteLorSalesOrderDataSource();
 
@@ -197,7 +197,7 @@ namespace ERP.Integration.Pellarel
         /// rethrown here; import errors are handled inside ImportSalesOrders.
         /// </summary>
         public async Task<List<PedidoVenta>> ConvertPellarelSalesOrderAndImportToPritelor(
-            List<ERP.Integration.Pellarel.GalnoLio.PedidosLogisticaEntity> pedidosLogisticaEntities, string tipodocRedencionID = "PEF1")
+            List<GalnoLio.PedidosLogisticaEntity> pedidosLogisticaEntities, string tipodocRedencionID = "PEF1")
         {
             List<PedidoVenta> pellarelPedidosPreparedForImport;
             try

@@ -29,6 +29,63 @@ namespace ERP.Integration.Vision
         #region SincronizacionBase
 
         /// <summary>
+        /// Picks the remote source for a local entity by comparing type names, so two entity types
+        /// sharing a simple name in different namespaces would take the same branch. The flag is
+        /// passed inverted: changesOnly false means a full initial load.
+        /// </summary>
+        public async override Task<List<TRemote>> GetRemoteTable<TLocal, TRemote>(Type localType, List<TLocal> localEntities,
+             bool changesOnly, int last_Sync_Version, DateTime last_Sync_Date)
+        {
+            if (localType.Name == typeof(pdasaldoscxc).Name)
+            {
+                // The local external numbers are gathered first so GetPDASaldoCXC can skip
+                // invoices already stored. The 24 goes in as last_sync_version and is not
+                // otherwise used by that method.
+                var extrainfo = new PDASaldosCxcExtraInfo()
+                {
+                    Documentos = await GetLocalDocPDASaldoCXC(changesOnly, 24)
+                };
+
+                return (List<TRemote>)(object)await GetPDASaldoCXC(!changesOnly, extrainfo);
+
+            }
+            else if (localType.Name == typeof(inventario).Name)
+            {
+                return (List<TRemote>)(object)await GetInventario(!changesOnly);
+            }
+            else if (localType.Name == typeof(linea).Name)
+            {
+                return (List<TRemote>)(object)await GetLinea(!changesOnly);
+            }
+            else if (localType.Name == typeof(grupo).Name)
+            {
+                return (List<TRemote>)(object)await GetGrupo(!changesOnly);
+            }
+            else if (localType.Name == typeof(usuario).Name)
+            {
+                return (List<TRemote>)(object)await GetUsuario(!changesOnly);
+            }
+            else if (localType.Name == typeof(ERP.Entities.tmpcartera).Name)
+            {
+                // Returns cartera rows as tmpCarteraTrack, keeping the file's invoice number with
+                // any "FV" prefix stripped.
+                return (List<TRemote>)(object)await GetTmpCartera(!changesOnly, 24);
+
+            }
+            else if (localType.Name == typeof(tercero).Name)
+            {
+                return (List<TRemote>)(object)await GetTerceros();
+            }
+            else
+            {
+                // Any entity without a branch here fails the whole call rather than returning an
+                // empty list.
+                throw new Exception("La sincronización de la entidad no se ha configurado." + "Entidad: " + localType.Name
+                    + ". Sincronizacion Base.");
+            }
+        }
+
+        /// <summary>
         /// Returns every non-empty numexterno in pdasaldoscxc. The parameters are not used, so the
         /// result is always the full set.
         /// </summary>
