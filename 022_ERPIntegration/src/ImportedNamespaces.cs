@@ -31,6 +31,8 @@ namespace Microsoft.Dynamics.AX.Services.Contracts.OData.DataEntities { }
 namespace OQServiceReference { }
 namespace OptimoRoutes.BN { }
 namespace WooComerce.Intefaces { }
+namespace WooCommerceNET.WooCommerce.v3.Extension { }
+namespace WooCommerceNET.WooCommerce.v3.Rest { }
 
 namespace ERP.Integration.WoocommerceSync
 {

@@ -7,15 +7,15 @@ namespace ERP.Integration.DynamicsAXQueryServiceReference {
         }
         
         public QueryServiceClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
+                base(ERP.Integration.AxServiceEndpoints.Binding(endpointConfigurationName), ERP.Integration.AxServiceEndpoints.Address(endpointConfigurationName, (string)null)) {
         }
         
         public QueryServiceClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(ERP.Integration.AxServiceEndpoints.Binding(endpointConfigurationName), ERP.Integration.AxServiceEndpoints.Address(endpointConfigurationName, remoteAddress)) {
         }
         
         public QueryServiceClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(ERP.Integration.AxServiceEndpoints.Binding(endpointConfigurationName), ERP.Integration.AxServiceEndpoints.Address(endpointConfigurationName, remoteAddress)) {
         }
         
         public QueryServiceClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 

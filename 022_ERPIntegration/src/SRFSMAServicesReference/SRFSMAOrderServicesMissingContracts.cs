@@ -62,11 +62,11 @@ namespace ERP.Integration.SRFSMAServicesReference {
     public partial class SRFSMAOrderServicesClient : System.ServiceModel.ClientBase<SRFSMAOrderServices>, SRFSMAOrderServices {
         public SRFSMAOrderServicesClient() { }
 
-        public SRFSMAOrderServicesClient(string endpointConfigurationName) : base(endpointConfigurationName) { }
+        public SRFSMAOrderServicesClient(string endpointConfigurationName) : base(ERP.Integration.AxServiceEndpoints.Binding(endpointConfigurationName), ERP.Integration.AxServiceEndpoints.Address(endpointConfigurationName, (string)null)) { }
 
-        public SRFSMAOrderServicesClient(string endpointConfigurationName, string remoteAddress) : base(endpointConfigurationName, remoteAddress) { }
+        public SRFSMAOrderServicesClient(string endpointConfigurationName, string remoteAddress) : base(ERP.Integration.AxServiceEndpoints.Binding(endpointConfigurationName), ERP.Integration.AxServiceEndpoints.Address(endpointConfigurationName, remoteAddress)) { }
 
-        public SRFSMAOrderServicesClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : base(endpointConfigurationName, remoteAddress) { }
+        public SRFSMAOrderServicesClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : base(ERP.Integration.AxServiceEndpoints.Binding(endpointConfigurationName), ERP.Integration.AxServiceEndpoints.Address(endpointConfigurationName, remoteAddress)) { }
 
         public SRFSMAOrderServicesClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : base(binding, remoteAddress) { }
 

@@ -15,7 +15,7 @@ namespace WooCommerceNET.Base
         public List<T> update { get; set; }
 
         [JsonProperty("delete", NullValueHandling = NullValueHandling.Ignore)]
-        public List<ulong> delete { get; set; }
+        public List<int> delete { get; set; }
     }
 
     /// <summary>Endpoint of a top-level resource (products, products/categories, orders, customers...).</summary>

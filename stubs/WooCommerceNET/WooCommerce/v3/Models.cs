@@ -1,13 +1,13 @@
 // Stand-in for the WooCommerceNET v3 data classes (the WooCommerceNET library is not served by any registry):
 // the resources of the WooCommerce REST API v3 (wp-json/wc/v3) with their JSON field names, as part 022 reads
-// and writes them. Money, weights and rates travel as text (see DecimalAsStringConverter); ids are ulong?.
+// and writes them. Money, weights and rates travel as text (see DecimalAsStringConverter); ids are int?.
 using WooCommerceNET.Base;
 
 namespace WooCommerceNET.WooCommerce.v3
 {
     public class MetaData
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string key { get; set; }
         public object value { get; set; }
     }
@@ -29,26 +29,27 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class ProductImage
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public DateTime? date_created { get; set; }
         public DateTime? date_modified { get; set; }
         public string src { get; set; }
         public string name { get; set; }
         public string alt { get; set; }
+        public int? position { get; set; }
     }
 
     public class VariationImage : ProductImage { }
 
     public class ProductCategoryLine
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string slug { get; set; }
     }
 
     public class ProductTagLine
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string slug { get; set; }
     }
@@ -56,7 +57,7 @@ namespace WooCommerceNET.WooCommerce.v3
     /// <summary>An attribute as set on a product: global (id of products/attributes) or custom (id 0, name only).</summary>
     public class ProductAttributeLine
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public int? position { get; set; }
         public bool? visible { get; set; }
@@ -66,14 +67,14 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class ProductDefaultAttribute
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string option { get; set; }
     }
 
     public class VariationAttribute
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string option { get; set; }
     }
@@ -87,7 +88,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class Product
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string slug { get; set; }
         public string permalink { get; set; }
@@ -136,22 +137,22 @@ namespace WooCommerceNET.WooCommerce.v3
         public bool? shipping_required { get; set; }
         public bool? shipping_taxable { get; set; }
         public string shipping_class { get; set; }
-        public ulong? shipping_class_id { get; set; }
+        public int? shipping_class_id { get; set; }
         public bool? reviews_allowed { get; set; }
         public decimal? average_rating { get; set; }
         public int? rating_count { get; set; }
-        public List<ulong> related_ids { get; set; }
-        public List<ulong> upsell_ids { get; set; }
-        public List<ulong> cross_sell_ids { get; set; }
-        public ulong? parent_id { get; set; }
+        public List<int> related_ids { get; set; }
+        public List<int> upsell_ids { get; set; }
+        public List<int> cross_sell_ids { get; set; }
+        public int? parent_id { get; set; }
         public string purchase_note { get; set; }
         public List<ProductCategoryLine> categories { get; set; }
         public List<ProductTagLine> tags { get; set; }
         public List<ProductImage> images { get; set; }
         public List<ProductAttributeLine> attributes { get; set; }
         public List<ProductDefaultAttribute> default_attributes { get; set; }
-        public List<ulong> variations { get; set; }
-        public List<ulong> grouped_products { get; set; }
+        public List<int> variations { get; set; }
+        public List<int> grouped_products { get; set; }
         public int? menu_order { get; set; }
         public List<ProductMeta> meta_data { get; set; }
     }
@@ -160,7 +161,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class Variation
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public DateTime? date_created { get; set; }
         public DateTime? date_modified { get; set; }
         public string description { get; set; }
@@ -190,7 +191,7 @@ namespace WooCommerceNET.WooCommerce.v3
         public decimal? weight { get; set; }
         public VariationDimension dimensions { get; set; }
         public string shipping_class { get; set; }
-        public ulong? shipping_class_id { get; set; }
+        public int? shipping_class_id { get; set; }
         public VariationImage image { get; set; }
         public List<VariationAttribute> attributes { get; set; }
         public int? menu_order { get; set; }
@@ -201,10 +202,10 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class ProductCategory
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string slug { get; set; }
-        public ulong? parent { get; set; }
+        public int? parent { get; set; }
         public string description { get; set; }
         /// <summary>default, products, subcategories or both.</summary>
         public string display { get; set; }
@@ -217,7 +218,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class ProductTag
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string slug { get; set; }
         public string description { get; set; }
@@ -227,7 +228,7 @@ namespace WooCommerceNET.WooCommerce.v3
     /// <summary>A global product attribute (products/attributes).</summary>
     public class ProductAttribute
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string slug { get; set; }
         public string type { get; set; }
@@ -238,7 +239,7 @@ namespace WooCommerceNET.WooCommerce.v3
     /// <summary>A value of a global attribute (products/attributes/{id}/terms).</summary>
     public class ProductAttributeTerm
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string slug { get; set; }
         public string description { get; set; }
@@ -248,7 +249,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class TaxRate
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string country { get; set; }
         public string state { get; set; }
         public string postcode { get; set; }
@@ -307,7 +308,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class Customer
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public DateTime? date_created { get; set; }
         public DateTime? date_modified { get; set; }
         public string email { get; set; }
@@ -325,17 +326,17 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class OrderTaxItem
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public decimal? total { get; set; }
         public decimal? subtotal { get; set; }
     }
 
     public class OrderLineItem
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
-        public ulong? product_id { get; set; }
-        public ulong? variation_id { get; set; }
+        public int? product_id { get; set; }
+        public int? variation_id { get; set; }
         public decimal? quantity { get; set; }
         public string tax_class { get; set; }
         public decimal? subtotal { get; set; }
@@ -350,9 +351,9 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class OrderTaxLine
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string rate_code { get; set; }
-        public ulong? rate_id { get; set; }
+        public int? rate_id { get; set; }
         public string label { get; set; }
         public bool? compound { get; set; }
         public decimal? tax_total { get; set; }
@@ -363,7 +364,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class OrderShippingLine
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string method_title { get; set; }
         public string method_id { get; set; }
         public string instance_id { get; set; }
@@ -375,7 +376,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class OrderFeeLine
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string name { get; set; }
         public string tax_class { get; set; }
         public string tax_status { get; set; }
@@ -387,7 +388,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class OrderCouponLine
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string code { get; set; }
         public decimal? discount { get; set; }
         public decimal? discount_tax { get; set; }
@@ -396,15 +397,15 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class OrderRefundLine
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string reason { get; set; }
         public decimal? total { get; set; }
     }
 
     public class Order
     {
-        public ulong? id { get; set; }
-        public ulong? parent_id { get; set; }
+        public int? id { get; set; }
+        public int? parent_id { get; set; }
         public string number { get; set; }
         public string order_key { get; set; }
         public string created_via { get; set; }
@@ -424,7 +425,7 @@ namespace WooCommerceNET.WooCommerce.v3
         public decimal? total { get; set; }
         public decimal? total_tax { get; set; }
         public bool? prices_include_tax { get; set; }
-        public ulong? customer_id { get; set; }
+        public int? customer_id { get; set; }
         public string customer_ip_address { get; set; }
         public string customer_user_agent { get; set; }
         public string customer_note { get; set; }
@@ -452,7 +453,7 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class OrderNote
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public string author { get; set; }
         public DateTime? date_created { get; set; }
         public DateTime? date_created_gmt { get; set; }
@@ -463,11 +464,11 @@ namespace WooCommerceNET.WooCommerce.v3
 
     public class OrderRefund
     {
-        public ulong? id { get; set; }
+        public int? id { get; set; }
         public DateTime? date_created { get; set; }
         public decimal? amount { get; set; }
         public string reason { get; set; }
-        public ulong? refunded_by { get; set; }
+        public int? refunded_by { get; set; }
         public List<OrderMeta> meta_data { get; set; }
         public List<OrderLineItem> line_items { get; set; }
         public bool? api_refund { get; set; }
