@@ -143,12 +143,12 @@ namespace ERP.Integration.Model.ExternalERPs
             AuxPlanoBancolombiaDetalleResult = GetDatosParaPlanoBancolombia(Encabezado).OrderBy(t => t.IdBeneficiario).ToList();
             // An empty result aborts before anything is written, so no file is left with only a
             // header.
-            if (AuxPlanoBancolombiaDetalleResult.Count() == 0) { throw new Core.Exceptions.ValidationException("No existen datos para generar el plano"); }
+            if (AuxPlanoBancolombiaDetalleResult.Count() == 0) { throw new ERP.Core.Exceptions.ValidationException("No existen datos para generar el plano"); }
             ListPlanoBancolombiaEncabezado.Add(PlanoBancolombiaEncabezado);
             var engine = new FileHelperEngine<PlanoBancolombiaEncabezadoResult>();
             string PlanoBancolombiaEncabezadoRegistro = engine.WriteString(ListPlanoBancolombiaEncabezado);
 
-            if (string.IsNullOrEmpty(PlanoBancolombiaEncabezadoRegistro)) { throw new Core.Exceptions.ValidationException("No existen datos para generar el plano"); }
+            if (string.IsNullOrEmpty(PlanoBancolombiaEncabezadoRegistro)) { throw new ERP.Core.Exceptions.ValidationException("No existen datos para generar el plano"); }
 
             string PlanoBancolombiaDetalleRegistro = GetTextPlanoDetalle();
 
