@@ -1,0 +1,15 @@
+namespace ERP.Constants.DocumentFields;
+
+/// <summary>Campo del ítem que el usuario cambió (cálculo horizontal del ítem). 0 = ninguno.</summary>
+public enum ItartFields
+{
+    Undefined = 0,
+    Vrico = 1,
+    Vrprecio = 2,
+    vrunit = 3,
+    vrcostototal = 4,
+    vrtotal = 5,
+    cantidadpres = 6,
+    vrprecio = 7,
+    tarivaID = 8,
+}

@@ -1,0 +1,8 @@
+namespace ERP.Constants;
+
+/// <summary>Tipo de forma de pago (fpago.tipo).</summary>
+public enum TipoFormaPago
+{
+    Credito = 0,
+    Efectivo = 1,
+}
