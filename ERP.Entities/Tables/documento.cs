@@ -26,7 +26,7 @@ namespace ERP.Entities
         public bool anulado { get; set; }
         public bool? apropedcarte { get; set; }
         public bool? apropedcomer { get; set; }
-        public int? areadatosID { get; set; }
+        public int areadatosID { get; set; }
         public int areaID { get; set; }
         public string articulo { get; set; }
         public int añogen { get; set; }
@@ -34,10 +34,10 @@ namespace ERP.Entities
         public string bodegaID { get; set; }
         public decimal bolsas { get; set; }
         public string calculan { get; set; }
-        public decimal canastas { get; set; }
+        public string canastas { get; set; }
         public string ccostoID { get; set; }
         public int? chequeid { get; set; }
-        public string clasedocrecepcionordencompra { get; set; }
+        public short clasedocrecepcionordencompra { get; set; }
         public string cobradorID { get; set; }
         public string conceptoID { get; set; }
         public string consecutivo { get; set; }
@@ -52,24 +52,22 @@ namespace ERP.Entities
         public bool despachodirecto { get; set; }
         public int? devolcausalID { get; set; }
         public string direccion { get; set; }
-        public string direccionpostalcobro { get; set; }
-        public string direccionpostalenvio { get; set; }
         public string dispositivoLlave { get; set; }
         public int? docrela1ID { get; set; }
         public string documentorela { get; set; }
         public int empresaID { get; set; }
         public bool enviodocumento { get; set; }
         public bool EsNuevoDoc { get; set; }
-        public string estado { get; set; }
-        public bool estadoadicional { get; set; }
-        public bool? estadofe { get; set; }
-        public bool estadohistorico { get; set; }
+        public int estado { get; set; }
+        public int estadoadicional { get; set; }
+        public short estadofe { get; set; }
+        public string estadohistorico { get; set; }
         public bool estadolocal { get; set; }
-        public bool estadoproceso { get; set; }
+        public int estadoproceso { get; set; }
         public DateTime fecentreal { get; set; }
         public DateTime fecha { get; set; }
         public DateTime? fecha1 { get; set; }
-        public DateTime fecha2 { get; set; }
+        public DateTime? fecha2 { get; set; }
         public DateTime fechaent { get; set; }
         public DateTime? fechaentrega { get; set; }
         public DateTime? fechaestado { get; set; }
@@ -85,13 +83,10 @@ namespace ERP.Entities
         public string fpagoID { get; set; }
         public string geocoordenadas { get; set; }
         public string idexterno { get; set; }
-        public bool imputado { get; set; }
-        public string infocontactocobro { get; set; }
-        public string infocontactoenvio { get; set; }
-        public bool inventariado { get; set; }
+        public bool? imputado { get; set; }
+        public bool? inventariado { get; set; }
         public string lattitud { get; set; }
         public string legaliza1 { get; set; }
-        public string listprecio { get; set; }
         public string listprecioID { get; set; }
         public DateTime? logfecreo { get; set; }
         public DateTime? logfecreopkt { get; set; }
@@ -116,11 +111,9 @@ namespace ERP.Entities
         public int originalID { get; set; }
         public bool pendiente { get; set; }
         public int periodoID { get; set; }
-        public string periodonomi { get; set; }
         public decimal? peso { get; set; }
         public DateTime phora { get; set; }
         public string planentrega { get; set; }
-        public string planientrega { get; set; }
         public int? planientregaID { get; set; }
         public string plazoadd { get; set; }
         public string plazoind { get; set; }
@@ -149,7 +142,7 @@ namespace ERP.Entities
         public string reftipodoc3 { get; set; }
         public string reftipodoc4 { get; set; }
         public string reftipodoc5 { get; set; }
-        public int? repvendID { get; set; }
+        public string repvendID { get; set; }
         public bool? revisado { get; set; }
         public bool separacionconfirmada { get; set; }
         public bool? sincfox { get; set; }
@@ -159,7 +152,6 @@ namespace ERP.Entities
         public string sucursalref1 { get; set; }
         public string sucursalref2 { get; set; }
         public string tarete_ivaID { get; set; }
-        public string taretecree { get; set; }
         public string taretecreeID { get; set; }
         public string tareteID { get; set; }
         public string taricaID { get; set; }
@@ -205,12 +197,16 @@ namespace ERP.Entities
         public virtual ciudad ciudad { get; set; }
         public virtual tercero cobrador { get; set; }
         public virtual devolcausal devolcausal { get; set; }
+        public virtual direccionpostal direccionpostalcobro { get; set; }
+        public virtual direccionpostal direccionpostalenvio { get; set; }
         public virtual documento docrela1 { get; set; }
         public virtual ICollection<documento> docrelahijos1 { get; set; }
         public virtual empresa empresa { get; set; }
         public virtual estadofludoc estadofludoc { get; set; }
         public virtual fideprograma fideprograma { get; set; }
         public virtual ICollection<flujodoc> flujodocs { get; set; }
+        public virtual infocontacto infocontactocobro { get; set; }
+        public virtual infocontacto infocontactoenvio { get; set; }
         public virtual ICollection<itartimpto> itartimptos { get; set; }
         public virtual ICollection<itart> itarts { get; set; }
         public virtual ICollection<itcontab> itcontabs { get; set; }
@@ -219,11 +215,15 @@ namespace ERP.Entities
         public virtual ICollection<itfpago> itfpagos { get; set; }
         public virtual ICollection<itnomi> itnomis { get; set; }
         public virtual ICollection<ittran> ittrans { get; set; }
+        public virtual listprecio listprecio { get; set; }
         public virtual pais pais { get; set; }
+        public virtual periodonomi periodonomi { get; set; }
         public virtual placa placa { get; set; }
+        public virtual planientrega planientrega { get; set; }
         public virtual precio precio { get; set; }
         public virtual tercero sucursal { get; set; }
         public virtual tarete tarete { get; set; }
+        public virtual tarete taretecree { get; set; }
         public virtual tarete tareteiva { get; set; }
         public virtual tarica tarica { get; set; }
         public virtual tercero tercero { get; set; }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table gsgrupoobjetoservicio of the ERP database.</summary>
     public partial class gsgrupoobjetoservicio
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }

@@ -7,11 +7,10 @@ namespace ERP.Entities
     public partial class itart
     {
         public int id { get; set; }
-        public string _SaldoBod { get; set; }
+        public int _SaldoBod { get; set; }
         public string _saldoG { get; set; }
         public string aptnap { get; set; }
-        public int areadatosID { get; set; }
-        public string artcatalogo { get; set; }
+        public int? areadatosID { get; set; }
         public string articu { get; set; }
         public int articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
@@ -19,28 +18,28 @@ namespace ERP.Entities
         public decimal cajas { get; set; }
         public string canrea { get; set; }
         public decimal? cantcruza { get; set; }
-        public decimal? cantidad { get; set; }
+        public decimal cantidad { get; set; }
         public decimal? cantidadoriginal { get; set; }
         public decimal cantidadpres { get; set; }
         public decimal? cantidadrecibe { get; set; }
         public decimal? cantidadsugerida { get; set; }
         public int catalogoID { get; set; }
-        public string causalcancelacion { get; set; }
+        public short causalcancelacion { get; set; }
         public int causalestadoID { get; set; }
         public string ccostoID { get; set; }
-        public string costerror { get; set; }
+        public int? costerror { get; set; }
         public bool? cruzado { get; set; }
-        public int ctasalidaID { get; set; }
+        public string ctasalidaID { get; set; }
         public string datosextra { get; set; }
         public string descripcion { get; set; }
         public bool? despachodirecto { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }
         public bool? especial { get; set; }
-        public string estado { get; set; }
-        public bool estadofactuprog { get; set; }
-        public bool estadohistorico { get; set; }
-        public bool estadoproceso { get; set; }
+        public int estado { get; set; }
+        public int estadofactuprog { get; set; }
+        public string estadohistorico { get; set; }
+        public int estadoproceso { get; set; }
         public decimal factorpres { get; set; }
         public DateTime fechaestado { get; set; }
         public DateTime fechsist { get; set; }
@@ -77,7 +76,7 @@ namespace ERP.Entities
         public bool? sincfoxc { get; set; }
         public string tareterentaID { get; set; }
         public string tarivaID { get; set; }
-        public string tipoit { get; set; }
+        public int tipoit { get; set; }
         public decimal undsueltas { get; set; }
         public decimal vrcosto { get; set; }
         public decimal vrcostototal { get; set; }
@@ -102,6 +101,7 @@ namespace ERP.Entities
         public decimal? vrvalor2 { get; set; }
         public decimal? vrvalor3 { get; set; }
         public virtual areadatos areadatos { get; set; }
+        public virtual artcatalogo artcatalogo { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual bodega bodega { get; set; }
         public virtual ccosto ccosto { get; set; }

@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class itartimpto
     {
         public int id { get; set; }
-        public int documentID { get; set; }
+        public int? documentID { get; set; }
         public int? imptoimpuestoID { get; set; }
         public string imptoundcantidad { get; set; }
         public string imptoundvalor { get; set; }

@@ -11,9 +11,10 @@ namespace ERP.Entities
         public string cajare { get; set; }
         public string canast { get; set; }
         public string codcot { get; set; }
-        public string detalles { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public List<wms_orden_detalle_result> detalles { get; set; }
         public string estado { get; set; }
-        public string id { get; set; }
+        public int id { get; set; }
         public string numext { get; set; }
         public string numfic { get; set; }
         public string pesped { get; set; }
