@@ -8,6 +8,8 @@ namespace ERP.Core
     /// </summary>
     public partial class SpecialCompanySettings : CompanySettingsBase
     {
+        /// <summary>Grupo de promociones del día sin IVA.</summary>
+        public CompanySetting<string> GrupoPromoDiaSinIva { get; }
         /// <summary>Configuración (XML) de la integración con Siesa UNO Enterprise; la clave SQL va cifrada.</summary>
         public CompanySetting<string> ConfiguracionIntegracionSiesaUnoEnterprise { get; }
         public CompanySetting<bool> IntegracionSiesaUnoEnterprise { get; }
@@ -23,10 +25,13 @@ namespace ERP.Core
         public CompanySetting<bool> RecibirCorreoConCopiaDeLaFacturaElectronica { get; }
         /// <summary>Dirección remitente de los correos de notificación de la empresa.</summary>
         public CompanySetting<string> CorreoNotificacionesEmpresa { get; }
+        /// <summary>Destinatarios (separados por ; o ,) de los informes de error de las integraciones.</summary>
+        public CompanySetting<string> CorreosNotificacionIntegracion { get; }
 
         public SpecialCompanySettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
             : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
         {
+            GrupoPromoDiaSinIva = Setting<string>(nameof(GrupoPromoDiaSinIva), null);
             ConfiguracionIntegracionSiesaUnoEnterprise = Setting<string>(nameof(ConfiguracionIntegracionSiesaUnoEnterprise), null);
             IntegracionSiesaUnoEnterprise = Setting<bool>(nameof(IntegracionSiesaUnoEnterprise), false);
             SeguimientoEstadosDocumentosNivelDetalle = Setting<bool>(nameof(SeguimientoEstadosDocumentosNivelDetalle), false);
@@ -38,6 +43,7 @@ namespace ERP.Core
             ConfiguracionIntegracionPellarel = Setting<string>(nameof(ConfiguracionIntegracionPellarel), null);
             RecibirCorreoConCopiaDeLaFacturaElectronica = Setting<bool>(nameof(RecibirCorreoConCopiaDeLaFacturaElectronica), false);
             CorreoNotificacionesEmpresa = Setting<string>(nameof(CorreoNotificacionesEmpresa), null);
+            CorreosNotificacionIntegracion = Setting<string>(nameof(CorreosNotificacionIntegracion), null);
             Initialize();
         }
     }
