@@ -1,9 +1,12 @@
+using System.ComponentModel.DataAnnotations;
 using Fennetix.Licensing.Constants;
+using Fennetix.Licensing.Entities;
 
 namespace Program.Tests;
 
 // L7: the licensing catalogue (017) loaded from its embedded platform XML files, with modules,
-// operations, applications and menus looked up by their ids.
+// operations, applications and menus looked up by their ids; the entities (011) validated with
+// their localized messages.
 public class LibLicensingTests
 {
     [Fact]
@@ -48,5 +51,17 @@ public class LibLicensingTests
         Assert.Equal("110", menu.Id);
         Assert.Equal(2, menu.Items.Count);
         Assert.Equal("UserAccountManagement", menu.Items[0].Items[0].Object);
+    }
+
+    [Fact]
+    public void EntityWithZeroForeignKeyFailsValidation()
+    {
+        var tenant = new Tenant { Id = 1, UserAccountResourceId = 0 };
+        var results = new List<ValidationResult>();
+
+        Assert.False(Validator.TryValidateObject(tenant, new ValidationContext(tenant), results, true));
+        var result = Assert.Single(results);
+        Assert.Equal("The field does not allow a 0 value", result.ErrorMessage);
+        Assert.Equal(new[] { nameof(Tenant.UserAccountResourceId) }, result.MemberNames);
     }
 }
