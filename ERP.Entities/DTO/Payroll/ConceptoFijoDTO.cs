@@ -1,0 +1,6 @@
+namespace ERP.Entities.DTO.Payroll;
+
+public partial class ConceptoFijoDTO
+{
+    public int conceptofijo { get; set; }
+}

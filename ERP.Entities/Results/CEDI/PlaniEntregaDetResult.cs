@@ -1,0 +1,12 @@
+namespace ERP.Entities.Results.CEDI;
+
+public partial class PlaniEntregaDetResult
+{
+    public decimal CloneTo { get; set; }
+    public int documentID { get; set; }
+    public int id { get; set; }
+    public List<object> ItartsContieneIds { get; set; }
+    public string observac { get; set; }
+    public string serviciotransporte { get; set; }
+    public string tipoempaque { get; set; }
+}

@@ -1,0 +1,56 @@
+namespace ERP.Entities.Results.Document;
+
+public partial class ItartPedidoVentaResult
+{
+    public string articuloID { get; set; }
+    public string bodegaID { get; set; }
+    public decimal cantidad { get; set; }
+    public decimal cantidadpres { get; set; }
+    public decimal cantidadsugerida { get; set; }
+    public string clienteID { get; set; }
+    public string datosextra { get; set; }
+    public string descripcion { get; set; }
+    public decimal DespachoDirecto { get; set; }
+    public decimal DiasEstadoActual { get; set; }
+    public int documentID { get; set; }
+    public bool Estado { get; set; }
+    public string estado { get; set; }
+    public bool estadonom { get; set; }
+    public short estadoproceso { get; set; }
+    public DateTime fecha { get; set; }
+    public int id { get; set; }
+    public int iddocPadre { get; set; }
+    public string ItartFull { get; set; }
+    public string ItartPedidoCyrivikExtraResult { get; set; }
+    public string ItartPedidoVentaPadreResult { get; set; }
+    public int ItCompraID { get; set; }
+    public int ItDevoRemiDespID { get; set; }
+    public int itemID { get; set; }
+    public int ItOrdCompraID { get; set; }
+    public string ItOrdCompraTipoNumero { get; set; }
+    public int? ItRemiDespachoID { get; set; }
+    public int ItRemisionCompraID { get; set; }
+    public decimal iva { get; set; }
+    public string nomarticulo { get; set; }
+    public string nombodega { get; set; }
+    public string Numero { get; set; }
+    public string numeroDocPadre { get; set; }
+    public string NumExterno { get; set; }
+    public int orden { get; set; }
+    public DateTime OrdenCompraFecha { get; set; }
+    public int? OrdenPadre { get; set; }
+    public decimal originalvringresopuntos { get; set; }
+    public PedidoVentaResult PedidoVentaResult { get; set; }
+    public string presentacion { get; set; }
+    public string refprovee { get; set; }
+    public string Tipo { get; set; }
+    public string tipoComprobantePadre { get; set; }
+    public string tiponumeropedido { get; set; }
+    public decimal vrcosto { get; set; }
+    public decimal? vrcostoestimadototal { get; set; }
+    public decimal vrcostototal { get; set; }
+    public decimal vringresopuntos { get; set; }
+    public decimal vrprecio { get; set; }
+    public decimal vrsubtotal { get; set; }
+    public decimal vrtotal { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace ERP.Entities.Results;
+
+public partial class DocumentVerifierItartResult
+{
+    public int articuloID { get; set; }
+    public decimal SaldoB { get; set; }
+}
