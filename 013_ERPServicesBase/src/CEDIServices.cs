@@ -183,7 +183,7 @@ namespace ERP.Services.Base
             {
                 // Only orders whose state change succeeded are returned, so the caller can tell
                 // which ones failed.
-                if (this.ChangeDocumentStatus(salesOrderCheck.DocumentID, Core.WorkFlowHelper.GetEquivalentStateForEstadofludoc(estado), null, salesOrderCheck.VersionFila))
+                if (this.ChangeDocumentStatus(salesOrderCheck.DocumentID, ERP.Core.WorkFlowHelper.GetEquivalentStateForEstadofludoc(estado), null, salesOrderCheck.VersionFila))
                 {
                     result.Add(salesOrderCheck);
                 }
@@ -211,7 +211,7 @@ namespace ERP.Services.Base
                     return false;
                 }
 
-                Core.WorkFlowHelper.ChangeStatusDocument(this.OC, doc, Core.WorkFlowHelper.GetEquivalentStateForTheOldState(estado), this.OC.CurrentUser, observac);
+                ERP.Core.WorkFlowHelper.ChangeStatusDocument(this.OC, doc, ERP.Core.WorkFlowHelper.GetEquivalentStateForTheOldState(estado), this.OC.CurrentUser, observac);
 
                 this.OC.SaveChanges();
                 TS.Complete();

@@ -37,7 +37,7 @@ namespace ERP.Services.Base
             _unitOfWorkEF = unitOfWorkEF;
             _serviceProvider = serviceProvider;
             _mapper = mapper;
-            _parametrosEspeciales = new Core.SpecialCompanySettings(unitOfWorkEF);
+            _parametrosEspeciales = new ERP.Core.SpecialCompanySettings(unitOfWorkEF);
         }
 
         public Task<SalesHeaderDto> GetById(int id)

@@ -128,7 +128,7 @@ namespace ERP.Services.Base
 
                 // The document is set to Aprobado before any lines exist, and again after each
                 // line is added inside the item loop.
-                Core.WorkFlowHelper.ChangeStatusDocument(UOW.DC, newDocument, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
+                ERP.Core.WorkFlowHelper.ChangeStatusDocument(UOW.DC, newDocument, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
 
                 #endregion
 
@@ -188,9 +188,9 @@ namespace ERP.Services.Base
 
                         newDocument.sincronizado = false;
 
-                        Core.WorkFlowHelper.ChangeStatusDocument(UOW.DC, newDocument, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
+                        ERP.Core.WorkFlowHelper.ChangeStatusDocument(UOW.DC, newDocument, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
 
-                        await Core.WorkFlowHelper.ChangeStatusItart(UOW.DC, newDocument, itArtnew, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
+                        await ERP.Core.WorkFlowHelper.ChangeStatusItart(UOW.DC, newDocument, itArtnew, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
 
                         // Component lines of a kit are those whose ordenpadre equals the kit
                         // line's orden; lines without a parent use -1, which never matches an
@@ -202,7 +202,7 @@ namespace ERP.Services.Base
                             foreach (Entities.itart itart in itarts)
                             {
                                 itart.datosextra = itArtnew.datosextra;
-                                await Core.WorkFlowHelper.ChangeStatusItart(UOW.DC, newDocument, itart, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
+                                await ERP.Core.WorkFlowHelper.ChangeStatusItart(UOW.DC, newDocument, itart, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
                             }
                         }
                     }

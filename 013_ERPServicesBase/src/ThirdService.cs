@@ -48,7 +48,7 @@ namespace ERP.Services.Base
                     cfg.CreateMap<SalesmanCustomer, tervend>();
                 }).CreateMapper();
 
-                Core.ThirdCRUDHelper thirdCRUDHelper = new Core.ThirdCRUDHelper(this.OC);
+                ERP.Core.ThirdCRUDHelper thirdCRUDHelper = new ERP.Core.ThirdCRUDHelper(this.OC);
 
                 var entityIds = thirdDtos.Select(x => x.id).ToList();
                 // Existing records and lookup rows are loaded once up front; CreateThirdParty then
@@ -109,7 +109,7 @@ namespace ERP.Services.Base
         /// Returns the entity with update and create counts, each 0 or 1. Placeholder salesmen
         /// created by the recursive call are not added to the caller's counts.
         /// </summary>
-        private Tuple<tercero, int, int> CreateThirdParty(ThirdParty thirdDto, List<tercero> existingEntities, List<fpago> existingFpagos, List<condipago> existingCondiPagos, List<listprecio> existingListprecios, List<tercero> existingVendedores, List<tervend> existingTervends, IMapper _thirdMapper, Core.ThirdCRUDHelper thirdCRUDHelper)
+        private Tuple<tercero, int, int> CreateThirdParty(ThirdParty thirdDto, List<tercero> existingEntities, List<fpago> existingFpagos, List<condipago> existingCondiPagos, List<listprecio> existingListprecios, List<tercero> existingVendedores, List<tervend> existingTervends, IMapper _thirdMapper, ERP.Core.ThirdCRUDHelper thirdCRUDHelper)
         {
             int thirdsUpdated = 0;
             int thirdsCreated = 0;

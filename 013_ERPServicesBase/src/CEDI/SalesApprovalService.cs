@@ -21,7 +21,7 @@ namespace ERP.Services.Base.CEDI
 
 		}
 
-		public async Task<List<Integration.Model.Approval.ProblemDetail>> ExecuteSalesApproval(int fase, int[] docsID)
+		public async Task<List<ERP.Integration.Model.Approval.ProblemDetail>> ExecuteSalesApproval(int fase, int[] docsID)
 		{
 			int nafecta = 0;
 			// Descarga a partir de los DocsID
@@ -87,7 +87,7 @@ namespace ERP.Services.Base.CEDI
 				// so the caller never gets an empty list.
 				if (nafecta == 0)
 				{
-					salesApprovalWorkFlowManag.LogCediProblems.Add(new Integration.Model.Approval.ProblemDetail { Message = "Ningún documento se procesó" });
+					salesApprovalWorkFlowManag.LogCediProblems.Add(new ERP.Integration.Model.Approval.ProblemDetail { Message = "Ningún documento se procesó" });
 				}
 				return salesApprovalWorkFlowManag.LogCediProblems;
 			}
