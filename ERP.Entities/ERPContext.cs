@@ -97,10 +97,12 @@ namespace ERP.DAL.Core
         public virtual DbSet<empleado> empleado { get; set; }
         public virtual DbSet<empresa> empresa { get; set; }
         public virtual DbSet<enumeracion> enumeracion { get; set; }
+        public virtual DbSet<enviodocumento> enviodocumento { get; set; }
         public virtual DbSet<estadofludoc> estadofludoc { get; set; }
         public virtual DbSet<favrecurrplantilla> favrecurrplantilla { get; set; }
         public virtual DbSet<favrecurrplantilladetalle> favrecurrplantilladetalle { get; set; }
         public virtual DbSet<fideprograma> fideprograma { get; set; }
+        public virtual DbSet<fisico> fisico { get; set; }
         public virtual DbSet<flujodoc> flujodoc { get; set; }
         public virtual DbSet<fondoempleado> fondoempleado { get; set; }
         public virtual DbSet<formatodian> formatodian { get; set; }
@@ -163,6 +165,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<ittranactivo> ittranactivo { get; set; }
         public virtual DbSet<licencia> licencia { get; set; }
         public virtual DbSet<licenciamovil> licenciamovil { get; set; }
+        public virtual DbSet<licmoduloempresa> licmoduloempresa { get; set; }
         public virtual DbSet<licrecursoempresa> licrecursoempresa { get; set; }
         public virtual DbSet<licusuariomodulo> licusuariomodulo { get; set; }
         public virtual DbSet<limitepromo> limitepromo { get; set; }
@@ -248,7 +251,7 @@ namespace ERP.DAL.Core
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
-            modelBuilder.Entity<alca>().HasKey(e => e.id);
+            modelBuilder.Entity<alca>().HasKey(e => e.Key);
             modelBuilder.Entity<areacosto>().HasKey(e => e.codigo);
             modelBuilder.Entity<areadatos>().HasKey(e => e.id);
             modelBuilder.Entity<artatributo>().HasKey(e => e.id);
@@ -330,10 +333,12 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<empleado>().HasKey(e => e.id);
             modelBuilder.Entity<empresa>().HasKey(e => e.id);
             modelBuilder.Entity<enumeracion>().HasKey(e => e.id);
+            modelBuilder.Entity<enviodocumento>().HasKey(e => e.id);
             modelBuilder.Entity<estadofludoc>().HasKey(e => e.id);
             modelBuilder.Entity<favrecurrplantilla>().HasKey(e => e.id);
             modelBuilder.Entity<favrecurrplantilladetalle>().HasKey(e => e.id);
             modelBuilder.Entity<fideprograma>().HasKey(e => e.id);
+            modelBuilder.Entity<fisico>().HasKey(e => e.id);
             modelBuilder.Entity<flujodoc>().HasKey(e => e.id);
             modelBuilder.Entity<fondoempleado>().HasKey(e => e.id);
             modelBuilder.Entity<formatodian>().HasKey(e => e.id);
@@ -344,8 +349,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<grupo>().HasKey(e => e.codigo);
             modelBuilder.Entity<grupoctas>().HasKey(e => e.id);
             modelBuilder.Entity<grupoctasfideprograma>().HasKey(e => e.id);
-            modelBuilder.Entity<grupoimpto>().HasKey(e => e.id);
-            modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.id);
+            modelBuilder.Entity<grupoimpto>().HasKey(e => e.Id);
+            modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.Id);
             modelBuilder.Entity<grupopromo>().HasKey(e => e.id);
             modelBuilder.Entity<gruporegla>().HasKey(e => e.id);
             modelBuilder.Entity<grupoter>().HasKey(e => e.codigo);
@@ -396,6 +401,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittranactivo>().HasKey(e => e.id);
             modelBuilder.Entity<licencia>().HasKey(e => e.id);
             modelBuilder.Entity<licenciamovil>().HasKey(e => e.id);
+            modelBuilder.Entity<licmoduloempresa>().HasKey(e => e.id);
             modelBuilder.Entity<licrecursoempresa>().HasKey(e => e.id);
             modelBuilder.Entity<licusuariomodulo>().HasKey(e => e.id);
             modelBuilder.Entity<limitepromo>().HasKey(e => e.id);
@@ -432,7 +438,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<presentacion>().HasKey(e => e.id);
             modelBuilder.Entity<proceso>().HasKey(e => e.id);
             modelBuilder.Entity<produ>().HasKey(e => e.id);
-            modelBuilder.Entity<productloyaltyprogram>().HasKey(e => e.id);
+            modelBuilder.Entity<productloyaltyprogram>().HasKey(e => e.Id);
             modelBuilder.Entity<promocion>().HasKey(e => e.id);
             modelBuilder.Entity<provart>().HasKey(e => e.id);
             modelBuilder.Entity<provartdetalle>().HasKey(e => e.id);
@@ -488,7 +494,9 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<wms_planilla_result>().HasNoKey();
             modelBuilder.Entity<wms_planilladetalle_result>().HasNoKey();
             modelBuilder.Entity<zona>().HasKey(e => e.codigo);
+            modelBuilder.Entity<alca>().HasOne(e => e.documentoreferenciaini).WithMany();
             modelBuilder.Entity<articulo>().HasOne(e => e.articulobase).WithMany().HasForeignKey(e => e.articulobaseID);
+            modelBuilder.Entity<articulo>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoimpto).WithMany().HasForeignKey(e => e.grupoimptoID);
@@ -501,18 +509,42 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<artkit>().HasOne(e => e.kit).WithMany().HasForeignKey(e => e.kitID);
             modelBuilder.Entity<artkit>().HasOne(e => e.presentacion).WithMany();
             modelBuilder.Entity<artopcionesvalortipoatributo>().HasOne(e => e.artvalor).WithMany();
+            modelBuilder.Entity<artspromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<artspromo>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.linea).WithMany().HasForeignKey(e => e.lineaID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.marca).WithMany().HasForeignKey(e => e.marcaID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.promocion).WithMany(e => e.artspromos).HasForeignKey(e => e.promocionID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<artvalor>().HasOne(e => e.artvalortexto).WithMany();
             modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artatributo).WithMany();
             modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<artvalortexto>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artatributo).WithMany();
             modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.cuentacontrapartida).WithMany();
             modelBuilder.Entity<atfperfilcontab>().HasOne(e => e.atfctasperfilcontab).WithMany();
             modelBuilder.Entity<cajapos>().HasOne(e => e.usuario).WithMany();
-            modelBuilder.Entity<ciudad>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID);
+            modelBuilder.Entity<cargo>().HasOne(e => e.riesgo).WithMany().HasForeignKey(e => e.riesgoID);
+            modelBuilder.Entity<ciudad>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<cliente>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<codbar>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<conceptonomina>().HasOne(e => e.formula).WithMany().HasForeignKey(e => e.formulaID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.cliente).WithMany().HasForeignKey(e => e.clienteID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID).HasPrincipalKey(e => e.codigo);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.grupoter).WithMany().HasForeignKey(e => e.grupoterID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.listprecio).WithMany();
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.tipodoc).WithMany().HasForeignKey(e => e.tipodocID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.tipodocgrupo).WithMany().HasForeignKey(e => e.tipodocgrupoID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
+            modelBuilder.Entity<condipago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<consservicio>().HasOne(e => e.articulo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.cargo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.nomina).WithMany();
@@ -531,7 +563,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.direccionpostalenvio).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.docrela1).WithMany(e => e.docrelahijos1).HasForeignKey(e => e.docrela1ID);
             modelBuilder.Entity<documento>().HasOne(e => e.empresa).WithMany().HasForeignKey(e => e.empresaID);
-            modelBuilder.Entity<documento>().HasOne(e => e.estadofludoc).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.fideprograma).WithMany().HasForeignKey(e => e.fideprogramaID);
             modelBuilder.Entity<documento>().HasOne(e => e.infocontactocobro).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.infocontactoenvio).WithMany();
@@ -539,9 +570,9 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.planentrega).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
             modelBuilder.Entity<documento>().HasOne(e => e.precio).WithMany();
-            modelBuilder.Entity<documento>().HasOne(e => e.sucursal).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<documento>().HasOne(e => e.taretecree).WithMany().HasForeignKey(e => e.taretecreeID);
             modelBuilder.Entity<documento>().HasOne(e => e.tareteiva).WithMany().HasForeignKey(e => e.tarete_ivaID);
@@ -552,7 +583,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itcontab_aux).WithMany();
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itfpago_aux).WithMany();
-            modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID);
+            modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany();
             modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany();
             modelBuilder.Entity<fideprograma>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
@@ -567,7 +598,18 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany();
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.categoriaproyecto).WithMany().HasForeignKey(e => e.categoriaproyectoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gstareaservicio).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsareadiagnostico).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsareasintoma).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gscondicion).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsdiagnostico).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsetapareparacion).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsresolucion).WithMany();
             modelBuilder.Entity<infocontacto>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
             modelBuilder.Entity<itart>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<itart>().HasOne(e => e.artcatalogo).WithMany();
@@ -578,8 +620,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.documento).WithMany(e => e.itarts).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itart>().HasOne(e => e.itpedreladoccedi).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
-            modelBuilder.Entity<itart>().HasOne(e => e.presentacion).WithMany();
-            modelBuilder.Entity<itart>().HasOne(e => e.separado).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.documento).WithMany(e => e.itartimptos).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
@@ -591,9 +631,10 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itcontab>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itcontabrela>().HasOne(e => e.documento).WithMany();
             modelBuilder.Entity<itestadofe>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<itfis_precio>().HasOne(e => e.fisico).WithMany().HasForeignKey(e => e.fisicoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.cheque).WithMany().HasForeignKey(e => e.chequeID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.documento).WithMany(e => e.itfpagos).HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany();
+            modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany(e => e.itfpagosdocrela);
             modelBuilder.Entity<itfpago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentoID);
@@ -615,8 +656,11 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
             modelBuilder.Entity<licenciamovil>().HasOne(e => e.pda).WithMany();
+            modelBuilder.Entity<licmoduloempresa>().HasOne(e => e.licrecursoempresa).WithMany();
+            modelBuilder.Entity<licusuariomodulo>().HasOne(e => e.licmoduloempresa).WithMany();
             modelBuilder.Entity<logtransac>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany();
+            modelBuilder.Entity<nomina>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
             modelBuilder.Entity<pediprovdet>().HasOne(e => e.presentacion).WithMany();
             modelBuilder.Entity<permiso>().HasOne(e => e.usuario).WithMany().HasForeignKey(e => e.usuarioID);
             modelBuilder.Entity<planientrega>().HasOne(e => e.transportador).WithMany();
@@ -625,7 +669,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<planientregadt>().HasOne(e => e.planientrega).WithMany(e => e.planientregadts);
             modelBuilder.Entity<precio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<precio>().HasOne(e => e.precio1).WithMany();
-            modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany(e => e.presentaciones).HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<proceso>().HasOne(e => e.proceso_idpadre).WithMany();
             modelBuilder.Entity<proceso>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.articulo).WithMany(e => e.productloyaltyprograms);
@@ -637,10 +681,12 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<reglaart>().HasOne(e => e.meta).WithMany();
             modelBuilder.Entity<reteresultado>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<revelacion>().HasOne(e => e.documento).WithMany();
+            modelBuilder.Entity<rutavendet>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<rutavenprogramacion>().HasOne(e => e.rutavendet).WithMany();
             modelBuilder.Entity<seguimientoruta>().HasOne(e => e.rutavenprogramacion).WithMany();
             modelBuilder.Entity<tarica>().HasOne(e => e.cuenta).WithMany();
             modelBuilder.Entity<tarica>().HasOne(e => e.tarbomb).WithMany().HasForeignKey(e => e.tarbombID);
-            modelBuilder.Entity<tercero>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID);
+            modelBuilder.Entity<tercero>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<tercero>().HasOne(e => e.cliente).WithMany();
             modelBuilder.Entity<tercero>().HasOne(e => e.condipago_condipagoID).WithMany();
             modelBuilder.Entity<tercero>().HasOne(e => e.tercerobase).WithMany().HasForeignKey(e => e.tercerobaseID);
@@ -652,13 +698,15 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<tmptercero>().HasOne(e => e.movil).WithMany();
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
+            modelBuilder.Entity<documento>().HasMany(e => e.enviodocumento).WithOne().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne().HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne();
+            modelBuilder.Entity<grupo>().HasMany(e => e.grupos).WithOne().HasForeignKey(e => e.grupopadre);
+            modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne().HasForeignKey(e => e.grupoimptoID);
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();
+            modelBuilder.Entity<itart>().HasMany(e => e.itordcomprarelaitpedidos_itordcompraID).WithOne();
             modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
-            modelBuilder.Entity<promocion>().HasMany(e => e.artspromos).WithOne().HasForeignKey(e => e.promocionID);
             modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne();
             modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne();
             modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne();

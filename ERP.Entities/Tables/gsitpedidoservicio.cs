@@ -10,14 +10,11 @@ namespace ERP.Entities
         public string articuloID { get; set; }
         public decimal cantestimada { get; set; }
         public decimal cantidad { get; set; }
-        public string categoriaproyecto { get; set; }
         public long categoriaproyectoID { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }
         public bool esReprogramacion { get; set; }
         public long? gspedidoservicio { get; set; }
-        public long gsrelacionobjetoservicio { get; set; }
-        public string gstareaservicio { get; set; }
         public DateTime horaempezardespues { get; set; }
         public DateTime horaterminaantes { get; set; }
         public long? IDARTICULO { get; set; }
@@ -38,6 +35,9 @@ namespace ERP.Entities
         public string updating { get; set; }
         public decimal vrtotal { get; set; }
         public virtual articulo articulo { get; set; }
+        public virtual categoriaproyecto categoriaproyecto { get; set; }
         public virtual gsobjetoservicio gsobjetoservicio { get; set; }
+        public virtual gsrelacionobjetoservicio gsrelacionobjetoservicio { get; set; }
+        public virtual gstareaservicio gstareaservicio { get; set; }
     }
 }

@@ -6,19 +6,22 @@ namespace ERP.Entities
     /// <summary>Table itart of the ERP database.</summary>
     public partial class itart
     {
+        public itart()
+        {
+            itordcomprarelaitpedidos_itordcompraID = new HashSet<itordcomprarelaitpedido>();
+        }
+
         public int id { get; set; }
-        public int _SaldoBod { get; set; }
-        public string _saldoG { get; set; }
         public string aptnap { get; set; }
         public int? areadatosID { get; set; }
         public string articu { get; set; }
-        public int articulobasevarianteID { get; set; }
+        public long? articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public decimal cajas { get; set; }
         public string canrea { get; set; }
         public decimal? cantcruza { get; set; }
-        public decimal cantidad { get; set; }
+        public decimal? cantidad { get; set; }
         public decimal? cantidadoriginal { get; set; }
         public decimal cantidadpres { get; set; }
         public decimal? cantidadrecibe { get; set; }
@@ -35,6 +38,7 @@ namespace ERP.Entities
         public bool? despachodirecto { get; set; }
         public string detalle { get; set; }
         public int documentID { get; set; }
+        public int? documentoID { get; set; }
         public bool? especial { get; set; }
         public int estado { get; set; }
         public int estadofactuprog { get; set; }
@@ -49,15 +53,14 @@ namespace ERP.Entities
         public int? itartrID { get; set; }
         public string itfacdes { get; set; }
         public string itfacturares { get; set; }
-        public int itordcomprarelaitpedidos_itordcompraID { get; set; }
         public decimal? iva { get; set; }
-        public string limiteidaplicado { get; set; }
+        public int? limiteidaplicado { get; set; }
         public string listprecioID { get; set; }
         public bool? noaplicarpromos { get; set; }
         public bool noiva { get; set; }
         public string numfic { get; set; }
         public int orden { get; set; }
-        public string ordenpadre { get; set; }
+        public int? ordenpadre { get; set; }
         public bool origenreajustecosto { get; set; }
         public int originalID { get; set; }
         public bool? otroscostos { get; set; }
@@ -68,11 +71,13 @@ namespace ERP.Entities
         public decimal? pdtoe { get; set; }
         public decimal peso { get; set; }
         public decimal piva { get; set; }
+        public string presentacion { get; set; }
         public string productoID { get; set; }
         public string promosaplicadas { get; set; }
         public string ref1 { get; set; }
         public string ref2 { get; set; }
         public string ref3 { get; set; }
+        public bool? separado { get; set; }
         public bool? sincfoxc { get; set; }
         public string tareterentaID { get; set; }
         public string tarivaID { get; set; }
@@ -107,10 +112,9 @@ namespace ERP.Entities
         public virtual ccosto ccosto { get; set; }
         public virtual devolcausal devolcausal { get; set; }
         public virtual documento documento { get; set; }
+        public virtual ICollection<itordcomprarelaitpedido> itordcomprarelaitpedidos_itordcompraID { get; set; }
         public virtual itpedreladoccedi itpedreladoccedi { get; set; }
         public virtual listprecio listprecio { get; set; }
-        public virtual presentacion presentacion { get; set; }
-        public virtual separado separado { get; set; }
         public virtual tariva tariva { get; set; }
     }
 }

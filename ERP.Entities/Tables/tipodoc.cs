@@ -17,6 +17,7 @@ namespace ERP.Entities
         public bool consecman { get; set; }
         public string contabtr { get; set; }
         public bool costeoauto { get; set; }
+        public string creadopor { get; set; }
         public decimal diasplazo { get; set; }
         public int empresaID { get; set; }
         public string encabe1 { get; set; }
@@ -58,7 +59,7 @@ namespace ERP.Entities
         public string retiva { get; set; }
         public string subtipodoc { get; set; }
         public string tareteID { get; set; }
-        public int tareteIvaID { get; set; }
+        public string tareteIvaID { get; set; }
         public string terceroID { get; set; }
         public string tipodocgrupoID { get; set; }
         public string tipotraslcuenta { get; set; }
