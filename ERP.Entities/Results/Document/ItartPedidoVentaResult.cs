@@ -10,19 +10,19 @@ public partial class ItartPedidoVentaResult
     public string clienteID { get; set; }
     public string datosextra { get; set; }
     public string descripcion { get; set; }
-    public decimal DespachoDirecto { get; set; }
-    public decimal DiasEstadoActual { get; set; }
+    public string DespachoDirecto { get; set; }
+    public int DiasEstadoActual { get; set; }
     public int documentID { get; set; }
-    public bool Estado { get; set; }
+    public int Estado { get; set; }
     public string estado { get; set; }
-    public bool estadonom { get; set; }
+    public string estadonom { get; set; }
     public short estadoproceso { get; set; }
     public DateTime fecha { get; set; }
     public int id { get; set; }
     public int iddocPadre { get; set; }
     public string ItartFull { get; set; }
     public string ItartPedidoCyrivikExtraResult { get; set; }
-    public string ItartPedidoVentaPadreResult { get; set; }
+    public bool? ItartPedidoVentaPadreResult { get; set; }
     public int ItCompraID { get; set; }
     public int ItDevoRemiDespID { get; set; }
     public int itemID { get; set; }
@@ -43,6 +43,7 @@ public partial class ItartPedidoVentaResult
     public PedidoVentaResult PedidoVentaResult { get; set; }
     public string presentacion { get; set; }
     public string refprovee { get; set; }
+    public bool sel { get; set; }
     public string Tipo { get; set; }
     public string tipoComprobantePadre { get; set; }
     public string tiponumeropedido { get; set; }
