@@ -105,7 +105,7 @@ namespace ERP.Integration.Vision
         /// <summary>
         /// Receivables of CADMAE2.TXT into the tmpcartera staging table, skipping invoices already stored in
         /// pdasaldoscxc (matched on numexterno, the full file number). The number loses any "FV" prefix and
-        /// keeps its right 10 characters; dates go as text.
+        /// keeps its right 10 characters.
         /// </summary>
         public List<tmpCarteraTrack> GetTmpCartera(bool initial_synchronization, int last_sync_version, DateTime? LastDateSync = null)
         {
@@ -120,7 +120,7 @@ namespace ERP.Integration.Vision
             {
                 tipo = "FV",
                 numero = r.numero.Replace("FV", "").Right(10),
-                fecha = VisionDate(r.fecha).ToString(),
+                fecha = VisionDate(r.fecha),
                 clienteID = r.clienteID,
                 vendedorID = r.vendedorID,
                 vrtotal = r.vrtotal,
@@ -128,13 +128,13 @@ namespace ERP.Integration.Vision
                 vriva = r.vriva,
                 fechaven = VisionDate(r.fechaven).ToString(),
                 nomvendedor = r.nomvendedor,
-                dias1sipagaAntesDe = (int?)r.dias1sipagaAntesDe,
+                dias1sipagaAntesDe = r.dias1sipagaAntesDe,
                 vrDto1sipagaAntesDe = r.vrDto1sipagaAntesDe,
-                dias2sipagaAntesDe = (int?)r.dias2sipagaAntesDe,
+                dias2sipagaAntesDe = r.dias2sipagaAntesDe,
                 vrDto2sipagaAntesDe = r.vrDto2sipagaAntesDe,
-                dias3sipagaAntesDe = (int?)r.dias3sipagaAntesDe,
+                dias3sipagaAntesDe = r.dias3sipagaAntesDe,
                 vrDto3sipagaAntesDe = r.vrDto3sipagaAntesDe,
-                dias4sipagaAntesDe = (int?)r.dias4sipagaAntesDe,
+                dias4sipagaAntesDe = r.dias4sipagaAntesDe,
                 vrDto4sipagaAntesDe = r.vrDto4sipagaAntesDe,
             }).ToList();
         }

@@ -40,8 +40,8 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
         /// DatosParaElPlano, one entry per payroll line (a line under a novelty carries ItnomiPadreID and the
         /// parent's class in Clasepadre); PlanoDetalleResumido, one regular entry per contract and basic salary
         /// (days worked summed as ProcesoGenerarPlano sums them) and one novelty entry per top-level novelty line;
-        /// DatosParaElPlanoNovedadesSalariales, the lines whose class is a salary novelty; and the contracts,
-        /// employees and funds of those people, the minimum wage and transport aid of the year and the company's
+        /// DatosParaElPlanoNovedadesSalariales, the lines whose class is a salary novelty; and the contracts
+        /// and funds of those people, the minimum wage and transport aid of the year and the company's
         /// city.
         /// </summary>
         private void CargarDatosParaElPlano(DateTime perini, DateTime perfin, string comprobantes)
@@ -55,7 +55,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
             var lineasQuery = UoW.DC.itnomi
                 .Include(l => l.conceptonomina)
                 .Include(l => l.documento)
-                .Where(l => l.contratoID != null
+                .Where(l => l.contratoID != 0
                             && !l.documento.anulado
                             && l.documento.fecha >= perini.Date
                             && l.documento.fecha < perfin.Date.AddDays(1));
@@ -63,14 +63,13 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                 lineasQuery = lineasQuery.Where(l => tipos.Contains(l.documento.tipo));
             var lineas = lineasQuery.AsNoTracking().ToList();
 
-            var contratoIds = lineas.Select(l => l.contratoID.Value).Distinct().ToList();
+            var contratoIds = lineas.Select(l => l.contratoID).Distinct().ToList();
             ListContratos = UoW.DC.contrato
                 .Include(c => c.tercero1)
                 .Include(c => c.cargo)
                 .Where(c => contratoIds.Contains(c.id))
                 .ToList();
             var terceroIds = ListContratos.Select(c => c.terceroID).Distinct().ToList();
-            ListEmpleados = UoW.DC.empleado.Where(e => terceroIds.Contains(e.terceroID)).ToList();
             ListFondoEmpleados = UoW.DC.fondoempleado
                 .Include(f => f.tercerofondo)
                 .Where(f => terceroIds.Contains(f.terceroID))
@@ -83,31 +82,23 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
             {
                 int? padreId = l.itnomipadreID > 0 ? l.itnomipadreID : (int?)null;
                 porId.TryGetValue(padreId ?? 0, out var padre);
-                contratoPorId.TryGetValue(l.contratoID.Value, out var contrato);
                 return new AuxPlanillaDetalleResult
                 {
-                    id = l.id,
-                    ContratoID = l.contratoID.Value,
-                    terceroID = contrato?.terceroID,
-                    NIdentificacionCotizante = contrato?.terceroID,
-                    tipo = l.documento.tipo,
+                    ContratoID = l.contratoID,
                     ClaseConcepto = l.conceptonomina?.clase,
-                    SubClaseConcepto = l.conceptonomina?.subclase,
                     TipoConcepto = l.conceptonomina?.tipo,
                     Clasepadre = padre?.conceptonomina?.clase,
                     ItnomiPadreID = padreId,
                     EsNovedad = l.esnovedad,
                     NovedadID = l.novedadID,
-                    Base = l.@base,
+                    Base = l.@base ?? 0m,
                     Porcen = l.porcen ?? 0m,
                     Valor = l.valor,
                     Dias = l.dias ?? 0m,
                     CantDiasLab = l.cantdiaslab,
                     SalarioBasico = l.salariobasico,
-                    FechaIniNov = l.fechaininov,
-                    FechaFinNov = l.fechafinnov,
-                    fdesde = perini,
-                    fhasta = perfin,
+                    FechaIniNov = l.fechaininov ?? default,
+                    FechaFinNov = l.fechafinnov ?? default,
                 };
             }).ToList();
 
@@ -117,7 +108,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
             // of salary lines), over earned lines only.
             var regulares = principales
                 .Where(l => !l.esnovedad)
-                .GroupBy(l => new { ContratoID = l.contratoID.Value, l.salariobasico })
+                .GroupBy(l => new { ContratoID = l.contratoID, l.salariobasico })
                 .Select(g => new AuxPlanillaDetalleResumidoResult
                 {
                     ContratoID = g.Key.ContratoID,
@@ -130,7 +121,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                             .Sum(l => l.cantdiaslab > 0 ? l.cantdiaslab
                                     : l.conceptonomina?.clase == ClaseConceptoNomina.Salario.Codigo ? (l.dias ?? 0m) : 0m),
                     CantHoraslab = g.Sum(l => l.canthoraslab),
-                    Base = g.Sum(l => l.@base),
+                    Base = g.Sum(l => l.@base ?? 0m),
                     Valor = g.Sum(l => l.valor),
                 });
 
@@ -139,9 +130,9 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                 .Where(l => l.esnovedad)
                 .Select(l => new AuxPlanillaDetalleResumidoResult
                 {
-                    ContratoID = l.contratoID.Value,
+                    ContratoID = l.contratoID,
                     SalarioBasico = l.salariobasico,
-                    TerceroID = contratoPorId.TryGetValue(l.contratoID.Value, out var c) ? c.terceroID : null,
+                    TerceroID = contratoPorId.TryGetValue(l.contratoID, out var c) ? c.terceroID : null,
                     EsNovedad = true,
                     ItId = l.id,
                     NovedadID = l.novedadID,
@@ -150,7 +141,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                     SubClaseConcepto = l.conceptonomina?.subclase,
                     Dias = l.dias ?? 0m,
                     CantHoraslab = l.canthoraslab,
-                    Base = l.@base,
+                    Base = l.@base ?? 0m,
                     Valor = l.valor,
                 });
 
@@ -168,7 +159,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                 .FirstOrDefault();
             SMLV = !string.IsNullOrEmpty(smlv) ? Convert.ToDecimal(smlv, CultureInfo.InvariantCulture) : 0m;
             AuxilioDeTransporte = lineas
-                .Where(l => l.conceptonomina?.clase == ClaseConceptoNomina.AuxilioTransporte.Codigo && l.dias > 0)
+                .Where(l => l.conceptonomina?.clase == ClaseConceptoNomina.AuxilioDeTransporte.Codigo && l.dias > 0)
                 .Select(l => Math.Round(l.valor / l.dias.Value * 30m, 0))
                 .DefaultIfEmpty(0m)
                 .Max();
