@@ -12,12 +12,12 @@ namespace ERP.Integration
     /// <summary>Descripción resumida de articulo_synchronizer</summary>
     public class articulo_synchronizer : Synchronizer<articulo, articuloTrack>
     {
-        private Core.ProductCRUDHelper ProductHelper;
+        private ERP.Core.ProductCRUDHelper ProductHelper;
 
         /// <summary>
         /// ProductHelper builds the base items attached to new items.
         /// </summary>
-        public articulo_synchronizer(Core.ProductCRUDHelper productCRUDHelper)
+        public articulo_synchronizer(ERP.Core.ProductCRUDHelper productCRUDHelper)
         {
             ProductHelper = productCRUDHelper;
         }

@@ -57,16 +57,16 @@ namespace ERP.Integration.VisionIntegration
         {
             // The staging table is emptied first, so after the sync it holds only the current
             // feed.
-            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.tmpinventario", default);
+            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.tmpinventario", default(CancellationToken));
         }
 
         protected override async Task<bool> AfterSynchronizeComplete(RepositoryEF<tmpinventario> localREPO)
         {
             // These three tables are cleared on every run; substitutes and stock balances are
             // rebuilt in full from the staging data below.
-            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.articulorelacion", default);
-            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.pdasincrosaldosart", default);
-            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.logprecio", default);
+            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.articulorelacion", default(CancellationToken));
+            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.pdasincrosaldosart", default(CancellationToken));
+            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.logprecio", default(CancellationToken));
 
             // The '001' defaults are inserted only if missing; the product insert below falls back
             // to '001' for line and group and always uses account group '001', so these rows must
@@ -76,7 +76,7 @@ namespace ERP.Integration.VisionIntegration
                                                       Where  '001' not in(select id from dbo.grupoctas)
             Insert into dbo.grupo(codigo, nombre) select '001', 'GRUPO PREDETERMINADO' where '001' not in(select codigo from dbo.grupo)
             Insert into dbo.linea(codigo, nombre) select '001', 'LINEA PREDETERMINADO' where '001' not in(select codigo from dbo.linea)
-            Insert into dbo.marca(codigo, nombre) select '001', 'MARCA PREDETERMINADO' where '001' not in(select codigo from dbo.marca)", default);
+            Insert into dbo.marca(codigo, nombre) select '001', 'MARCA PREDETERMINADO' where '001' not in(select codigo from dbo.marca)", default(CancellationToken));
 
 
             // The product key is the staging sku, and the staging codigo goes to codigo2. Line and
@@ -125,7 +125,7 @@ namespace ERP.Integration.VisionIntegration
 	                            or  (a.tarivaID is null or a.tarivaID<>a2.tarivaID)
 	                            or  (a.lineaID is null or a.lineaID<>a2.lineaID)
                                 or  (a.anexo is null or a.anexo<>a2.fvenciobserva)
-                                ", default);
+                                ", default(CancellationToken));
 
 
             // Every product still without an articulobase row gets one, then gets linked back to
@@ -148,7 +148,7 @@ namespace ERP.Integration.VisionIntegration
                 FROM articulo where articulobaseID IS NULL
 
                 UPDATE dbo.articulo SET articulobaseID=articulobase.id from articulo INNER JOIN articulobase ON articulo.codigo=articulobase.codigo WHERE articulo.articulobaseID IS NULL
-                                ", default);
+                                ", default(CancellationToken));
 
             // One stock row per sku, with balances summed across all staging rows of that sku;
             // skus whose total is zero or negative get no row. The table was emptied at the start
@@ -163,21 +163,21 @@ namespace ERP.Integration.VisionIntegration
 		                                                0 as empresaID
                                                 from dbo.tmpinventario 
                                                 group by sku 
-                                                having sum(saldo)>0", default);
+                                                having sum(saldo)>0", default(CancellationToken));
 
             // IDENTITY_INSERT is switched on so relation type id 1 can be set explicitly, because
             // the substitute insert below hard-codes 1.
             await UOW.DC.Database.ExecuteSqlRawAsync(@"set IDENTITY_INSERT dbo.articulotiporelacion on
 			                                                    insert into dbo.articulotiporelacion(id, nombre) Select 1,'PREDETERMINADO' 
                                                                 where 1 not in(select id from dbo.articulotiporelacion) 
-			                                          set IDENTITY_INSERT articulotiporelacion off", default);
+			                                          set IDENTITY_INSERT articulotiporelacion off", default(CancellationToken));
 
 
             // Substitutes are matched on codigo2, the staging code, but stored with the products'
             // own codes. A pair is dropped if either side has no product.
             await UOW.DC.Database.ExecuteSqlRawAsync(@"INSERT INTO dbo.articulorelacion(empresaID, articulo1ID, articulotiporelacionID, articulo2ID)
                                                                 Select 0 As empresaID,a.codigo As articuloID,1,a2.codigo As sustitutoID 
-                                                                From dbo.tmpartsustituto as ars inner Join dbo.articulo a on ars.articuloID=a.codigo2 inner Join dbo.articulo a2 on ars.sustitutoID=a2.codigo2", default);
+                                                                From dbo.tmpartsustituto as ars inner Join dbo.articulo a on ars.articuloID=a.codigo2 inner Join dbo.articulo a2 on ars.sustitutoID=a2.codigo2", default(CancellationToken));
 
 
             // Makes sure price lists '1' to '10' exist; customer price lists are later matched
@@ -191,7 +191,7 @@ namespace ERP.Integration.VisionIntegration
 	                                                    insert into listprecio(codigo,nombre) select '7','LISTA DE PRECIOS 7' where '7' NOT IN(SELECT codigo from dbo.listprecio) 
 	                                                    insert into listprecio(codigo,nombre) select '8','LISTA DE PRECIOS 8' where '8' NOT IN(SELECT codigo from dbo.listprecio) 
 	                                                    insert into listprecio(codigo,nombre) select '9','LISTA DE PRECIOS 9' where '9' NOT IN(SELECT codigo from dbo.listprecio) 
-	                                                    insert into listprecio(codigo,nombre) select '10','LISTA DE PRECIOS 10' where '10' NOT IN(SELECT codigo from dbo.listprecio)", default);
+	                                                    insert into listprecio(codigo,nombre) select '10','LISTA DE PRECIOS 10' where '10' NOT IN(SELECT codigo from dbo.listprecio)", default(CancellationToken));
 
             return true;
         }

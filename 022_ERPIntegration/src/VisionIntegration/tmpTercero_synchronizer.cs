@@ -53,7 +53,7 @@ namespace ERP.Integration.VisionIntegration
         protected override async Task DeleteAllBeforeSynchronizing(RepositoryEF<tmptercero> localREPO)
         {
             // Clears the staging table so each sync holds only the current feed.
-            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.tmptercero",default);
+            await UOW.DC.Database.ExecuteSqlRawAsync(@"DELETE FROM dbo.tmptercero",default(CancellationToken));
         }
 
 
@@ -108,7 +108,7 @@ namespace ERP.Integration.VisionIntegration
                                                             cast(case when condipagoID='-' then null else ltrim(rtrim(condipagoID)) end as nvarchar(4)) ,
                                                             observa,
                                                             case when patindex('%-%',codigo)>0 then substring(codigo,patindex('%-%',codigo)+1,3) else null end
-                                                            ", default);
+                                                            ", default(CancellationToken));
 
 
             // Refreshes contact fields of existing third parties. Unlike the insert, the city is
@@ -158,7 +158,7 @@ namespace ERP.Integration.VisionIntegration
                                                             case when patindex('%-%',t.codigo)>0 then substring(t.codigo,patindex('%-%',t.codigo)+1,3) else null end ,
 	                                                        ciu.codigo
                                                         )r inner join dbo.tercero t on t.id=r.id
-	                                                        ", default);
+	                                                        ", default(CancellationToken));
 
 
             // Creates customers only for staging rows whose price list is not null and not '-'. An
@@ -173,7 +173,7 @@ namespace ERP.Integration.VisionIntegration
 										                                                    pdtoccial=coalesce(round(t.dto_comercial,2),0.0) 
                                                     From dbo.tmptercero t left join dbo.listprecio lp on lp.codigo=cast(ltrim(rtrim(listprecioID)) as nvarchar(3))
                                                     where listprecioID is not null and listprecioID<>'-'
-                                                    and t.codigo not in(select id from dbo.cliente)", default);
+                                                    and t.codigo not in(select id from dbo.cliente)", default(CancellationToken));
 
             // Updates price list, cupo and zone for existing customers. An empty result for price
             // list or zone falls through the CASE and sets the column to null. pdtoccial is
@@ -188,7 +188,7 @@ namespace ERP.Integration.VisionIntegration
 										                                                    pdtoccial=coalesce(round(t.dto_comercial,2),0.0) 
                                                             From dbo.tmptercero t left join dbo.listprecio lp on lp.codigo=cast(ltrim(rtrim(listprecioID)) as nvarchar(3))
                                                             where listprecioID is not null and listprecioID<>'-')r inner join cliente cli on cli.id=r.id
-                                                    ", default);
+                                                    ", default(CancellationToken));
 
 
             // The salesperson links are cleared only when the staging table has rows, so an empty
@@ -207,7 +207,7 @@ namespace ERP.Integration.VisionIntegration
 
                                                             update tercero set escliente=1 from cliente c inner join tercero t on c.id=t.id and t.escliente=0
 
-                                                        ", default);
+                                                        ", default(CancellationToken));
 
             // For client ids of the form 'base-suffix', the same salesperson is also linked to
             // 'base' when base is an existing third party and the pair is not there yet. The pair
@@ -223,7 +223,7 @@ namespace ERP.Integration.VisionIntegration
 
                                                         update tercero set escliente=1 from cliente c inner join tercero t on c.id=t.id and t.escliente=0
 
-                                                        ", default);
+                                                        ", default(CancellationToken));
 
 
             return true;

@@ -263,7 +263,8 @@ namespace WooCommerceNET.WooCommerce.v3
         public bool? compound { get; set; }
         public bool? shipping { get; set; }
         public int? order { get; set; }
-        public string @class { get; set; }
+        [Newtonsoft.Json.JsonProperty("class")]
+        public string _class { get; set; }
     }
 
     public class TaxClass
