@@ -23,7 +23,6 @@ namespace ERP.Integration.Optimoroutes { }
 namespace ERP.Integration.OptimoroutesSync { }
 namespace ERP.Integration.RemoteRepositories { }
 namespace ERP.Integration.WooCommerceServiceReference { }
-namespace ERP.Integration.WoocommerceSync.Integration { }
 namespace AXConector { }
 namespace DynamicsAX.Wcf.OData.Entities { }
 namespace Entities.AXModels { }

@@ -14,7 +14,7 @@ using WooCommerceNET.Base;
 using WooCommerceNET.WooCommerce.v3;
 using ERP.DAL.Models;
 using System;
-using ERP.Integration.WoocommerceSync.Integration;
+using ERP.Integration.WoocommerceIntegration; // was ERP.Integration.WoocommerceSync.Integration, which stands nowhere and, declared, would hide ERP.Integration for artvalortexto_synchronizer
 using Microsoft.Data.SqlClient;
 using ERP.DAL.Repositories;
 
