@@ -155,7 +155,7 @@ namespace ERP.Integration
                 //Si la versión no ha sido asignada en la tabla local utilizar la versión 0 para descargar todo completo
                 Last_Sync_Version = localTableVersionSincro == null ? 0 : localTableVersionSincro.numversion;
                 //Última fecha y hora de sincronización. Si no hay le asigno la fecha mínima posible del sistema
-                Last_Sync_Date = localTableVersionSincro == null ? FormatStrings.DateTimeFormats.DateFromMinimum : localTableVersionSincro.fechahora;
+                Last_Sync_Date = localTableVersionSincro == null ? Fennetix.Common.Core.FormatStrings.DateTimeFormats.DateFromMinimum : localTableVersionSincro.fechahora;
 
                 State = SyncState.CheckingVersion;
 
@@ -416,7 +416,7 @@ namespace ERP.Integration
                 this.LocalEntities,
                 base.ChangesOnly,
                 this.Last_Sync_Version,
-                this.Last_Sync_Date ?? FormatStrings.DateTimeFormats.DateFromMinimum
+                this.Last_Sync_Date ?? Fennetix.Common.Core.FormatStrings.DateTimeFormats.DateFromMinimum
                 );
 
             return list;

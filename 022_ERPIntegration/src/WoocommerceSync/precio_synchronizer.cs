@@ -156,7 +156,7 @@ namespace ERP.Integration.WoocommerceSync
                                         prod.regular_price = precio.valormiva;
                                         // These settings overwrite the product on every pass,
                                         // whether or not anything changed.
-                                        prod.stock_status = WooCommerce.StockStatus.InStock.Codigo;
+                                        prod.stock_status = ERP.Constants.WooCommerce.StockStatus.InStock.Codigo;
                                         prod.catalog_visibility = "visible";
                                         prod.manage_stock = IntegraWC.WoocommerceSettings.ManageStock.Value;
                                         // An inactive item is hidden in the catalogue but still

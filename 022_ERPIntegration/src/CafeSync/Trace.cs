@@ -1,0 +1,11 @@
+namespace ERP.Integration.CafeSync
+{
+    /// <summary>
+    /// Error log that LocalSyncs (grupo_synchronizer) writes its synchronization failures to as Trace.Error; it
+    /// stood nowhere. The message goes to the trace listeners as an error, as the other synchronizers log theirs.
+    /// </summary>
+    internal static class Trace
+    {
+        public static void Error(string message) => System.Diagnostics.Trace.TraceError(message);
+    }
+}
