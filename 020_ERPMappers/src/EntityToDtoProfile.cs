@@ -20,14 +20,14 @@ namespace ERP.Mappers
 			// Every map here calls ReverseMap, so the same definitions also drive DTO to entity
 			// conversion. Renaming a member on either side affects both directions.
 			CreateMap<grupoimpto, TaxGroupDto>()
-				.ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.id))
+				.ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.Id))
 				.ForMember(dest => dest.Name, opt => opt.MapFrom(src => src.nombre))
 				.ForMember(dest => dest.TaxGroupDetails, opt => opt.MapFrom(src => src.grupoimptodetalles))
 				.ReverseMap();
 
 
 			CreateMap<grupoimptodetalle, TaxGroupDetailDto>()
-				.ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.id))
+				.ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.Id))
 				.ForMember(dest => dest.TaxCode, opt => opt.MapFrom(src => src.imptoimpuesto))
 				.ReverseMap();
 
@@ -59,7 +59,7 @@ namespace ERP.Mappers
 				.ReverseMap();
 
 			CreateMap<productloyaltyprogram, ProductVariantLoyaltyProgramDto>()
-				.ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.id))
+				.ForMember(dest => dest.Id, opt => opt.MapFrom(src => src.Id))
 				.ForMember(dest => dest.LoyaltyProgramId, opt => opt.MapFrom(src => src.loyaltyprogramId))
 				.ForMember(dest => dest.ProductVariantCode, opt => opt.MapFrom(src => src.articulo.codigo))
 				.ForMember(dest => dest.CostCenterId, opt => opt.MapFrom(src => src.fideprograma.ccostoID))
