@@ -85,3 +85,9 @@ namespace Invoice.Integration.Dto { internal static class NamespaceMarker { } }
 namespace ERP.Core.CommandsServer.Commands.ContabilizadorCommands { internal static class NamespaceMarker { } }
 namespace ERP.Core.CommandsServer.Commands.InvProcessor { internal static class NamespaceMarker { } }
 namespace ERP.Core.CommandsServer.Results.Inventario { internal static class NamespaceMarker { } }
+// Imported here and in 021, where they are declared empty (an empty declaration gives no namespace to
+// other assemblies); no type from them is used.
+namespace ERP.Core.Purchase { internal static class NamespaceMarker { } }
+namespace Pritetra.WelneDor.Extensions { internal static class NamespaceMarker { } }
+namespace Fennetix.Common.Data.Core.Entities { internal static class NamespaceMarker { } }
+namespace ERP.Lic.GastronomySelfCheckout { internal static class NamespaceMarker { } }

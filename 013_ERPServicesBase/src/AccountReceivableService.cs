@@ -16,6 +16,7 @@ using ERP.Entities;
 using ERP.Entities.Integration;
 using ERP.Integration.Dtos;
 using Microsoft.EntityFrameworkCore;
+using documento = ERP.Entities.documento;
 
 namespace ERP.Services.Base
 {

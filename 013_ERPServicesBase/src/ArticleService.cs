@@ -14,6 +14,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using ERP.Entities.Mobile.Resources;
 using System.Net.Http;
+using articulo = ERP.Entities.articulo;
 
 namespace ERP.Services.Base
 {

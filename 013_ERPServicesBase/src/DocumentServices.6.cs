@@ -63,6 +63,8 @@ using Fennetix.EDocuments.Entities.Client.Dtos;
 using Azure.Storage.Blobs;
 using Azure.Storage.Blobs.Models;
 using ERP.DAL.EBEntities;
+using cheque = ERP.Entities.cheque;
+using seguimientoruta = ERP.Entities.seguimientoruta;
 
 namespace ERP.Services.Base
 {

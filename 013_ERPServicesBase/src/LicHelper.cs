@@ -13,6 +13,7 @@ using System.Security.Cryptography;
 using Fennetix.Common.Serialization;
 using ERP.Constants;
 using System.Configuration;
+using ConfigurationManager = System.Configuration.ConfigurationManager;
 
 namespace ERP.Services.Base
 {

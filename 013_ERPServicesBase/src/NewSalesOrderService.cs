@@ -21,6 +21,8 @@ using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
+using documento = ERP.Entities.documento;
+using EstadoDocumento = ERP.Constants.EstadoDocumento;
 
 namespace ERP.Services.Base
 {

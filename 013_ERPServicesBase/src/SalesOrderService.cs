@@ -4,6 +4,7 @@ using ERP.DAL;
 using ERP.DAL.Core;
 using ERP.Entities;
 using ERP.Entities.Integration;
+using documento = ERP.Entities.documento;
 using Pritetra.WelneDor.Purchase;
 using Microsoft.EntityFrameworkCore;
 using System;
