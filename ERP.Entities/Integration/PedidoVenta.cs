@@ -6,7 +6,7 @@ public partial class PedidoVenta
     public string areadatosID { get; set; }
     public string bodegaID { get; set; }
     public decimal CloneTo { get; set; }
-    public int? cobradorID { get; set; }
+    public string cobradorID { get; set; }
     public string codigoexterno { get; set; }
     public decimal consec { get; set; }
     public bool CrearTer { get; set; }
@@ -15,7 +15,7 @@ public partial class PedidoVenta
     public string DetallesImpuesto { get; set; }
     public List<ItfpagoPedidoVenta> DetallesPago { get; set; }
     public List<ItartPedidoVenta> DetallesPedido { get; set; }
-    public string docrelaID { get; set; }
+    public int? docrelaID { get; set; }
     public int empresaID { get; set; }
     public string estado { get; set; }
     public short estadoproceso { get; set; }
@@ -35,7 +35,7 @@ public partial class PedidoVenta
     public string terceroID1 { get; set; }
     public string terceroID2 { get; set; }
     public string TerceroPedido { get; set; }
-    public string TerceroPedidoEstablecimiento { get; set; }
+    public int? TerceroPedidoEstablecimiento { get; set; }
     public string tipo { get; set; }
     public string vendedorID { get; set; }
     public decimal vrdescuento { get; set; }

@@ -13,5 +13,5 @@ public partial class ProcesoResult
     public string resultadonuevo { get; set; }
     public string tarea { get; set; }
     public int tipo { get; set; }
-    public byte[] versionfila { get; set; }
+    public string versionfila { get; set; }
 }

@@ -2,8 +2,8 @@ namespace ERP.Entities.Results.Payroll;
 
 public partial class NomiOrdenPago_Result
 {
-    public int? bancoID { get; set; }
-    public string claseid { get; set; }
+    public string bancoID { get; set; }
+    public int claseid { get; set; }
     public string codigo { get; set; }
     public string cuentabancaria { get; set; }
     public string email { get; set; }
@@ -11,5 +11,5 @@ public partial class NomiOrdenPago_Result
     public string telefono { get; set; }
     public string terceroID { get; set; }
     public string tipocuenta { get; set; }
-    public string totpagar { get; set; }
+    public decimal? totpagar { get; set; }
 }
