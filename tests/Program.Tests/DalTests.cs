@@ -56,6 +56,16 @@ public class DalTests : IDisposable
             // the generic repository of documento is the named one, usable as IDocumentoRepository
             Assert.Same(uow.DocumentoRepo, uow.GetRepository<documento>());
             Assert.Same(doc, ((IDocumentoRepository)uow.GetRepository<documento>()).GetById(id.Value));
+
+            // the sales documents hold the unit of work as IUnitOfWork and cast the repositories
+            Fennetix.Common.Data.Core.Repositories.IUnitOfWork iuow = uow;
+            Assert.IsAssignableFrom<ITerceroRepository>(iuow.GetRepository<tercero>());
+            Assert.IsAssignableFrom<IArticuloRepository>(iuow.GetRepository<articulo>());
+            Assert.IsAssignableFrom<IArticulobaseRepository>(iuow.GetRepository<articulobase>());
+            Assert.IsAssignableFrom<IGrupoRepository>(iuow.GetRepository<grupo>());
+            Assert.IsAssignableFrom<IPromocionRepository>(iuow.GetRepository<promocion>());
+            Assert.Equal("Cliente 1", iuow.GetRepository<tercero>().GetById("C1").nombre);
+            Assert.Equal(0, iuow.GetRepository<cargo>().Count());
         }
     }
 
@@ -84,9 +94,10 @@ public class DalTests : IDisposable
     {
         using (var uow = NewUnitOfWork())
         {
+            var marzo = new periodos { id = 11, empresaID = 1, ano = 2024, mes = 3 };
             uow.PeriodosRepo.Add(new periodos { id = 10, empresaID = 1, ano = 2024, mes = 2 });
-            uow.PeriodosRepo.Add(new periodos { id = 11, empresaID = 1, ano = 2024, mes = 3 });
-            uow.EmpresaRepo.Add(new empresa { id = 1, nombre = "Empresa", periodo = 11 });
+            uow.PeriodosRepo.Add(marzo);
+            uow.EmpresaRepo.Add(new empresa { id = 1, nombre = "Empresa", periodo = marzo });
             await uow.SaveAsync();
         }
 
@@ -179,5 +190,17 @@ public class DalTests : IDisposable
         Assert.Equal(0m, rows[1].Saldo);
         Assert.Empty(rows[1].Detalles);
         Assert.Equal(new[] { "A", "B" }, uow.DC.ReadRows<string>("SELECT @p0 UNION ALL SELECT 'B'", "A"));
+    }
+
+    [Fact]
+    public void Server_clock_is_read_once_and_stamps_rise_with_elapsed_time()
+    {
+        using var uow = NewUnitOfWork();
+        DateTime before = DateTime.Now.AddSeconds(-5);
+        DateTime first = uow.DC.GetDateTimeWithElapsedTime(-1);
+        DateTime later = uow.DC.GetDateTimeWithElapsedTime(200);
+        Assert.InRange(first, before, DateTime.Now.AddSeconds(5));
+        Assert.True((later - first).TotalMilliseconds >= 200);
+        Assert.InRange(uow.DC.GetDateTime(), before, DateTime.Now.AddSeconds(5));
     }
 }

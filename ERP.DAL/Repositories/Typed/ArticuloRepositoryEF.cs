@@ -52,7 +52,7 @@ namespace ERP.DAL
                 .FirstOrDefault() ?? candidatos.OrderBy(p => p.cantidad ?? 0).FirstOrDefault();
             if (precio == null)
                 return 0m;
-            return precioConIVA ? precio.valormiva : precio.valor;
+            return Convert.ToDecimal((object)(precioConIVA ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
         }
 
         /// <summary>The quantity expressed in packages: divided by the factor of the article's packaging presentation.</summary>
@@ -62,7 +62,7 @@ namespace ERP.DAL
                 return cantidad;
             decimal factor = DC.presentacion.AsNoTracking()
                 .Where(p => p.articuloID == articulo.id && p.esembalaje)
-                .Select(p => p.factor).FirstOrDefault();
+                .Select(p => p.factor).FirstOrDefault() ?? 0m;
             return factor > 0 ? cantidad / factor : cantidad;
         }
 
@@ -93,6 +93,17 @@ namespace ERP.DAL
             if (lineas != null && lineas.Count > 0)
                 query = query.Where(a => lineas.Contains(a.lineaID));
             return await query.Select(a => a.id).ToListAsync();
+        }
+
+        /// <summary>Articles of a type (TiposArticulo code), only the active ones when soloVendibles, as ArticuloResult.</summary>
+        public List<ERP.Entities.Results.Article.ArticuloResult> FindArticuloMetodo2Results(bool soloVendibles = true, string tipo = null)
+        {
+            IQueryable<articulo> query = DbSet.AsNoTracking();
+            if (soloVendibles)
+                query = query.Where(a => !a.inactivo);
+            if (tipo != null)
+                query = query.Where(a => a.tipo == tipo);
+            return query.ProjectByName<articulo, ERP.Entities.Results.Article.ArticuloResult>().ToList();
         }
     }
 }
