@@ -22,6 +22,16 @@ namespace ERP.Integration.Core
             InitializeSynchronizers();
         }
 
+        /// <summary>
+        /// The unit of work typed as the EF one the managers are built with (the derived managers read its DC),
+        /// as SynchronizerEFBase.UOW types it for the synchronizers; setting it sets the base property.
+        /// </summary>
+        public new UnitOfWorkEF UOWBase
+        {
+            get { return (UnitOfWorkEF)base.UOWBase; }
+            set { base.UOWBase = value; }
+        }
+
         public IntegrationModelBase IntegrationModel
         {
             // Null until a derived class sets the field; synchronizers then throw when they read
