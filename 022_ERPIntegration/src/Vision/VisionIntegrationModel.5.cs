@@ -92,20 +92,20 @@ namespace ERP.Integration.Vision
             // Rows are grouped by code, then each row is paired with every city whose code equals
             // the row's ciudad. A row with no matching city produces nothing, and the same code
             // can still give several entries when its file has several rows.
-            var terceros = vision_terceroListAgrupadoplano.Where(ter => ter.codigo !=null && ter.codigo.Trim().Length > 0).GroupBy(ter => ter.codigo).Select(gIts => new { gIts, keys = gIts.Key }).SelectMany(a => a.gIts, (a, r) => new { a, r }).SelectMany(a => ciudades.Where(ciu => (ciu.codigo == a.a.r.ciudad)), (a, ciu) => new
+            var terceros = vision_terceroListAgrupadoplano.Where(ter => ter.codigo !=null && ter.codigo.Trim().Length > 0).GroupBy(ter => ter.codigo).Select(gIts => new { gIts, keys = gIts.Key }).SelectMany(a => a.gIts, (a, r) => new { a, r }).SelectMany(a => ciudades.Where(ciu => (ciu.codigo == a.r.ciudad)), (a, ciu) => new
             {
                 codigo = a.a.gIts.Key,
-                claseid = vision_terceroListAgrupadoplano.Where(r2 => r2.claseid == a.a.r.claseid).Select(r2 => r2.nombre).FirstOrDefault().ToString(),
-                nombre = (string.CompareOrdinal(("000000000000" + a.a.gIts.Key).PadRight(12, '0'), "000800000000") >= 0)  && (string.CompareOrdinal(("000000000000" + a.a.gIts.Key).PadRight(12, '0'), "000930000000") <= 0) ? a.a.r.nombre : null,
+                claseid = vision_terceroListAgrupadoplano.Where(r2 => r2.codigo == a.r.codigo).Select(r2 => r2.nombre).FirstOrDefault().ToString(),
+                nombre = (string.CompareOrdinal(("000000000000" + a.a.gIts.Key).PadRight(12, '0'), "000800000000") >= 0)  && (string.CompareOrdinal(("000000000000" + a.a.gIts.Key).PadRight(12, '0'), "000930000000") <= 0) ? a.r.nombre : null,
                 nombrec = (string)null,
                 direccion = vision_terceroListAgrupadoplano.Where(r2 => r2.codigo == a.a.gIts.Key && r2.direccion != null).Select(r2 => r2.direccion).FirstOrDefault(),
                 telefono = vision_terceroListAgrupadoplano.Where(r2 => r2.codigo == a.a.gIts.Key && r2.telefono != null).Select(r2 => r2.telefono).FirstOrDefault(),
                 escliente = ((string.CompareOrdinal(("000000000000" + a.a.gIts.Key).PadRight(12, '0'), "000800000000") >= 0)  && (string.CompareOrdinal(("000000000000" + a.a.gIts.Key).PadRight(12, '0'), "000930000000") <= 0))   ? true : false,
                 condipagoID = (string)null,
-                tipoidentificacionID = a.a.r.tipoidentificacion == "13" ? "C" : a.a.r.tipoidentificacion == "31" ? "N" : "X",
-                ciudadID = a.a.r.departamento != null && a.a.r.ciudad != null ? ciu.codigo : "17001",
+                tipoidentificacionID = a.r.tipoidentificacion == "13" ? "C" : a.r.tipoidentificacion == "31" ? "N" : "X",
+                ciudadID = a.r.departamento != null && a.r.ciudad != null ? ciu.codigo : "17001",
                 activo = true,
-                inactivo = a.a.r.estado.Trim() == "INACTIVO" ? true : false,
+                inactivo = a.r.estado.Trim() == "INACTIVO" ? true : false,
                 zonaID = "0001"
             }).ToList();
 
