@@ -97,7 +97,7 @@ namespace ERP.Integration
         /// </summary>
         protected virtual async Task<List<TRemote>> DownloadLocalAndRemoteData()
         {
-            State = SyncState.DownloadingRemote;
+            State = SyncState.Downloading;
             List<TRemote> remoteEntities = null;
             try
             {
@@ -138,7 +138,7 @@ namespace ERP.Integration
             SyncError = null;
 
             //Al inicio nuevamente indicar como pendiente
-            State = SyncState.Pending;
+            State = SyncState.Starting;
 
             Progress = 0;
 
@@ -157,7 +157,7 @@ namespace ERP.Integration
                 //Última fecha y hora de sincronización. Si no hay le asigno la fecha mínima posible del sistema
                 Last_Sync_Date = localTableVersionSincro == null ? Fennetix.Common.Core.FormatStrings.DateTimeFormats.DateFromMinimum : localTableVersionSincro.fechahora;
 
-                State = SyncState.CheckingVersion;
+                State = SyncState.CheckingVersions;
 
                 // Read before downloading, so changes made on the server while the download runs
                 // are picked up again on the next pass.
@@ -189,7 +189,7 @@ namespace ERP.Integration
                 }
 
 
-                State = SyncState.Processing;
+                State = SyncState.Synchronizing;
 
                 await Task.Delay(1000);
 
@@ -262,7 +262,7 @@ namespace ERP.Integration
                 int countFinal = await localREPO.CountAsync();
                 CountFinal = countFinal;
 
-                State = SyncState.SuccessfulCompleted;
+                State = SyncState.Completed;
 
 
             }
@@ -272,7 +272,7 @@ namespace ERP.Integration
                 detalleError = GetMessageEntityError(ex);
                 string strTrace = $"Error sin cronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}" +
                     $"  ------->>>. Detalle de excepción: {detalleError} ";
-                State = SyncState.ReportingError;
+                State = SyncState.Failed;
 
                 // The exception is swallowed; callers must check SyncError or State instead of
                 // catching.

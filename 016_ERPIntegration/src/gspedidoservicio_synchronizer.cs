@@ -32,7 +32,7 @@ namespace ERP.Integration
         public async override Task SynchronizeAsync()
         {
             base.StartTracking();
-            State = SyncState.EN_PROCESO;
+            State = SyncState.Synchronizing;
             var gsPedidoServicioREPO = UOW.gspedidoservicioRepo;
 
             try
@@ -42,7 +42,7 @@ namespace ERP.Integration
                 Last_Sync_Version = (localTableVersionSincro == null) ? 0: localTableVersionSincro.numversion;
                 Last_Sync_Date = (localTableVersionSincro == null) ? new DateTime(1900, 01, 01) : localTableVersionSincro.fechahora;
 
-                State = SyncState.DESCARGANDO;
+                State = SyncState.Downloading;
                 DateTime currentServerLastDateSync = DateTime.UtcNow;
                 // Types listed in SiempresyncCompleta always take the full path, even when a
                 // changes-only run was requested.
@@ -51,7 +51,7 @@ namespace ERP.Integration
                     ChangesOnly = false;
                 }
 
-                State = SyncState.CARGANDO_LIMPIANDO;
+                State = SyncState.DeletingAll;
 
                 // Any failure below is caught by the outer handler, which sets State to ERROR
                 // instead of rethrowing, so callers must check State.
@@ -71,7 +71,7 @@ namespace ERP.Integration
                         // loaded, together with their details, so only those get replaced.
                         LocalEntities = await LoadLocalEntitiesAsync(UOW, remoteEntities);
                         CountToDelete = LocalEntities.Count;
-                        State = SyncState.CARGA_COMPLETA;
+                        State = SyncState.Synchronizing;
 
                         foreach (var item in LocalEntities.ToList())
                         {
@@ -103,7 +103,7 @@ namespace ERP.Integration
                 }
 
                  
-                State = SyncState.SINCRONIZANDO;
+                State = SyncState.Synchronizing;
                 int i = 0;
 
                 // Only order lines are mapped as children here; repair items are removed above but
@@ -164,7 +164,7 @@ namespace ERP.Integration
                 // Counted before saving, because after SaveAsync the entries are no longer in the
                 // Added state.
                 CountToSave = UOW.DC.ChangeTracker.Entries().Where(e => e.State == EntityState.Added).Count();
-                State = SyncState.BORRADO_COMPLETO;
+                State = SyncState.Saving;
 
                 // Deletions, inserts and the version row are written in one save, so a failure
                 // leaves the previous data and version in place.
@@ -181,7 +181,7 @@ namespace ERP.Integration
                 // rows actually stored.
                 int countFinal = await gsPedidoServicioREPO.CountAsync();
                 CountFinal = countFinal;
-                State = SyncState.FINALIZADO;
+                State = SyncState.Completed;
 
              
 
@@ -189,7 +189,7 @@ namespace ERP.Integration
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(string.Format("Error sincronizando datos de tabla {0} ------- ESTADO: {1}  ------->>> {2}", EntityName, State.ToString(), ex.ToString()));
-                State = SyncState.ERROR;
+                State = SyncState.Failed;
             }
             finally {
                 base.FinishTracking();

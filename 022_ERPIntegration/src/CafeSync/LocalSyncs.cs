@@ -90,7 +90,7 @@ namespace ERP.Integration.CafeSync
                 Trace.Error($"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {innerMessage}. Detalle de excepción: {ex.ToString()} ");
                 // The exception is logged and not rethrown, so callers see the failure only
                 // through State.
-                State = SyncState.Error;
+                State = SyncState.Failed;
             }
         }
     }

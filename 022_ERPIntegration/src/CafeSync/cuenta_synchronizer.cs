@@ -101,7 +101,7 @@ namespace ERP.Integration.CafeSync
                 // saved and the state becomes conflict.
                 await UOW.CuentaRepo.BulkSaveChangesAsync(false);
 
-                State = SyncState.synced;
+                State = SyncState.Completed;
             }           
             catch (Exception err)
             {
@@ -111,7 +111,7 @@ namespace ERP.Integration.CafeSync
 
                 string MensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {err_msg}. Detalle de excepción: {err.ToString()} ";
 
-                State = SyncState.conflict;
+                State = SyncState.Failed;
             }
         }
     }

@@ -211,7 +211,7 @@ namespace ERP.Integration.CafeSync
                 await UOW.GrupoRepo.BulkSaveChangesAsync(false);
 
                 await AfterSynchronizeComplete(null);
-                State = SyncState.OK;
+                State = SyncState.Completed;
 
             }
             catch (Exception ex)
@@ -225,7 +225,7 @@ namespace ERP.Integration.CafeSync
 
                 // Any failure only sets the error state; the exception is not rethrown, and
                 // changes already saved in earlier steps remain.
-                State = SyncState.Error;
+                State = SyncState.Failed;
             }
         }
 

@@ -67,7 +67,7 @@ namespace ERP.Integration.PellarelSync
                 // ex now points at the innermost exception, so the detail printed is that one's
                 // stack trace.
                 string msg = $"Error sincronizando datos de tabla {this.EntityName} ------- ESTADO: {this.State.ToString()}  ------->>> {estado}. Detalle de excepción: {ex.ToString()} ";
-                this.State = SyncState.Error;
+                this.State = SyncState.Failed;
                 Trace.WriteLine(msg);
             }
         }

@@ -489,7 +489,7 @@ namespace ERP.Integration.WoocommerceSync
                         if (!ChangesOnly)
                             await fnDescargarArticulosVariantesDesdeWoocommerce(IntegraWC, tarivas, precios);
                     }
-                    State = SyncState.Finished;
+                    State = SyncState.Completed;
                     //Se hace limpieza de todos los objetos que no serán necesarios ya
                     ArticuloVarianteCombinaciones = null;
                     Articulos=null;

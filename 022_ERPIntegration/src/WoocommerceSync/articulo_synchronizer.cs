@@ -592,7 +592,7 @@ namespace ERP.Integration.WoocommerceSync
                         }
                     }
 
-                    State = SyncState.SYNCHRONIZED;
+                    State = SyncState.Completed;
                 }
                 catch (Exception ex)
                 {
@@ -607,7 +607,7 @@ namespace ERP.Integration.WoocommerceSync
 
                     var mensajeError = $"Error sincronizando datos de tabla{this.EntityName} ------- ESTADO: {State.ToString()}  ------->>> {mensaje}. Detalle de excepción: {ex.ToString()} ";
 
-                    State = SyncState.ERROR_IN_SYNC;
+                    State = SyncState.Failed;
 
                     Trace.WriteLine(mensajeError);
                 }
@@ -780,11 +780,11 @@ namespace ERP.Integration.WoocommerceSync
                 if (marcasNuevas.Count > 0) await UOW.MarcaRepo.BatchDirectInsert(marcasNuevas);
                 if (presentaciones.Count > 0) await UOW.PresentacionRepo.BatchDirectInsert(presentaciones);
 
-                State = SyncState.SYNCHRONIZED;
+                State = SyncState.Completed;
             }
             catch (Exception)
             {
-                State = SyncState.ERROR_IN_SYNC;
+                State = SyncState.Failed;
             }
 
             return true;

@@ -143,7 +143,7 @@ namespace ERP.Integration.WoocommerceSync
                     estado = ex.InnerException.Message;
                 }
                 string msg = $"Error sincronizando datos de tabla {this.EntityName} ------- ESTADO: {this.State.ToString()}  ------->>> {estado}. Detalle de excepción: {ex.ToString()} ";
-                this.State = SyncState.Error;
+                this.State = SyncState.Failed;
             }
         }
     }

@@ -229,7 +229,7 @@ namespace ERP.Integration.WoocommerceSync
                     }
                 }
                 // Reached even when download mode is skipped because ChangesOnly is set.
-                base.State = SyncState.Complete;
+                base.State = SyncState.Completed;
             }
             catch (Exception ex)
             {
@@ -241,7 +241,7 @@ namespace ERP.Integration.WoocommerceSync
                 // failure.
                 string mensajeError = $"Error sincronizando datos de tabla {base.EntityName} ------- ESTADO: {base.State.ToString()}  ------->>> {innerException}. Detalle de excepción: {ex.ToString()} ";
 
-                base.State = SyncState.Error;
+                base.State = SyncState.Failed;
             }
         }
 
@@ -286,7 +286,7 @@ namespace ERP.Integration.WoocommerceSync
                     await this.UOW.ArticuloRelacionRepo.BatchDirectInsert(ArticulosRelacionAdd);
                 }
 
-                base.State = SyncState.Complete;
+                base.State = SyncState.Completed;
             }
             catch (Exception ex)
             {
@@ -297,7 +297,7 @@ namespace ERP.Integration.WoocommerceSync
                 // As in SynchronizeAsync, only State carries the failure out of this method.
                 string mensajeError = $"Error sincronizando datos de tabla {base.EntityName} ------- ESTADO: {base.State.ToString()}  ------->>> {innerException}. Detalle de excepción: {ex.ToString()} ";
 
-                base.State = SyncState.Error;
+                base.State = SyncState.Failed;
             }
         }
     }

@@ -139,7 +139,7 @@ namespace ERP.Integration.WoocommerceSync
         // A single save commits the new version and time together.
         await UOW.SaveAsync();
 
-        State = SyncState.LocalToServer;
+        State = SyncState.Synchronizing;
       }
       catch (Exception ex)
       {
@@ -149,11 +149,11 @@ namespace ERP.Integration.WoocommerceSync
           innerexceptionmessage = ex.InnerException.Message;
         }
         string errorMessage = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {innerexceptionmessage}. Detalle de excepción: {ex.ToString()} ";
-        State = SyncState.Error;
+        State = SyncState.Failed;
       }
       finally
       {
-        State = SyncState.LocalToServer;
+        State = SyncState.Synchronizing;
       }
     }
   }

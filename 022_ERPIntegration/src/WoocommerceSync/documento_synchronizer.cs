@@ -509,7 +509,7 @@ namespace ERP.Integration.WoocommerceSync
 
                 // Reached only after every order was processed; any exception leaves the run
                 // Failed and skips the remaining orders.
-                State = SyncState.Success;
+                State = SyncState.Completed;
             }
             catch (Exception ex)
             {
@@ -874,7 +874,7 @@ namespace ERP.Integration.WoocommerceSync
             {
                 await UOW.DC.SaveChangesAsync();
 
-                State = SyncState.Success;
+                State = SyncState.Completed;
 
             }
             catch (Exception ex)

@@ -253,7 +253,7 @@ namespace ERP.Integration.WoocommerceSync
 
 
                 }
-                State = SyncState.Sincronized;
+                State = SyncState.Completed;
             }
             catch (Exception ex)
             {
@@ -265,13 +265,13 @@ namespace ERP.Integration.WoocommerceSync
                 }
 
                 string mensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {inenerks}. Detalle de excepción: {ex.ToString()} ";
-                State = SyncState.Error;
+                State = SyncState.Failed;
             }
             finally
             {
                 // The finally block always sets State to Sincronized, so the Error state set in
                 // the catch never survives; the error message is built but not used.
-                State = SyncState.Sincronized;
+                State = SyncState.Completed;
             }
         }
 

@@ -208,7 +208,7 @@ namespace ERP.Integration.WoocommerceSync
                         }
                     }
                 }
-                State = SyncState.Finished;
+                State = SyncState.Completed;
             }
             catch (Exception e)
             {
@@ -223,11 +223,11 @@ namespace ERP.Integration.WoocommerceSync
                                 $" ------- ESTADO: {State.ToString()} " +
                                 $" ------->>> {innerMessageException}" +
                                 $". Detalle de excepción: {e.ToString()} ";
-                State = SyncState.Error;
+                State = SyncState.Failed;
             }
             finally
             {
-                State = SyncState.Finished;
+                State = SyncState.Completed;
             }
         }
     }

@@ -293,7 +293,7 @@ namespace ERP.Integration.WoocommerceSync
 				}
 
                 // Finally change state to synced
-                State = SyncState.synced;
+                State = SyncState.Completed;
             }
             catch (Exception err)
             {
@@ -304,7 +304,7 @@ namespace ERP.Integration.WoocommerceSync
                 // The message is built but not logged. The caller sees only the conflict state.
                 string MensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {DetError}. Detalle de excepción: {err.ToString()} ";
 
-                State = SyncState.conflict;
+                State = SyncState.Failed;
             }
 		}
 
@@ -383,7 +383,7 @@ namespace ERP.Integration.WoocommerceSync
 
                 string MensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {DetError}. Detalle de excepción: {err.ToString()} ";
 
-                State = SyncState.conflict;
+                State = SyncState.Failed;
             }
         }
     }

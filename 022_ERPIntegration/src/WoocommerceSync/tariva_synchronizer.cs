@@ -134,7 +134,7 @@ namespace ERP.Integration.WoocommerceSync
                 // All new rows and renames are saved in one call. State becomes Synchronized only
                 // if this save succeeds.
                 await UOW.DC.SaveChangesAsync();
-                State = SyncState.Synchronized;
+                State = SyncState.Completed;
             }
             catch (Exception ex)
             {
@@ -150,7 +150,7 @@ namespace ERP.Integration.WoocommerceSync
                 _ = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {wmsg}. Detalle de excepción: {ex.ToString()} ";
 
                 // The exception is not rethrown. Callers see the failure only through State.
-                State = SyncState.Failure;
+                State = SyncState.Failed;
             }
         }
     }
