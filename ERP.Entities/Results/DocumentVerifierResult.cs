@@ -1,0 +1,19 @@
+namespace ERP.Entities.Results;
+
+public partial class DocumentVerifierResult
+{
+    public int bodegaOrigenID { get; set; }
+    public string clasedoc { get; set; }
+    public bool estado { get; set; }
+    public DateTime fecha { get; set; }
+    public int id { get; set; }
+    public List<object> Itarts { get; set; }
+    public string MensajeEstado { get; set; }
+    public bool modifidenegada { get; set; }
+    public string numero { get; set; }
+    public string numexterno { get; set; }
+    public string observacanulacion { get; set; }
+    public bool sel { get; set; }
+    public string tipo { get; set; }
+    public string versionfila { get; set; }
+}

@@ -1,0 +1,12 @@
+namespace ERP.Entities.Results.Purchase;
+
+public partial class OrdenCompraResult
+{
+    public bool DespachoDirecto { get; set; }
+    public int documentoID { get; set; }
+    public bool Estado { get; set; }
+    public string estadonom { get; set; }
+    public DateTime FechaSalidaRemisionDespacho { get; set; }
+    public List<object> ItartsOrdenCompraResults { get; set; }
+    public bool Sel { get; set; }
+}
