@@ -101,6 +101,7 @@ namespace ERP.DAL.Core
         public virtual DbSet<favrecurrplantilla> favrecurrplantilla { get; set; }
         public virtual DbSet<favrecurrplantilladetalle> favrecurrplantilladetalle { get; set; }
         public virtual DbSet<fideprograma> fideprograma { get; set; }
+        public virtual DbSet<fisico> fisico { get; set; }
         public virtual DbSet<flujodoc> flujodoc { get; set; }
         public virtual DbSet<fondoempleado> fondoempleado { get; set; }
         public virtual DbSet<formatodian> formatodian { get; set; }
@@ -334,6 +335,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<favrecurrplantilla>().HasKey(e => e.id);
             modelBuilder.Entity<favrecurrplantilladetalle>().HasKey(e => e.id);
             modelBuilder.Entity<fideprograma>().HasKey(e => e.id);
+            modelBuilder.Entity<fisico>().HasKey(e => e.id);
             modelBuilder.Entity<flujodoc>().HasKey(e => e.id);
             modelBuilder.Entity<fondoempleado>().HasKey(e => e.id);
             modelBuilder.Entity<formatodian>().HasKey(e => e.id);
@@ -344,8 +346,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<grupo>().HasKey(e => e.codigo);
             modelBuilder.Entity<grupoctas>().HasKey(e => e.id);
             modelBuilder.Entity<grupoctasfideprograma>().HasKey(e => e.id);
-            modelBuilder.Entity<grupoimpto>().HasKey(e => e.id);
-            modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.id);
+            modelBuilder.Entity<grupoimpto>().HasKey(e => e.Id);
+            modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.Id);
             modelBuilder.Entity<grupopromo>().HasKey(e => e.id);
             modelBuilder.Entity<gruporegla>().HasKey(e => e.id);
             modelBuilder.Entity<grupoter>().HasKey(e => e.codigo);
@@ -432,7 +434,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<presentacion>().HasKey(e => e.id);
             modelBuilder.Entity<proceso>().HasKey(e => e.id);
             modelBuilder.Entity<produ>().HasKey(e => e.id);
-            modelBuilder.Entity<productloyaltyprogram>().HasKey(e => e.id);
+            modelBuilder.Entity<productloyaltyprogram>().HasKey(e => e.Id);
             modelBuilder.Entity<promocion>().HasKey(e => e.id);
             modelBuilder.Entity<provart>().HasKey(e => e.id);
             modelBuilder.Entity<provartdetalle>().HasKey(e => e.id);
@@ -501,18 +503,42 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<artkit>().HasOne(e => e.kit).WithMany().HasForeignKey(e => e.kitID);
             modelBuilder.Entity<artkit>().HasOne(e => e.presentacion).WithMany();
             modelBuilder.Entity<artopcionesvalortipoatributo>().HasOne(e => e.artvalor).WithMany();
+            modelBuilder.Entity<artspromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<artspromo>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.linea).WithMany().HasForeignKey(e => e.lineaID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.marca).WithMany().HasForeignKey(e => e.marcaID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.promocion).WithMany(e => e.artspromos).HasForeignKey(e => e.promocionID);
+            modelBuilder.Entity<artspromo>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<artvalor>().HasOne(e => e.artvalortexto).WithMany();
             modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artatributo).WithMany();
             modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<artvalortexto>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artatributo).WithMany();
             modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.cuentacontrapartida).WithMany();
             modelBuilder.Entity<atfperfilcontab>().HasOne(e => e.atfctasperfilcontab).WithMany();
             modelBuilder.Entity<cajapos>().HasOne(e => e.usuario).WithMany();
-            modelBuilder.Entity<ciudad>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID);
+            modelBuilder.Entity<cargo>().HasOne(e => e.riesgo).WithMany().HasForeignKey(e => e.riesgoID);
+            modelBuilder.Entity<ciudad>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<cliente>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<codbar>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<conceptonomina>().HasOne(e => e.formula).WithMany().HasForeignKey(e => e.formulaID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.cliente).WithMany().HasForeignKey(e => e.clienteID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID).HasPrincipalKey(e => e.codigo);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.grupoter).WithMany().HasForeignKey(e => e.grupoterID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.listprecio).WithMany();
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.tipodoc).WithMany().HasForeignKey(e => e.tipodocID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.tipodocgrupo).WithMany().HasForeignKey(e => e.tipodocgrupoID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
+            modelBuilder.Entity<condipago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<consservicio>().HasOne(e => e.articulo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.cargo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.nomina).WithMany();
@@ -531,7 +557,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.direccionpostalenvio).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.docrela1).WithMany(e => e.docrelahijos1).HasForeignKey(e => e.docrela1ID);
             modelBuilder.Entity<documento>().HasOne(e => e.empresa).WithMany().HasForeignKey(e => e.empresaID);
-            modelBuilder.Entity<documento>().HasOne(e => e.estadofludoc).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.fideprograma).WithMany().HasForeignKey(e => e.fideprogramaID);
             modelBuilder.Entity<documento>().HasOne(e => e.infocontactocobro).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.infocontactoenvio).WithMany();
@@ -552,7 +577,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itcontab_aux).WithMany();
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itfpago_aux).WithMany();
-            modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID);
+            modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany();
             modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany();
             modelBuilder.Entity<fideprograma>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
@@ -568,6 +593,16 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany();
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gstareaservicio).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsareadiagnostico).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsareasintoma).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gscondicion).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsdiagnostico).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsetapareparacion).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsresolucion).WithMany();
             modelBuilder.Entity<infocontacto>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
             modelBuilder.Entity<itart>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<itart>().HasOne(e => e.artcatalogo).WithMany();
@@ -578,8 +613,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.documento).WithMany(e => e.itarts).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itart>().HasOne(e => e.itpedreladoccedi).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
-            modelBuilder.Entity<itart>().HasOne(e => e.presentacion).WithMany();
-            modelBuilder.Entity<itart>().HasOne(e => e.separado).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.documento).WithMany(e => e.itartimptos).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
@@ -591,9 +624,10 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itcontab>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itcontabrela>().HasOne(e => e.documento).WithMany();
             modelBuilder.Entity<itestadofe>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<itfis_precio>().HasOne(e => e.fisico).WithMany().HasForeignKey(e => e.fisicoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.cheque).WithMany().HasForeignKey(e => e.chequeID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.documento).WithMany(e => e.itfpagos).HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany();
+            modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany(e => e.itfpagosdocrela);
             modelBuilder.Entity<itfpago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentoID);
@@ -617,6 +651,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<licenciamovil>().HasOne(e => e.pda).WithMany();
             modelBuilder.Entity<logtransac>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany();
+            modelBuilder.Entity<nomina>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
             modelBuilder.Entity<pediprovdet>().HasOne(e => e.presentacion).WithMany();
             modelBuilder.Entity<permiso>().HasOne(e => e.usuario).WithMany().HasForeignKey(e => e.usuarioID);
             modelBuilder.Entity<planientrega>().HasOne(e => e.transportador).WithMany();
@@ -625,7 +660,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<planientregadt>().HasOne(e => e.planientrega).WithMany(e => e.planientregadts);
             modelBuilder.Entity<precio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<precio>().HasOne(e => e.precio1).WithMany();
-            modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany(e => e.presentaciones).HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<proceso>().HasOne(e => e.proceso_idpadre).WithMany();
             modelBuilder.Entity<proceso>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.articulo).WithMany(e => e.productloyaltyprograms);
@@ -637,10 +672,12 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<reglaart>().HasOne(e => e.meta).WithMany();
             modelBuilder.Entity<reteresultado>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<revelacion>().HasOne(e => e.documento).WithMany();
+            modelBuilder.Entity<rutavendet>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<rutavenprogramacion>().HasOne(e => e.rutavendet).WithMany();
             modelBuilder.Entity<seguimientoruta>().HasOne(e => e.rutavenprogramacion).WithMany();
             modelBuilder.Entity<tarica>().HasOne(e => e.cuenta).WithMany();
             modelBuilder.Entity<tarica>().HasOne(e => e.tarbomb).WithMany().HasForeignKey(e => e.tarbombID);
-            modelBuilder.Entity<tercero>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID);
+            modelBuilder.Entity<tercero>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<tercero>().HasOne(e => e.cliente).WithMany();
             modelBuilder.Entity<tercero>().HasOne(e => e.condipago_condipagoID).WithMany();
             modelBuilder.Entity<tercero>().HasOne(e => e.tercerobase).WithMany().HasForeignKey(e => e.tercerobaseID);
@@ -653,12 +690,11 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
             modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne().HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne();
+            modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne().HasForeignKey(e => e.grupoimptoID);
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();
             modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
-            modelBuilder.Entity<promocion>().HasMany(e => e.artspromos).WithOne().HasForeignKey(e => e.promocionID);
             modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne();
             modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne();
             modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne();

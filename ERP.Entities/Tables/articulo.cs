@@ -8,6 +8,7 @@ namespace ERP.Entities
     {
         public articulo()
         {
+            presentaciones = new HashSet<presentacion>();
             productloyaltyprograms = new HashSet<productloyaltyprogram>();
             provarts = new HashSet<provart>();
         }
@@ -31,12 +32,14 @@ namespace ERP.Entities
         public string categoria { get; set; }
         public string ccosto { get; set; }
         public string ccostoID { get; set; }
+        public string clasepremio { get; set; }
         public string codbarra { get; set; }
         public string codigo { get; set; }
         public string codigo2 { get; set; }
         public string codigoext { get; set; }
         public string color { get; set; }
         public decimal costo { get; set; }
+        public string creadopor { get; set; }
         public string detalle { get; set; }
         public int empresaID { get; set; }
         public int entidadderivada { get; set; }
@@ -48,7 +51,7 @@ namespace ERP.Entities
         public DateTime fechafinvig { get; set; }
         public DateTime fechainivig { get; set; }
         public DateTime fupdate { get; set; }
-        public string genero { get; set; }
+        public int? genero { get; set; }
         public string grupoctasID { get; set; }
         public string grupoID { get; set; }
         public int? grupoimptoID { get; set; }
@@ -65,7 +68,6 @@ namespace ERP.Entities
         public string obsgarantia { get; set; }
         public bool permitedevol { get; set; }
         public decimal peso { get; set; }
-        public string presentaciones { get; set; }
         public string productoID { get; set; }
         public decimal profundidad { get; set; }
         public string refagru { get; set; }
@@ -79,6 +81,7 @@ namespace ERP.Entities
         public string TargetOps { get; set; }
         public string tarivaID { get; set; }
         public string tipo { get; set; }
+        public string ubica { get; set; }
         public decimal ultcosto { get; set; }
         public string unidad { get; set; }
         public decimal valor { get; set; }
@@ -90,6 +93,7 @@ namespace ERP.Entities
         public virtual grupoimpto grupoimpto { get; set; }
         public virtual linea linea { get; set; }
         public virtual marca marca { get; set; }
+        public virtual ICollection<presentacion> presentaciones { get; set; }
         public virtual ICollection<productloyaltyprogram> productloyaltyprograms { get; set; }
         public virtual articulo producto { get; set; }
         public virtual ICollection<provart> provarts { get; set; }
