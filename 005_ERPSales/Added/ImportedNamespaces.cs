@@ -346,3 +346,38 @@ namespace Fennetix.Common.Synchronization.Provider
     internal static class SalesImportedNamespace_Fennetix_Common_Synchronization_Provider { }
 }
 
+namespace ERP.DAL.Helpers
+{
+    internal static class SalesImportedNamespace_ERP_DAL_Helpers { }
+}
+
+namespace ERP.Tools
+{
+    internal static class SalesImportedNamespace_ERP_Tools { }
+}
+
+namespace Fennetix.Common.Core.Managers
+{
+    internal static class SalesImportedNamespace_Fennetix_Common_Core_Managers { }
+}
+
+namespace ERP.Core.Managers
+{
+    internal static class SalesImportedNamespace_ERP_Core_Managers { }
+}
+
+namespace Fennetix.Common.Extensions
+{
+    internal static class SalesImportedNamespace_Fennetix_Common_Extensions { }
+}
+
+namespace ERP.Entities.Results.Accounting
+{
+    internal static class SalesImportedNamespace_ERP_Entities_Results_Accounting { }
+}
+
+namespace ERP.Sales.Core.Configuration
+{
+    internal static class SalesImportedNamespace_ERP_Sales_Core_Configuration { }
+}
+

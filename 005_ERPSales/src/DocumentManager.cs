@@ -61,14 +61,14 @@ namespace ERP.Sales
         /// Internal, unlike the other factory methods, so only code in this assembly can open a new
         /// transfer.
         /// </summary>
-        internal Core.InventoryNoteDocument CreateNewTransferDocument(IUnitOfWork docUOW, string tipodocID)
+        internal ERP.Core.InventoryNoteDocument CreateNewTransferDocument(IUnitOfWork docUOW, string tipodocID)
         {
-            return GetDocBuilder(docUOW, tipodocID) as Core.InventoryNoteDocument;
+            return GetDocBuilder(docUOW, tipodocID) as ERP.Core.InventoryNoteDocument;
         }
 
-        public Core.InventoryNoteDocument CreateTransferDocument(IUnitOfWork docUOW, int documentID)
+        public ERP.Core.InventoryNoteDocument CreateTransferDocument(IUnitOfWork docUOW, int documentID)
         {
-            return GetDocBuilder(docUOW, null, documentID) as Core.InventoryNoteDocument;
+            return GetDocBuilder(docUOW, null, documentID) as ERP.Core.InventoryNoteDocument;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace ERP.Sales
         /// <summary>
         /// Crea el DocBuilder del documento, de acuerdo a su clase de documento
         /// </summary>
-        private Core.DocumentBuilderBase GetDocBuilder(IUnitOfWork docUOW, string tipodocID = null, int? documentID = null)
+        private ERP.Core.DocumentBuilderBase GetDocBuilder(IUnitOfWork docUOW, string tipodocID = null, int? documentID = null)
         {
 
             // At least one of type or document ID is required; when both are given the type given
@@ -142,14 +142,14 @@ namespace ERP.Sales
             }
             else if (TipoDoc.clasedoc == ClasesComprobante.TrasladoEntreBodegas.Codigo)
             {
-                Core.InventoryNoteDocument NewTransferDocument = null;
+                ERP.Core.InventoryNoteDocument NewTransferDocument = null;
                 if (documentID == null)
                 {
-                    NewTransferDocument = new Core.InventoryNoteDocument(docUOW, tipodocID, deviceInfo.DeviceName);
+                    NewTransferDocument = new ERP.Core.InventoryNoteDocument(docUOW, tipodocID, deviceInfo.DeviceName);
                 }
                 else
                 {
-                    NewTransferDocument = new Core.InventoryNoteDocument(docUOW, documentID.Value);
+                    NewTransferDocument = new ERP.Core.InventoryNoteDocument(docUOW, documentID.Value);
                 }
 
                 return NewTransferDocument;

@@ -449,7 +449,7 @@ namespace ERP.Sales
                 //Si tiene definida retención en el ica y el documento no la permite eliminar, valida que el tercero sea agente
                 if (!string.IsNullOrEmpty(Documento.taricaID))
                 {
-                    Core.DatosExtra.TerceroFiscales tdatosextraTx = null;
+                    ERP.Core.DatosExtra.TerceroFiscales tdatosextraTx = null;
                     // TerceroPrincipal is dereferenced here before the null check further down.
                     if (!string.IsNullOrEmpty(TerceroPrincipal.datosextra))
                     {
