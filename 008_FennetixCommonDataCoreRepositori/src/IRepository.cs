@@ -79,7 +79,10 @@ namespace Fennetix.Common.Data.Core.Repositories
         /// </summary>
         Added, Updated, Removed, Unchanged, None, All,
         // Names the EF repositories use (018: Modified, Deleted, Detached; 019: Edited, Untracked).
-        Modified = Updated, Edited = Updated, Deleted = Removed, Detached = None, Untracked
+        Modified = Updated, Edited = Updated, Deleted = Removed, Detached = None, Untracked,
+        // Names 005 compares against: New is an entity not yet saved (EF's Added); IgnoreChangesAndNew is its own
+        // state, which no repository here reports.
+        IgnoreChangesAndNew = All + 1, New = Added
     }
 
     /// <summary>
