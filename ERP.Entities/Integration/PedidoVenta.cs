@@ -8,12 +8,13 @@ public partial class PedidoVenta
     public decimal CloneTo { get; set; }
     public int? cobradorID { get; set; }
     public string codigoexterno { get; set; }
+    public decimal consec { get; set; }
     public bool CrearTer { get; set; }
     public bool CrearTerEstablecimiento { get; set; }
     public string datosextra { get; set; }
     public string DetallesImpuesto { get; set; }
-    public List<object> DetallesPago { get; set; }
-    public List<object> DetallesPedido { get; set; }
+    public List<ItfpagoPedidoVenta> DetallesPago { get; set; }
+    public List<ItartPedidoVenta> DetallesPedido { get; set; }
     public string docrelaID { get; set; }
     public int empresaID { get; set; }
     public string estado { get; set; }
@@ -40,7 +41,7 @@ public partial class PedidoVenta
     public decimal vrdescuento { get; set; }
     public decimal vrenvio { get; set; }
     public decimal vrimpuesto { get; set; }
-    public decimal vrimpuestoenvio { get; set; }
+    public int vrimpuestoenvio { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
 }

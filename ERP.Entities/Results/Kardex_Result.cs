@@ -2,17 +2,17 @@ namespace ERP.Entities.Results;
 
 public partial class Kardex_Result
 {
-    public int? areadatosID { get; set; }
+    public string areadatosID { get; set; }
     public string areadatosoriID { get; set; }
-    public int articuloID { get; set; }
+    public string articuloID { get; set; }
     public decimal? cantentradaReal { get; set; }
     public decimal? cantidad { get; set; }
     public decimal? cantsalidaReal { get; set; }
-    public string clasedoc { get; set; }
+    public bool clasedoc { get; set; }
     public bool? costear { get; set; }
     public string costerror { get; set; }
-    public decimal costoparcial { get; set; }
-    public decimal costopromedio { get; set; }
+    public bool costoparcial { get; set; }
+    public bool costopromedio { get; set; }
     public int? documentID { get; set; }
     public int empresaID { get; set; }
     public DateTime fecha { get; set; }
@@ -22,8 +22,8 @@ public partial class Kardex_Result
     public string operadescrip { get; set; }
     public int? ordenpadre { get; set; }
     public string percerrado { get; set; }
-    public decimal? SaldoCant { get; set; }
-    public decimal? saldocosto { get; set; }
+    public decimal SaldoCant { get; set; }
+    public bool saldocosto { get; set; }
     public string tipo { get; set; }
-    public decimal? valores { get; set; }
+    public bool? valores { get; set; }
 }

@@ -8,7 +8,7 @@ public partial class ContratoDTO
     public decimal DiasMesLaboral { get; set; }
     public decimal Diasparavaca { get; set; }
     public decimal Diasvaca { get; set; }
-    public bool estado { get; set; }
+    public string estado { get; set; }
     public DateTime fechafin { get; set; }
     public DateTime fechaini { get; set; }
     public string Ffinindemnizacion { get; set; }
@@ -20,14 +20,14 @@ public partial class ContratoDTO
     public string Motivoretiro { get; set; }
     public string nomareacosto { get; set; }
     public string nomempleado { get; set; }
-    public int NominaID { get; set; }
+    public bool NominaID { get; set; }
     public string nomnomina { get; set; }
     public string NumContrato { get; set; }
     public decimal porceriesgo { get; set; }
     public decimal saldo { get; set; }
     public string salfacprestAplica { get; set; }
     public decimal sueldobasicoperiodo { get; set; }
-    public List<object> SueldosbasicosAplican { get; set; }
+    public List<HistoSalarioDTO> SueldosbasicosAplican { get; set; }
     public string TerceroID { get; set; }
     public string Tipocontrato { get; set; }
     public string tipocotizante { get; set; }

@@ -2,10 +2,9 @@ namespace ERP.Entities.Results.Article;
 
 public partial class ArticuloResult
 {
-    public int articuloID { get; set; }
     public string codigo { get; set; }
     public string detalle { get; set; }
-    public string grupoID { get; set; }
+    public bool grupoID { get; set; }
     public string impoconsumo { get; set; }
     public string lineaID { get; set; }
     public string marcaID { get; set; }
