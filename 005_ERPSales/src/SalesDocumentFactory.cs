@@ -7,6 +7,7 @@ using ERP.DAL.DTO;
 using ERP.DAL.Repositories;
 using ERP.DAL.Repositories.Inventory;
 using ERP.Entities;
+using ERP.Constants;
 using System;
 using System.Linq;
 
