@@ -18,7 +18,7 @@ namespace ERP.Sales
     /// search results for salespeople, brands, groups and articles. The Combine methods and save
     /// work on that in-memory state.
     /// </summary>
-    public class GoalManager
+    public partial class GoalManager
     {
         ERPContext OC;
         UnitOfWorkEF UoW;
