@@ -61,14 +61,14 @@ namespace ERP.Sales
         /// Internal, unlike the other factory methods, so only code in this assembly can open a new
         /// transfer.
         /// </summary>
-        internal ERP.Core.InventoryNoteDocument CreateNewTransferDocument(IUnitOfWork docUOW, string tipodocID)
+        internal Core.InventoryNoteDocument CreateNewTransferDocument(IUnitOfWork docUOW, string tipodocID)
         {
-            return GetDocBuilder(docUOW, tipodocID) as ERP.Core.InventoryNoteDocument;
+            return GetDocBuilder(docUOW, tipodocID) as Core.InventoryNoteDocument;
         }
 
-        public ERP.Core.InventoryNoteDocument CreateTransferDocument(IUnitOfWork docUOW, int documentID)
+        public Core.InventoryNoteDocument CreateTransferDocument(IUnitOfWork docUOW, int documentID)
         {
-            return GetDocBuilder(docUOW, null, documentID) as ERP.Core.InventoryNoteDocument;
+            return GetDocBuilder(docUOW, null, documentID) as Core.InventoryNoteDocument;
         }
 
         /// <summary>
@@ -142,14 +142,14 @@ namespace ERP.Sales
             }
             else if (TipoDoc.clasedoc == ClasesComprobante.TrasladoEntreBodegas.Codigo)
             {
-                ERP.Core.InventoryNoteDocument NewTransferDocument = null;
+                Core.InventoryNoteDocument NewTransferDocument = null;
                 if (documentID == null)
                 {
-                    NewTransferDocument = new ERP.Core.InventoryNoteDocument(docUOW, tipodocID, deviceInfo.DeviceName);
+                    NewTransferDocument = new Core.InventoryNoteDocument(docUOW, tipodocID, deviceInfo.DeviceName);
                 }
                 else
                 {
-                    NewTransferDocument = new ERP.Core.InventoryNoteDocument(docUOW, documentID.Value);
+                    NewTransferDocument = new Core.InventoryNoteDocument(docUOW, documentID.Value);
                 }
 
                 return NewTransferDocument;

@@ -401,7 +401,7 @@ namespace ERP.Sales
             ItemPlanillaAddEditResults = new List<SaldosCXCPTer_Result>();
         }
 
-        public async Task<List<Entities.Results.Payments.PaymentsResult>> GetPaymentsResults(DateTime? Perini, DateTime? Perfin, string cuentas, string terceros,
+        public async Task<List<ERP.Entities.Results.Payments.PaymentsResult>> GetPaymentsResults(DateTime? Perini, DateTime? Perfin, string cuentas, string terceros,
             string ccostos, string ciudades, string documentos, int? p1, int? p2, int? p3, int? p4, int? p5, bool? vencidas, bool? novencidas, bool? vercuota,
             int? dias, string tipolike, string areadatosID, string empresaID, bool? vercarterasuc, string asunto, string mensaje, string CuentaEmpresa, string ctaCR)
         {

@@ -220,13 +220,13 @@ namespace ERP.Sales.ViewModels.POS.Synchronization {
 
             MessagingShowStatus("Sincronizando (secuencial)...");
             IsRunning = true;
-            SynchronizerBase.LogDetailLevel = LogDetailLevel.Basic;
+            SynchronizerBase.LogDetailLevel = LogDetailLevel.States;
             PreSync();
 
             // Each synchronizer is reset to Idle, so its view model shows grey before the run
             // starts.
             foreach (var synchro in SyncManager.Synchronizers) {
-                synchro.State = SyncState.Idle;
+                synchro.State = SyncState.None;
             }
 
             // There is no try/finally, so if this throws, IsRunning stays true and later sync
@@ -247,7 +247,7 @@ namespace ERP.Sales.ViewModels.POS.Synchronization {
             // This caps concurrent synchronizers at 12. Unlike the sequential path, the EF change
             // trackers are not cleared and states are not reset first.
             SyncManager.MaxNumberOfSimultaneousSyncs = 12;
-            SynchronizerBase.LogDetailLevel = LogDetailLevel.Basic;
+            SynchronizerBase.LogDetailLevel = LogDetailLevel.States;
             PreSync();
             await SyncManager.SyncronizeAllSimultaneouslyAsync();
             PostSync();

@@ -88,27 +88,27 @@ namespace ERP.Sales.ViewModels.POS.Synchronization {
         /// </summary>
         void SetState() {
             switch (State) {
-                case SyncState.Idle:
+                case SyncState.None:
                     Color = "#FFB8B8B8";
                     Symbol = String.Empty;
                     break;
 
-                case SyncState.Running:
+                case SyncState.Synchronizing:
                     Color = "#FF515151";
                     break;
 
-                case SyncState.Confirming:
+                case SyncState.Saving:
                     // The alpha byte 0x66 makes this a translucent version of the Confirmed
                     // colour.
                     Color = "#66006960";
                     break;
 
-                case SyncState.Confirmed:
+                case SyncState.Completed:
                     Color = "#FF006960";
                     Symbol = String.Empty;
                     break;
 
-                case SyncState.Error:
+                case SyncState.Failed:
                     Color = "#FF7E0000";
                     break;
             }
