@@ -97,10 +97,12 @@ namespace ERP.DAL.Core
         public virtual DbSet<empleado> empleado { get; set; }
         public virtual DbSet<empresa> empresa { get; set; }
         public virtual DbSet<enumeracion> enumeracion { get; set; }
+        public virtual DbSet<enviodocumento> enviodocumento { get; set; }
         public virtual DbSet<estadofludoc> estadofludoc { get; set; }
         public virtual DbSet<favrecurrplantilla> favrecurrplantilla { get; set; }
         public virtual DbSet<favrecurrplantilladetalle> favrecurrplantilladetalle { get; set; }
         public virtual DbSet<fideprograma> fideprograma { get; set; }
+        public virtual DbSet<fisico> fisico { get; set; }
         public virtual DbSet<flujodoc> flujodoc { get; set; }
         public virtual DbSet<fondoempleado> fondoempleado { get; set; }
         public virtual DbSet<formatodian> formatodian { get; set; }
@@ -163,11 +165,13 @@ namespace ERP.DAL.Core
         public virtual DbSet<ittranactivo> ittranactivo { get; set; }
         public virtual DbSet<licencia> licencia { get; set; }
         public virtual DbSet<licenciamovil> licenciamovil { get; set; }
+        public virtual DbSet<licmoduloempresa> licmoduloempresa { get; set; }
         public virtual DbSet<licrecursoempresa> licrecursoempresa { get; set; }
         public virtual DbSet<licusuariomodulo> licusuariomodulo { get; set; }
         public virtual DbSet<limitepromo> limitepromo { get; set; }
         public virtual DbSet<linea> linea { get; set; }
         public virtual DbSet<listprecio> listprecio { get; set; }
+        public virtual DbSet<logoempresa> logoempresa { get; set; }
         public virtual DbSet<logpreciopendiente> logpreciopendiente { get; set; }
         public virtual DbSet<logtransac> logtransac { get; set; }
         public virtual DbSet<marca> marca { get; set; }
@@ -248,7 +252,7 @@ namespace ERP.DAL.Core
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
-            modelBuilder.Entity<alca>().HasKey(e => e.id);
+            modelBuilder.Entity<alca>().HasKey(e => e.Key);
             modelBuilder.Entity<areacosto>().HasKey(e => e.codigo);
             modelBuilder.Entity<areadatos>().HasKey(e => e.id);
             modelBuilder.Entity<artatributo>().HasKey(e => e.id);
@@ -330,10 +334,12 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<empleado>().HasKey(e => e.id);
             modelBuilder.Entity<empresa>().HasKey(e => e.id);
             modelBuilder.Entity<enumeracion>().HasKey(e => e.id);
+            modelBuilder.Entity<enviodocumento>().HasKey(e => e.id);
             modelBuilder.Entity<estadofludoc>().HasKey(e => e.id);
             modelBuilder.Entity<favrecurrplantilla>().HasKey(e => e.id);
             modelBuilder.Entity<favrecurrplantilladetalle>().HasKey(e => e.id);
             modelBuilder.Entity<fideprograma>().HasKey(e => e.id);
+            modelBuilder.Entity<fisico>().HasKey(e => e.id);
             modelBuilder.Entity<flujodoc>().HasKey(e => e.id);
             modelBuilder.Entity<fondoempleado>().HasKey(e => e.id);
             modelBuilder.Entity<formatodian>().HasKey(e => e.id);
@@ -344,8 +350,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<grupo>().HasKey(e => e.codigo);
             modelBuilder.Entity<grupoctas>().HasKey(e => e.id);
             modelBuilder.Entity<grupoctasfideprograma>().HasKey(e => e.id);
-            modelBuilder.Entity<grupoimpto>().HasKey(e => e.id);
-            modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.id);
+            modelBuilder.Entity<grupoimpto>().HasKey(e => e.Id);
+            modelBuilder.Entity<grupoimptodetalle>().HasKey(e => e.Id);
             modelBuilder.Entity<grupopromo>().HasKey(e => e.id);
             modelBuilder.Entity<gruporegla>().HasKey(e => e.id);
             modelBuilder.Entity<grupoter>().HasKey(e => e.codigo);
@@ -396,11 +402,13 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittranactivo>().HasKey(e => e.id);
             modelBuilder.Entity<licencia>().HasKey(e => e.id);
             modelBuilder.Entity<licenciamovil>().HasKey(e => e.id);
+            modelBuilder.Entity<licmoduloempresa>().HasKey(e => e.id);
             modelBuilder.Entity<licrecursoempresa>().HasKey(e => e.id);
             modelBuilder.Entity<licusuariomodulo>().HasKey(e => e.id);
             modelBuilder.Entity<limitepromo>().HasKey(e => e.id);
             modelBuilder.Entity<linea>().HasKey(e => e.codigo);
             modelBuilder.Entity<listprecio>().HasKey(e => e.codigo);
+            modelBuilder.Entity<logoempresa>().HasKey(e => e.id);
             modelBuilder.Entity<logpreciopendiente>().HasKey(e => e.id);
             modelBuilder.Entity<logtransac>().HasKey(e => e.id);
             modelBuilder.Entity<marca>().HasKey(e => e.codigo);
@@ -432,7 +440,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<presentacion>().HasKey(e => e.id);
             modelBuilder.Entity<proceso>().HasKey(e => e.id);
             modelBuilder.Entity<produ>().HasKey(e => e.id);
-            modelBuilder.Entity<productloyaltyprogram>().HasKey(e => e.id);
+            modelBuilder.Entity<productloyaltyprogram>().HasKey(e => e.Id);
             modelBuilder.Entity<promocion>().HasKey(e => e.id);
             modelBuilder.Entity<provart>().HasKey(e => e.id);
             modelBuilder.Entity<provartdetalle>().HasKey(e => e.id);
@@ -488,7 +496,9 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<wms_planilla_result>().HasNoKey();
             modelBuilder.Entity<wms_planilladetalle_result>().HasNoKey();
             modelBuilder.Entity<zona>().HasKey(e => e.codigo);
+            modelBuilder.Entity<alca>().HasOne(e => e.documentoreferenciaini).WithMany();
             modelBuilder.Entity<articulo>().HasOne(e => e.articulobase).WithMany().HasForeignKey(e => e.articulobaseID);
+            modelBuilder.Entity<articulo>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoimpto).WithMany().HasForeignKey(e => e.grupoimptoID);
@@ -525,6 +535,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<cliente>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<codbar>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<conceptonomina>().HasOne(e => e.formula).WithMany().HasForeignKey(e => e.formulaID);
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulobase).WithMany();
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.cliente).WithMany().HasForeignKey(e => e.clienteID);
@@ -561,9 +572,9 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.planentrega).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
             modelBuilder.Entity<documento>().HasOne(e => e.precio).WithMany();
-            modelBuilder.Entity<documento>().HasOne(e => e.sucursal).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<documento>().HasOne(e => e.taretecree).WithMany().HasForeignKey(e => e.taretecreeID);
             modelBuilder.Entity<documento>().HasOne(e => e.tareteiva).WithMany().HasForeignKey(e => e.tarete_ivaID);
@@ -589,6 +600,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany();
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.categoriaproyecto).WithMany().HasForeignKey(e => e.categoriaproyectoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gstareaservicio).WithMany();
@@ -621,6 +633,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itcontab>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itcontabrela>().HasOne(e => e.documento).WithMany();
             modelBuilder.Entity<itestadofe>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<itfis_precio>().HasOne(e => e.fisico).WithMany().HasForeignKey(e => e.fisicoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.cheque).WithMany().HasForeignKey(e => e.chequeID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.documento).WithMany(e => e.itfpagos).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany(e => e.itfpagosdocrela);
@@ -645,6 +658,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
             modelBuilder.Entity<licenciamovil>().HasOne(e => e.pda).WithMany();
+            modelBuilder.Entity<licmoduloempresa>().HasOne(e => e.licrecursoempresa).WithMany();
+            modelBuilder.Entity<licusuariomodulo>().HasOne(e => e.licmoduloempresa).WithMany();
             modelBuilder.Entity<logtransac>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany();
             modelBuilder.Entity<nomina>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
@@ -656,7 +671,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<planientregadt>().HasOne(e => e.planientrega).WithMany(e => e.planientregadts);
             modelBuilder.Entity<precio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<precio>().HasOne(e => e.precio1).WithMany();
-            modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany(e => e.presentaciones).HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<proceso>().HasOne(e => e.proceso_idpadre).WithMany();
             modelBuilder.Entity<proceso>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.articulo).WithMany(e => e.productloyaltyprograms);
@@ -685,16 +700,20 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<tmptercero>().HasOne(e => e.movil).WithMany();
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
+            modelBuilder.Entity<documento>().HasMany(e => e.enviodocumento).WithOne().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne().HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<grupo>().HasMany(e => e.grupos).WithOne().HasForeignKey(e => e.grupopadre);
             modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne().HasForeignKey(e => e.grupoimptoID);
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne();
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();
+            modelBuilder.Entity<itart>().HasMany(e => e.itordcomprarelaitpedidos_itordcompraID).WithOne();
             modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
             modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne();
             modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne();
             modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne();
             modelBuilder.Entity<tercero>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.terceroID);
+            ConfigureQueryTypes(modelBuilder);
             OnModelCreatingPartial(modelBuilder);
         }
 

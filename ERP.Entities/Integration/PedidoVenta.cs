@@ -13,8 +13,8 @@ public partial class PedidoVenta
     public bool CrearTerEstablecimiento { get; set; }
     public string datosextra { get; set; }
     public string DetallesImpuesto { get; set; }
-    public List<object> DetallesPago { get; set; }
-    public List<object> DetallesPedido { get; set; }
+    public List<ItfpagoPedidoVenta> DetallesPago { get; set; }
+    public List<ItartPedidoVenta> DetallesPedido { get; set; }
     public string docrelaID { get; set; }
     public int empresaID { get; set; }
     public string estado { get; set; }
@@ -41,7 +41,7 @@ public partial class PedidoVenta
     public decimal vrdescuento { get; set; }
     public decimal vrenvio { get; set; }
     public decimal vrimpuesto { get; set; }
-    public decimal vrimpuestoenvio { get; set; }
+    public int vrimpuestoenvio { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
 }

@@ -8,6 +8,7 @@ namespace ERP.Entities
     {
         public articulo()
         {
+            presentaciones = new HashSet<presentacion>();
             productloyaltyprograms = new HashSet<productloyaltyprogram>();
             provarts = new HashSet<provart>();
         }
@@ -29,7 +30,6 @@ namespace ERP.Entities
         public string campoLibre6 { get; set; }
         public decimal cantpeso { get; set; }
         public string categoria { get; set; }
-        public string ccosto { get; set; }
         public string ccostoID { get; set; }
         public string clasepremio { get; set; }
         public string codbarra { get; set; }
@@ -67,7 +67,6 @@ namespace ERP.Entities
         public string obsgarantia { get; set; }
         public bool permitedevol { get; set; }
         public decimal peso { get; set; }
-        public string presentaciones { get; set; }
         public string productoID { get; set; }
         public decimal profundidad { get; set; }
         public string refagru { get; set; }
@@ -88,11 +87,13 @@ namespace ERP.Entities
         public decimal volumen { get; set; }
         public decimal vrunitibua { get; set; }
         public virtual articulobase articulobase { get; set; }
+        public virtual ccosto ccosto { get; set; }
         public virtual grupo grupo { get; set; }
         public virtual grupoctas grupoctas { get; set; }
         public virtual grupoimpto grupoimpto { get; set; }
         public virtual linea linea { get; set; }
         public virtual marca marca { get; set; }
+        public virtual ICollection<presentacion> presentaciones { get; set; }
         public virtual ICollection<productloyaltyprogram> productloyaltyprograms { get; set; }
         public virtual articulo producto { get; set; }
         public virtual ICollection<provart> provarts { get; set; }
