@@ -77,7 +77,7 @@ namespace GalnoLio {
             get;
             set;
         }
-        public ERP.Integration.Pellarel.EntityState EntityState { get; set; }
+        public int EntityState { get; set; }
 
         [Newtonsoft.Json.JsonProperty(Order=10000)]
         public System.Collections.Generic.List<ERP.Integration.Model.ExternalERPs.Pellarel.PellarelProblemDetail> ProblemDetails { get; set; }

@@ -1,11 +1,11 @@
 namespace ERP.Integration.Pellarel
 {
     /// <summary>
-    /// State of a Pellarel order kept in the staging store (PedidosLogisticaEntity.EntityState): an order marked
-    /// Delete is removed from the store instead of stored (UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource).
-    /// It stood nowhere (the callers named it Fennetix.Common.Synchronization.EntityState, a name that would clash
-    /// with EF Core's EntityState wherever both namespaces are imported). None is the state of an order as read
-    /// from the service; the store's JSON keeps it as its number.
+    /// States of a Pellarel order kept in the staging store (PedidosLogisticaEntity.EntityState, a number): an order
+    /// marked Delete (1, as the connector screen of 021 marks rows) is removed from the store instead of stored
+    /// (UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource). It stood nowhere (the callers named it
+    /// Fennetix.Common.Synchronization.EntityState, a name that would clash with EF Core's EntityState wherever both
+    /// namespaces are imported). None (0) is the state of an order as read from the service.
     /// </summary>
     public enum EntityState
     {

@@ -169,7 +169,7 @@ namespace ERP.Integration.Pellarel
                         if (existingSalesOrder != null)
                             pellarelPriteLorSalesOrderDataSource.Data.Remove(existingSalesOrder);
 
-                        if (changedSalesOrder.EntityState != EntityState.Delete)
+                        if (changedSalesOrder.EntityState != (int)EntityState.Delete)
                             pellarelPriteLorSalesOrderDataSource.Data.Add(changedSalesOrder);
 
                     }
@@ -785,7 +785,7 @@ namespace ERP.Integration.Pellarel
                 // numexterno was built from IDPedido.ToString(), so Convert.ToInt64 gives the same
                 // id back. Only IDPedido and the Delete state matter to the staging update.
                 var orderEntities = pedidosIdsConvertidos.Select(o => new GalnoLio.PedidosLogisticaEntity()
-                {IDPedido = Convert.ToInt64(o),EntityState=EntityState.Delete}).ToList();//no importa la entidad como se devuelve al método, solo el ID
+                {IDPedido = Convert.ToInt64(o),EntityState=(int)EntityState.Delete}).ToList();//no importa la entidad como se devuelve al método, solo el ID
 
                 // A failure here is logged and marks the run as failed, but it is not rethrown.
                 // The orders have already been saved to the ERP at this point.
