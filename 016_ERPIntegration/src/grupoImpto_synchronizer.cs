@@ -22,13 +22,13 @@ namespace ERP.Integration
 		
 		protected override List<grupoimpto> LoadLocalEntities(UnitOfWorkEF uow, List<grupoImptoTrack> remoteEntities)
 		{
-			var listKeys = remoteEntities.Select(t => t.id).ToList();
+			var listKeys = remoteEntities.Select(t => t.Id).ToList();
 			
 			// With fewer than 500 ids the query filters by key; from 500 up, every local row is
 			// read and matching happens in memory.
 			if(listKeys.Count < 500)
 			{
-				return uow.GrupoImptoRepo.GetQuery().Where(t => listKeys.Any(key => t.id == key)).ToList();
+				return uow.GrupoImptoRepo.GetQuery().Where(t => listKeys.Any(key => t.Id == key)).ToList();
 			}
 			else
 			{
@@ -38,9 +38,9 @@ namespace ERP.Integration
 		
 		protected override grupoimpto GetLocalEntity(grupoImptoTrack entRemota, UnitOfWorkEF UoW, bool porPK)
 		{
-			int clave = (porPK) ? entRemota.id : entRemota.id;
+			int clave = (porPK) ? entRemota.Id : entRemota.Id;
 			
-			return LocalEntities.FirstOrDefault(t => t.id == clave);
+			return LocalEntities.FirstOrDefault(t => t.Id == clave);
 		}
 		
 		/// <summary>

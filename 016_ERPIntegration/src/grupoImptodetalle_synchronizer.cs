@@ -22,13 +22,13 @@ namespace ERP.Integration
 		
 		protected override List<grupoimptodetalle> LoadLocalEntities(UnitOfWorkEF uow, List<grupoImptoDetalleTrack> remoteEntities)
 		{
-			var listKeys = remoteEntities.Select(t => t.id).ToList();
+			var listKeys = remoteEntities.Select(t => t.Id).ToList();
 			
 			// Below 500 keys the query filters by Id. At 500 or more, the whole table is loaded
 			// instead, so 499 keys filter and 500 load every row.
 			if(listKeys.Count < 500)
 			{
-				return uow.GrupoImptoDetalleRepo.GetQuery().Where(t => listKeys.Any(key => t.id == key)).ToList();
+				return uow.GrupoImptoDetalleRepo.GetQuery().Where(t => listKeys.Any(key => t.Id == key)).ToList();
 			}
 			else
 			{
@@ -38,9 +38,9 @@ namespace ERP.Integration
 		
 		protected override grupoimptodetalle GetLocalEntity(grupoImptoDetalleTrack entRemota, UnitOfWorkEF UoW, bool porPK)
 		{
-			int clave = (porPK) ? entRemota.id : entRemota.id;
+			int clave = (porPK) ? entRemota.Id : entRemota.Id;
 			
-			return LocalEntities.FirstOrDefault(t => t.id == clave);
+			return LocalEntities.FirstOrDefault(t => t.Id == clave);
 		}
 		
 		/// <summary>
