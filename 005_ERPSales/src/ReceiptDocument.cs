@@ -170,7 +170,7 @@ namespace ERP.Sales
             {
                 // The minimum-base flag passed on is the negation of ValidaBaseMinimaImpuestos.
                 // Cliente must be set, since its retetodo is read.
-                vrretefte = TaxesUtilities.GetVrTarete(TareteFte, BASE, Cliente.retetodo, validaMinima: !ValidaBaseMinimaImpuestos);
+                vrretefte = TaxesUtilities.GetVrTarete(TareteFte, BASE, Cliente.retetodo, NoValidarbase: !ValidaBaseMinimaImpuestos);
             }
 
             return vrretefte;
@@ -192,7 +192,7 @@ namespace ERP.Sales
 
             if (tarica != null)
             {
-                vrretica = TaxesUtilities.GetVrTarete(tarica, BASE, Cliente.retetodo, validaMinima: !ValidaBaseMinimaImpuestos);
+                vrretica = TaxesUtilities.GetVrTarete(tarica, BASE, Cliente.retetodo, NoValidarbase: !ValidaBaseMinimaImpuestos);
             }
 
             return vrretica;
@@ -205,7 +205,7 @@ namespace ERP.Sales
             {
                 // Bomberil is charged on the ReteICA amount, not on the document base, and only
                 // when that amount is positive.
-                vrBomb = TaxesUtilities.GetVrTarete(tarbomb, vrRETEICA, Cliente.retetodo, validaMinima: !ValidaBaseMinimaImpuestos);
+                vrBomb = TaxesUtilities.GetVrTarete(tarbomb, vrRETEICA, Cliente.retetodo, NoValidarbase: !ValidaBaseMinimaImpuestos);
             }
 
             return vrBomb;
@@ -215,7 +215,7 @@ namespace ERP.Sales
             decimal vrreteCREE = 0;
             if (TareteCREE != null)
             {
-                vrreteCREE = TaxesUtilities.GetVrTarete(TareteCREE, BASE, Cliente.retetodo, validaMinima: !ValidaBaseMinimaImpuestos);
+                vrreteCREE = TaxesUtilities.GetVrTarete(TareteCREE, BASE, Cliente.retetodo, NoValidarbase: !ValidaBaseMinimaImpuestos);
             }
 
             return vrreteCREE;
