@@ -21,7 +21,7 @@ namespace ERP.Services.Base
         /// applied): order date from <paramref name="fecha"/> to <paramref name="fecha2"/> (whole days), type,
         /// number, id, external number, and the line state <paramref name="estado"/>.
         /// </summary>
-        private IEnumerable<PedidoPellarel> GetPedidosPellarelFinal(DateTime? fecha, DateTime? fecha2, string tipo, string numero, long? id, string numexterno, EstadoDocumento? estado = null)
+        private IEnumerable<PedidoPellarel> GetPedidosPellarelFinal(DateTime? fecha, DateTime? fecha2, string tipo = null, string numero = null, long? id = null, string numexterno = null, EstadoDocumento? estado = null)
         {
             IQueryable<documento> query = OC.documento
                 .Include(d => d.itarts).ThenInclude(it => it.devolcausal)

@@ -217,7 +217,7 @@ namespace ERP.Services.Base
 
                         if (!string.IsNullOrEmpty(pellarelDatosExtra?.Ciudad))
                         {
-                            ciudad = await _unitOfWorkEF.CiudadRepo.GetQuery(x => x.nombre.ToLower() == pellarelDatosExtra?.Ciudad.ToLower()).FirstOrDefaultAsync();
+                            ciudad = await _unitOfWorkEF.CiudadRepo.GetQuery(x => x.nombre.ToLower() == pellarelDatosExtra.Ciudad.ToLower()).FirstOrDefaultAsync();
 
                             if (ciudad is null)
                             {
