@@ -82,7 +82,7 @@ namespace ERP.Sales
         /// <summary>
         /// Crea el DocBuilder del documento, de acuerdo a su clase de documento
         /// </summary>
-        private Core.DocumentBuilderBase GetDocBuilder(IUnitOfWork docUOW, string tipodocID = null, int? documentID = null)
+        private ERP.Core.DocumentBuilderBase GetDocBuilder(IUnitOfWork docUOW, string tipodocID = null, int? documentID = null)
         {
 
             // At least one of type or document ID is required; when both are given the type given

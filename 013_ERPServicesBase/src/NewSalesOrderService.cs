@@ -21,6 +21,8 @@ using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
+using documento = ERP.Entities.documento;
+using EstadoDocumento = ERP.Constants.EstadoDocumento;
 
 namespace ERP.Services.Base
 {
@@ -37,7 +39,7 @@ namespace ERP.Services.Base
             _unitOfWorkEF = unitOfWorkEF;
             _serviceProvider = serviceProvider;
             _mapper = mapper;
-            _parametrosEspeciales = new Core.SpecialCompanySettings(unitOfWorkEF);
+            _parametrosEspeciales = new ERP.Core.SpecialCompanySettings(unitOfWorkEF);
         }
 
         public Task<SalesHeaderDto> GetById(int id)
@@ -215,7 +217,7 @@ namespace ERP.Services.Base
 
                         if (!string.IsNullOrEmpty(pellarelDatosExtra?.Ciudad))
                         {
-                            ciudad = await _unitOfWorkEF.CiudadRepo.GetQuery(x => x.nombre.ToLower() == pellarelDatosExtra?.Ciudad.ToLower()).FirstOrDefaultAsync();
+                            ciudad = await _unitOfWorkEF.CiudadRepo.GetQuery(x => x.nombre.ToLower() == pellarelDatosExtra.Ciudad.ToLower()).FirstOrDefaultAsync();
 
                             if (ciudad is null)
                             {

@@ -4,6 +4,7 @@ using ERP.DAL;
 using ERP.DAL.Core;
 using ERP.Entities;
 using ERP.Entities.Integration;
+using documento = ERP.Entities.documento;
 using Pritetra.WelneDor.Purchase;
 using Microsoft.EntityFrameworkCore;
 using System;
@@ -128,7 +129,7 @@ namespace ERP.Services.Base
 
                 // The document is set to Aprobado before any lines exist, and again after each
                 // line is added inside the item loop.
-                Core.WorkFlowHelper.ChangeStatusDocument(UOW.DC, newDocument, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
+                ERP.Core.WorkFlowHelper.ChangeStatusDocument(UOW.DC, newDocument, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
 
                 #endregion
 
@@ -188,9 +189,9 @@ namespace ERP.Services.Base
 
                         newDocument.sincronizado = false;
 
-                        Core.WorkFlowHelper.ChangeStatusDocument(UOW.DC, newDocument, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
+                        ERP.Core.WorkFlowHelper.ChangeStatusDocument(UOW.DC, newDocument, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
 
-                        await Core.WorkFlowHelper.ChangeStatusItart(UOW.DC, newDocument, itArtnew, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
+                        await ERP.Core.WorkFlowHelper.ChangeStatusItart(UOW.DC, newDocument, itArtnew, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
 
                         // Component lines of a kit are those whose ordenpadre equals the kit
                         // line's orden; lines without a parent use -1, which never matches an
@@ -202,7 +203,7 @@ namespace ERP.Services.Base
                             foreach (Entities.itart itart in itarts)
                             {
                                 itart.datosextra = itArtnew.datosextra;
-                                await Core.WorkFlowHelper.ChangeStatusItart(UOW.DC, newDocument, itart, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
+                                await ERP.Core.WorkFlowHelper.ChangeStatusItart(UOW.DC, newDocument, itart, Constants.EstadoDocumento.Aprobado, UOW.DC.CurrentUser, null, fechahoraactual);
                             }
                         }
                     }

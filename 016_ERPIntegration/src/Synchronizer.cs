@@ -97,7 +97,7 @@ namespace ERP.Integration
         /// </summary>
         protected virtual async Task<List<TRemote>> DownloadLocalAndRemoteData()
         {
-            State = SyncState.DownloadingRemote;
+            State = SyncState.Downloading;
             List<TRemote> remoteEntities = null;
             try
             {
@@ -138,7 +138,7 @@ namespace ERP.Integration
             SyncError = null;
 
             //Al inicio nuevamente indicar como pendiente
-            State = SyncState.Pending;
+            State = SyncState.Starting;
 
             Progress = 0;
 
@@ -155,9 +155,9 @@ namespace ERP.Integration
                 //Si la versión no ha sido asignada en la tabla local utilizar la versión 0 para descargar todo completo
                 Last_Sync_Version = localTableVersionSincro == null ? 0 : localTableVersionSincro.numversion;
                 //Última fecha y hora de sincronización. Si no hay le asigno la fecha mínima posible del sistema
-                Last_Sync_Date = localTableVersionSincro == null ? FormatStrings.DateTimeFormats.DateFromMinimum : localTableVersionSincro.fechahora;
+                Last_Sync_Date = localTableVersionSincro == null ? Fennetix.Common.Core.FormatStrings.DateTimeFormats.DateFromMinimum : localTableVersionSincro.fechahora;
 
-                State = SyncState.CheckingVersion;
+                State = SyncState.CheckingVersions;
 
                 // Read before downloading, so changes made on the server while the download runs
                 // are picked up again on the next pass.
@@ -189,7 +189,7 @@ namespace ERP.Integration
                 }
 
 
-                State = SyncState.Processing;
+                State = SyncState.Synchronizing;
 
                 await Task.Delay(1000);
 
@@ -262,7 +262,7 @@ namespace ERP.Integration
                 int countFinal = await localREPO.CountAsync();
                 CountFinal = countFinal;
 
-                State = SyncState.SuccessfulCompleted;
+                State = SyncState.Completed;
 
 
             }
@@ -272,7 +272,7 @@ namespace ERP.Integration
                 detalleError = GetMessageEntityError(ex);
                 string strTrace = $"Error sin cronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}" +
                     $"  ------->>>. Detalle de excepción: {detalleError} ";
-                State = SyncState.ReportingError;
+                State = SyncState.Failed;
 
                 // The exception is swallowed; callers must check SyncError or State instead of
                 // catching.
@@ -416,7 +416,7 @@ namespace ERP.Integration
                 this.LocalEntities,
                 base.ChangesOnly,
                 this.Last_Sync_Version,
-                this.Last_Sync_Date ?? FormatStrings.DateTimeFormats.DateFromMinimum
+                this.Last_Sync_Date ?? Fennetix.Common.Core.FormatStrings.DateTimeFormats.DateFromMinimum
                 );
 
             return list;

@@ -33,7 +33,7 @@ using Fennetix.Common.Data.Core.Repositories;
 using ERP.Integration.Model.ExternalERPs;
 using Fennetix.Common.Synchronization;
 using Microsoft.Data.SqlClient;
-using ERP.Integration.Pellarel.GalnoLio;
+using GalnoLio;
 
 
 namespace ERP.Integration.Pellarel
@@ -142,8 +142,8 @@ namespace ERP.Integration.Pellarel
         /// IDPedido, and an order in Delete state only removes it. Returns the whole merged list,
         /// including orders stored by earlier runs.
         /// </summary>
-        public async Task<List<ERP.Integration.Pellarel.GalnoLio.PedidosLogisticaEntity>> UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource(
-            List<ERP.Integration.Pellarel.GalnoLio.PedidosLogisticaEntity> changedSalesOrders)
+        public async Task<List<GalnoLio.PedidosLogisticaEntity>> UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource(
+            List<GalnoLio.PedidosLogisticaEntity> changedSalesOrders)
         {
             PellarelPriteLorSalesOrderDataSource pellarelPriteLorSalesOrderDataSource = new PellarelPriteLorSalesOrderDataSource();
 
@@ -169,7 +169,7 @@ namespace ERP.Integration.Pellarel
                         if (existingSalesOrder != null)
                             pellarelPriteLorSalesOrderDataSource.Data.Remove(existingSalesOrder);
 
-                        if (changedSalesOrder.EntityState != Fennetix.Common.Synchronization.EntityState.Delete)
+                        if (changedSalesOrder.EntityState != (int)EntityState.Delete)
                             pellarelPriteLorSalesOrderDataSource.Data.Add(changedSalesOrder);
 
                     }
@@ -197,7 +197,7 @@ namespace ERP.Integration.Pellarel
         /// rethrown here; import errors are handled inside ImportSalesOrders.
         /// </summary>
         public async Task<List<PedidoVenta>> ConvertPellarelSalesOrderAndImportToPritelor(
-            List<ERP.Integration.Pellarel.GalnoLio.PedidosLogisticaEntity> pedidosLogisticaEntities, string tipodocRedencionID = "PEF1")
+            List<GalnoLio.PedidosLogisticaEntity> pedidosLogisticaEntities, string tipodocRedencionID = "PEF1")
         {
             List<PedidoVenta> pellarelPedidosPreparedForImport;
             try
@@ -785,7 +785,7 @@ namespace ERP.Integration.Pellarel
                 // numexterno was built from IDPedido.ToString(), so Convert.ToInt64 gives the same
                 // id back. Only IDPedido and the Delete state matter to the staging update.
                 var orderEntities = pedidosIdsConvertidos.Select(o => new GalnoLio.PedidosLogisticaEntity()
-                {IDPedido = Convert.ToInt64(o),EntityState=Fennetix.Common.Synchronization.EntityState.Delete}).ToList();//no importa la entidad como se devuelve al método, solo el ID
+                {IDPedido = Convert.ToInt64(o),EntityState=(int)EntityState.Delete}).ToList();//no importa la entidad como se devuelve al método, solo el ID
 
                 // A failure here is logged and marks the run as failed, but it is not rethrown.
                 // The orders have already been saved to the ERP at this point.
