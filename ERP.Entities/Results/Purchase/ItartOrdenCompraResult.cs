@@ -1,0 +1,8 @@
+namespace ERP.Entities.Results.Purchase;
+
+public partial class ItartOrdenCompraResult
+{
+    public bool CargadosItartsPedidoVentaRelacionados { get; set; }
+    public int id { get; set; }
+    public List<ERP.Entities.Results.Document.ItartPedidoVentaResult> ItartsPedidoVentaResults { get; set; }
+}

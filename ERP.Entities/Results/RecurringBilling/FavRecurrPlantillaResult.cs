@@ -1,0 +1,8 @@
+namespace ERP.Entities.Results.RecurringBilling;
+
+public partial class FavRecurrPlantillaResult
+{
+    public List<FavRecurrPlantillaDetalleResult> FavRecurrPlantillaDetalleResults { get; set; }
+    public int Id { get; set; }
+    public string Name { get; set; }
+}
