@@ -156,7 +156,7 @@ namespace ERP.Integration.WoocommerceSync
                                         prod.regular_price = precio.valormiva;
                                         // These settings overwrite the product on every pass,
                                         // whether or not anything changed.
-                                        prod.stock_status = WooCommerce.StockStatus.InStock.Codigo;
+                                        prod.stock_status = ERP.Constants.WooCommerce.StockStatus.InStock.Codigo;
                                         prod.catalog_visibility = "visible";
                                         prod.manage_stock = IntegraWC.WoocommerceSettings.ManageStock.Value;
                                         // An inactive item is hidden in the catalogue but still
@@ -293,7 +293,7 @@ namespace ERP.Integration.WoocommerceSync
 				}
 
                 // Finally change state to synced
-                State = SyncState.synced;
+                State = SyncState.Completed;
             }
             catch (Exception err)
             {
@@ -304,7 +304,7 @@ namespace ERP.Integration.WoocommerceSync
                 // The message is built but not logged. The caller sees only the conflict state.
                 string MensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {DetError}. Detalle de excepción: {err.ToString()} ";
 
-                State = SyncState.conflict;
+                State = SyncState.Failed;
             }
 		}
 
@@ -383,7 +383,7 @@ namespace ERP.Integration.WoocommerceSync
 
                 string MensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {DetError}. Detalle de excepción: {err.ToString()} ";
 
-                State = SyncState.conflict;
+                State = SyncState.Failed;
             }
         }
     }
