@@ -30,7 +30,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Pritetra.WelneDor
 {
-    public class AprobacionAutom : IDisposable
+    public partial class AprobacionAutom : IDisposable
     {
         public delegate void ReportaProgresoAprobacionEventHandler(string mensaje);
 

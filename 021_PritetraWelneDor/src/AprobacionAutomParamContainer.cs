@@ -11,7 +11,7 @@ namespace Pritetra.WelneDor
     /// resolved once from the distribution-center settings. Which fields get filled depends on the
     /// flow state passed to the constructor.
     /// </summary>
-    public class AprobacionAutomParamContainer
+    public partial class AprobacionAutomParamContainer
     {
         #region Propiedades
         public LogisticsDistributionCenterSettings ParametrosCEDI;

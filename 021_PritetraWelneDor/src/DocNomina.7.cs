@@ -2,6 +2,7 @@ using Fennetix.Common.Core.Extensions;
 using Fennetix.Common.Data.Core;
 using Fennetix.Common.Serialization;
 using ERP.Constants;
+using Constants = ERP.Constants;
 using ERP.Core;
 using ERP.DAL.UnitOfWork;
 using ERP.Entities;

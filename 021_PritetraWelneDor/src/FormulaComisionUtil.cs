@@ -116,7 +116,7 @@ namespace Pritetra.WelneDor
             // Real and integer literals are decimals so results stay exact for money and match
             // CompileGeneric<decimal>.
             ec.Options.RealLiteralDataType = RealLiteralDataType.Decimal;
-            ec.Options.IntegersAsDecimals = true;
+            // Flee 2.0 has no IntegersAsDecimals: integer literals stay Int32 and are widened to decimal where they meet a decimal.
             
             ec.Imports.AddType(typeof(FuncionesGeneralesParaFormulas));
             return ec;

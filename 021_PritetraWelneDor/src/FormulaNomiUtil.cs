@@ -18,7 +18,7 @@ public class FormulaNomiUtil
             Options =
             {
                 RealLiteralDataType = RealLiteralDataType.Decimal,
-                IntegersAsDecimals = true,
+                // Flee 2.0 has no IntegersAsDecimals: integer literals stay Int32 and are widened to decimal where they meet a decimal.
                 ParseCulture = CultureInfo.InvariantCulture
             },
         };

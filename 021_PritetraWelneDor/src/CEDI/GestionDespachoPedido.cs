@@ -385,7 +385,7 @@ namespace Pritetra.WelneDor.CEDI
                                     new AprobacionAutomParamContainer(UoW, EstadosFludoc.PedidoAFactura.Codigo,
                                     opPedidoContraEntregaPagada_ValidarRecibo: f.contraentrega, ControlFilaActual: null); 
                                 
-                                var aprobAutomPedido = new AprobacionAutom(UoW, DelegateCreateUoW,acParamsContainer:acParamsContainer);
+                                var aprobAutomPedido = new AprobacionAutom(UoW, DelegateCreateUoW, aprobacionAutomParamContainer: acParamsContainer);
                                 aprobAutomPedido.GestionaPedidoDespachoDirecto = deliveryMethodSaleOrder == DeliveryMethodSaleOrder.PedidoDespachoDirecto;
                                 try
                                 {

@@ -31,7 +31,7 @@ using System.Threading.Tasks;
 
 namespace Pritetra.WelneDor.ViewModels
 {
-    public class DocumentManagerElectronicBillingViewModel : BindableUI
+    public partial class DocumentManagerElectronicBillingViewModel : BindableUI
     {
         private readonly ERPContext OCAsERPEntities;
         private readonly UnitOfWorkEF UoWDAL;
