@@ -209,7 +209,7 @@ namespace Pritetra.WelneDor
                 // Nothing is persisted until this save. An exception from building the lines above
                 // leaves docnew added to the unit of work but unsaved.
                 var cm = new DocSaveManager(UoW, docnew);
-				await cm.SaveDocumentAsync(isNew: true);
+				await cm.SaveDocumentAsync(EsNuevoDoc: true);
 				ERPApplication.Current.Messaging.ShowMsgBox($"Comprobante {docnew.tipo}-{docnew.numero} creado correctamente", "Comprobante generado", 0, null, null);
 			}
 			catch (Exception ex)

@@ -362,10 +362,10 @@ namespace Pritetra.WelneDor
             // false. A failed save throws, so this method only ever returns true.
             bool exitoGuardarDocumento = await manager
                 .SaveDocumentAsync(
-                    esnuevodoc: EsNuevoDoc,
-                    tipoConsecNuevoDoc: TipoConsecNuevoDoc.Normal,
-                    terminaExN: true,
-                    bloquear: false,
+                    EsNuevoDoc: EsNuevoDoc,
+                    TipoConsec: TipoConsecNuevoDoc.Normal,
+                    ValidarExistLock: true,
+                    NoVerificarCaja: false,
                     procesos: procesos,
                     taskCommandParameter: taskCommandParameter
                     );

@@ -343,7 +343,7 @@ namespace Pritetra.WelneDor
                     // are built from it.
                     if (cpnov.claseconceptonomina == ClaseConceptoNomina.HorasExtra.Codigo)
                     {
-                        LiquidarConcepto(ItNomiNuevo, contratoDTO: contratoDTO);
+                        LiquidarConcepto(ItNomiNuevo, contraDTO: contratoDTO);
                         ItNomiNuevo.calculado = true;
                     }
 
@@ -488,7 +488,7 @@ namespace Pritetra.WelneDor
                 }
                 // A dependent is added only if this concept is not already present under the same
                 // parent item, so reruns do not duplicate it.
-                if (ConceptoYaAgregado(cpdepen.codigo, contratoDTO.id, variacionSalario: variacionSalario, itnomipadre: itnomipadre) == null)
+                if (ConceptoYaAgregado(cpdepen.codigo, contratoDTO.id, null, variacionSalario: variacionSalario, Itnomipadre: itnomipadre) == null)
                 {
                     var conceptonominaID = cpdepen.codigo;
                     var conceptoNoDTO = ConceptosnomiDTO.SingleOrDefault(t => t.conceptonomina.codigo == conceptonominaID);

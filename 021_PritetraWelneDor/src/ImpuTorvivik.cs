@@ -74,7 +74,7 @@ namespace Pritetra.WelneDor
                 }
             }
 
-            contabUtil.MarcarDocComoImputado(UserContext, documentoID, isDocActivas: false);
+            contabUtil.MarcarDocComoImputado(UserContext, documentoID, false);
             contabUtil.EliminarImputacionAuto(UserContext, documentoID);
 
             UoW.BulkSaveChanges(false);

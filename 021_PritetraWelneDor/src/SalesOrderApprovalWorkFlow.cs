@@ -1112,7 +1112,7 @@ namespace Pritetra.WelneDor
                     {
                         doc1.anulado = true;
                         var docSave = new DocSaveManager(UoW, doc1);
-                        await docSave.SaveDocumentAsync(refreshStore: false, tipoConsec: TipoConsecNuevoDoc.Anular, validarAnulacion: false);
+                        await docSave.SaveDocumentAsync(false, TipoConsec: TipoConsecNuevoDoc.Anular);
                     }
                 }
                 transaction.Commit();
@@ -1171,7 +1171,7 @@ namespace Pritetra.WelneDor
                     {
                         doc1.anulado = true;
                         var docSave = new DocSaveManager(UoW, doc1);
-                        await docSave.SaveDocumentAsync(refreshStore: false, tipoConsec: TipoConsecNuevoDoc.Anular, validarAnulacion: false);
+                        await docSave.SaveDocumentAsync(false, TipoConsec: TipoConsecNuevoDoc.Anular);
                     }
                 }
 
@@ -1356,7 +1356,7 @@ namespace Pritetra.WelneDor
                 }
 
                 var docSave = new DocSaveManager(UoW, doc);
-                await docSave.SaveDocumentAsync();
+                await docSave.SaveDocumentAsync(doc.id <= 0);
 
                 // The source is reread by its original id, because the variable doc now refers to
                 // the new document.

@@ -376,7 +376,7 @@ namespace Pritetra.WelneDor
                     docAnterior.anulado = true;
 
                 var dsm = new DocSaveManager(UoW, docAnterior);
-                await dsm.SaveDocumentAsync(true, TipoConsecNuevoDoc.NuevoNumeroPrincipal, regenInsert: true);
+                await dsm.SaveDocumentAsync(true, TipoConsecNuevoDoc.NuevoNumeroPrincipal);
 
 
                 // Actualizar el pedido original dejando sólo las unidades correspondiente a la bodega principal

@@ -141,7 +141,7 @@ namespace Pritetra.WelneDor
             {
                 // The original exception is kept as the inner exception; the message is whatever
                 // CrearLog returns for it.
-                throw new Exception(IntegraWMS.CrearLog(x, message: "error"), x);
+                throw new Exception(IntegraWMS.CrearLog(x, tipomensaje: "error"), x);
             }
             finally
             {

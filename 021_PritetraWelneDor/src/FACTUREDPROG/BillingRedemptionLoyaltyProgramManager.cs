@@ -386,9 +386,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
                         DocSaveManager DocSaveManager = new DocSaveManager(UoWEx, closedDocFav);
                         await DocSaveManager.SaveDocumentAsync(true, TipoConsecNuevoDoc.DocConsecutivoConFecha, false
-                            , esProceso: false, disableFieldsRules: null, updateFieldsRules: null
-                            , tareteIDObligatorio: false
-                            , observacDelDocumento: null, checkRulesDet: false);
+                            );
                         // The pre-invoice items are marked as invoiced too, after the new invoice
                         // is saved, so both documents end in the same billing state within one
                         // transaction.

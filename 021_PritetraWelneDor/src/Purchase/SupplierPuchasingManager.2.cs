@@ -230,7 +230,7 @@ public partial class SupplierPuchasingManager : BindableBase
                 DocSaveManager DocSaveManager = new(UoW, docOrden.Documento);
                 // Each document is saved on its own; if a later one fails, earlier ones are
                 // already saved and the exception stops the rest.
-                await DocSaveManager.SaveDocumentAsync();
+                await DocSaveManager.SaveDocumentAsync(docOrden.Documento.id <= 0);
             }
             catch (Exception ex)
             {
@@ -307,7 +307,7 @@ public partial class SupplierPuchasingManager : BindableBase
             try
             {
                 DocSaveManager DocSaveManager = new(UoW, docNotInv.Documento);
-                await DocSaveManager.SaveDocumentAsync();
+                await DocSaveManager.SaveDocumentAsync(docNotInv.Documento.id <= 0);
             }
             catch (Exception ex)
             {

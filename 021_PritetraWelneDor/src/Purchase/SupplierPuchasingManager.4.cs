@@ -227,7 +227,7 @@ namespace Pritetra.WelneDor.Purchase
                     var docSaveManager = new DocSaveManager(this.UoW, doc.Documento);
                     // Each order is saved on its own. A failure throws, and the orders saved
                     // before it stay saved.
-                    await docSaveManager.SaveDocumentAsync(process: true, keepNumero: TipoConsecNuevoDoc.GuardarConsecDocNuevoRequeridoProximoDisponible, procesos: lstProcesos);
+                    await docSaveManager.SaveDocumentAsync(true, TipoConsec: TipoConsecNuevoDoc.GuardarConsecDocNuevoRequeridoProximoDisponible, procesos: lstProcesos);
                     documentos.Add($"{doc.Documento.tipo}-{doc.Documento.numero}");
                     numOC++;
                 }

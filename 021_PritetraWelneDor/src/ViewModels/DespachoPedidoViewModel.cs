@@ -159,11 +159,10 @@ namespace Pritetra.WelneDor.ViewModels
         {
             // The direct shipping filter is always passed as false here, whatever
             // FiltraDespachoDirecto holds.
-            var ped = await GestionDespachoPedido.GetPedidoVentaResults(estadosDoc: estadosItdoc,
-                                                                                  ordenComprafiltraID: OrdenComprafiltraID,
-                                                                                  Where: null,
-                                                                                  filtraDespachoDirecto: false,
-                                                                                  ordenCompraProveedorFiltraID: OrdenCompraProveedorFiltraID);
+            var ped = await GestionDespachoPedido.GetPedidoVentaResults(estadosdoc: estadosItdoc,
+                                                                                  ordenCompraID: OrdenComprafiltraID,
+                                                                                  documentIds: null,
+                                                                                  ordenCompraProveedorID: OrdenCompraProveedorFiltraID);
 
             return ped;
         }
@@ -334,11 +333,10 @@ namespace Pritetra.WelneDor.ViewModels
             _pedidoVentaResults.Clear();
 
             // No state filter is applied; the ids alone decide which orders are loaded.
-            foreach (var res in await GestionDespachoPedido.GetPedidoVentaResults(estadosDoc: null,
-                                                                                  ordenComprafiltraID: default(int?),
-                                                                                  Where: documentIds,
-                                                                                  filtraDespachoDirecto: false,
-                                                                                  ordenCompraProveedorFiltraID: null))
+            foreach (var res in await GestionDespachoPedido.GetPedidoVentaResults(estadosdoc: null,
+                                                                                  ordenCompraID: default(int?),
+                                                                                  documentIds: documentIds,
+                                                                                  ordenCompraProveedorID: null))
             {
                 _pedidoVentaResults.Add(res);
             }

@@ -718,7 +718,7 @@ namespace Pritetra.WelneDor.ViewModels
                 propsValidateOperations.Add(procesoChangeStatusPedidosVenta);
 
                 var manager = new DocSaveManager(UoW, compra.Documento);
-                await manager.SaveDocumentAsync(ignoreCheckChangedDocument: true, tipoAsignacionConsecutivo: TipoConsecNuevoDoc.Automatico, overrideConsecutive: true, onlyAddInContext: false, extrasComandosToExecutePreSave: propsValidateOperations, establecerFecha: null);
+                await manager.SaveDocumentAsync(compra.Documento.id <= 0, TipoConsec: TipoConsecNuevoDoc.Automatico, ValidarExistLock: false, procesos: propsValidateOperations);
 
                 trans.Commit();
             }

@@ -437,7 +437,7 @@ namespace Pritetra.WelneDor.ViewModels
         }
     }
 
-    public class OrdenCompraViewModel : BindableUI
+    public partial class OrdenCompraViewModel : BindableUI
     {
 
         private bool _sel;

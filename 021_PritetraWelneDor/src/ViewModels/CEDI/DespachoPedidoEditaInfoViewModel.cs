@@ -412,7 +412,7 @@ namespace Pritetra.WelneDor.ViewModels.CEDI {
 
                 // The reservation-release process is handed to the document save instead of run on
                 // its own, with optEjecutarProceso false, so it travels with the saved changes.
-                await new DocSaveManager(UoW, CurrentPedido).SaveDocumentAsync(optEjecutarProceso: false, optTipoConsecInv: TipoConsecNuevoDoc.Submit, procesosReservaProceso: procesosReserv);
+                await new DocSaveManager(UoW, CurrentPedido).SaveDocumentAsync(false, TipoConsec: TipoConsecNuevoDoc.Submit, procesos: procesosReserv);
             } catch (ValidationException vex) {
                 throw vex;
             } catch (Exception ex) {
