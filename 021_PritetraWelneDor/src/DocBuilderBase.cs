@@ -354,7 +354,7 @@ namespace Pritetra.WelneDor
         {
             //ESTADO se da el comportamiento en el caso de que sea guardado en Servidor ó localmente
             DocSaveManager manager = new DocSaveManager(
-                                                        unofw: UoWEF,
+                                                        UoW: UoWEF,
                                                         documento: Documento
                                                         );
 

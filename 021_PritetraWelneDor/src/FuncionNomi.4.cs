@@ -1763,7 +1763,7 @@ namespace Pritetra.WelneDor
                             if (info.ItnomidocActual != null)
                             {
                                 var itnomiComisAct = info.ItnomidocActual.Where(i => i.conceptonomina != null && i.conceptonomina.clase == ClaseConceptoNomina.Comisiones.Codigo && i.contrato != null &&
-                                                                                i.contrato.terceroID == terID).Select(i => new ia<string, decimal>(i.conceptoID, i.valor)).ToList();
+                                                                                i.contrato.terceroID == terID).Select(i => new { i.conceptoID, i.valor }).ToList();
                                 if (itnomiComisAct.Any())
                                 {
                                     var TotalComisiones = 0.0m;

@@ -17,6 +17,7 @@ namespace BasesG.Utilidades { }
 namespace BasesG.Utilidades.Enums { }
 namespace CrudProg.Servicios.Comun { }
 namespace ERP.BC { }
+namespace ERP.Entities.Lote { }
 namespace ERP.BL.BD { }
 namespace ERP.BL.Catalogos { }
 namespace ERP.BL.Sales { }

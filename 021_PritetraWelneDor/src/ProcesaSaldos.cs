@@ -164,8 +164,8 @@ namespace Pritetra.WelneDor
 
             // Periods with a year of zero or less are left out; the query returns year and month
             // pairs for periods still flagged as not updated.
-            List<lv<int, int>> olq = (from t in OC.periodos where ((t.saldoactualizado == false) && (t.ano > 0))
-                                      select new lv<int, int>(t.ano, t.mes)).ToList();
+            var olq = (from t in OC.periodos where ((t.saldoactualizado == false) && (t.ano > 0))
+                                      select new { t.ano, t.mes }).ToList();
             if (olq.Any())
                 fecha = (from t in olq select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
             else
@@ -184,8 +184,8 @@ namespace Pritetra.WelneDor
 
             fecha = DateTime.MinValue;
 
-            List<lv<int, int>> olq = (from t in OC.periodos where ((t.saldocuentaactualizado == false) && (t.ano > 0))
-                                      select new lv<int, int>(t.ano, t.mes)).ToList();
+            var olq = (from t in OC.periodos where ((t.saldocuentaactualizado == false) && (t.ano > 0))
+                                      select new { t.ano, t.mes }).ToList();
             if (olq.Any())
                 fecha = (from t in olq select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
             else
@@ -205,8 +205,8 @@ namespace Pritetra.WelneDor
 
             fecha = DateTime.MinValue;
 
-            List<lv<int, int>> olq = (from t in OC.periodos where ((t.saldodocumentoactualizado == false) && (t.ano > 0))
-                                      select new lv<int, int>(t.ano, t.mes)).ToList();
+            var olq = (from t in OC.periodos where ((t.saldodocumentoactualizado == false) && (t.ano > 0))
+                                      select new { t.ano, t.mes }).ToList();
             if (olq.Any())
                 fecha = (from t in olq select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
             else
@@ -226,8 +226,8 @@ namespace Pritetra.WelneDor
 
             fecha = DateTime.MinValue;
 
-            List<lv<int, int>> olq = (from t in OC.periodos where ((t.saldoinventarioactualizado == false) && (t.ano > 0))
-                                      select new lv<int, int>(t.ano, t.mes)).ToList();
+            var olq = (from t in OC.periodos where ((t.saldoinventarioactualizado == false) && (t.ano > 0))
+                                      select new { t.ano, t.mes }).ToList();
             if (olq.Any())
                 fecha = (from t in olq select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
             else

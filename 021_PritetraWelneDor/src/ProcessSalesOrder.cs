@@ -15,7 +15,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Fennetix.Common.Core.Extensions;
-using static Fennetix.Common.Data.Core.Repositories.IRepository;
+using Fennetix.Common.Data.Core.Repositories;
 
 namespace Pritetra.WelneDor
 {

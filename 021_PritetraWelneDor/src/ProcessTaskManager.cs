@@ -22,7 +22,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Transactions;
-using static Fennetix.Common.Data.Core.Repositories.IRepository;
+using Fennetix.Common.Data.Core.Repositories;
 
 namespace Pritetra.WelneDor
 {

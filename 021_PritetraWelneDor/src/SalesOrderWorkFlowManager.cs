@@ -411,6 +411,7 @@ namespace Pritetra.WelneDor
             Otra,
             Cyrivik,
             Mirezo,
+            Ixnezo,
         }
     }
 }

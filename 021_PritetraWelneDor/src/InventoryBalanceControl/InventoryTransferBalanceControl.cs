@@ -1,4 +1,5 @@
 using ERP.Core;
+using ERP.Sales.Core;
 using ERP.DAL.Repositories;
 using ERP.Entities;
 using System;

@@ -80,7 +80,7 @@ namespace Pritetra.WelneDor.ViewModels
             loadCompleted();
             // An unset cutoff, still at the minimum date, is set once to the database's current
             // date and saved, so later loads keep that first value.
-            if (RegistrarInventariosConItcontabHasta.Value == FormatStrings.DateTimeFormats.DateFromMinimum)
+            if (RegistrarInventariosConItcontabHasta.Value == DateTimeFormats.DateFromMinimum)
             {
                 RegistrarInventariosConItcontabHasta.Value = DC.GetDateTime();
                 RegistrarInventariosConItcontabHasta.Save();

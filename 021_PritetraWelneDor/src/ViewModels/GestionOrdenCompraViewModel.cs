@@ -638,7 +638,7 @@ namespace Pritetra.WelneDor.ViewModels
 
             // Asigna fecha de entrega del item hijo al NroOrdenCompra del item padre
             foreach (var gpDocs in itartPedidoVentaPlanillaDespachoExcels.GroupBy(t => {
-                    return new al<string, string>(t.tipo, t.numero); 
+                    return new { t.tipo, t.numero }; 
             }))
             {
                 foreach (var itPed in gpDocs.Where(t => t.ordenpadre.HasValue == false))
