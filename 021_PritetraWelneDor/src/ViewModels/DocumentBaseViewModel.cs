@@ -223,7 +223,7 @@ namespace Pritetra.WelneDor.ViewModels
         /// Payment lines are ignored, and only additions and removals of transaction lines are
         /// handled.
         /// </summary>
-        protected virtual void Document_DetailChanged(object sender, DetailChangedEventArgs e)
+        protected virtual void Document_DetailChanged(object sender, ERP.Core.DetailChangedEventArgs e)
         {
             if (e.EntityType.Name == typeof(itfpago).Name) return;
 

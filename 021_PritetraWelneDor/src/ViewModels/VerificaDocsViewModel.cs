@@ -12,6 +12,7 @@ using ERP.Entities;
 using ERP.Entities.Results;
 using ERP.Entities.Results.Document;
 using ERP.Sales;
+using ERP.Sales.Core;
 using Pritetra.WelneDor.FuerzaVentas;
 using Pritetra.WelneDor.InventoryBalanceControl;
 using System;
