@@ -258,7 +258,7 @@ public class FormulaNomiUtil
             }
             else if (var.Tipo == TipoVarNomi.FormulaConcepto && var.Expresion == "0")
             {
-                retValor = FuncionNomi.GetValor(var.Nombre, info, AplicaraMes: var.Nombre);
+                retValor = FuncionNomi.GetValor(var.Nombre, info, conceptoNombre: var.Nombre);
             }
             else if (!string.IsNullOrEmpty(var.Expresion) && !string.IsNullOrWhiteSpace(var.Expresion))
             {

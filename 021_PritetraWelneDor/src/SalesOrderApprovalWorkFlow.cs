@@ -868,7 +868,7 @@ namespace Pritetra.WelneDor
             WorkFlowManager.RaiseReportProgressApproval($"{docBVenta.Documento.tipo}-{docBVenta.Documento.numero}", "Recosteando pedidos");
             try
             {
-                await Costeo.AnalizarYCostearDoc(WorkFlowManager.Documentoventa, UoW, aprobacion: true);
+                await Costeo.AnalizarYCostearDoc(WorkFlowManager.Documentoventa, UoW);
             }
             catch (Exception ex)
             {

@@ -367,10 +367,9 @@ namespace Pritetra.WelneDor.ViewModels
             };
 
             await GestionDespachoPedido.GetItartPedidoVentaResults(pedidoResults,
-                estadosItdoc: estadoDocumentos,
-                ordenComprafiltraID: OrdenComprafiltraID,
-                validarestadosdoc: false,
-                ordenCompraProveedorFiltraID: OrdenCompraProveedorFiltraID);
+                estadosItDoc: estadoDocumentos,
+                ordenCompraID: OrdenComprafiltraID,
+                ordenCompraProveedorID: OrdenCompraProveedorFiltraID);
 
             return;
         }
@@ -383,10 +382,9 @@ namespace Pritetra.WelneDor.ViewModels
             ProcesandoOperacion = true;
 
             await GestionDespachoPedido.GetItartPedidoVentaResults(pedidoResults,
-                estadosItdoc: null,
-                ordenComprafiltraID: OrdenComprafiltraID,
-                validarestadosdoc: false,
-                ordenCompraProveedorFiltraID: OrdenCompraProveedorFiltraID);
+                estadosItDoc: null,
+                ordenCompraID: OrdenComprafiltraID,
+                ordenCompraProveedorID: OrdenCompraProveedorFiltraID);
 
             ProcesandoOperacion = false;
             return;
