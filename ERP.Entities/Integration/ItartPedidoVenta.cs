@@ -3,7 +3,7 @@ namespace ERP.Entities.Integration;
 public partial class ItartPedidoVenta
 {
     public string areadatosID { get; set; }
-    public string articulo { get; set; }
+    public articulo articulo { get; set; }
     public string articuloID { get; set; }
     public string bodegaID { get; set; }
     public decimal cantidadpres { get; set; }
@@ -21,7 +21,7 @@ public partial class ItartPedidoVenta
     public short tipoit { get; set; }
     public decimal vrdescuento { get; set; }
     public decimal vrimpuesto { get; set; }
-    public double vringresoredepunto { get; set; }
+    public decimal vringresoredepunto { get; set; }
     public decimal vrprecio { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }

@@ -5,14 +5,13 @@ public partial class PedidoVenta
     public bool anulado { get; set; }
     public string areadatosID { get; set; }
     public string bodegaID { get; set; }
-    public decimal CloneTo { get; set; }
     public string cobradorID { get; set; }
     public string codigoexterno { get; set; }
     public decimal consec { get; set; }
     public bool CrearTer { get; set; }
     public bool CrearTerEstablecimiento { get; set; }
     public string datosextra { get; set; }
-    public string DetallesImpuesto { get; set; }
+    public List<ImpuestoPedidoVenta> DetallesImpuesto { get; set; }
     public List<ItfpagoPedidoVenta> DetallesPago { get; set; }
     public List<ItartPedidoVenta> DetallesPedido { get; set; }
     public int? docrelaID { get; set; }
@@ -25,7 +24,7 @@ public partial class PedidoVenta
     public bool GenerarOrdenDeCompraAutomatica { get; set; }
     public string geocoordenadas { get; set; }
     public int id { get; set; }
-    public long? idexterno { get; set; }
+    public string idexterno { get; set; }
     public string monedaext { get; set; }
     public string numero { get; set; }
     public string numexterno { get; set; }
@@ -41,7 +40,8 @@ public partial class PedidoVenta
     public decimal vrdescuento { get; set; }
     public decimal vrenvio { get; set; }
     public decimal vrimpuesto { get; set; }
-    public int vrimpuestoenvio { get; set; }
+    public decimal vrimpuestoenvio { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
+    public string nombreestado { get; set; }
 }

@@ -2,23 +2,23 @@ namespace ERP.Entities.Mobile;
 
 public partial class documento
 {
+    public tercero agente { get; set; }
     public int areadatos { get; set; }
-    public bool? cheque { get; set; }
+    public cheque cheque { get; set; }
     public string ciudad { get; set; }
     public bool EsNuevoDoc { get; set; }
-    public List<object> itartimptos { get; set; }
+    public List<itartimpto> itartimptos { get; set; }
     public List<itart> itarts { get; set; }
     public List<itcontab> itcontabs { get; set; }
     public List<itfpago> itfpagos { get; set; }
-    public string movil { get; set; }
+    public movil movil { get; set; }
     public string pais { get; set; }
-    public string placa { get; set; }
-    public bool? planentrega { get; set; }
+    public placa placa { get; set; }
+    public alca planentrega { get; set; }
     public decimal precio { get; set; }
-    public int? tercero1 { get; set; }
-    public string tipodoc { get; set; }
+    public tercero tercero1 { get; set; }
+    public tipodoc tipodoc { get; set; }
     public int id { get; set; }
-    public string agente { get; set; }
     public string anulable { get; set; }
     public bool anulado { get; set; }
     public bool? apropedcarte { get; set; }

@@ -1,0 +1,6 @@
+namespace ERP.Entities.Integration;
+
+public partial class ccosto
+{
+    public string codigo { get; set; }
+}
