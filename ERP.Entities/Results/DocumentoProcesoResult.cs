@@ -11,7 +11,7 @@ public partial class DocumentoProcesoResult
     public string Inventariado { get; set; }
     public string MensajeEstado { get; set; }
     public string PeriodoCerrado { get; set; }
-    public string ProcessException { get; set; }
+    public object ProcessException { get; set; }
     public string ResultadoProceso { get; set; }
     public bool Seleccionado { get; set; }
     public string versionfila { get; set; }

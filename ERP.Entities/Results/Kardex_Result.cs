@@ -25,5 +25,5 @@ public partial class Kardex_Result
     public decimal? SaldoCant { get; set; }
     public bool saldocosto { get; set; }
     public string tipo { get; set; }
-    public bool? valores { get; set; }
+    public decimal? valores { get; set; }
 }

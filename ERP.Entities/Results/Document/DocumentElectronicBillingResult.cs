@@ -46,7 +46,7 @@ public partial class DocumentElectronicBillingResult
     public string Observac { get; set; }
     public decimal Peso { get; set; }
     public string PieDePagina { get; set; }
-    public string ProcessException { get; set; }
+    public object ProcessException { get; set; }
     public bool Seleccionado { get; set; }
     public string StatusMessage { get; set; }
     public string SubTipoDoc { get; set; }

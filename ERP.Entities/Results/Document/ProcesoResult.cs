@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Document;
 
 public partial class ProcesoResult
 {
-    public string ConfigProcesoDocumento { get; set; }
+    public object ConfigProcesoDocumento { get; set; }
     public string estado { get; set; }
     public string estadonom { get; set; }
     public bool estadonuevo { get; set; }

@@ -31,7 +31,7 @@ public partial class PediprovdetResult
     public string nommarca { get; set; }
     public string nomproveedor { get; set; }
     public string pediprovBodegaCodigo { get; set; }
-    public string pediprovdet { get; set; }
+    public object pediprovdet { get; set; }
     public List<ERP.Entities.Results.PediprovdetCantidadBodegaOrdenCompraResult> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; }
     public int presentaembalajeID { get; set; }
     public string produ { get; set; }
