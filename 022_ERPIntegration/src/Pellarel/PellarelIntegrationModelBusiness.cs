@@ -34,6 +34,7 @@ using ERP.Integration.Model.ExternalERPs;
 using Fennetix.Common.Synchronization;
 using Microsoft.Data.SqlClient;
 using GalnoLio;
+using EstadoDocumento = ERP.Constants.EstadoDocumento; // ERP.Entities.Integration also holds an EstadoDocumento (a data class); these states are ERP.Constants ones
 
 
 namespace ERP.Integration.Pellarel

@@ -15,6 +15,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks; 
+using EstadoDocumento = ERP.Constants.EstadoDocumento; // ERP.Entities.Integration also holds an EstadoDocumento (a data class); these states are ERP.Constants ones
 
 namespace ERP.Integration.PellarelSync
 {
