@@ -495,7 +495,7 @@ namespace ERP.Sales
         {
         }
 
-        public void ValidarPagoACarteraConMasEdad(string TipoReca, string NumReca, string terceroID, IEnumerable<itcontab> itcontabs, int areadatosID)
+        public void ValidarPagoACarteraConMasEdad(string TipoReca, string NumReca, string terceroID, IEnumerable<itcontab> itcontabs, int? areadatosID)
         {
                         
         }
