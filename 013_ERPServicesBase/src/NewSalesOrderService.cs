@@ -21,6 +21,8 @@ using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
+using documento = ERP.Entities.documento;
+using EstadoDocumento = ERP.Constants.EstadoDocumento;
 
 namespace ERP.Services.Base
 {
@@ -215,7 +217,7 @@ namespace ERP.Services.Base
 
                         if (!string.IsNullOrEmpty(pellarelDatosExtra?.Ciudad))
                         {
-                            ciudad = await _unitOfWorkEF.CiudadRepo.GetQuery(x => x.nombre.ToLower() == pellarelDatosExtra?.Ciudad.ToLower()).FirstOrDefaultAsync();
+                            ciudad = await _unitOfWorkEF.CiudadRepo.GetQuery(x => x.nombre.ToLower() == pellarelDatosExtra.Ciudad.ToLower()).FirstOrDefaultAsync();
 
                             if (ciudad is null)
                             {
