@@ -354,7 +354,7 @@ namespace Pritetra.WelneDor
         {
             //ESTADO se da el comportamiento en el caso de que sea guardado en Servidor ó localmente
             DocSaveManager manager = new DocSaveManager(
-                                                        unofw: UoWEF,
+                                                        UoW: UoWEF,
                                                         documento: Documento
                                                         );
 
@@ -362,10 +362,10 @@ namespace Pritetra.WelneDor
             // false. A failed save throws, so this method only ever returns true.
             bool exitoGuardarDocumento = await manager
                 .SaveDocumentAsync(
-                    esnuevodoc: EsNuevoDoc,
-                    tipoConsecNuevoDoc: TipoConsecNuevoDoc.Normal,
-                    terminaExN: true,
-                    bloquear: false,
+                    EsNuevoDoc: EsNuevoDoc,
+                    TipoConsec: TipoConsecNuevoDoc.Normal,
+                    ValidarExistLock: true,
+                    NoVerificarCaja: false,
                     procesos: procesos,
                     taskCommandParameter: taskCommandParameter
                     );

@@ -18,7 +18,7 @@ public class FormulaNomiUtil
             Options =
             {
                 RealLiteralDataType = RealLiteralDataType.Decimal,
-                IntegersAsDecimals = true,
+                // Flee 2.0 has no IntegersAsDecimals: integer literals stay Int32 and are widened to decimal where they meet a decimal.
                 ParseCulture = CultureInfo.InvariantCulture
             },
         };
@@ -258,7 +258,7 @@ public class FormulaNomiUtil
             }
             else if (var.Tipo == TipoVarNomi.FormulaConcepto && var.Expresion == "0")
             {
-                retValor = FuncionNomi.GetValor(var.Nombre, info, AplicaraMes: var.Nombre);
+                retValor = FuncionNomi.GetValor(var.Nombre, info, conceptoNombre: var.Nombre);
             }
             else if (!string.IsNullOrEmpty(var.Expresion) && !string.IsNullOrWhiteSpace(var.Expresion))
             {

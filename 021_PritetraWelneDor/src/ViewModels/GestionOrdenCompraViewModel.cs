@@ -638,7 +638,7 @@ namespace Pritetra.WelneDor.ViewModels
 
             // Asigna fecha de entrega del item hijo al NroOrdenCompra del item padre
             foreach (var gpDocs in itartPedidoVentaPlanillaDespachoExcels.GroupBy(t => {
-                    return new al<string, string>(t.tipo, t.numero); 
+                    return new { t.tipo, t.numero }; 
             }))
             {
                 foreach (var itPed in gpDocs.Where(t => t.ordenpadre.HasValue == false))
@@ -718,7 +718,7 @@ namespace Pritetra.WelneDor.ViewModels
                 propsValidateOperations.Add(procesoChangeStatusPedidosVenta);
 
                 var manager = new DocSaveManager(UoW, compra.Documento);
-                await manager.SaveDocumentAsync(ignoreCheckChangedDocument: true, tipoAsignacionConsecutivo: TipoConsecNuevoDoc.Automatico, overrideConsecutive: true, onlyAddInContext: false, extrasComandosToExecutePreSave: propsValidateOperations, establecerFecha: null);
+                await manager.SaveDocumentAsync(compra.Documento.id <= 0, TipoConsec: TipoConsecNuevoDoc.Automatico, ValidarExistLock: false, procesos: propsValidateOperations);
 
                 trans.Commit();
             }
