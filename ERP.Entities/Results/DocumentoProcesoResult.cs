@@ -11,8 +11,8 @@ public partial class DocumentoProcesoResult
     public string Inventariado { get; set; }
     public string MensajeEstado { get; set; }
     public string PeriodoCerrado { get; set; }
-    public string ProcessException { get; set; }
+    public object ProcessException { get; set; }
     public string ResultadoProceso { get; set; }
     public bool Seleccionado { get; set; }
-    public byte[] versionfila { get; set; }
+    public string versionfila { get; set; }
 }
