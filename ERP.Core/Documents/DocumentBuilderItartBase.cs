@@ -165,13 +165,13 @@ namespace ERP.Core
             if (art == null)
             {
                 it.articuloID = null;
-                it.descripcion = null;
+                EntityMapper.Set(it, "descripcion", null);
                 it.tarivaID = null;
                 it.piva = 0m;
                 return;
             }
             it.articuloID = art.codigo;
-            if (!editando || string.IsNullOrEmpty(it.descripcion)) it.descripcion = art.nombre;
+            if (!editando || string.IsNullOrEmpty(Convert.ToString(EntityMapper.Get(it, "descripcion")))) EntityMapper.Set(it, "descripcion", art.nombre);
             var tar = art.tariva ?? (string.IsNullOrEmpty(art.tarivaID) ? null : tarivaRep?.Get(t => t.codigo == art.tarivaID));
             if (tar != null)
             {
@@ -320,6 +320,40 @@ namespace ERP.Core
             Documento.vrtotal = Documento.vrsubtotal + Documento.vriva + Documento.vripocon;
             OnTotalDocChanged();
             CalcularDiferenciaVrfpago();
+        }
+
+        /// <summary>
+        /// True when the document (or only the given item) meets the promotion condition: the value
+        /// (with VAT and ICO) or the units of the items without special price reach the condition's
+        /// amount (montovalor when it is a value condition, montocant otherwise), or exceed it when
+        /// the condition is not "greater or equal". The total is kept in <paramref name="totales"/>
+        /// (condition -> total) for the next conditions.
+        /// </summary>
+        public bool EsValidaCondicionPromoParaDoc(ERP.Entities.Results.Sales.Promotions.CondicionPromoResult condicion, object totales, itart itunico = null)
+        {
+            if (condicion == null) return false;
+            var cache = totales as System.Collections.IDictionary;
+            decimal total;
+            if (itunico == null && cache != null && cache.Contains(condicion)) total = Convert.ToDecimal(cache[condicion]);
+            else
+            {
+                var its = (itunico != null ? new List<itart> { itunico } : Itarts.ToList())
+                    .Where(i => !(i.especial ?? false) && !(i.noaplicarpromos ?? false)).ToList();
+                total = EsMontoValor(condicion) ? its.Sum(i => i.vrtotal + i.vriva + i.vrico) : its.Sum(i => i.cantidad.GetValueOrDefault());
+                if (itunico == null && cache != null && !cache.Contains(condicion)) cache.Add(condicion, total);
+            }
+            decimal umbral = Convert.ToDecimal(EntityMapper.Get(condicion, EsMontoValor(condicion) ? "montovalor" : "montocant") ?? 0m);
+            return Convert.ToBoolean(EntityMapper.Get(condicion, "montomayoi") ?? false) ? total >= umbral : total > umbral;
+        }
+
+        /// <summary>True when the condition is on value (EsMontoValor, a property or a method of the result).</summary>
+        private static bool EsMontoValor(object condicion)
+        {
+            var t = condicion.GetType();
+            var p = t.GetProperty("EsMontoValor");
+            if (p != null) return Convert.ToBoolean(p.GetValue(condicion) ?? false);
+            var m = t.GetMethod("EsMontoValor", Type.EmptyTypes);
+            return m != null && Convert.ToBoolean(m.Invoke(condicion, null) ?? false);
         }
 
         /// <summary>Consumption tax of an item of a product made by the company: per-unit tax of its article x units.</summary>
