@@ -35,6 +35,7 @@ using Fennetix.Common.Synchronization;
 using Microsoft.Data.SqlClient;
 using GalnoLio;
 using EstadoDocumento = ERP.Constants.EstadoDocumento; // ERP.Entities.Integration also holds an EstadoDocumento (a data class); these states are ERP.Constants ones
+using documento = ERP.Entities.documento; // ERP.Entities.Integration also holds a documento (a DTO); this code works on the table entity
 
 
 namespace ERP.Integration.Pellarel

@@ -16,6 +16,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks; 
 using EstadoDocumento = ERP.Constants.EstadoDocumento; // ERP.Entities.Integration also holds an EstadoDocumento (a data class); these states are ERP.Constants ones
+using documento = ERP.Entities.documento; // ERP.Entities.Integration also holds a documento (a DTO); this code works on the table entity
 
 namespace ERP.Integration.PellarelSync
 {
