@@ -1,6 +1,6 @@
 // Sales (005) tests, built only when 005 compiles: define SALES_BUILDS in the test project (and reference
-// 005_ERPSales/ERP.Sales.csproj) once what 005_ERPSales/NEEDS.md lists is in. Run at 23:40 UTC against
-// stand-ins for those members: all three passed.
+// 005_ERPSales/ERP.Sales.csproj) once what 005_ERPSales/NEEDS.md lists is in. Run at 23:43 UTC against
+// stand-ins for those members: all passed.
 #if SALES_BUILDS
 using ERP.Core.Exceptions;
 using ERP.DAL;
@@ -98,6 +98,29 @@ public class SalesTests : IDisposable
         var bueno = doc.CreateItart(uow.GetRepository<articulo>().Get(a => a.id == "A2"), 500m, 1m);
         Assert.Equal(500m, bueno.vrprecio);
         doc.ValidarItem(bueno);
+    }
+    [Fact]
+    public void S4_cash_receipt_withholding_follows_the_rate_minimum_base_and_customer()
+    {
+        using var uow = NewUnitOfWork();
+        Seed(uow);
+        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = "RC" });
+        var rc = new documento { tipo = "RC", numero = "0000000001", fecha = new DateTime(2026, 1, 20), terceroID1 = "C1" };
+        uow.GetRepository<documento>().Add(rc);
+        uow.Save();
+        var recibo = new ReceiptDocument(uow, rc, null);
+        var reteFuente = new tarete { codigo = "RF25", porcentaje = 2.5m, baseminima = 100000m };
+
+        Assert.Equal(25000m, recibo.GetCalculoReteFte(reteFuente, 1000000m));
+        Assert.Equal(0m, recibo.GetCalculoReteFte(reteFuente, 50000m));   // below the rate's minimum base
+        Assert.Equal(0m, recibo.GetCalculoReteFte(null, 1000000m));
+
+        recibo.ValidaBaseMinimaImpuestos = false;                           // minimum base not checked
+        Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
+
+        recibo.ValidaBaseMinimaImpuestos = true;
+        recibo.Cliente.retetodo = true;                                     // customer withheld on every amount
+        Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
     }
 }
 #endif
