@@ -42,6 +42,10 @@ namespace ERP.Consola
             IConfigurationRoot Configuration = new ConfigurationBuilder()
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();            
+            // SendGrid key and API address from appsettings.json ("SendGrid": ApiKey, ApiHost); left empty, the
+            // environment's SENDGRID_API_KEY / SENDGRID_API_HOST apply.
+            BaseEmailService.ApiKey = string.IsNullOrEmpty(Configuration["SendGrid:ApiKey"]) ? null : Configuration["SendGrid:ApiKey"];
+            BaseEmailService.ApiHost = string.IsNullOrEmpty(Configuration["SendGrid:ApiHost"]) ? null : Configuration["SendGrid:ApiHost"];
 
             // Both checks test the same thing. Any argument at all moves on to profile parsing.
             if (args.Any() == false || args.Length == 0)
