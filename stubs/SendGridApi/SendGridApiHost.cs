@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace SendGridApi
@@ -87,6 +88,9 @@ namespace SendGridApi
 
         static IResult Error(int status, string message, string field) =>
             Results.Json(new { errors = new[] { new { message, field, help = (string)null } } }, statusCode: status);
+
+        /// <summary>Completes when the process is asked to stop (Ctrl+C, SIGTERM).</summary>
+        public Task WaitForShutdownAsync() => app.WaitForShutdownAsync();
 
         public async ValueTask DisposeAsync()
         {
