@@ -1,11 +1,12 @@
 // Sales (005) tests, built only when 005 compiles: define SALES_BUILDS in the test project (and reference
-// 005_ERPSales/ERP.Sales.csproj) once what 005_ERPSales/NEEDS.md lists is in. Run at 23:43 UTC against
-// stand-ins for those members: all passed.
+// 005_ERPSales/ERP.Sales.csproj) once what 005_ERPSales/NEEDS.md lists is in. Run at 23:45 UTC against
+// stand-ins for those members: all passed (S2 needs ERP.Core's Itarts to follow Documento.itarts, see NEEDS.md).
 #if SALES_BUILDS
 using ERP.Core.Exceptions;
 using ERP.DAL;
 using ERP.DAL.Repositories;
 using ERP.Entities;
+using ERP.Entities.Results.Sales.Promotions;
 using ERP.Sales;
 using Microsoft.Data.Sqlite;
 
@@ -121,6 +122,28 @@ public class SalesTests : IDisposable
         recibo.ValidaBaseMinimaImpuestos = true;
         recibo.Cliente.retetodo = true;                                     // customer withheld on every amount
         Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
+    }
+    [Fact]
+    public void S2_promotion_applies_when_the_document_reaches_its_condition()
+    {
+        using var uow = NewUnitOfWork();
+        var doc = new SalesDocument(uow, Seed(uow), null);
+        doc.SetCliente("C1");
+        Line(doc, "A1", 2m, 1000m);
+        Line(doc, "A2", 3m, 500m);                                          // 3500 in all
+
+        PromocionResult Promo(decimal monto)
+        {
+            var promo = new PromocionResult { id = 1, nombre = "Compra mayor", tipobeneficio = "D", fdesde = new DateTime(2026, 1, 1), fhasta = new DateTime(2026, 12, 31) };
+            promo.ArtsPromoResults.Add(new ArtsPromoResult { promocionID = 1, articuloID = "A1", cantidad = 1m });
+            promo.CondicionPromoResults.Add(new CondicionPromoResult { id = 1, promocionID = 1, PromocionResult = promo, montovalor = monto, vrveneficio = 10m });
+            return promo;
+        }
+
+        var alcanzada = Promo(3000m);
+        Assert.True(doc.EsValidaPromocionParaDoc(alcanzada));
+        Assert.Equal(3000m, alcanzada.CondicionDefinitiva.montovalor);
+        Assert.False(doc.EsValidaPromocionParaDoc(Promo(4000m)));
     }
 }
 #endif
