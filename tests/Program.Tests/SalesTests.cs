@@ -1,5 +1,5 @@
 // Sales (005) tests, built only when 005 compiles: define SALES_BUILDS in the test project (and reference
-// 005_ERPSales/ERP.Sales.csproj) once what 005_ERPSales/NEEDS.md lists is in. Run at 23:45 UTC against
+// 005_ERPSales/ERP.Sales.csproj) once what 005_ERPSales/NEEDS.md lists is in. Run at 23:47 UTC against
 // stand-ins for those members: all passed (S2 needs ERP.Core's Itarts to follow Documento.itarts, see NEEDS.md).
 #if SALES_BUILDS
 using ERP.Core.Exceptions;
@@ -144,6 +144,34 @@ public class SalesTests : IDisposable
         Assert.True(doc.EsValidaPromocionParaDoc(alcanzada));
         Assert.Equal(3000m, alcanzada.CondicionDefinitiva.montovalor);
         Assert.False(doc.EsValidaPromocionParaDoc(Promo(4000m)));
+    }
+    [Fact]
+    public async Task S6_sales_goals_exported_to_excel_are_read_back_into_the_sheet()
+    {
+        using var uow = NewUnitOfWork();
+        var vm = new ERP.Sales.ViewModels.MetasManagerViewModel(uow, NewUnitOfWork) { FechaFiltroMeta = new DateTime(2026, 3, 10) };
+        vm.InitializeGoalManager();
+        var meta = new ERP.Entities.Results.MetaResult { Id = 7, Nombre = "Marzo", DimensionMeta = (int)ERP.DAL.Core.DimensionMeta.VendedorMarca };
+        vm.CurrentMetaResult = meta;
+        vm.GoalManag.CurrentMetaResult = meta;
+        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V1", MarcaID = "M1" }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes);
+        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V2", MarcaID = "M1" }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes);
+        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V1", MarcaID = "M1" }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes); // same key: not added
+        Assert.Equal(2, vm.MetaItemPlanillaAddEditResults.Count);
+
+        string xlsx = Path.Combine(Path.GetTempPath(), $"metas-{Guid.NewGuid():N}.xlsx");
+        try
+        {
+            vm.ExportMetaItemResultsToExcel(xlsx);
+            Assert.True(new FileInfo(xlsx).Length > 0);
+            vm.GoalManag.DeleteMetaItemAll();
+            Assert.Empty(vm.MetaItemPlanillaAddEditResults);
+
+            await vm.ImportFromExcelAsMetaItemResults(xlsx);
+            Assert.Equal(new[] { "V1", "V2" }, vm.MetaItemPlanillaAddEditResults.Select(r => r.VendedorID).OrderBy(v => v));
+            Assert.All(vm.MetaItemPlanillaAddEditResults, r => { Assert.Equal("M1", r.MarcaID); Assert.Equal(7, r.MetaID); Assert.Equal(new DateTime(2026, 3, 1), r.Fdesde); });
+        }
+        finally { if (File.Exists(xlsx)) File.Delete(xlsx); }
     }
 }
 #endif
