@@ -46,7 +46,7 @@ public partial class DocumentElectronicBillingResult
     public string Observac { get; set; }
     public decimal Peso { get; set; }
     public string PieDePagina { get; set; }
-    public string ProcessException { get; set; }
+    public object ProcessException { get; set; }
     public bool Seleccionado { get; set; }
     public string StatusMessage { get; set; }
     public string SubTipoDoc { get; set; }
@@ -84,7 +84,7 @@ public partial class DocumentElectronicBillingResult
     public string TipodocPrefijResol { get; set; }
     public string TipodocResol { get; set; }
     public string VendedorID { get; set; }
-    public byte[] versionfila { get; set; }
+    public string versionfila { get; set; }
     public decimal VrDescuento { get; set; }
     public decimal VrDtoGlobal { get; set; }
     public decimal VrImpuestoBolsas { get; set; }

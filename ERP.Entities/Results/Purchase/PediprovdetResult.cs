@@ -16,7 +16,7 @@ public partial class PediprovdetResult
     public bool datosextra { get; set; }
     public bool despachodirecto { get; set; }
     public decimal factorembalaje { get; set; }
-    public int FactorPres { get; set; }
+    public decimal FactorPres { get; set; }
     public DateTime fechaPedido { get; set; }
     public int id { get; set; }
     public decimal maximo { get; set; }
@@ -31,7 +31,7 @@ public partial class PediprovdetResult
     public string nommarca { get; set; }
     public string nomproveedor { get; set; }
     public string pediprovBodegaCodigo { get; set; }
-    public string pediprovdet { get; set; }
+    public object pediprovdet { get; set; }
     public List<ERP.Entities.Results.PediprovdetCantidadBodegaOrdenCompraResult> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; }
     public int presentaembalajeID { get; set; }
     public string produ { get; set; }
