@@ -16,7 +16,7 @@ namespace Fennetix.Common.DataIO.Excel
     /// <summary>
     /// Administrador del manejo de archivos de excel como mecanismo de paso para entrada y salida de datos
     /// </summary>
-    public class ExcelFileManager : IDisposable
+    public partial class ExcelFileManager : IDisposable
     {
         /// <summary>
         /// The stream is only kept here. Write saves the in-memory workbook to it, and Read opens a
