@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -38,6 +39,37 @@ namespace Fennetix.Common.Serialization
             MaxDepth = 256,
         };
 
+        // Own caches (thread-safe, services clone from concurrent requests); CloneHelper's are not.
+        static readonly ConcurrentDictionary<Type, PropertyInfo[]> WritableProperties = new ConcurrentDictionary<Type, PropertyInfo[]>();
+        static readonly ConcurrentDictionary<Type, bool> ScalarTypes = new ConcurrentDictionary<Type, bool>();
+
+        /// <summary>
+        /// Public settable, non-indexed properties; of two names differing only in case or hidden
+        /// with 'new', the most derived one.
+        /// </summary>
+        static PropertyInfo[] GetWritableProperties(Type t)
+        {
+            return WritableProperties.GetOrAdd(t, type => type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.CanWrite && p.SetMethod.IsPublic && p.GetIndexParameters().Length == 0)
+                .GroupBy(p => p.Name, StringComparer.OrdinalIgnoreCase)
+                .Select(g => g.OrderByDescending(p => Depth(p.DeclaringType)).First())
+                .ToArray());
+        }
+
+        static int Depth(Type t)
+        {
+            int depth = 0;
+            for (; t != null; t = t.BaseType) {
+                depth++;
+            }
+            return depth;
+        }
+
+        static bool IsSimple(Type t)
+        {
+            return t.IsValueType || t == typeof(string);
+        }
+
         public static T CloneTo<T>(this object source, bool ignoreErrorOnCopySource)
         {
             return source.CloneTo<T>(excludedProps: null, ignoreErrorOnCopySource: ignoreErrorOnCopySource);
@@ -75,7 +107,7 @@ namespace Fennetix.Common.Serialization
             foreach (var kv in node) {
                 values.TryAdd(kv.Key, kv.Value);
             }
-            foreach (PropertyInfo targetProp in CloneHelper.GetProperties(typeof(T)).Values) {
+            foreach (PropertyInfo targetProp in GetWritableProperties(typeof(T))) {
                 if (!values.TryGetValue(targetProp.Name, out JsonNode value)) {
                     continue;
                 }
@@ -118,15 +150,17 @@ namespace Fennetix.Common.Serialization
         /// </summary>
         static bool IsScalar(Type t)
         {
-            if (CloneHelper.IsSimpleType(t)) {
-                return true;
-            }
-            if (t.IsArray) {
-                return CloneHelper.IsSimpleType(t.GetElementType());
-            }
-            Type enumerable = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>) ? t
-                : t.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
-            return enumerable != null && CloneHelper.IsSimpleType(enumerable.GetGenericArguments()[0]);
+            return ScalarTypes.GetOrAdd(t, type => {
+                if (IsSimple(type)) {
+                    return true;
+                }
+                if (type.IsArray) {
+                    return IsSimple(type.GetElementType());
+                }
+                Type enumerable = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>) ? type
+                    : type.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+                return enumerable != null && IsSimple(enumerable.GetGenericArguments()[0]);
+            });
         }
 
         static JsonObject ToNode(object source, bool graph, bool ignoreErrorOnCopySource)
@@ -141,7 +175,8 @@ namespace Fennetix.Common.Serialization
             }
             var node = new JsonObject();
             foreach (PropertyInfo prop in source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)) {
-                if (!prop.CanRead || !prop.GetMethod.IsPublic || prop.GetIndexParameters().Length > 0) {
+                // A member hidden with 'new' is listed after the derived one, which is kept.
+                if (!prop.CanRead || !prop.GetMethod.IsPublic || prop.GetIndexParameters().Length > 0 || node.ContainsKey(prop.Name)) {
                     continue;
                 }
                 if (!graph && !IsScalar(prop.PropertyType)) {
