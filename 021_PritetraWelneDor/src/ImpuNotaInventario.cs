@@ -39,13 +39,13 @@ namespace Pritetra.WelneDor
 
                 notif.Actual = 0;
 
-                Fennetix.Common.Core.MTipos.TipoNotificacionEnum tiponot = Fennetix.Common.Core.MTipos.TipoNotificacionEnum.Paso;
+                TipoNotificacionEnum tiponot = TipoNotificacionEnum.Paso;
                 // -1 means an ordinary step; any other value is the number of records about to be
                 // saved and switches the notification type to the final save.
                 if (GrabacionFinal != -1)
                 {
                     notif.NumeroItcontsAGrabar = GrabacionFinal;
-                    tiponot = Fennetix.Common.Core.MTipos.TipoNotificacionEnum.GrabacionFinal;
+                    tiponot = TipoNotificacionEnum.GrabacionFinal;
                 }
 
                 bool cancel = notif.NotificaProgreso(tiponot);
@@ -72,7 +72,7 @@ namespace Pritetra.WelneDor
 
                 notif.Actual = actual;
 
-                bool cancel = notif.NotificaProgreso(Fennetix.Common.Core.MTipos.TipoNotificacionEnum.Progreso);
+                bool cancel = notif.NotificaProgreso(TipoNotificacionEnum.Progreso);
 
                 if (cancel)
                     throw new ApplicationException("El usuario canceló la operación");
