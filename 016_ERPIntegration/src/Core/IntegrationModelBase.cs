@@ -10,7 +10,7 @@ namespace ERP.Integration.Core
     /// Source of remote data for synchronizers. Subclasses must override GetRemoteTable; the base
     /// version always throws.
     /// </summary>
-    public class IntegrationModelBase
+    public partial class IntegrationModelBase
     {
         private UnitOfWorkEF _UOW;
         public UnitOfWorkEF UOW { get => _UOW; }
