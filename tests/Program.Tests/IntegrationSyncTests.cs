@@ -1,0 +1,135 @@
+using ERP.DAL;
+using ERP.DAL.Core;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using ERP.Integration;
+using ERP.Integration.Core;
+using ERP.Integration.EntitiesTrack;
+using Fennetix.Common.Synchronization;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+
+namespace Program.Tests;
+
+/// <summary>
+/// I1: the table-sync engine of 016 on the SQLite stand-in. A synchronizer manager
+/// (IntegrationSynchronizationManagerBase) runs limitepromo_synchronizer, whose integration model reads a
+/// second ("central") database through IntegrationModelBase.GetRemoteGenerics and GetIdsForDelete; new,
+/// changed and deleted rows reach the local table, and the second run only takes what changed since the
+/// version row written by the first.
+/// </summary>
+public class IntegrationSyncTests : IDisposable
+{
+    private readonly string _localPath = Path.Combine(Path.GetTempPath(), $"erp-i1-local-{Guid.NewGuid():N}.db");
+    private readonly string _centralPath = Path.Combine(Path.GetTempPath(), $"erp-i1-central-{Guid.NewGuid():N}.db");
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        foreach (var p in new[] { _localPath, _centralPath })
+            if (File.Exists(p))
+                File.Delete(p);
+    }
+
+    private static UnitOfWorkEF Open(string path) => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2($"Data Source={path};Foreign Keys=False"));
+
+    /// <summary>Model whose remote source is the central database, built the way the POS model builds its lists.</summary>
+    private class CentralModel : IntegrationModelBase
+    {
+        private readonly UnitOfWorkEF _central;
+        public CentralModel(UnitOfWorkEF local, UnitOfWorkEF central) : base(local, null) { _central = central; }
+
+        protected override ERPContext RemoteDC => _central.DC;
+
+        public override async Task<List<TRemote>> GetRemoteTable<TLocal, TRemote>(Type localType, List<TLocal> localEntities, bool changesOnly, int last_Sync_Version, DateTime last_Sync_Date)
+        {
+            var idsForDelete = await GetIdsForDelete(localType.Name, typeof(TRemote).ToString());
+            var result = await GetRemoteGenerics<limitepromo, limitepromoTrack>(t => t.fcreo >= last_Sync_Date || t.fupdate >= last_Sync_Date);
+            result.AddRange(idsForDelete.Select(p => new limitepromoTrack { id = (int)p, IdToDelete = p }));
+            return (List<TRemote>)(object)result;
+        }
+    }
+
+    private class Manager : IntegrationSynchronizationManagerBase
+    {
+        public Manager(UnitOfWorkEF uow, IntegrationModelBase model) : base(uow) { _IntegrationModel = model; }
+        protected override void InitializeSynchronizers() => Synchronizers.Add(new limitepromo_synchronizer());
+        protected override Task<bool> ValidationsBeforeSynchronizing() => Task.FromResult(true);
+        protected override Task<int> GetVersionSyncActual() => Task.FromResult(7);
+    }
+
+    private async Task Sync()
+    {
+        using var local = Open(_localPath);
+        using var central = Open(_centralPath);
+        local.DC.IsLocalPOS = true; // keys are kept as the central database gives them
+        var manager = new Manager(local, new CentralModel(local, central)) { ChangesOnly = true };
+        await manager.SyncronizeAllSecuencialyAsync();
+        var sync = Assert.Single(manager.Synchronizers);
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+    }
+
+    [Fact]
+    public async Task Synchronizer_copies_new_changed_and_deleted_rows_from_the_central_database()
+    {
+        var old = DateTime.Now.AddDays(-10);
+        using (var central = Open(_centralPath))
+        {
+            central.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS __trackentitiesdeleted (id INTEGER PRIMARY KEY, tablename TEXT, eventdatetime TEXT, idint INTEGER, idbigint INTEGER, idlong INTEGER, idstr TEXT)");
+            central.LimitePromoRepo.Add(new limitepromo { id = 1, articuloID = "A1", cantidad = 10m, activo = true, fcreo = old, fupdate = old });
+            central.LimitePromoRepo.Add(new limitepromo { id = 2, articuloID = "A2", cantidad = 20m, activo = true, fcreo = old, fupdate = old });
+            await central.SaveAsync();
+        }
+        using (var local = Open(_localPath))
+        {
+            // a row the local side never had from the central one stays untouched
+            local.LimitePromoRepo.Add(new limitepromo { id = 50, articuloID = "LOCAL", cantidad = 1m, fcreo = old, fupdate = old });
+            await local.SaveAsync();
+        }
+
+        await Sync();
+
+        using (var local = Open(_localPath))
+        {
+            var rows = local.LimitePromoRepo.GetQuery().AsNoTracking().OrderBy(t => t.id).ToList();
+            Assert.Equal(new[] { 1, 2, 50 }, rows.Select(r => r.id));
+            Assert.Equal(20m, rows[1].cantidad);
+            Assert.NotNull(local.versionsincroRepo.GetQuery().AsNoTracking().SingleOrDefault(v => v.tabla == "limitepromo" && v.numversion == 7));
+        }
+
+        // central: row 1 changed, row 3 added, row 2 deleted (recorded in __trackentitiesdeleted)
+        await Task.Delay(20);
+        using (var central = Open(_centralPath))
+        {
+            var now = DateTime.Now;
+            var one = central.LimitePromoRepo.GetQuery().Single(t => t.id == 1);
+            one.cantidad = 15m;
+            one.fupdate = now;
+            central.LimitePromoRepo.Add(new limitepromo { id = 3, articuloID = "A3", cantidad = 30m, fcreo = now, fupdate = now });
+            central.LimitePromoRepo.Remove(central.LimitePromoRepo.GetQuery().Single(t => t.id == 2));
+            await central.SaveAsync();
+            string table = "limitepromo";
+            central.DC.Database.ExecuteSql($"INSERT INTO __trackentitiesdeleted (tablename, eventdatetime, idint) VALUES ({table}, {now}, {2})");
+            // a deletion older than the last synchronization is not sent again
+            central.DC.Database.ExecuteSql($"INSERT INTO __trackentitiesdeleted (tablename, eventdatetime, idint) VALUES ({table}, {old}, {50})");
+        }
+        using (var local = Open(_localPath))
+        {
+            // a local edit of a row the central database did not change since the last sync is kept
+            local.LimitePromoRepo.GetQuery().Single(t => t.id == 50).cantidad = 2m;
+            await local.SaveAsync();
+        }
+
+        await Sync();
+
+        using (var local = Open(_localPath))
+        {
+            var rows = local.LimitePromoRepo.GetQuery().AsNoTracking().OrderBy(t => t.id).ToList();
+            Assert.Equal(new[] { 1, 3, 50 }, rows.Select(r => r.id));
+            Assert.Equal(15m, rows[0].cantidad);
+            Assert.Equal("A3", rows[1].articuloID);
+            Assert.Equal(30m, rows[1].cantidad);
+            Assert.Equal(2m, rows[2].cantidad);
+        }
+    }
+}
