@@ -10,5 +10,10 @@ namespace ERP.Integration.EntitiesTrack
         /// to null makes that setter throw.
         /// </summary>
         public virtual ICollection<gsitpedidoservicioTrack> gsitpedidoserviciosTrack { get; set; } = new List<gsitpedidoservicioTrack>();
+
+        /// <summary>
+        /// Service-order type id of AX (GSTIPOPEDIDOID) as downloaded by AXIntegrationModel.GetGsPedidoServicio; "" when AX sends none.
+        /// </summary>
+        public string TIPOPEDIDO { get; set; }
     }    
 }

@@ -257,7 +257,7 @@ namespace WooCommerceNET.WooCommerce.v3
         public List<string> postcodes { get; set; }
         public List<string> cities { get; set; }
         /// <summary>Percentage, sent as text (e.g. "19.0000").</summary>
-        public decimal? rate { get; set; }
+        public string rate { get; set; }
         public string name { get; set; }
         public int? priority { get; set; }
         public bool? compound { get; set; }
