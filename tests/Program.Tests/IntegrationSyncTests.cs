@@ -44,7 +44,7 @@ public class IntegrationSyncTests : IDisposable
         public override async Task<List<TRemote>> GetRemoteTable<TLocal, TRemote>(Type localType, List<TLocal> localEntities, bool changesOnly, int last_Sync_Version, DateTime last_Sync_Date)
         {
             var idsForDelete = await GetIdsForDelete(localType.Name, typeof(TRemote).ToString());
-            var result = await GetRemoteGenerics<limitepromo, limitepromoTrack>(t => t.fcreo >= last_Sync_Date || t.fupdate >= last_Sync_Date);
+            var result = await GetRemoteGenerics<limitepromo, limitepromoTrack>(t => t.fcreo >= last_Sync_Date || t.fupdate >= last_Sync_Date || idsForDelete.Contains(t.id));
             result.AddRange(idsForDelete.Select(p => new limitepromoTrack { id = (int)p, IdToDelete = p }));
             return (List<TRemote>)(object)result;
         }
