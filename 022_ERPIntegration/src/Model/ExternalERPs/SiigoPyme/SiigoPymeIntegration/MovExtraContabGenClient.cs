@@ -116,7 +116,7 @@ namespace ERP.Integration.Model.ExternalERPs.SiigoPyme.SiigoPymeIntegration
                 // FileMode.Create replaces any existing file at the path.
                 using (var fs = new FileStream(ruta, FileMode.Create))
                 {
-                    using (var excelFileManager = new ExcelFileManager(fs, "Docs"))    // 001 writes .xlsx (Excel 2007+) only; it takes no ExcelVersion
+                    using (var excelFileManager = new ExcelFileManager(fs, "Docs", ExcelVersion.Xlsx2007))
                     {
                         excelFileManager.BeginWrite();
                         excelFileManager.EndWrite(movContabGenTemplates, null);
