@@ -2,7 +2,7 @@ namespace ERP.Entities.DTO;
 
 public partial class vendedorDTO
 {
-    public int id { get; set; }
+    public string id { get; set; }
     public string nombrecompleto { get; set; }
     public bool Seleccionado { get; set; }
 }

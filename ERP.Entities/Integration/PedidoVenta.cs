@@ -11,9 +11,9 @@ public partial class PedidoVenta
     public bool CrearTer { get; set; }
     public bool CrearTerEstablecimiento { get; set; }
     public string datosextra { get; set; }
-    public List<ImpuestoPedidoVenta> DetallesImpuesto { get; set; }
-    public List<ItfpagoPedidoVenta> DetallesPago { get; set; }
-    public List<ItartPedidoVenta> DetallesPedido { get; set; }
+    public List<ImpuestoPedidoVenta> DetallesImpuesto { get; set; } = new List<ImpuestoPedidoVenta>();
+    public List<ItfpagoPedidoVenta> DetallesPago { get; set; } = new List<ItfpagoPedidoVenta>();
+    public List<ItartPedidoVenta> DetallesPedido { get; set; } = new List<ItartPedidoVenta>();
     public int? docrelaID { get; set; }
     public int empresaID { get; set; }
     public string estado { get; set; }

@@ -2,7 +2,6 @@ namespace ERP.Entities.Integration;
 
 public partial class grupoctas
 {
-    public decimal CloneTo { get; set; }
     public string id { get; set; }
     public string clase { get; set; }
     public string ctacesantiapagarID { get; set; }

@@ -2,7 +2,6 @@ namespace ERP.Entities.Integration;
 
 public partial class tariva
 {
-    public decimal CloneTo { get; set; }
     public string codigo { get; set; }
     public bool aplica_envio { get; set; }
     public decimal baseminima { get; set; }

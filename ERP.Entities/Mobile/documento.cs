@@ -7,10 +7,10 @@ public partial class documento
     public cheque cheque { get; set; }
     public string ciudad { get; set; }
     public bool EsNuevoDoc { get; set; }
-    public List<itartimpto> itartimptos { get; set; }
-    public List<itart> itarts { get; set; }
-    public List<itcontab> itcontabs { get; set; }
-    public List<itfpago> itfpagos { get; set; }
+    public List<itartimpto> itartimptos { get; set; } = new List<itartimpto>();
+    public List<itart> itarts { get; set; } = new List<itart>();
+    public List<itcontab> itcontabs { get; set; } = new List<itcontab>();
+    public List<itfpago> itfpagos { get; set; } = new List<itfpago>();
     public movil movil { get; set; }
     public string pais { get; set; }
     public placa placa { get; set; }

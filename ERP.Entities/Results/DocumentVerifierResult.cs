@@ -7,7 +7,7 @@ public partial class DocumentVerifierResult
     public string estado { get; set; }
     public DateTime fecha { get; set; }
     public int id { get; set; }
-    public List<DocumentVerifierItartResult> Itarts { get; set; }
+    public List<DocumentVerifierItartResult> Itarts { get; set; } = new List<DocumentVerifierItartResult>();
     public string MensajeEstado { get; set; }
     public bool modifidenegada { get; set; }
     public string numero { get; set; }

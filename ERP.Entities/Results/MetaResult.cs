@@ -2,7 +2,7 @@ namespace ERP.Entities.Results;
 
 public partial class MetaResult
 {
-    public string DimensionMeta { get; set; }
+    public int DimensionMeta { get; set; }
     public int Id { get; set; }
     public string Nombre { get; set; }
     public string NombreClaseMeta { get; set; }

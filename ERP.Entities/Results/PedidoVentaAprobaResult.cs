@@ -11,12 +11,12 @@ public partial class PedidoVentaAprobaResult
     public int documentID { get; set; }
     public string estado { get; set; }
     public string estadofludoc { get; set; }
-    public List<object> Itarts { get; set; }
+    public List<object> Itarts { get; set; } = new List<object>();
     public decimal IvaProveedor { get; set; }
     public string numero { get; set; }
     public string pedV { get; set; }
     public string ProveedorID { get; set; }
-    public List<object> remPedvs { get; set; }
+    public List<object> remPedvs { get; set; } = new List<object>();
     public bool sel { get; set; }
     public string tipo { get; set; }
     public string versionfila { get; set; }

@@ -4,5 +4,5 @@ public partial class DocumentoDTO
 {
     public string clasedoc { get; set; }
     public bool documento { get; set; }
-    public List<object> itcontabsauto { get; set; }
+    public List<object> itcontabsauto { get; set; } = new List<object>();
 }

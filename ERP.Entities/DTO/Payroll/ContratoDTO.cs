@@ -27,7 +27,7 @@ public partial class ContratoDTO
     public decimal? saldo { get; set; }
     public string salfacprestAplica { get; set; }
     public decimal sueldobasicoperiodo { get; set; }
-    public List<HistoSalarioDTO> SueldosbasicosAplican { get; set; }
+    public List<HistoSalarioDTO> SueldosbasicosAplican { get; set; } = new List<HistoSalarioDTO>();
     public string TerceroID { get; set; }
     public string Tipocontrato { get; set; }
     public string tipocotizante { get; set; }

@@ -2,10 +2,9 @@ namespace ERP.Entities.Results.CEDI;
 
 public partial class PlaniEntregaDetResult
 {
-    public decimal CloneTo { get; set; }
     public bool documentID { get; set; }
     public int id { get; set; }
-    public List<object> ItartsContieneIds { get; set; }
+    public List<object> ItartsContieneIds { get; set; } = new List<object>();
     public string observac { get; set; }
     public string serviciotransporte { get; set; }
     public string tipoempaque { get; set; }

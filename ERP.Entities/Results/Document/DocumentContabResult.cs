@@ -11,9 +11,9 @@ public partial class DocumentContabResult
     public bool EstadoFludoc { get; set; }
     public int Id { get; set; }
     public string ImptoTarResult { get; set; }
-    public List<DocumentContabItartResult> ItartsForContabResults { get; set; }
-    public List<object> Itcontabsauto { get; set; }
-    public List<ItFpagoInfoResult> ItFpagoInfoResults { get; set; }
+    public List<DocumentContabItartResult> ItartsForContabResults { get; set; } = new List<DocumentContabItartResult>();
+    public List<object> Itcontabsauto { get; set; } = new List<object>();
+    public List<ItFpagoInfoResult> ItFpagoInfoResults { get; set; } = new List<ItFpagoInfoResult>();
     public string NombreConcepto { get; set; }
     public bool Numero { get; set; }
     public string Observac { get; set; }

@@ -34,8 +34,8 @@ public partial class DocumentElectronicBillingResult
     public bool Id { get; set; }
     public decimal ImptoForElectronicBillingResult { get; set; }
     public string Imputado { get; set; }
-    public List<ItartForElectronicBillingResult> ItartForElectronicBillingResult { get; set; }
-    public List<ItFpagoForElectronicBillingResult> ItFpagoForElectronicBillingResults { get; set; }
+    public List<ItartForElectronicBillingResult> ItartForElectronicBillingResult { get; set; } = new List<ItartForElectronicBillingResult>();
+    public List<ItFpagoForElectronicBillingResult> ItFpagoForElectronicBillingResults { get; set; } = new List<ItFpagoForElectronicBillingResult>();
     public string LogFeCreoDocumento { get; set; }
     public string NomEstadoDocumentoFE { get; set; }
     public string NomTercero { get; set; }

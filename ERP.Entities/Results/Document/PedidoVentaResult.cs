@@ -18,7 +18,7 @@ public partial class PedidoVentaResult
     public short estadoproceso { get; set; }
     public DateTime fecha { get; set; }
     public int? FideProgramaID { get; set; }
-    public List<ItartPedidoVentaResult> ItartPedidoVentaResults { get; set; }
+    public List<ItartPedidoVentaResult> ItartPedidoVentaResults { get; set; } = new List<ItartPedidoVentaResult>();
     public DateTime? logfecreo { get; set; }
     public int nitems { get; set; }
     public string nomcliente { get; set; }

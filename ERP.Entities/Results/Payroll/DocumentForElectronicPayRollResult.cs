@@ -8,10 +8,10 @@ public partial class DocumentForElectronicPayRollResult
     public string EmpresaCodCiudad { get; set; }
     public DateTime Fecha { get; set; }
     public bool Id { get; set; }
-    public List<object> ItnomiForElectronicPayRollResults { get; set; }
+    public List<object> ItnomiForElectronicPayRollResults { get; set; } = new List<object>();
     public string Numero { get; set; }
     public PayRollPeriodForElectronicPayRollResult PayRollPeriodForElectronicPayRollResult { get; set; }
-    public List<PayRollWorkerForElectronicPayRollResult> PayRollWorkerForElectronicPayRollResults { get; set; }
+    public List<PayRollWorkerForElectronicPayRollResult> PayRollWorkerForElectronicPayRollResults { get; set; } = new List<PayRollWorkerForElectronicPayRollResult>();
     public int PeriodoNominaId { get; set; }
     public string SubTipodoc { get; set; }
     public string Tipo { get; set; }

@@ -4,5 +4,5 @@ public partial class ItartOrdenCompraResult
 {
     public bool CargadosItartsPedidoVentaRelacionados { get; set; }
     public int id { get; set; }
-    public List<ERP.Entities.Results.Document.ItartPedidoVentaResult> ItartsPedidoVentaResults { get; set; }
+    public List<ERP.Entities.Results.Document.ItartPedidoVentaResult> ItartsPedidoVentaResults { get; set; } = new List<ERP.Entities.Results.Document.ItartPedidoVentaResult>();
 }

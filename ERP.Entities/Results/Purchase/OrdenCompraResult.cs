@@ -7,6 +7,6 @@ public partial class OrdenCompraResult
     public int Estado { get; set; }
     public string estadonom { get; set; }
     public DateTime FechaSalidaRemisionDespacho { get; set; }
-    public List<object> ItartsOrdenCompraResults { get; set; }
+    public List<object> ItartsOrdenCompraResults { get; set; } = new List<object>();
     public bool Sel { get; set; }
 }

@@ -32,7 +32,7 @@ public partial class PediprovdetResult
     public string nomproveedor { get; set; }
     public string pediprovBodegaCodigo { get; set; }
     public object pediprovdet { get; set; }
-    public List<ERP.Entities.Results.PediprovdetCantidadBodegaOrdenCompraResult> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; }
+    public List<ERP.Entities.Results.PediprovdetCantidadBodegaOrdenCompraResult> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; } = new List<ERP.Entities.Results.PediprovdetCantidadBodegaOrdenCompraResult>();
     public int presentaembalajeID { get; set; }
     public string produ { get; set; }
     public string proveedorID { get; set; }

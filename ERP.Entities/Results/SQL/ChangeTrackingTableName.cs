@@ -2,5 +2,5 @@ namespace ERP.Entities.Results.SQL;
 
 public partial class ChangeTrackingTableName
 {
-    public bool tablename { get; set; }
+    public string tablename { get; set; }
 }

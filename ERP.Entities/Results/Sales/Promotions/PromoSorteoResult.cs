@@ -7,5 +7,5 @@ public partial class PromoSorteoResult
     public int id { get; set; }
     public string nomcampaña { get; set; }
     public string nompromo { get; set; }
-    public int vrbeneficiototal { get; set; }
+    public decimal vrbeneficiototal { get; set; }
 }

@@ -10,7 +10,7 @@ public partial class PromocionResult
     public string tipobeneficio { get; set; }
     public bool acumulable { get; set; }
     public int grupopromoID { get; set; }
-    public grupopromo GrupoPromoResult { get; set; }
+    public GrupoPromoResult GrupoPromoResult { get; set; }
     public List<ArtsPromoResult> ArtsPromoResults { get; set; } = new List<ArtsPromoResult>();
     public List<CondicionPromoResult> CondicionPromoResults { get; set; } = new List<CondicionPromoResult>();
 

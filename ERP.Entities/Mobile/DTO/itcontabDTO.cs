@@ -1,0 +1,6 @@
+namespace ERP.Entities.Mobile.DTO;
+
+public partial class itcontabDTO
+{
+
+}
