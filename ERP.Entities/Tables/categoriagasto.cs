@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table categoriagasto of the ERP database.</summary>
     public partial class categoriagasto
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
         public int empresaID { get; set; }
         public bool esDieta { get; set; }

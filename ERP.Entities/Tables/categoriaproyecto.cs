@@ -9,7 +9,7 @@ namespace ERP.Entities
         public long id { get; set; }
         public int agrupar { get; set; }
         public long? autonomoID { get; set; }
-        public int categoriagastoID { get; set; }
+        public long categoriagastoID { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
         public int empresaID { get; set; }

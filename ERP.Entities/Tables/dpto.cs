@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table dpto of the ERP database.</summary>
     public partial class dpto
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string codigo { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
