@@ -82,10 +82,20 @@ namespace ERP.DAL.Core
             "ERP.Entities.Results.SQL.ChangeTrackingTableName",
         };
 
+        /// <summary>
+        /// Row types of the assemblies above this one that the parts read with Set&lt;T&gt;(), by
+        /// assembly-qualified name: loaded when that assembly is present, skipped when it is not.
+        /// </summary>
+        private static readonly string[] UpperQueryTypeNames =
+        {
+            "ERP.Core.DocAno, ERP.Core",
+        };
+
         private static void ConfigureQueryTypes(ModelBuilder modelBuilder)
         {
             var assembly = typeof(ERPContext).Assembly;
-            var types = QueryTypeNames.Select(n => assembly.GetType(n)).Where(t => t != null).Concat(AdditionalQueryTypes).Distinct();
+            var upper = UpperQueryTypeNames.Select(n => Type.GetType(n, throwOnError: false)).Where(t => t != null);
+            var types = QueryTypeNames.Select(n => assembly.GetType(n)).Where(t => t != null).Concat(upper).Concat(AdditionalQueryTypes).Distinct();
             foreach (var type in types)
             {
                 var entity = modelBuilder.Entity(type);

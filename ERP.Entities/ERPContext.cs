@@ -15,6 +15,7 @@ namespace ERP.DAL.Core
         {
         }
 
+        public virtual DbSet<__trackentitiesdeleted> __trackentitiesdeleted { get; set; }
         public virtual DbSet<alca> alca { get; set; }
         public virtual DbSet<areacosto> areacosto { get; set; }
         public virtual DbSet<areadatos> areadatos { get; set; }
@@ -254,6 +255,7 @@ namespace ERP.DAL.Core
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
+            modelBuilder.Entity<__trackentitiesdeleted>().HasKey(e => e.id);
             modelBuilder.Entity<alca>().HasKey(e => e.Key);
             modelBuilder.Entity<areacosto>().HasKey(e => e.codigo);
             modelBuilder.Entity<areadatos>().HasKey(e => e.id);
@@ -593,7 +595,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itfpago_aux).WithMany();
             modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany();
-            modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany();
+            modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany().HasForeignKey(e => e.reteftedescontID);
             modelBuilder.Entity<empresa>().HasOne(e => e.reteftepagar).WithMany();
             modelBuilder.Entity<fideprograma>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<fideprograma>().HasOne(e => e.tercero).WithMany();
@@ -604,7 +606,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercerofondo).WithMany();
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
-            modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany();
+            modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany().HasForeignKey(e => e.imptoimpuestoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.categoriaproyecto).WithMany().HasForeignKey(e => e.categoriaproyectoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
@@ -631,6 +633,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.documento).WithMany(e => e.itartimptos).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
+            modelBuilder.Entity<itartimpto>().HasOne(e => e.imptoimpuesto).WithMany().HasForeignKey(e => e.imptoimpuestoID);
+            modelBuilder.Entity<imptovalorimpuesto>().HasOne(e => e.imptoimpuesto).WithMany().HasForeignKey(e => e.impuestoID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.cuentaID);
@@ -645,7 +649,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany(e => e.itfpagosdocrela);
             modelBuilder.Entity<itfpago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
-            modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentoID);
+            modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany(e => e.itimptoretes).HasForeignKey(e => e.documentoID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.itart).WithMany();
             modelBuilder.Entity<itimptorete>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany();
@@ -717,7 +721,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasMany(e => e.itordcomprarelaitpedidos_itordcompraID).WithOne();
             modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
-            modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne();
+            modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne().HasForeignKey(e => e.promocionID);
             modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne();
             modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne();
             modelBuilder.Entity<tercero>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.terceroID);

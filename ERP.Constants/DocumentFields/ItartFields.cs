@@ -12,4 +12,10 @@ public enum ItartFields
     cantidadpres = 6,
     vrprecio = 7,
     tarivaID = 8,
+    factorpres = 9,
+    vrunitdtoe = 10,
+    pdto = 11,
+    pdtoe = 12,
+    vrdto = 13,
+    pIva = 14,
 }

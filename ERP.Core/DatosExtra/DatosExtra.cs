@@ -26,6 +26,15 @@ namespace ERP.Core.DatosExtra
     }
 
     /// <summary>
+    /// Tipo de los datos extra de identificación fiscal del tercero: la entrada NIT de
+    /// tercero.datosextra es el objeto <see cref="TerceroFiscales"/>.
+    /// </summary>
+    public static class TipoDocIdentDatosExtra
+    {
+        public const int NIT = TiposDatosExtra.TerceroFiscales;
+    }
+
+    /// <summary>
     /// Base de los datos extra: objetos que se guardan como JSON en las columnas datosextra de las
     /// entidades (una lista de objetos de distintos tipos) o en los parámetros de un proceso (un solo
     /// objeto). El tipo de cada objeto se reconoce por <see cref="TipoId"/>.

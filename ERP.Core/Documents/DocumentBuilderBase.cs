@@ -114,16 +114,30 @@ namespace ERP.Core
         /// <summary>The ERP context of the unit of work.</summary>
         public ERPContext OC => UoWEF?.DC;
 
-        /// <summary>Creates independent units of work (work that must commit apart).</summary>
+        /// <summary>
+        /// Creates independent units of work (work that must commit apart). Without a delegate it
+        /// is the unit of work's own creator, or else a new context with the same options (and the
+        /// same user/enterprise settings) as the builder's; callers dispose what it returns, so it
+        /// never hands back the builder's own unit of work.
+        /// </summary>
         public Func<UnitOfWorkEF> DelegateCreateUoW
         {
             get
             {
-                if (delegateCreateUoW == null) return UoWEF?.UnitOfWorkCreator;
+                if (delegateCreateUoW == null) return UoWEF?.UnitOfWorkCreator ?? (OC == null ? null : CreateUoWOnSameOptions);
                 if (delegateCreateUoW is Func<UnitOfWorkEF> f) return f;
                 var d = delegateCreateUoW;
                 return () => (UnitOfWorkEF)d();
             }
+        }
+
+        private UnitOfWorkEF CreateUoWOnSameOptions()
+        {
+            var options = (DbContextOptions)((Microsoft.EntityFrameworkCore.Infrastructure.IInfrastructure<IServiceProvider>)OC).Instance
+                .GetService(typeof(Microsoft.EntityFrameworkCore.Infrastructure.IDbContextOptions));
+            var context = new ERPContext(options);
+            if (OC.AppDataAccessInfo != null) context.SetConfigAppDataAccess(OC.AppDataAccessInfo);
+            return new UnitOfWorkEF(context);
         }
 
         public string MachineName { get; protected set; }
@@ -331,7 +345,7 @@ namespace ERP.Core
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public void OnPropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        public void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         /// <summary>Raised when a detail row is added, removed or about to be.</summary>
         public event EventHandler<DetailChangedEventArgs> DetailChanged;

@@ -130,6 +130,40 @@ namespace ERP.Core
             OnDetailChanged(DetailChangeType.Added, it);
         }
 
+        /// <summary>
+        /// Removes the item: with bEliminarDefinitivamente it is removed as <see cref="RemoveItart(itart, bool, bool)"/>
+        /// does (a stored line is deleted); without, it only leaves the document's lines and totals
+        /// and stays in the unit of work as it is.
+        /// </summary>
+        public void RemoveItart(itart it, bool bEliminarDefinitivamente)
+        {
+            if (bEliminarDefinitivamente)
+            {
+                RemoveItart(it);
+                return;
+            }
+            if (it == null) return;
+            OnDetailChanged(DetailChangeType.Deleting, it);
+            Itarts.Remove(it);
+            Documento.itarts.Remove(it);
+            OnDetailChanged(DetailChangeType.Removed, it);
+            Totalize();
+        }
+
+        /// <summary>
+        /// Accounting difference of the document (debits minus credits of its accounting lines); it
+        /// is kept on the document itself (documento.vrdifcontabmanual) and enters its total.
+        /// </summary>
+        public decimal DiferenciaContab
+        {
+            get { return Documento.vrdifcontabmanual; }
+            set
+            {
+                if (value != Documento.vrdifcontabmanual)
+                    Documento.vrdifcontabmanual = value;
+            }
+        }
+
         /// <summary>Removes the item (and its tax rows) from the document.</summary>
         public virtual void RemoveItart(itart it, bool ignoreCheckChildItem = false, bool totalize = true)
         {

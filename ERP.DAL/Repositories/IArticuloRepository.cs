@@ -12,6 +12,9 @@ namespace ERP.DAL.Repositories
         decimal GetSalesPrice(string articuloID, bool precioConIVA, string listprecioID, presentacion presentacion, string vendedorID,
             decimal cantidadpres, string codigo);
 
+        decimal GetSalesPrice(string articuloID, bool precioConIVA, string listprecioID, string presentacion, string vendedorID,
+            decimal cantidadpres, string codigo);
+
         decimal GetCantEmbalaje(articulo articulo, decimal cantidad);
     }
 }

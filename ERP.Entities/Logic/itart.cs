@@ -26,5 +26,9 @@ namespace ERP.Entities
 
             return Math.Round(vrcosto * cantidadpres, 2);
         }
+        
+        /// <summary>Gross total of the line: the total plus the line discount (before the discount); not a column.</summary>
+        [NotMapped]
+        public decimal vrtotalBruto => vrtotal + vrdto;
     }
 }

@@ -20,5 +20,6 @@ namespace ERP.Entities
         public string titularID { get; set; }
         public string valo_doc { get; set; }
         public decimal valor { get; set; }
+        public DateTime fecha { get; set; }
     }
 }

@@ -40,5 +40,6 @@ namespace ERP.Entities
         public virtual tipodoc tipodoc { get; set; }
         public virtual tipodocgrupo tipodocgrupo { get; set; }
         public virtual tercero vendedor { get; set; }
+        public int promocionID { get; set; }
     }
 }

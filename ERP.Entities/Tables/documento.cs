@@ -230,5 +230,11 @@ namespace ERP.Entities
         public virtual tercero tercero1 { get; set; }
         public virtual tipodoc tipodoc { get; set; }
         public virtual tercero vendedor { get; set; }
+        public decimal vribuaicui { get; set; }
+        public decimal? vringresoredepunto { get; set; }
+        public decimal? vrbono { get; set; }
+        public bool facturaobsequio { get; set; }
+        public int estadofactuprog { get; set; }
+        public virtual ICollection<itimptorete> itimptoretes { get; set; } = new HashSet<itimptorete>();
     }
 }

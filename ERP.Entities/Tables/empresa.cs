@@ -71,5 +71,7 @@ namespace ERP.Entities
         public virtual periodos periodo { get; set; }
         public virtual tarete reteftedescon { get; set; }
         public virtual tarete reteftepagar { get; set; }
+        public int plazomaxcobrocgn { get; set; }
+        public string reteftedescontID { get; set; }
     }
 }

@@ -11,5 +11,6 @@ namespace ERP.Entities
         public DateTime fupdate { get; set; }
         public int? grupoimptoID { get; set; }
         public virtual imptoimpuesto imptoimpuesto { get; set; }
+        public int imptoimpuestoID { get; set; }
     }
 }

@@ -10,5 +10,6 @@ namespace ERP.Entities
         public bool activo { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
+        public string nombre { get; set; }
     }
 }

@@ -11,5 +11,6 @@ namespace ERP.Entities
         public bool esLibroVentas { get; set; }
         public int? imptoimpuestoID { get; set; }
         public string nombre { get; set; }
+        public int? claseimpuesto { get; set; }
     }
 }

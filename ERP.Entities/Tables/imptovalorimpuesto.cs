@@ -7,5 +7,11 @@ namespace ERP.Entities
     public partial class imptovalorimpuesto
     {
         public int id { get; set; }
+        public int impuestoID { get; set; }
+        public DateTime fechadesde { get; set; }
+        public DateTime? fechahasta { get; set; }
+        public decimal valor { get; set; }
+        public decimal limiteminimo { get; set; }
+        public virtual imptoimpuesto imptoimpuesto { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace ERP.Entities
 
         public int id { get; set; }
         public int? areadatosID { get; set; }
-        public long? articulobasevarianteID { get; set; }
+        public long articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public decimal cajas { get; set; }

@@ -17,5 +17,6 @@ namespace ERP.Entities
         public decimal vrimpuesto { get; set; }
         public virtual documento documento { get; set; }
         public virtual itart itart { get; set; }
+        public virtual imptoimpuesto imptoimpuesto { get; set; }
     }
 }

@@ -10,5 +10,6 @@ namespace ERP.Entities
         public string clienteID { get; set; }
         public string terceroext { get; set; }
         public string vendedorID { get; set; }
+        public bool predet { get; set; }
     }
 }

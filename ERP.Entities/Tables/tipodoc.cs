@@ -71,5 +71,7 @@ namespace ERP.Entities
         public virtual fpago fpago { get; set; }
         public virtual listprecio listprecio { get; set; }
         public virtual tarete tarete { get; set; }
+        public bool aplicaivaasumido { get; set; }
+        public bool retefuenteasumida { get; set; }
     }
 }

@@ -55,6 +55,15 @@ namespace ERP.DAL
             return Convert.ToDecimal((object)(precioConIVA ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
         }
 
+        /// <summary>The sales price for a line whose presentation is given by name (itart.presentacion): the article's presentation of that name, or the article's own unit when it has none.</summary>
+        public decimal GetSalesPrice(string articuloID, bool precioConIVA, string listprecioID, string presentacion, string vendedorID,
+            decimal cantidadpres, string codigo)
+        {
+            presentacion pres = string.IsNullOrEmpty(presentacion) ? null
+                : DC.presentacion.AsNoTracking().FirstOrDefault(p => p.articuloID == articuloID && p.nombrepres == presentacion);
+            return GetSalesPrice(articuloID, precioConIVA, listprecioID, pres, vendedorID, cantidadpres, codigo);
+        }
+
         /// <summary>The quantity expressed in packages: divided by the factor of the article's packaging presentation.</summary>
         public decimal GetCantEmbalaje(articulo articulo, decimal cantidad)
         {

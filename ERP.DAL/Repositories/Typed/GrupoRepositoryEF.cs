@@ -31,6 +31,9 @@ namespace ERP.DAL
             return ids;
         }
 
+        /// <summary>The group and all its ancestors, from the group up to the root.</summary>
+        public List<string> GetJerarqIds(grupo grupo) => GetJerarqIds(grupo?.codigo);
+
         /// <summary>The group and all the groups below it.</summary>
         public List<string> GetHijosIds(string grupoID)
         {

@@ -17,10 +17,11 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Code of the CREE withholding of the current enterprise (function ReteCreeEmpresa).</summary>
-        public string ReteCreeEmpresa()
+        /// <summary>The CREE withholding of the current enterprise (its code from function ReteCreeEmpresa); null when it has none.</summary>
+        public tarete ReteCreeEmpresa()
         {
-            return DC.ExecuteScalarFunction<string>("ReteCreeEmpresa", ("empresaID", DC.CurrentTransactionEnterpriseID));
+            string codigo = DC.ExecuteScalarFunction<string>("ReteCreeEmpresa", ("empresaID", DC.CurrentTransactionEnterpriseID));
+            return string.IsNullOrEmpty(codigo) ? null : DbSet.Find(codigo);
         }
 
         /// <summary>The withholdings with those codes, for the search boxes of the documents.</summary>

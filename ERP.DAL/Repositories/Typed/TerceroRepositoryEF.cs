@@ -61,10 +61,26 @@ namespace ERP.DAL
         }
 
         /// <summary>Credit situation of the customer for a sale on credit (procedure GetCarteraInfo).</summary>
-        public CarteraInfoResult GetCarteraInfo(string terceroID, decimal vrPagoCredito, decimal vrPagoCreditoAlmacenado)
+        /// With diasTolerancia (days of grace of the customer's payment condition) the procedure also
+        /// gets them, so overdue debt within the grace days does not count as overdue.
+        public CarteraInfoResult GetCarteraInfo(string terceroID, decimal vrPagoCredito, decimal vrPagoCreditoAlmacenado, decimal? diasTolerancia = null)
         {
+            if (diasTolerancia == null)
+                return DC.ExecuteProcedure<CarteraInfoResult>("GetCarteraInfo", ("terceroID", terceroID), ("vrPagoCredito", vrPagoCredito),
+                    ("vrPagoCreditoAlmacenado", vrPagoCreditoAlmacenado)).FirstOrDefault();
             return DC.ExecuteProcedure<CarteraInfoResult>("GetCarteraInfo", ("terceroID", terceroID), ("vrPagoCredito", vrPagoCredito),
-                ("vrPagoCreditoAlmacenado", vrPagoCreditoAlmacenado)).FirstOrDefault();
+                ("vrPagoCreditoAlmacenado", vrPagoCreditoAlmacenado), ("diasTolerancia", diasTolerancia.Value)).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Total receivables of the customer without the document being edited (identified by its
+        /// type, number and data area), for the credit-limit check of a document of that class
+        /// (function GetTotalCartera).
+        /// </summary>
+        public decimal GetTotalCartera(string clienteID, string tipo, string numero, int? areadatosID, string clasedoc)
+        {
+            return DC.ExecuteScalarFunction<decimal?>("GetTotalCartera", ("clienteID", clienteID), ("tipo", tipo), ("numero", numero),
+                ("areadatosID", areadatosID), ("clasedoc", clasedoc)) ?? 0m;
         }
 
         /// <summary>Receivable balance of one document of the third party (procedure GetSaldoCarteraTerDoc).</summary>
