@@ -9,7 +9,7 @@ namespace ERP.Entities
         public string codigo { get; set; }
         public int? areadatosID { get; set; }
         public string creadopor { get; set; }
-        public int? dptoID { get; set; }
+        public string dptoID { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
         public string modifipor { get; set; }

@@ -174,7 +174,7 @@ namespace ERP.Entities
         public decimal vrbomberil { get; set; }
         public decimal vrdifcontabmanual { get; set; }
         public decimal vrdto { get; set; }
-        public decimal? vrdtoglobal { get; set; }
+        public decimal vrdtoglobal { get; set; }
         public decimal vrexcento { get; set; }
         public decimal vrfletes { get; set; }
         public decimal vrgravado { get; set; }

@@ -46,7 +46,7 @@ namespace ERP.Entities
         public string nitdian { get; set; }
         public string nombre { get; set; }
         public string nombrec { get; set; }
-        public string NumDecimalesCant { get; set; }
+        public int NumDecimalesCant { get; set; }
         public bool perjuridica { get; set; }
         public bool porcerenta { get; set; }
         public string RedondearIva { get; set; }

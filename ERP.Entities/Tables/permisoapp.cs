@@ -9,6 +9,6 @@ namespace ERP.Entities
         public int id { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
-        public int roleID { get; set; }
+        public string roleID { get; set; }
     }
 }
