@@ -578,7 +578,9 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.infocontactoenvio).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany();
-            modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany().HasForeignKey(e => e.periodonomiID);
+            modelBuilder.Entity<documento>().HasOne(e => e.concepto).WithMany().HasForeignKey(e => e.conceptoID);
+            modelBuilder.Entity<documento>().HasOne(e => e.turnocaja).WithMany().HasForeignKey(e => e.turnocajaID);
             modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.planentrega).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
@@ -624,6 +626,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<itart>().HasOne(e => e.artcatalogo).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<itart>().HasOne(e => e.producto).WithMany().HasForeignKey(e => e.productoID);
             modelBuilder.Entity<itart>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<itart>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<itart>().HasOne(e => e.devolcausal).WithMany();
@@ -655,6 +658,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany();
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany();
             modelBuilder.Entity<itnomi>().HasOne(e => e.contrato).WithMany().HasForeignKey(e => e.contratoID);
+            modelBuilder.Entity<itnomi>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.docrela).WithMany().HasForeignKey(e => e.docrelaID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.documento).WithMany(e => e.itnomis).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomipadre).WithMany().HasForeignKey(e => e.itnomipadreID);
@@ -669,8 +673,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittran>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.cuentaID);
             modelBuilder.Entity<ittran>().HasOne(e => e.cuentacontrap).WithMany().HasForeignKey(e => e.cuentacontrapID);
             modelBuilder.Entity<ittran>().HasOne(e => e.documento).WithMany(e => e.ittrans).HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
-            modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
+            modelBuilder.Entity<ittranactivo>().HasOne(e => e.ittran).WithOne(e => e.ittranactivo).HasForeignKey<ittranactivo>(e => e.ittranID);
+            modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany().HasForeignKey(e => e.activoID);
             modelBuilder.Entity<licmoduloempresa>().HasOne(e => e.licrecursoempresa).WithMany();
             modelBuilder.Entity<licrecurso>().HasOne(e => e.liccuentausuario).WithMany();
             modelBuilder.Entity<licrecursoempresa>().HasOne(e => e.licrecurso).WithMany();
@@ -706,6 +710,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<tercero>().HasOne(e => e.tercerobase).WithMany().HasForeignKey(e => e.tercerobaseID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
+            modelBuilder.Entity<tipodoc>().HasOne(e => e.bodega2).WithMany().HasForeignKey(e => e.bodega2ID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);

@@ -236,5 +236,9 @@ namespace ERP.Entities
         public bool facturaobsequio { get; set; }
         public int estadofactuprog { get; set; }
         public virtual ICollection<itimptorete> itimptoretes { get; set; } = new HashSet<itimptorete>();
+        public int? periodonomiID { get; set; }
+        public Guid? turnocajaID { get; set; }
+        public virtual concepto concepto { get; set; }
+        public virtual turnocaja turnocaja { get; set; }
     }
 }

@@ -111,5 +111,6 @@ namespace ERP.Entities
         public virtual itpedreladoccedi itpedreladoccedi { get; set; }
         public virtual listprecio listprecio { get; set; }
         public virtual tariva tariva { get; set; }
+        public virtual articulo producto { get; set; }
     }
 }

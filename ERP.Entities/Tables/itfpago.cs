@@ -32,5 +32,6 @@ namespace ERP.Entities
         public virtual documento documentorela { get; set; }
         public virtual fpago fpago { get; set; }
         public virtual tercero tercero { get; set; }
+        public int originalID { get; set; }
     }
 }

@@ -46,5 +46,7 @@ namespace ERP.Entities
         public virtual documento documento { get; set; }
         public virtual itnomi itnomipadre { get; set; }
         public virtual itnomiresolformula itnomiresolformula { get; set; }
+        public string terceroID { get; set; }
+        public virtual tercero tercero { get; set; }
     }
 }

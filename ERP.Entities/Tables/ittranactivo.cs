@@ -10,5 +10,7 @@ namespace ERP.Entities
         public int activoID { get; set; }
         public int tipotransac { get; set; }
         public virtual atfactivo atfactivo { get; set; }
+        public int ittranID { get; set; }
+        public virtual ittran ittran { get; set; }
     }
 }

@@ -72,5 +72,8 @@ namespace ERP.Entities
         public virtual condipago condipago_condipagoID { get; set; }
         public virtual tercerobase tercerobase { get; set; }
         public virtual ICollection<tergrupo> tergrupos { get; set; }
+        public bool esproveedor { get; set; }
+        public bool essucursal { get; set; }
+        public DateTime? nacio { get; set; }
     }
 }

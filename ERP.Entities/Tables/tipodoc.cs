@@ -73,5 +73,9 @@ namespace ERP.Entities
         public virtual tarete tarete { get; set; }
         public bool aplicaivaasumido { get; set; }
         public bool retefuenteasumida { get; set; }
+        public bool forbodega2 { get; set; }
+        public string bodega2ID { get; set; }
+        public string conceptoID { get; set; }
+        public virtual bodega bodega2 { get; set; }
     }
 }
