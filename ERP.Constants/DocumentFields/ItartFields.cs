@@ -19,3 +19,12 @@ public enum ItartFields
     vrdto = 13,
     pIva = 14,
 }
+
+/// <summary>Los campos del ítem por su nombre de propiedad (los mismos valores de <see cref="ItartFields"/>).</summary>
+public static class Itart
+{
+    public const ItartFields VrUnit = ItartFields.vrunit;
+    public const ItartFields VrPrecio = ItartFields.vrprecio;
+    public const ItartFields VrTotal = ItartFields.vrtotal;
+    public const ItartFields CantidadPres = ItartFields.cantidadpres;
+}

@@ -5,14 +5,11 @@ namespace ERP.Core.Exceptions
     {
         public ValidationException(string message) : this(message, (IEnumerable<string>)null) { }
 
-        public ValidationException(string message, IEnumerable<string> validations) : base(message)
+        // An inner exception is passed by name only (innerException:), so that the callers'
+        // (message, null) keeps meaning "no validation list" and is not ambiguous.
+        public ValidationException(string message, IEnumerable<string> validations = null, Exception innerException = null) : base(message, innerException)
         {
             Validations = validations?.ToList() ?? new List<string>();
-        }
-
-        public ValidationException(string message, Exception innerException) : base(message, innerException)
-        {
-            Validations = new List<string>();
         }
 
         /// <summary>Cada una de las validaciones que fallaron, además del mensaje general.</summary>

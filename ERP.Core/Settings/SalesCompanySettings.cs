@@ -27,6 +27,8 @@ namespace ERP.Core
         public CompanySetting<string> FactuRedePuntosIvaGeneralPagoDineroCuentaID { get; }
         public CompanySetting<string> FactuRedePuntosIngresoCuentaID { get; }
         public CompanySetting<bool> NOValidarCupoCeroCliente { get; }
+        /// <summary>Accounting of a branch third party is charged to its parent third party (tercero.idpadre).</summary>
+        public CompanySetting<bool> ImputarSucursalConTerceroPadre { get; }
         public CompanySetting<string> TipodocParaFacturarRemisionDespachoObsequio { get; }
         public CompanySetting<string> TipodocParaFacturarRemisionDespachoValores { get; }
         public CompanySetting<string> TipodocParaFacturarPrefacturas { get; }
@@ -61,6 +63,7 @@ namespace ERP.Core
             FactuRedePuntosIvaGeneralPagoDineroCuentaID = Setting<string>(nameof(FactuRedePuntosIvaGeneralPagoDineroCuentaID), null);
             FactuRedePuntosIngresoCuentaID = Setting<string>(nameof(FactuRedePuntosIngresoCuentaID), null);
             NOValidarCupoCeroCliente = Setting<bool>(nameof(NOValidarCupoCeroCliente), false);
+            ImputarSucursalConTerceroPadre = Setting<bool>(nameof(ImputarSucursalConTerceroPadre), false);
             TipodocParaFacturarRemisionDespachoObsequio = Setting<string>(nameof(TipodocParaFacturarRemisionDespachoObsequio), null);
             TipodocParaFacturarRemisionDespachoValores = Setting<string>(nameof(TipodocParaFacturarRemisionDespachoValores), null);
             TipodocParaFacturarPrefacturas = Setting<string>(nameof(TipodocParaFacturarPrefacturas), null);
