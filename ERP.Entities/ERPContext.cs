@@ -17,6 +17,10 @@ namespace ERP.DAL.Core
 
         public virtual DbSet<__trackentitiesdeleted> __trackentitiesdeleted { get; set; }
         public virtual DbSet<alca> alca { get; set; }
+        public virtual DbSet<enviodocumentopendiente> enviodocumentopendiente { get; set; }
+        public virtual DbSet<pedidoventa> pedidoventa { get; set; }
+        public virtual DbSet<pedidoventadet> pedidoventadet { get; set; }
+        public virtual DbSet<pedidoventapedprov> pedidoventapedprov { get; set; }
         public virtual DbSet<areacosto> areacosto { get; set; }
         public virtual DbSet<areadatos> areadatos { get; set; }
         public virtual DbSet<artatributo> artatributo { get; set; }
@@ -257,6 +261,11 @@ namespace ERP.DAL.Core
         {
             modelBuilder.Entity<__trackentitiesdeleted>().HasKey(e => e.id);
             modelBuilder.Entity<alca>().HasKey(e => e.Key);
+            modelBuilder.Entity<enviodocumentopendiente>().HasKey(e => e.id);
+            modelBuilder.Entity<pedidoventa>().HasKey(e => e.doctoid);
+            modelBuilder.Entity<pedidoventadet>().HasKey(e => e.pedidoventadetid);
+            modelBuilder.Entity<pedidoventadet>().HasOne(e => e.invref).WithMany().HasForeignKey(e => e.invrefcodigo);
+            modelBuilder.Entity<pedidoventapedprov>().HasKey(e => e.id);
             modelBuilder.Entity<areacosto>().HasKey(e => e.codigo);
             modelBuilder.Entity<areadatos>().HasKey(e => e.id);
             modelBuilder.Entity<artatributo>().HasKey(e => e.id);

@@ -6,6 +6,10 @@ namespace ERP.DAL.Repositories
         public AreaDatosRepositoryEF AreaDatosRepo { get; set; }
         public ArtAtributoRepositoryEF ArtAtributoRepo { get; set; }
         public RepositoryEF<ERP.Entities.artcostoarticulo> ArtCostoArticuloRepo { get; set; }
+        public RepositoryEF<ERP.Entities.enviodocumentopendiente> EnvioDocumentoPendienteRepo { get; set; }
+        public RepositoryEF<ERP.Entities.pedidoventa> PedidoVentaRepo { get; set; }
+        public RepositoryEF<ERP.Entities.pedidoventadet> PedidoVentaDetRepo { get; set; }
+        public RepositoryEF<ERP.Entities.pedidoventapedprov> PedidoVentaPedProvRepo { get; set; }
         public RepositoryEF<ERP.Entities.artgrupoctasvigencia> ArtGrupoCtasVigenciaRepo { get; set; }
         public ArtOpcionesValorTipoAtributoRepositoryEF ArtOpcionesValorTipoAtributoRepo { get; set; }
         public ArtValorAtributoArticuloMaestroRepositoryEF ArtValorAtributoArticuloMaestroRepo { get; set; }
