@@ -33,6 +33,20 @@ public static partial class ERPContextExtensions
 
     private static ContextState State(ERPContext dc) => States.GetValue(dc, _ => new ContextState());
 
+    // The session values are ordinary properties of ERPContext (so LINQ lambdas may read them);
+    // their logic is here and is handed to the context when this class is first touched.
+    static ERPContextExtensions()
+    {
+        ERPContext.SessionHooks.CurrentUser = dc => dc.Impl_CurrentUser;
+        ERPContext.SessionHooks.CurrentTransactionEnterpriseID = dc => dc.Impl_CurrentTransactionEnterpriseID;
+        ERPContext.SessionHooks.CurrentTransactionStrEnterpriseID = dc => dc.Impl_CurrentTransactionStrEnterpriseID;
+        ERPContext.SessionHooks.CurrentPeriodLastDay = dc => dc.Impl_CurrentPeriodLastDay;
+        ERPContext.SessionHooks.ServerDateTime = dc => dc.Impl_ServerDateTime;
+        ERPContext.SessionHooks.CurrentUserId = dc => dc.Impl_CurrentUserId;
+        ERPContext.SessionHooks.CurrentUserID = dc => dc.Impl_CurrentUserID;
+        ERPContext.SessionHooks.CurrentUserRoleId = dc => dc.Impl_CurrentUserRoleId;
+    }
+
     extension(ERPContext dc)
     {
         /// <summary>True when the context works on the database of an offline point of sale.</summary>
@@ -59,7 +73,7 @@ public static partial class ERPContextExtensions
         /// Login of the current user: the one set in AppDataAccessInfo, else the User ID of the
         /// connection string, else the operating system user (integrated security, SQLite).
         /// </summary>
-        public string CurrentUser
+        internal string Impl_CurrentUser
         {
             get
             {
@@ -71,7 +85,7 @@ public static partial class ERPContextExtensions
         }
 
         /// <summary>Enterprise of the current transactions: the configured one or the primary one.</summary>
-        public int CurrentTransactionEnterpriseID
+        internal int Impl_CurrentTransactionEnterpriseID
         {
             get
             {
@@ -82,7 +96,7 @@ public static partial class ERPContextExtensions
         }
 
         /// <summary>CurrentTransactionEnterpriseID as text, the form the stored procedures take.</summary>
-        public string CurrentTransactionStrEnterpriseID => dc.CurrentTransactionEnterpriseID.ToString();
+        internal string Impl_CurrentTransactionStrEnterpriseID => dc.CurrentTransactionEnterpriseID.ToString();
 
         /// <summary>The first enterprise of the database (lowest empresa.id), read once.</summary>
         public int PrimaryEnterpriseID
@@ -107,7 +121,7 @@ public static partial class ERPContextExtensions
         /// Last day of the accounting period of the current enterprise, or of the current month when
         /// the enterprise has no period.
         /// </summary>
-        public DateTime CurrentPeriodLastDay
+        internal DateTime Impl_CurrentPeriodLastDay
         {
             get
             {
@@ -123,15 +137,15 @@ public static partial class ERPContextExtensions
         }
 
         /// <summary>Date and time of the database server.</summary>
-        public DateTime? ServerDateTime => dc.GetDateTime();
+        internal DateTime? Impl_ServerDateTime => dc.GetDateTime();
 
         /// <summary>Database principal id of the current user (SQL Server).</summary>
-        public int CurrentUserId => dc.ExecuteDbCommandScalar<int>("SELECT DATABASE_PRINCIPAL_ID()");
+        internal int Impl_CurrentUserId => dc.ExecuteDbCommandScalar<int>("SELECT DATABASE_PRINCIPAL_ID()");
 
-        public int CurrentUserID => dc.CurrentUserId;
+        internal int Impl_CurrentUserID => dc.CurrentUserId;
 
         /// <summary>Principal id of the first database role the current user belongs to (SQL Server).</summary>
-        public int CurrentUserRoleId => dc.ExecuteDbCommandScalar<int>(
+        internal int Impl_CurrentUserRoleId => dc.ExecuteDbCommandScalar<int>(
             "SELECT TOP 1 m.role_principal_id FROM sys.database_role_members m WHERE m.member_principal_id = DATABASE_PRINCIPAL_ID() ORDER BY m.role_principal_id");
 
         /// <summary>Current date and time of the database server.</summary>
