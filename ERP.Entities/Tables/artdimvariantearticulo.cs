@@ -8,11 +8,11 @@ namespace ERP.Entities
     {
         public long id { get; set; }
         public long articulobaseID { get; set; }
-        public int colorID { get; set; }
-        public int configuracionID { get; set; }
+        public long? colorID { get; set; }
+        public long? configuracionID { get; set; }
         public int dimensionarticulo { get; set; }
-        public int estiloID { get; set; }
+        public long? estiloID { get; set; }
         public int relacioninstancia { get; set; }
-        public int tamanoID { get; set; }
+        public long? tamanoID { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table artgrupodimseguimiento of the ERP database.</summary>
     public partial class artgrupodimseguimiento
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string descripcion { get; set; }
         public string nombre { get; set; }
     }

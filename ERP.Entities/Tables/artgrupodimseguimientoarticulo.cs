@@ -6,8 +6,8 @@ namespace ERP.Entities
     /// <summary>Table artgrupodimseguimientoarticulo of the ERP database.</summary>
     public partial class artgrupodimseguimientoarticulo
     {
-        public int id { get; set; }
-        public int? articulobaseID { get; set; }
-        public int grupodimseguimientoID { get; set; }
+        public long id { get; set; }
+        public long? articulobaseID { get; set; }
+        public long grupodimseguimientoID { get; set; }
     }
 }

@@ -6,20 +6,20 @@ namespace ERP.Entities
     /// <summary>Table artgrupodimseguimientoconfig of the ERP database.</summary>
     public partial class artgrupodimseguimientoconfig
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public bool activo { get; set; }
         public bool activoprecioventa { get; set; }
         public int dimensionid { get; set; }
-        public string existenciaprincipales { get; set; }
-        public int grupodimseguimientoID { get; set; }
-        public string inventariofinanciero { get; set; }
-        public string inventariofisico { get; set; }
-        public string numerolinea { get; set; }
-        public string plancoberturadimension { get; set; }
-        public decimal preciocompra { get; set; }
-        public decimal precioventa { get; set; }
-        public string recepcionblanco { get; set; }
-        public string salidablanco { get; set; }
-        public string transferir { get; set; }
+        public bool existenciaprincipales { get; set; }
+        public long grupodimseguimientoID { get; set; }
+        public bool inventariofinanciero { get; set; }
+        public bool inventariofisico { get; set; }
+        public int numerolinea { get; set; }
+        public bool plancoberturadimension { get; set; }
+        public bool preciocompra { get; set; }
+        public bool precioventa { get; set; }
+        public bool recepcionblanco { get; set; }
+        public bool salidablanco { get; set; }
+        public bool transferir { get; set; }
     }
 }

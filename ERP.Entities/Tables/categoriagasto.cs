@@ -14,8 +14,8 @@ namespace ERP.Entities
         public string notaGasto { get; set; }
         public string tipo { get; set; }
         public string updating { get; set; }
-        public string usogasto { get; set; }
-        public string usoproduccion { get; set; }
-        public string usoproyecto { get; set; }
+        public bool usogasto { get; set; }
+        public bool usoproduccion { get; set; }
+        public bool usoproyecto { get; set; }
     }
 }

@@ -9,17 +9,17 @@ namespace ERP.Entities
         public string id { get; set; }
         public string clase { get; set; }
         public string ctacesantiapagarID { get; set; }
-        public int ctaconsumoID { get; set; }
+        public string ctaconsumoID { get; set; }
         public string ctacostocomID { get; set; }
         public string ctacostovenID { get; set; }
-        public int ctacostproID { get; set; }
+        public string ctacostproID { get; set; }
         public string ctadevcompID { get; set; }
         public string ctainterescesantiapagarID { get; set; }
         public string ctainventID { get; set; }
         public string ctaipoconID { get; set; }
         public string ctaprimapagarID { get; set; }
         public string ctasalariopagarID { get; set; }
-        public int ctaseparadID { get; set; }
+        public string ctaseparadID { get; set; }
         public string ctasingredev { get; set; }
         public string CtasIngreDevs { get; set; }
         public string ctavacacionpagarID { get; set; }

@@ -16,7 +16,7 @@ namespace ERP.Entities
         public int empresaID { get; set; }
         public DateTime fechadoc { get; set; }
         public DateTime fechaven { get; set; }
-        public string mora { get; set; }
+        public int mora { get; set; }
         public string numero { get; set; }
         public string numexterno { get; set; }
         public int? plazo { get; set; }
