@@ -519,6 +519,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoimpto).WithMany().HasForeignKey(e => e.grupoimptoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.linea).WithMany().HasForeignKey(e => e.lineaID);
             modelBuilder.Entity<articulo>().HasOne(e => e.marca).WithMany().HasForeignKey(e => e.marcaID);
+            modelBuilder.Entity<articulo>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareterentaID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.trabajador).WithMany().HasForeignKey(e => e.trabajadorID);
             modelBuilder.Entity<articulo>().HasOne(e => e.producto).WithMany().HasForeignKey(e => e.productoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<articulobase>().HasOne(e => e.articulobasepadre).WithMany().HasForeignKey(e => e.articulobasepadreID);
@@ -723,7 +725,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<tipodoc>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
-            modelBuilder.Entity<tmptercero>().HasOne(e => e.movil).WithMany();
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
             modelBuilder.Entity<documento>().HasMany(e => e.enviodocumento).WithOne().HasForeignKey(e => e.documentID);

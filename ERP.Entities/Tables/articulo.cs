@@ -75,7 +75,7 @@ namespace ERP.Entities
         public string subgrupo { get; set; }
         public decimal sugerido { get; set; }
         public decimal sugeridop { get; set; }
-        public string tarete { get; set; }
+        public virtual tarete tarete { get; set; }
         public string tareterentaID { get; set; }
         public string TargetOps { get; set; }
         public string tarivaID { get; set; }

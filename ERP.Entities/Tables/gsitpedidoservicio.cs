@@ -30,7 +30,7 @@ namespace ERP.Entities
         public string serieid { get; set; }
         public long? tareaservicioID { get; set; }
         public int tipotransaccion { get; set; }
-        public string trabajador { get; set; }
+        public virtual tercero trabajador { get; set; }
         public string trabajadorID { get; set; }
         public string updating { get; set; }
         public decimal vrtotal { get; set; }

@@ -19,7 +19,7 @@ namespace ERP.Entities
         public string nomlinea { get; set; }
         public string nommarca { get; set; }
         public string observacion { get; set; }
-        public decimal pesot { get; set; }
+        public string pesot { get; set; }
         public decimal? saldo { get; set; }
         public string tarivaID { get; set; }
         public string tipo_inv { get; set; }

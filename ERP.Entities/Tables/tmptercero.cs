@@ -10,10 +10,10 @@ namespace ERP.Entities
         public string apellido1 { get; set; }
         public string apellido2 { get; set; }
         public string ciudadID { get; set; }
-        public int claseid { get; set; }
+        public string claseid { get; set; }
         public string cod_subcanal { get; set; }
-        public string cupo { get; set; }
-        public string digver { get; set; }
+        public decimal? cupo { get; set; }
+        public int digver { get; set; }
         public string direccion { get; set; }
         public string email { get; set; }
         public string listprecioID { get; set; }
@@ -22,10 +22,10 @@ namespace ERP.Entities
         public string nombre2 { get; set; }
         public string nombrec { get; set; }
         public string observa { get; set; }
-        public string perjuridic { get; set; }
+        public bool perjuridic { get; set; }
         public string telefono { get; set; }
         public string vendedorID { get; set; }
         public string zonaID { get; set; }
-        public virtual movil movil { get; set; }
+        public string movil { get; set; }
     }
 }
