@@ -79,9 +79,15 @@ namespace ERP.Core
         public string ToText() => CompanySettingConverter.ToText(Value);
 
         /// <summary>Writes the current value to the paramconfig row of this key and saves the unit of work.</summary>
-        public void Save()
+        public void Save() => Save(true);
+
+        /// <summary>
+        /// Writes the current value to the paramconfig row of this key; with saveChanges false the
+        /// row is only left in the unit of work, to be saved with the caller's other changes.
+        /// </summary>
+        public void Save(bool saveChanges)
         {
-            owner.SaveValue(Key, hasValue || (HasDefault && !owner.OmitirValorPredeterminado) ? ToText() : null);
+            owner.SaveValue(Key, hasValue || (HasDefault && !owner.OmitirValorPredeterminado) ? ToText() : null, saveChanges);
         }
 
         public Task SaveAsync() => owner.SaveValueAsync(Key, ToText());

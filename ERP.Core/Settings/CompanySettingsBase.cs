@@ -103,10 +103,10 @@ namespace ERP.Core
             return v;
         }
 
-        internal void SaveValue(string key, string text)
+        internal void SaveValue(string key, string text, bool saveChanges = true)
         {
             WriteRow(key, text);
-            UnitOfWork.Save();
+            if (saveChanges) UnitOfWork.Save();
         }
 
         internal async Task SaveValueAsync(string key, string text)

@@ -43,6 +43,15 @@ namespace ERP.Core
         public static SqlConnection GetSQLConnection(string server, string port, string database, string userId, string password)
             => GetSQLConnection(server, int.TryParse(port, out var p) ? p : (int?)null, database, userId, password);
 
+        /// <summary>
+        /// True when the current database user is a member of the role (SQL Server IS_MEMBER).
+        /// showMessage is the caller's choice to tell the user about a denial; this check shows
+        /// nothing itself (no UI here).
+        /// </summary>
+        public static bool CurrentUserIsMember(ERPContext dc, string role, bool showMessage) => CurrentUserIsMember(dc, role);
+
+        public static Task<bool> CurrentUserIsMemberAsync(ERPContext dc, string role, bool showMessage) => CurrentUserIsMemberAsync(dc, role);
+
         /// <summary>True when the current database user is a member of the role (SQL Server IS_MEMBER).</summary>
         public static bool CurrentUserIsMember(ERPContext dc, string role)
         {

@@ -41,6 +41,20 @@ namespace ERP.DAL.Repositories
         }
 
         /// <summary>
+        /// The rows matching the filter with the navigation paths of includeProperties loaded
+        /// (comma-separated, e.g. "lote,tarea,itart1.documento"). includeProperties has no default
+        /// so that GetAsync(filter) keeps meaning the single-row lookup of the base repository.
+        /// </summary>
+        public async Task<IEnumerable<TEntity>> GetAsync(Expression<Func<TEntity, bool>> filter, string includeProperties,
+            Func<IQueryable<TEntity>, IOrderedQueryable<TEntity>> orderBy = null)
+        {
+            var includes = (includeProperties ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            IQueryable<TEntity> query = Query(filter, includes);
+            if (orderBy != null) query = orderBy(query);
+            return await query.ToListAsync();
+        }
+
+        /// <summary>
         /// Adds an Include of the navigation path when every step of it is a navigation of the model
         /// (paths the model does not have are left out instead of failing the query).
         /// </summary>
