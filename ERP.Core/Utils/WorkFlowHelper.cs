@@ -30,10 +30,10 @@ namespace ERP.Core
         }
 
         /// <summary>Sets the document state and records the change in its history; returns the history row.</summary>
-        public static flujodoc ChangeStatusDocument(ERPContext dc, documento doc, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fecha = null)
+        public static flujodoc ChangeStatusDocument(ERPContext dc, documento doc, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fechaAlteracion = null)
         {
             if (doc == null) throw new ArgumentNullException(nameof(doc));
-            var cuando = fecha ?? DateTime.Now;
+            var cuando = fechaAlteracion ?? DateTime.Now;
             EntityMapper.Set(doc, "estado", (int)nuevoEstado);
             doc.fechaestado = cuando;
             doc.logusumodi = usuario ?? doc.logusumodi;
@@ -45,6 +45,10 @@ namespace ERP.Core
             return flujo;
         }
 
+        /// <summary>The same change of state, dated with the date the caller gives (manualdate).</summary>
+        public static flujodoc ChangeStatusDocument(ERPContext dc, documento doc, EstadoDocumento nuevoEstado, string usuario, DateTime? manualdate, string observacion = null)
+            => ChangeStatusDocument(dc, doc, nuevoEstado, usuario, observacion, manualdate);
+
         /// <summary>Sets the state of the document with the given id (read from the context).</summary>
         public static flujodoc ChangeStatusDocumentDirectly(ERPContext dc, int documentoID, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fecha = null)
         {
@@ -54,9 +58,16 @@ namespace ERP.Core
         }
 
         /// <summary>Sets the state of an item (and the document's state date).</summary>
-        public static Task ChangeStatusItart(ERPContext dc, documento doc, itart it, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fecha = null, bool sincronizarKit = false)
+        /// With estadoEsFacturacion the state is one of the programmed-billing flow and goes to the
+        /// item's estadofactuprog (see <see cref="ChangeStatusFactuPrograItart"/>) instead of its estado.
+        public static Task ChangeStatusItart(ERPContext dc, documento doc, itart it, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fecha = null, bool sincronizarKit = false, bool estadoEsFacturacion = false)
         {
             if (it == null) throw new ArgumentNullException(nameof(it));
+            if (estadoEsFacturacion)
+            {
+                ChangeStatusFactuPrograItart(dc, doc, it, nuevoEstado, usuario, observacion, fecha);
+                return Task.CompletedTask;
+            }
             var cuando = fecha ?? DateTime.Now;
             EntityMapper.Set(it, "estado", (int)nuevoEstado);
             EntityMapper.Set(it, "fechaestado", cuando);

@@ -27,10 +27,15 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Ids of the lines of the parent documents (of that type) a purchase line comes from.</summary>
-        public List<int> GetItArtDescripcionPadreID(int itartID, int? fkDocTypeIDPadre = null)
+        /// <summary>
+        /// The lines of the parent documents (of that type) a purchase line comes from: their ids
+        /// from procedure GetItArtDescripcionPadreID, read back as tracked itart rows with their
+        /// document and article.
+        /// </summary>
+        public List<itart> GetItArtDescripcionPadreID(int itartID, int? fkDocTypeIDPadre = null)
         {
-            return DC.ExecuteProcedure<int>("GetItArtDescripcionPadreID", ("itartID", itartID), ("fkDocTypeIDPadre", fkDocTypeIDPadre));
+            List<int> ids = DC.ExecuteProcedure<int>("GetItArtDescripcionPadreID", ("itartID", itartID), ("fkDocTypeIDPadre", fkDocTypeIDPadre));
+            return DbSet.Include(i => i.documento).Include(i => i.articulo).Where(i => ids.Contains(i.id)).ToList();
         }
     }
 }
