@@ -705,6 +705,21 @@ namespace ERP.Core
         }
 
         /// <summary>
+        /// Validates and saves the document through the save manager, passing the processes to run
+        /// after the save, the SQL command to execute with it, the lock check and the numbering.
+        /// </summary>
+        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager saveManager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL taskCommandParameter,
+            bool validarExistLock = true, TipoConsecNuevoDoc tipoConsec = TipoConsecNuevoDoc.ConsecAutomatico)
+        {
+            if (saveManager == null) throw new ArgumentNullException(nameof(saveManager));
+            await Validate();
+            PrepararParaGuardar();
+            bool ok = await saveManager.SaveDocumentAsync(IsNewDocument, tipoConsec, validarExistLock, false, procesos, taskCommandParameter);
+            if (ok) IsNewDocument = false;
+            return ok;
+        }
+
+        /// <summary>
         /// Validates (payments too unless told) and saves the document through the unit of work.
         /// crearEnTransaccionSql: the save runs inside a database transaction.
         /// </summary>
