@@ -88,6 +88,9 @@ namespace Pritetra.WelneDor
 
         public IUnitOfWork CreateNewUnitOfwork() => CreateNewUnitOfworkWithERPContext();
 
+        /// <summary>A unit of work on the given context, able to create further independent ones.</summary>
+        public UnitOfWorkEF CreateNewUnitOfwork(ERPContext context) => new UnitOfWorkEF(context, DelegateCreateNewUnitOfworkWithERPContext);
+
         /// <summary>Creates a new unit of work on a new context each call.</summary>
         public Func<UnitOfWorkEF> DelegateCreateNewUnitOfworkWithERPContext => CreateNewUnitOfworkWithERPContext;
 

@@ -601,6 +601,9 @@ namespace ERP.Core
             CalculoVerticalItTrans();
         }
 
+        /// <summary>Totals of the document: here those of its transactions; item documents total their items.</summary>
+        public virtual void CalculoVertical() => CalculoVerticalItTrans();
+
         /// <summary>Totals of the transactions: the document total is the sum of debits (credits when larger).</summary>
         public virtual void CalculoVerticalItTrans()
         {
@@ -821,6 +824,9 @@ namespace ERP.Core
         }
 
         public DetailChangeType ChangeType { get; }
+
+        /// <summary>Type of the changed entity (itart, itfpago, ittran...).</summary>
+        public Type EntityType => Entity?.GetType();
         public object Entity { get; }
     }
 

@@ -342,7 +342,7 @@ namespace ERP.Core
         /// Document totals from the items: subtotal (sum of line bases), discount, VAT, consumption
         /// tax, taxed and exempt bases; total = subtotal + VAT + ICO. Then the payment difference.
         /// </summary>
-        public virtual void CalculoVertical()
+        public override void CalculoVertical()
         {
             var its = Itarts.ToList();
             Documento.vrsubtotal = its.Sum(i => i.vrtotal);
