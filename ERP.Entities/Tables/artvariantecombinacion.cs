@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class artvariantecombinacion
     {
         public int id { get; set; }
-        public int articulobasevarianteID { get; set; }
+        public long articulobasevarianteID { get; set; }
         public int atributoID { get; set; }
         public string codigo_externo { get; set; }
         public int valorID { get; set; }

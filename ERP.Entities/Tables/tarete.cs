@@ -16,5 +16,7 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public decimal porcentaje { get; set; }
         public int tiporetencion { get; set; }
+        public string cuenta_cuentaID { get; set; }
+        public string cuentainversa { get; set; }
     }
 }
