@@ -9,7 +9,7 @@ namespace ERP.Entities
         public long id { get; set; }
         public string creadopor { get; set; }
         public string descripcion { get; set; }
-        public int dircontactbasepadreID { get; set; }
+        public long? dircontactbasepadreID { get; set; }
         public bool esdireccion { get; set; }
         public DateTime fechacreacion { get; set; }
         public DateTime fechamodifica { get; set; }

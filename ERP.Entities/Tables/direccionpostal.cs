@@ -24,7 +24,7 @@ namespace ERP.Entities
         public string state { get; set; }
         public string street { get; set; }
         public string streetnumber { get; set; }
-        public string streettype { get; set; }
+        public int streettype { get; set; }
         public DateTime validodesde { get; set; }
         public DateTime validohasta { get; set; }
         public virtual dircontactbase dircontactbase { get; set; }

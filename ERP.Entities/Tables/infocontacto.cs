@@ -6,7 +6,7 @@ namespace ERP.Entities
     /// <summary>Table infocontacto of the ERP database.</summary>
     public partial class infocontacto
     {
-        public int id { get; set; }
+        public long id { get; set; }
         public string datocontacto { get; set; }
         public string descripcion { get; set; }
         public long? dircontactbaseID { get; set; }
