@@ -23,6 +23,8 @@ namespace ERP.Core.DatosExtra
         public const int ConfiguracionProcesoRemision = 24;
         public const int ConfiguracionProcesoGeneracionPreciosPorConfirmar = 25;
         public const int Ajuste_Documento = 26;
+        /// <summary>Shipping/billing address of a WooCommerce order (value not confirmed by a schema).</summary>
+        public const int ConfiguracionDireccionPedidoWoocommerce = 27;
     }
 
     /// <summary>
