@@ -15,7 +15,12 @@ namespace ERP.DAL.Core
         {
         }
 
+        public virtual DbSet<__trackentitiesdeleted> __trackentitiesdeleted { get; set; }
         public virtual DbSet<alca> alca { get; set; }
+        public virtual DbSet<enviodocumentopendiente> enviodocumentopendiente { get; set; }
+        public virtual DbSet<pedidoventa> pedidoventa { get; set; }
+        public virtual DbSet<pedidoventadet> pedidoventadet { get; set; }
+        public virtual DbSet<pedidoventapedprov> pedidoventapedprov { get; set; }
         public virtual DbSet<areacosto> areacosto { get; set; }
         public virtual DbSet<areadatos> areadatos { get; set; }
         public virtual DbSet<artatributo> artatributo { get; set; }
@@ -254,7 +259,13 @@ namespace ERP.DAL.Core
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
+            modelBuilder.Entity<__trackentitiesdeleted>().HasKey(e => e.id);
             modelBuilder.Entity<alca>().HasKey(e => e.Key);
+            modelBuilder.Entity<enviodocumentopendiente>().HasKey(e => e.id);
+            modelBuilder.Entity<pedidoventa>().HasKey(e => e.doctoid);
+            modelBuilder.Entity<pedidoventadet>().HasKey(e => e.pedidoventadetid);
+            modelBuilder.Entity<pedidoventadet>().HasOne(e => e.invref).WithMany().HasForeignKey(e => e.invrefcodigo);
+            modelBuilder.Entity<pedidoventapedprov>().HasKey(e => e.id);
             modelBuilder.Entity<areacosto>().HasKey(e => e.codigo);
             modelBuilder.Entity<areadatos>().HasKey(e => e.id);
             modelBuilder.Entity<artatributo>().HasKey(e => e.id);
@@ -508,6 +519,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<articulo>().HasOne(e => e.grupoimpto).WithMany().HasForeignKey(e => e.grupoimptoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.linea).WithMany().HasForeignKey(e => e.lineaID);
             modelBuilder.Entity<articulo>().HasOne(e => e.marca).WithMany().HasForeignKey(e => e.marcaID);
+            modelBuilder.Entity<articulo>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareterentaID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.trabajador).WithMany().HasForeignKey(e => e.trabajadorID);
             modelBuilder.Entity<articulo>().HasOne(e => e.producto).WithMany().HasForeignKey(e => e.productoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<articulobase>().HasOne(e => e.articulobasepadre).WithMany().HasForeignKey(e => e.articulobasepadreID);
@@ -576,7 +589,9 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.infocontactoenvio).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany();
-            modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany().HasForeignKey(e => e.periodonomiID);
+            modelBuilder.Entity<documento>().HasOne(e => e.concepto).WithMany().HasForeignKey(e => e.conceptoID);
+            modelBuilder.Entity<documento>().HasOne(e => e.turnocaja).WithMany().HasForeignKey(e => e.turnocajaID);
             modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.planentrega).WithMany();
             modelBuilder.Entity<documento>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
@@ -593,7 +608,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento_aux>().HasOne(e => e.itfpago_aux).WithMany();
             modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany();
-            modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany();
+            modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany().HasForeignKey(e => e.reteftedescontID);
             modelBuilder.Entity<empresa>().HasOne(e => e.reteftepagar).WithMany();
             modelBuilder.Entity<fideprograma>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<fideprograma>().HasOne(e => e.tercero).WithMany();
@@ -604,7 +619,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercerofondo).WithMany();
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
-            modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany();
+            modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany().HasForeignKey(e => e.imptoimpuestoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.categoriaproyecto).WithMany().HasForeignKey(e => e.categoriaproyectoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
@@ -622,6 +637,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<itart>().HasOne(e => e.artcatalogo).WithMany();
             modelBuilder.Entity<itart>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
+            modelBuilder.Entity<itart>().HasOne(e => e.producto).WithMany().HasForeignKey(e => e.productoID);
             modelBuilder.Entity<itart>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<itart>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<itart>().HasOne(e => e.devolcausal).WithMany();
@@ -631,6 +647,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.documento).WithMany(e => e.itartimptos).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
+            modelBuilder.Entity<itartimpto>().HasOne(e => e.imptoimpuesto).WithMany().HasForeignKey(e => e.imptoimpuestoID);
+            modelBuilder.Entity<imptovalorimpuesto>().HasOne(e => e.imptoimpuesto).WithMany().HasForeignKey(e => e.impuestoID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.cuentaID);
@@ -645,12 +663,13 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany(e => e.itfpagosdocrela);
             modelBuilder.Entity<itfpago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
-            modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentoID);
+            modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany(e => e.itimptoretes).HasForeignKey(e => e.documentoID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.itart).WithMany();
             modelBuilder.Entity<itimptorete>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany();
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany();
             modelBuilder.Entity<itnomi>().HasOne(e => e.contrato).WithMany().HasForeignKey(e => e.contratoID);
+            modelBuilder.Entity<itnomi>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.docrela).WithMany().HasForeignKey(e => e.docrelaID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.documento).WithMany(e => e.itnomis).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomipadre).WithMany().HasForeignKey(e => e.itnomipadreID);
@@ -665,8 +684,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittran>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.cuentaID);
             modelBuilder.Entity<ittran>().HasOne(e => e.cuentacontrap).WithMany().HasForeignKey(e => e.cuentacontrapID);
             modelBuilder.Entity<ittran>().HasOne(e => e.documento).WithMany(e => e.ittrans).HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<ittran>().HasOne(e => e.ittranactivo).WithMany();
-            modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany();
+            modelBuilder.Entity<ittranactivo>().HasOne(e => e.ittran).WithOne(e => e.ittranactivo).HasForeignKey<ittranactivo>(e => e.ittranID);
+            modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany().HasForeignKey(e => e.activoID);
             modelBuilder.Entity<licmoduloempresa>().HasOne(e => e.licrecursoempresa).WithMany();
             modelBuilder.Entity<licrecurso>().HasOne(e => e.liccuentausuario).WithMany();
             modelBuilder.Entity<licrecursoempresa>().HasOne(e => e.licrecurso).WithMany();
@@ -702,10 +721,10 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<tercero>().HasOne(e => e.tercerobase).WithMany().HasForeignKey(e => e.tercerobaseID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
+            modelBuilder.Entity<tipodoc>().HasOne(e => e.bodega2).WithMany().HasForeignKey(e => e.bodega2ID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
-            modelBuilder.Entity<tmptercero>().HasOne(e => e.movil).WithMany();
             modelBuilder.Entity<articulo>().HasMany(e => e.provarts).WithOne().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<docnomicontrato>().HasMany(e => e.itestadofes).WithOne().HasForeignKey(e => e.docnomicontratoID);
             modelBuilder.Entity<documento>().HasMany(e => e.enviodocumento).WithOne().HasForeignKey(e => e.documentID);
@@ -717,7 +736,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itart>().HasMany(e => e.itordcomprarelaitpedidos_itordcompraID).WithOne();
             modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne();
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
-            modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne();
+            modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne().HasForeignKey(e => e.promocionID);
             modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne();
             modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne();
             modelBuilder.Entity<tercero>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.terceroID);

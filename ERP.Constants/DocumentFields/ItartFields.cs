@@ -12,4 +12,19 @@ public enum ItartFields
     cantidadpres = 6,
     vrprecio = 7,
     tarivaID = 8,
+    factorpres = 9,
+    vrunitdtoe = 10,
+    pdto = 11,
+    pdtoe = 12,
+    vrdto = 13,
+    pIva = 14,
+}
+
+/// <summary>Los campos del ítem por su nombre de propiedad (los mismos valores de <see cref="ItartFields"/>).</summary>
+public static class Itart
+{
+    public const ItartFields VrUnit = ItartFields.vrunit;
+    public const ItartFields VrPrecio = ItartFields.vrprecio;
+    public const ItartFields VrTotal = ItartFields.vrtotal;
+    public const ItartFields CantidadPres = ItartFields.cantidadpres;
 }

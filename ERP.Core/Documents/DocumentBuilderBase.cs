@@ -114,16 +114,30 @@ namespace ERP.Core
         /// <summary>The ERP context of the unit of work.</summary>
         public ERPContext OC => UoWEF?.DC;
 
-        /// <summary>Creates independent units of work (work that must commit apart).</summary>
+        /// <summary>
+        /// Creates independent units of work (work that must commit apart). Without a delegate it
+        /// is the unit of work's own creator, or else a new context with the same options (and the
+        /// same user/enterprise settings) as the builder's; callers dispose what it returns, so it
+        /// never hands back the builder's own unit of work.
+        /// </summary>
         public Func<UnitOfWorkEF> DelegateCreateUoW
         {
             get
             {
-                if (delegateCreateUoW == null) return UoWEF?.UnitOfWorkCreator;
+                if (delegateCreateUoW == null) return UoWEF?.UnitOfWorkCreator ?? (OC == null ? null : CreateUoWOnSameOptions);
                 if (delegateCreateUoW is Func<UnitOfWorkEF> f) return f;
                 var d = delegateCreateUoW;
                 return () => (UnitOfWorkEF)d();
             }
+        }
+
+        private UnitOfWorkEF CreateUoWOnSameOptions()
+        {
+            var options = (DbContextOptions)((Microsoft.EntityFrameworkCore.Infrastructure.IInfrastructure<IServiceProvider>)OC).Instance
+                .GetService(typeof(Microsoft.EntityFrameworkCore.Infrastructure.IDbContextOptions));
+            var context = new ERPContext(options);
+            if (OC.AppDataAccessInfo != null) context.SetConfigAppDataAccess(OC.AppDataAccessInfo);
+            return new UnitOfWorkEF(context);
         }
 
         public string MachineName { get; protected set; }
@@ -331,7 +345,7 @@ namespace ERP.Core
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public void OnPropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        public void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         /// <summary>Raised when a detail row is added, removed or about to be.</summary>
         public event EventHandler<DetailChangedEventArgs> DetailChanged;
@@ -587,6 +601,9 @@ namespace ERP.Core
             CalculoVerticalItTrans();
         }
 
+        /// <summary>Totals of the document: here those of its transactions; item documents total their items.</summary>
+        public virtual void CalculoVertical() => CalculoVerticalItTrans();
+
         /// <summary>Totals of the transactions: the document total is the sum of debits (credits when larger).</summary>
         public virtual void CalculoVerticalItTrans()
         {
@@ -686,6 +703,21 @@ namespace ERP.Core
             await Validate();
             PrepararParaGuardar();
             bool ok = await saveManager.SaveDocumentAsync(IsNewDocument);
+            if (ok) IsNewDocument = false;
+            return ok;
+        }
+
+        /// <summary>
+        /// Validates and saves the document through the save manager, passing the processes to run
+        /// after the save, the SQL command to execute with it, the lock check and the numbering.
+        /// </summary>
+        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager saveManager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL taskCommandParameter,
+            bool validarExistLock = true, TipoConsecNuevoDoc tipoConsec = TipoConsecNuevoDoc.ConsecAutomatico)
+        {
+            if (saveManager == null) throw new ArgumentNullException(nameof(saveManager));
+            await Validate();
+            PrepararParaGuardar();
+            bool ok = await saveManager.SaveDocumentAsync(IsNewDocument, tipoConsec, validarExistLock, false, procesos, taskCommandParameter);
             if (ok) IsNewDocument = false;
             return ok;
         }
@@ -792,6 +824,9 @@ namespace ERP.Core
         }
 
         public DetailChangeType ChangeType { get; }
+
+        /// <summary>Type of the changed entity (itart, itfpago, ittran...).</summary>
+        public Type EntityType => Entity?.GetType();
         public object Entity { get; }
     }
 

@@ -70,7 +70,7 @@ namespace ERP.Entities
         public DateTime fechaent { get; set; }
         public DateTime? fechaentrega { get; set; }
         public DateTime? fechaestado { get; set; }
-        public DateTime fechafludoc { get; set; }
+        public DateTime? fechafludoc { get; set; }
         public DateTime fechaimp { get; set; }
         public DateTime fechaordencom { get; set; }
         public DateTime? fecharecibe { get; set; }
@@ -174,7 +174,7 @@ namespace ERP.Entities
         public decimal vrbomberil { get; set; }
         public decimal vrdifcontabmanual { get; set; }
         public decimal vrdto { get; set; }
-        public decimal? vrdtoglobal { get; set; }
+        public decimal vrdtoglobal { get; set; }
         public decimal vrexcento { get; set; }
         public decimal vrfletes { get; set; }
         public decimal vrgravado { get; set; }
@@ -230,5 +230,15 @@ namespace ERP.Entities
         public virtual tercero tercero1 { get; set; }
         public virtual tipodoc tipodoc { get; set; }
         public virtual tercero vendedor { get; set; }
+        public decimal vribuaicui { get; set; }
+        public decimal? vringresoredepunto { get; set; }
+        public decimal? vrbono { get; set; }
+        public bool facturaobsequio { get; set; }
+        public int estadofactuprog { get; set; }
+        public virtual ICollection<itimptorete> itimptoretes { get; set; } = new HashSet<itimptorete>();
+        public int? periodonomiID { get; set; }
+        public Guid? turnocajaID { get; set; }
+        public virtual concepto concepto { get; set; }
+        public virtual turnocaja turnocaja { get; set; }
     }
 }

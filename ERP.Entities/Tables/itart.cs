@@ -13,7 +13,7 @@ namespace ERP.Entities
 
         public int id { get; set; }
         public int? areadatosID { get; set; }
-        public long? articulobasevarianteID { get; set; }
+        public long articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public decimal cajas { get; set; }
@@ -111,5 +111,6 @@ namespace ERP.Entities
         public virtual itpedreladoccedi itpedreladoccedi { get; set; }
         public virtual listprecio listprecio { get; set; }
         public virtual tariva tariva { get; set; }
+        public virtual articulo producto { get; set; }
     }
 }
