@@ -71,7 +71,7 @@ namespace ERP.Core
     {
         public int PromoId { get; set; }
         /// <summary>Porcentaje de descuento.</summary>
-        public decimal PDtoArticulo { get; set; }
+        public decimal? PDtoArticulo { get; set; }
         /// <summary>Descuento aplicado.</summary>
         public decimal VrDtoArticulo { get; set; }
         /// <summary>Precio base del artículo.</summary>

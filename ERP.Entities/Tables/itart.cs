@@ -16,7 +16,7 @@ namespace ERP.Entities
         public long articulobasevarianteID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
-        public decimal cajas { get; set; }
+        public decimal? cajas { get; set; }
         public decimal? cantcruza { get; set; }
         public decimal? cantidad { get; set; }
         public decimal? cantidadoriginal { get; set; }
@@ -77,12 +77,12 @@ namespace ERP.Entities
         public string tareterentaID { get; set; }
         public string tarivaID { get; set; }
         public short tipoit { get; set; }
-        public decimal undsueltas { get; set; }
+        public decimal? undsueltas { get; set; }
         public decimal vrcosto { get; set; }
         public decimal vrcostototal { get; set; }
         public decimal vrcostototalrecalc { get; set; }
         public decimal vrdto { get; set; }
-        public decimal vrdtoglobal { get; set; }
+        public decimal? vrdtoglobal { get; set; }
         public decimal vribuaicui { get; set; }
         public decimal vrico { get; set; }
         public decimal vricouni { get; set; }
@@ -94,7 +94,7 @@ namespace ERP.Entities
         public decimal vrsubtotal { get; set; }
         public decimal vrtotal { get; set; }
         public decimal vrtotalconiva { get; set; }
-        public decimal vrtotalextranjero { get; set; }
+        public decimal? vrtotalextranjero { get; set; }
         public decimal vrunit { get; set; }
         public decimal? vrunitextranjero { get; set; }
         public decimal? vrvalor1 { get; set; }
