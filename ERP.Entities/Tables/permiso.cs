@@ -16,7 +16,7 @@ namespace ERP.Entities
         public string idrol { get; set; }
         public string idusuario { get; set; }
         public string operacionID { get; set; }
-        public int? usuarioID { get; set; }
+        public int usuarioID { get; set; }
         public virtual usuario usuario { get; set; }
     }
 }
