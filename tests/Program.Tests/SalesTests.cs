@@ -35,7 +35,7 @@ public class SalesTests : IDisposable
         uow.GetRepository<grupoctas>().Add(new grupoctas { id = "G1", clase = "1" });
         uow.GetRepository<articulo>().Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", grupoctasID = "G1" });
         uow.GetRepository<articulo>().Add(new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", grupoctasID = "G1" });
-        var d = new documento { tipo = "FV", numero = "0000000001", fecha = new DateTime(2026, 1, 15), terceroID1 = "C1", bodegaID = "B1", taretecree = "" };
+        var d = new documento { tipo = "FV", numero = "0000000001", fecha = new DateTime(2026, 1, 15), terceroID1 = "C1", bodegaID = "B1" };
         uow.GetRepository<documento>().Add(d);
         uow.Save();
         return d;

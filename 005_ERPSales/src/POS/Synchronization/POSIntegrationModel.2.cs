@@ -188,9 +188,8 @@ namespace ERP.Sales.POS.Synchronization
 
             var result = await base.GetRemoteGenerics<cliente, Integration.EntitiesTrack.clienteTrack>(whereCondition);
 
-            // A stub is appended for every deleted key. The key is cast to long, matching the id
-            // of clienteTrack.
-            result.AddRange(idsForDelete.Select(p => new Integration.EntitiesTrack.clienteTrack { id = (long)p, IdToDelete = p }));
+            // A stub is appended for every deleted key. The key is the text id of clienteTrack.
+            result.AddRange(idsForDelete.Select(p => new Integration.EntitiesTrack.clienteTrack { id = (string)p, IdToDelete = p }));
 
             return result;
         }

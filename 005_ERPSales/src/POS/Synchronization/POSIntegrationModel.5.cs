@@ -122,14 +122,14 @@ public partial class POSIntegrationModel : IntegrationModelBase
 
         if (lastDateSync != DateTimeFormats.DateFromMinimum)
         {
-            // Client markers come from idint; a null value throws at r.Value.
+            // Client markers come from idstr: a client's id is the text id of its third party.
             List<clienteTrack> deletedIdToDeleteList = (await RemoteUoW.DC.__trackentitiesdeleted
                     .Where(t => t.eventdatetime >= lastDateSync && t.tablename == typeof(cliente).Name)
-                    .Select(t => t.idint)
+                    .Select(t => t.idstr)
                     .ToListAsync())
                 .Select(r=>new clienteTrack
                 {
-                    id = r.Value,
+                    id = r,
                     IdToDelete = r
                 })
                 .ToList();
