@@ -242,6 +242,7 @@ namespace ERP.Mensajeria { }
 namespace ERP.Payroll { }
 namespace ERP.Procesos.Cargos { }
 namespace ERP.Procesos.Mipyme.DeterioroCartera.Objetos { }
+namespace ERP.Procesos.Impuestos { public static class ProcesoDescuentosVentasAntiguo { } }
 namespace ERP.Purchase { }
 namespace ERP.RRHH.Helpers { }
 namespace ERP.RRHH.Models { }
@@ -259,7 +260,7 @@ namespace ERP.Sales.Utilities.Constants { }
 namespace ERP.Sales.Utilities.Helpers { }
 namespace ERP.Sales.WMS.Helpers { }
 namespace ERP.Services.Client { }
-namespace ERP.Tax { }
+namespace ERP.Tax { public static class TaxConstants { } }
 namespace ERP.Tax.Entities { }
 namespace ERP.Transactions { }
 namespace ERP.Transport { }

@@ -226,12 +226,14 @@ namespace ERP.Core
 namespace ERP.Core.RecurringBilling
 {
     /// <summary>Schedule of recurring billing.</summary>
-    public static class RecurringBillingSchedulerManager
+    public class RecurringBillingSchedulerManager
     {
-        public static Task<List<object>> GetConfigProgramacionResults()
+        public RecurringBillingSchedulerManager(ERP.DAL.Repositories.UnitOfWorkEF uow, Func<ERP.DAL.Repositories.UnitOfWorkEF> delegateCreateUoW) { }
+
+        public Task<List<object>> GetConfigProgramacionResults()
             => throw new NotSupportedException("La programación de facturación recurrente no está escrita en ERP.Core.");
 
-        public static Task<List<object>> GetProgramacionResults(DateTime diaFacturacion)
+        public Task<List<object>> GetProgramacionResults(DateTime diaFacturacion)
             => throw new NotSupportedException("La programación de facturación recurrente no está escrita en ERP.Core.");
     }
 }

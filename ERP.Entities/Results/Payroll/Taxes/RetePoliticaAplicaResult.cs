@@ -1,4 +1,4 @@
-namespace ERP.Entities.Results.Payroll;
+namespace ERP.Entities.Results.Payroll.Taxes;
 
 public partial class RetePoliticaAplicaResult
 {
