@@ -17,6 +17,18 @@ namespace ERP.Core.DatosExtra
         public bool SentenciaSQLEjecutarAntesDeGuardar { get; set; }
     }
 
+    /// <summary>Tipo de la configuración de un proceso en cola (el <see cref="DatosExtra.TipoId"/> de sus parámetros).</summary>
+    public enum TipoConfiguracionProceso
+    {
+        DocumentoBase = TiposDatosExtra.ConfiguracionProcesoDocumentoBase,
+        FacturaVenta = TiposDatosExtra.ConfiguracionProcesoFacturaVenta,
+        OrdenCompra = TiposDatosExtra.ConfiguracionProcesoOrdenCompra,
+        PedidoVenta = TiposDatosExtra.ConfiguracionProcesoPedidoVenta,
+        Remision = TiposDatosExtra.ConfiguracionProcesoRemision,
+        GeneracionPreciosPorConfirmar = TiposDatosExtra.ConfiguracionProcesoGeneracionPreciosPorConfirmar,
+        AjusteDocumento = TiposDatosExtra.Ajuste_Documento,
+    }
+
     /// <summary>
     /// Parámetros de un proceso en cola sobre un documento (guardado en proceso.parametros): cambios de
     /// estado, liberación de inventario separado y una sentencia SQL opcional.

@@ -264,7 +264,9 @@ namespace ERP.Core
             if (Itarts != null) Itarts.CollectionChanged -= OnItartsCollectionChanged;
             Itarts = new ObservableCollection<itart>(doc.itarts.OrderBy(i => i.orden));
             Itarts.CollectionChanged += OnItartsCollectionChanged;
+            doc.itarts = Itarts;
             Itfpagos = new ObservableCollection<itfpago>(doc.itfpagos.OrderBy(i => i.orden));
+            doc.itfpagos = Itfpagos;
             ItTrans = new ObservableCollection<ittran>(doc.ittrans.OrderBy(i => i.orden));
             Itcontabs = new ObservableCollection<itcontab>(doc.itcontabs.OrderBy(i => i.orden));
             OnPropertyChanged(nameof(Documento));
@@ -464,7 +466,6 @@ namespace ERP.Core
             itf.documento = Documento;
             if (itf.orden == 0) itf.orden = Itfpagos.Any() ? Itfpagos.Max(f => f.orden) + 1 : 1;
             Itfpagos.Add(itf);
-            Documento.itfpagos.Add(itf);
             OnDetailChanged(DetailChangeType.Added, itf);
             CalcularDiferenciaVrfpago();
         }
@@ -709,15 +710,18 @@ namespace ERP.Core
 
         /// <summary>
         /// Validates and saves the document through the save manager, passing the processes to run
-        /// after the save, the SQL command to execute with it, the lock check and the numbering.
+        /// after the save, the SQL command to execute with it and the numbering. With
+        /// getConsecutiveFromVirtualNum the number the document already shows (its virtual number) is
+        /// kept as given (ConsecFueManual) instead of being numbered by consecType.
         /// </summary>
-        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager saveManager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL taskCommandParameter,
-            bool validarExistLock = true, TipoConsecNuevoDoc tipoConsec = TipoConsecNuevoDoc.ConsecAutomatico)
+        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager manager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL configuracion,
+            bool getConsecutiveFromVirtualNum = false, TipoConsecNuevoDoc consecType = TipoConsecNuevoDoc.ConsecAutomatico)
         {
-            if (saveManager == null) throw new ArgumentNullException(nameof(saveManager));
+            if (manager == null) throw new ArgumentNullException(nameof(manager));
             await Validate();
             PrepararParaGuardar();
-            bool ok = await saveManager.SaveDocumentAsync(IsNewDocument, tipoConsec, validarExistLock, false, procesos, taskCommandParameter);
+            var tipoConsec = getConsecutiveFromVirtualNum && !string.IsNullOrWhiteSpace(Documento.numero) ? TipoConsecNuevoDoc.ConsecFueManual : consecType;
+            bool ok = await manager.SaveDocumentAsync(IsNewDocument, tipoConsec, true, false, procesos, configuracion);
             if (ok) IsNewDocument = false;
             return ok;
         }

@@ -123,7 +123,6 @@ namespace ERP.Core
             OnDetailChanged(DetailChangeType.Adding, it);
             it.documento = Documento;
             if (it.orden == 0) it.orden = Itarts.Any() ? Itarts.Max(i => i.orden) + 1 : 1;
-            Documento.itarts.Add(it);
             Itarts.Add(it);
             if (!OmitirPonerInfoStockEnItem) PonerInfoStock(it);
             CalculoHorzItart(it, ItartFields.Undefined, totalizar);
@@ -184,12 +183,12 @@ namespace ERP.Core
             if (totalize) Totalize();
         }
 
-        /// <summary>Article of the item; its data is taken with <see cref="ProcesarArticulo"/>.</summary>
-        public void SetArticulo(articulo art, itart it)
+        /// <summary>Article of the item; its data is taken with <see cref="ProcesarArticulo"/> (editando: the article is being set on the line).</summary>
+        public void SetArticulo(articulo art, itart it, bool editando = true)
         {
             it.articulo = art;
             it.articuloID = art?.codigo;
-            ProcesarArticulo(it);
+            ProcesarArticulo(it, editando);
         }
 
         /// <summary>Takes from the article: description, VAT rate, presentation factor; a missing article leaves the item empty.</summary>

@@ -225,15 +225,92 @@ namespace ERP.Core
 
 namespace ERP.Core.RecurringBilling
 {
-    /// <summary>Schedule of recurring billing.</summary>
+    using ERP.Constants.RecurringBilling;
+    using ERP.Entities.Results.RecurringBilling;
+
+    /// <summary>
+    /// Schedule of recurring billing: the configurations (favrecurrconfigprogramacion) and their dated schedules
+    /// (favrecurrprogramacion), read as the results the billing screen lists and bills.
+    /// </summary>
     public class RecurringBillingSchedulerManager
     {
-        public RecurringBillingSchedulerManager(ERP.DAL.Repositories.UnitOfWorkEF uow, Func<ERP.DAL.Repositories.UnitOfWorkEF> delegateCreateUoW) { }
+        public RecurringBillingSchedulerManager(ERP.DAL.Repositories.UnitOfWorkEF uow, Func<ERP.DAL.Repositories.UnitOfWorkEF> delegateCreateUoW)
+        {
+            UoW = uow ?? throw new ArgumentNullException(nameof(uow));
+            DelegateCreateUoW = delegateCreateUoW;
+        }
 
-        public Task<List<object>> GetConfigProgramacionResults()
-            => throw new NotSupportedException("La programación de facturación recurrente no está escrita en ERP.Core.");
+        public ERP.DAL.Repositories.UnitOfWorkEF UoW { get; }
+        public Func<ERP.DAL.Repositories.UnitOfWorkEF> DelegateCreateUoW { get; }
 
-        public Task<List<object>> GetProgramacionResults(DateTime diaFacturacion)
-            => throw new NotSupportedException("La programación de facturación recurrente no está escrita en ERP.Core.");
+        /// <summary>All the recurring-billing configurations with the names of their customer and template.</summary>
+        public async Task<List<FavRecurrConfigProgramacionResult>> GetConfigProgramacionResults()
+        {
+            var dc = UoW.DC;
+            var q = from c in dc.Set<favrecurrconfigprogramacion>()
+                    join t in dc.Set<tercero>() on c.clienteID equals t.id into ts
+                    from t in ts.DefaultIfEmpty()
+                    join p in dc.Set<favrecurrplantilla>() on c.favrecurrplantillaID equals p.id into ps
+                    from p in ps.DefaultIfEmpty()
+                    orderby c.id
+                    select new FavRecurrConfigProgramacionResult
+                    {
+                        Id = c.id,
+                        ClienteID = c.clienteID,
+                        NomCliente = t.nombrecompleto,
+                        PlantillaID = c.favrecurrplantillaID,
+                        NomPlantilla = p.nombre,
+                        CondiPagoID = c.condipagoID,
+                        DistribFact = c.distribfact,
+                        FideProgramaID = c.fideprogramaID,
+                        observac = c.observac,
+                        tareteID = c.tareteID,
+                        taricaID = c.taricaID,
+                        tarivaID = c.tarivaID,
+                        tareteCreeID = c.taretecreeID,
+                        Activo = c.activo,
+                    };
+            return await q.AsNoTracking().ToListAsync();
+        }
+
+        /// <summary>
+        /// The schedules of the billing day (any time of that day), each with what its configuration bills: customer,
+        /// template, payment condition, withholdings, split and loyalty program; in the order of their configuration.
+        /// </summary>
+        public async Task<List<FavRecurrProgramacionResult>> GetProgramacionResults(DateTime diaFacturacion)
+        {
+            var desde = diaFacturacion.Date;
+            var hasta = desde.AddDays(1);
+            var dc = UoW.DC;
+            var q = from pr in dc.Set<favrecurrprogramacion>()
+                    join c in dc.Set<favrecurrconfigprogramacion>() on pr.favrecurrconfigprogramacionID equals c.id
+                    join t in dc.Set<tercero>() on c.clienteID equals t.id into ts
+                    from t in ts.DefaultIfEmpty()
+                    join p in dc.Set<favrecurrplantilla>() on c.favrecurrplantillaID equals p.id into ps
+                    from p in ps.DefaultIfEmpty()
+                    where pr.fechaprogramacion >= desde && pr.fechaprogramacion < hasta
+                    orderby c.id, pr.id
+                    select new { pr, c, NomCliente = t.nombrecompleto, NomPlantilla = p.nombre };
+            var rows = await q.AsNoTracking().ToListAsync();
+            return rows.Select(r => new FavRecurrProgramacionResult
+            {
+                Id = r.pr.id,
+                ConfigProgramacionID = r.c.id,
+                FechaProgramacion = r.pr.fechaprogramacion,
+                Estado = (RecurrBillingScheduleState)r.pr.estado,
+                ClienteID = r.c.clienteID,
+                NomCliente = r.NomCliente,
+                PlantillaID = r.c.favrecurrplantillaID,
+                NomPlantilla = r.NomPlantilla,
+                CondiPagoID = r.c.condipagoID,
+                DistribFact = r.c.distribfact,
+                FideProgramaID = r.c.fideprogramaID,
+                observac = r.c.observac,
+                tareteID = r.c.tareteID,
+                taricaID = r.c.taricaID,
+                tarivaID = r.c.tarivaID,
+                tareteCreeID = r.c.taretecreeID,
+            }).ToList();
+        }
     }
 }

@@ -159,7 +159,7 @@ namespace ERP.Core
     /// <summary>Header of the Bancolombia payment flat file (payroll payments).</summary>
     public class PlanoPagosBancolombia
     {
-        public string TipoRegistro { get; set; }
+        public int TipoRegistro { get; set; }
         public string IdPagador { get; set; }
         public string Aplicacion { get; set; }
         public string Filler { get; set; }
@@ -168,7 +168,7 @@ namespace ERP.Core
         public string FechaTransmision { get; set; }
         public string SecuenciaDia { get; set; }
         public string FechaAplicacionTransacciones { get; set; }
-        public string NumeroRegistros { get; set; }
+        public int NumeroRegistros { get; set; }
         public string SumDebitos { get; set; }
         public string SumCreditos { get; set; }
         public string NumeroCuentaClientePagador { get; set; }

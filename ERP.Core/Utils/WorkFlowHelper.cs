@@ -57,23 +57,37 @@ namespace ERP.Core
             return ChangeStatusDocument(dc, doc, nuevoEstado, usuario, observacion, fecha);
         }
 
-        /// <summary>Sets the state of an item (and the document's state date).</summary>
+        /// <summary>Sets the state of an item (and the document's state date); true when the item's state changed.</summary>
         /// With estadoEsFacturacion the state is one of the programmed-billing flow and goes to the
         /// item's estadofactuprog (see <see cref="ChangeStatusFactuPrograItart"/>) instead of its estado.
-        public static Task ChangeStatusItart(ERPContext dc, documento doc, itart it, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fecha = null, bool sincronizarKit = false, bool estadoEsFacturacion = false)
+        public static async Task<bool> ChangeStatusItart(ERPContext dc, documento doc, itart it, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fecha = null, bool sincronizarKit = false, bool estadoEsFacturacion = false)
         {
             if (it == null) throw new ArgumentNullException(nameof(it));
             if (estadoEsFacturacion)
             {
+                var antes = it.estadofactuprog;
                 ChangeStatusFactuPrograItart(dc, doc, it, nuevoEstado, usuario, observacion, fecha);
-                return Task.CompletedTask;
+                return antes != it.estadofactuprog;
             }
             var cuando = fecha ?? DateTime.Now;
+            var anterior = EstadoDe(it);
             EntityMapper.Set(it, "estado", (int)nuevoEstado);
             EntityMapper.Set(it, "fechaestado", cuando);
             if (!string.IsNullOrEmpty(observacion)) it.detalle = observacion;
-            if (sincronizarKit && doc != null) return SincronizarEstadoItartsKit(dc, doc, cuando, usuario);
-            return Task.CompletedTask;
+            if (sincronizarKit && doc != null) await SincronizarEstadoItartsKit(dc, doc, cuando, usuario);
+            return anterior != (int)nuevoEstado;
+        }
+
+        /// <summary>
+        /// Sets the state of an item as above; with a code of the old document flow (estadofludoc) the
+        /// item's document takes that code too. True when the item's state changed.
+        /// </summary>
+        public static async Task<bool> ChangeStatusItart(ERPContext dc, documento doc, itart it, EstadoDocumento nuevoEstado, string usuario, string observacion, DateTime? fecha, bool sincronizarKit, string estadoFludoc)
+        {
+            var cambio = await ChangeStatusItart(dc, doc, it, nuevoEstado, usuario, observacion, fecha, sincronizarKit, false);
+            var d = doc ?? it.documento;
+            if (!string.IsNullOrEmpty(estadoFludoc) && d != null) d.estadofludoc = estadoFludoc;
+            return cambio;
         }
 
         /// <summary>State of the programmed-billing flow of an item (estadofactuprog).</summary>
