@@ -102,6 +102,15 @@ namespace ERP.Core
         public bool Finished { get; set; }
 
         public string Format(params object[] args) => args == null || args.Length == 0 ? MessageFormat : string.Format(MessageFormat, args);
+
+        /// <summary>Title shown with the progress (the process it belongs to).</summary>
+        public string Title { get; set; }
+
+        /// <summary>Current text of the progress (the format filled in, or the final result).</summary>
+        public string Message { get; set; }
+
+        /// <summary>A copy (to read or change without touching the one being shown).</summary>
+        public ProgressNotificationProperties Clone() => (ProgressNotificationProperties)MemberwiseClone();
     }
 
     /// <summary>Document with a problem and the fields that show it.</summary>
