@@ -48,7 +48,7 @@ namespace ERP.Core.DatosExtra
         public int? LiberarSeparadoDocRelaID { get; set; }
         public List<int> ItartsIdsDocrelaALiberar { get; set; }
         /// <summary>Estado (EstadoDocumento) que toman los ítems del documento relacionado liberados.</summary>
-        public int? NuevoEstadoItartsIdsDocrelaALiberar { get; set; }
+        public EstadoDocumento? NuevoEstadoItartsIdsDocrelaALiberar { get; set; }
         /// <summary>Estado de flujo; con NuevoEstadoFludocDocumentID se aplica a ese documento y no al de la cola.</summary>
         public string NuevoEstadoFludoc { get; set; }
         public int? NuevoEstadoFludocDocumentID { get; set; }

@@ -65,7 +65,7 @@ namespace ERP.Core.DatosExtra
     {
         public ItartPedidoVentaCyrivikDatosExtra() : base(TiposDatosExtra.ItartPedidoVentaCyrivikDatosExtra) { }
 
-        public string Item { get; set; }
+        public int Item { get; set; }
         public string Campana { get; set; }
         public int? IDCampana { get; set; }
         public string Ciudad { get; set; }
@@ -75,6 +75,8 @@ namespace ERP.Core.DatosExtra
         public string TipoDirEntrega { get; set; }
         public DateTime? FechaDespacho { get; set; }
         public DateTime? FechaEntrega { get; set; }
+        /// <summary>Fecha de la factura del ítem (se lee del archivo de despacho).</summary>
+        public DateTime? FechaFactura { get; set; }
         public bool Despachado { get; set; }
         public string NumeroGuia { get; set; }
         public string NomTransportador { get; set; }
@@ -85,7 +87,7 @@ namespace ERP.Core.DatosExtra
         public string Telefono1 { get; set; }
         public string Telefono2 { get; set; }
         public string Email { get; set; }
-        public int IDCaracteristica { get; set; }
+        public int? IDCaracteristica { get; set; }
         public string Caracteristica { get; set; }
         public int? IDEstado { get; set; }
         public int? IdCausalEstado { get; set; }

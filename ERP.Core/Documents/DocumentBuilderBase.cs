@@ -503,6 +503,27 @@ namespace ERP.Core
             itf.fpagoID = fp?.codigo;
         }
 
+        /// <summary>The payment method the caller already holds.</summary>
+        public void SetFpago(fpago fp, itfpago itf)
+        {
+            itf.fpago = fp;
+            itf.fpagoID = fp?.codigo;
+        }
+
+        /// <summary>
+        /// Payment of a payment condition: the condition's method (its fpago, loaded or read by fpagoID), the
+        /// condition and its term (due date = document date + term); the value as in <see cref="AddItfpago(fpago, decimal)"/>.
+        /// </summary>
+        public itfpago AddItfpago(condipago cp, decimal valor = 0m)
+        {
+            if (cp == null) throw new ArgumentNullException(nameof(cp));
+            var fp = cp.fpago ?? (string.IsNullOrEmpty(cp.fpagoID) ? null : UOW.Repo<fpago>().Get(f => f.codigo == cp.fpagoID));
+            var itf = AddItfpago(fp, valor);
+            itf.condipagoID = cp.codigo;
+            SetPlazofpago(cp.plazo, itf);
+            return itf;
+        }
+
         public void SetVrfpago(decimal valor, itfpago itf, bool totalizar = true)
         {
             itf.vrfpago = valor;

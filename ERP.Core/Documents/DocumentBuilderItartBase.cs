@@ -223,10 +223,29 @@ namespace ERP.Core
             ProcesarFactorpres(it, totalizar);
         }
 
-        /// <summary>Quantity in the item's presentation.</summary>
-        public void SetCantidadPres(decimal cantidadpres, itart it, bool totalizar = false)
+        /// <summary>
+        /// Presentation given by its code (its name among the presentations of the item's article; none: the
+        /// unit) with the factor the caller gives (0: the presentation's own factor).
+        /// </summary>
+        public void SetPresentacion(string presentacionID, decimal factorpres, itart it, bool totalizar = false)
+        {
+            var pres = string.IsNullOrEmpty(presentacionID) ? null
+                : UOW.Repo<presentacion>().Get(p => p.articuloID == it.articuloID && p.nombrepres == presentacionID);
+            SetPresentacionRef(it, pres);
+            it.presentacion = presentacionID;
+            it.factorpres = factorpres > 0 ? factorpres : pres?.factor is decimal f && f > 0 ? f : 1m;
+            ProcesarFactorpres(it, totalizar);
+        }
+
+        /// <summary>Quantity in the item's presentation; with reset the line starts over from it (no suggested quantity, nothing separated).</summary>
+        public void SetCantidadPres(decimal cantidadpres, itart it, bool totalizar = false, bool reset = false)
         {
             it.cantidadpres = cantidadpres;
+            if (reset)
+            {
+                it.cantidadsugerida = null;
+                it.separado = false;
+            }
             ProcesarCantidadPres(it, totalizar);
         }
 

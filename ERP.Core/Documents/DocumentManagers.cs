@@ -25,6 +25,64 @@ namespace ERP.Core
             CalculoVertical();
         }
 
+        /// <summary>Horizontal calculation of one item after a change of the field; with totalizar the document totals follow.</summary>
+        public void CalculoHorizontal(itart it, ERP.Constants.DocumentFields.ItartFields campoEntrada, bool totalizar) => CalculoHorzItart(it, campoEntrada, totalizar);
+
+        /// <summary>
+        /// New item of the article with the presented quantity, added to the purchase; with makeIva the item takes
+        /// the VAT of the article's tariff (else it stays without VAT until it is set).
+        /// </summary>
+        public itart AdicionarItart(articulo art, decimal cantidadpres, bool makeIva = false)
+        {
+            var it = CreateItart();
+            SetArticulo(art, it);
+            if (!makeIva)
+            {
+                it.tarivaID = null;
+                it.piva = 0m;
+            }
+            it.cantidadpres = cantidadpres;
+            ProcesarCantidadPres(it);
+            AddItartBase(it, true);
+            return it;
+        }
+
+        /// <summary>The supplier of the purchase (the document's third party).</summary>
+        public void SetProveedor(tercero proveedor)
+        {
+            Documento.tercero = proveedor;
+            Documento.terceroID1 = proveedor?.id;
+        }
+
+        /// <summary>Net unit cost of the item (as <see cref="SetVrunit"/>).</summary>
+        public void setVrCosto(decimal vrcosto, itart it, bool totalizar = true) => SetVrunit(vrcosto, it, totalizar);
+
+        /// <summary>Presentation factor of the item; its units follow.</summary>
+        public void SetFactorpres(decimal factorpres, itart it, bool totalizar = true)
+        {
+            it.factorpres = factorpres > 0 ? factorpres : 1m;
+            ProcesarFactorpres(it, totalizar);
+            CalculoHorzItart(it, ERP.Constants.DocumentFields.ItartFields.factorpres, totalizar);
+        }
+
+        /// <summary>
+        /// Total cost of the item given as such (an other-costs line such as freight, possibly of quantity 0): the
+        /// line's base and total cost are the amount, its VAT at the item's rate, its unit cost the amount per
+        /// presented unit (0 without quantity); then the document totals.
+        /// </summary>
+        public void setVrCostoTotal(decimal vrtotal, itart it, bool totalizar = true)
+        {
+            it.vrunit = it.cantidadpres != 0 ? Math.Round(vrtotal / it.cantidadpres, 4) : 0m;
+            it.vrprecio = it.vrunit;
+            it.vrsubtotal = vrtotal;
+            it.vrtotal = vrtotal;
+            it.VrNetoTotal = vrtotal;
+            it.vrcostototal = vrtotal;
+            it.vriva = it.noiva || it.piva == 0 ? 0m : decimal.Round(vrtotal * it.piva / 100m, 2);
+            it.vrtotalconiva = it.vrtotal + it.vriva + it.vrico;
+            if (totalizar) Totalize();
+        }
+
         /// <summary>Net unit cost of the item.</summary>
         public void SetVrunit(decimal vrunit, itart it, bool totalizar = true)
         {
@@ -226,6 +284,54 @@ namespace ERP.Core
         }
 
         public ERP.Sales.Core.InventoryNoteDocument Note { get; }
+
+        /// <summary>
+        /// Checks the stock of the line's article in the origin warehouse of the transfer (the document's
+        /// warehouse; the line's when the document has none) up to <see cref="CommonPicking.DateUntilStock"/>, less
+        /// what is already separated there, and separates what is available of the line's units (its units x
+        /// factor): the separated units are reserved (table separado), the line is marked separated and takes the
+        /// Separado state; when less than asked is available, the line keeps the units asked as its suggested
+        /// quantity and its quantity becomes what was separated. True when all the units were separated.
+        /// </summary>
+        public bool ValidExistYSeparTraslaPed(itart it, decimal factor)
+        {
+            if (it == null) throw new ArgumentNullException(nameof(it));
+            if (it.separado.GetValueOrDefault() || string.IsNullOrEmpty(it.articuloID)) return it.separado.GetValueOrDefault();
+            var bodegaID = Documento?.bodegaID ?? it.bodegaID;
+            var pedidas = it.cantidad.GetValueOrDefault() * (factor == 0 ? 1m : factor);
+            if (pedidas <= 0) return false;
+            var sep = DC.Set<separado>().Local.FirstOrDefault(s => s.articuloID == it.articuloID && s.bodegaID == bodegaID)
+                      ?? DC.Set<separado>().FirstOrDefault(s => s.articuloID == it.articuloID && s.bodegaID == bodegaID);
+            var saldo = InventoryUtility.GetSaldoCant(DC, it.articuloID, bodegaID, DateUntilStock, Documento?.id > 0 ? Documento.id : null);
+            var disponible = Math.Max(0m, saldo - (sep?.cantidad ?? 0m));
+            var separar = Math.Min(pedidas, disponible);
+            if (separar <= 0) return false;
+            if (sep == null)
+            {
+                sep = new separado { articuloID = it.articuloID, bodegaID = bodegaID };
+                DC.Set<separado>().Add(sep);
+            }
+            sep.cantidad += separar;
+            if (separar < pedidas)
+            {
+                var f = it.factorpres == 0 ? 1m : it.factorpres;
+                it.cantidadsugerida = it.cantidadpres;
+                it.cantidad = separar / (factor == 0 ? 1m : factor);
+                it.cantidadpres = Math.Round(it.cantidad.Value / f, 4);
+            }
+            it.separado = true;
+            WorkFlowHelper.ChangeStatusItart(DC, Documento, it, EstadoDocumento.Separado, CreateByUser, null, DateUntilStock).GetAwaiter().GetResult();
+            return separar == pedidas;
+        }
+
+        /// <summary>Separates (as <see cref="ValidExistYSeparTraslaPed"/>) every line of the transfer not yet separated; true when all were separated whole.</summary>
+        public bool ValidarExistenciaYSepararV2()
+        {
+            bool todo = true;
+            foreach (var it in (Documento?.itarts ?? new List<itart>()).Where(i => !i.separado.GetValueOrDefault()).OrderBy(i => i.orden).ToList())
+                todo &= ValidExistYSeparTraslaPed(it, 1m);
+            return todo;
+        }
     }
 
     public class InventoryTransferPickingFactory
@@ -253,5 +359,12 @@ namespace ERP.Sales.Core
         public InventoryNoteDocument(IUnitOfWork uow, int documentoID, Func<IUnitOfWork> delegateCreateUoW = null) : base(uow, documentoID, delegateCreateUoW) { }
 
         public InventoryNoteDocument(documento doc, IUnitOfWork uow, Func<IUnitOfWork> delegateCreateUoW) : base(uow, doc, delegateCreateUoW) { }
+
+        /// <summary>Totals of the note: each line's totals from its quantity, then the document's.</summary>
+        public void CalculoVerticalItart()
+        {
+            foreach (var it in Itarts.ToList()) CalculoHorzItart(it, ERP.Constants.DocumentFields.ItartFields.cantidadpres, false);
+            CalculoVertical();
+        }
     }
 }

@@ -18,7 +18,7 @@ namespace ERP.Core.Purchase
         /// <summary>Creates the save manager of a document on a unit of work.</summary>
         public delegate IDocSaveManager CreateDocSaveManager(UnitOfWorkEF uow, documento doc);
 
-        public PurchaseOrderManagement(PurchaseOrderSubModule subModule, PurchaseOrderTypeOperation typeOperation, UnitOfWorkEF uow,
+        public PurchaseOrderManagement(PurchaseOrderSubModule subModule, PurchaseOrderTypeOperation? typeOperation, UnitOfWorkEF uow,
             Func<UnitOfWorkEF> delegateCreateUoW, PurchaseCompanySettings parametrosCompra, InventoryCompanySettings parametrosInventario)
         {
             SubModule = subModule;
@@ -30,14 +30,14 @@ namespace ERP.Core.Purchase
         }
 
         public PurchaseOrderSubModule SubModule { get; }
-        public PurchaseOrderTypeOperation TypeOperation { get; }
+        public PurchaseOrderTypeOperation? TypeOperation { get; }
         public UnitOfWorkEF UoW { get; }
         public Func<UnitOfWorkEF> DelegateCreateUoW { get; }
         public PurchaseCompanySettings ParametrosCompra { get; }
         public InventoryCompanySettings ParametrosInventario { get; }
 
         /// <summary>Warnings of the last operation.</summary>
-        public List<string> WarningMessages { get; private set; } = new List<string>();
+        public System.Text.StringBuilder WarningMessages { get; private set; } = new System.Text.StringBuilder();
 
         private static string EstadoTexto(object e) => Convert.ToString(e, System.Globalization.CultureInfo.InvariantCulture);
 
@@ -85,7 +85,7 @@ namespace ERP.Core.Purchase
         /// <summary>Unit costs of the order items from the supplier's current purchase agreement (provart).</summary>
         public async Task UpdatePurcharseCosts(int ordenID, CreateDocSaveManager createDocSaveManager, Action<string> notifyProgress = null, List<int> itemsIds = null)
         {
-            WarningMessages = new List<string>();
+            WarningMessages = new System.Text.StringBuilder();
             var orden = await UoW.DC.Set<documento>().Include(d => d.itarts).FirstOrDefaultAsync(d => d.id == ordenID)
                         ?? throw new Exceptions.ValidationException($"No existe la orden {ordenID}.");
             var builder = new DocCompra(orden, UoW, DelegateCreateUoW);
@@ -94,7 +94,7 @@ namespace ERP.Core.Purchase
                 var costo = new PurchaseOrderSupplierUtility(UoW, DelegateCreateUoW).GetAgreementCost(orden.terceroID1, it.articuloID);
                 if (costo == null)
                 {
-                    WarningMessages.Add($"El artículo {it.articuloID} no tiene acuerdo de compra con el proveedor {orden.terceroID1}.");
+                    WarningMessages.AppendLine($"El artículo {it.articuloID} no tiene acuerdo de compra con el proveedor {orden.terceroID1}.");
                     continue;
                 }
                 builder.SetVrunit(costo.Value * (it.factorpres == 0 ? 1 : it.factorpres), it, false);
@@ -276,7 +276,7 @@ namespace ERP.Core.IntegrationIO
         /// <summary>Empty template of the route's details (with its customers when asked).</summary>
         public void ExportFromRutaVenDetResultsAsTemplate(Stream stream, object rutaVen, bool withCustomers) => Export(stream, new List<ERP.Entities.Results.Sales.Route.RutaVenDetResult>(), "Rutas");
 
-        public Task<List<ERP.Entities.Results.Sales.Route.RutaVenDetResult>> ImportAsRutaVenDet(Stream stream) => Import<ERP.Entities.Results.Sales.Route.RutaVenDetResult>(stream, "Rutas");
+        public Task<List<ERP.Entities.rutavendet>> ImportAsRutaVenDet(Stream stream) => Import<ERP.Entities.rutavendet>(stream, "Rutas");
     }
 
     /// <summary>Exogenous tax information formats to Excel.</summary>

@@ -115,8 +115,13 @@ namespace ERP.Core
             return Math.Round(unit * (factor == 0 ? 1 : factor), 4);
         }
 
-        public static decimal GetUltcostcompra(ERPContext dc, string areadatosID, TipoCostoCompra tipo, string articuloID, DateTime fecha, decimal factor = 1m)
-            => GetUltcostcompra(dc, int.TryParse(areadatosID, out var a) ? a : (int?)null, tipo, articuloID, fecha, factor);
+        /// <summary>
+        /// The same with the data area as text; no date: up to today; a presentation with a factor gives the
+        /// factor (instead of factorpres).
+        /// </summary>
+        public static decimal GetUltcostcompra(ERPContext dc, string areadatosID, TipoCostoCompra tipo, string articuloID, DateTime? fecha = null, decimal factorpres = 1m, presentacion presentacion = null)
+            => GetUltcostcompra(dc, int.TryParse(areadatosID, out var a) ? a : (int?)null, tipo, articuloID, fecha ?? DateTime.Today,
+                presentacion?.factor > 0 ? presentacion.factor.Value : factorpres);
 
         /// <summary>Cost recorded by hand on the article (articulo.ultcosto).</summary>
         public static decimal GetUltcostcompraManual(ERPContext dc, string articuloID)

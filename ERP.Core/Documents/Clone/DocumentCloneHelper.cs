@@ -11,6 +11,11 @@ namespace ERP.Core.Documents.Clone
         public List<itfpago> ItfpagosClonados { get; set; } = new List<itfpago>();
         public List<flujodoc> FlujodocsClonados { get; set; } = new List<flujodoc>();
     }
+
+    /// <summary>The copy of one item (in ItartsClonados) with the header of its document.</summary>
+    public class ClonedItartElement : ClonedDocumentElement
+    {
+    }
 }
 
 namespace ERP.Core
@@ -123,14 +128,20 @@ namespace ERP.Core
             return result;
         }
 
-        /// <summary>Copy of one item (in ItartsClonados) with the header of its document.</summary>
-        public static ClonedDocumentElement GetClonedItart(itart it, IUnitOfWork uow, bool anularInfoProceso = false)
+        /// <summary>
+        /// Copy of one item (in ItartsClonados) with the header of its document. The points paid on the original
+        /// line (vringresoredepunto) stay on the copy only with includeScrapedPay (a return of the delivered
+        /// item takes back what was paid); otherwise the copy carries none.
+        /// </summary>
+        public static ClonedItartElement GetClonedItart(itart it, IUnitOfWork uow, bool anularInfoProceso = false, bool includeScrapedPay = false)
         {
             if (it == null) throw new ArgumentNullException(nameof(it));
-            return new ClonedDocumentElement
+            var items = GetClonedItarts(new[] { it }, anularInfoProceso, false, true);
+            if (!includeScrapedPay) foreach (var c in items) c.vringresoredepunto = null;
+            return new ClonedItartElement
             {
                 DocClonado = it.documento,
-                ItartsClonados = GetClonedItarts(new[] { it }, anularInfoProceso, false, true),
+                ItartsClonados = items,
             };
         }
     }
