@@ -544,8 +544,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artatributo).WithMany();
             modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.articulobase).WithMany();
             modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artvalor).WithMany();
-            modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.cuentacontrapartida).WithMany();
-            modelBuilder.Entity<atfperfilcontab>().HasOne(e => e.atfctasperfilcontab).WithMany();
+            modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.cuentacontrapartida).WithMany().HasForeignKey(e => e.cuentacontrapartidaID);
+            modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.atfperfilcontab).WithMany(e => e.atfctasperfilcontab).HasForeignKey(e => e.atfperfilcontabID);
             modelBuilder.Entity<cajapos>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<cargo>().HasOne(e => e.riesgo).WithMany().HasForeignKey(e => e.riesgoID);
             modelBuilder.Entity<categoriaproyecto>().HasOne(e => e.categoriagasto).WithMany().HasForeignKey(e => e.categoriagastoID);

@@ -47,14 +47,14 @@ namespace Pritetra.WelneDor
 
             // Only the first accounting profile found is used, and a document line cannot be built
             // without one.
-            atfperfilcontab perfilcontab = UOW.AtfPerfilContabRepo.GetQuery().FirstOrDefault();
+            atfperfilcontab perfilcontab = UoWEF.AtfPerfilContabRepo.GetQuery().FirstOrDefault();
             if (perfilcontab == null)
             {
                 throw new ApplicationException("No ha definido un perfil contable");
             }
 
             if(activoID.HasValue)
-                activo = UOW.AtfActivoRepo.GetById(activoID);
+                activo = UoWEF.AtfActivoRepo.GetById(activoID);
 
             // A new link records the transaction type; an existing link keeps the type it already
             // has.

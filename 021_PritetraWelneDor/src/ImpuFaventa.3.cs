@@ -117,7 +117,7 @@ namespace Pritetra.WelneDor
                         (o, DiosCtaIngreDev1) => new { o, DiosCtaIngreDev1 })
                        .GroupBy(Agrupa => new
                        {
-                           ccostoiditem = Agrupa.o.o.a.a.it.CCostoID,
+                           ccostoiditem = Agrupa.o.o.a.a.it.CcostoIDItem,
                            ctaingre1ID = Agrupa.DiosCtaIngreDev1?.ctaingreID,
                            ctaingre0ID = Agrupa.o.o.DiosCtaIngreDev0?.ctaingreID,
                            ctadevven1ID = Agrupa.DiosCtaIngreDev1?.ctadevvenID,
@@ -419,7 +419,7 @@ namespace Pritetra.WelneDor
                 // the balancing step are seen by a caller sharing this context; nothing is loaded
                 // when it is not tracked.
                 var objPadre = dc.documento.Local
-                    .SingleOrDefault(d => d.Id == docResult.Id);
+                    .SingleOrDefault(d => d.id == docResult.Id);
                 if (objPadre != null)
                 {
                     dc.Entry(objPadre).Reload();

@@ -2,7 +2,7 @@ namespace ERP.Entities.Results;
 
 public partial class DocumentVerifierResult
 {
-    public int bodegaOrigenID { get; set; }
+    public string bodegaOrigenID { get; set; }
     public string clasedoc { get; set; }
     public string estado { get; set; }
     public DateTime fecha { get; set; }

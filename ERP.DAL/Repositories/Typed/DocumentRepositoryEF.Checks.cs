@@ -208,8 +208,12 @@ namespace ERP.DAL
         public List<DocumentContabResult> GetDocumentHijosForContabResults(int documentoID) =>
             DC.ExecuteProcedure<DocumentContabResult>("GetDocumentHijosForContabResults", ("documentoID", documentoID));
 
-        public DocumentoDTO GetDocumentoParaContabilizacionDTO(int documentoID) =>
-            DC.ExecuteProcedure<DocumentoDTO>("GetDocumentoParaContabilizacionDTO", ("documentoID", documentoID)).FirstOrDefault();
+        /// <summary>The document (tracked, with its document type) and its class, for its posting; null when it does not exist.</summary>
+        public DocumentoDTO GetDocumentoParaContabilizacionDTO(int documentoID)
+        {
+            var doc = DbSet.Include(d => d.tipodoc).FirstOrDefault(d => d.id == documentoID);
+            return doc == null ? null : new DocumentoDTO { documento = doc, clasedoc = doc.tipodoc?.clasedoc };
+        }
 
         public Task<List<ItartGeneralResult>> GetItartGeneralResults(IEnumerable<int> itartIDs) =>
             DC.ExecuteProcedureAsync<ItartGeneralResult>("GetItartGeneralResults", ("itartIDs", itartIDs == null ? null : string.Join(",", itartIDs)));
@@ -220,19 +224,14 @@ namespace ERP.DAL
         public List<VisionPedidoResult> GetItartVisionPedidoResult(string clasedoc, DateTime? fechaDesde, DateTime? fechaHasta) =>
             DC.ExecuteProcedure<VisionPedidoResult>("GetItartVisionPedidoResult", ("clasedoc", clasedoc), ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta));
 
-        /// <summary>The document (or the documents) waiting in the process queue, each with its document loaded.</summary>
+        /// <summary>The document (or the documents) waiting in the process queue, each with its document (and its lines) and its document type loaded.</summary>
         public async Task<List<QueueDocument>> GetQueueDocuments(int? documentoID = null)
         {
             var rows = await DC.ExecuteProcedureAsync<QueueDocument>("GetQueueDocuments", ("documentoID", documentoID));
-            var documentoProperty = typeof(QueueDocument).GetProperty("documento");
-            var idProperty = typeof(QueueDocument).GetProperty("documentoID");
-            if (documentoProperty?.PropertyType == typeof(documento) && idProperty != null)
+            foreach (var row in rows)
             {
-                foreach (var row in rows)
-                {
-                    if (idProperty.GetValue(row) is int id)
-                        documentoProperty.SetValue(row, await DbSet.FindAsync(id));
-                }
+                row.documento ??= await DbSet.Include(d => d.itarts).Include(d => d.tipodoc).FirstOrDefaultAsync(d => d.id == row.documentoID);
+                row.TipoDoc ??= row.documento?.tipodoc;
             }
             return rows;
         }

@@ -1,16 +1,27 @@
 namespace ERP.Entities.Results.CRM;
 
+/// <summary>
+/// A support case (incidencia) as its search and its e-mail notification read it: title, state,
+/// resolution, client and contact (names and e-mail addresses), creator and responsible user.
+/// contactoc is a comma-separated list of the ids of further contacts to notify.
+/// </summary>
 public partial class IncidenciaSearchResult
 {
-    public bool descripcion { get; set; }
-    public bool id { get; set; }
-    public string logfechacreo { get; set; }
-    public bool nomcliente { get; set; }
-    public bool nomcontacto { get; set; }
-    public bool nomestado { get; set; }
-    public bool nomresolucion { get; set; }
-    public bool nomusucreo { get; set; }
+    public int id { get; set; }
+    public string titulo { get; set; }
+    public string descripcion { get; set; }
+    public string solucion { get; set; }
+    public DateTime? logfechacreo { get; set; }
+    public string nomcliente { get; set; }
+    public string emailcliente { get; set; }
+    public string nomcontacto { get; set; }
+    public string nombre1contacto { get; set; }
+    public string emailcontacto { get; set; }
+    public string contactoc { get; set; }
+    public string nomestado { get; set; }
+    public string nomresolucion { get; set; }
+    public string nomusucreo { get; set; }
     public string nomusuresponsa { get; set; }
-    public bool solucion { get; set; }
-    public bool titulo { get; set; }
+    public string emailusuresponsable { get; set; }
+    public bool notificado { get; set; }
 }

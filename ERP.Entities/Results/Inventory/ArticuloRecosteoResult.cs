@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Inventory;
 
 public partial class ArticuloRecosteoResult
 {
-    public bool ArticuloID { get; set; }
+    public string ArticuloID { get; set; }
     public string codigo { get; set; }
     public string detalle { get; set; }
     public int EmpresaID { get; set; }
