@@ -152,7 +152,7 @@ namespace Pritetra.WelneDor
             if ((ultCostoCompraManual != 0 ? ultCostoCompraManual : _vrcosto) == (decimal)0.0)
             {
 
-                decimal ultcostocompra = InventoryUtility.GetUltcostcompra(OC, areadatosID, TipoCostoCompra.CXA, _artid, fecha, 1);
+                decimal ultcostocompra = InventoryUtility.GetUltcostcompra(OC, areadatosID, TipoCostoCompra.CXA, _artid, fecha.Value, 1);
 
             }
 
@@ -885,7 +885,7 @@ namespace Pritetra.WelneDor
             }
             if (articu.grupoctas.inveperio) return;
 
-            int areadatosID = it.areadatosID;
+            int? areadatosID = it.areadatosID;
             string bodegaID = it.bodegaID;
             if (tipDoc.clasedoc == ClasesComprobante.AbastecimientoInterad.Codigo || tipDoc.clasedoc == ClasesComprobante.TrasladoEntreBodegas.Codigo || tipDoc.clasedoc == ClasesComprobante.DevolAbastecimientoInterad.Codigo)
             {

@@ -382,7 +382,7 @@ namespace Pritetra.WelneDor
             await System.Threading.Tasks.Task.Run(() => {
                 // Posting runs on the thread pool by document id, so the document should be saved
                 // first for the id to refer to the stored row.
-                contabUtil.Imputar(Documento.id, TipDoc.clasedoc, Documento.inventariado, this.DelegateCreateUoW);
+                contabUtil.Imputar(Documento.id, TipDoc.clasedoc, Documento.inventariado.GetValueOrDefault(), this.DelegateCreateUoW);
             });
             return true;
         }
@@ -1844,7 +1844,7 @@ namespace Pritetra.WelneDor
             // document, so AddItTrans must follow.
             ittran item = new ittran()
             {
-                areadatosID = Documento.areadatosID,
+                areadatosID = Documento.areadatosID.GetValueOrDefault(),
                 tipomovcontable = true,
             };
             return item;

@@ -616,7 +616,7 @@ namespace Pritetra.WelneDor
                 }
                 // The first save assigns ids that the after-save SQL and the process setup below
                 // depend on.
-                int num3 = unitOfWork.BulkSaveChanges(false) ? 1 : 0;
+                int num3 = unitOfWork.BulkSaveChanges(false);
                 if (TaskCommandParameter != null && !string.IsNullOrEmpty(TaskCommandParameter.SentenciaSQL))
                 {
                     try
@@ -714,7 +714,7 @@ namespace Pritetra.WelneDor
                 }
                 if (afectamismo)
                     Documento.docrela1ID = new int?(Documento.id);
-                int num4 = unitOfWork.BulkSaveChanges(false) ? 1 : 0;
+                int num4 = unitOfWork.BulkSaveChanges(false);
                 DbContextTransaction.Commit();
                 return true;
             }
@@ -744,7 +744,7 @@ namespace Pritetra.WelneDor
             };
             // This runs when the document itself changed, when the flow is in the approval step,
             // or when no flow state is set.
-            if (this.DC.Entry<documento>(this.Documento).State == EntityState.Modified || this.Documento.estadofludoc == EstadosFludoc.EjecutaAprobacion.Codigo || !this.Documento.estadofludoc.HasValue)
+            if (this.DC.Entry<documento>(this.Documento).State == EntityState.Modified || this.Documento.estadofludoc == EstadosFludoc.EjecutaAprobacion.Codigo || this.Documento.estadofludoc == null)
             {
                 List<itart> list = this.DC.ChangeTracker.Entries<itart>().Where<EntityEntry<itart>>((Func<EntityEntry<itart>, bool>)(t => ((IEnumerable<EntityState>)entityStateArray).Contains<EntityState>(t.State))).Select<EntityEntry<itart>, itart>((Func<EntityEntry<itart>, itart>)(t => t.Entity)).ToList<itart>();
                 if (list.Any<itart>())

@@ -288,7 +288,7 @@ namespace Pritetra.WelneDor
             {
                 // Inventory is skipped when the document is already marked as inventoried, for
                 // example drafts or direct purchase returns.
-                if (ClasesComprobante.Coleccion[DocQueue.TipoDoc.clasedoc].Inventariable && !DocQueue.documento.inventariado)
+                if (ClasesComprobante.Coleccion[DocQueue.TipoDoc.clasedoc].Inventariable && !DocQueue.documento.inventariado.GetValueOrDefault())
                 {
 #pragma warning disable EF1000 // Possible SQL injection vulnerability.
                     await OC.Database.ExecuteSqlRawAsync("EXEC [spInventCrearItinvent] @p0", DocQueue.documentoID);
@@ -321,7 +321,7 @@ namespace Pritetra.WelneDor
                         {
                             // Payroll documents and documents already posted are never posted
                             // here.
-                            if (!(new string[] { ClasesComprobante.Nomina.Codigo }).Contains(DocQueue.TipoDoc.clasedoc) && !DocQueue.documento.imputado)
+                            if (!(new string[] { ClasesComprobante.Nomina.Codigo }).Contains(DocQueue.TipoDoc.clasedoc) && !DocQueue.documento.imputado.GetValueOrDefault())
                             {
                                 if (ConfiguracionProceso.ImputarSoloInventario)
                                 {

@@ -2,7 +2,7 @@ namespace ERP.Entities.Results;
 
 public partial class DocumentoNoInventariadoResult
 {
-    public bool DocumentoID { get; set; }
+    public int DocumentoID { get; set; }
     public string EstadoOperacion { get; set; }
     public DateTime Fecha { get; set; }
     public bool Imputado { get; set; }

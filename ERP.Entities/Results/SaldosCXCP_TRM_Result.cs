@@ -2,10 +2,10 @@ namespace ERP.Entities.Results;
 
 public partial class SaldosCXCP_TRM_Result
 {
-    public string areadatosID { get; set; }
+    public int? areadatosID { get; set; }
     public string cuentaID { get; set; }
     public string cuotadocr { get; set; }
-    public int docrelaID { get; set; }
+    public int? docrelaID { get; set; }
     public string nomtipocta { get; set; }
     public string numdocr { get; set; }
     public decimal saldo { get; set; }
@@ -13,6 +13,6 @@ public partial class SaldosCXCP_TRM_Result
     public decimal? tasacambiof { get; set; }
     public string tdr { get; set; }
     public string terceroID { get; set; }
-    public int tipocuentaEnum { get; set; }
+    public string tipocuentaEnum { get; set; }
     public decimal? vrajuste { get; set; }
 }

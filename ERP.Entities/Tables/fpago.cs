@@ -20,7 +20,14 @@ namespace ERP.Entities
         public bool enrbopag { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
-        public string redondefectifpago { get; set; }
+        /// <summary>Payment method (codigo) that takes the rounding adjustment of a cash payment in this method.</summary>
+        public string redondefectifpagoID { get; set; }
+        /// <summary>Rounding factor (multiple) of cash payments, read from the adjustment payment method.</summary>
+        public decimal? redondefectifactor { get; set; }
+        /// <summary>Rounding method (FormulasRedondeo code) of cash payments.</summary>
+        public string redondefectimetodo { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(redondefectifpagoID))]
+        public virtual fpago redondefectifpago { get; set; }
         public int tipo { get; set; }
         public int? tipopago { get; set; }
         public virtual tercero tercero { get; set; }

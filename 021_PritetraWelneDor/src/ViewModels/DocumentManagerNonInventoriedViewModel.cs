@@ -355,7 +355,7 @@ namespace Pritetra.WelneDor.ViewModels
         public async Task LoadAllDocumentsWithInventoredAndAccountingDifferencesForReProcess(Action<string>? notifyProgress, Action loadCompleted, int topRows = 1000, DateTime? FechaDesde = null)
         {
             IsBusy = true;
-            List<DocumentFKAndFields> documentsWithIssue;
+            List<DocumentoContabInventarioDifResult> documentsWithIssue;
             int totalCountDocumentsWithIssue = 0;
             DateTime fromDate = DC.GetDateTime().FechaPrimerDiaDelAño();
             DateTime ToDate = DC.GetDateTime().FechaUltimoDiaDelAño();

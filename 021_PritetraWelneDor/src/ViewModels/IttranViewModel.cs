@@ -188,9 +188,8 @@ namespace Pritetra.WelneDor.ViewModels
 				if (Itemx.vrbase != value)
 				{
 					var tareteDTO = DocBaseVM.taretesSearchDTO.SingleOrDefault(t => t.codigo == Itemx.tareteID);
-					// This looks up the line's third party id in the withholding-tax list by code,
-					// not in the third-party list.
-					var terceroDTO = DocBaseVM.taretesSearchDTO.SingleOrDefault(t => t.codigo == Itemx.terceroID);
+					// The line's third party is looked up by id in the third-party list (the builder takes a TerceroSearchDTO).
+					var terceroDTO = DocBaseVM.tercerosSearchDTO.SingleOrDefault(t => t.id == Itemx.terceroID);
 					AssetDoc.ittran_setVrBase(value, Itemx, tareteDTO, terceroDTO, true);
 					this.OnPropertyChanged("VrBase");
 				}

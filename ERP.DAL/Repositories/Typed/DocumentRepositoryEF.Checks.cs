@@ -156,8 +156,8 @@ namespace ERP.DAL
         public Task<List<int>> GetDocumentsWithDiferencesBetweenInventoredAndAccountingResults(DateTime fechaDesde, DateTime fechaHasta) =>
             DC.ExecuteProcedureAsync<int>("GetDocumentsWithDiferencesBetweenInventoredAndAccountingResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta));
 
-        public Task<List<int>> GetDocumentsWithDiferencesBetweenInventoredAndAccountingSummarizedResults(DateTime fechaDesde, DateTime fechaHasta, int topRows, DateTime? fechaInicial) =>
-            DC.ExecuteProcedureAsync<int>("GetDocumentsWithDiferencesBetweenInventoredAndAccountingSummarizedResults", ("fechaDesde", fechaDesde),
+        public Task<List<DocumentoContabInventarioDifResult>> GetDocumentsWithDiferencesBetweenInventoredAndAccountingSummarizedResults(DateTime fechaDesde, DateTime fechaHasta, int topRows, DateTime? fechaInicial) =>
+            DC.ExecuteProcedureAsync<DocumentoContabInventarioDifResult>("GetDocumentsWithDiferencesBetweenInventoredAndAccountingSummarizedResults", ("fechaDesde", fechaDesde),
                 ("fechaHasta", fechaHasta), ("topRows", topRows), ("fechaInicial", fechaInicial));
 
         /// <summary>Documents not yet inventoried (the first topRows; all with -1), or of the given batch.</summary>
@@ -166,10 +166,10 @@ namespace ERP.DAL
                 ("documentosIDs", documentosIDs == null ? null : string.Join(",", documentosIDs)));
 
         /// <summary>Documents for the process audit (of the given ids, to process the given ones).</summary>
-        public Task<List<DocumentoProcesoResult>> GetDocumentsProcessResults(object tipoAuditoria, IEnumerable<int> documentosFiltraIDs, IEnumerable<int> documentosProcesarIDs) =>
+        public Task<List<DocumentoProcesoResult>> GetDocumentsProcessResults(object tipoAuditoria, IEnumerable<int> documentosFiltraIDs, IEnumerable<DocumentoContabInventarioDifResult> documentosProcesarIDs) =>
             DC.ExecuteProcedureAsync<DocumentoProcesoResult>("GetDocumentsProcessResults", ("tipoAuditoria", tipoAuditoria == null ? null : Convert.ToInt32(tipoAuditoria)),
                 ("documentosFiltraIDs", documentosFiltraIDs == null ? null : string.Join(",", documentosFiltraIDs)),
-                ("documentosProcesarIDs", documentosProcesarIDs == null ? null : string.Join(",", documentosProcesarIDs)));
+                ("documentosProcesarIDs", documentosProcesarIDs == null ? null : string.Join(",", documentosProcesarIDs.Select(d => d.DocumentoID))));
 
         public Task<List<DocumentVerifierResult>> GetSalesInvoiceVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista,
             string[] tipodocs, string vendedorID, bool usaIntegracionSiigo) =>
