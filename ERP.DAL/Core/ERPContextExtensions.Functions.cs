@@ -20,7 +20,7 @@ public static partial class ERPContextExtensions
         }
 
         /// <summary>Stock balances per article (and variant/warehouse, as filtered) between two dates.</summary>
-        public IEnumerable<SaldosArt_Result> GetSaldosArt(DateTime? perini, DateTime? perfin, string articulosIDs = null, string bodegasIDs = null,
+        public List<SaldosArt_Result> GetSaldosArt(DateTime? perini, DateTime? perfin, string articulosIDs = null, string bodegasIDs = null,
             string gruposIDs = null, string marcasIDs = null, string lineasIDs = null, string proveedoresIDs = null, string ccostosIDs = null,
             object areadatosID = null, object empresaID = null, string agrupado = null)
         {

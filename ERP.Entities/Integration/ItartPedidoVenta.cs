@@ -2,8 +2,8 @@ namespace ERP.Entities.Integration;
 
 public partial class ItartPedidoVenta
 {
-    public string areadatosID { get; set; }
-    public articulo articulo { get; set; }
+    public int? areadatosID { get; set; }
+    public Articulo articulo { get; set; }
     public string articuloID { get; set; }
     public string bodegaID { get; set; }
     public decimal cantidadpres { get; set; }

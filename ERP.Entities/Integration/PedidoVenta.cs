@@ -3,7 +3,7 @@ namespace ERP.Entities.Integration;
 public partial class PedidoVenta
 {
     public bool anulado { get; set; }
-    public string areadatosID { get; set; }
+    public int? areadatosID { get; set; }
     public string bodegaID { get; set; }
     public string cobradorID { get; set; }
     public string codigoexterno { get; set; }
@@ -16,7 +16,7 @@ public partial class PedidoVenta
     public List<ItartPedidoVenta> DetallesPedido { get; set; } = new List<ItartPedidoVenta>();
     public int? docrelaID { get; set; }
     public int empresaID { get; set; }
-    public string estado { get; set; }
+    public int estado { get; set; }
     public short estadoproceso { get; set; }
     public string fecha { get; set; }
     public DateTime fechacreacion { get; set; }
@@ -24,7 +24,7 @@ public partial class PedidoVenta
     public bool GenerarOrdenDeCompraAutomatica { get; set; }
     public string geocoordenadas { get; set; }
     public int id { get; set; }
-    public string idexterno { get; set; }
+    public long? idexterno { get; set; }
     public string monedaext { get; set; }
     public string numero { get; set; }
     public string numexterno { get; set; }
@@ -33,8 +33,8 @@ public partial class PedidoVenta
     public bool OmitirCreacionPorError { get; set; }
     public string terceroID1 { get; set; }
     public string terceroID2 { get; set; }
-    public string TerceroPedido { get; set; }
-    public int? TerceroPedidoEstablecimiento { get; set; }
+    public tercero TerceroPedido { get; set; }
+    public tercero TerceroPedidoEstablecimiento { get; set; }
     public string tipo { get; set; }
     public string vendedorID { get; set; }
     public decimal vrdescuento { get; set; }

@@ -3,5 +3,5 @@ namespace ERP.Entities.Results;
 public partial class SaldosArt_Result
 {
     public string articuloID { get; set; }
-    public bool cantidad { get; set; }
+    public decimal cantidad { get; set; }
 }

@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public string nombre { get; set; }
         public int orden { get; set; }
-        public int refid { get; set; }
+        public long refid { get; set; }
         public string refstrid { get; set; }
         public int reftabla { get; set; }
         public string url { get; set; }

@@ -46,7 +46,7 @@ namespace ERP.Entities
         public string observacionesint { get; set; }
         public string pais { get; set; }
         public string paisfacturacion { get; set; }
-        public string pedidoserviciosinproducto { get; set; }
+        public bool? pedidoserviciosinproducto { get; set; }
         public string pedidoVentaServ { get; set; }
         public DateTime? plazoEnvio { get; set; }
         public string poblacion { get; set; }

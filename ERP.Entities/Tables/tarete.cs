@@ -16,7 +16,12 @@ namespace ERP.Entities
         public string nombre { get; set; }
         public decimal porcentaje { get; set; }
         public int tiporetencion { get; set; }
-        public string cuenta_cuentaID { get; set; }
-        public string cuentainversa { get; set; }
+        /// <summary>The retention's account (cuentaID).</summary>
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(cuentaID))]
+        public virtual cuenta cuenta_cuentaID { get; set; }
+        /// <summary>The counter account of the retention, which balances its entry (022 SiigoPyme).</summary>
+        public string cuentainversaID { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(cuentainversaID))]
+        public virtual cuenta cuentainversa { get; set; }
     }
 }

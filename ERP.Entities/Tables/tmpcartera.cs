@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class tmpcartera
     {
         public int id { get; set; }
-        public int? clienteID { get; set; }
+        public string clienteID { get; set; }
         public decimal dias1sipagaAntesDe { get; set; }
         public decimal dias2sipagaAntesDe { get; set; }
         public decimal dias3sipagaAntesDe { get; set; }

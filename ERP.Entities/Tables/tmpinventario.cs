@@ -26,5 +26,23 @@ namespace ERP.Entities
         public decimal valorventa1 { get; set; }
         public decimal valorventa2 { get; set; }
         public decimal valorventa3 { get; set; }
+        public string sku { get; set; }
+        public string codbar { get; set; }
+        public decimal valorventa4 { get; set; }
+        public decimal valorventa5 { get; set; }
+        public decimal valorventa6 { get; set; }
+        public decimal valorventa7 { get; set; }
+        public decimal valorventa8 { get; set; }
+        public decimal valorventa9 { get; set; }
+        public decimal valorventa10 { get; set; }
+        public decimal bonificacion1 { get; set; }
+        public decimal bonificacion2 { get; set; }
+        public string fvencimientoboni1 { get; set; }
+        public string fvencimientoboni2 { get; set; }
+        public decimal bonificacion3 { get; set; }
+        public decimal porcebonificacion3 { get; set; }
+        public decimal maxporcendtopermitido { get; set; }
+        public string fvenciobserva { get; set; }
+        public string permitemodprecio { get; set; }
     }
 }

@@ -27,5 +27,8 @@ namespace ERP.Entities
         public string vendedorID { get; set; }
         public string zonaID { get; set; }
         public string movil { get; set; }
+        public string condipagoID { get; set; }
+        public decimal? dto_comercial { get; set; }
+        public bool inactivo { get; set; }
     }
 }

@@ -249,7 +249,7 @@ namespace ERP.Integration.DynamicsAX
                                              id = r.Field<long>("RECID"),
                                              mainaccount = r.Field<string>("MAINACCOUNT") == "" ? null as string : r.Field<string>("MAINACCOUNT"),
                                              gspedidoservicio = r.Field<long?>("GSPEDIDOSERVICIOID"),
-                                             gsrelacionobjetoservicio = r.Field<long>("GSRELACIONOBJETOSERVICIOID"),
+                                             relacionobjetoservicioID = r.Field<long>("GSRELACIONOBJETOSERVICIOID"),
                                              IDARTICULO = r.Field<long?>("RELATEDPRODUCTVARIANT"),
                                              serieid = r.Field<string>("SERIEID") == "" ? null as string : r.Field<string>("SERIEID"),
                                              lastsyncversion = r.Field<int?>("SYSROWVERSION") == null ? null as int? : r.Field<int?>("SYSROWVERSION"),

@@ -653,7 +653,7 @@ namespace ERP.Integration.Pellarel
                                     // The price list must be set before AddItart so the new line
                                     // is priced from that list.
                                     salesDocumentBuilder.SetListPrecioDoc(item.listprecioID);
-                                    var itArtnew = salesDocumentBuilder.AddItart(existingArticulo, cantidad: 1, true);
+                                    var itArtnew = salesDocumentBuilder.AddItart(existingArticulo, cant: 1, true);
                                     itArtnew.detalle = item.detalle;
                                     // The quantity comes from the order, replacing the 1 passed to
                                     // AddItart.
@@ -1368,8 +1368,8 @@ namespace ERP.Integration.Pellarel
                     pedidoCyrivikDatosExtra.IdPrograma = (int?)pedRedencionX.IDPrograma;
                     pedidoCyrivikDatosExtra.IDPunto = pedRedencionX.IdPunto;
                     pedidoCyrivikDatosExtra.Punto = pedRedencionX.Punto;
-                    pedidoCyrivikDatosExtra.PuntosRedimidos = pedRedencionX.PuntosRedimidos;
-                    pedidoCyrivikDatosExtra.ValorPunto = pedRedencionX.ValorPunto;
+                    pedidoCyrivikDatosExtra.PuntosRedimidos = (decimal)pedRedencionX.PuntosRedimidos;
+                    pedidoCyrivikDatosExtra.ValorPunto = (decimal)pedRedencionX.ValorPunto;
                     pedidoCyrivikDatosExtra.NombrePersonaReclama = pedRedencionX.NombrePersonaReclama;
                     pedidoCyrivikDatosExtra.IdentifAutorizadoARecibir = pedRedencionX.IdentifAutorizadoARecibir;
                     pedidoCyrivikDatosExtra.NombresAutorizadoARecibir = pedRedencionX.NombresAutorizadoARecibir;
@@ -1507,8 +1507,8 @@ namespace ERP.Integration.Pellarel
                         itemPellarelDatosExtra.IDEstado = itpedido.IDEstado;
                         itemPellarelDatosExtra.IdCausalEstado = itpedido.IDCausalEstado;
                         itemPellarelDatosExtra.CausalEstado = itpedido.CausalEstado;
-                        itemPellarelDatosExtra.PuntosXUnidad = itpedido.PuntosXUnidad;
-                        itemPellarelDatosExtra.PuntosRedimidos = itpedido.PuntosRedimidos;
+                        itemPellarelDatosExtra.PuntosXUnidad = (decimal)itpedido.PuntosXUnidad;
+                        itemPellarelDatosExtra.PuntosRedimidos = (decimal)itpedido.PuntosRedimidos;
                         itemPellarelDatosExtra.Telefono1 = itpedido.Telefono1;
                         itemPellarelDatosExtra.Telefono2 = itpedido.Telefono2;
 

@@ -18,5 +18,5 @@ public partial class AuxPlanoBancolombiaDetalleResult
     public string TipoDocumentoIdentificacion { get; set; }
     public int tipoRegistro { get; set; }
     public string TipoTransaccion { get; set; }
-    public bool ValorTransaccion { get; set; }
+    public decimal ValorTransaccion { get; set; }
 }

@@ -3,7 +3,7 @@ namespace ERP.Entities.Results.Payroll;
 public partial class NomiOrdenPago_Result
 {
     public string bancoID { get; set; }
-    public int claseid { get; set; }
+    public string claseid { get; set; }
     public string codigo { get; set; }
     public string cuentabancaria { get; set; }
     public string email { get; set; }

@@ -7,7 +7,7 @@ public partial class PlanillaIntegradaPlanoResult
     public string apellido1 { get; set; }
     public string apellido2 { get; set; }
     public string arpID { get; set; }
-    public string auxtrans { get; set; }
+    public decimal auxtrans { get; set; }
     public string avp { get; set; }
     public int bCaja { get; set; }
     public decimal bESAP { get; set; }
@@ -131,18 +131,18 @@ public partial class PlanillaIntegradaPlanoResult
     public string tde { get; set; }
     public string tdp { get; set; }
     public string terceroID { get; set; }
-    public string tipocontrato { get; set; }
+    public int tipocontrato { get; set; }
     public string tipocotizante { get; set; }
     public string TipoSalario { get; set; }
     public decimal totalCotizacionPension { get; set; }
     public string vac { get; set; }
     public decimal valorNoRetenido { get; set; }
     public decimal valorUPC { get; set; }
-    public string vavp { get; set; }
+    public decimal? vavp { get; set; }
     public int vCaja { get; set; }
     public string vct { get; set; }
     public int vESAP { get; set; }
-    public string vFonSol { get; set; }
+    public decimal? vFonSol { get; set; }
     public int vICBF { get; set; }
     public int vincapacidadeg { get; set; }
     public decimal vincapacidadirp { get; set; }

@@ -11,10 +11,10 @@ public partial class AuxPlanillaDetalleResumidoResult
     public decimal Dias { get; set; }
     public bool EsNovedad { get; set; }
     public int ItId { get; set; }
-    public int NovedadID { get; set; }
+    public int? NovedadID { get; set; }
     public string NumeroNovedad { get; set; }
     public decimal SalarioBasico { get; set; }
     public string SubClaseConcepto { get; set; }
-    public int TerceroID { get; set; }
+    public string TerceroID { get; set; }
     public decimal Valor { get; set; }
 }

@@ -354,7 +354,8 @@ namespace WooCommerceNET.WooCommerce.v3
     {
         public int? id { get; set; }
         public string rate_code { get; set; }
-        public int? rate_id { get; set; }
+        /// <summary>Id of the tax rate applied, kept as its text (the shop compares it with tariva.codigo_externo).</summary>
+        public string rate_id { get; set; }
         public string label { get; set; }
         public bool? compound { get; set; }
         public decimal? tax_total { get; set; }

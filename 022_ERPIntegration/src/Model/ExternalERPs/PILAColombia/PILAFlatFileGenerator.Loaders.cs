@@ -91,6 +91,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                     ItnomiPadreID = padreId,
                     EsNovedad = l.esnovedad,
                     NovedadID = l.novedadID,
+                    NumeroNovedad = l.novedadID.ToString(CultureInfo.InvariantCulture),
                     Base = l.@base ?? 0m,
                     Porcen = l.porcen ?? 0m,
                     Valor = l.valor,
@@ -153,9 +154,10 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                 .ToList();
 
             // Minimum wage of the year, as the payroll reads it (formula SMLV, expression of that year).
-            var smlv = UoW.ItFormulaRepo.GetItformulasDTO()
-                .Where(r => r.formula.codigo == Varios.SMLV.Codigo && r.itformula.año == perini.Year)
-                .Select(r => r.itformula.expresion)
+            var smlv = (from itf in UoW.DC.itformula
+                        join f in UoW.DC.formula on itf.formulaID equals f.id
+                        where f.codigo == Varios.SMLV.Codigo && itf.año == perini.Year
+                        select itf.expresion)
                 .FirstOrDefault();
             SMLV = !string.IsNullOrEmpty(smlv) ? Convert.ToDecimal(smlv, CultureInfo.InvariantCulture) : 0m;
             AuxilioDeTransporte = lineas
