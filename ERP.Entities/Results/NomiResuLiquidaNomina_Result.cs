@@ -21,4 +21,21 @@ public partial class NomiResuLiquidaNomina_Result
     public decimal? valorprovIC { get; set; }
     public decimal? valorprovPR { get; set; }
     public decimal? valorprovVA { get; set; }
+    // What a contract has accumulated for its final settlement (ContratoDTO.InfoAjusteFinal): averages, days and bases.
+    public decimal? promvariable { get; set; }
+    public decimal? promvariableprimas { get; set; }
+    public decimal? promvariableSinAuxTrans { get; set; }
+    public decimal? promvariableSinAuxTransprimas { get; set; }
+    public decimal? mesesprom { get; set; }
+    public decimal? mesespromprimas { get; set; }
+    public decimal? diasprima1 { get; set; }
+    public decimal? diasprima2 { get; set; }
+    public decimal? diascesantias { get; set; }
+    public decimal? diasvacaciones { get; set; }
+    public decimal? valorBaseliqCL { get; set; }
+    public decimal? valorBaseliqIL { get; set; }
+    public decimal? valorBaseliqPA { get; set; }
+    public decimal? valorBaseliqVL { get; set; }
+    public DateTime? fechaprima1 { get; set; }
+    public DateTime? fechaprima2 { get; set; }
 }

@@ -7,5 +7,14 @@ namespace ERP.Entities
     public partial class conceptofijo
     {
         public int id { get; set; }
+        public int cada { get; set; }
+        public string conceptonominaID { get; set; }
+        public int? contratoID { get; set; }
+        public bool liquidar { get; set; }
+        public int? nominaID { get; set; }
+        public string nota { get; set; }
+        public string tipo { get; set; }
+        public decimal valorfijo { get; set; }
+        public virtual conceptonomina conceptonomina { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace ERP.Entities
         public string ccostoID { get; set; }
         public string clase { get; set; }
         public int? coddianID { get; set; }
-        public string ctasconceptonomis { get; set; }
+        public virtual ICollection<ctasconceptonomi> ctasconceptonomis { get; set; } = new List<ctasconceptonomi>();
         public bool esdiaslab { get; set; }
         public int? formulaID { get; set; }
         public string nombre { get; set; }
@@ -22,5 +22,9 @@ namespace ERP.Entities
         public string varbase { get; set; }
         public string varporcen { get; set; }
         public virtual formula formula { get; set; }
+        public bool aplicarredondeoparticular { get; set; }
+        public bool aplicarredondeoparticularbase { get; set; }
+        public string conceptosdependientes { get; set; }
+        public string nota { get; set; }
     }
 }

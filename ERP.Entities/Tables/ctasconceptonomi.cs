@@ -26,5 +26,6 @@ namespace ERP.Entities
         public int ctaprovvaID { get; set; }
         public int ctavacacionpagarID { get; set; }
         public virtual conceptonomina conceptonomina { get; set; }
+        public bool? ajuste { get; set; }
     }
 }

@@ -2,5 +2,5 @@ namespace ERP.Entities.DTO.Payroll;
 
 public partial class ConceptoFijoDTO
 {
-    public int conceptofijo { get; set; }
+    public conceptofijo conceptofijo { get; set; }
 }

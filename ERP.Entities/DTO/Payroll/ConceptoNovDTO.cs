@@ -5,7 +5,7 @@ public partial class ConceptoNovDTO
     public bool anuladodocrela { get; set; }
     public int areadatosdocrelaID { get; set; }
     public string claseconceptonomina { get; set; }
-    public decimal? conceptonov { get; set; }
+    public conceptonov conceptonov { get; set; }
     public string ConceptosDependientes { get; set; }
     public int docrelaID { get; set; }
     public string empleadoID { get; set; }

@@ -4,6 +4,6 @@ public partial class HistoSalarioDTO
 {
     public DateTime fechadesde { get; set; }
     public DateTime fechahasta { get; set; }
-    public string histosalario { get; set; }
+    public histosalario histosalario { get; set; }
     public decimal salariobasico { get; set; }
 }

@@ -2,7 +2,7 @@ namespace ERP.Entities.DTO.Payroll;
 
 public partial class ItFormulaDTO
 {
-    public string formula { get; set; }
-    public string formutieneconcepto { get; set; }
-    public string itformula { get; set; }
+    public formula formula { get; set; }
+    public bool formutieneconcepto { get; set; }
+    public itformula itformula { get; set; }
 }

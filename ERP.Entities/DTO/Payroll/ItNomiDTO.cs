@@ -4,8 +4,8 @@ public partial class ItNomiDTO
 {
     public decimal canthoraslab { get; set; }
     public string clasecn { get; set; }
-    public string conceptonomiDTO { get; set; }
-    public string contratoDTO { get; set; }
+    public ConceptoNomiDTO conceptonomiDTO { get; set; }
+    public ContratoDTO contratoDTO { get; set; }
     public int contratoID { get; set; }
     public decimal dias { get; set; }
     public decimal DiasVacCumplidos { get; set; }
@@ -14,10 +14,10 @@ public partial class ItNomiDTO
     public bool esdialab { get; set; }
     public DateTime? fecha { get; set; }
     public decimal? horas { get; set; }
-    public string itnomi { get; set; }
+    public itnomi itnomi { get; set; }
     public int novedadID { get; set; }
     public string subtipodoc { get; set; }
-    public string terceroDTO { get; set; }
+    public Tercero2DTO terceroDTO { get; set; }
     public string tiponumdocrela { get; set; }
     public decimal valor { get; set; }
 }

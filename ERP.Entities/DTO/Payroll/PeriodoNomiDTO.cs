@@ -5,5 +5,5 @@ public partial class PeriodoNomiDTO
     public decimal dias { get; set; }
     public DateTime fechafin { get; set; }
     public DateTime fechainicio { get; set; }
-    public string periodonomi { get; set; }
+    public periodonomi periodonomi { get; set; }
 }

@@ -3,5 +3,5 @@ namespace ERP.Entities.DTO.Payroll;
 public partial class ResulComiDTO
 {
     public string idpadre { get; set; }
-    public string resulcomi { get; set; }
+    public resulcomi resulcomi { get; set; }
 }

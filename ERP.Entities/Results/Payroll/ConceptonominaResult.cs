@@ -5,7 +5,7 @@ public partial class ConceptonominaResult
     public string clase { get; set; }
     public string codigo { get; set; }
     public string codigoformula { get; set; }
-    public string conceptonomina { get; set; }
+    public conceptonomina conceptonomina { get; set; }
     public string ConceptosDependientes { get; set; }
     public decimal factorparticularredondeo { get; set; }
     public decimal factorparticularredondeobase { get; set; }

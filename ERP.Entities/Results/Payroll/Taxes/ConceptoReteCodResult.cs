@@ -2,5 +2,5 @@ namespace ERP.Entities.Results.Payroll.Taxes;
 
 public partial class ConceptoReteCodResult
 {
-    public string conceptoretecod { get; set; }
+    public conceptoretecod conceptoretecod { get; set; }
 }

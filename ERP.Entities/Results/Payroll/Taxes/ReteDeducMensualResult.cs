@@ -2,5 +2,5 @@ namespace ERP.Entities.Results.Payroll.Taxes;
 
 public partial class ReteDeducMensualResult
 {
-    public decimal retededucmensual { get; set; }
+    public retededucmensual retededucmensual { get; set; }
 }

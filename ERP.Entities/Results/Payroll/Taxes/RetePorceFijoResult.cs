@@ -2,5 +2,5 @@ namespace ERP.Entities.Results.Payroll.Taxes;
 
 public partial class RetePorceFijoResult
 {
-    public decimal reteporcefijo { get; set; }
+    public reteporcefijo reteporcefijo { get; set; }
 }

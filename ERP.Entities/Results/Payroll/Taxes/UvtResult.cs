@@ -2,5 +2,5 @@ namespace ERP.Entities.Results.Payroll.Taxes;
 
 public partial class UvtResult
 {
-    public decimal uvt { get; set; }
+    public uvt uvt { get; set; }
 }

@@ -1,6 +1,0 @@
-namespace ERP.Entities.DTO;
-
-public partial class ConceptoNomiDTO
-{
-    public string conceptonomina { get; set; }
-}

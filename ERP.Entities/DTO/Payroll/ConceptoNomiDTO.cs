@@ -1,0 +1,6 @@
+namespace ERP.Entities.DTO.Payroll;
+
+public partial class ConceptoNomiDTO
+{
+    public conceptonomina conceptonomina { get; set; }
+}

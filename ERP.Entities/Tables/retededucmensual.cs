@@ -1,0 +1,17 @@
+using System;
+
+namespace ERP.Entities
+{
+    /// <summary>Row of table retededucmensual of the ERP database (payroll schema), as the payroll procedures return it inside their result
+    /// rows; 021 reads it there only, so it is not mapped in ERPContext.</summary>
+    public partial class retededucmensual
+    {
+        public int id { get; set; }
+        public string terceroID { get; set; }
+        public int clase { get; set; }
+        public int subclase { get; set; }
+        public DateTime fechaini { get; set; }
+        public DateTime fechafin { get; set; }
+        public decimal valor { get; set; }
+    }
+}
