@@ -9,6 +9,11 @@ namespace ERP.DAL.Core
         partial void OnModelCreatingPartial(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<ctasconceptonomi>().HasOne(e => e.conceptonomina).WithMany(e => e.ctasconceptonomis).HasForeignKey(e => e.conceptonominaID);
+            // A commission rule names its seller group and its third-party group (both grupoter rows, whose members are tergrupo rows).
+            modelBuilder.Entity<regla>().HasOne(e => e.grupovendedor).WithMany().HasForeignKey(e => e.grupovendID);
+            modelBuilder.Entity<regla>().HasOne(e => e.grupoter).WithMany().HasForeignKey(e => e.grupoterID);
+            modelBuilder.Entity<regla>().HasOne(e => e.tertransfer).WithMany().HasForeignKey(e => e.tertransferID);
+            modelBuilder.Entity<grupoter>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.grupoterID);
         }
     }
 }

@@ -12,11 +12,11 @@ public partial class RecaudoComi_Result
     public string listprecioID { get; set; }
     public string pRecaudoPeriodo { get; set; }
     public decimal RecaudoTotalPeriodo { get; set; }
-    public decimal saldo { get; set; }
+    public decimal? saldo { get; set; }
     public string vendedoresgrupo { get; set; }
-    public decimal vrabono { get; set; }
+    public decimal? vrabono { get; set; }
     public decimal vrdescuentos { get; set; }
     public decimal vrretenciones { get; set; }
-    public decimal vrsubtotal { get; set; }
+    public decimal? vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
 }

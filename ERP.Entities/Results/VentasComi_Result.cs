@@ -14,19 +14,19 @@ public partial class VentasComi_Result
     public string lineaID { get; set; }
     public string listprecioID { get; set; }
     public string marcaID { get; set; }
-    public decimal pdto { get; set; }
+    public decimal? pdto { get; set; }
     public string putilidaditem { get; set; }
     public string tipo { get; set; }
     public string vendedoresgrupo { get; set; }
     public decimal vrContadoFactura { get; set; }
-    public decimal vrcostotal { get; set; }
+    public decimal? vrcostotal { get; set; }
     public decimal vrCreditoFactura { get; set; }
-    public decimal vrdto { get; set; }
-    public decimal vrdtofactura { get; set; }
-    public decimal vrsubtotal { get; set; }
+    public decimal? vrdto { get; set; }
+    public decimal? vrdtofactura { get; set; }
+    public decimal? vrsubtotal { get; set; }
     public decimal vrsubtotalfactura { get; set; }
     public decimal vrtotalfactura { get; set; }
     public decimal vrtotContadoVendedor { get; set; }
     public decimal vrtotCreditoVendedor { get; set; }
-    public decimal vrtotventaNeta { get; set; }
+    public decimal? vrtotventaNeta { get; set; }
 }

@@ -9,5 +9,6 @@ namespace ERP.Entities
         public string codigo { get; set; }
         public DateTime fcreo { get; set; }
         public DateTime fupdate { get; set; }
+        public virtual ICollection<tergrupo> tergrupos { get; set; } = new HashSet<tergrupo>();
     }
 }

@@ -8,10 +8,10 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string articuloID { get; set; }
-        public int? bodegaID { get; set; }
-        public int? lineaID { get; set; }
-        public int? marcaID { get; set; }
-        public int? proveedorID { get; set; }
+        public string bodegaID { get; set; }
+        public string lineaID { get; set; }
+        public string marcaID { get; set; }
+        public string proveedorID { get; set; }
         public virtual meta meta { get; set; }
     }
 }

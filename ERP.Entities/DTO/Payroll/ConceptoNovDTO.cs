@@ -6,7 +6,7 @@ public partial class ConceptoNovDTO
     public int areadatosdocrelaID { get; set; }
     public string claseconceptonomina { get; set; }
     public conceptonov conceptonov { get; set; }
-    public string ConceptosDependientes { get; set; }
+    public List<conceptonomina> ConceptosDependientes { get; set; }
     public int docrelaID { get; set; }
     public string empleadoID { get; set; }
     public int tercerodocrelaID { get; set; }

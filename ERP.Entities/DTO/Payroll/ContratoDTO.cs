@@ -23,10 +23,10 @@ public partial class ContratoDTO
     public int NominaID { get; set; }
     public string nomnomina { get; set; }
     public string NumContrato { get; set; }
-    public decimal porceriesgo { get; set; }
+    public decimal? porceriesgo { get; set; }
     public decimal? saldo { get; set; }
     public decimal? salfacprestAplica { get; set; }
-    public decimal sueldobasicoperiodo { get; set; }
+    public decimal? sueldobasicoperiodo { get; set; }
     public List<HistoSalarioDTO> SueldosbasicosAplican { get; set; } = new List<HistoSalarioDTO>();
     public string TerceroID { get; set; }
     public string Tipocontrato { get; set; }

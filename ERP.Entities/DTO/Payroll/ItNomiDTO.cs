@@ -2,12 +2,12 @@ namespace ERP.Entities.DTO.Payroll;
 
 public partial class ItNomiDTO
 {
-    public decimal canthoraslab { get; set; }
+    public decimal? canthoraslab { get; set; }
     public string clasecn { get; set; }
     public ConceptoNomiDTO conceptonomiDTO { get; set; }
     public ContratoDTO contratoDTO { get; set; }
     public int contratoID { get; set; }
-    public decimal dias { get; set; }
+    public decimal? dias { get; set; }
     public decimal DiasVacCumplidos { get; set; }
     public decimal diasvacpendientes { get; set; }
     public int documentID { get; set; }
@@ -19,5 +19,5 @@ public partial class ItNomiDTO
     public string subtipodoc { get; set; }
     public Tercero2DTO terceroDTO { get; set; }
     public string tiponumdocrela { get; set; }
-    public decimal valor { get; set; }
+    public decimal? valor { get; set; }
 }

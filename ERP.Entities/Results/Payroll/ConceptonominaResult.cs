@@ -6,7 +6,7 @@ public partial class ConceptonominaResult
     public string codigo { get; set; }
     public string codigoformula { get; set; }
     public conceptonomina conceptonomina { get; set; }
-    public string ConceptosDependientes { get; set; }
+    public List<conceptonomina> ConceptosDependientes { get; set; }
     public decimal factorparticularredondeo { get; set; }
     public decimal factorparticularredondeobase { get; set; }
     public string formulaparticularredondeo { get; set; }
