@@ -301,7 +301,7 @@ namespace Pritetra.WelneDor
             }
 
 
-            var infoajustefinal = ctx.GetNomiResuLiquidaNomina(); //hacer pedimento de la base de datos
+            var infoajustefinal = ctx.GetNomiResuLiquidaNomina().ToList(); //hacer pedimento de la base de datos
 
             // These account variables are declared outside the contract loop. A value found for
             // one contract carries over to the next until it is overwritten.

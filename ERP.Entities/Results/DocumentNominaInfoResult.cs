@@ -8,8 +8,8 @@ public partial class DocumentNominaInfoResult
     public DateTime fecha { get; set; }
     public string numero { get; set; }
     public string observac { get; set; }
-    public object periodonomi { get; set; }
+    public periodonomi periodonomi { get; set; }
     public string subtipodoc { get; set; }
     public string tipo { get; set; }
-    public object Tipodoc { get; set; }
+    public tipodoc Tipodoc { get; set; }
 }

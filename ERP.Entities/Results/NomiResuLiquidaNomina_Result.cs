@@ -11,10 +11,10 @@ public partial class NomiResuLiquidaNomina_Result
     public string ctainterescesantia { get; set; }
     public string ctainterescesantiapagarID { get; set; }
     public string ctaprimapagarID { get; set; }
-    public int ctaprovceID { get; set; }
-    public int ctaprovicID { get; set; }
-    public int ctaprovprID { get; set; }
-    public int ctaprovvaID { get; set; }
+    public string ctaprovceID { get; set; }
+    public string ctaprovicID { get; set; }
+    public string ctaprovprID { get; set; }
+    public string ctaprovvaID { get; set; }
     public string ctavacacionpagarID { get; set; }
     public decimal? valorConsolAñosAntVL { get; set; }
     public decimal? valorprovCE { get; set; }

@@ -11,7 +11,7 @@ namespace ERP.Entities
         public string conceptonominaID { get; set; }
         public int? contratoID { get; set; }
         public bool liquidar { get; set; }
-        public int? nominaID { get; set; }
+        public string nominaID { get; set; }
         public string nota { get; set; }
         public string tipo { get; set; }
         public decimal valorfijo { get; set; }

@@ -20,12 +20,13 @@ namespace ERP.Entities
         public DateTime? fechahasta { get; set; }
         public bool liquidar { get; set; }
         public string ncuota { get; set; }
-        public int? nominaID { get; set; }
+        public string nominaID { get; set; }
         public int? periodonomiID { get; set; }
         public string tipodocID { get; set; }
         public decimal valor { get; set; }
         public decimal valor2 { get; set; }
         public virtual conceptonomina conceptonomina { get; set; }
         public virtual periodonomi periodonomi { get; set; }
+        public decimal @base { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace ERP.Entities
         public string expresion { get; set; }
         public int? formulaID { get; set; }
         public bool vigente { get; set; }
+        public DateTime fechainicio { get; set; }
+        public DateTime fechafin { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace ERP.Entities
         public decimal? porcen { get; set; }
         public decimal salariobasico { get; set; }
         public bool solotiempo { get; set; }
-        public int? tercerofondoID { get; set; }
+        public string tercerofondoID { get; set; }
         public decimal valor { get; set; }
         public virtual conceptonomina conceptonomina { get; set; }
         public virtual conceptonov conceptonov { get; set; }

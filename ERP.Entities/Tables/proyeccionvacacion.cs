@@ -16,7 +16,7 @@ namespace ERP.Entities
         public decimal diashabilescumplidoshistorico { get; set; }
         public decimal diashabilesdisfrutados { get; set; }
         public decimal diaspendientes { get; set; }
-        public bool estadocontrato { get; set; }
+        public string estadocontrato { get; set; }
         public DateTime fechacorte { get; set; }
         public DateTime fechafincontrato { get; set; }
         public DateTime fechainicontrato { get; set; }

@@ -326,13 +326,13 @@ namespace Pritetra.WelneDor.ViewModels
             // cargar configuración de nómina
             PayRollSettings payRollSettings = new PayRollSettings(docBNomina.UOW);
             // cargar tasas de sueldo para el mes actual
-            docBNomina.UOW.HistoSalarioRepo.GetHistosalarioDTO(DateTime.Now.FechaConPrimerDia());
+            docBNomina.UoWEF.HistoSalarioRepo.GetHistosalarioDTO(DateTime.Now.FechaConPrimerDia());
      
             await Task.Run(() =>
             {
                 // Reloads the current contracts with this line's contract id passed as a filter.
                 // The result replaces the document's whole ContratosVigentesDTO list.
-                docBNomina.ContratosVigentesDTO = docBNomina.UOW.ContratoRepo.GetContratosNomina(
+                docBNomina.ContratosVigentesDTO = docBNomina.UoWEF.ContratoRepo.GetContratosNomina(
                     payRollSettings.MesesParaPromediarLiquidacionesPrimas.Value,
                     payRollSettings.ValidarHorasMaximasxQuincenaOPeriodo.Value,
                     docBNomina.Documento.tipodoc.subtipodoc, // aquí se le pasa not cuando es edición, porque subtipodoc edicion=32 no lista empleados
@@ -352,7 +352,7 @@ namespace Pritetra.WelneDor.ViewModels
 
                 itnVM.contratoDTO = docBNomina.ContratosVigentesDTO.SingleOrDefault(t => t.id == contratoID);
                 // carga los conceptos procesados
-                var concepto = docBNomina.UOW.ConceptoNominaRepo.GetConceptosnomiResult(conceptoId: conceptoID).SingleOrDefault(c => c.conceptonomina.codigo == conceptoID);
+                var concepto = docBNomina.UoWEF.ConceptoNominaRepo.GetConceptosnomiResult(conceptoId: conceptoID).SingleOrDefault(c => c.conceptonomina.codigo == conceptoID);
                 itnVM.ConceptonomiResult = concepto;
 
 

@@ -73,16 +73,16 @@ namespace ERP.DAL
                 ("fechaMaxCorte", fechaMaxCorte), ("idcontratocorte", idcontratocorte), ("documentoActualID", documentoActualID));
 
         /// <summary>The benefit lines since the date (without the document being settled).</summary>
-        public List<ItNomiDTO> GetItnomiPrestaciones(DateTime fechaDesde, int? documentoActualID) =>
-            DC.ExecuteProcedure<ItNomiDTO>("GetItnomiPrestaciones", ("fechaDesde", fechaDesde), ("documentoActualID", documentoActualID));
+        public List<ItnomiResult> GetItnomiPrestaciones(DateTime fechaDesde, int? documentoActualID) =>
+            DC.ExecuteProcedure<ItnomiResult>("GetItnomiPrestaciones", ("fechaDesde", fechaDesde), ("documentoActualID", documentoActualID));
 
         /// <summary>The consolidated benefits since the date.</summary>
         public List<ItnomiResult> GetItnomiPrestacionesConsolidadas(DateTime fechaDesde, int? documentoActualID) =>
             DC.ExecuteProcedure<ItnomiResult>("GetItnomiPrestacionesConsolidadas", ("fechaDesde", fechaDesde), ("documentoActualID", documentoActualID));
 
         /// <summary>The social security bases of the month before.</summary>
-        public List<ItnomiResult> GetSSocialBasesMesAnteriorList(int ano, int mes) =>
-            DC.ExecuteProcedure<ItnomiResult>("GetSSocialBasesMesAnteriorList", ("ano", ano), ("mes", mes));
+        public Task<List<ItnomiResult>> GetSSocialBasesMesAnteriorList(int ano, int mes) =>
+            DC.ExecuteProcedureAsync<ItnomiResult>("GetSSocialBasesMesAnteriorList", ("ano", ano), ("mes", mes));
 
         /// <summary>Balances of the employees' loans at the cut-off date.</summary>
         public List<NomiSaldoPrestamosDCEmpleados_Result> GetSaldosPrestamosDCEmpleados(DateTime fechacorte, int? docnomiFinal = null) =>

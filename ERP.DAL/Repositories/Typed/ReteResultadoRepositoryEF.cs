@@ -28,9 +28,9 @@ namespace ERP.DAL
         }
 
         /// <summary>The withholding results of a payroll document.</summary>
-        public List<reteresultado> GetReteResultados(int documentID)
+        public Task<List<reteresultado>> GetReteResultados(int documentID)
         {
-            return DC.reteresultado.Where(e => e.documentID == documentID).ToList();
+            return DC.reteresultado.Where(e => e.documentID == documentID).ToListAsync();
         }
     }
 }

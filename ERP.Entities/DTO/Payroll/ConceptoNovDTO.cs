@@ -9,6 +9,6 @@ public partial class ConceptoNovDTO
     public List<conceptonomina> ConceptosDependientes { get; set; }
     public int docrelaID { get; set; }
     public string empleadoID { get; set; }
-    public int tercerodocrelaID { get; set; }
+    public string tercerodocrelaID { get; set; }
     public decimal? vrtotaldocrela { get; set; }
 }

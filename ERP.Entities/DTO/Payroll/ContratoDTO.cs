@@ -20,7 +20,7 @@ public partial class ContratoDTO
     public string Motivoretiro { get; set; }
     public string nomareacosto { get; set; }
     public string nomempleado { get; set; }
-    public int NominaID { get; set; }
+    public string NominaID { get; set; }
     public string nomnomina { get; set; }
     public string NumContrato { get; set; }
     public decimal? porceriesgo { get; set; }

@@ -4,7 +4,7 @@ public partial class ItNomiDTO
 {
     public decimal? canthoraslab { get; set; }
     public string clasecn { get; set; }
-    public ConceptoNomiDTO conceptonomiDTO { get; set; }
+    public ERP.Entities.Results.Payroll.ConceptonominaResult conceptonomiDTO { get; set; }
     public ContratoDTO contratoDTO { get; set; }
     public int contratoID { get; set; }
     public decimal? dias { get; set; }

@@ -3,7 +3,7 @@ namespace ERP.Entities.DTO.Payroll;
 public partial class ItnomiResult
 {
     public decimal @base { get; set; }
-    public decimal cantdiaslab { get; set; }
+    public decimal? cantdiaslab { get; set; }
     public string clasecn { get; set; }
     public string conceptoID { get; set; }
     public int contratoID { get; set; }
@@ -16,5 +16,5 @@ public partial class ItnomiResult
     public decimal porcen { get; set; }
     public string subclasecn { get; set; }
     public string Tipo { get; set; }
-    public decimal? valor { get; set; }
+    public decimal valor { get; set; }
 }

@@ -2,6 +2,6 @@ namespace ERP.Entities.DTO.Payroll;
 
 public partial class Tercero2DTO
 {
-    public int id { get; set; }
+    public string id { get; set; }
     public string nombrecompleto { get; set; }
 }
