@@ -5,10 +5,10 @@ public partial class ConceptoNovDTO
     public bool anuladodocrela { get; set; }
     public int areadatosdocrelaID { get; set; }
     public string claseconceptonomina { get; set; }
-    public decimal? conceptonov { get; set; }
-    public string ConceptosDependientes { get; set; }
+    public conceptonov conceptonov { get; set; }
+    public List<conceptonomina> ConceptosDependientes { get; set; }
     public int docrelaID { get; set; }
     public string empleadoID { get; set; }
-    public int tercerodocrelaID { get; set; }
+    public string tercerodocrelaID { get; set; }
     public decimal? vrtotaldocrela { get; set; }
 }

@@ -1,0 +1,19 @@
+using Microsoft.EntityFrameworkCore;
+using ERP.Entities;
+
+namespace ERP.DAL.Core
+{
+    /// <summary>Payroll relationships whose inverse collections the payroll code walks (021 ImpuNomina loads a concept's accounts).</summary>
+    public partial class ERPContext
+    {
+        partial void OnModelCreatingPartial(ModelBuilder modelBuilder)
+        {
+            modelBuilder.Entity<ctasconceptonomi>().HasOne(e => e.conceptonomina).WithMany(e => e.ctasconceptonomis).HasForeignKey(e => e.conceptonominaID);
+            // A commission rule names its seller group and its third-party group (both grupoter rows, whose members are tergrupo rows).
+            modelBuilder.Entity<regla>().HasOne(e => e.grupovendedor).WithMany().HasForeignKey(e => e.grupovendID);
+            modelBuilder.Entity<regla>().HasOne(e => e.grupoter).WithMany().HasForeignKey(e => e.grupoterID);
+            modelBuilder.Entity<regla>().HasOne(e => e.tertransfer).WithMany().HasForeignKey(e => e.tertransferID);
+            modelBuilder.Entity<grupoter>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.grupoterID);
+        }
+    }
+}
