@@ -7,7 +7,8 @@ public partial class PedidoVentaAprobaResult
     public string ciudadID { get; set; }
     public string ClaseDoc { get; set; }
     public string Doc { get; set; }
-    public string docped { get; set; }
+    public ERP.Entities.pedidoventa docped { get; set; }
+    public ERP.Entities.Results.Purchase.PediprovdetResult pediprovdetResult { get; set; }
     public int documentID { get; set; }
     public string estado { get; set; }
     public string estadofludoc { get; set; }

@@ -15,6 +15,7 @@ namespace ERP.Entities
         public string modifipor { get; set; }
         public string nombre { get; set; }
         public string responsa { get; set; }
-        public string tercero { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(responsa))]
+        public virtual tercero tercero { get; set; }
     }
 }

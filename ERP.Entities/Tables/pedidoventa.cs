@@ -11,6 +11,8 @@ namespace ERP.Entities
     {
         public int doctoid { get; set; }
         public DateTime fecha { get; set; }
-        public string bodega { get; set; }
+        public string bodegaID { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(bodegaID))]
+        public virtual bodega bodega { get; set; }
     }
 }

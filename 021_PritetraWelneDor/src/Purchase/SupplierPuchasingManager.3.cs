@@ -354,7 +354,7 @@ namespace Pritetra.WelneDor.Purchase
                 }
 
                 // No tocar para que cargue los datos
-                var datosextra = new List<ERP.Core.DatosExtra.DatosExtra>();
+                var datosextra = new List<object>();
 
                 // The extra data is stored as a JSON list holding this single object.
                 datosextra.Add(itartCompraDatosExtra);

@@ -577,8 +577,8 @@ namespace Pritetra.WelneDor.Purchase
                             // produ.invref match this line.
                             pedidodetResult.produ.invref = invRefCodigo;
                             pedidodetResult.cantidadpedida = cantidadpedida;
-                            pedidodetResult.bodegasugerida = bodega.Codigo + " - " + bodega.Nombre;
-                            pedidodetResult.pediprovBodegaCodigo = bodega.Codigo;
+                            pedidodetResult.bodegasugerida = bodega.codigo + " - " + bodega.nombre;
+                            pedidodetResult.pediprovBodegaCodigo = bodega.codigo;
                             pedidodetResult.nombreProducto = pedidodetInfo.invref.nombre;
                             pedidodetResult.fechaPedido = fechaPedido;
                             PediProvDetResults.Add(pedidodetResult);

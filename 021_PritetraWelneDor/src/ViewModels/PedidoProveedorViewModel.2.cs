@@ -211,8 +211,8 @@ namespace Pritetra.WelneDor.ViewModels
                     };
                     pedidodetResult.produ.invref = invRefCodigo;
                     pedidodetResult.cantidadpedida = cantidadpedida;
-                    pedidodetResult.bodegasugerida = bodega.Codigo + " - " + bodega.Nombre;
-                    pedidodetResult.pediprovBodegaCodigo = bodega.Codigo;
+                    pedidodetResult.bodegasugerida = bodega.codigo + " - " + bodega.nombre;
+                    pedidodetResult.pediprovBodegaCodigo = bodega.codigo;
                     pedidodetResult.fechaPedido = fechaPedido;
                     PediProvDetResults.Add(pedidodetResult);
                 }

@@ -282,7 +282,7 @@ namespace Pritetra.WelneDor.ViewModels
                     }
                 }
                 // The extra data is stored as JSON holding a list with one element.
-                pediprovdetNew.datosextra = JsonConvert.SerializeObject(new List<DatosExtra>() { _datosextra });
+                pediprovdetNew.datosextra = JsonConvert.SerializeObject(new List<object>() { _datosextra });
                 pediProv.pediprovdets.Add(pediprovdetNew);
 
                 // The per-warehouse quantities are copied into a BindingList, so the result row
@@ -313,7 +313,7 @@ namespace Pritetra.WelneDor.ViewModels
                     cantidadpressugerida = pediprovdetNew.cantidadpressugerida,
                     cantidadpres = pediprovdetNew.cantidadpres,
                     saldocant = pediprovdetNew.saldocant,
-                    factorembalaje = ad.factorembalaje == null ? 1 : ad.factorembalaje,
+                    factorembalaje = ad.factorembalaje == null ? 1 : ad.factorembalaje.Value,
                     presentaembalajeID = pediprovdetNew.presentaembalajeID,
                     nombrepresembalaje = ad.nombrepresembalaje,
                     despachodirecto = pediprovdetNew.despachodirecto,

@@ -85,7 +85,7 @@ namespace ERP.DAL
         }
 
         /// <summary>Ids of the articles of the given suppliers, brands, groups and lines (each filter only when given).</summary>
-        public async Task<List<string>> GetArticuloIdsByDimensions(IEnumerable<string> proveedorIds = null, IEnumerable<string> marcaIds = null,
+        public async Task<HashSet<string>> GetArticuloIdsByDimensions(IEnumerable<string> proveedorIds = null, IEnumerable<string> marcaIds = null,
             IEnumerable<string> grupoIds = null, IEnumerable<string> lineaIds = null)
         {
             IQueryable<articulo> query = DbSet.AsNoTracking().Where(a => !a.inactivo);
@@ -101,7 +101,7 @@ namespace ERP.DAL
                 query = query.Where(a => grupos.Contains(a.grupoID));
             if (lineas != null && lineas.Count > 0)
                 query = query.Where(a => lineas.Contains(a.lineaID));
-            return await query.Select(a => a.id).ToListAsync();
+            return (await query.Select(a => a.id).ToListAsync()).ToHashSet();
         }
 
         /// <summary>Articles of a type (TiposArticulo code), only the active ones when soloVendibles, as ArticuloResult.</summary>

@@ -1,11 +1,14 @@
 namespace ERP.Entities.Results.CEDI;
 
+/// <summary>A line of a delivery sheet: a sales order with the items it carries, the transport service and the packing.</summary>
 public partial class PlaniEntregaDetResult
 {
-    public bool documentID { get; set; }
+    public int documentID { get; set; }
     public int id { get; set; }
-    public List<object> ItartsContieneIds { get; set; } = new List<object>();
+    public List<int> ItartsContieneIds { get; set; } = new List<int>();
+    /// <summary>The item ids as stored (planientregadt.itartidscontiene, a JSON list).</summary>
+    public string itartcontieneidscad { get; set; }
     public string observac { get; set; }
-    public string serviciotransporte { get; set; }
-    public string tipoempaque { get; set; }
+    public int serviciotransporte { get; set; }
+    public int tipoempaque { get; set; }
 }

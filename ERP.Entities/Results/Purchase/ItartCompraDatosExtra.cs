@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Purchase;
 
 public partial class ItartCompraDatosExtra
 {
-    public List<object> ItartsIDPedidoVenta { get; set; } = new List<object>();
+    public List<int> ItartsIDPedidoVenta { get; set; } = new List<int>();
     public List<ERP.Entities.Results.PediprovdetCantidadBodegaOrdenCompraResult> PediprovdetCantidadesBodegasOrdenCompraResult { get; set; } = new List<ERP.Entities.Results.PediprovdetCantidadBodegaOrdenCompraResult>();
     public bool PediProvDetCruzado { get; set; }
 }

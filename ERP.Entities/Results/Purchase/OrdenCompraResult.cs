@@ -4,9 +4,12 @@ public partial class OrdenCompraResult
 {
     public bool DespachoDirecto { get; set; }
     public int documentoID { get; set; }
-    public int Estado { get; set; }
+    public ERP.Constants.EstadoDocumento Estado { get; set; }
     public string estadonom { get; set; }
     public DateTime FechaSalidaRemisionDespacho { get; set; }
-    public List<object> ItartsOrdenCompraResults { get; set; } = new List<object>();
+    public List<ItartOrdenCompraResult> ItartsOrdenCompraResults { get; set; } = new List<ItartOrdenCompraResult>();
     public bool Sel { get; set; }
+    public string Tipo { get; set; }
+    public string Numero { get; set; }
+    public DateTime Fecha { get; set; }
 }
