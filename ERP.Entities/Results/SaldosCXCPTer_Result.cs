@@ -2,7 +2,7 @@ namespace ERP.Entities.Results;
 
 public partial class SaldosCXCPTer_Result
 {
-    public string areadatosID { get; set; }
+    public int? areadatosID { get; set; }
     public string cuentaID { get; set; }
     public string cuotadocr { get; set; }
     public int docrelaID { get; set; }

@@ -7,6 +7,6 @@ namespace ERP.Entities
     public partial class forpago
     {
         public int id { get; set; }
-        public string contraentrega { get; set; }
+        public bool contraentrega { get; set; }
     }
 }

@@ -7,23 +7,23 @@ namespace ERP.Entities
     public partial class rutavendet
     {
         public int id { get; set; }
-        public string cada { get; set; }
-        public int? clienteID { get; set; }
+        public int cada { get; set; }
+        public string clienteID { get; set; }
         public string diames { get; set; }
         public decimal diasemana { get; set; }
-        public string dom { get; set; }
+        public bool dom { get; set; }
         public DateTime fechafin { get; set; }
         public DateTime fechainicio { get; set; }
         public string frecuencia { get; set; }
-        public string jue { get; set; }
-        public string lun { get; set; }
-        public string mar { get; set; }
-        public string mie { get; set; }
+        public bool jue { get; set; }
+        public bool lun { get; set; }
+        public bool mar { get; set; }
+        public bool mie { get; set; }
         public int orden { get; set; }
         public int? rutavenID { get; set; }
-        public string sab { get; set; }
+        public bool sab { get; set; }
         public string tipoprogramacion { get; set; }
-        public string vie { get; set; }
+        public bool vie { get; set; }
         public virtual tercero tercero { get; set; }
     }
 }

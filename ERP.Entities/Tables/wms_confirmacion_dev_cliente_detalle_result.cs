@@ -9,7 +9,7 @@ namespace ERP.Entities
         public string articuloID { get; set; }
         public decimal cantidad { get; set; }
         public decimal cantmalestado { get; set; }
-        public int? causalID { get; set; }
+        public string causalID { get; set; }
         public string codigo { get; set; }
     }
 }

@@ -707,7 +707,7 @@ namespace Pritetra.WelneDor.CEDI
                             {
                                 foreach (var val in validaciones)
                                 {
-                                    var exceFilVal = new ExcelFileIntegrationErrorValidation(val);
+                                    var exceFilVal = new ExcelFileIntegrationErrorValidation(val, null);
                                     excelFileIntegrationItPedidoVentaPlanillaDespacho.ErrorValidations.Add(exceFilVal);
                                 }
                             }

@@ -105,7 +105,7 @@ public class ActualizaOrdenCompraViewModel : Fennetix.Common.Core.BindableUI
         // Carga el modelo en la interface 
         itcompraVM.ItartsPedidoVentaVMs.Clear();
         // The list is rebuilt in place and ordered by line id so the grid order is stable.
-        itcompraVM.ItartsPedidoVentaVMs.AddRange(itslistVM.OrderBy(it => it.It.id));
+        foreach (var itVM in itslistVM.OrderBy(it => it.It.id)) itcompraVM.ItartsPedidoVentaVMs.Add(itVM);
     }
     public async Task SplitPurchaseCommand()
     {
@@ -194,7 +194,7 @@ public class ActualizaOrdenCompraViewModel : Fennetix.Common.Core.BindableUI
             case PurchaseOrderTypeOperation.Transformar:
             case PurchaseOrderTypeOperation.ModificarKardex:
                 await purchaseOrderManager.MoveItemsToNewOrder(order, estado,
-                            CurrentOrdenCompraVM.ProveedorNuevo, todosItartsRetiraCantDev,
+                            CurrentOrdenCompraVM.ProveedorNuevo?.id, todosItartsRetiraCantDev,
                             CreateDocSaveManager, SendProgress);
                 break;
 

@@ -555,7 +555,7 @@ namespace Pritetra.WelneDor.ViewModels
             }
 
             //Validar que el documento esté procesado.
-            short idprocesoactual = OC.documento.Where(d => d.id == PedidoVentaResultCurrent.documentID).Select(d => d.estadoproceso).SingleOrDefault();
+            int idprocesoactual = OC.documento.Where(d => d.id == PedidoVentaResultCurrent.documentID).Select(d => d.estadoproceso).SingleOrDefault();
             if (idprocesoactual != (short)EstadoProcesoSistema.Procesado)
             {
                 throw new ApplicationException("El documento no está procesado. El estado actual es " + Enum.GetName(typeof(EstadoProcesoSistema), idprocesoactual));
@@ -614,7 +614,7 @@ namespace Pritetra.WelneDor.ViewModels
             }
 
             //Validar que el documento esté procesado.
-            short idprocesoactual = OC.documento.Where(d => d.id == PedidoVentaResultCurrent.documentID).Select(d => d.estadoproceso).SingleOrDefault();
+            int idprocesoactual = OC.documento.Where(d => d.id == PedidoVentaResultCurrent.documentID).Select(d => d.estadoproceso).SingleOrDefault();
             if (idprocesoactual != (short)EstadoProcesoSistema.Procesado)
             {
                 throw new ApplicationException("El documento no está procesado. El estado actual es " + Enum.GetName(typeof(EstadoProcesoSistema), idprocesoactual));
@@ -676,7 +676,7 @@ namespace Pritetra.WelneDor.ViewModels
                         "Uno o varios de los items seleccionados tienen asociada la bodega de devolución. Se cambiará la bodega actual por la bodega " + bodegaTipodocID + ". ¿Desea continuar?",
                         string.Empty,
                         MsgBoxMode.YesNo,
-                        okAction: () =>
+                        positiveAction: () =>
                         {
                             // SI Acción:
                             foreach (var i in itartsAReasignarSeparado)
@@ -690,7 +690,7 @@ namespace Pritetra.WelneDor.ViewModels
                             }
 
                         },
-                        cancelAction: () =>
+                        negativeAction: () =>
                         {
                             // NO Acción:
                             throw new ERP.Core.Exceptions.ValidationException("Hay items asociados a la bodega de devolución y no es posible realizar extras para items con la bodega de devolución");

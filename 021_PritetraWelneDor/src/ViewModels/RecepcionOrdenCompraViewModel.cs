@@ -88,7 +88,7 @@ namespace Pritetra.WelneDor.ViewModels
         {
             // SingleOrDefaultAsync yields 0 when the document row is missing, so a missing
             // document is also rejected unless 0 happens to equal Procesado.
-            short estadoProcesoSistema = await DC.documento.Where(d => d.id == this.CurrentOrdenCompraVM.documentoID).Select(d => d.estadoproceso).SingleOrDefaultAsync();
+            int estadoProcesoSistema = await DC.documento.Where(d => d.id == this.CurrentOrdenCompraVM.documentoID).Select(d => d.estadoproceso).SingleOrDefaultAsync();
             if(estadoProcesoSistema != (short)EstadoProcesoSistema.Procesado)
             {
                 // Enum.GetName returns null for a value with no enum member, so the message can
@@ -159,7 +159,7 @@ namespace Pritetra.WelneDor.ViewModels
 
         public async Task ComandoIniciarRecepcionCompraDirecta(string numExternoSugerido, DateTime? fechaRegistroSugerida)
         {
-            short estadoProcesoSistema = await DC.documento.Where(d => d.id == this.CurrentOrdenCompraVM.documentoID).Select(d => d.estadoproceso).SingleOrDefaultAsync();
+            int estadoProcesoSistema = await DC.documento.Where(d => d.id == this.CurrentOrdenCompraVM.documentoID).Select(d => d.estadoproceso).SingleOrDefaultAsync();
             if (estadoProcesoSistema != (short)EstadoProcesoSistema.Procesado)
             {
                 throw new ApplicationException("El documento no está procesado. El estado actual es " + Enum.GetName(typeof(EstadoProcesoSistema), estadoProcesoSistema));

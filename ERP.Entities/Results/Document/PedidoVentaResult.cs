@@ -13,9 +13,9 @@ public partial class PedidoVentaResult
     public string docRela3Numero { get; set; }
     public string docRela3TipoNumero { get; set; }
     public int documentID { get; set; }
-    public string DocumentoFull { get; set; }
+    public ERP.Entities.documento DocumentoFull { get; set; }
     public int estadodoc { get; set; }
-    public short estadoproceso { get; set; }
+    public ERP.Constants.EstadoProcesoSistema estadoproceso { get; set; }
     public DateTime fecha { get; set; }
     public int? FideProgramaID { get; set; }
     public List<ItartPedidoVentaResult> ItartPedidoVentaResults { get; set; } = new List<ItartPedidoVentaResult>();
@@ -31,7 +31,7 @@ public partial class PedidoVentaResult
     public bool Selecciona { get; set; }
     public string terceroID { get; set; }
     public string tipo { get; set; }
-    public string versionfila { get; set; }
+    public byte[] versionfila { get; set; }
     public decimal vriva { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }

@@ -133,7 +133,7 @@ namespace Pritetra.WelneDor.CEDI.ControlPlanilla
         /// <summary>
         /// Null when the payment is not tied to a cheque.
         /// </summary>
-        public Guid? chequeID { get; set; }
+        public int? chequeID { get; set; }
         public string nomcheque { get; set; }        
         public bool modificado { get; set; }
         

@@ -77,7 +77,7 @@ namespace Pritetra.WelneDor.ViewModels.CEDI {
             var viewModel = new PedidoVentaViewModel() {
                 datosextra = pedidoResult.datosextra,
                 despachodirecto = pedidoResult.despachodirecto,
-                diasestadodoc = pedidoResult.diasestadodoc,
+                diasestadodoc = (int)pedidoResult.diasestadodoc,
                 documentID = pedidoResult.documentID,
                 estadodoc = pedidoResult.estadodoc,
                 estadoproceso = pedidoResult.estadoproceso,
