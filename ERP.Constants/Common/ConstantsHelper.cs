@@ -10,7 +10,7 @@ public static class ConstantsHelper
     /// Texto de un valor de enumeración: su atributo <see cref="DescriptionAttribute"/> si lo tiene, o su nombre.
     /// Un valor sin nombre (un número fuera de la enumeración) devuelve el número como texto.
     /// </summary>
-    public static string GetDescription(Enum value)
+    public static string GetDescription(this Enum value)
     {
         if (value == null) { return null; }
         string name = Enum.GetName(value.GetType(), value);

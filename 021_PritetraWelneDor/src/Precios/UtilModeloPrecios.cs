@@ -579,7 +579,7 @@ namespace Pritetra.WelneDor.Precios
                             // Since the dependent pass runs second, this value is the already
                             // regenerated one.
                             costobaseT = preciosDTO.Where(pre => pre.precio.articuloID == artvm.codigo &&
-                                pre.precio.listprecioID == artsModeloValido.listprecioID && pre.precio.espos == false && pre.precio.presentacion == null).Select(pre => pre.precio.valor).SingleOrDefault(); //se cambio la forma de calcular el Dependiente 01-10-2021
+                                pre.precio.listprecioID == artsModeloValido.listprecioID && pre.precio.espos == false && pre.precio.presentacionID == null).Select(pre => pre.precio.valor).SingleOrDefault(); //se cambio la forma de calcular el Dependiente 01-10-2021
                         }
 
                         //aplicacion de compra de producto condicionado

@@ -35,6 +35,9 @@ namespace ERP.DAL
         public List<string> GetJerarqIds(grupo grupo) => GetJerarqIds(grupo?.codigo);
 
         /// <summary>The group and all the groups below it.</summary>
+        public List<string> GetHijosIds(grupo grupo) => GetHijosIds(grupo?.codigo);
+
+        /// <summary>The group and all the groups below it.</summary>
         public List<string> GetHijosIds(string grupoID)
         {
             var hijos = DbSet.AsNoTracking().Select(g => new { g.codigo, g.grupopadre }).ToList()

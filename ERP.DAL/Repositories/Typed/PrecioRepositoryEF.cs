@@ -46,14 +46,15 @@ namespace ERP.DAL
         /// today; when the article has none, the row of its base parent article
         /// (nombreEtiquetaArticuloBasePadre). With or without VAT, less the formula discount (percent).
         /// </summary>
-        public decimal ObtenerPrecio(articulo articulo, IEnumerable<precio> precios, bool precioConIva, string listprecioID, presentacion presentacion,
+        public decimal ObtenerPrecio(articulo articulo, IEnumerable<precio> precios, bool precioConIva, string listprecioID, string presentacion,
             decimal descuentoFormula = 0, string nombreEtiquetaArticuloBasePadre = null, decimal cantidadpres = 0)
         {
             if (articulo == null || precios == null)
                 return 0m;
-            var precio = SeleccionarPrecio(precios.Where(p => p.articuloID == articulo.id), listprecioID, presentacion, cantidadpres)
+            int? presentacionID = GetPresentacionID(articulo.id, presentacion);
+            var precio = SeleccionarPrecio(precios.Where(p => p.articuloID == articulo.id), listprecioID, presentacionID, cantidadpres)
                 ?? (nombreEtiquetaArticuloBasePadre == null ? null
-                    : SeleccionarPrecio(precios.Where(p => p.articuloID == nombreEtiquetaArticuloBasePadre), listprecioID, presentacion, cantidadpres));
+                    : SeleccionarPrecio(precios.Where(p => p.articuloID == nombreEtiquetaArticuloBasePadre), listprecioID, presentacionID, cantidadpres));
             if (precio == null)
                 return 0m;
             decimal valor = Convert.ToDecimal((object)(precioConIva ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
@@ -61,25 +62,34 @@ namespace ERP.DAL
         }
 
         /// <summary>Price of the article (by code) in the list, read from the database (see the overload above).</summary>
-        public decimal ObtenerPrecio(string articuloID, bool precioConIva, string listprecioID, presentacion presentacion, decimal cantidadpres,
+        public decimal ObtenerPrecio(string articuloID, bool precioConIva, string listprecioID, string presentacion, decimal cantidadpres,
             string articuloBasePadreID = null)
         {
+            int? presentacionID = GetPresentacionID(articuloID, presentacion);
             var precios = DbSet.AsNoTracking()
                 .Where(p => p.listprecioID == listprecioID && (p.articuloID == articuloID || (articuloBasePadreID != null && p.articuloID == articuloBasePadreID)))
                 .ToList();
-            var precio = SeleccionarPrecio(precios.Where(p => p.articuloID == articuloID), listprecioID, presentacion, cantidadpres)
-                ?? (articuloBasePadreID == null ? null : SeleccionarPrecio(precios.Where(p => p.articuloID == articuloBasePadreID), listprecioID, presentacion, cantidadpres));
+            var precio = SeleccionarPrecio(precios.Where(p => p.articuloID == articuloID), listprecioID, presentacionID, cantidadpres)
+                ?? (articuloBasePadreID == null ? null : SeleccionarPrecio(precios.Where(p => p.articuloID == articuloBasePadreID), listprecioID, presentacionID, cantidadpres));
             if (precio == null)
                 return 0m;
             return Convert.ToDecimal((object)(precioConIva ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
         }
 
-        private static precio SeleccionarPrecio(IEnumerable<precio> precios, string listprecioID, presentacion presentacion, decimal cantidadpres)
+        /// <summary>Id of the article's presentation of that name (itart.presentacion holds the name); null for the base unit.</summary>
+        private int? GetPresentacionID(string articuloID, string presentacion)
+        {
+            if (string.IsNullOrEmpty(presentacion))
+                return null;
+            return DC.presentacion.AsNoTracking().Where(p => p.articuloID == articuloID && p.nombrepres == presentacion)
+                .Select(p => (int?)p.id).FirstOrDefault();
+        }
+
+        private static precio SeleccionarPrecio(IEnumerable<precio> precios, string listprecioID, int? presentacionID, decimal cantidadpres)
         {
             DateTime hoy = DateTime.Today;
             var vigentes = precios.Where(p => p.listprecioID == listprecioID
                 && p.vigenciaInicial <= hoy && (p.vigenciaFinal >= hoy || p.vigenciaFinal == default(DateTime))).ToList();
-            int? presentacionID = presentacion?.id;
             var candidatos = vigentes.Where(p => p.presentacionID == presentacionID).ToList();
             if (candidatos.Count == 0)
                 candidatos = vigentes.Where(p => p.presentacionID == null).ToList();

@@ -11,4 +11,7 @@ public partial class ArtsModeloPreResult
     public string marcaID { get; set; }
     public int modelopreID { get; set; }
     public bool tomarputilidadprecio { get; set; }
+
+    /// <summary>A link with no article, brand, line or group applies to every article.</summary>
+    public bool TodosLosArts() => articuloID == null && marcaID == null && lineaID == null && grupoID == null;
 }

@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Article;
 
 public partial class ListprecioResult
 {
-    public bool codigo { get; set; }
-    public int modeloprecioID { get; set; }
+    public string codigo { get; set; }
+    public int? modeloprecioID { get; set; }
     public string nombre { get; set; }
 }

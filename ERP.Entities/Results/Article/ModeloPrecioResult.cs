@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Article;
 
 public partial class ModeloPrecioResult
 {
-    public decimal factorredondeo { get; set; }
+    public int factorredondeo { get; set; }
     public string formularedondeo { get; set; }
     public int id { get; set; }
     public string metodocalc { get; set; }

@@ -4,8 +4,8 @@ public partial class PresentacionResult
 {
     public string articuloID { get; set; }
     public bool esembalaje { get; set; }
-    public decimal factor { get; set; }
+    public decimal? factor { get; set; }
     public int id { get; set; }
     public string nombrepres { get; set; }
-    public string predet { get; set; }
+    public bool predet { get; set; }
 }

@@ -10,7 +10,7 @@ public partial class ItartPedidoVentaResult
     public string clienteID { get; set; }
     public string datosextra { get; set; }
     public string descripcion { get; set; }
-    public string DespachoDirecto { get; set; }
+    public bool DespachoDirecto { get; set; }
     public int DiasEstadoActual { get; set; }
     public int documentID { get; set; }
     public int Estado { get; set; }
@@ -21,8 +21,8 @@ public partial class ItartPedidoVentaResult
     public int id { get; set; }
     public int iddocPadre { get; set; }
     public string ItartFull { get; set; }
-    public string ItartPedidoCyrivikExtraResult { get; set; }
-    public bool? ItartPedidoVentaPadreResult { get; set; }
+    public ItartPedidoCyrivikDatosExtraResult ItartPedidoCyrivikExtraResult { get; set; }
+    public ItartPedidoVentaResult ItartPedidoVentaPadreResult { get; set; }
     public int? ItCompraID { get; set; }
     public int? ItDevoRemiDespID { get; set; }
     public int itemID { get; set; }
@@ -54,4 +54,11 @@ public partial class ItartPedidoVentaResult
     public decimal vrprecio { get; set; }
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
+    /// <summary>Extra data of a line of the Valemas loyalty program (same fields as the Cyrivik one).</summary>
+    public ItartPedidoCyrivikDatosExtraResult ItartPedidoValemasExtraResult { get; set; }
+    public decimal vrunit { get; set; }
+    public decimal vriva { get; set; }
+    public decimal piva { get; set; }
+    public string listprecioID { get; set; }
+    public string nomlistprecio { get; set; }
 }

@@ -6,12 +6,12 @@ public partial class PrecioDTO
     public decimal costobase { get; set; }
     public decimal factorpres { get; set; }
     public decimal impconsumoArticulo { get; set; }
-    public string ModelPrecioResult { get; set; }
+    public ERP.Entities.Results.Article.ModeloPrecioResult ModelPrecioResult { get; set; }
     public string nomarticulo { get; set; }
     public string nomlistprecio { get; set; }
     public string nompresentacion { get; set; }
     public decimal pivaarticulo { get; set; }
-    public bool precio { get; set; }
+    public ERP.Entities.precio precio { get; set; }
     public bool sel { get; set; }
     public string tendencia { get; set; }
     public decimal vrcostobaseconIVA { get; set; }
