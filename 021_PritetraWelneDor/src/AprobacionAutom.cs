@@ -281,7 +281,7 @@ namespace Pritetra.WelneDor
                                 // original keeps only non-toxic lines and the zero-quantity ones.
                                 if (itartTextoxicosIDs.Contains(it.id))
                                 {
-                                    docventOrig.RemoveItart(it, recalculateChildre: false, docverItartIsNullAfterFetchingDetails: true);
+                                    docventOrig.RemoveItart(it, ignoreCheckChildItem: true);
                                 }
                             }
                             if (docOriginal.vrtotal < AprobacionAutomParamContainer.ParametrosCEDI.ValorMinimoVenta.Value)

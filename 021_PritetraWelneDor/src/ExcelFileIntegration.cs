@@ -173,7 +173,7 @@ namespace Pritetra.WelneDor
 
                     if (!String.IsNullOrEmpty(field.Comment))
                     {
-                        cell.Comment.AddText(field.Comment);
+                        cell.CreateComment().AddText(field.Comment);
                     }
 
                     var column = sheet.Column(field.Position);
@@ -231,7 +231,7 @@ namespace Pritetra.WelneDor
 
                         object value = field.FieldInfo.GetValue(row);
 
-                        if (value != null) cell.SetValue(value);
+                        if (value != null) cell.SetValue(XLCellValue.FromObject(value));
                     }
                 }
             }
@@ -350,7 +350,7 @@ namespace Pritetra.WelneDor
                     {
                         var cell = row.Cell(field.Position);
 
-                        object valuecell = cell.CachedValue ?? cell.Value;
+                        object valuecell = CellValueToObject(cell.HasFormula ? cell.CachedValue : cell.Value);
 
                         if (valuecell is string)
                         {
@@ -403,5 +403,17 @@ namespace Pritetra.WelneDor
 
             return true;
         }
+
+        /// <summary>The cell's value as the plain object the import reads: text, number, boolean, date or time (null when blank).</summary>
+        private static object CellValueToObject(XLCellValue v) => v.Type switch
+        {
+            XLDataType.Blank => null,
+            XLDataType.Boolean => v.GetBoolean(),
+            XLDataType.Number => v.GetNumber(),
+            XLDataType.Text => v.GetText(),
+            XLDataType.DateTime => v.GetDateTime(),
+            XLDataType.TimeSpan => v.GetTimeSpan(),
+            _ => v.ToString(),
+        };
     }
 }

@@ -7,11 +7,13 @@ namespace ERP.Entities
     public partial class favrecurrplantilladetalle
     {
         public int id { get; set; }
-        public int? articulo_articuloID { get; set; }
         public string articuloID { get; set; }
         public decimal cantidadpres { get; set; }
         public int favrecurrplantillaID { get; set; }
         public int? recursoID { get; set; }
         public decimal valor { get; set; }
+        /// <summary>The article (service) the line bills, by articuloID.</summary>
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(articuloID))]
+        public virtual articulo articulo_articuloID { get; set; }
     }
 }

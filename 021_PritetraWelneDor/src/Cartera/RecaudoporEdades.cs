@@ -37,7 +37,7 @@ namespace Pritetra.WelneDor.Cartera
                 categoedad = r.categoedad,
                 nomter = r.nomter,
                 terceroid = r.id,
-                vrtotal = r.vrtotal.Value,
+                vrtotal = r.vrtotal,
                 nomzona = r.nomzona,
                 nomciu = r.nomciu,
 

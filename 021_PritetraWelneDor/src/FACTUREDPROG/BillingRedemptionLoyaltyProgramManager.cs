@@ -116,7 +116,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
         public async Task<List<ItartPedidoVentaResult>> GetItartPedidoVentaResults(List<PedidoVentaResult> remisionDespachoResults)
         {
-            return (await UoW.ItartRepo.GetAsync(filter: t => remisionDespachoResults.Select(t => t.documentID).Contains(t.documentoID), includeProperties: "tarea")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
+            return (await UoW.ItartRepo.GetAsync(filter: t => remisionDespachoResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "tarea")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
         }
 
 
@@ -422,7 +422,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
             }
             else
             {
-                var itemPedidosResults = (await UoW.ItartRepo.GetAsync(filter: t => pedidosResults.Select(t => t.documentID).Contains(t.documentoID), includeProperties: "tarea")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
+                var itemPedidosResults = (await UoW.ItartRepo.GetAsync(filter: t => pedidosResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "tarea")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
 
                 var progressStart = new ProgressNotificationProperties("Procesando recosteo y recalculo de precios", mostrarModalDisableInteraction: true);
                 var progressRecosteo = new ProgressNotificationProperties("Tiempo Total Transcurrido: {0} segundos, recosteando {1}, tiempo estimado restante: {2} segundos\r\nCantidad a recostear {3}/{4}")

@@ -123,7 +123,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
         public async Task<List<ItartPedidoVentaResult>> GetItartPedidoVentaResults(List<PedidoVentaResult> pedidoVentaResults)
         {
             var documentIds = pedidoVentaResults.Select(t => t.documentID).ToList();
-            var itartPedidoVentaResults = (await UoW.ItartRepo.GetAsync(filter: t => documentIds.Contains(t.documentoID), includeProperties: "tarea"))
+            var itartPedidoVentaResults = (await UoW.ItartRepo.GetAsync(filter: t => documentIds.Contains(t.documentID), includeProperties: "tarea"))
                 .GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
             foreach (var pedidoVentaResult in pedidoVentaResults)
             {
@@ -736,7 +736,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
 
                             foreach (itart it in itarDels)
                             {
-                                _ = salesDoc.AddItart(it);
+                                salesDoc.AddItart(it);
                             }
 
                             salesDoc.CalculoVerticalItart();
@@ -769,7 +769,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
                             _ = salesDoc.AddItfpago(tipodocFac.fpago, 0m);
                             foreach (itart it in itarts_ConDinero)
                             {
-                                _ = salesDoc.AddItart(it);
+                                salesDoc.AddItart(it);
                             }
 
                             salesDoc.CalculoVerticalItart();

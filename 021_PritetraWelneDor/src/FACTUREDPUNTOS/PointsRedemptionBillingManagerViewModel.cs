@@ -110,7 +110,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
         {
             if (this.MustRefreshData)
             {
-                this.Messaging.ShowMsgBox("No se puede realizar la operación. Debe consultar nuevamente los datos", "Recargar la información", Messaging.MsgBoxMode.OkOnly);
+                this.Messaging.ShowMsgBox("No se puede realizar la operación. Debe consultar nuevamente los datos", "Recargar la información", Fennetix.Common.MVVM.Messaging.MsgBoxMode.OK);
                 return true;
             }
             return false;
@@ -220,7 +220,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
             // The success message appears only when the manager recorded no validation errors.
             if (RedemptionBillingManager.ErrorValidations.Any() == false)
             {
-                this.Messaging.ShowMsgBox("Operación completada correctamente", "Recalculo precios", Messaging.MsgBoxMode.OkOnly);
+                this.Messaging.ShowMsgBox("Operación completada correctamente", "Recalculo precios", Fennetix.Common.MVVM.Messaging.MsgBoxMode.OK);
             }
 
         }

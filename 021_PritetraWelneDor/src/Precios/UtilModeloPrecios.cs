@@ -236,7 +236,7 @@ namespace Pritetra.WelneDor.Precios
                 {
                     if (DC.Entry(precioDTO.precio).State == EntityState.Unchanged)
                     {
-                        precioDTO.vrprecioanterior = EmpresaPreciosIvaIncluido ? precioDTO.precio.valormiva : precioDTO.precio.valor;
+                        precioDTO.vrprecioanterior = (EmpresaPreciosIvaIncluido ? precioDTO.precio.valormiva : precioDTO.precio.valor) ?? 0;
                         precioDTO.vrprecionuevo = precioDTO.vrprecioanterior;  //se deja en un valor inicial
                         precioDTO.tendencia = ERP.Constants.TendenciaPrecio.Igual.ToString(); //cuando el precio sea difente se recalculara..
                     }                    
@@ -570,7 +570,7 @@ namespace Pritetra.WelneDor.Precios
                         {
                             // SingleOrDefault throws if an article has more than one open
                             // average-cost row for the current company.
-                            costobaseT = this.TablaCostos.Where(t => t.articuloID == artvm.codigo).Select(t => t.vrcostopromedio).SingleOrDefault();
+                            costobaseT = this.TablaCostos.Where(t => t.articuloID == artvm.codigo).Select(t => t.vrcostopromedio).SingleOrDefault() ?? 0;
                         }
                         else if (modeloPre.tipocostobase == TipoCostBaseCalcPrecio.ListaDePrecios.Codigo)
                         {
@@ -579,7 +579,7 @@ namespace Pritetra.WelneDor.Precios
                             // Since the dependent pass runs second, this value is the already
                             // regenerated one.
                             costobaseT = preciosDTO.Where(pre => pre.precio.articuloID == artvm.codigo &&
-                                pre.precio.listprecioID == artsModeloValido.listprecioID && pre.precio.espos == false && pre.precio.presentacionID == null).Select(pre => pre.precio.valor).SingleOrDefault(); //se cambio la forma de calcular el Dependiente 01-10-2021
+                                pre.precio.listprecioID == artsModeloValido.listprecioID && pre.precio.espos == false && pre.precio.presentacionID == null).Select(pre => pre.precio.valor).SingleOrDefault() ?? 0; //se cambio la forma de calcular el Dependiente 01-10-2021
                         }
 
                         //aplicacion de compra de producto condicionado
@@ -667,12 +667,12 @@ namespace Pritetra.WelneDor.Precios
                                     {
                                         // A separate unit of work is created and disposed for each
                                         // row so the tax lookup does not go through this DC.
-                                        precioOtemp.valormiva = UtilPrecios.GetCalcPrecio(UoW, precioOtemp.articuloID, precioOtemp.valor, null, true, (decimal)artvm.piva,
-                                       infoprecioemp, pDTO.factorpres, impuestoconsumo: (decimal)artvm.impoconsumo);
+                                        precioOtemp.valormiva = UtilPrecios.GetCalcPrecio(UoW, precioOtemp.articuloID, (decimal)precioOtemp.valor, null, true, (decimal)artvm.piva,
+                                       infoprecioemp, pDTO.factorpres, impoconsumo: (decimal)artvm.impoconsumo);
                                     }
                                 }
 
-                                precioOtemp.valor = MatheUtility.RoundCustom(precioOtemp.valor, factorRedonderoPrecio, formulaRedondeoPrecio);
+                                precioOtemp.valor = MatheUtility.RoundCustom((decimal)precioOtemp.valor, factorRedonderoPrecio, formulaRedondeoPrecio);
                                 pDTO.vrprecionuevo = EmpresaPreciosIvaIncluido ? (decimal)precioOtemp.valormiva : (decimal)precioOtemp.valor;
 
                                 precioOtemp.restric = listpreExcluye.Contains(precioOtemp.listprecioID) ? true : false;
@@ -733,8 +733,8 @@ namespace Pritetra.WelneDor.Precios
             {
                 using (UoW.DC)
                 {
-                    precionuevo.valormiva = UtilPrecios.GetCalcPrecio(UoW, precionuevo.articuloID, precionuevo.valor, null, true, (decimal)artvm.piva,
-                        infoprecioemp, factorpres, impuestoconsumo: (decimal)artvm.impoconsumo);
+                    precionuevo.valormiva = UtilPrecios.GetCalcPrecio(UoW, precionuevo.articuloID, (decimal)precionuevo.valor, null, true, (decimal)artvm.piva,
+                        infoprecioemp, factorpres, impoconsumo: (decimal)artvm.impoconsumo);
                 }
             }
 
@@ -810,8 +810,8 @@ namespace Pritetra.WelneDor.Precios
                         documentID = null,
                         precioID = DC.Entry(precioDto.precio).State == EntityState.Added ? null : (int?)precioDto.precio.id,
                         costoaplicado = precioDto.costobase,
-                        precionuevo = precioDto.precio.valor,
-                        preciomivanuevo = precioDto.precio.valormiva,
+                        precionuevo = precioDto.precio.valor ?? 0,
+                        preciomivanuevo = precioDto.precio.valormiva ?? 0,
                         putilauto = precioDto.precio.putilidadauto,
                         restric = precioDto.precio.restric,
                         articuloID = precioDto.precio.articuloID,

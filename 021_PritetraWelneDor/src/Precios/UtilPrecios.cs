@@ -153,7 +153,7 @@ namespace Pritetra.WelneDor.Precios
             // A presentation passed in overrides any factorpres argument.
             if (presentac != null)
             {
-                factorpres = presentac.factor;
+                factorpres = (int?)presentac.factor;
             }
 
             PrecioValorUnit = 0;
@@ -366,7 +366,7 @@ namespace Pritetra.WelneDor.Precios
         {
             // Returns the sum of value × quantity over the kit's components, and 0 when the kit
             // has no rows.
-            return UoW.DC.artkit.Where(ak => ak.kitID.Equals(kitID)).Sum(ak => ak.valor * ak.cantidad);
+            return UoW.DC.artkit.Where(ak => ak.kitID.Equals(kitID)).Sum(ak => ak.valor * ak.cantidad) ?? 0;
         }
 
         public static bool PrecioRestringido(UnitOfWorkEF UoW, string articuloID, int? presentacionID, string listprecioID, bool EsPos)

@@ -64,7 +64,7 @@ namespace Pritetra.WelneDor.Servicios
 
             if (!string.IsNullOrEmpty(barrio))//barrioID
             {
-                listaClientes = listaClientes.Join(DC.barrio, q0 => q0.barrioID, br => br.codigo, (q0, br) => new { q0, br })
+                listaClientes = listaClientes.Join(DC.barrio, q0 => q0.barrioID, br => (int?)br.id, (q0, br) => new { q0, br })
                                           .Where(h => (h.br.codigo == barrio)).Select(h => h.q0);
             }
 			#endregion

@@ -189,7 +189,7 @@ using Microsoft.EntityFrameworkCore;
 				if (fechaestado == null) return 0;
 
 				// Calcular días de éste estado
-				return (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, fechaestado.Value, DateTime.Now);
+				return (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, fechaestado, DateTime.Now);
 			}
 		}
 		public string DespachoDirecto

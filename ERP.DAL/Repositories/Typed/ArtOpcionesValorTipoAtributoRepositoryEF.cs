@@ -32,5 +32,13 @@ namespace ERP.DAL
         {
             return DC.ExecuteProcedure<ArtOpcionesValorTextoAtributo_Result>("GetArtOpcionesValorTextoTipoatributoResults");
         }
+
+        /// <summary>The options of one attribute type, in their order, each with its value and text loaded.</summary>
+        public List<ArtOpcionesValorTipoAtributoResult> GetArtOpcionesValorTextoTipoatributoResults1(int tipoatributoID)
+        {
+            return DbSet.Include(o => o.artvalor).ThenInclude(v => v.artvalortexto)
+                .Where(o => o.tipoatributoID == tipoatributoID).OrderBy(o => o.orden).ToList()
+                .Select(o => new ArtOpcionesValorTipoAtributoResult(o)).ToList();
+        }
     }
 }

@@ -4,9 +4,9 @@ public partial class FaqSearchResult
 {
     public string estado { get; set; }
     public int id { get; set; }
-    public string logfechacreo { get; set; }
-    public bool nomusucreo { get; set; }
-    public bool nomusuresponsa { get; set; }
-    public bool pregunta { get; set; }
-    public bool respuesta { get; set; }
+    public DateTime? logfechacreo { get; set; }
+    public string nomusucreo { get; set; }
+    public string nomusuresponsa { get; set; }
+    public string pregunta { get; set; }
+    public string respuesta { get; set; }
 }

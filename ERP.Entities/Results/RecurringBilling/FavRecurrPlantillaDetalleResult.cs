@@ -9,4 +9,6 @@ public partial class FavRecurrPlantillaDetalleResult
     public string NomArticulo { get; set; }
     public int? RecursoID { get; set; }
     public decimal Valor { get; set; }
+    /// <summary>The template the line belongs to.</summary>
+    public FavRecurrPlantillaResult FavRecurrPlantillaResult { get; set; }
 }
