@@ -179,7 +179,7 @@ namespace ERP.Sales
 
             // Lines with voucher "DIFERENCIA" are left out; only a single remaining payment line
             // not created from a voucher is forced to equal the document total.
-            var itfpagos = Documento.itfpagos.Where(fp => !fp.voucher.Equals("DIFERENCIA")).ToList();
+            var itfpagos = Documento.itfpagos.Where(fp => fp.voucher != "DIFERENCIA").ToList();
 
             if (itfpagos.Count() == 1)
             {
