@@ -240,7 +240,7 @@ namespace ERP.EB.EDocuments
                 await UpdateStatusFE(response, documentId);
                 return new Tuple<bool, EDocumentStatus, string>(true, response.EDocumentStatus, response.StatusMessage);
             }
-            return new Tuple<bool, EDocumentStatus, string>(false, EDocumentStatus.Updated, response.StatusMessage);
+            return new Tuple<bool, EDocumentStatus, string>(false, EDocumentStatus.NotSent, response.StatusMessage);
         }
     }
 }

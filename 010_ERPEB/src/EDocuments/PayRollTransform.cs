@@ -87,10 +87,10 @@ namespace ERP.EB.EDocuments
             foreach (var worker in nominaDTO.PayRollWorkerForElectronicPayRollResults)
             {
                 var payRollDocument = new PayRollDocument();
-                payRollDocument.OriginClientApp = Fennetix.EDocuments.Constants.OriginClientApplication.ERP;
+                payRollDocument.OriginClientApp = Fennetix.EDocuments.Constants.OriginClientApplication.PritelorErpDesktop;
                 payRollDocument.PayRollGenerationCityCode = nominaDTO.EmpresaCodCiudad;
                 payRollDocument.PayRollType = payRollTypeXML;
-                payRollDocument.OriginClientApp = Fennetix.EDocuments.Constants.OriginClientApplication.ERP;
+                payRollDocument.OriginClientApp = Fennetix.EDocuments.Constants.OriginClientApplication.PritelorErpDesktop;
                 // A novelty flag on any of the worker's items switches the whole document into
                 // novelty mode.
                 var anyNovedad = nominaDTO.ItnomiForElectronicPayRollResults.Any(t => t.ContratoId == worker.ContratoId && t.EsNovedad);
@@ -174,14 +174,14 @@ namespace ERP.EB.EDocuments
                 payRollDocument.PayRollPayment = new PayRollPayment
                 {
                     TermOfPayment = Fennetix.EDocuments.Constants.DianPayRoll.PayRollTermOfPayment.CashPayment,
-                    Method = worker.MedioPago == 5 ? PayRollPaymentMethod.Deposit :
-                                worker.MedioPago == 2 ? PayRollPaymentMethod.BankTransfer :
-                                worker.MedioPago == 6 ? PayRollPaymentMethod.BankTransfer :
+                    Method = worker.MedioPago == 5 ? PayRollPaymentMethod.BankConsignment :
+                                worker.MedioPago == 2 ? PayRollPaymentMethod.BankCreditTransfer :
+                                worker.MedioPago == 6 ? PayRollPaymentMethod.BankCreditTransfer :
                                 worker.MedioPago == 1 ? PayRollPaymentMethod.Cash :
-                                worker.MedioPago == 4 ? PayRollPaymentMethod.VirtualWallet :
-                                worker.MedioPago == 3 ? PayRollPaymentMethod.PaymentNetwork :
-                                worker.MedioPago == 7 ? PayRollPaymentMethod.PaymentByOtherMeans :
-                               PayRollPaymentMethod.PaymentByOtherMeans,
+                                worker.MedioPago == 4 ? PayRollPaymentMethod.UndefinedInstrument :
+                                worker.MedioPago == 3 ? PayRollPaymentMethod.UndefinedInstrument :
+                                worker.MedioPago == 7 ? PayRollPaymentMethod.MutualAgreement :
+                               PayRollPaymentMethod.MutualAgreement,
                     BankName = worker.NombreBanco,
                     BankAccountNumber = worker.NumeroCuentaBancaria,
                     BankAccountType = worker.TipoCuentaBanco == Constants.TipoCuentaBancaria.Ahorros.Codigo ? Constants.TipoCuentaBancaria.Ahorros.Nombre.ToString() :
@@ -421,12 +421,12 @@ namespace ERP.EB.EDocuments
                         EndTime = g.Key.FechaFinNovedad.HasValue ? g.Key.FechaFinNovedad.Value : nominaDTO.Fecha,
                         Payment = g.Sum(t => Math.Round(t.Valor, 2)),
                         Quantity = g.Sum(t => t.Horas) / g.Key.HorasTurnoLaboral,
-                        Type = g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadGeneral.Codigo ? PayrollIncapacityToWorkType.InitialDisability :
-                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadGeneralEmpresa.Codigo ? PayrollIncapacityToWorkType.InitialDisability :
-                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadGeneral.Codigo ? PayrollIncapacityToWorkType.InitialDisability :
-                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadProfesionalARP.Codigo ? PayrollIncapacityToWorkType.SubsequentDisability :
-                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadGeneral.Codigo ? PayrollIncapacityToWorkType.SubsequentDisability :
-                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadLaboral.Codigo ? PayrollIncapacityToWorkType.Readjustment : PayrollIncapacityToWorkType.InitialDisability
+                        Type = g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadGeneral.Codigo ? PayrollIncapacityToWorkType.Common :
+                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadGeneralEmpresa.Codigo ? PayrollIncapacityToWorkType.Common :
+                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadGeneral.Codigo ? PayrollIncapacityToWorkType.Common :
+                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadProfesionalARP.Codigo ? PayrollIncapacityToWorkType.IndividualPayrollAdjustmentProfessional :
+                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadEnfermedadGeneral.Codigo ? PayrollIncapacityToWorkType.IndividualPayrollAdjustmentProfessional :
+                               g.Key.ClaseConcepto == ClaseConceptoNomina.IncapacidadLaboral.Codigo ? PayrollIncapacityToWorkType.Labour : PayrollIncapacityToWorkType.Common
                     }).ToList();
 
                 payRollDocument.Accruals.PayRollPaternityMaternityLicence = nominaDTO.ItnomiForElectronicPayRollResults

@@ -2,9 +2,10 @@ namespace ERP.Entities.Results.Document;
 
 public partial class DocumentElectronicBillingResult
 {
-    public string Bolsas { get; set; }
-    public bool ClaseDoc { get; set; }
-    public bool ClaveTecResol { get; set; }
+    public string Clase { get; set; }
+    public int Bolsas { get; set; }
+    public string ClaseDoc { get; set; }
+    public string ClaveTecResol { get; set; }
     public string Cufe { get; set; }
     public int? DocNomiContratoId { get; set; }
     public string DocRela1ClaseDoc { get; set; }
@@ -12,14 +13,14 @@ public partial class DocumentElectronicBillingResult
     public string DocRela1Cufe { get; set; }
     public bool DocRela1EsElectronica { get; set; }
     public DateTime DocRela1Fecha { get; set; }
-    public string DocRela1FechaResolDesde { get; set; }
-    public string DocRela1FechaResolHasta { get; set; }
+    public DateTime? DocRela1FechaResolDesde { get; set; }
+    public DateTime? DocRela1FechaResolHasta { get; set; }
     public int? DocRela1ID { get; set; }
     public string DocRela1Num { get; set; }
     public string DocRela1NumResolDesde { get; set; }
     public string DocRela1NumResolHasta { get; set; }
     public string DocRela1TipodocResol { get; set; }
-    public bool EbDocumentid { get; set; }
+    public string EbDocumentid { get; set; }
     public string EmpresaCodCiudad { get; set; }
     public string EmpresaCodDpto { get; set; }
     public string EmpresaCodPais { get; set; }
@@ -31,18 +32,18 @@ public partial class DocumentElectronicBillingResult
     public DateTime? Fecha { get; set; }
     public DateTime? FechaResolDesde { get; set; }
     public DateTime? FechaResolHasta { get; set; }
-    public bool Id { get; set; }
-    public decimal ImptoForElectronicBillingResult { get; set; }
+    public int Id { get; set; }
+    public ImptoForElectronicBillingResult ImptoForElectronicBillingResult { get; set; } = new ImptoForElectronicBillingResult();
     public string Imputado { get; set; }
     public List<ItartForElectronicBillingResult> ItartForElectronicBillingResult { get; set; } = new List<ItartForElectronicBillingResult>();
     public List<ItFpagoForElectronicBillingResult> ItFpagoForElectronicBillingResults { get; set; } = new List<ItFpagoForElectronicBillingResult>();
-    public string LogFeCreoDocumento { get; set; }
+    public DateTime? LogFeCreoDocumento { get; set; }
     public string NomEstadoDocumentoFE { get; set; }
     public string NomTercero { get; set; }
     public string Numero { get; set; }
     public string NumeroOrdenCompra { get; set; }
-    public bool NumResolDesde { get; set; }
-    public bool NumResolHasta { get; set; }
+    public string NumResolDesde { get; set; }
+    public string NumResolHasta { get; set; }
     public string Observac { get; set; }
     public decimal Peso { get; set; }
     public string PieDePagina { get; set; }
@@ -55,7 +56,7 @@ public partial class DocumentElectronicBillingResult
     public string TerceroApellido2 { get; set; }
     public string TerceroApeVendedor { get; set; }
     public bool TerceroAutoRete { get; set; }
-    public bool TerceroClaseID { get; set; }
+    public string TerceroClaseID { get; set; }
     public string TerceroCodCiudad { get; set; }
     public string TerceroCodDpto { get; set; }
     public string TerceroCodPais { get; set; }
@@ -63,7 +64,7 @@ public partial class DocumentElectronicBillingResult
     public string TerceroDireccion2 { get; set; }
     public string TerceroEmail { get; set; }
     public bool TerceroGranContr { get; set; }
-    public bool TerceroID1 { get; set; }
+    public string TerceroID1 { get; set; }
     public string TerceroID1DigVer { get; set; }
     public string TerceroMovil { get; set; }
     public string TerceroNombre1 { get; set; }
@@ -72,7 +73,7 @@ public partial class DocumentElectronicBillingResult
     public string TerceroNomDpto { get; set; }
     public string TerceroNomVendedor { get; set; }
     public bool TerceroPerjuridic { get; set; }
-    public bool TerceroRegimen { get; set; }
+    public string TerceroRegimen { get; set; }
     public bool TerceroRegimenSimpleTributacion { get; set; }
     public string TerceroSucursalNomComercial { get; set; }
     public string TerceroTelefono { get; set; }

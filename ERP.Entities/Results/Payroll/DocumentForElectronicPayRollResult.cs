@@ -7,8 +7,8 @@ public partial class DocumentForElectronicPayRollResult
     public EmployedForElectronicPayRollResult EmployedForElectronicPayRollResult { get; set; }
     public string EmpresaCodCiudad { get; set; }
     public DateTime Fecha { get; set; }
-    public bool Id { get; set; }
-    public List<object> ItnomiForElectronicPayRollResults { get; set; } = new List<object>();
+    public int Id { get; set; }
+    public List<ItnomiForElectronicPayRollResult> ItnomiForElectronicPayRollResults { get; set; } = new List<ItnomiForElectronicPayRollResult>();
     public string Numero { get; set; }
     public PayRollPeriodForElectronicPayRollResult PayRollPeriodForElectronicPayRollResult { get; set; }
     public List<PayRollWorkerForElectronicPayRollResult> PayRollWorkerForElectronicPayRollResults { get; set; } = new List<PayRollWorkerForElectronicPayRollResult>();

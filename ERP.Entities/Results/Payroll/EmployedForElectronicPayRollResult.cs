@@ -8,6 +8,6 @@ public partial class EmployedForElectronicPayRollResult
     public string Direccion { get; set; }
     public string DV { get; set; }
     public string NombreORazonSocial { get; set; }
-    public bool NumeroIdentificacion { get; set; }
+    public string NumeroIdentificacion { get; set; }
     public string OtrosNombresOSegundoNombre { get; set; }
 }

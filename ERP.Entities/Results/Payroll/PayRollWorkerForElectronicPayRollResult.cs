@@ -2,7 +2,7 @@ namespace ERP.Entities.Results.Payroll;
 
 public partial class PayRollWorkerForElectronicPayRollResult
 {
-    public string AltoRiesgoDePension { get; set; }
+    public bool AltoRiesgoDePension { get; set; }
     public string CodigoCiudadDeTrabajo { get; set; }
     public string CodigoTrabajador { get; set; }
     public int ContratoId { get; set; }
@@ -10,11 +10,11 @@ public partial class PayRollWorkerForElectronicPayRollResult
     public string Email { get; set; }
     public bool EsSalarioIntegral { get; set; }
     public DateTime FechaFinContrato { get; set; }
-    public decimal FechaInicioContrato { get; set; }
-    public string MedioPago { get; set; }
+    public DateTime FechaInicioContrato { get; set; }
+    public int MedioPago { get; set; }
     public string NombreBanco { get; set; }
     public string NumeroCuentaBancaria { get; set; }
-    public bool NumeroIdentificacion { get; set; }
+    public string NumeroIdentificacion { get; set; }
     public string OtrosNombres { get; set; }
     public string PrimerApellido { get; set; }
     public string PrimerNombre { get; set; }
