@@ -116,6 +116,25 @@ namespace ERP.Core
             if (costo != 0) SetVrunit(Math.Round(costo, 2), it, false);
         }
 
+        /// <summary>
+        /// Undoes what the purchase's items crossed (cantcruza) on the lines they came from (itartrID: the order or
+        /// receipt line each was copied from): each origin line's crossed quantity drops by the item's presented
+        /// quantity (never below zero) and the line is no longer fully crossed when it falls short. Not saved here.
+        /// </summary>
+        public void RevertirCantCruzaConItarts()
+        {
+            var origenIds = Itarts.Where(i => i.itartrID.HasValue).Select(i => i.itartrID.Value).Distinct().ToList();
+            if (!origenIds.Any()) return;
+            var origenes = UOW.Repo<itart>().GetQuery(i => origenIds.Contains(i.id)).ToList();
+            foreach (var it in Itarts.Where(i => i.itartrID.HasValue))
+            {
+                var origen = origenes.FirstOrDefault(o => o.id == it.itartrID.Value);
+                if (origen == null) continue;
+                origen.cantcruza = Math.Max(0m, origen.cantcruza.GetValueOrDefault() - it.cantidadpres);
+                if (origen.cantcruza < origen.cantidadpres) origen.cruzado = false;
+            }
+        }
+
         /// <summary>Payment terms of the supplier (its condipago).</summary>
         public void SetCondicionPagoTercero(tercero proveedor) => SetCondicionPagoCliente(proveedor, true);
 
