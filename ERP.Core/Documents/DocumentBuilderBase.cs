@@ -731,18 +731,15 @@ namespace ERP.Core
 
         /// <summary>
         /// Validates and saves the document through the save manager, passing the processes to run
-        /// after the save, the SQL command to execute with it and the numbering. With
-        /// getConsecutiveFromVirtualNum the number the document already shows (its virtual number) is
-        /// kept as given (ConsecFueManual) instead of being numbered by consecType.
+        /// after the save, the SQL command to execute with it, the lock check and the numbering.
         /// </summary>
-        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager manager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL configuracion,
-            bool getConsecutiveFromVirtualNum = false, TipoConsecNuevoDoc consecType = TipoConsecNuevoDoc.ConsecAutomatico)
+        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager saveManager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL taskCommandParameter,
+            bool validarExistLock = true, TipoConsecNuevoDoc tipoConsec = TipoConsecNuevoDoc.ConsecAutomatico)
         {
-            if (manager == null) throw new ArgumentNullException(nameof(manager));
+            if (saveManager == null) throw new ArgumentNullException(nameof(saveManager));
             await Validate();
             PrepararParaGuardar();
-            var tipoConsec = getConsecutiveFromVirtualNum && !string.IsNullOrWhiteSpace(Documento.numero) ? TipoConsecNuevoDoc.ConsecFueManual : consecType;
-            bool ok = await manager.SaveDocumentAsync(IsNewDocument, tipoConsec, true, false, procesos, configuracion);
+            bool ok = await saveManager.SaveDocumentAsync(IsNewDocument, tipoConsec, validarExistLock, false, procesos, taskCommandParameter);
             if (ok) IsNewDocument = false;
             return ok;
         }

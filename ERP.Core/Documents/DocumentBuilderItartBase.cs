@@ -281,8 +281,8 @@ namespace ERP.Core
         {
             if (OC == null || string.IsNullOrEmpty(it.articuloID)) return;
             var fecha = Documento.fecha == default ? DateTime.Today : Documento.fecha;
-            EntityMapper.Set(it, "_SaldoBod", InventoryUtility.GetSaldoCant(OC, it.articuloID, it.bodegaID, fecha, Documento.id == 0 ? null : Documento.id));
-            EntityMapper.Set(it, "_saldoG", InventoryUtility.GetSaldoCant(OC, it.articuloID, null, fecha, Documento.id == 0 ? null : Documento.id));
+            EntityMapper.Set(it, "_SaldoBod", InventoryUtility.GetSaldoCant(OC, it.articuloID, it.bodegaID, fecha, documentoExcluirID: Documento.id == 0 ? null : Documento.id));
+            EntityMapper.Set(it, "_saldoG", InventoryUtility.GetSaldoCant(OC, it.articuloID, null, fecha, documentoExcluirID: Documento.id == 0 ? null : Documento.id));
         }
 
         /// <summary>Loads the variant base articles the items refer to.</summary>

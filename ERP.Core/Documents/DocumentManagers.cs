@@ -148,7 +148,7 @@ namespace ERP.Core
             if (OC == null || TipDoc?.clasedoc != ClasesComprobante.DevolucionEnCompra.Codigo) return cambiados;
             foreach (var it in (itarts ?? Itarts.ToList()))
             {
-                var saldo = InventoryUtility.GetSaldoCant(OC, it.articuloID, it.bodegaID, Documento.fecha, Documento.id == 0 ? null : Documento.id);
+                var saldo = InventoryUtility.GetSaldoCant(OC, it.articuloID, it.bodegaID, Documento.fecha, documentoExcluirID: Documento.id == 0 ? null : Documento.id);
                 if (it.cantidad.GetValueOrDefault() > saldo)
                 {
                     SetCantidadPres(Math.Max(0, saldo) / (it.factorpres == 0 ? 1 : it.factorpres), it);
@@ -321,7 +321,7 @@ namespace ERP.Core
             if (pedidas <= 0) return false;
             var sep = DC.Set<separado>().Local.FirstOrDefault(s => s.articuloID == it.articuloID && s.bodegaID == bodegaID)
                       ?? DC.Set<separado>().FirstOrDefault(s => s.articuloID == it.articuloID && s.bodegaID == bodegaID);
-            var saldo = InventoryUtility.GetSaldoCant(DC, it.articuloID, bodegaID, DateUntilStock, Documento?.id > 0 ? Documento.id : null);
+            var saldo = InventoryUtility.GetSaldoCant(DC, it.articuloID, bodegaID, DateUntilStock, documentoExcluirID: Documento?.id > 0 ? Documento.id : null);
             var disponible = Math.Max(0m, saldo - (sep?.cantidad ?? 0m));
             var separar = Math.Min(pedidas, disponible);
             if (separar <= 0) return false;

@@ -175,27 +175,40 @@ namespace ERP.Core.Purchase
         public void UpdateCurrentCostByPurchaseAgreement(provart agreement)
         {
             var art = UoW.DC.Set<articulo>().FirstOrDefault(a => a.codigo == agreement.articuloID);
-            var costo = EntityMapper.Get(agreement, "costo") ?? EntityMapper.Get(agreement, "vrcosto") ?? EntityMapper.Get(agreement, "precio");
-            if (art != null && costo != null) art.ultcosto = Convert.ToDecimal(costo);
+            if (art != null) art.ultcosto = agreement.vrcosto;
         }
 
+        /// <summary>Cost of the supplier's agreement for the article in force today (the latest one); null without one.</summary>
         internal decimal? GetAgreementCost(string proveedorID, string articuloID)
         {
-            var pa = UoW.DC.Set<provart>().AsNoTracking().Where(p => p.articuloID == articuloID).ToList()
-                .FirstOrDefault(p => Convert.ToString(EntityMapper.Get(p, "proveedorID") ?? EntityMapper.Get(p, "terceroID")) == proveedorID);
-            var costo = pa == null ? null : EntityMapper.Get(pa, "costo") ?? EntityMapper.Get(pa, "vrcosto") ?? EntityMapper.Get(pa, "precio");
-            return costo == null ? null : Convert.ToDecimal(costo);
+            var hoy = DateTime.Today;
+            var pa = UoW.DC.Set<provart>().AsNoTracking()
+                .Where(p => p.articuloID == articuloID && p.proveedorID == proveedorID && p.activo && p.fechadesde <= hoy && p.fechahasta >= hoy)
+                .OrderByDescending(p => p.fechadesde).FirstOrDefault();
+            return pa?.vrcosto;
         }
 
-        /// <summary>For each article, the supplier agreements ordered by cost (cheapest first).</summary>
-        public Task<List<ERP.Entities.Results.Article.ProvArtResult>> GetBestProductCostAmongMultipleSupplierAsync(List<string> articulosIDs, string proveedorID, bool soloVigentes)
+        /// <summary>
+        /// For each article, the supplier agreements (of the supplier, when given; only those active and in force
+        /// today, when soloVigentes) ordered by cost, cheapest first (the latest first among equal costs).
+        /// </summary>
+        public async Task<List<ERP.Entities.Results.Article.ProvArtResult>> GetBestProductCostAmongMultipleSupplierAsync(List<string> articulosIDs, string proveedorID = null, bool soloVigentes = true)
         {
-            var rows = UoW.DC.Set<provart>().AsNoTracking().Where(p => articulosIDs.Contains(p.articuloID)).ToList();
-            var result = rows.Select(p => EntityMapper.CopyTo(p, new ERP.Entities.Results.Article.ProvArtResult()))
-                .Where(r => proveedorID == null || Convert.ToString(EntityMapper.Get(r, "proveedorID")) == proveedorID)
-                .OrderBy(r => Convert.ToDecimal(EntityMapper.Get(r, "costo") ?? EntityMapper.Get(r, "vrcosto") ?? 0m))
-                .ToList();
-            return Task.FromResult(result);
+            var hoy = DateTime.Today;
+            var q = UoW.DC.Set<provart>().AsNoTracking().Where(p => articulosIDs.Contains(p.articuloID));
+            if (proveedorID != null) q = q.Where(p => p.proveedorID == proveedorID);
+            if (soloVigentes) q = q.Where(p => p.activo && p.fechadesde <= hoy && p.fechahasta >= hoy);
+            var rows = await q.ToListAsync();
+            return rows.OrderBy(p => p.articuloID).ThenBy(p => p.vrcosto).ThenByDescending(p => p.fechadesde)
+                .Select((p, i) => new ERP.Entities.Results.Article.ProvArtResult
+                {
+                    articuloID = p.articuloID,
+                    proveedorID = p.proveedorID,
+                    fechadesde = p.fechadesde,
+                    vrcosto = p.vrcosto,
+                    VrUCompra = p.vrcosto,
+                    orden = i + 1,
+                }).ToList();
         }
     }
 }

@@ -49,8 +49,58 @@ namespace ERP.Core
             ThirdServiceTransport = string.IsNullOrWhiteSpace(datos) ? null : DatosExtra.DatosExtraHelper.FindObject<ThirdServiceTransportInfo>(datos);
         }
 
-        public Task<List<object>> CalculateTransportation(string transportadorID, object servicios, string ciudadOrigenID, List<string> ciudadesDestinoIds, bool condicionExcluyente, object items)
-            => throw new NotSupportedException("El cálculo del transporte no está escrito en ERP.Core.");
+        /// <summary>
+        /// Preview of the dispatch list of the carrier: one row per document of the items (the items it contains),
+        /// going to its customer's city. With destination cities and the excluding condition only documents going
+        /// to those cities enter; without the condition they come first. Each row takes the first of the asked
+        /// services (messaging, parcel, values) that the carrier offers (all asked ones when its services are not
+        /// recorded) and carries the document's weight (item weights, else article weight x units) and value
+        /// (totals with taxes) when the row has those fields. The user reviews the rows before saving the list.
+        /// </summary>
+        public async Task<List<ERP.Entities.Results.CEDI.PlaniEntregaDetResult>> CalculateTransportation(string transportadorID, ERP.Constants.TipoServicioTransporte[] servicios,
+            string ciudadOrigenID, List<string> ciudadesDestinoIds, bool condicionExcluyente, List<ERP.Entities.Results.CEDI.ItartGeneralResult> items)
+        {
+            var pedidos = servicios ?? Array.Empty<ERP.Constants.TipoServicioTransporte>();
+            if (pedidos.Length == 0) throw new Exceptions.ValidationException("Debe seleccionar al menos un servicio de transporte.");
+            if (ThirdServiceTransport == null && !string.IsNullOrEmpty(transportadorID)) await LoadInfoThirdServiceTransport(transportadorID);
+            var info = ThirdServiceTransport;
+            bool Ofrece(ERP.Constants.TipoServicioTransporte t) => info == null
+                || (t == ERP.Constants.TipoServicioTransporte.Mensajeria && info.OfreceServicioMensajeria)
+                || (t == ERP.Constants.TipoServicioTransporte.Paqueteo && info.OfreceServicioPaqueteo)
+                || (t == ERP.Constants.TipoServicioTransporte.Valores && info.OfreceServicioValores);
+            var servicio = pedidos.OrderBy(t => (int)t).Where(Ofrece).Cast<ERP.Constants.TipoServicioTransporte?>().FirstOrDefault()
+                ?? throw new Exceptions.ValidationException($"La transportadora {transportadorID} no ofrece ninguno de los servicios seleccionados.");
+
+            var itemIds = (items ?? new List<ERP.Entities.Results.CEDI.ItartGeneralResult>()).Select(i => i.id).Distinct().ToList();
+            var its = await UoW.DC.Set<itart>().AsNoTracking().Include(i => i.articulo).Where(i => itemIds.Contains(i.id)).ToListAsync();
+            var docIds = its.Select(i => i.documentID).Distinct().ToList();
+            var destinos = await (from d in UoW.DC.Set<documento>()
+                                  join t in UoW.DC.Set<tercero>() on d.terceroID1 equals t.id
+                                  where docIds.Contains(d.id)
+                                  select new { d.id, t.ciudadID }).ToListAsync();
+            var preferidas = ciudadesDestinoIds ?? new List<string>();
+
+            var rows = new List<(bool preferida, ERP.Entities.Results.CEDI.PlaniEntregaDetResult row)>();
+            foreach (var g in its.GroupBy(i => i.documentID).OrderBy(g => g.Key))
+            {
+                var ciudad = destinos.FirstOrDefault(x => x.id == g.Key)?.ciudadID;
+                bool preferida = preferidas.Count > 0 && preferidas.Contains(ciudad);
+                if (preferidas.Count > 0 && condicionExcluyente && !preferida) continue;
+                var ids = g.OrderBy(i => i.orden).Select(i => i.id).ToList();
+                var row = new ERP.Entities.Results.CEDI.PlaniEntregaDetResult
+                {
+                    documentID = g.Key,
+                    ItartsContieneIds = ids,
+                    itartcontieneidscad = string.Join(",", ids),
+                    serviciotransporte = (int)servicio,
+                    observac = $"Origen {ciudadOrigenID} - destino {ciudad}",
+                };
+                EntityMapper.Set(row, "pesodoc", g.Sum(i => i.peso != 0 ? i.peso : (i.articulo?.peso ?? 0m) * i.cantidad.GetValueOrDefault()));
+                EntityMapper.Set(row, "vrtotaldoc", g.Sum(i => i.vrtotal + i.vriva + i.vrico));
+                rows.Add((preferida, row));
+            }
+            return rows.OrderByDescending(r => r.preferida).Select(r => r.row).ToList();
+        }
 
         public void ExportToExcel(SimpleExcelExporter excel, System.Collections.IEnumerable planilla, System.Collections.IEnumerable items)
         {
@@ -67,7 +117,7 @@ namespace ERP.Core
         public bool OfreceServicioMensajeria { get; set; }
         public bool OfreceServicioPaqueteo { get; set; }
         public bool OfreceServicioValores { get; set; }
-        public int PlanoServicioTransportadora { get; set; }
+        public ERP.Constants.TipoArchivoPlanoServicioTransportadora PlanoServicioTransportadora { get; set; }
     }
 
     /// <summary>Search of purchase-receipt remissions of a supplier.</summary>

@@ -60,16 +60,17 @@ namespace ERP.Core
             public int documentID;
         }
 
-        private static List<Mov> Movimientos(ERPContext dc, string articuloID, DateTime fecha, int? documentoExcluirID, bool soloInventariados)
+        private static List<Mov> Movimientos(ERPContext dc, string articuloID, DateTime fecha, int? documentoExcluirID, bool soloInventariados, bool incluirFecha = true, int? areadatosID = null)
         {
-            var hasta = fecha.Date.AddDays(1);
+            var hasta = incluirFecha ? fecha.Date.AddDays(1) : fecha.Date;
             var q = from it in dc.Set<itart>()
                     join d in dc.Set<documento>() on it.documentID equals d.id
                     join t in dc.Set<tipodoc>() on d.tipo equals t.codigo
                     where it.articuloID == articuloID && !d.anulado && d.fecha < hasta
-                    select new { it.bodegaID, it.cantidad, it.vrcostototal, d.bodega2ID, d.fecha, d.id, d.inventariado, t.clasedoc };
+                    select new { it.bodegaID, it.cantidad, it.vrcostototal, d.bodega2ID, d.fecha, d.id, d.inventariado, d.areadatosID, t.clasedoc };
             if (documentoExcluirID.HasValue) q = q.Where(x => x.id != documentoExcluirID.Value);
             if (soloInventariados) q = q.Where(x => x.inventariado == true);
+            if (areadatosID.HasValue) q = q.Where(x => x.areadatosID == areadatosID.Value);
             return q.AsNoTracking().ToList().Select(x => new Mov
             {
                 clasedoc = x.clasedoc,
@@ -83,15 +84,17 @@ namespace ERP.Core
         }
 
         /// <summary>
-        /// Units of the article in the warehouse (all warehouses when null) up to the date, without the
-        /// given document; soloInventariados: only documents already inventoried.
+        /// Units of the article in the warehouse (all warehouses when null) up to the date (no date: today), the
+        /// movements of that day included unless incluirFechaFin is false; only documents of the data area when
+        /// one is given; without the document documentoExcluirID.
         /// </summary>
-        public static decimal GetSaldoCant(ERPContext dc, string articuloID, string bodegaID, DateTime fecha, int? documentoExcluirID = null, bool soloInventariados = false)
+        public static decimal GetSaldoCant(ERPContext dc, string art, string bodega = null, DateTime fechaHasta = default, string areadatosID = null, bool incluirFechaFin = true, int? documentoExcluirID = null)
         {
             if (dc == null) throw new ArgumentNullException(nameof(dc));
-            if (string.IsNullOrEmpty(articuloID)) return 0m;
-            return Movimientos(dc, articuloID, fecha, documentoExcluirID, soloInventariados)
-                .Sum(m => m.cantidad * Signo(m.clasedoc, m.bodega2, m.bodega, string.IsNullOrEmpty(bodegaID) ? null : bodegaID));
+            if (string.IsNullOrEmpty(art)) return 0m;
+            int? area = int.TryParse(areadatosID, out var a) ? a : null;
+            return Movimientos(dc, art, fechaHasta == default ? DateTime.Today : fechaHasta, documentoExcluirID, false, incluirFechaFin, area)
+                .Sum(m => m.cantidad * Signo(m.clasedoc, m.bodega2, m.bodega, string.IsNullOrEmpty(bodega) ? null : bodega));
         }
 
         /// <summary>

@@ -233,6 +233,15 @@ namespace ERP.Core.Taxes
             return Math.Round(vrBase * tar.porcentaje / 100m, 0, MidpointRounding.AwayFromZero);
         }
 
+        /// <summary>The same withholding from the rate as searched (its percentage and minimum base).</summary>
+        public static decimal GetVrTarete(ERP.Entities.DTO.Taxes.TaReteSearchDTO tar, decimal vrBase, bool retenerSiempre = false, decimal? baseComparacion = null)
+        {
+            if (tar == null) return 0m;
+            var comparar = baseComparacion ?? vrBase;
+            if (!retenerSiempre && comparar < tar.baseminima) return 0m;
+            return Math.Round(vrBase * tar.porcentaje / 100m, 0, MidpointRounding.AwayFromZero);
+        }
+
         /// <summary>ICA withholding: base x rate per thousand (pica), from the minimum amount.</summary>
         public static decimal GetVrTarete(tarica tar, decimal vrBase, bool retenerSiempre = false, decimal? baseComparacion = null)
         {
