@@ -78,14 +78,6 @@ namespace ERP.Core
         public decimal VrBaseArticulo { get; set; }
     }
 
-    /// <summary>Problema encontrado en un artículo durante la aprobación en el CEDI.</summary>
-    public class ProblemDetail
-    {
-        public string ArticleID { get; set; }
-        public string ArticleName { get; set; }
-        public string Message { get; set; }
-    }
-
     /// <summary>Valor de impuesto de una tarifa de IVA por región (JSON en tariva.datosextra).</summary>
     public class TmpImptoValorImpuestoRegion
     {
@@ -140,5 +132,16 @@ namespace ERP.Core
             if (tarifa == null || tarifa.Porcentaje == 0) return 0m;
             return Math.Round(precioConIva - precioConIva / (1 + tarifa.Factor), 2, MidpointRounding.AwayFromZero);
         }
+    }
+}
+
+namespace ERP.Integration.Model.Approval
+{
+    /// <summary>Problema encontrado en un artículo durante la aprobación en el CEDI.</summary>
+    public class ProblemDetail
+    {
+        public string ArticleID { get; set; }
+        public string ArticleName { get; set; }
+        public string Message { get; set; }
     }
 }
