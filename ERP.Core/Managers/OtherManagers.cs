@@ -6,7 +6,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace ERP.Core
 {
-    /// <summary>Sales routes: visit programming (seguimientoruta) generated from the route details.</summary>
+    /// <summary>
+    /// Sales routes: the programmed visits (rutavenprogramacion) generated from the route details (rutavendet): a
+    /// one-time detail (TipoProgramacionVisita.UnaVez) is visited on its start date; a recurring one on the week days
+    /// it marks (lun..dom) every <c>cada</c> weeks counted from the week of its start, and on the days of the month
+    /// listed in <c>diames</c> ("5" or "1,15"), always between its start and end dates. Visits already programmed
+    /// are kept (not repeated); visits with a route follow-up (seguimientoruta) are never removed. Nothing is saved
+    /// here: the caller saves the unit of work.
+    /// </summary>
     public class SalesRouteManager
     {
         public SalesRouteManager(UnitOfWorkEF uow)
@@ -16,17 +23,123 @@ namespace ERP.Core
 
         public UnitOfWorkEF UoW { get; }
 
-        public Task GenerateProgramacionByRutaVen(IEnumerable<rutaven> rutas, DateTime desde, DateTime hasta)
-            => throw new NotSupportedException("La programación de visitas por ruta no está escrita en ERP.Core.");
+        /// <summary>Dates of the detail's visits between the two dates (both included).</summary>
+        public static List<DateTime> GetFechasVisita(rutavendet det, DateTime desde, DateTime hasta)
+        {
+            var fechas = new List<DateTime>();
+            if (det == null) return fechas;
+            var inicio = det.fechainicio.Date;
+            var fin = det.fechafin == default ? DateTime.MaxValue.Date : det.fechafin.Date;
+            var d0 = desde.Date > inicio ? desde.Date : inicio;
+            var d1 = hasta.Date < fin ? hasta.Date : fin;
+            if (d1 < d0) return fechas;
+            if (det.tipoprogramacion == ERP.Constants.TipoProgramacionVisita.UnaVez.Codigo)
+            {
+                if (inicio >= d0 && inicio <= d1) fechas.Add(inicio);
+                return fechas;
+            }
+            var dias = new HashSet<DayOfWeek>();
+            if (det.lun) dias.Add(DayOfWeek.Monday);
+            if (det.mar) dias.Add(DayOfWeek.Tuesday);
+            if (det.mie) dias.Add(DayOfWeek.Wednesday);
+            if (det.jue) dias.Add(DayOfWeek.Thursday);
+            if (det.vie) dias.Add(DayOfWeek.Friday);
+            if (det.sab) dias.Add(DayOfWeek.Saturday);
+            if (det.dom) dias.Add(DayOfWeek.Sunday);
+            var diasMes = (det.diames ?? string.Empty).Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(x => int.TryParse(x, out var n) ? n : 0).Where(n => n >= 1 && n <= 31).ToHashSet();
+            int cada = det.cada <= 0 ? 1 : det.cada;
+            var semanaInicio = inicio.AddDays(-(((int)inicio.DayOfWeek + 6) % 7));
+            for (var f = d0; f <= d1; f = f.AddDays(1))
+            {
+                var semana = (int)((f.AddDays(-(((int)f.DayOfWeek + 6) % 7)) - semanaInicio).TotalDays / 7);
+                bool porSemana = dias.Contains(f.DayOfWeek) && semana % cada == 0;
+                bool porMes = diasMes.Contains(f.Day) || (diasMes.Any(n => n > DateTime.DaysInMonth(f.Year, f.Month)) && f.Day == DateTime.DaysInMonth(f.Year, f.Month));
+                if (porSemana || porMes) fechas.Add(f);
+                if (f == DateTime.MaxValue.Date) break;
+            }
+            return fechas;
+        }
 
-        public Task GenerateProgramacionByRutaVenDet(IEnumerable<object> rutaVenDets, DateTime desde, bool detachEntries = false)
-            => throw new NotSupportedException("La programación de visitas por detalle de ruta no está escrita en ERP.Core.");
+        private async Task Programar(List<rutavendet> dets, DateTime desde, DateTime hasta)
+        {
+            var ids = dets.Where(d => d.id != 0).Select(d => d.id).ToList();
+            var existentes = ids.Count == 0 ? new List<rutavenprogramacion>()
+                : await UoW.DC.Set<rutavenprogramacion>().Where(p => ids.Contains(p.rutavendetID) && p.fecha >= desde.Date && p.fecha <= hasta.Date).ToListAsync();
+            foreach (var det in dets)
+            {
+                var fechas = GetFechasVisita(det, desde, hasta);
+                var propias = det.id == 0 ? new List<rutavenprogramacion>() : existentes.Where(p => p.rutavendetID == det.id).ToList();
+                foreach (var f in fechas.Where(f => !propias.Any(p => p.fecha.Date == f)))
+                {
+                    var prog = new rutavenprogramacion { fecha = f };
+                    if (det.id == 0) prog.rutavendet = det;
+                    else prog.rutavendetID = det.id;
+                    UoW.DC.Set<rutavenprogramacion>().Add(prog);
+                }
+                // Visits of the period the detail no longer programs leave, unless a follow-up hangs from them.
+                var sobrantes = propias.Where(p => !fechas.Contains(p.fecha.Date)).ToList();
+                if (sobrantes.Any())
+                {
+                    var sobIds = sobrantes.Select(p => p.id).ToList();
+                    var conSeguimiento = await UoW.DC.Set<seguimientoruta>().Where(s => sobIds.Contains(s.rutavenprogramacion.id)).Select(s => s.rutavenprogramacion.id).ToListAsync();
+                    UoW.DC.Set<rutavenprogramacion>().RemoveRange(sobrantes.Where(p => !conSeguimiento.Contains(p.id)));
+                }
+            }
+        }
 
-        public Task RemoveRutaVenDetWithProgramacion(object rutaVenDet)
-            => throw new NotSupportedException("Quitar un detalle de ruta con su programación no está escrito en ERP.Core.");
+        /// <summary>Programs the visits of all the details of the routes between the two dates.</summary>
+        public async Task GenerateProgramacionByRutaVen(IEnumerable<rutaven> rutas, DateTime desde, DateTime hasta)
+        {
+            var ids = (rutas ?? Enumerable.Empty<rutaven>()).Select(r => r.id).ToList();
+            var dets = await UoW.DC.Set<rutavendet>().AsNoTracking().Where(d => d.rutavenID != null && ids.Contains(d.rutavenID.Value)).ToListAsync();
+            await Programar(dets, desde, hasta);
+        }
 
-        public Task<List<seguimientoruta>> RemoveAllRutaVenDetWithProgramacion(IEnumerable<object> rutaVenDets)
-            => throw new NotSupportedException("Quitar los detalles de ruta con su programación no está escrito en ERP.Core.");
+        /// <summary>
+        /// Programs the visits of the details from the date to the end of its month. Details not saved yet (id 0)
+        /// are saved with their visits; saved ones (tracked or not, detachEntries) are referred to by id.
+        /// </summary>
+        public Task GenerateProgramacionByRutaVenDet(IEnumerable<rutavendet> rutaVenDets, DateTime desde, bool detachEntries = false)
+        {
+            var hasta = new DateTime(desde.Year, desde.Month, DateTime.DaysInMonth(desde.Year, desde.Month));
+            return Programar((rutaVenDets ?? Enumerable.Empty<rutavendet>()).ToList(), desde, hasta);
+        }
+
+        /// <summary>
+        /// Removes the route detail and its programmed visits; the route follow-ups (seguimientoruta) that hang from
+        /// its visits are returned and then nothing is removed.
+        /// </summary>
+        private async Task<List<seguimientoruta>> Remove(int rutaVenDetID)
+        {
+            var progs = await UoW.DC.Set<rutavenprogramacion>().Where(p => p.rutavendetID == rutaVenDetID).ToListAsync();
+            var progIds = progs.Select(p => p.id).ToList();
+            var seguimientos = await UoW.DC.Set<seguimientoruta>().Include(s => s.rutavenprogramacion).ThenInclude(p => p.rutavendet).ThenInclude(d => d.tercero)
+                .Where(s => progIds.Contains(s.rutavenprogramacion.id)).ToListAsync();
+            if (seguimientos.Any()) return seguimientos;
+            UoW.DC.Set<rutavenprogramacion>().RemoveRange(progs);
+            var det = UoW.DC.Set<rutavendet>().Local.FirstOrDefault(d => d.id == rutaVenDetID) ?? await UoW.DC.Set<rutavendet>().FirstOrDefaultAsync(d => d.id == rutaVenDetID);
+            if (det != null) UoW.DC.Set<rutavendet>().Remove(det);
+            return seguimientos;
+        }
+
+        /// <summary>Removes the route detail and its visits (not when a route follow-up hangs from one: then it throws).</summary>
+        public async Task RemoveRutaVenDetWithProgramacion(ERP.Entities.Results.Sales.Route.RutaVenDetResult rutaVenDet)
+        {
+            if (rutaVenDet == null) throw new ArgumentNullException(nameof(rutaVenDet));
+            var seguimientos = await Remove(rutaVenDet.id);
+            if (seguimientos.Any())
+                throw new Exceptions.ValidationException($"La definición de ruta {rutaVenDet.id} tiene {seguimientos.Count} seguimientos de ruta; no se puede eliminar.");
+        }
+
+        /// <summary>Removes the route details and their visits; returns the route follow-ups that prevent removing some.</summary>
+        public async Task<List<seguimientoruta>> RemoveAllRutaVenDetWithProgramacion(IEnumerable<ERP.Entities.Results.Sales.Route.RutaVenDetResult> rutaVenDets)
+        {
+            var bloqueos = new List<seguimientoruta>();
+            foreach (var r in rutaVenDets ?? Enumerable.Empty<ERP.Entities.Results.Sales.Route.RutaVenDetResult>())
+                bloqueos.AddRange(await Remove(r.id));
+            return bloqueos;
+        }
     }
 
     /// <summary>Transport services of a carrier and the cost of shipping the dispatch list.</summary>

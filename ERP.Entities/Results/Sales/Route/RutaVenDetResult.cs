@@ -2,6 +2,7 @@ namespace ERP.Entities.Results.Sales.Route;
 
 public partial class RutaVenDetResult
 {
+    public int id { get; set; }
     public int cada { get; set; }
     public string clienteID { get; set; }
     public string diames { get; set; }
