@@ -31,7 +31,9 @@ namespace ERP.Integration
             // table is loaded instead of building one large filter.
             if (listKeys.Count < 500)
             {
-                return uow.tmpcodbarRepo.GetQuery().Where(cb => listKeys.Any(key => cb.articuloID == key.articuloID && cb.codbar1 == key.codbar1)).ToList();
+                // EF Core can't translate Any over a list of composite keys: the items filter in the query, the pair in memory.
+                var articulos = listKeys.Select(k => k.articuloID).Distinct().ToList();
+                return uow.tmpcodbarRepo.GetQuery().Where(cb => articulos.Contains(cb.articuloID)).AsEnumerable().Where(cb => listKeys.Any(key => cb.articuloID == key.articuloID && cb.codbar1 == key.codbar1)).ToList();
             }
             else
             {

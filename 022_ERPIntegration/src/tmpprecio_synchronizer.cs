@@ -32,7 +32,9 @@ namespace ERP.Integration
             // table is loaded.
             if (listKeys.Count < 500)
             {
-                return uow.tmprecioRepo.GetQuery().Where(cb => listKeys.Any(key => cb.articuloID == key.articuloID && cb.valor == key.valor && cb.valormiva == key.valormiva)).ToList();
+                // EF Core can't translate Any over a list of composite keys: the items filter in the query, the triple in memory.
+                var articulos = listKeys.Select(k => k.articuloID).Distinct().ToList();
+                return uow.tmprecioRepo.GetQuery().Where(cb => articulos.Contains(cb.articuloID)).AsEnumerable().Where(cb => listKeys.Any(key => cb.articuloID == key.articuloID && cb.valor == key.valor && cb.valormiva == key.valormiva)).ToList();
             }
             else
             {

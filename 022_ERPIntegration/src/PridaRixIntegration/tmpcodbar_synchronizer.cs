@@ -31,8 +31,10 @@ namespace ERP.Integration.PridaRixIntegration
 			var keyList = remoteEntities.Select(t => new { t.articuloID, t.codbar1 }).ToList();
 			if (keyList.Count < 500)
 			{
-				return uow.tmpcodbarRepo.GetQuery()
-					.Join(keyList.AsQueryable(),
+				// EF Core can't join a list of composite keys in the query: the items filter there, the pair in memory.
+				var articulos = keyList.Select(k => k.articuloID).Distinct().ToList();
+				return uow.tmpcodbarRepo.GetQuery().Where(cb => articulos.Contains(cb.articuloID)).AsEnumerable()
+					.Join(keyList,
 					cb => new { cb.articuloID, cb.codbar1 },
 					key => new { key.articuloID, key.codbar1 },
 					(cb, key) => cb

@@ -45,8 +45,10 @@ namespace ERP.Integration.PridaRixIntegration
             // table is loaded and matched in memory.
             if (keysTYPEtmprecio.Count < 500)
             {
-                return uow.tmprecioRepo.GetQuery()
-                    .Join(keysTYPEtmprecio.AsQueryable(), cb => new { cb.articuloID, cb.valor, cb.valormiva }, key => key, (cb, key) => cb)
+                // EF Core can't join a list of composite keys in the query: the items filter there, the triple in memory.
+                var articulos = keysTYPEtmprecio.Select(k => k.articuloID).Distinct().ToList();
+                return uow.tmprecioRepo.GetQuery().Where(cb => articulos.Contains(cb.articuloID)).AsEnumerable()
+                    .Join(keysTYPEtmprecio, cb => new { cb.articuloID, cb.valor, cb.valormiva }, key => key, (cb, key) => cb)
                     .ToList();
             }
             return uow.tmprecioRepo.GetQuery().Select(cb => cb).ToList();

@@ -104,6 +104,7 @@ namespace ERP.Integration.Model.ExternalERPs.SiigoPyme.SiigoPymeIntegration
                 {
                     var doc = _UoW.DC.documento
                         .Include(d => d.tipodoc)
+                        .Include(d => d.tercero) // ConvertirPedido reads the customer (loaded lazily before EF Core)
                         .Include(d => d.itfpagos).ThenInclude(i => i.fpago)
                         .FirstOrDefault(d => d.id == documentId);
 
