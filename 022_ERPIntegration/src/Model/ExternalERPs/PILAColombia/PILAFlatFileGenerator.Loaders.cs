@@ -66,7 +66,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
             var contratoIds = lineas.Select(l => l.contratoID).Distinct().ToList();
             ListContratos = UoW.DC.contrato
                 .Include(c => c.tercero1)
-                .Include(c => c.cargo)
+                .Include(c => c.cargo).ThenInclude(g => g.riesgo) // the risk class of the post goes to the file
                 .Where(c => contratoIds.Contains(c.id))
                 .ToList();
             var terceroIds = ListContratos.Select(c => c.terceroID).Distinct().ToList();
