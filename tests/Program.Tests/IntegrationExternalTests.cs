@@ -1,0 +1,473 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using ERP.Core;
+using ERP.DAL;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using ERP.Integration;
+using ERP.Integration.Siesa;
+using ERP.Integration.SiesaServiceReference;
+using ERP.Integration.Core;
+using ERP.Integration.EntitiesTrack;
+using ERP.Integration.Dtos.Bancolombia.PagoNomina;
+using ERP.Integration.Model.ExternalERPs;
+using ERP.Integration.Model.ExternalERPs.PILAColombia;
+using ERP.Integration.Dtos.PILAColombia;
+using ERP.Integration.Model.ExternalERPs.SiigoPyme.SiigoPymeIntegration;
+using ERP.DAL.Core;
+using Fennetix.Common.Synchronization;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+
+namespace Program.Tests;
+
+/// <summary>
+/// I2–I7: the outside-system integrations of 022 through their own code, on the SQLite stand-in of the ERP
+/// database and, for the web services, against a local HTTP listener on 127.0.0.1 that stands in for the
+/// remote service (each test checks what the part sent and what it did with the answer).
+/// </summary>
+public class IntegrationExternalTests : IDisposable
+{
+    private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-ext-{Guid.NewGuid():N}.db");
+
+    private string ConnectionString => $"Data Source={_dbPath};Foreign Keys=False";
+
+    private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ConnectionString));
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        if (File.Exists(_dbPath)) File.Delete(_dbPath);
+    }
+
+    /// <summary>
+    /// SQLite connection that speaks the bits of SQL Server dialect the parts send: the "dbo." schema
+    /// prefix is dropped and a stored procedure call (EXEC dbo.Name ...) reads the rows of the table
+    /// proc_Name, which the test fills in the procedure's stead.
+    /// </summary>
+    private sealed class SqlServerDialectConnection : SqliteConnection
+    {
+        public SqlServerDialectConnection(string connectionString) : base(connectionString) { }
+
+        public override SqliteCommand CreateCommand()
+        {
+            using var plain = base.CreateCommand(); // carries the connection's pending transaction
+            return new DialectCommand { Connection = this, CommandTimeout = plain.CommandTimeout, Transaction = plain.Transaction };
+        }
+
+        private sealed class DialectCommand : SqliteCommand
+        {
+            public override string CommandText
+            {
+                get => base.CommandText;
+                set => base.CommandText = Rewrite(value);
+            }
+        }
+
+        private static string Rewrite(string sql)
+        {
+            if (string.IsNullOrEmpty(sql)) return sql;
+            var exec = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*EXEC\s+dbo\.(\w+)");
+            if (exec.Success) return $"SELECT * FROM proc_{exec.Groups[1].Value}";
+            return System.Text.RegularExpressions.Regex.Replace(sql, @"\bdbo\.", "");
+        }
+    }
+
+    private UnitOfWorkEF NewDialectUnitOfWork()
+    {
+        var dc = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new SqlServerDialectConnection(ConnectionString)).Options);
+        dc.Database.EnsureCreated();
+        return UnitOfWorkEFFactory.Create(dc);
+    }
+
+    /// <summary>A request the local service received.</summary>
+    private sealed record Seen(string Method, string Path, string Body, string Authorization, string ContentType);
+
+    /// <summary>HTTP listener on a free port of 127.0.0.1 answering with the given handler.</summary>
+    private sealed class LocalService : IDisposable
+    {
+        private readonly HttpListener _listener = new();
+        private readonly Func<Seen, (int Status, string ContentType, string Text)> _answer;
+        public readonly List<Seen> Seen = new();
+        public string BaseUrl { get; }
+
+        public LocalService(Func<Seen, (int, string, string)> answer)
+        {
+            _answer = answer;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            BaseUrl = $"http://127.0.0.1:{port}/";
+            _listener.Prefixes.Add(BaseUrl);
+            _listener.Start();
+            _ = Task.Run(ServeAsync);
+        }
+
+        private async Task ServeAsync()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = await _listener.GetContextAsync(); }
+                catch { return; }
+                var req = ctx.Request;
+                var body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
+                var seen = new Seen(req.HttpMethod, req.Url.AbsolutePath, body, req.Headers["Authorization"], req.ContentType);
+                lock (Seen) Seen.Add(seen);
+                var (status, type, text) = _answer(seen);
+                ctx.Response.StatusCode = status;
+                ctx.Response.ContentType = type;
+                var bytes = Encoding.UTF8.GetBytes(text);
+                ctx.Response.ContentLength64 = bytes.Length;
+                await ctx.Response.OutputStream.WriteAsync(bytes);
+                ctx.Response.Close();
+            }
+        }
+
+        public void Dispose() => _listener.Close();
+    }
+
+    /// <summary>A JSON text sent as a JSON string (the affiliate plugin wraps its JSON answers so).</summary>
+    private static string AsJsonString(string json) => System.Text.Json.JsonSerializer.Serialize(json);
+
+    [Fact]
+    public async Task I3_affiliate_commissions_join_referrals_to_affiliates_read_with_basic_auth()
+    {
+        const string expectedAuth = "Basic YXBpOnMzY3JldA=="; // api:s3cret
+        using var service = new LocalService(seen =>
+        {
+            if (seen.Authorization != expectedAuth) return (401, "text/plain", "");
+            return seen.Path switch
+            {
+                "/wp-json/uap/affiliates" => (200, "application/json", AsJsonString(
+                    "{\"7\":{\"uid\":\"7\",\"username\":\"ana\",\"name\":\"Ana Ruiz\",\"email\":\"ana@example.com\"}," +
+                    "\"8\":{\"uid\":\"8\",\"username\":\"luis\",\"name\":\"Luis Gil\",\"email\":\"luis@example.com\"}}")),
+                "/wp-json/uap/List-Referrals" => (200, "application/json", AsJsonString(
+                    "[{\"id\":\"100\",\"affiliate_id\":\"7\",\"amount\":\"25000\",\"currency\":\"COP\",\"date\":\"2026-12-01 10:00:00\",\"status\":\"2\",\"reference\":\"ORD-9\"}," +
+                    "{\"id\":\"101\",\"affiliate_id\":\"99\",\"amount\":\"1000\",\"currency\":\"COP\",\"date\":\"2026-12-02 10:00:00\",\"status\":\"2\"}]")),
+                _ => (404, "text/plain", ""),
+            };
+        });
+
+        using (var uow = NewUnitOfWork())
+        {
+            var settings = new UltimateAffiliateProSettings(uow, null, false);
+            settings.ConfiguracionIntegracionUltimateAffiliatePro.Value =
+                $"{{\"Servicioweb\":\"{service.BaseUrl}wp-json/uap\",\"Usuario\":\"api\",\"Clave\":\"s3cret\",\"IntegracionHabilitada\":true}}";
+            settings.ConfiguracionIntegracionUltimateAffiliatePro.Save();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var model = new UltimateAffiliateProModel(uow, null);
+            var commissions = await model.HttpCommunicationUltimateAffiliateProCommissions("51050505", "28050505");
+
+            // the referral of an unknown affiliate (99) is dropped; the other carries its affiliate and the accounts
+            var c = Assert.Single(commissions);
+            Assert.Equal("100", c.referral_id);
+            Assert.Equal("7", c.affiliate_id);
+            Assert.Equal("Ana Ruiz", c.affiliate_name);
+            Assert.Equal("ana@example.com", c.affiliate_email);
+            Assert.Equal("25000", c.amount);
+            Assert.Equal("ORD-9", c.reference);
+            Assert.Equal("51050505", c.ctaDB);
+            Assert.Equal("28050505", c.ctaCR);
+            Assert.True(c.Sel);
+        }
+        Assert.Equal(new[] { "/wp-json/uap/affiliates", "/wp-json/uap/List-Referrals" }, service.Seen.Select(s => s.Path));
+    }
+    [Fact]
+    public async Task I2_siesa_receipt_sent_as_soap_import_and_document_closed_on_success()
+    {
+        using var service = new LocalService(seen =>
+        {
+            if (seen.Path != "/WSUNOEE.asmx") return (404, "text/plain", "");
+            return (200, "application/soap+xml; charset=utf-8",
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://www.w3.org/2003/05/soap-envelope\"><soap:Body>" +
+                "<ImportarXMLResponse xmlns=\"http://tempuri.org/\"><printTipoError>0</printTipoError></ImportarXMLResponse></soap:Body></soap:Envelope>");
+        });
+        var appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+        var fecha = new DateTime(2026, 12, 1);
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tercero { id = "900123", nombre = "Cliente SAS", repvendID = "V01" });
+            uow.DC.Add(new fpago { codigo = "EF", detalle = "EFECTIVO" });
+            var doc = new documento
+            {
+                id = 1, tipo = "RC1", numero = "0000000045", fecha = fecha, fecha1 = fecha, terceroID = "900123", terceroID1 = "900123",
+                cobradorID = "C01", repvendID = "V01", estado = (int)ERP.Constants.EstadoDocumento.Validado,
+            };
+            doc.itfpagos.Add(new itfpago { id = 1, fpagoID = "EF", vrfpago = 150000m, documentID = 1 });
+            doc.itcontabs.Add(new itcontab { id = 1, cuentaID = "110505005", debito = 150000m, detalle = "Caja", documentID = 1 });
+            doc.itcontabs.Add(new itcontab { id = 2, cuentaID = "130505005", credito = 150000m, detalle = "Abono factura", documentID = 1 });
+            uow.DC.Add(doc);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        Tuple<bool, string> result;
+        try
+        {
+            using (var uow = NewUnitOfWork())
+            {
+                var config = new ConfiguracionIntegracionSiesa { Servicioweb = service.BaseUrl + "WSUNOEE.asmx", NombreConexion = "UNOEE", IdCia = "1", Usuario = "integra", Clave = "k" };
+                var model = new SiesaIntegrationModel(uow, null, new WSUNOEESoapClient("WSUNOEESoap12", config.Servicioweb), config);
+                result = await model.EnviarRecaudo(1);
+            }
+        }
+        finally
+        {
+            // the part leaves a copy of what it sent beside the user's application data and an audit workbook
+            foreach (var f in Directory.GetFiles(Path.GetDirectoryName(appData), Path.GetFileName(appData) + "\\IntegradorSiesaBelleza*"))
+                File.Delete(f);
+            foreach (var f in Directory.GetFiles(Directory.GetCurrentDirectory(), "C:\\Temporales\\SiesaRecaudo_*"))
+                File.Delete(f);
+        }
+
+        Assert.True(result.Item1, result.Item2);
+        var call = Assert.Single(service.Seen);
+        Assert.Contains("action=\"http://tempuri.org/ImportarXML\"", call.ContentType);
+        var datos = System.Xml.Linq.XDocument.Parse(call.Body).Descendants(System.Xml.Linq.XName.Get("pvstrDatos", "http://tempuri.org/")).Single().Value;
+        var lineas = System.Xml.Linq.XDocument.Parse(datos).Descendants("Linea").Select(l => l.Value).ToList();
+        // opening record, the receipt (type 357, RC 45), its cash-box payment, one receivable line per accounting row, closing record
+        Assert.Equal(6, lineas.Count);
+        Assert.Equal("000000100000001001", lineas[0]);
+        Assert.StartsWith("00000020003570200199 RC 00000045", lineas[1]);
+        Assert.StartsWith("0000003", lineas[2]);
+        Assert.Contains("EF", lineas[2]);
+        Assert.StartsWith("0000004", lineas[3]);
+        Assert.Contains("110505  ", lineas[3]); // the auxiliary is the account's first six digits unless mapped
+        Assert.Contains("13050505", lineas[4]);
+        Assert.Equal("000000699990001001", lineas[5]);
+        Assert.Contains("<Usuario>integra</Usuario>", datos);
+
+        using (var uow = NewUnitOfWork())
+        {
+            var doc = uow.DC.documento.AsNoTracking().Single(d => d.id == 1);
+            Assert.Equal((int)ERP.Constants.EstadoDocumento.Cerrado, doc.estado);
+            Assert.Single(uow.DC.flujodoc.AsNoTracking().Where(f => f.documentID == 1).ToList());
+        }
+    }
+    [Fact]
+    public void I5_bancolombia_payroll_payment_file_has_the_header_and_a_264_character_line_per_payee()
+    {
+        using (var uow = NewDialectUnitOfWork())
+        {
+            // the rows the payroll payment-order procedure (GetNomiOrdenPago) gives for the period
+            uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetNomiOrdenPago (terceroID TEXT, nomter TEXT, claseid TEXT, bancoID TEXT, codigo TEXT, cuentabancaria TEXT, tipocuenta TEXT, totpagar NUMERIC, telefono TEXT, email TEXT)");
+            uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetNomiOrdenPago VALUES ('79111222', 'José Núñez, Peña', 'C', '07', '1007', '40012345678', 'A', 1234567.55, '3001234567', 'jose@example.com')");
+            uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetNomiOrdenPago VALUES ('52000111', 'Ana Gómez', 'C', '07', '1007', '40087654321', 'C', 800000, NULL, NULL)");
+            // nothing to pay, and a payee without an account: both left out
+            uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetNomiOrdenPago VALUES ('10000001', 'Sin Pago', 'C', '07', '1007', '400999', 'A', 0, NULL, NULL)");
+            uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetNomiOrdenPago VALUES ('10000002', 'Sin Cuenta', 'C', '07', '1007', NULL, 'A', 5000, NULL, NULL)");
+        }
+
+        var file = new FileInfo(Path.Combine(Path.GetTempPath(), $"pagos-{Guid.NewGuid():N}.txt"));
+        try
+        {
+            using (var uow = NewDialectUnitOfWork())
+            {
+                var gen = new GenFlatFileBancolombia(uow, () => false, new DateTime(2026, 12, 1), new DateTime(2026, 12, 31), "01", "NOM", "07", null,
+                    "S", "37", "20261215", "NOMINA DIC", "00000");
+                var encabezado = new PlanoBancolombiaEncabezadoResult
+                {
+                    IdPagador = "900123456", Descripcion = "NOMINA", FechaTransmision = "20261214", FechaAplicacionTransacciones = "20261215",
+                    NumeroRegistros = 2, NumeroCuentaClientePagador = "10012345678",
+                };
+                var detalle = gen.GetDatosParaPlanoBancolombia(encabezado);
+                Assert.Equal(2, detalle.Count);
+                gen.GeneratePlanoBancolombia(file, encabezado);
+            }
+
+            var lines = File.ReadAllLines(file.FullName);
+            Assert.Equal(3, lines.Length);
+            Assert.All(lines, l => Assert.Equal(264, l.Length));
+            // header: record type 1, payer id right-aligned with zeros, the count of records, the paid total in the credits field
+            Assert.StartsWith("1000000900123456", lines[0]);
+            Assert.Equal("000002", lines[0].Substring(63, 6));
+            Assert.Equal("00000000203456755", lines[0].Substring(86, 17));
+
+            // details in the order of the payment orders; fields at their fixed positions
+            var jose = lines[1];
+            Assert.Equal("6", jose.Substring(0, 1));
+            Assert.Equal("79111222       ", jose.Substring(1, 15));
+            Assert.Equal("Jose Nunez Pena".PadRight(30), jose.Substring(16, 30));   // accents and commas dropped
+            Assert.Equal("000001007", jose.Substring(46, 9));                     // bank code right-aligned with zeros
+            Assert.Equal("40012345678      ", jose.Substring(55, 17));
+            Assert.Equal("S", jose.Substring(72, 1));                             // savings account in Bancolombia's code
+            Assert.Equal("37", jose.Substring(73, 2));
+            Assert.Equal("00000000123456755", jose.Substring(75, 17));            // amount with implied cents
+            Assert.Equal("20261215", jose.Substring(92, 8));
+            Assert.Equal("NOMINA DIC".PadRight(21), jose.Substring(100, 21));
+            Assert.Equal("jose@example.com".PadRight(80), jose.Substring(142, 80));
+            Assert.StartsWith("652000111       Ana Gomez", lines[2]);
+            Assert.Equal("D", lines[2].Substring(72, 1));                         // checking account
+        }
+        finally
+        {
+            file.Delete();
+        }
+    }
+
+    [Fact]
+    public async Task I6_siigo_pyme_order_template_written_to_excel_and_orders_marked_sent()
+    {
+        var fecha = new DateTime(2026, 12, 3);
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tercero { id = "900123456", nombre = "Cliente SAS", ciudadID = "5001" });
+            uow.DC.Add(new tipodoc { codigo = "21", ccostoID = "2" });
+            uow.DC.Add(new fpago { codigo = "CR", detalle = "CREDITO 30 DIAS" });
+            uow.DC.Add(new articulo { id = "AB000123", codigo = "AB000123", detalle = "Cafe molido 500g", lineaID = "3", grupoID = "01020045", ccostoID = "4" });
+            var doc = new documento { id = 5, tipo = "21", numero = "0000000077", fecha = fecha, terceroID = "900123456", terceroID1 = "900123456", vendedorID = "12", observac = "urgente" };
+            doc.itfpagos.Add(new itfpago { id = 1, fpagoID = "CR", documentID = 5 });
+            uow.DC.Add(doc);
+            uow.DC.Add(new itart { id = 1, documentID = 5, articuloID = "AB000123", cantidad = 4m, vrunit = 2.5m, vrtotal = 0m, bodegaID = "1", factorpres = 1m });
+            await uow.DC.SaveChangesAsync();
+        }
+
+        var ruta = Path.Combine(Path.GetTempPath(), $"siigo-{Guid.NewGuid():N}.xlsx");
+        try
+        {
+            using (var uow = NewUnitOfWork())
+                await new MovExtraContabGenClient(uow).ExportarBloqueDocumentos(new List<int> { 5 }, ruta);
+
+            using var wb = new ClosedXML.Excel.XLWorkbook(ruta);
+            var ws = wb.Worksheet("Docs");
+            var header = ws.Row(1).CellsUsed().ToDictionary(c => c.GetString(), c => c.Address.ColumnNumber);
+            string Cell(string title) => ws.Cell(2, header[title]).GetString();
+            Assert.Equal("Z", Cell("TIPO DE COMPROBANTE (OBLIGATORIO)"));
+            Assert.Equal("21", Cell("CÓDIGO COMPROBANTE  (OBLIGATORIO)"));
+            Assert.Equal("77", Cell("NÚMERO DE DOCUMENTO (OBLIGATORIO)"));
+            Assert.Equal("2026", Cell("AÑO DEL DOCUMENTO"));
+            Assert.Equal("3", Cell("Dia del documento"));
+            Assert.Equal("900123456", Cell("NIT"));
+            Assert.Equal("5001", Cell("CÓDIGO DE LA CIUDAD"));
+            Assert.Equal("Cafe molido 500g", Cell("DESCRIPCIÓN DE LA SECUENCIA"));
+            Assert.Equal("CREDITO 30 DIAS", Cell("FORMA DE PAGO"));
+            Assert.Equal("45", Cell("GRUPO PRODUCTO"));      // last four characters of the group
+            Assert.Equal("123", Cell("CÓDIGO PRODUCTO"));    // last six characters of the item
+            Assert.Equal("4", Cell("CANTIDAD"));
+            Assert.True(ws.Cell(3, 1).IsEmpty());
+
+            using var check = NewUnitOfWork();
+            Assert.Equal(ERP.Constants.EstadosFludoc.EnviadoAERPExterno.Codigo, check.DC.documento.AsNoTracking().Single(d => d.id == 5).estadofludoc);
+        }
+        finally
+        {
+            File.Delete(ruta);
+        }
+    }
+
+    /// <summary>Remote side of the PridaRix staging loads: the rows it is given.</summary>
+    private sealed class StagingSource : IntegrationModelBase
+    {
+        private readonly object _rows;
+        public StagingSource(UnitOfWorkEF uow, object rows) : base(uow, null) { _rows = rows; }
+        public override Task<List<TRemote>> GetRemoteTable<TLocal, TRemote>(Type localType, List<TLocal> localEntities, bool changesOnly, int last_Sync_Version, DateTime last_Sync_Date)
+            => Task.FromResult((List<TRemote>)_rows);
+    }
+
+    private sealed class PriceStagingManager : IntegrationSynchronizationManagerBase
+    {
+        public PriceStagingManager(UnitOfWorkEF uow, IntegrationModelBase model) : base(uow) { _IntegrationModel = model; }
+        protected override void InitializeSynchronizers() => Synchronizers.Add(new ERP.Integration.PridaRixIntegration.tmprecio_synchronizer());
+        protected override Task<bool> ValidationsBeforeSynchronizing() => Task.FromResult(true);
+        protected override Task<int> GetVersionSyncActual() => Task.FromResult(1);
+    }
+
+    [Fact]
+    public async Task I7_pridarix_price_staging_load_replaces_the_staged_prices_and_clears_the_price_log()
+    {
+        using (var uow = NewDialectUnitOfWork())
+        {
+            uow.tmprecioRepo.Add(new tmprecio { articuloID = "OLD", valor = 1m, valormiva = 1.19m });
+            await uow.SaveAsync();
+            uow.DC.Database.ExecuteSqlRaw("CREATE TABLE logprecio (articuloID TEXT, valor NUMERIC)");
+            uow.DC.Database.ExecuteSqlRaw("INSERT INTO logprecio VALUES ('A1', 900)");
+        }
+
+        using (var uow = NewDialectUnitOfWork())
+        {
+            var remote = new List<tmprecioTrack>
+            {
+                new() { articuloID = "A1", valor = 1000m, valormiva = 1190m },
+                new() { articuloID = "A2", valor = 2000m, valormiva = 2380m },
+            };
+            var manager = new PriceStagingManager(uow, new StagingSource(uow, remote)) { ChangesOnly = false };
+            await manager.SyncronizeAllSecuencialyAsync();
+            var sync = Assert.Single(manager.Synchronizers);
+            Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        }
+
+        using (var uow = NewDialectUnitOfWork())
+        {
+            var rows = uow.tmprecioRepo.GetQuery().AsNoTracking().OrderBy(r => r.articuloID).ToList();
+            Assert.Equal(new[] { "A1", "A2" }, rows.Select(r => r.articuloID));
+            Assert.Equal(2380m, rows[1].valormiva);
+            Assert.Equal(0L, uow.DC.Database.SqlQueryRaw<long>("SELECT COUNT(*) AS Value FROM logprecio").AsEnumerable().Single());
+        }
+    }
+    [Fact]
+    public async Task I4_pila_contribution_line_built_from_the_payroll_lines_of_the_month()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            var riesgo = new riesgo { codigo = "1", nombre = "RIESGO CLASE 1 MINIMO" };
+            var cargo = new cargo { codigo = "AUX", nombre = "Auxiliar", riesgoID = "1", riesgo = riesgo };
+            var empleado = new tercero { id = "1020304050", claseid = "C", nombre = "José", apellido1 = "Pérez", apellido2 = "Núñez" };
+            var contrato = new contrato
+            {
+                id = 1, terceroID = "1020304050", tercero1 = empleado, cargo = cargo, tipocotizante = "1", tipoliquidacion = "0", tipocontrato = "1",
+                fechaini = new DateTime(2025, 1, 1), fechafin = new DateTime(2030, 12, 31),
+            };
+            conceptonomina Concepto(string codigo, string clase, string tipo) => new conceptonomina { codigo = codigo, nombre = codigo, clase = clase, tipo = tipo };
+            var sal = Concepto("SAL", ERP.Constants.ClaseConceptoNomina.Salario.Codigo, ERP.Constants.TiposConceptoNomina.Devengado.Codigo);
+            var salud = Concepto("SALUD", ERP.Constants.ClaseConceptoNomina.SaludTrabajador.Codigo, ERP.Constants.TiposConceptoNomina.Deducido.Codigo);
+            var pens = Concepto("PENS", ERP.Constants.ClaseConceptoNomina.PensionTrabajador.Codigo, ERP.Constants.TiposConceptoNomina.Deducido.Codigo);
+            var pense = Concepto("PENSE", ERP.Constants.ClaseConceptoNomina.PensionEmpleador.Codigo, ERP.Constants.TiposConceptoNomina.SeguridadSocial.Codigo);
+            var ries = Concepto("ARL", ERP.Constants.ClaseConceptoNomina.RiesgosProfesionales.Codigo, ERP.Constants.TiposConceptoNomina.SeguridadSocial.Codigo);
+            var caja = Concepto("CAJA", ERP.Constants.ClaseConceptoNomina.CajaCompensacion.Codigo, ERP.Constants.TiposConceptoNomina.ApropiacionParafiscal.Codigo);
+            var doc = new documento { id = 10, tipo = "NOM", numero = "0000000001", fecha = new DateTime(2026, 11, 30) };
+            int n = 0;
+            itnomi Linea(conceptonomina c, decimal? dias, decimal @base, decimal? porcen, decimal valor) => new itnomi
+            {
+                id = ++n, documento = doc, contratoID = 1, contrato = contrato, terceroID = "1020304050", conceptoID = c.codigo, conceptonomina = c,
+                salariobasico = 2000000m, dias = dias, @base = @base, porcen = porcen, valor = valor,
+            };
+            uow.DC.AddRange(Linea(sal, 30m, 2000000m, null, 2000000m), Linea(salud, null, 2000000m, 4m, 80000m), Linea(pens, null, 2000000m, 4m, 80000m),
+                Linea(pense, null, 2000000m, 12m, 240000m), Linea(ries, null, 2000000m, 0.522m, 10440m), Linea(caja, null, 2000000m, 4m, 80000m));
+            // a line of another month is not part of the file
+            var octubre = new documento { id = 11, tipo = "NOM", numero = "0000000002", fecha = new DateTime(2026, 10, 31) };
+            uow.DC.Add(new itnomi { id = 50, documento = octubre, contratoID = 1, contrato = contrato, conceptoID = "SAL", conceptonomina = sal, salariobasico = 1800000m, dias = 30m, @base = 1800000m, valor = 1800000m });
+            await uow.DC.SaveChangesAsync();
+        }
+
+        List<Plano_nomiaportes_detalles> detalle;
+        using (var uow = NewUnitOfWork())
+        {
+            var gen = new PILAFlatFileGenerator(uow, () => false, new DateTime(2026, 11, 1), new DateTime(2026, 11, 30), "NOM", false, "14-18 ", "01",
+                new DateTime(2026, 12, 1), "01", "4711", "01", ERP.Constants.PeriocidadNominax.Mensual.Codigo);
+            detalle = gen.GetDatosParaPlanoAportes(ERP.Constants.PeriocidadNominax.Mensual.Codigo);
+        }
+
+        var row = Assert.Single(detalle);
+        Assert.Equal(320000, row.CotizacionObligatoriaPensiones);   // worker and employer pension lines
+        Assert.Equal(80000, row.CotizacionObligatoriaSalud);
+        var line = new FileHelpers.FileHelperEngine<Plano_nomiaportes_detalles>().WriteString(detalle).TrimEnd('\r', '\n');
+        Assert.Equal("00001", line.Substring(0, 5));                 // sequence
+        Assert.Equal("02", line.Substring(5, 2));                    // detail record
+        Assert.Equal("CC", line.Substring(7, 2));                    // identity card
+        Assert.Equal("1020304050".PadRight(16), line.Substring(9, 16));
+        Assert.Equal("01", line.Substring(25, 2));                   // dependent contributor
+        Assert.Equal("Perez".PadRight(20), line.Substring(36, 20));  // accents dropped, ñ kept
+        Assert.Equal("Nuñez".PadRight(30), line.Substring(56, 30));
+        Assert.Equal("Jose".PadRight(20), line.Substring(86, 20));
+        Assert.Equal("  ", line.Substring(136, 2));                  // neither hired nor retired in the month
+        Assert.Equal("30303030", line.Substring(183, 8));            // days for pension, health, risks and caja
+        Assert.Equal("002000000", line.Substring(191, 9));           // basic salary
+        Assert.Equal("F", line.Substring(200, 1));                   // fixed salary
+        Assert.Equal("002000000002000000002000000002000000", line.Substring(201, 36)); // IBC pension, health, risks, caja
+    }
+}
