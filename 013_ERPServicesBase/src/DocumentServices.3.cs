@@ -363,7 +363,7 @@ public partial class DocumentServices : UserBasedService
     public async Task<Guid> CopyDocument(int id)
     {
         var docto = GetSalesOrderDTOById(id);
-        SalesDocument docNew = await new DocumentHelper(UOW).CopyDocument(docto);
+        SalesDocument docNew = await new DocumentHelper(UOW, null).CopyDocument(docto);
         DocumentServiceBase.SaveTemp(UserLicenseID, docNew);
         // .Value throws if the copy came back without a DocumentTempID.
         return docNew.DocumentTempID.Value;

@@ -219,7 +219,7 @@ namespace ERP.Services.Base
 
                 UOW.RutaVenRepo.UpdateTrackingRouteForVendor(SeguimientoRuta);
             }
-            WorkFlowHelper.ChangeStatusDocument(OC, doc, EstadoDocumento.Activo, OC.CurrentUser, null, null);
+            WorkFlowHelper.ChangeStatusDocument(OC, doc, EstadoDocumento.Activo, OC.CurrentUser);
             // Estado Fludoc RecibidoServidor
             string EstadoFludoc = EstadosFludoc.RecibidoEnServidor.Codigo;
             doc.estadofludoc = EstadoFludoc;

@@ -64,9 +64,8 @@ namespace ERP.Services.Base
             }
 
             var itart = docB.CurrentNewItart;
-            // Quantity is validated; the duplicate check is off because CreateNewItart already did
-            // it.
-            docB.AddItart(itart, validarCantidad: true, validarDuplicidadArticulo: false);
+            // The duplicate check is off because CreateNewItart already did it.
+            docB.AddItart(itart, validarRepetidos: false);
             // Cleared after adding so a second confirm throws instead of adding the item twice.
             docB.CurrentNewItart = null;
 

@@ -41,7 +41,7 @@ public partial class documentoDTO
     public string dispositivoLlave { get; set; }
     public int? docrela1ID { get; set; }
     public int empresaID { get; set; }
-    public int estado { get; set; }
+    public string estado { get; set; }
     public int estadoadicional { get; set; }
     public short estadofe { get; set; }
     public string estadofludoc { get; set; }

@@ -91,4 +91,5 @@ public partial class itart
     public decimal? vrvalor1 { get; set; }
     public decimal? vrvalor2 { get; set; }
     public decimal? vrvalor3 { get; set; }
+    public articulo articulo { get; set; }
 }

@@ -23,4 +23,5 @@ public partial class itfpago
     public decimal vrdtocond { get; set; }
     public decimal vrfpago { get; set; }
     public decimal? vrfpagoex { get; set; }
+    public fpago fpago { get; set; }
 }

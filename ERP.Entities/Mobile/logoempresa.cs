@@ -4,5 +4,5 @@ public partial class logoempresa
 {
     public int id { get; set; }
     public int empresaID { get; set; }
-    public byte[] logo { get; set; }
+    public string logo { get; set; }
 }

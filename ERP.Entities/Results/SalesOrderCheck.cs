@@ -3,5 +3,5 @@ namespace ERP.Entities.Results;
 public partial class SalesOrderCheck
 {
     public int DocumentID { get; set; }
-    public string VersionFila { get; set; }
+    public byte[] VersionFila { get; set; }
 }

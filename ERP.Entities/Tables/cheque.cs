@@ -21,5 +21,7 @@ namespace ERP.Entities
         public string valo_doc { get; set; }
         public decimal valor { get; set; }
         public DateTime fecha { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(bancoID))]
+        public virtual banco banco { get; set; }
     }
 }

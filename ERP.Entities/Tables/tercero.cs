@@ -65,13 +65,15 @@ namespace ERP.Entities
         public string telefono { get; set; }
         public string telefono2 { get; set; }
         public long? tercerobaseID { get; set; }
-        public string tervend_cliente { get; set; }
         public string tipoctabanco { get; set; }
         public virtual ciudad ciudad { get; set; }
         public virtual cliente cliente { get; set; }
         public virtual condipago condipago_condipagoID { get; set; }
         public virtual tercerobase tercerobase { get; set; }
         public virtual ICollection<tergrupo> tergrupos { get; set; }
+        /// <summary>Salesmen assigned to this third party as a customer (FK_tervend_cliente).</summary>
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(tervend.clienteID))]
+        public virtual ICollection<tervend> tervend_cliente { get; set; } = new HashSet<tervend>();
         public bool esproveedor { get; set; }
         public bool essucursal { get; set; }
         public DateTime? nacio { get; set; }

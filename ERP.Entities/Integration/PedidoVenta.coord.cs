@@ -1,0 +1,5 @@
+namespace ERP.Entities.Integration;
+
+public partial class PedidoVenta : DocumentoBase
+{
+}
