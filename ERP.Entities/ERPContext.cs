@@ -523,9 +523,9 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.trabajador).WithMany().HasForeignKey(e => e.trabajadorID);
             modelBuilder.Entity<articulo>().HasOne(e => e.producto).WithMany().HasForeignKey(e => e.productoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
-            modelBuilder.Entity<articulobase>().HasOne(e => e.articulobasepadre).WithMany().HasForeignKey(e => e.articulobasepadreID);
+            modelBuilder.Entity<articulobase>().HasOne(e => e.articulobasepadre).WithMany(e => e.articulobases).HasForeignKey(e => e.articulobasepadreID);
             modelBuilder.Entity<artkit>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
-            modelBuilder.Entity<artkit>().HasOne(e => e.kit).WithMany().HasForeignKey(e => e.kitID);
+            modelBuilder.Entity<artkit>().HasOne(e => e.kit).WithMany(e => e.artkits_kitID).HasForeignKey(e => e.kitID);
             modelBuilder.Entity<artkit>().HasOne(e => e.presentacion).WithMany();
             modelBuilder.Entity<artopcionesvalortipoatributo>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<artspromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
@@ -546,7 +546,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artvalor).WithMany();
             modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.cuentacontrapartida).WithMany().HasForeignKey(e => e.cuentacontrapartidaID);
             modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.atfperfilcontab).WithMany(e => e.atfctasperfilcontab).HasForeignKey(e => e.atfperfilcontabID);
-            modelBuilder.Entity<cajapos>().HasOne(e => e.usuario).WithMany();
             modelBuilder.Entity<cargo>().HasOne(e => e.riesgo).WithMany().HasForeignKey(e => e.riesgoID);
             modelBuilder.Entity<categoriaproyecto>().HasOne(e => e.categoriagasto).WithMany().HasForeignKey(e => e.categoriagastoID);
             modelBuilder.Entity<ccosto>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);

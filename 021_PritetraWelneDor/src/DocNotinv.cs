@@ -259,7 +259,7 @@ public partial class DocNotinv : DocumentBuilderItartBase
 
                 if (item.articulo.tipo == TiposArticulo.ArticuloNoinventariable.Codigo)
                 {
-                    SetVrunit(item.valor, itt, true);
+                    SetVrunit(item.valor.GetValueOrDefault(), itt, true);
                 }
 
                 // Each component line points to the finished product and, through ref1 and

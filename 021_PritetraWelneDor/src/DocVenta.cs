@@ -1366,7 +1366,7 @@ namespace Pritetra.WelneDor
                 {
                     String kitID = it.ref2;
                     String artcomponeID = it.articuloID;
-                    vrbase = OC.artkit.Where(ak => ak.kitID == kitID && ak.articuloID == artcomponeID).Select(ak => ak.valor).FirstOrDefault();
+                    vrbase = OC.artkit.Where(ak => ak.kitID == kitID && ak.articuloID == artcomponeID).Select(ak => ak.valor).FirstOrDefault().GetValueOrDefault();
                 }
                 else
                 {

@@ -25,7 +25,8 @@ namespace ERP.Entities
         public string articuloID { get; set; }
         public int articuloPadreID { get; set; }
         public int articuloTipoID { get; set; }
-        public int artkits_kitID { get; set; }
+        /// <summary>The components of the article when it is a kit (artkit rows whose kitID is this article).</summary>
+        public virtual ICollection<artkit> artkits_kitID { get; set; } = new HashSet<artkit>();
         public bool caduca { get; set; }
         public string campoLibre6 { get; set; }
         public decimal cantpeso { get; set; }

@@ -8,7 +8,8 @@ namespace ERP.Entities
     {
         public long id { get; set; }
         public long? articulobasepadreID { get; set; }
-        public string articulobases { get; set; }
+        /// <summary>The variants of the base article (articulobase rows whose articulobasepadreID is this one).</summary>
+        public virtual ICollection<articulobase> articulobases { get; set; } = new HashSet<articulobase>();
         public string codigo { get; set; }
         public string descripcion { get; set; }
         public DateTime fbaja { get; set; }

@@ -10,6 +10,7 @@ namespace ERP.Entities
         public string contrasena { get; set; }
         public string empresabd { get; set; }
         public string servidor { get; set; }
-        public virtual usuario usuario { get; set; }
+        /// <summary>SQL login of the POS box's database (with servidor, empresabd, contrasena).</summary>
+        public string usuario { get; set; }
     }
 }

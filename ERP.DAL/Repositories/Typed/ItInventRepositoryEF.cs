@@ -28,9 +28,9 @@ namespace ERP.DAL
         }
 
         /// <summary>The articles with inventory movements from the date.</summary>
-        public List<ArticuloRecosteoResult> GetArticulosConItInventFechaDesde(DateTime fechaDesde)
+        public Task<List<ArticuloRecosteoResult>> GetArticulosConItInventFechaDesde(DateTime fechaDesde)
         {
-            return DC.ExecuteProcedure<ArticuloRecosteoResult>("GetArticulosConItInventFechaDesde", ("fechaDesde", fechaDesde));
+            return DC.ExecuteProcedureAsync<ArticuloRecosteoResult>("GetArticulosConItInventFechaDesde", ("fechaDesde", fechaDesde));
         }
     }
 }

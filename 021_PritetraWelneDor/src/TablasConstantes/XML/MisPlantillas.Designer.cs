@@ -26,7 +26,7 @@ namespace Pritetra.WelneDor.TablasConstantes.XML {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Pritetra.BasesG.TablasConstantes.XML.MisPlantillas", typeof(MisPlantillas).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Pritetra.WelneDor.TablasConstantes.XML.MisPlantillas", typeof(MisPlantillas).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
