@@ -200,8 +200,8 @@ namespace ERP.DAL
         public Task<List<ArticuloRecosteoResult>> GetConteoArticulosConOrigenReajusteCosto() =>
             DC.ExecuteProcedureAsync<ArticuloRecosteoResult>("GetConteoArticulosConOrigenReajusteCosto");
 
-        /// <summary>A document as its accounting posting reads it (procedure GetDocumentForContabResult).</summary>
-        public DocumentContabResult GetDocumentForContabResult(int documentoID) =>
+        /// <summary>A document as its accounting posting reads it (procedure GetDocumentForContabResult; virtual: the SQLite stand-in has no such procedure).</summary>
+        public virtual DocumentContabResult GetDocumentForContabResult(int documentoID) =>
             DC.ExecuteProcedure<DocumentContabResult>("GetDocumentForContabResult", ("documentoID", documentoID)).FirstOrDefault();
 
         /// <summary>The child documents of a document, as their accounting posting reads them.</summary>

@@ -1,0 +1,417 @@
+#if WELNEDOR_BUILDS
+using ERP.Constants;
+using ERP.Core;
+using ERP.Core.DatosExtra;
+using ERP.DAL;
+using ERP.DAL.Core;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using ERP.Entities.Results;
+using ERP.Entities.Results.Document;
+using ERP.Entities.Results.Taxes;
+using Fennetix.Common.Data.Core.Repositories;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Pritetra.WelneDor;
+using Pritetra.WelneDor.PlanosRegistroControl;
+
+namespace Program.Tests;
+
+/// <summary>
+/// Part 021 (Pritetra.WelneDor), jobs W1-W5, W16, W17 and W20: documents saved, posted, costed and
+/// queued through 021's own classes on the SQLite stand-in of the ERP database. Where a job reaches a
+/// stored procedure or T-SQL that SQLite cannot run, the test follows the job up to that point and says
+/// so in its name.
+/// </summary>
+public class WelneDorDocumentsTests : IDisposable
+{
+    private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-welnedor-{Guid.NewGuid():N}.db");
+
+    // Foreign keys are not enforced: the tests seed only the rows the jobs read.
+    private string ConnectionString => $"Data Source={_dbPath};Foreign Keys=False";
+
+    public WelneDorDocumentsTests()
+    {
+        ERPApplication.Start(ConnectionString, "tester");
+    }
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        if (File.Exists(_dbPath)) File.Delete(_dbPath);
+    }
+
+    private UnitOfWorkEF NewUnitOfWork()
+    {
+        var dc = DCUtil.CreateOC2(ConnectionString);
+        dc.SetConfigAppDataAccess(new ConfigAppDataAccess { CurrentUser = "tester", CurrentTransactionEnterpriseID = 1 });
+        return new UnitOfWorkEF(dc, NewUnitOfWork);
+    }
+
+    private static void SeedCompany(UnitOfWorkEF uow)
+    {
+        uow.DC.empresa.Add(new empresa { id = 1, nit = "900123456", tipocalcdtofin = 1, plazomaxcobrocgn = 30 });
+        uow.DC.areadatos.Add(new areadatos { id = 1, codigo = "01", nombre = "Principal", empresaID = 1 });
+        uow.DC.SaveChanges();
+    }
+
+    private static tipodoc SalesInvoiceType(bool manualNumbering) => new tipodoc
+    {
+        codigo = "FV",
+        nombre = "Factura de venta",
+        clasedoc = ClasesComprobante.FacturaDeVenta.Codigo,
+        consec = 7,
+        consecman = manualNumbering,
+        eselectronica = false,
+        empresaID = 1,
+        areadatosID = 1,
+    };
+
+    private static documento NewSalesInvoice(tipodoc tipo, string numero) => new documento
+    {
+        tipodoc = tipo,
+        tipo = tipo.codigo,
+        tipodocID = tipo.codigo,
+        numero = numero,
+        fecha = new DateTime(2026, 3, 10),
+        terceroID1 = "C1",
+        empresaID = 1,
+        areadatosID = 1,
+        vrtotal = 2380m,
+    };
+
+    // W2: a sales invoice saved through DocSaveManager keeps the number it was given (manual
+    // numbering), becomes active and pending, is logged, and its processing job is queued with it.
+    [Fact]
+    public async Task W2_sales_invoice_saved_with_manual_number_is_active_logged_and_queued_for_processing()
+    {
+        int id;
+        using (var uow = NewUnitOfWork())
+        {
+            SeedCompany(uow);
+            var tipo = SalesInvoiceType(manualNumbering: true);
+            uow.DC.tipodoc.Add(tipo);
+            uow.DC.SaveChanges();
+            var doc = NewSalesInvoice(tipo, "0000000042");
+            doc.itarts.Add(new itart { articuloID = "A1", cantidad = 2m, vrunit = 1000m, vrtotal = 2000m, orden = 1 });
+            uow.DC.documento.Add(doc);
+
+            Assert.True(await new DocSaveManager(uow, doc).SaveDocumentAsync(EsNuevoDoc: true));
+            id = doc.id;
+            Assert.NotEqual(0, id);
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var doc = uow.DC.documento.Include(d => d.itarts).Single(d => d.id == id);
+            Assert.Equal("0000000042", doc.numero);
+            Assert.Equal((int)EstadoDocumento.Activo, doc.estado);
+            Assert.Equal(0, doc.estadoproceso);
+            var line = Assert.Single(doc.itarts);
+            Assert.Equal((short)1, line.estado);           // a new line starts active
+            Assert.Equal(7m, uow.DC.tipodoc.Single().consec); // manual numbering leaves the counter alone
+
+            var log = Assert.Single(uow.DC.logtransac.ToList());
+            Assert.Equal(TipoOperacionLog.Creacion.Codigo, log.tipooper);
+            Assert.Equal("FV", log.tipo);
+            Assert.Equal("0000000042", log.numero);
+
+            var job = Assert.Single(uow.DC.proceso.ToList());
+            Assert.Equal(0, job.estado);
+            var config = Assert.IsAssignableFrom<ConfiguracionProcesoDocumentoBase>(DatosExtraHelper.GetObjectFromJson(job.parametros));
+            Assert.Equal(id, config.DocumentoID);
+            Assert.Equal("0000000042", config.NumeroDoc);
+        }
+    }
+
+    // W2: automatic numbering increments the type's counter with T-SQL (`consec += 1`) inside the
+    // save's transaction; on SQLite that statement fails, and nothing of the document is stored.
+    [Fact]
+    public async Task W2_sales_invoice_with_automatic_number_reaches_the_TSQL_counter_update_and_rolls_back()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            SeedCompany(uow);
+            var tipo = SalesInvoiceType(manualNumbering: false);
+            uow.DC.tipodoc.Add(tipo);
+            uow.DC.SaveChanges();
+            var doc = NewSalesInvoice(tipo, "0000000007");
+            uow.DC.documento.Add(doc);
+
+            await Assert.ThrowsAnyAsync<Exception>(() => new DocSaveManager(uow, doc).SaveDocumentAsync(EsNuevoDoc: true));
+            // what comes before the counter update ran: the invoice became active and pending
+            Assert.Equal((int)EstadoDocumento.Activo, doc.estado);
+            Assert.Equal(0, doc.estadoproceso);
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            Assert.Empty(uow.DC.documento.ToList());
+            Assert.Empty(uow.DC.proceso.ToList());
+            Assert.Equal(7m, uow.DC.tipodoc.Single().consec);
+        }
+    }
+
+    // W1: the queued job of a saved document is claimed with T-SQL against dbo.proceso; on SQLite the
+    // claim fails and the job stays pending (estado 0) instead of being half processed.
+    [Fact]
+    public async Task W1_queued_document_job_run_stops_at_the_TSQL_claim_and_the_job_stays_pending()
+    {
+        int jobId;
+        using (var uow = NewUnitOfWork())
+        {
+            SeedCompany(uow);
+            var tipo = SalesInvoiceType(manualNumbering: true);
+            uow.DC.tipodoc.Add(tipo);
+            uow.DC.SaveChanges();
+            var doc = NewSalesInvoice(tipo, "0000000043");
+            uow.DC.documento.Add(doc);
+            await new DocSaveManager(uow, doc).SaveDocumentAsync(EsNuevoDoc: true);
+            jobId = uow.DC.proceso.Single().id;
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var job = uow.DC.proceso.Single(p => p.id == jobId);
+            var config = (ConfiguracionProcesoDocumentoBase)DatosExtraHelper.GetObjectFromJson(job.parametros);
+            var doc = uow.DC.documento.Include(d => d.tipodoc).Include(d => d.itarts).Single(d => d.id == config.DocumentoID);
+            var queued = new QueueDocument { documentoID = doc.id, documento = doc, TipoDoc = doc.tipodoc, tipo = doc.tipo, numero = doc.numero };
+            var task = new ProcesoResult { id = job.id, estado = job.estado, parametros = job.parametros, ConfigProcesoDocumento = config };
+
+            var executor = new ProcessTaskManagerExecute(uow, NewUnitOfWork, new LogTaskListener());
+            await Assert.ThrowsAnyAsync<Exception>(() => executor.ProcessDocument(task, queued, config));
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            Assert.Equal(0, uow.DC.proceso.Single(p => p.id == jobId).estado);
+            Assert.Equal(0, uow.DC.documento.Single().estadoproceso);
+        }
+    }
+
+    /// <summary>The document repository with the rows of the procedure GetDocumentForContabResult given.</summary>
+    private sealed class ContabResultRepository : DocumentRepositoryEF
+    {
+        private readonly DocumentContabResult result;
+        public ContabResultRepository(ERPContext dc, DocumentContabResult result) : base(dc) => this.result = result;
+        public override DocumentContabResult GetDocumentForContabResult(int documentoID) => documentoID == result.Id ? result : null;
+    }
+
+    // W3: contabUtil.Imputar posts a sales invoice from the rows of the procedure
+    // GetDocumentForContabResult (given here: SQLite has no such procedure): payment, income, VAT,
+    // inventory and cost of sales; the saved lines balance. The totals update that follows is T-SQL
+    // (ISNULL) and fails on SQLite after the lines are stored.
+    [Fact]
+    public void W3_sales_invoice_posting_saves_balanced_lines_before_the_TSQL_totals_update()
+    {
+        int id;
+        using (var uow = NewUnitOfWork())
+        {
+            SeedCompany(uow);
+            var tipo = SalesInvoiceType(manualNumbering: true);
+            uow.DC.tipodoc.Add(tipo);
+            uow.DC.SaveChanges();
+            var doc = NewSalesInvoice(tipo, "0000000044");
+            doc.inventariado = true;
+            uow.DC.documento.Add(doc);
+            uow.DC.SaveChanges();
+            id = doc.id;
+        }
+
+        var grupo = new GrupoCtasResult
+        {
+            id = "G1",
+            nombre = "Mercancias",
+            ctainventID = "143505",
+            ctacostovenID = "613505",
+            CtasIngreDevResults = { new CtaIngreDevResult { Id = 1, GrupoCtasID = "G1", TarIvaID = "IVA19", CtaIngreID = "413505", CtaDevVenID = "417505" } },
+        };
+        var result = new DocumentContabResult
+        {
+            Id = id,
+            ClaseDoc = ClasesComprobante.FacturaDeVenta.Codigo,
+            Estado = (int)EstadoDocumento.Activo,
+            Tipo = "FV",
+            Numero = "0000000044",
+            TerceroID1 = "C1",
+            AreadatosID = 1,
+            ItFpagoInfoResults = { new ItFpagoInfoResult { id = 1, DocumentoID = id, fpagoID = "EF", cuentaID = "110505", vrfpago = 2380m } },
+            ItartsForContabResults =
+            {
+                new DocumentContabItartResult
+                {
+                    Id = 1, Orden = 1, ArticuloID = "A1", NomArticulo = "Arroz", TipoArt = TiposArticulo.Articulo.Codigo,
+                    AreaDatosID = 1, Cantidad = 2m, GrupoCtasResult = grupo,
+                    TarIvaID = "IVA19", PIva = 19m, CtaIvaVentaID = "240805", CtaIvaDevVentaID = "240810",
+                    VrTotal = 2000m, VrIva = 380m, VrCostoTotal = 1200m,
+                },
+            },
+        };
+
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DocumentoRepo = new ContabResultRepository(uow.DC, result);
+            Assert.ThrowsAny<Exception>(() => contabUtil.Imputar(id, ClasesComprobante.FacturaDeVenta.Codigo, true, NewUnitOfWork, uow));
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var lines = uow.DC.itcontab.Where(l => l.documentID == id).ToList();
+            Assert.All(lines, l => Assert.True(l.auto));
+            Assert.Equal(lines.Sum(l => l.debito), lines.Sum(l => l.credito));
+            Assert.Equal(2380m, lines.Where(l => l.cuentaID == "110505").Sum(l => l.debito));
+            Assert.Equal(2000m, lines.Where(l => l.cuentaID == "413505").Sum(l => l.credito));
+            Assert.Equal(380m, lines.Where(l => l.cuentaID == "240805").Sum(l => l.credito));
+            Assert.Equal(1200m, lines.Where(l => l.cuentaID == "613505").Sum(l => l.debito + l.credito));
+            Assert.Equal(1200m, lines.Where(l => l.cuentaID == "143505").Sum(l => l.debito + l.credito));
+            Assert.True(uow.DC.documento.Single(d => d.id == id).imputado);
+        }
+    }
+
+    // W4: the item's movements (the procedure GetKardex reads them; given here) are costed at the
+    // running average: a sale recorded at a wrong cost is revalued at the average of the purchases
+    // before it, and the balances follow. Verification mode: nothing is written.
+    [Fact]
+    public void W4_sale_costed_at_the_running_average_of_the_purchases_from_the_kardex_rows()
+    {
+        using var uow = NewUnitOfWork();
+        SeedCompany(uow);
+        var rows = new List<Kardex_Result>
+        {
+            new() { documentID = 1, itemsID = 1, itcontabID = 1, tipo = "FC", numero = "1", articuloID = "A1", fecha = new DateTime(2026, 3, 1),
+                    clasedoc = ClasesComprobante.Compras.Codigo, cantidad = 10m, cantentradaReal = 10m, cantsalidaReal = 0m, valores = 1000m },
+            new() { documentID = 2, itemsID = 2, itcontabID = 2, tipo = "FC", numero = "2", articuloID = "A1", fecha = new DateTime(2026, 3, 2),
+                    clasedoc = ClasesComprobante.Compras.Codigo, cantidad = 10m, cantentradaReal = 10m, cantsalidaReal = 0m, valores = 1400m },
+            new() { documentID = 3, itemsID = 3, itcontabID = 3, tipo = "FV", numero = "3", articuloID = "A1", fecha = new DateTime(2026, 3, 3),
+                    clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, cantidad = -5m, cantentradaReal = 0m, cantsalidaReal = 5m, valores = -450m },
+        };
+        var costed = new List<string>();
+        var costeo = new Costeo(uow.DC);
+        costeo.ProcesaRegistro += e => costed.Add(e.NumeroDoc);
+
+        costeo.Costear(rows, new DateTime(2026, 3, 1), new DateTime(2026, 3, 31), new List<Tuple<int, int?>>(), SoloVerificacion: true);
+
+        Assert.Equal(new[] { "1", "2", "3" }, costed);
+        var sale = rows[2];
+        Assert.Equal(-600m, sale.valores);      // 5 units at the average 2400 / 20 = 120
+        Assert.Equal(120m, sale.costoparcial);
+        Assert.Equal(1800m, sale.saldocosto);   // 2400 - 600
+        Assert.Equal(120m, sale.costopromedio); // 1800 / 15
+        Assert.Equal(2400m, rows[1].saldocosto);
+        Assert.Equal(1400m, rows[1].valores);    // a purchase keeps the cost it was entered with
+        Assert.Equal(100m, rows[0].costoparcial);
+    }
+
+    // W5: the balance recalculation starts at the earliest period whose balances are out of date; the
+    // per-month recalculation itself is the stored procedure spContabSaldosCuentaProcesar.
+    [Fact]
+    public async Task W5_account_balances_start_at_the_oldest_outdated_period_before_the_balance_procedure()
+    {
+        using var uow = NewUnitOfWork();
+        SeedCompany(uow);
+        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 1, empresaID = 1, saldoactualizado = true });
+        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 3, empresaID = 1, saldoactualizado = false });
+        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 2, empresaID = 1, saldoactualizado = false });
+        uow.DC.SaveChanges();
+
+        var saldos = new ProcesaSaldos(uow.DC);
+        var desde = saldos.GetFechaDesdeSugerida();
+        Assert.Equal(new DateTime(2026, 2, 28), desde);
+
+        var mensajes = new List<string>();
+        saldos.ProgresoProceso += m => mensajes.Add(m);
+        await Assert.ThrowsAnyAsync<Exception>(() => saldos.ActualizarSaldosCuenta(desde));
+        Assert.Equal("Procesando saldos de cuentas", mensajes[0]);
+        // the first month recalculated is the one of the date: February, from January's closing balance
+        Assert.Contains(new DateTime(2026, 1, 31).ToString("dd MMM yyyy"), mensajes[1]);
+        Assert.Contains(new DateTime(2026, 2, 28).ToString("dd MMM yyyy"), mensajes[1]);
+    }
+
+    // W17: the exchange-rate difference of a foreign balance is the rate change times the foreign
+    // amount; a balance without a previous rate gets none. (The voucher lines that follow classify the
+    // balance's account with the procedure GetCtasPorTipo.)
+    [Fact]
+    public void W17_exchange_difference_of_a_foreign_balance_is_the_rate_change_times_the_foreign_amount()
+    {
+        using var uow = NewUnitOfWork();
+        SeedCompany(uow);
+        var diferencia = new DiferenciaEnCambio(uow);
+
+        var cartera = new SaldosCXCP_TRM_Result { cuentaID = "130510", tdr = "FX", numdocr = "1", saldoextranjero = 1000m, tasacambiof = 4000m };
+        Assert.Equal(50000m, diferencia.AjustarTasaCambio(4050m, cartera.saldoextranjero.Value, cartera));
+        Assert.Equal(50000m, cartera.vrajuste);
+
+        var baja = new SaldosCXCP_TRM_Result { cuentaID = "220510", saldoextranjero = 250m, tasacambiof = 4100m };
+        Assert.Equal(-12500m, diferencia.AjustarTasaCambio(4050m, baja.saldoextranjero.Value, baja));
+
+        var sinTasa = new SaldosCXCP_TRM_Result { cuentaID = "130510", saldoextranjero = 1000m };
+        Assert.Equal(0m, diferencia.AjustarTasaCambio(4050m, 1000m, sinTasa));
+        Assert.Equal(0m, sinTasa.vrajuste);
+        Assert.Empty(diferencia.GetNewItcontabsAjuste(4050m, sinTasa));
+    }
+
+    // W16: a receipt (DocRecaudo) must have its payment methods add up to its total, and its financial
+    // discount is the company's base (total or subtotal) times the percentage.
+    [Fact]
+    public void W16_receipt_checks_its_payments_against_its_total_and_computes_the_financial_discount()
+    {
+        using var uow = NewUnitOfWork();
+        SeedCompany(uow);
+        uow.DC.tipodoc.Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo, empresaID = 1, areadatosID = 1 });
+        uow.DC.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo", cuentaID = "110505", empresaID = 1 });
+        uow.DC.SaveChanges();
+
+        var doc = new documento { tipo = "RC", numero = "0000000001", fecha = DateTime.Today, fecha1 = DateTime.Today, empresaID = 1, areadatosID = 1, terceroID1 = "C1", numexterno = "R-1", vrtotal = 1000m };
+        var recibo = DocRecaudoFactory.Create(doc, uow, NewUnitOfWork);
+        recibo.Itcontabs.Add(new itcontab { cuentaID = "130505", credito = 1000m, terceroID = "C1" });
+        recibo.AddItfpago(uow.DC.fpago.Single(), 600m);
+
+        var error = Assert.ThrowsAny<Exception>(() => recibo.Validar());
+        Assert.Contains("diferente al total", error.Message);
+
+        recibo.AddItfpago(uow.DC.fpago.Single(), 400m);
+        recibo.Validar();
+        Assert.Equal(0m, recibo.DiferenciaVrfpago);
+
+        Assert.Equal(50m, recibo.GetDescuentoFinanciero(1000m, 800m, 5m));      // base: the total (tipocalcdtofin 1)
+        Assert.Equal(5m, recibo.GetDescuentoFinancieroPorcen(1000m, 800m, 50m));
+    }
+
+    // W20: the Vision order file: one comma-separated line per order line, in the interface's field
+    // order, ended by a form feed. (The order lines are read with the procedure GetItartVisionPedidoResult.)
+    [Fact]
+    public void W20_vision_order_file_has_one_line_per_order_line_in_field_order_ended_by_a_form_feed()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"vision-pedido-{Guid.NewGuid():N}.txt");
+        try
+        {
+            var fecha = new DateTime(2026, 3, 10);
+            var lineas = new List<visionPedido>
+            {
+                new() { IFCLIENTE = "C1", IFBODEGA = "B1", IFFACT = "PE0000042", IFARTIC = "A1", IFNUMERO = 1, IFEAN = "7701", IFNOMBRE = "Arroz", IFUNIMED = "UND",
+                        IFCANT = 2m, IFVLRUNI = 1000m, IFVLRBRU = 1000m, IFTIMP = "IVA19", IFPORIVA = 19m, IFVLRIVA = 380m, IFVLRNET = 2380m, IFFECHA = fecha, IFVENDED = "V1", IFTIPINV = "GE", IFLISTA = "L1" },
+                new() { IFCLIENTE = "C2", IFBODEGA = "B1", IFFACT = "PE0000043", IFARTIC = "A2", IFNUMERO = 1, IFEAN = "7702", IFNOMBRE = "Frijol", IFUNIMED = "UND",
+                        IFCANT = 1m, IFVLRUNI = 500m, IFVLRBRU = 500m, IFTIMP = "EXC", IFPORIVA = 0m, IFVLRIVA = 0m, IFVLRNET = 500m, IFFECHA = fecha, IFVENDED = "V1", IFTIPINV = "GE", IFLISTA = "L1" },
+            };
+
+            visionPedidoGenPlano.GenerarPlano(path, lineas);
+
+            var text = File.ReadAllText(path);
+            Assert.EndsWith("\f", text);
+            var records = text.TrimEnd('\f').Split(Environment.NewLine);
+            Assert.Equal(2, records.Length);
+            var campos = records[0].Split(',');
+            Assert.Equal(19, campos.Length);
+            Assert.Equal(new[] { "C1", "B1", "PE0000042", "A1", "1", "7701", "Arroz", "UND" }, campos.Take(8));
+            Assert.Equal(2m, decimal.Parse(campos[8]));
+            Assert.Equal(2380m, decimal.Parse(campos[14]));
+            Assert.Equal(new[] { "V1", "GE", "L1" }, campos.Skip(16));
+            Assert.StartsWith("C2,B1,PE0000043,A2,", records[1]);
+        }
+        finally
+        {
+            if (File.Exists(path)) File.Delete(path);
+        }
+    }
+}
+#endif
