@@ -2,7 +2,7 @@ namespace ERP.Entities.DTO.Payroll;
 
 public partial class ItnomiResult
 {
-    public decimal @base { get; set; }
+    public decimal? @base { get; set; }
     public decimal? cantdiaslab { get; set; }
     public string clasecn { get; set; }
     public string conceptoID { get; set; }
@@ -13,7 +13,7 @@ public partial class ItnomiResult
     public DateTime FechaInicioPeriodonomi { get; set; }
     public string NombreConcepto { get; set; }
     public string Numero { get; set; }
-    public decimal porcen { get; set; }
+    public decimal? porcen { get; set; }
     public string subclasecn { get; set; }
     public string Tipo { get; set; }
     public decimal valor { get; set; }
