@@ -3,7 +3,7 @@ using ERP.Entities;
 
 namespace ERP.DAL.Core
 {
-    /// <summary>Payroll relationships whose inverse collections the payroll code walks (021 ImpuNomina loads a concept's accounts).</summary>
+    /// <summary>Payroll and commission relationships the 021 code walks (a concept's accounts, a rule's groups, a benefit entry's document).</summary>
     public partial class ERPContext
     {
         partial void OnModelCreatingPartial(ModelBuilder modelBuilder)
@@ -13,6 +13,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<regla>().HasOne(e => e.grupovendedor).WithMany().HasForeignKey(e => e.grupovendID);
             modelBuilder.Entity<regla>().HasOne(e => e.grupoter).WithMany().HasForeignKey(e => e.grupoterID);
             modelBuilder.Entity<regla>().HasOne(e => e.tertransfer).WithMany().HasForeignKey(e => e.tertransferID);
+            modelBuilder.Entity<itprestacionsocial>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<grupoter>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.grupoterID);
         }
     }

@@ -15,5 +15,9 @@ namespace ERP.DAL.Core
         public decimal Valor { get; set; }
         public decimal Dias { get; set; }
         public decimal Diasfiscal { get; set; }
+
+        private int? _ano;
+        /// <summary>Year the balance row belongs to (a column of the balance procedures; the year of Fecha when the row has none).</summary>
+        public int Ano { get => _ano ?? Fecha.Year; set => _ano = value; }
     }
 }

@@ -12,7 +12,7 @@ namespace ERP.Entities
         public decimal dias { get; set; }
         public decimal diasfiscal { get; set; }
         public int documentID { get; set; }
-        public string documento { get; set; }
+        public virtual documento documento { get; set; }
         public int empresaID { get; set; }
         public DateTime fecha { get; set; }
         public int itnomiid { get; set; }
