@@ -1,0 +1,232 @@
+#if WELNEDOR_BUILDS
+using ERP.Constants;
+using ERP.Core;
+using ERP.DAL;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using ERP.Entities.Results;
+using ERP.Entities.Results.Purchase;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Pritetra.WelneDor;
+using Pritetra.WelneDor.Purchase;
+
+namespace Program.Tests;
+
+/// <summary>
+/// 021 Pritetra.WelneDor purchasing, receipt and WMS jobs (W9-W11) on the SQLite stand-in of the ERP
+/// database: a supplier order suggested from the pending customer orders and split into purchase-order
+/// drafts per supplier and warehouse, the received remissions of a supplier loaded to be invoiced, and
+/// the confirmed purchase-order records of the WMS taken in against their ERP documents (up to the
+/// document check that comes before the purchase is built).
+/// </summary>
+public class WelneDorPurchasingTests : IDisposable
+{
+    private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-welnedor-purch-{Guid.NewGuid():N}.db");
+
+    private string ConnectionString => $"Data Source={_dbPath};Foreign Keys=False";
+
+    private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ConnectionString));
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        if (File.Exists(_dbPath)) File.Delete(_dbPath);
+    }
+
+    private static void SavePurchaseSettings(UnitOfWorkEF uow, string tipodocOrdenCompra, string bodegaRecepcion)
+    {
+        var settings = new PurchaseCompanySettings(uow);
+        settings.TipodocOrdenCompraAprovisionaPedidoVenta.Value = tipodocOrdenCompra;
+        settings.TipodocOrdenCompraAprovisionaPedidoVenta.Save();
+        settings.BodegaRecepcionCompras.Value = bodegaRecepcion;
+        settings.BodegaRecepcionCompras.Save();
+    }
+
+    private static pediprov NewSupplierOrder(string proveedorID) => new pediprov
+    {
+        proveedorID = proveedorID,
+        tipo = TipoPedidoProveedor.PedidoAProveedor.Codigo,
+        fecha = new DateTime(2026, 3, 2)
+    };
+
+    [Fact]
+    public async Task Supplier_order_from_customer_orders_takes_the_pending_quantity_and_drafts_one_purchase_order_per_warehouse()
+    {
+        using var uow = NewUnitOfWork();
+        SavePurchaseSettings(uow, "OCP", "B01");
+
+        var bodega = new bodega { codigo = "B01", nombre = "Principal" };
+        var tornillo = new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" };
+        var tuerca = new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", detalle = "Tuerca" };
+        var pedido = new pedidoventa { doctoid = 10, fecha = new DateTime(2026, 3, 1), bodegaID = "B01", bodega = bodega };
+        uow.DC.AddRange(bodega, tornillo, tuerca, pedido);
+        uow.DC.AddRange(new produ { id = 1, invref = "A1" }, new produ { id = 2, invref = "A2" });
+        // 10 ordered, 2 invoiced, and a supplier order already covering 5 of which 1 was invoiced: 4 pending
+        uow.DC.Add(new pedidoventadet { pedidoventadetid = 100, doctoid = 10, invrefcodigo = "A1", invref = tornillo, cantidadpedida = 10, cantidadfacturada = 2 });
+        uow.DC.Add(new pedidoventapedprov { id = 1, pedidoventadetid = 100, pproveedorid = 7, cantidad = 5, cantidadfacturada = 1 });
+        // 6 ordered and all 6 already on a supplier order: nothing pending
+        uow.DC.Add(new pedidoventadet { pedidoventadetid = 101, doctoid = 10, invrefcodigo = "A2", invref = tuerca, cantidadpedida = 6, cantidadfacturada = 0 });
+        uow.DC.Add(new pedidoventapedprov { id = 2, pedidoventadetid = 101, pproveedorid = 7, cantidad = 6, cantidadfacturada = 0 });
+        await uow.DC.SaveChangesAsync();
+
+        var manager = new SupplierPuchasingManager(uow, NewUnitOfWork, NewSupplierOrder("P1"), SupplierPuchasingManager.MetodoPedidoProv.DesdePedidoDeClientes);
+        await manager.CrearPedidoAProveedorDesdePedidosDeVenta(new List<PedidoVentaAprobaResult>
+        {
+            new PedidoVentaAprobaResult { docped = pedido, sel = true }
+        });
+
+        var line = Assert.Single(manager.PediProvDetResults);
+        Assert.Equal("A1", line.produ.invref);
+        Assert.Equal(4m, line.cantidadpedida);
+        Assert.Equal("B01", line.pediprovBodegaCodigo);
+        Assert.Equal("B01 - Principal", line.bodegasugerida);
+        // nothing was filtered in, so the buyer starts with every line unticked
+        Assert.False(line.sel);
+
+        line.sel = true;
+        var drafts = manager.GenerarOrdenesCompraPreliminar();
+
+        var draft = Assert.Single(drafts);
+        Assert.Equal("P1", draft.proveedorID);
+        Assert.Equal("B01", draft.BodegaID);
+        Assert.Equal("OCP", draft.tipodocID);
+        var draftLine = Assert.Single(draft.pediprovdetResults);
+        Assert.Equal("A1", draftLine.pediprovdet.articuloID);
+        Assert.Equal(4m, draftLine.pediprovdet.cantidadpres);
+        Assert.Equal(4m, draftLine.cantidadpres);
+        Assert.Equal("B01", draftLine.pediprovdet.bodegaID);
+        Assert.Equal("P1", draftLine.pediprovdet.proveedorID);
+    }
+
+    [Fact]
+    public void Selected_supplier_order_lines_are_split_into_one_draft_per_supplier_and_warehouse()
+    {
+        using var uow = NewUnitOfWork();
+        SavePurchaseSettings(uow, "OCP", "B01");
+        var manager = new SupplierPuchasingManager(uow, NewUnitOfWork, NewSupplierOrder("P1"), SupplierPuchasingManager.MetodoPedidoProv.ReposicionMinima);
+
+        var selected = new PediprovdetResult
+        {
+            sel = true,
+            proveedorID = "P1",
+            nomproveedor = "Proveedor uno",
+            cantidadpres = 8,
+            pediprovdet = new pediprovdet { articuloID = "A1", proveedorID = "P1", factorpres = 1, cantidadpres = 8, vrcostounit = 2.5m },
+            PediprovdetCantidadesBodegasOrdenCompraResult = new List<PediprovdetCantidadBodegaOrdenCompraResult>
+            {
+                new PediprovdetCantidadBodegaOrdenCompraResult { BodegaID = "B01", BodegaOrigenID = "B01", CantidadPres = 3, FactorPres = 1 },
+                new PediprovdetCantidadBodegaOrdenCompraResult { BodegaID = "B02", BodegaOrigenID = "B02", CantidadPres = 5, FactorPres = 12 }
+            }
+        };
+        var notSelected = new PediprovdetResult
+        {
+            sel = false,
+            proveedorID = "P1",
+            nomproveedor = "Proveedor uno",
+            cantidadpres = 4,
+            pediprovdet = new pediprovdet { articuloID = "A2", factorpres = 1, cantidadpres = 4 },
+            PediprovdetCantidadesBodegasOrdenCompraResult = new List<PediprovdetCantidadBodegaOrdenCompraResult>
+            {
+                new PediprovdetCantidadBodegaOrdenCompraResult { BodegaID = "B03", BodegaOrigenID = "B03", CantidadPres = 4, FactorPres = 1 }
+            }
+        };
+        var nothingToOrder = new PediprovdetResult
+        {
+            sel = true,
+            proveedorID = "P1",
+            nomproveedor = "Proveedor uno",
+            cantidadpres = 0,
+            pediprovdet = new pediprovdet { articuloID = "A3", factorpres = 1 },
+            PediprovdetCantidadesBodegasOrdenCompraResult = new List<PediprovdetCantidadBodegaOrdenCompraResult>
+            {
+                new PediprovdetCantidadBodegaOrdenCompraResult { BodegaID = "B04", BodegaOrigenID = "B04", CantidadPres = 2, FactorPres = 1 }
+            }
+        };
+        manager.PediProvDetResults.AddRange(new[] { selected, notSelected, nothingToOrder });
+
+        var drafts = manager.GenerarOrdenesCompraPreliminar();
+
+        Assert.Equal(new[] { "B01", "B02" }, drafts.Select(d => d.BodegaID).OrderBy(b => b).ToArray());
+        Assert.All(drafts, d => Assert.Equal("P1", d.proveedorID));
+        Assert.All(drafts, d => Assert.Equal("OCP", d.tipodocID));
+
+        var toB02 = Assert.Single(drafts.Single(d => d.BodegaID == "B02").pediprovdetResults);
+        Assert.Equal(5m, toB02.cantidadpres);
+        Assert.Equal(12m, toB02.FactorPres);
+        Assert.Equal("B02", toB02.pediprovdet.bodegaID);
+        Assert.Equal(12m, toB02.pediprovdet.factorpres);
+        Assert.Equal("A1", toB02.pediprovdet.articuloID);
+        var toB01 = Assert.Single(drafts.Single(d => d.BodegaID == "B01").pediprovdetResults);
+        Assert.Equal(3m, toB01.cantidadpres);
+
+        // each warehouse gets its own copy: the selected line itself is left as it was
+        Assert.Null(selected.pediprovdet.bodegaID);
+        Assert.Equal(1m, selected.pediprovdet.factorpres);
+        Assert.NotSame(selected.pediprovdet, toB02.pediprovdet);
+    }
+
+    [Fact]
+    public async Task Received_remissions_of_a_supplier_are_loaded_for_invoicing_only_for_the_chosen_remissions()
+    {
+        using var uow = NewUnitOfWork();
+        uow.DC.Add(new tipodoc { codigo = "RRC", clasedoc = ClasesComprobante.RemisionRecepcionOrdenDeCompra.Codigo });
+        foreach (var id in new[] { 1, 2, 3 })
+        {
+            uow.DC.Add(new documento { id = id, tipo = "RRC", numero = id.ToString(), terceroID = "P1", terceroID1 = "P1", fecha = new DateTime(2026, 3, id) });
+        }
+        uow.DC.Add(new itart { id = 11, documentID = 1, articuloID = "A1", cantidadpres = 2 });
+        uow.DC.Add(new itart { id = 12, documentID = 1, articuloID = "A2", cantidadpres = 3 });
+        uow.DC.Add(new itart { id = 21, documentID = 2, articuloID = "A1", cantidadpres = 4 });
+        uow.DC.Add(new itart { id = 31, documentID = 3, articuloID = "A3", cantidadpres = 5 });
+        await uow.DC.SaveChangesAsync();
+
+        var conversion = new ConversionRemisionAFacturaCompra(uow, NewUnitOfWork);
+        await conversion.CargarRemisionesSinCruzar(new List<int> { 1, 2 });
+
+        Assert.Equal(new[] { 11, 12, 21 }, conversion.ItartsRemisionResults.Select(t => t.id).OrderBy(i => i).ToArray());
+        Assert.All(conversion.ItartsRemisionResults, t => Assert.Equal("P1", t.proveedorID));
+        Assert.Equal(4m, conversion.ItartsRemisionResults.Single(t => t.id == 21).cantidadpres);
+    }
+
+    private void CreateWmsPurchaseConfirmation(UnitOfWorkEF uow, int pedido, string numfic)
+    {
+        // the WMS confirmation tables live in the ERP database, filled by the WMS (Inlog)
+        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_cabecera (pedido TEXT, estado TEXT, Albara TEXT, numfic TEXT)");
+        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_detalle (pedido TEXT, articu TEXT, canteo NUMERIC, numfic TEXT)");
+        uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_cabecera (pedido, estado, Albara, numfic) VALUES ({0}, 'PE', 'ALB-1', {1})", pedido.ToString(), numfic);
+        uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_detalle (pedido, articu, canteo, numfic) VALUES ({0}, 'A1', 6, {1})", pedido.ToString(), numfic);
+    }
+
+    [Fact]
+    public async Task Wms_confirmed_purchase_order_is_taken_in_against_its_order_and_refused_while_the_order_is_not_processed()
+    {
+        using var uow = NewUnitOfWork();
+        uow.DC.Add(new tipodoc { codigo = "OC1", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+        uow.DC.Add(new documento { id = 501, tipo = "OC1", numero = "77", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.ENESPERA, fecha = new DateTime(2026, 3, 2) });
+        await uow.DC.SaveChangesAsync();
+        CreateWmsPurchaseConfirmation(uow, 501, "F1");
+
+        var wms = new IntegracionWMS(uow, NewUnitOfWork);
+        var ex = await Assert.ThrowsAsync<ApplicationException>(() => wms.IntegrarWmsOrdenesCompra());
+
+        Assert.Equal("Error procesando ordenes de compra confirmadas de Inlog", ex.Message);
+        Assert.Contains("OC1-77 no se encuentra procesado", ex.InnerException.Message);
+        Assert.Contains(wms.logs, l => l.mensaje == "Consultando ordenes de compra confirmadas en Inlog");
+        Assert.False(wms.ProcesoOcupado);
+    }
+
+    [Fact]
+    public async Task Wms_confirmation_of_an_order_unknown_to_the_erp_is_refused()
+    {
+        using var uow = NewUnitOfWork();
+        await uow.DC.Database.EnsureCreatedAsync();
+        CreateWmsPurchaseConfirmation(uow, 999, "F9");
+
+        var wms = new IntegracionWMS(uow, NewUnitOfWork);
+        var ex = await Assert.ThrowsAsync<ApplicationException>(() => wms.IntegrarWmsOrdenesCompra());
+
+        Assert.Contains("No se encontró el Id. documento 999", ex.InnerException.Message);
+    }
+}
+#endif
