@@ -12,7 +12,7 @@ public partial class PedidoVentaAprobaResult
     public int documentID { get; set; }
     public string estado { get; set; }
     public string estadofludoc { get; set; }
-    public List<object> Itarts { get; set; } = new List<object>();
+    public List<PedidoVentaAprobaItartResult> Itarts { get; set; } = new List<PedidoVentaAprobaItartResult>();
     public decimal IvaProveedor { get; set; }
     public string numero { get; set; }
     public string pedV { get; set; }

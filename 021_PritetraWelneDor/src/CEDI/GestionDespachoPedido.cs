@@ -170,7 +170,7 @@ namespace Pritetra.WelneDor.CEDI
                 DespachoDirecto = it.despachodirecto.GetValueOrDefault(),
                 Estado = (EstadoDocumento)it.estado,
                 DiasEstadoActual = it.fechaestado != null ? (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, (DateTime)it.fechaestado, DateTime.Now) : 0,
-                estadonom = GetDescription((Enum)(EstadoDocumento)it.estado),
+                estadonom = ConstantsHelper.GetDescription((Enum)(EstadoDocumento)it.estado),
                 documentID = it.documentID,
                 fecha = it.documento.fecha,
                 id = it.id,
@@ -864,7 +864,7 @@ namespace Pritetra.WelneDor.CEDI
             // A line in the Modificar state must be finished before any other action on it.
             if (it.estado == (short)EstadoDocumento.Modificar)
             {
-                throw new ValidationException($"Este item de pedido se encuentra en estado: {GetDescription((EstadoDocumento)it.estado)}. Debe completarlo para poder realizar una acción sobre él");
+                throw new ValidationException($"Este item de pedido se encuentra en estado: {ConstantsHelper.GetDescription((EstadoDocumento)it.estado)}. Debe completarlo para poder realizar una acción sobre él");
             }
 
             var rel =
