@@ -11,4 +11,8 @@ public partial class PlaniEntregaDetResult
     public string observac { get; set; }
     public int serviciotransporte { get; set; }
     public int tipoempaque { get; set; }
+    /// <summary>Position of the order in the sheet, its weight and value (copied into planientregadt).</summary>
+    public int orden { get; set; }
+    public decimal pesodoc { get; set; }
+    public decimal vrtotaldoc { get; set; }
 }
