@@ -14,11 +14,12 @@ using Pritetra.WelneDor.Purchase;
 namespace Program.Tests;
 
 /// <summary>
-/// 021 Pritetra.WelneDor purchasing, receipt and WMS jobs (W9-W11) on the SQLite stand-in of the ERP
-/// database: a supplier order suggested from the pending customer orders and split into purchase-order
-/// drafts per supplier and warehouse, the received remissions of a supplier loaded to be invoiced, and
-/// the confirmed purchase-order records of the WMS taken in against their ERP documents (up to the
-/// document check that comes before the purchase is built).
+/// 021 Pritetra.WelneDor dispatch, purchasing, receipt and WMS jobs (W8-W11) on the SQLite stand-in of the
+/// ERP database: a supplier order suggested from the pending customer orders and split into purchase-order
+/// drafts per supplier and warehouse, the received remissions of a supplier loaded to be invoiced, the
+/// confirmed purchase-order records of the WMS taken in against their ERP documents (up to the document
+/// check that comes before the purchase is built), and an order dispatched into its invoice (up to the
+/// invoice type; the save runs the document process queue).
 /// </summary>
 public class WelneDorPurchasingTests : IDisposable
 {
@@ -227,6 +228,46 @@ public class WelneDorPurchasingTests : IDisposable
         var ex = await Assert.ThrowsAsync<ApplicationException>(() => wms.IntegrarWmsOrdenesCompra());
 
         Assert.Contains("No se encontró el Id. documento 999", ex.InnerException.Message);
+    }
+    private static void SeedSalesOrder(UnitOfWorkEF uow)
+    {
+        uow.DC.Add(new tipodoc { codigo = "PV", clasedoc = ClasesComprobante.Pedido.Codigo });
+        uow.DC.Add(new tipodoc { codigo = "FV1", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+        uow.DC.Add(new documento { id = 300, tipo = "PV", numero = "0000000300", terceroID1 = "C1", fecha = new DateTime(2026, 3, 2) });
+    }
+
+    [Fact]
+    public async Task Dispatching_an_order_that_already_has_a_live_invoice_returns_that_invoice_and_creates_no_other()
+    {
+        using var uow = NewUnitOfWork();
+        SeedSalesOrder(uow);
+        // a cancelled invoice of the order does not count; the live one is the order's invoice
+        uow.DC.Add(new documento { id = 301, tipo = "FV1", numero = "0000000001", docrela1ID = 300, anulado = true, fecha = new DateTime(2026, 3, 3) });
+        uow.DC.Add(new documento { id = 302, tipo = "FV1", numero = "0000000002", docrela1ID = 300, fecha = new DateTime(2026, 3, 3) });
+        await uow.DC.SaveChangesAsync();
+
+        var despachos = new Pritetra.WelneDor.CEDI.Despachos(uow, NewUnitOfWork);
+        var factura = await despachos.ConvertirPedidoAFactura(300, EstadoCotizacion: false);
+
+        Assert.Equal(302, factura.id);
+        Assert.Equal(3, uow.DC.documento.Count());
+    }
+
+    [Fact]
+    public async Task Dispatching_an_order_into_an_invoice_type_that_does_not_exist_is_refused()
+    {
+        using var uow = NewUnitOfWork();
+        SeedSalesOrder(uow);
+        var cedi = new LogisticsDistributionCenterSettings(uow);
+        cedi.Tipodocpredetpediafactura.Value = "FV9";
+        cedi.Tipodocpredetpediafactura.Save();
+        await uow.DC.SaveChangesAsync();
+
+        var despachos = new Pritetra.WelneDor.CEDI.Despachos(uow, NewUnitOfWork);
+        var ex = await Assert.ThrowsAsync<ApplicationException>(() => despachos.ConvertirPedidoAFactura(300, EstadoCotizacion: false));
+
+        Assert.Equal("No se encontró la factura de venta 'FV9' en la base de datos ", ex.Message);
+        Assert.Equal(1, uow.DC.documento.Count());
     }
 }
 #endif
