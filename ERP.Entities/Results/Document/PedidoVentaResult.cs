@@ -18,7 +18,7 @@ public partial class PedidoVentaResult
     public ERP.Constants.EstadoProcesoSistema estadoproceso { get; set; }
     public DateTime fecha { get; set; }
     public int? FideProgramaID { get; set; }
-    public List<ItartPedidoVentaResult> ItartPedidoVentaResults { get; set; } = new List<ItartPedidoVentaResult>();
+    public System.ComponentModel.BindingList<ItartPedidoVentaResult> ItartPedidoVentaResults { get; set; } = new System.ComponentModel.BindingList<ItartPedidoVentaResult>();
     public DateTime? logfecreo { get; set; }
     public int nitems { get; set; }
     public string nomcliente { get; set; }
