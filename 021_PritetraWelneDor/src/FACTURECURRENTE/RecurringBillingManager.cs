@@ -120,7 +120,7 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
             // Left joins keep items that have no article or no parent item. In that case the
             // parent number and type come back empty.
             var itArtsResult = await (from i in this.DC.itart where idsFacturas.Contains(i.documentID)
-                               join a in this.DC.articulo_articulo on i.articuloID equals a.id into articuloTmp
+                               join a in this.DC.articulo on i.articuloID equals a.id into articuloTmp
                                from a in articuloTmp.DefaultIfEmpty()
                                join p in this.DC.itart on i.itartpID equals p.id into itPTmp
                                from p in itPTmp.DefaultIfEmpty()
@@ -128,7 +128,7 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
                                {
                                    cantidad = i.cantidad,
                                    cantidadpres = i.cantidadpres,
-                                   descripcion = i.descripcion,
+                                   descripcion = i.detalle,
                                    documentID = i.documentID,
                                    estado = i.estado,
                                    estadoproceso = i.estadoproceso,

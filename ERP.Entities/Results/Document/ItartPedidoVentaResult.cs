@@ -13,20 +13,20 @@ public partial class ItartPedidoVentaResult
     public bool DespachoDirecto { get; set; }
     public int DiasEstadoActual { get; set; }
     public int documentID { get; set; }
-    public int Estado { get; set; }
-    public string estado { get; set; }
+    public ERP.Constants.EstadoDocumento Estado { get; set; }
+    public short estado { get; set; }
     public string estadonom { get; set; }
     public int estadoproceso { get; set; }
     public DateTime fecha { get; set; }
     public int id { get; set; }
     public int iddocPadre { get; set; }
-    public string ItartFull { get; set; }
+    public ERP.Entities.itart ItartFull { get; set; }
     public ItartPedidoCyrivikDatosExtraResult ItartPedidoCyrivikExtraResult { get; set; }
     public ItartPedidoVentaResult ItartPedidoVentaPadreResult { get; set; }
     public int? ItCompraID { get; set; }
     public int? ItDevoRemiDespID { get; set; }
     public int itemID { get; set; }
-    public int ItOrdCompraID { get; set; }
+    public int? ItOrdCompraID { get; set; }
     public string ItOrdCompraTipoNumero { get; set; }
     public int? ItRemiDespachoID { get; set; }
     public int? ItRemisionCompraID { get; set; }
@@ -37,7 +37,7 @@ public partial class ItartPedidoVentaResult
     public string numeroDocPadre { get; set; }
     public string NumExterno { get; set; }
     public int orden { get; set; }
-    public DateTime OrdenCompraFecha { get; set; }
+    public DateTime? OrdenCompraFecha { get; set; }
     public int? OrdenPadre { get; set; }
     public decimal originalvringresopuntos { get; set; }
     public PedidoVentaResult PedidoVentaResult { get; set; }

@@ -4,7 +4,7 @@ public partial class PrecioDTO
 {
     public decimal CompraPdtoCondicionado { get; set; }
     public decimal costobase { get; set; }
-    public decimal factorpres { get; set; }
+    public int factorpres { get; set; }
     public decimal impconsumoArticulo { get; set; }
     public ERP.Entities.Results.Article.ModeloPrecioResult ModelPrecioResult { get; set; }
     public string nomarticulo { get; set; }
