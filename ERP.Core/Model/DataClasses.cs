@@ -102,6 +102,15 @@ namespace ERP.Core
         public bool Finished { get; set; }
 
         public string Format(params object[] args) => args == null || args.Length == 0 ? MessageFormat : string.Format(MessageFormat, args);
+
+        /// <summary>Title shown with the progress (the process it belongs to).</summary>
+        public string Title { get; set; }
+
+        /// <summary>Current text of the progress (the format filled in, or the final result).</summary>
+        public string Message { get; set; }
+
+        /// <summary>A copy (to read or change without touching the one being shown).</summary>
+        public ProgressNotificationProperties Clone() => (ProgressNotificationProperties)MemberwiseClone();
     }
 
     /// <summary>Document with a problem and the fields that show it.</summary>
@@ -159,7 +168,7 @@ namespace ERP.Core
     /// <summary>Header of the Bancolombia payment flat file (payroll payments).</summary>
     public class PlanoPagosBancolombia
     {
-        public string TipoRegistro { get; set; }
+        public int TipoRegistro { get; set; }
         public string IdPagador { get; set; }
         public string Aplicacion { get; set; }
         public string Filler { get; set; }
@@ -168,7 +177,7 @@ namespace ERP.Core
         public string FechaTransmision { get; set; }
         public string SecuenciaDia { get; set; }
         public string FechaAplicacionTransacciones { get; set; }
-        public string NumeroRegistros { get; set; }
+        public int NumeroRegistros { get; set; }
         public string SumDebitos { get; set; }
         public string SumCreditos { get; set; }
         public string NumeroCuentaClientePagador { get; set; }
