@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string ccostoID { get; set; }
-        public int? clienteID { get; set; }
+        public string clienteID { get; set; }
         public string codigo { get; set; }
         public bool facturapuntos { get; set; }
         public string nombre { get; set; }

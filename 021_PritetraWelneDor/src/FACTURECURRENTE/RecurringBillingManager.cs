@@ -126,7 +126,7 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
                                from p in itPTmp.DefaultIfEmpty()
                                select new ItartPedidoVentaResult
                                {
-                                   cantidad = i.cantidad,
+                                   cantidad = i.cantidad ?? 0,
                                    cantidadpres = i.cantidadpres,
                                    descripcion = i.detalle,
                                    documentID = i.documentID,

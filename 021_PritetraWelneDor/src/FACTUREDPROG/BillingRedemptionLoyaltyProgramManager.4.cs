@@ -146,7 +146,7 @@ public partial class BillingRedemptionLoyaltyProgramManager
                                     // Prices are set after the cost updates so that
                                     // CalculoVerticalItart recomputes the order totals from the
                                     // final item values.
-                                    doc.SetVrprecio(setCostoItPed.vrprecio, itPed, get_vrprecioso: false);
+                                    doc.SetVrprecio(setCostoItPed.vrprecio, itPed);
                                 }
                             }
                         }

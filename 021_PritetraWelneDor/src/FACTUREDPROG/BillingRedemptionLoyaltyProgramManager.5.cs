@@ -74,7 +74,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
             // Best supplier costs are fetched once for all stock articles, not per line.
             var bestArts = await new PurchaseOrderSupplierUtility(UoW, ERPApplication.Current.DelegateCreateNewUnitOfworkWithERPContext)
-                .GetBestProductCostAmongMultipleSupplierAsync(artIds);
+                .GetBestProductCostAmongMultipleSupplierAsync(artIds, null, false);
 
             foreach (var itPed in itPeds)
             {
@@ -225,7 +225,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
                             itartUpdated.Add(itRemiUpdated);
                         }
 
-                        itRemiUpdated.vrprecio = nuevoPrecio.valor;
+                        itRemiUpdated.vrprecio = nuevoPrecio.valor.GetValueOrDefault();
                     }
                 }
                 else

@@ -49,6 +49,8 @@ namespace Pritetra.WelneDor
                 {
                     id = it.id,
                     itemID = it.id,
+                    itartID = it.id,
+                    itart = it,
                     documentID = it.documentID,
                     articuloID = it.articuloID,
                     nomarticulo = it.articuloID != null && arts.TryGetValue(it.articuloID, out var nomart) ? nomart : it.detalle,

@@ -61,6 +61,10 @@ namespace ERP.DAL
                 && DC.enviodocumento.Any(e => e.documentID == d.id));
         }
 
+        /// <summary>The document by id; with includeDetails also its type, lines and payment lines (as GetWithDetails).</summary>
+        public documento GetById(int id, bool includeDetails)
+            => includeDetails ? GetWithDetails(id, includeDetails: true, includeTipodoc: true, includeItarts: true, includeFpagos: true) : GetById(id);
+
         /// <summary>
         /// The document with the asked details loaded (lines, payments, accounting, its type, taxes,
         /// third parties, mobile device).

@@ -61,4 +61,8 @@ public partial class ItartPedidoVentaResult
     public decimal piva { get; set; }
     public string listprecioID { get; set; }
     public string nomlistprecio { get; set; }
+    /// <summary>Id of the order line (itart.id).</summary>
+    public int itartID { get; set; }
+    /// <summary>The order line entity, when it was read with the result.</summary>
+    public ERP.Entities.itart itart { get; set; }
 }
