@@ -8,5 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string BillingRedemptionLoyaltyProgramTypeOperation { get; set; }
+        /// <summary>The filters of each billing view of this operation, as JSON (read by 021's BillingRedemptionLoyaltyProgramFilters).</summary>
+        public string filtros { get; set; }
     }
 }

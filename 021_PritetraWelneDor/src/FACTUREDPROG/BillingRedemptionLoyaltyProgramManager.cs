@@ -81,7 +81,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
             var pedidosTipodocIDsEnabled = new SalesCompanySettings(UoW).ObtenerTiposDocAsociadosAFunction(Functions.pedidosvtascomp);
             // Exactly one configuration row must exist for this operation type; SingleAsync throws
             // when there is none or more than one.
-            var BillingRedemptionLoyaltyProgramResults = await UoW.DC.billredemptionloyaltyprogram.SingleAsync(r => r.BillingRedemptionLoyaltyProgramTypeOperation == TypeOperation);
+            var BillingRedemptionLoyaltyProgramResults = await UoW.DC.billredemptionloyaltyprogram.SingleAsync(r => r.BillingRedemptionLoyaltyProgramTypeOperation == TypeOperation.ToString());
             // A missing filter for the requested view yields null, which leaves the document type
             // list null and skips the duplicate scan.
             var filters = BillingRedemptionLoyaltyProgramResults.BillingRedemptionLoyaltyProgramFilters.SingleOrDefault(s => s.BillingRedemptionLoyaltyProgramStatusView == billingRedemptionLoyaltyProgramStatusView);
@@ -461,26 +461,22 @@ namespace Pritetra.WelneDor.FACTUREDPROG
                                 // Only items whose product was actually recalculated are copied to
                                 // their pre-invoice item; an order item with no pre-invoice item
                                 // is skipped.
-                                if (RecostAndRecalcPricesProcessor.ProductIDsRecalculated.Contains(itPedVenta.arealma_articuloID.Value))
+                                // (ERP model: the processor reports article codes, and the
+                                // pre-invoice line points to the order line through itartrID.)
+                                if (RecostAndRecalcPricesProcessor.ProductIDsRecalculated.Contains(itPedVenta.articuloID))
                                 {
-                                    var itPrefactura = itPedVenta.itart1.SingleOrDefault();
+                                    var itPrefactura = UoW.DC.itart.Include(t => t.documento).SingleOrDefault(t => t.itartrID == itPedVenta.id);
                                     if (itPrefactura != null)
                                     {
-                                        itPrefactura.erptha1ID = itPedVenta.erptha1ID;
-                                        itPrefactura.erptha2ID = itPedVenta.erptha2ID;
                                         itPrefactura.cantidad = itPedVenta.cantidad;
-                                        itPrefactura.costounit = itPedVenta.costounit;
-                                        itPrefactura.precioPublicounit = itPedVenta.precioPublicounit;
-                                        itPrefactura.precioPublictotal = itPedVenta.precioPublictotal;
-                                        itPrefactura.precioNetounit = itPedVenta.precioNetounit;
-                                        itPrefactura.precioNeto = itPedVenta.precioNeto;
-                                        itPrefactura.costo = itPedVenta.costo;
-                                        itPrefactura.cantusada = itPedVenta.cantusada;
-                                        itPrefactura.usacantusada = itPedVenta.usacantusada;
-                                        itPrefactura.egreso = itPedVenta.egreso;
-                                        itPrefactura.ingreso = itPedVenta.ingreso;
-                                        itPrefactura.ultimocliprov = itPedVenta.ultimocliprov;
-                                        itPrefactura.ultimoprecio = itPedVenta.ultimoprecio;
+                                        itPrefactura.cantidadpres = itPedVenta.cantidadpres;
+                                        itPrefactura.vrcosto = itPedVenta.vrcosto;
+                                        itPrefactura.vrcostototal = itPedVenta.vrcostototal;
+                                        itPrefactura.vrprecio = itPedVenta.vrprecio;
+                                        itPrefactura.vrunit = itPedVenta.vrunit;
+                                        itPrefactura.vrsubtotal = itPedVenta.vrsubtotal;
+                                        itPrefactura.vriva = itPedVenta.vriva;
+                                        itPrefactura.vrtotal = itPedVenta.vrtotal;
 
                                         WorkFlowHelper.ChangeStatusFactuPrograItart(UoW.DC, itPrefactura.documento, itPrefactura, EstadoDocumento.PrefacturaCreada, UoW.DC.CurrentUser, observacEstado: "Prefactura recosteada y precio recalculado", fechaAlteracion: UoW.DC.GetDateTimeWithElapsedTime(-1));
                                     }
