@@ -1,0 +1,281 @@
+#if WELNEDOR_BUILDS
+using ERP.Constants;
+using ERP.Core;
+using ERP.DAL;
+using ERP.DAL.Core;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using ERP.Entities.Results;
+using ERP.Entities.Results.RecurringBilling;
+using Microsoft.Data.Sqlite;
+using Pritetra.WelneDor;
+using Pritetra.WelneDor.AprobacionPedidos;
+using Pritetra.WelneDor.FACTURECURRENTE;
+using Pritetra.WelneDor.FACTUREDPUNTOS;
+using Pritetra.WelneDor.Precios;
+
+namespace Program.Tests;
+
+/// <summary>
+/// Part 021 (Pritetra.WelneDor) sales jobs on the SQLite stand-in: order approval (W7), prices
+/// from their price model (W12), loyalty redemption billing (W13), points billing (W14) and
+/// recurring billing (W15). Where a job reaches a stored procedure, a SQL Server function or raw
+/// T-SQL (the approval's "UPDATE dbo.documento", the credit limit's dbo.Cupo/dbo.SaldoCXC, the
+/// price list's GetPreciosDTOs, the schedule's "UPDATE dbo.favrecurrprogramacion"), the test
+/// covers the step before it and its name says so.
+/// </summary>
+public class WelneDorSalesTests : IDisposable
+{
+    private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-wd-sales-{Guid.NewGuid():N}.db");
+
+    private string ConnectionString => $"Data Source={_dbPath};Foreign Keys=False";
+
+    private UnitOfWorkEF NewUnitOfWork()
+    {
+        var dc = DCUtil.CreateOC2(ConnectionString);
+        dc.SetConfigAppDataAccess(new ConfigAppDataAccess { CurrentTransactionEnterpriseID = 1, CurrentUser = "tester" });
+        return UnitOfWorkEFFactory.Create(dc);
+    }
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        if (File.Exists(_dbPath)) File.Delete(_dbPath);
+    }
+
+    // W7: the credit (cartera) approval suggestion, the step before the approval's T-SQL update and
+    // the SQL Server credit-limit functions.
+    [Fact]
+    public void Order_approval_credit_suggestion_refuses_a_customer_over_its_credit_limit_and_approves_one_within()
+    {
+        var filtro = new FiltroAprobaCartera { saldocartera = 1000m, saldocartvencido = 100m, diasmorainferiora = 30m };
+
+        var dentro = new AproPedCarte_Result { saldo = 900m, saldovence = 0m, diasmora = 5m, totalped = 400m };
+        var pedidosDentro = new List<Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult>
+        {
+            new() { documentID = 1, vrtotal = 250m },
+            new() { documentID = 2, vrtotal = 150m },
+        };
+        AprobaPedidoVenta.SugerirAprobacionPedidoCartera(null, dentro, pedidosDentro, filtro);
+        Assert.True(dentro.sel);
+        Assert.All(pedidosDentro, p => Assert.True(p.sel));
+
+        // the balance is over the credit limit: every order of the customer is refused
+        var fuera = new AproPedCarte_Result { saldo = 1000.01m, saldovence = 0m, diasmora = 5m, totalped = 400m };
+        var pedidosFuera = new List<Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult>
+        {
+            new() { documentID = 3, vrtotal = 250m, sel = true },
+            new() { documentID = 4, vrtotal = 150m, sel = true },
+        };
+        AprobaPedidoVenta.SugerirAprobacionPedidoCartera(null, fuera, pedidosFuera, filtro);
+        Assert.False(fuera.sel);
+        Assert.All(pedidosFuera, p => Assert.False(p.sel));
+
+        // within the limit but with overdue days above the accepted ones: refused too
+        var moroso = new AproPedCarte_Result { saldo = 100m, saldovence = 0m, diasmora = 31m };
+        var pedidoMoroso = new List<Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult> { new() { documentID = 5 } };
+        AprobaPedidoVenta.SugerirAprobacionPedidoCartera(null, moroso, pedidoMoroso, filtro);
+        Assert.False(Assert.Single(pedidoMoroso).sel);
+    }
+
+    // W7: the commercial approval suggestion reads each line's article (line, brand, group) and
+    // approves the order only when every line passes.
+    [Fact]
+    public void Order_approval_commercial_suggestion_approves_an_order_whose_lines_pass_and_refuses_one_with_a_discount_over_the_limit()
+    {
+        using var uow = NewUnitOfWork();
+        uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", lineaID = "L1", marcaID = "M1", grupoID = "G1" });
+        uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", lineaID = "L1", marcaID = "M2", grupoID = "G1" });
+        uow.DC.SaveChanges();
+
+        var filtro = new FiltroAprobaComercial { lineaID = "L1", PdtoMenorOigual = 10m };
+
+        var aprobado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = 1 };
+        var lineasAprobado = new List<PedidoDetAprob>
+        {
+            new() { id = 11, articuloID = "A1", pdto = 10m },
+            new() { id = 12, articuloID = "A2", pdto = 0m },
+        };
+        AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, aprobado, lineasAprobado, filtro);
+        Assert.True(aprobado.sel);
+        Assert.All(lineasAprobado, l => Assert.True(l.sel));
+
+        var rechazado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = 2 };
+        var lineasRechazado = new List<PedidoDetAprob>
+        {
+            new() { id = 21, articuloID = "A1", pdto = 10.5m },
+            new() { id = 22, articuloID = "A2", pdto = 5m },
+        };
+        AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, rechazado, lineasRechazado, filtro);
+        Assert.False(rechazado.sel);
+        Assert.False(lineasRechazado[0].sel);
+        Assert.True(lineasRechazado[1].sel);
+    }
+
+    // W12: a price from its price model's method (margin on price or markup on cost) and the
+    // model's rounding; the list-wide generation reads its prices with the stored procedure
+    // GetPreciosDTOs, so the calculation it applies to each article is what is tested.
+    [Fact]
+    public void Price_is_recalculated_from_its_price_model_before_the_price_list_procedure()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.empresa.Add(new empresa { id = 1, FactorRedondPrecio = 0m, UtilizaPreciosPOS = true });
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var util = new UtilModeloPrecios(uow);
+            Assert.True(util.EmpresaPreciosIvaIncluido);
+
+            string rentabilidad = metodocalcPrecio.Rentabilidad.Codigo;
+            string utilidad = metodocalcPrecio.Utilidad.Codigo;
+
+            // margin on the price: cost / (1 - 20%)
+            Assert.Equal(125m, util.GetNuevoValor(20m, rentabilidad, 100m, null, 0, false));
+            // markup on the cost: cost + 30%
+            Assert.Equal(130m, util.GetNuevoValor(30m, utilidad, 100m, null, 0, false));
+            // a markup above 100 is a multiplier: 150% of the cost
+            Assert.Equal(150m, util.GetNuevoValor(150m, utilidad, 100m, null, 0, false));
+            // a margin of 100% or more cannot be applied and becomes a markup: 120% of the cost
+            Assert.Equal(120m, util.GetNuevoValor(120m, rentabilidad, 100m, null, 0, false));
+            // the model's rounding to a multiple: 1000 + 23% = 1230, to the nearest 50 = 1250
+            Assert.Equal(1250m, util.GetNuevoValor(23m, utilidad, 1000m, FormulasRedondeo.Redondmult.Codigo, 50));
+            // factor 1 keeps the cost, unrounded
+            Assert.Equal(99.99m, util.GetNuevoValor(1m, utilidad, 99.99m, FormulasRedondeo.Redondmult.Codigo, 50));
+        }
+    }
+
+    // W13: the pre-invoice of a loyalty-programme order, made from the order before the programme
+    // billing calculates and saves it.
+    [Fact]
+    public void Loyalty_redemption_order_is_pre_invoiced_line_by_line_before_its_save()
+    {
+        int pedidoID;
+        int lineaArroz, lineaFrijol;
+        using (var uow = NewUnitOfWork())
+        {
+            var sales = new SalesCompanySettings(uow);
+            sales.TipodocParaPreFacturarPedidos.Value = "PF";
+            sales.TipodocParaPreFacturarPedidos.Save();
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PF", nombre = "Prefactura programa", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            uow.TerceroRepo.Add(new tercero { id = "C1", nombre = "Afiliado 1" });
+            var pedido = new documento { tipo = "PE", tipodocID = "PE", numero = "0000000007", fecha = new DateTime(2024, 3, 1), terceroID1 = "C1", fideprogramaID = 3, vrtotal = 70000m };
+            pedido.itarts.Add(new itart { articuloID = "A1", cantidadpres = 2m, cantidad = 2m, vrunit = 15000m, vrprecio = 15000m, vrtotal = 30000m, orden = 1 });
+            pedido.itarts.Add(new itart { articuloID = "A2", cantidadpres = 4m, cantidad = 4m, vrunit = 10000m, vrprecio = 10000m, vrtotal = 40000m, orden = 2 });
+            // a line with nothing left to bill is not pre-invoiced
+            pedido.itarts.Add(new itart { articuloID = "A3", cantidadpres = 0m, cantidad = 0m, vrunit = 5000m, orden = 3 });
+            uow.DocumentoRepo.Add(pedido);
+            uow.DC.SaveChanges();
+            pedidoID = pedido.id;
+            lineaArroz = pedido.itarts.Single(i => i.articuloID == "A1").id;
+            lineaFrijol = pedido.itarts.Single(i => i.articuloID == "A2").id;
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var pedido = uow.DocumentoRepo.GetById(pedidoID, true);
+            Assert.Equal(3, pedido.itarts.Count);
+
+            var prefactura = uow.DocumentoRepo.CreateDocumentAndApply(DocRequestType.preFacturasAnticipo, docSelecc: pedido);
+
+            Assert.Equal("PF", prefactura.tipo);
+            Assert.Equal(pedidoID, prefactura.docrela1ID);
+            Assert.Equal("C1", prefactura.terceroID1);
+            Assert.Equal(3, prefactura.fideprogramaID);
+            Assert.Null(prefactura.numero);
+            Assert.Equal(2, prefactura.itarts.Count);
+            var arroz = prefactura.itarts.Single(i => i.articuloID == "A1");
+            Assert.Equal(lineaArroz, arroz.itartrID);
+            Assert.Equal(2m, arroz.cantidadpres);
+            Assert.Equal(15000m, arroz.vrprecio);
+            Assert.Equal(lineaFrijol, prefactura.itarts.Single(i => i.articuloID == "A2").itartrID);
+            // the order keeps its own lines
+            Assert.Equal(3, pedido.itarts.Count);
+
+            // saved as a new document of its own
+            prefactura.numero = "0000000001";
+            uow.DC.SaveChanges();
+            Assert.NotEqual(pedidoID, prefactura.id);
+            Assert.Equal(2, uow.DC.itart.Count(i => i.documentID == prefactura.id));
+        }
+    }
+
+    // W14: before the points billing, each redeemed line is checked against its price list: a
+    // line priced off the list comes back with the list price, a line without a price is reported.
+    [Fact]
+    public async Task Points_billing_reports_a_redeemed_line_priced_off_its_list_and_one_without_price()
+    {
+        int fuera, igual, sinPrecio;
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Olla", tipo = "A" });
+            uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Sarten", tipo = "A" });
+            uow.DC.articulo.Add(new articulo { id = "A3", codigo = "A3", nombre = "Tabla", tipo = "A" });
+            uow.DC.precio.Add(new precio { articuloID = "A1", listprecioID = "PUNTOS", valor = 52000m });
+            uow.DC.precio.Add(new precio { articuloID = "A2", listprecioID = "PUNTOS", valor = 30000m });
+            var remision = new documento { tipo = "RD", tipodocID = "RD", numero = "0000000021", fecha = new DateTime(2024, 5, 2), terceroID1 = "C1" };
+            remision.itarts.Add(new itart { articuloID = "A1", listprecioID = "PUNTOS", cantidadpres = 1m, vrprecio = 50000m, orden = 1 });
+            remision.itarts.Add(new itart { articuloID = "A2", listprecioID = "PUNTOS", cantidadpres = 1m, vrprecio = 30000m, orden = 2 });
+            remision.itarts.Add(new itart { articuloID = "A3", listprecioID = "PUNTOS", cantidadpres = 1m, vrprecio = 9000m, orden = 3 });
+            uow.DocumentoRepo.Add(remision);
+            uow.DC.SaveChanges();
+            fuera = remision.itarts.Single(i => i.articuloID == "A1").id;
+            igual = remision.itarts.Single(i => i.articuloID == "A2").id;
+            sinPrecio = remision.itarts.Single(i => i.articuloID == "A3").id;
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var manager = new PointsRedemptionBillingManager(uow, NewUnitOfWork);
+            var aCorregir = await manager.ValidateAndObtainOrderItemsToBeRecalculateSalesPrices(new List<int> { fuera, igual, sinPrecio });
+
+            var corregida = Assert.Single(aCorregir);
+            Assert.Equal(fuera, corregida.id);
+            Assert.Equal(52000m, corregida.vrprecio);
+            var error = Assert.Single(manager.ErrorValidations);
+            Assert.Contains("A3", error);
+        }
+    }
+
+    // W15: the recurring billing templates with their lines: each line carries its article's name
+    // and points back to its template, as the billing of a schedule reads them (the schedule's own
+    // state is then written with T-SQL "UPDATE dbo.favrecurrprogramacion").
+    [Fact]
+    public async Task Recurring_template_lines_are_read_with_their_services_before_the_schedule_update()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.articulo.Add(new articulo { id = "S1", codigo = "S1", nombre = "Administracion", detalle = "Cuota de administracion" });
+            uow.DC.articulo.Add(new articulo { id = "S2", codigo = "S2", nombre = "Vigilancia", detalle = "Servicio de vigilancia" });
+            uow.DC.favrecurrplantilla.Add(new favrecurrplantilla { id = 1, nombre = "Apartamento" });
+            uow.DC.favrecurrplantilla.Add(new favrecurrplantilla { id = 2, nombre = "Local" });
+            uow.DC.favrecurrplantilladetalle.Add(new favrecurrplantilladetalle { favrecurrplantillaID = 1, articuloID = "S1", cantidadpres = 1m, valor = 250000m });
+            uow.DC.favrecurrplantilladetalle.Add(new favrecurrplantilladetalle { favrecurrplantillaID = 1, articuloID = "S2", cantidadpres = 2m, valor = 40000m });
+            uow.DC.favrecurrplantilladetalle.Add(new favrecurrplantilladetalle { favrecurrplantillaID = 2, articuloID = "S1", cantidadpres = 1m, valor = 400000m });
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var manager = new RecurringTemplateManager(uow, NewUnitOfWork);
+            var plantillas = await manager.GetTemplatesResults(PointsRedemptionBillingStatusView.Pendiente);
+            Assert.Equal(new[] { "Local", "Apartamento" }, plantillas.Select(p => p.Name));
+
+            var apartamento = plantillas.Where(p => p.Name == "Apartamento").ToList();
+            var lineas = await manager.GetTemplateDetailResults(apartamento);
+
+            Assert.Equal(2, lineas.Count);
+            Assert.Same(apartamento[0].FavRecurrPlantillaDetalleResults[0].FavRecurrPlantillaResult, apartamento[0]);
+            var vigilancia = lineas.Single(l => l.ArticuloID == "S2");
+            Assert.Equal("Servicio de vigilancia", vigilancia.NomArticulo);
+            Assert.Equal(2m, vigilancia.Cantidad);
+            Assert.Equal(40000m, vigilancia.Valor);
+            // the template's billed total: 250000 + 2 x 40000
+            Assert.Equal(330000m, lineas.Sum(l => l.Cantidad * l.Valor));
+        }
+    }
+}
+#endif
