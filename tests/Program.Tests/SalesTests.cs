@@ -1,7 +1,3 @@
-// Sales (005) tests, built only when 005 compiles: define SALES_BUILDS in the test project (and reference
-// 005_ERPSales/ERP.Sales.csproj) once what 005_ERPSales/NEEDS.md lists is in. Run at 23:47 UTC against
-// stand-ins for those members: all passed (S2 needs ERP.Core's Itarts to follow Documento.itarts, see NEEDS.md).
-#if SALES_BUILDS
 using ERP.Core.Exceptions;
 using ERP.DAL;
 using ERP.DAL.Repositories;
@@ -9,13 +5,15 @@ using ERP.Entities;
 using ERP.Entities.Results.Sales.Promotions;
 using ERP.Sales;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 
 namespace Program.Tests;
 
 /// <summary>
 /// 005 (ERP.Sales) on the SQLite stand-in of the ERP database (DCUtil.CreateOC2 on "Data Source=....db").
-/// S1: a sales invoice with two items is built, priced, totalled, paid and validated; its save runs every rule
-/// up to the promotions' stored procedure (T-SQL, which only the SQL Server host answers). Then the rules it rests on.
+/// Where a job reaches a SQL Server object (T-SQL function or stored procedure), the test follows the job up to
+/// that call and its name says so: the promotions in force (GetPromocionesVigentes), the company's CREE rate
+/// (ReteCreeEmpresa), the credit situation (GetCarteraInfo) and the accounts of a type (GetCtasPorTipo).
 /// </summary>
 public class SalesTests : IDisposable
 {
@@ -24,87 +22,172 @@ public class SalesTests : IDisposable
     private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ConnectionString));
     public void Dispose() { SqliteConnection.ClearAllPools(); if (File.Exists(_dbPath)) File.Delete(_dbPath); }
 
-    /// <summary>An invoice type, the company, a customer, two articles and cash; and a saved invoice header for them
-    /// (the CREE withholding already set, since finding it is a T-SQL function).</summary>
-    private static documento Seed(UnitOfWorkEF uow)
+    private static readonly DateTime Fecha = new DateTime(2026, 1, 15);
+
+    /// <summary>
+    /// Invoice and order types (cash by default), the company, price list L1, VAT 19% and 0%, income withholding
+    /// 2.5% and CREE 0.4%, customers C1 (withholding agent, list L1) and C2 (list L1), articles A1 (VAT 19%,
+    /// 1000), A2 (VAT 0%, 500) and A3 (no price).
+    /// </summary>
+    private static void SeedMaster(UnitOfWorkEF uow)
     {
-        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "FV", nombre = "Factura", clasedoc = "FV", bodegaID = "B1" });
-        uow.GetRepository<empresa>().Add(new empresa { id = 1, nombre = "Empresa" });
-        uow.GetRepository<tercero>().Add(new tercero { id = "C1", nombre = "Cliente Uno" });
+        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "FV", nombre = "Factura", clasedoc = "FV", bodegaID = "B1", fpagoID = "EF" });
+        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = "PE", bodegaID = "B1", fpagoID = "EF" });
+        uow.GetRepository<empresa>().Add(new empresa { id = 1, nombre = "Empresa", NumDecimalesCant = 2 });
+        uow.GetRepository<bodega>().Add(new bodega { codigo = "B1", nombre = "Principal" });
+        uow.GetRepository<listprecio>().Add(new listprecio { codigo = "L1" });
+        uow.GetRepository<tariva>().Add(new tariva { codigo = "19", piva = 19m });
+        uow.GetRepository<tariva>().Add(new tariva { codigo = "0", piva = 0m });
+        uow.GetRepository<tarete>().Add(new tarete { codigo = "RF25", nombre = "Retefuente", porcentaje = 2.5m });
+        uow.GetRepository<tarete>().Add(new tarete { codigo = "CREE04", nombre = "CREE", porcentaje = 0.4m });
+        uow.GetRepository<tercero>().Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno", retefte = true, retefteventaID = "RF25" });
+        uow.GetRepository<tercero>().Add(new tercero { id = "C2", nombre = "Cliente Dos", nombrecompleto = "Cliente Dos" });
+        uow.GetRepository<cliente>().Add(new cliente { id = "C1", listprecioID = "L1" });
+        uow.GetRepository<cliente>().Add(new cliente { id = "C2", listprecioID = "L1" });
         uow.GetRepository<fpago>().Add(new fpago { codigo = "EF", detalle = "Efectivo" });
         uow.GetRepository<grupoctas>().Add(new grupoctas { id = "G1", clase = "1" });
-        uow.GetRepository<articulo>().Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", grupoctasID = "G1" });
-        uow.GetRepository<articulo>().Add(new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", grupoctasID = "G1" });
-        var d = new documento { tipo = "FV", numero = "0000000001", fecha = new DateTime(2026, 1, 15), terceroID1 = "C1", bodegaID = "B1" };
+        foreach (var (id, baseID, iva) in new[] { ("A1", 1L, "19"), ("A2", 2L, "0"), ("A3", 3L, "19") })
+        {
+            uow.GetRepository<articulobase>().Add(new articulobase { id = baseID, codigo = id });
+            uow.GetRepository<articulo>().Add(new articulo { id = id, codigo = id, nombre = "Artículo " + id, detalle = "Artículo " + id, tipo = "A", tarivaID = iva, grupoctasID = "G1", articulobaseID = baseID });
+        }
+        uow.GetRepository<precio>().Add(new precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, vigenciaInicial = new DateTime(2020, 1, 1) });
+        uow.GetRepository<precio>().Add(new precio { articuloID = "A2", listprecioID = "L1", valor = 500m, vigenciaInicial = new DateTime(2020, 1, 1) });
+        uow.Save();
+    }
+
+    /// <summary>An invoice header for customer-to-be; its CREE rate is already chosen (the company's rate is a T-SQL function).</summary>
+    private static SalesDocument NewInvoice(UnitOfWorkEF uow)
+    {
+        var d = new documento { tipo = "FV", numero = "0000000001", fecha = Fecha, bodegaID = "B1", empresaID = 1, taretecreeID = "CREE04" };
         uow.GetRepository<documento>().Add(d);
         uow.Save();
-        return d;
+        return new SalesDocument(uow, d, null);
     }
 
-    private static itart Line(SalesDocument doc, string articuloID, decimal cant, decimal precio)
-    {
-        var it = doc.CreateItart(articuloID, cant);
-        doc.SetVrUnit(precio, it, false);
-        doc.AddItart(it);
-        return it;
-    }
+    private static articulo Art(UnitOfWorkEF uow, string id) => uow.GetRepository<articulo>().Get(a => a.id == id);
 
     [Fact]
-    public void S1_invoice_with_two_items_is_totalled_paid_and_validated_up_to_the_promotions_procedure()
+    public void S1_invoice_with_two_items_is_priced_discounted_taxed_withheld_paid_and_validated_up_to_the_promotions_procedure()
     {
         using var uow = NewUnitOfWork();
-        var doc = new SalesDocument(uow, Seed(uow), null);
-        doc.SetCliente("C1");
-        Assert.Equal("C1", doc.Documento.terceroID1);
+        SeedMaster(uow);
+        var doc = NewInvoice(uow);
+        doc.SetCliente("C1");                                       // price list L1, income withholding RF25, cash
 
-        Line(doc, "A1", 2m, 1000m);
-        Line(doc, "A2", 3m, 500m);
-        Assert.Equal(2, doc.Documento.itarts.Count);
-        Assert.Equal(3500m, doc.Documento.vrsubtotal);
-        Assert.Equal(3500m, doc.Documento.vrtotal);
+        var a1 = doc.AddItart(Art(uow, "A1"), 2m);
+        doc.SetPdto(10m, a1);                                        // 10% discount
+        var a2 = doc.AddItart(Art(uow, "A2"), 3m);
 
-        doc.AddItfpago(uow.GetRepository<fpago>().Get(f => f.codigo == "EF"), 3500m);
+        Assert.Equal(1000m, a1.vrprecio);
+        Assert.Equal(1800m, a1.vrtotal);
+        Assert.Equal(342m, a1.vriva);
+        Assert.Equal(1500m, a2.vrtotal);
+        Assert.Equal(0m, a2.vriva);
+
+        var d = doc.Documento;
+        Assert.Equal(3300m, d.vrsubtotal);
+        Assert.Equal(342m, d.vriva);
+        Assert.Equal(82.5m, d.vrretef);                              // 2.5% of 3300
+        Assert.Equal(13.2m, d.vrretecree);                           // 0.4% of 3300
+        Assert.Equal(3300m + 342m - 82.5m - 13.2m, d.vrtotal);
+        var pago = Assert.Single(d.itfpagos);
+        Assert.Equal(d.vrtotal, pago.vrfpago);                       // the single cash payment follows the total
         Assert.Equal(0m, doc.CalcularDiferenciaVrfpago());
 
-        // Every rule before the discount ceilings passes; those read the promotions through a T-SQL procedure.
+        // Every rule of Validate passes up to the discount ceilings, whose promotions come from a stored procedure.
         var ex = Assert.Throws<ApplicationException>(() => doc.SaveAsync(validateItFpago: true, crearEnTransaccionSql: false).GetAwaiter().GetResult());
         Assert.Contains("topes de descuento", ex.Message);
         Assert.IsType<SqliteException>(ex.InnerException);
     }
 
     [Fact]
-    public void S1_rule_an_invoice_without_payment_is_refused()
+    public void S1_rules_a_repeated_article_a_quantity_of_zero_and_an_item_without_price_are_refused()
     {
         using var uow = NewUnitOfWork();
-        var doc = new SalesDocument(uow, Seed(uow), null);
+        SeedMaster(uow);
+        var doc = NewInvoice(uow);
         doc.SetCliente("C1");
-        Line(doc, "A1", 1m, 1000m);
-        var ex = Assert.Throws<ValidationException>(() => doc.SaveAsync(validateItFpago: true, crearEnTransaccionSql: false).GetAwaiter().GetResult());
-        Assert.Contains("forma de pago", ex.Message);
+        doc.AddItart(Art(uow, "A1"), 1m);
+        Assert.Contains("no se puede repetir", Assert.Throws<ValidationException>(() => doc.AddItart(Art(uow, "A1"), 1m)).Message);
+
+        var sinCantidad = doc.CreateItart(Art(uow, "A2"), 0m);
+        Assert.Contains("cantidad", Assert.Throws<ValidationException>(() => doc.ValidarItem(sinCantidad)).Message);
+
+        var sinPrecio = doc.CreateItart(Art(uow, "A3"), 1m);
+        Assert.Equal(0m, sinPrecio.vrprecio);
+        Assert.Contains("precio", Assert.Throws<ValidationException>(() => doc.ValidarItem(sinPrecio)).Message);
     }
 
     [Fact]
-    public void S1_rules_an_item_with_quantity_zero_or_without_price_is_refused()
+    public void S2_discount_and_points_promotions_in_force_are_applied_to_the_document()
     {
         using var uow = NewUnitOfWork();
-        var doc = new SalesDocument(uow, Seed(uow), null);
+        SeedMaster(uow);
+        var doc = NewInvoice(uow);
         doc.SetCliente("C1");
-        var sinCantidad = doc.CreateItart("A1", 0m);
-        doc.SetVrUnit(1000m, sinCantidad, false);
-        Assert.Contains("cantidad", Assert.Throws<ValidationException>(() => doc.ValidarItem(sinCantidad)).Message);
+        var a1 = doc.AddItart(Art(uow, "A1"), 2m);                  // 2000 + VAT 380
+        var a2 = doc.AddItart(Art(uow, "A2"), 3m);                  // 1500
+        decimal totalAntes = doc.Documento.vrtotal;
 
-        var sinPrecio = doc.CreateItart("A2", 1m);
-        Assert.Contains("precio", Assert.Throws<ValidationException>(() => doc.ValidarItem(sinPrecio)).Message);
+        // The promotions in force (normally read by CargarPromocionesVigentesEnCache from a stored procedure):
+        // 10% off A1 when the document reaches 3000; 1 point per 1000 bought of any article.
+        var descuento = new PromocionResult { id = 1, nombre = "10% A1", tipobeneficio = "Descuentos", acumulable = true };
+        descuento.ArtsPromoResults.Add(new ArtsPromoResult { promocionID = 1, articuloID = "A1" });
+        descuento.CondicionPromoResults.Add(new CondicionPromoResult { id = 1, promocionID = 1, PromocionResult = descuento, montovalor = 3000m, vrveneficio = 10m });
+        var inalcanzable = new PromocionResult { id = 2, nombre = "20% A2", tipobeneficio = "Descuentos", acumulable = true };
+        inalcanzable.ArtsPromoResults.Add(new ArtsPromoResult { promocionID = 2, articuloID = "A2" });
+        inalcanzable.CondicionPromoResults.Add(new CondicionPromoResult { id = 2, promocionID = 2, PromocionResult = inalcanzable, montovalor = 9000m, vrveneficio = 20m });
+        var puntos = new PromocionResult { id = 3, nombre = "Puntos", tipobeneficio = "Puntos", acumulable = true };
+        puntos.ArtsPromoResults.Add(new ArtsPromoResult { promocionID = 3 });
+        puntos.CondicionPromoResults.Add(new CondicionPromoResult { id = 3, promocionID = 3, PromocionResult = puntos, montovalor = 1000m, vrveneficio = 1m });
+        doc.PromosVigentes = new List<PromocionResult> { descuento, inalcanzable, puntos };
 
-        var bueno = doc.CreateItart(uow.GetRepository<articulo>().Get(a => a.id == "A2"), 500m, 1m);
-        Assert.Equal(500m, bueno.vrprecio);
-        doc.ValidarItem(bueno);
+        doc.AplicarPromosyPuntos();
+
+        Assert.Equal(10m, a1.pdtoe);
+        Assert.Equal(1800m, a1.vrtotal);
+        Assert.Contains("\"PromoId\":1", a1.promosaplicadas);
+        Assert.Equal(0m, a2.pdtoe.GetValueOrDefault());               // its condition (9000) is not reached
+        Assert.Equal(3300m + 342m - 82.5m - 13.2m, doc.Documento.vrtotal);  // 200 off A1 (and its VAT and withholdings)
+        Assert.True(doc.Documento.vrtotal < totalAntes);
+        Assert.Equal(3, doc.Documento.puntos);                         // (1800 + 342 + 1500) / 1000, whole points
     }
+
+    [Fact]
+    public async Task S3_order_copied_to_another_customer_takes_its_prices_and_leaves_items_without_price_unsaved_before_the_promotions_procedure()
+    {
+        using var uow = NewUnitOfWork();
+        SeedMaster(uow);
+        var origen = new ERP.Entities.DTO.documentoDTO
+        {
+            tipo = "PE", numero = "0000000007", clienteID = "C1", clasedoc = "PE", observac = "Urgente",
+            Itarts = new List<ERP.Entities.DTO.itartDTO>
+            {
+                new() { articuloID = "A1", cantidadpres = 4m, factorpres = 1m, nomarticulo = "Artículo A1" },
+                new() { articuloID = "A2", cantidadpres = 1m, factorpres = 1m, nomarticulo = "Artículo A2", esbonificado = true },
+                new() { articuloID = "A3", cantidadpres = 2m, factorpres = 1m, nomarticulo = "Artículo A3" },
+            },
+        };
+
+        var copia = await new DocumentHelper(uow, null).CopyDocument(origen, saveCopiedDocument: false, otherCliente: "C2");
+
+        var d = copia.Documento;
+        Assert.Equal("PE", d.tipo);
+        Assert.Equal("C2", d.terceroID1);
+        var linea = Assert.Single(d.itarts);                        // the gift is not copied, A3 has no price
+        Assert.Equal("A1", linea.articuloID);
+        Assert.Equal(4m, linea.cantidadpres);
+        Assert.Equal(1000m, linea.vrprecio);
+        Assert.Equal(4000m, d.vrsubtotal);
+        Assert.Equal("Urgente" + Environment.NewLine + "documento copiado de (PE-0000000007)", d.observac);
+    }
+
     [Fact]
     public void S4_cash_receipt_withholding_follows_the_rate_minimum_base_and_customer()
     {
         using var uow = NewUnitOfWork();
-        Seed(uow);
+        SeedMaster(uow);
         uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = "RC" });
         var rc = new documento { tipo = "RC", numero = "0000000001", fecha = new DateTime(2026, 1, 20), terceroID1 = "C1" };
         uow.GetRepository<documento>().Add(rc);
@@ -123,28 +206,46 @@ public class SalesTests : IDisposable
         recibo.Cliente.retetodo = true;                                     // customer withheld on every amount
         Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
     }
+
     [Fact]
-    public void S2_promotion_applies_when_the_document_reaches_its_condition()
+    public async Task S5_stock_is_reserved_for_a_sales_order_up_to_what_is_on_hand()
     {
         using var uow = NewUnitOfWork();
-        var doc = new SalesDocument(uow, Seed(uow), null);
-        doc.SetCliente("C1");
-        Line(doc, "A1", 2m, 1000m);
-        Line(doc, "A2", 3m, 500m);                                          // 3500 in all
+        SeedMaster(uow);
+        // Opening balances in B1: 5 of A1, 10 of A2; 3 of A2 already reserved by another order.
+        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "SI", nombre = "Saldos iniciales", clasedoc = "SI", bodegaID = "B1" });
+        var saldos = new documento { tipo = "SI", numero = "0000000001", fecha = new DateTime(2026, 1, 1), bodegaID = "B1", empresaID = 1 };
+        saldos.itarts.Add(new itart { articuloID = "A1", bodegaID = "B1", cantidad = 5m, cantidadpres = 5m, factorpres = 1m });
+        saldos.itarts.Add(new itart { articuloID = "A2", bodegaID = "B1", cantidad = 10m, cantidadpres = 10m, factorpres = 1m });
+        uow.GetRepository<documento>().Add(saldos);
+        uow.GetRepository<separado>().Add(new separado { articuloID = "A2", bodegaID = "B1", cantidad = 3m });
+        var pedido = new documento { tipo = "PE", numero = "0000000001", fecha = Fecha, bodegaID = "B1", empresaID = 1 };
+        uow.GetRepository<documento>().Add(pedido);
+        uow.Save();
 
-        PromocionResult Promo(decimal monto)
-        {
-            var promo = new PromocionResult { id = 1, nombre = "Compra mayor", tipobeneficio = "D", fdesde = new DateTime(2026, 1, 1), fhasta = new DateTime(2026, 12, 31) };
-            promo.ArtsPromoResults.Add(new ArtsPromoResult { promocionID = 1, articuloID = "A1", cantidad = 1m });
-            promo.CondicionPromoResults.Add(new CondicionPromoResult { id = 1, promocionID = 1, PromocionResult = promo, montovalor = monto, vrveneficio = 10m });
-            return promo;
-        }
+        var orden = new SalesDocument(uow, pedido, null);
+        orden.SetCliente("C1");
+        var a1 = orden.AddItart(Art(uow, "A1"), 8m);
+        var a2 = orden.AddItart(Art(uow, "A2"), 6m);
+        orden.PromosVigentes = new List<PromocionResult>();          // no promotions in force (a stored procedure reads them)
 
-        var alcanzada = Promo(3000m);
-        Assert.True(doc.EsValidaPromocionParaDoc(alcanzada));
-        Assert.Equal(3000m, alcanzada.CondicionDefinitiva.montovalor);
-        Assert.False(doc.EsValidaPromocionParaDoc(Promo(4000m)));
+        var picking = ERP.Sales.WMS.SalesOrderPickingFactory.Create(uow, orden, DateTime.Today, "ventas");
+        await picking.ValidarExistenciaSepararActualizarCantidadV2();
+
+        Assert.Equal(5m, a1.cantidadpres);                            // cut to the 5 on hand
+        Assert.Equal(8m, a1.cantidadsugerida);                        // what was asked stays
+        Assert.True(a1.separado);
+        Assert.Equal(6m, a2.cantidadpres);                            // 10 on hand - 3 reserved = 7 free
+        Assert.True(a2.separado);
+        Assert.Single(picking.LogProblems);
+        Assert.Equal(5m * 1000m + 6m * 500m, orden.Documento.vrsubtotal);
+
+        using var otra = NewUnitOfWork();
+        var reservas = otra.GetRepository<separado>().GetQuery().ToList().ToDictionary(r => r.articuloID, r => r.cantidad);
+        Assert.Equal(5m, reservas["A1"]);
+        Assert.Equal(9m, reservas["A2"]);
     }
+
     [Fact]
     public async Task S6_sales_goals_exported_to_excel_are_read_back_into_the_sheet()
     {
@@ -173,5 +274,56 @@ public class SalesTests : IDisposable
         }
         finally { if (File.Exists(xlsx)) File.Delete(xlsx); }
     }
+
+    [Fact]
+    public async Task S8_POS_sync_copies_new_and_changed_master_rows_from_the_central_database()
+    {
+        string centralPath = Path.Combine(Path.GetTempPath(), $"erp-sales-central-{Guid.NewGuid():N}.db");
+        UnitOfWorkEF OpenCentral() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2($"Data Source={centralPath};Foreign Keys=False"));
+        try
+        {
+            var antes = DateTime.Now.AddDays(-3);
+            using (var central = OpenCentral())
+            {
+                central.GetRepository<marca>().Add(new marca { codigo = "M1", nombre = "Marca uno", fcreo = antes, fupdate = DateTime.Now });
+                central.GetRepository<marca>().Add(new marca { codigo = "M2", nombre = "Marca dos", fcreo = antes, fupdate = antes });
+                central.GetRepository<tariva>().Add(new tariva { codigo = "19", piva = 19m, fcreo = antes, fupdate = antes });
+                central.GetRepository<empresa>().Add(new empresa { id = 5, nombre = "Empresa central" });
+                central.Save();
+                central.DC.Database.ExecuteSqlRaw("UPDATE empresa SET id = 0");   // the central company row has id 0
+            }
+            using (var local = NewUnitOfWork())
+            {
+                local.GetRepository<marca>().Add(new marca { codigo = "M1", nombre = "Nombre viejo", fcreo = antes, fupdate = antes });
+                local.Save();
+            }
+
+            using (var local = NewUnitOfWork())
+            using (var central = OpenCentral())
+            {
+                local.DC.IsLocalPOS = true;
+                var model = new ERP.Sales.POS.Synchronization.POSIntegrationModel(local, NewUnitOfWork, central);
+                var manager = new ERP.Sales.POS.Synchronization.POSSynchronizerManager(local, model);
+                // Three of its fifty tables (each synchronizer waits a second before it writes).
+                var tablas = manager.Synchronizers.Where(x => x.EntityName is "empresa" or "marca" or "tariva").ToArray();
+                Assert.Equal(3, tablas.Length);
+                await manager.SyncronizeAllSecuencialyAsync(tablas);
+                Assert.All(tablas, x => Assert.True(x.State == Fennetix.Common.Synchronization.SyncState.Completed, x.EntityName + ": " + x.SyncError));
+            }
+
+            using (var local = NewUnitOfWork())
+            {
+                Assert.Equal("Empresa central", local.GetRepository<empresa>().GetQuery().Single().nombre);
+                var marcas = local.GetRepository<marca>().GetQuery().OrderBy(m => m.codigo).ToList();
+                Assert.Equal(new[] { "M1", "M2" }, marcas.Select(m => m.codigo));
+                Assert.Equal("Marca uno", marcas[0].nombre);
+                Assert.Equal(19m, local.GetRepository<tariva>().Get(t => t.codigo == "19").piva);
+            }
+        }
+        finally
+        {
+            SqliteConnection.ClearAllPools();
+            if (File.Exists(centralPath)) File.Delete(centralPath);
+        }
+    }
 }
-#endif
