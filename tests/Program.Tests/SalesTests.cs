@@ -226,7 +226,7 @@ public class SalesTests : IDisposable
         var orden = new SalesDocument(uow, pedido, null);
         orden.SetCliente("C1");
         var a1 = orden.AddItart(Art(uow, "A1"), 8m);
-        var a2 = orden.AddItart(Art(uow, "A2"), 6m);
+        var a2 = orden.AddItart(Art(uow, "A2"), 8m);
         orden.PromosVigentes = new List<PromocionResult>();          // no promotions in force (a stored procedure reads them)
 
         var picking = ERP.Sales.WMS.SalesOrderPickingFactory.Create(uow, orden, DateTime.Today, "ventas");
@@ -235,15 +235,15 @@ public class SalesTests : IDisposable
         Assert.Equal(5m, a1.cantidadpres);                            // cut to the 5 on hand
         Assert.Equal(8m, a1.cantidadsugerida);                        // what was asked stays
         Assert.True(a1.separado);
-        Assert.Equal(6m, a2.cantidadpres);                            // 10 on hand - 3 reserved = 7 free
+        Assert.Equal(7m, a2.cantidadpres);                            // 10 on hand - 3 reserved = 7 free
         Assert.True(a2.separado);
-        Assert.Single(picking.LogProblems);
-        Assert.Equal(5m * 1000m + 6m * 500m, orden.Documento.vrsubtotal);
+        Assert.Equal(2, picking.LogProblems.Count);
+        Assert.Equal(5m * 1000m + 7m * 500m, orden.Documento.vrsubtotal);
 
         using var otra = NewUnitOfWork();
         var reservas = otra.GetRepository<separado>().GetQuery().ToList().ToDictionary(r => r.articuloID, r => r.cantidad);
         Assert.Equal(5m, reservas["A1"]);
-        Assert.Equal(9m, reservas["A2"]);
+        Assert.Equal(10m, reservas["A2"]);
     }
 
     [Fact]
