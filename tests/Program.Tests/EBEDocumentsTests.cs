@@ -3,6 +3,12 @@ using System.Net.Sockets;
 using System.ServiceModel;
 using System.Text;
 using ERP.Core;
+using ERP.DAL;
+using ERP.DAL.Core;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using ERP.EB;
 using ERP.EB.EDocuments;
 using Fennetix.EDocuments.Constants;
@@ -52,6 +58,8 @@ public class EBEDocumentsTests : IDisposable
                 ("POST", "/connect/token") => (200, "application/json", "{\"access_token\":\"tok-123\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
                 ("POST", "/api/Factus/Dian/SendIndividualInvoice") => (200, "application/json",
                     "{\"Cufe\":\"cufe-abc\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesado\",\"IsSuccessful\":true,\"ErrorMessages\":[]}"),
+                ("POST", "/api/Factus/Dian/SendIndividualNote") => (200, "application/json",
+                    "{\"Cufe\":\"cude-nc-9\",\"EDocumentStatus\":45,\"StatusMessage\":\"Rechazada por la DIAN\",\"ErrorMessages\":[\"FAD06: numero\",null]}"),
                 ("POST", "/api/EPayroll/Dian/SendIndividualAdjustReplacePayroll") => (200, "application/json",
                     "{\"Cufe\":\"cune-xyz\",\"EDocumentStatus\":45,\"StatusMessage\":\"Rechazado\",\"ErrorMessages\":[\"Regla 90\"]}"),
                 ("POST", "/api/login") => (200, "application/json", "\"obv-tok\""),
@@ -71,7 +79,41 @@ public class EBEDocumentsTests : IDisposable
         }
     }
 
-    public void Dispose() => listener.Close();
+    private readonly string dbPath = Path.Combine(Path.GetTempPath(), $"eb-edocs-{Guid.NewGuid():N}.db");
+
+    public void Dispose()
+    {
+        listener.Close();
+        SqliteConnection.ClearAllPools();
+        if (File.Exists(dbPath))
+            File.Delete(dbPath);
+    }
+
+    /// <summary>
+    /// A unit of work on the SQLite stand-in of the ERP database, with one sales document. The clients'
+    /// given UPDATE statements name SQL Server's schema dbo ("dbo.documento"): on the stand-in, dbo is an
+    /// attached in-memory database whose documento rows mirror the documents' ids and pass every update
+    /// on to the ERP table (a temporary trigger), so the statements run unchanged.
+    /// </summary>
+    private async Task<(UnitOfWorkEF uow, int documentID)> ErpWithOneDocument()
+    {
+        var uow = UnitOfWorkEFFactory.Create(DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False"));
+        uow.TipoDocRepo.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = "FV" });
+        uow.TerceroRepo.Add(new tercero { id = "900123456", nombre = "Cliente SAS" });
+        var doc = new documento { tipo = "FV", tipodocID = "FV", numero = "0000001001", fecha = new DateTime(2024, 3, 1), terceroID1 = "900123456" };
+        uow.DocumentoRepo.Add(doc);
+        await uow.SaveAsync();
+        var db = uow.DC.Database;
+        db.OpenConnection();
+        db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
+        db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT)");
+        db.ExecuteSqlRaw("INSERT INTO dbo.documento (id) SELECT id FROM main.documento");
+        db.ExecuteSqlRaw("CREATE TEMP TRIGGER dbo_documento_update AFTER UPDATE ON dbo.documento BEGIN " +
+                         "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe WHERE id = NEW.id; END");
+        return (uow, doc.id);
+    }
+
+    private ERPContext Reader() => DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
 
     private Seen Last(string path) { lock (seen) return seen.Last(s => s.PathAndQuery.StartsWith(path)); }
 
@@ -192,5 +234,89 @@ public class EBEDocumentsTests : IDisposable
         var json = JObject.Parse(sent.Body);
         Assert.Equal("42", (string)json["InvoiceGeneralInformation"]["PreinvoiceNumber"]);
         Assert.Equal("800200300", (string)json["CustomerInformation"]["Identification"]);
+    }
+
+    [Fact]
+    public async Task E1_InvoiceWsClient_sends_the_invoice_and_writes_the_status_back_to_the_document()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 77 };
+        var (uow, documentID) = await ErpWithOneDocument();
+        using (uow)
+        {
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 77), connection);
+            var invoice = new Invoice
+            {
+                DocumentID = documentID,
+                CustomerInformation = new CustomerInformation { Identification = "900123456", Dv = 7, RegistrationName = "Cliente SAS", IdentificationType = IdentificationType.NIT },
+                InvoiceGeneralInformation = new Invoicegeneralinformation { InvoiceNumber = "1001", Currency = "COP" },
+                InvoiceTotal = new Invoicetotal { PayableAmount = 119000m },
+            };
+
+            var response = await client.SendDocumentTmp(invoice, documentID);
+
+            Assert.Equal("cufe-abc", response.Cufe);
+            var json = JObject.Parse(Last("/api/Factus/Dian/SendIndividualInvoice").Body);
+            Assert.Equal(documentID, (int)json["DocumentID"]);
+            Assert.Equal("1001", (string)json["InvoiceGeneralInformation"]["InvoiceNumber"]);
+        }
+
+        using var db = Reader();
+        var doc = db.Set<documento>().AsNoTracking().Single(d => d.id == documentID);
+        Assert.Equal("cufe-abc", doc.cufe);
+        Assert.Equal((short)EDocumentStatus.SuccessfullyProcessed, doc.estadofe);
+        var history = db.Set<itestadofe>().AsNoTracking().Where(h => h.documentID == documentID).ToList();
+        Assert.Equal("Procesado", Assert.Single(history).observac);
+        Assert.Equal((short)EDocumentStatus.SuccessfullyProcessed, history[0].estadofe);
+    }
+
+    [Fact]
+    public async Task E1_a_rejected_credit_note_leaves_its_status_and_one_history_row_per_error()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 3 };
+        var (uow, documentID) = await ErpWithOneDocument();
+        using (uow)
+        {
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 3), connection);
+            var note = new Note
+            {
+                CustomerInformation = new CustomerInformation { Identification = "900123456" },
+                NoteGeneralInformation = new NoteGeneralInformation { NoteNumber = "12", CUFE = "cufe-abc", Currency = "COP" },
+            };
+
+            var response = await client.SendDocumentTmp(note, documentID);
+
+            Assert.Equal(EDocumentStatus.DocumentRejectedByFiscalAuthority, response.EDocumentStatus);
+            var json = JObject.Parse(Last("/api/Factus/Dian/SendIndividualNote").Body);
+            Assert.Equal("cufe-abc", (string)json["NoteGeneralInformation"]["CUFE"]);
+            Assert.Equal("3", Last("/api/Factus/Dian/SendIndividualNote").Tenant);
+        }
+
+        using var db = Reader();
+        var doc = db.Set<documento>().AsNoTracking().Single(d => d.id == documentID);
+        Assert.Equal("cude-nc-9", doc.cufe);
+        Assert.Equal((short)EDocumentStatus.DocumentRejectedByFiscalAuthority, doc.estadofe);
+        var history = db.Set<itestadofe>().AsNoTracking().Where(h => h.documentID == documentID).OrderBy(h => h.id).Select(h => h.observac).ToList();
+        Assert.Equal(new[] { "Rechazada por la DIAN", "FAD06: numero", "" }, history);
+    }
+
+    [Fact]
+    public async Task E1_a_failed_sending_is_reported_and_writes_nothing_to_the_document()
+    {
+        // The e-documents service does not answer (nothing listens on port 1).
+        var connection = new ElectronicInvoicingConnection { UrlWebService = "http://127.0.0.1:1/", Ambiente = (short)ApplicationEnvironment.Test, TenantId = 1 };
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var (uow, documentID) = await ErpWithOneDocument();
+        using (uow)
+        {
+            var client = new InvoiceWsClient(uow, new EDocumentsModel("http://127.0.0.1:1/", ApplicationEnvironment.Test, 1), connection);
+            var ex = await Assert.ThrowsAsync<Exception>(() => client.SendDocumentTmp(new Invoice { InvoiceGeneralInformation = new Invoicegeneralinformation { Currency = "COP" } }, documentID));
+            Assert.StartsWith("Error al generar la factura electrónica", ex.Message);
+        }
+
+        using var db = Reader();
+        Assert.Null(db.Set<documento>().AsNoTracking().Single(d => d.id == documentID).cufe);
+        Assert.Empty(db.Set<itestadofe>().AsNoTracking().Where(h => h.documentID == documentID));
     }
 }

@@ -18,6 +18,7 @@ using System.Web;
 
 namespace ERP.EB.EDocuments
 {
+    using ERP.EB.EDocuments.ErpDocuments;
     public class InvoiceTransform
     {
         protected ERP.DAL.DocumentRepositoryEF docRep;
@@ -163,42 +164,42 @@ namespace ERP.EB.EDocuments
                 // contingency. Otherwise they map to Invoice.
                 if (!contingencia)
                 {
-                    return DocumentType.Invoice;
+                    return DocumentType.FacturaDeVenta;
                 }
-                return DocumentType.FormOfServices;
+                return DocumentType.FacturaDeContingencia;
             }
             else if (clase == "???")
             {
-                return DocumentType.ForeignOperations;
+                return DocumentType.FacturaDeExportacion;
             }
             else if (clase == "???")
             {
-                return DocumentType.SellInConsignment;
+                return DocumentType.FacturaDeVenta;
             }
             else if (clase == ClasesComprobante.DevolucionesEnVenta.Codigo)
             {
-                return DocumentType.CreditNote;
+                return DocumentType.NotaCredito;
             }
             else if (clase == ClasesComprobante.NotaDebitoVenta.Codigo)
             {
-                return DocumentType.DebitNote;
+                return DocumentType.NotaDebito;
             }
             else if (clase == ClasesComprobante.Compras.Codigo)
             {
-                return DocumentType.PurchaseInvoice;
+                return DocumentType.DocumentoSoporte;
             }
             else if (clase == ClasesComprobante.DevolucionEnCompra.Codigo)
             {
-                return DocumentType.Return;
+                return DocumentType.NotaDeAjusteDocumentoSoporte;
             }
             else if (clase == ClasesComprobante.FacturaPOS.Codigo)
             {
                 // When emitirPosComoElectronico is true, POS invoices are emitted as ordinary
                 // electronic invoices. When it is false, they keep the POS type.
                 if (emitirPosComoElectronico)
-                    return DocumentType.Invoice;
+                    return DocumentType.FacturaDeVenta;
                 else
-                    return DocumentType.POS;
+                    return DocumentType.EquivalentDocumentPOS;
 
             }
             else if (clase == ClasesComprobante.DevolucionEnVentaPOS.Codigo)
@@ -206,9 +207,9 @@ namespace ERP.EB.EDocuments
                 // POS returns follow the same flag. They become a CreditNote when emitted
                 // electronically, or ReturnPOS otherwise.
                 if (emitirPosComoElectronico)
-                    return DocumentType.CreditNote;
+                    return DocumentType.NotaCredito;
                 else
-                    return DocumentType.ReturnPOS;
+                    return DocumentType.AdjustmentCreditNoteEquivalentDocumentPOS;
             }
             else
             {
