@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Text;
+using ERP.Constants;
 using ERP.Core;
 using ERP.DAL;
 using ERP.DAL.Core;
@@ -106,10 +107,10 @@ public class EBEDocumentsTests : IDisposable
         var db = uow.DC.Database;
         db.OpenConnection();
         db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
-        db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT)");
-        db.ExecuteSqlRaw("INSERT INTO dbo.documento (id) SELECT id FROM main.documento");
+        db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT, ebdocumentid BLOB)");
+        db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe, ebdocumentid FROM main.documento");
         db.ExecuteSqlRaw("CREATE TEMP TRIGGER dbo_documento_update AFTER UPDATE ON dbo.documento BEGIN " +
-                         "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe WHERE id = NEW.id; END");
+                         "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe, ebdocumentid = NEW.ebdocumentid WHERE id = NEW.id; END");
         return (uow, doc.id);
     }
 
@@ -318,5 +319,38 @@ public class EBEDocumentsTests : IDisposable
         using var db = Reader();
         Assert.Null(db.Set<documento>().AsNoTracking().Single(d => d.id == documentID).cufe);
         Assert.Empty(db.Set<itestadofe>().AsNoTracking().Where(h => h.documentID == documentID));
+    }
+
+    [Fact]
+    public async Task E3_InvoiceTemp_logs_in_inserts_the_invoice_and_keeps_the_Obvifen_id_and_state_on_the_document()
+    {
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, UserName = "ana", Password = "s&cret", NumberIdThird = "900123456" };
+        var (uow, documentID) = await ErpWithOneDocument();
+        using (uow)
+        {
+#pragma warning disable CS0618 // InvoiceTemp is marked obsolete in the given code; it is still the Obvifen sender.
+            var sender = new ERP.EB.ObvifenIntegration.InvoiceTemp(uow, new ObviFenModel(baseUrl), connection);
+#pragma warning restore CS0618
+            var invoice = new Invoice
+            {
+                CustomerInformation = new CustomerInformation { Identification = "900123456", RegistrationName = "Cliente SAS" },
+                InvoiceGeneralInformation = new Invoicegeneralinformation { PreinvoiceNumber = "1001", Currency = "COP" },
+                InvoiceTotal = new Invoicetotal { PayableAmount = 119000m },
+            };
+
+            await sender.SendDocument(invoice, documentID);
+
+            Assert.Contains("username=ana&password=s%26cret", Last("/api/login").PathAndQuery);
+            var sent = Last("/api/InsertInvoice");
+            Assert.Equal("/api/InsertInvoice?SchemaID=31&IDNumber=900123456", sent.PathAndQuery);
+            Assert.Equal("misfacturas obv-tok", sent.Authorization);
+            Assert.Equal("1001", (string)JObject.Parse(sent.Body)["InvoiceGeneralInformation"]["PreinvoiceNumber"]);
+        }
+
+        using var db = Reader();
+        var doc = db.Set<documento>().AsNoTracking().Single(d => d.id == documentID);
+        Assert.Equal(Guid.Parse("6f1c2a4e-0000-4000-8000-000000000042"), doc.ebdocumentid);
+        Assert.Equal((short)EstadoDocumentoFE.EnProceso, doc.estadofe);
+        Assert.Equal((short)EstadoDocumentoFE.EnProceso, db.Set<itestadofe>().AsNoTracking().Single(h => h.documentID == documentID).estadofe);
     }
 }

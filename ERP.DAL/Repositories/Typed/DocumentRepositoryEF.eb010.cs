@@ -88,6 +88,7 @@ namespace ERP.DAL
                 EsFacturaDeObsequio = d.facturaobsequio,
                 Imputado = d.imputado == true ? "S" : "N",
                 Cufe = d.cufe,
+                EbDocumentid = d.ebdocumentid?.ToString(),
                 EstadoDocFE = d.estadofe,
                 StatusMessage = lastState,
                 VendedorID = d.vendedorID,

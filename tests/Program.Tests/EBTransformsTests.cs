@@ -1,0 +1,205 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using ERP.Constants;
+using ERP.Core;
+using ERP.DAL;
+using ERP.DAL.Core;
+using ERP.DAL.Repositories;
+using ERP.EB.EDocuments;
+using ERP.Entities;
+using Fennetix.EDocuments.Constants;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json.Linq;
+
+namespace Program.Tests;
+
+// E1–E3 from the ERP document on the SQLite stand-in: the repository reads the sales document with its
+// party, lines, payments and taxes (ReadDocumentForElectronicBilling), the transforms turn it into the
+// provider's document, the client sends it to a local listener standing in for the e-documents service,
+// and the answer's status is written back to the document.
+public class EBTransformsTests : IDisposable
+{
+    private readonly HttpListener listener = new();
+    private readonly string baseUrl;
+    private readonly List<(string Path, string Body)> seen = new();
+    private readonly string dbPath = Path.Combine(Path.GetTempPath(), $"eb-transforms-{Guid.NewGuid():N}.db");
+
+    public EBTransformsTests()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        baseUrl = $"http://127.0.0.1:{port}/";
+        listener.Prefixes.Add(baseUrl);
+        listener.Start();
+        _ = Task.Run(ServeAsync);
+    }
+
+    private async Task ServeAsync()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext ctx;
+            try { ctx = await listener.GetContextAsync(); }
+            catch { return; }
+            var body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            lock (seen) seen.Add((ctx.Request.Url.AbsolutePath, body));
+            var (status, text) = ctx.Request.Url.AbsolutePath switch
+            {
+                "/connect/token" => (200, "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
+                "/api/Factus/Dian/SendIndividualInvoice" => (200, "{\"Cufe\":\"cufe-fv-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
+                _ => (404, ""),
+            };
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentType = "application/json";
+            var bytes = Encoding.UTF8.GetBytes(text);
+            ctx.Response.ContentLength64 = bytes.Length;
+            await ctx.Response.OutputStream.WriteAsync(bytes);
+            ctx.Response.Close();
+        }
+    }
+
+    public void Dispose()
+    {
+        listener.Close();
+        SqliteConnection.ClearAllPools();
+        if (File.Exists(dbPath))
+            File.Delete(dbPath);
+    }
+
+    private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False"));
+
+    /// <summary>
+    /// A company in Bogotá and a sales invoice FV 0000001001 to a legal-person customer (NIT 900123456-7),
+    /// two units of rice at 50,000 with 19% VAT, paid in cash. withEmail false leaves the customer
+    /// without e-mail and city.
+    /// </summary>
+    private async Task<int> SeedSalesInvoice(UnitOfWorkEF uow, bool complete = true)
+    {
+        var dc = uow.DC;
+        dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800.100.200-1", direccion = "Calle 1 # 2-3", telefono1 = "6011234567", ciudadID = "11001" });
+        dc.Add(new dpto { codigo = "11", nombre = "Bogotá D.C.", paisID = "CO" });
+        dc.Add(new ciudad { codigo = "11001", nombre = "Bogotá", dptoID = "11" });
+        dc.Add(new tercero
+        {
+            id = "900123456", nombre = "Cliente SAS", nombrec = "Cliente SAS", claseid = TiposIdTercero.Nit.Codigo, digver = "7", perjuridic = true,
+            regimen = ClasesRegimen.Comun.Codigo, direccion = "Carrera 7 # 8-9", telefono = "3001234567",
+            email = complete ? "compras@cliente.example" : null, ciudadID = complete ? "11001" : null,
+        });
+        dc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, prefijoresol = "SETP", resoldian = "18760000001", resoldesde = "1", resolhasta = "5000", fechresol = new DateTime(2024, 1, 1) });
+        dc.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz 500 g" });
+        dc.Add(new tariva { codigo = "19", nombre = "IVA 19%", piva = 19m });
+        dc.Add(new fpago { codigo = "EF", detalle = "Efectivo", tipo = (int)TipoFormaPago.Efectivo, tipopago = (int)TipoPago.Efectivo });
+        var doc = new documento
+        {
+            tipo = "FV", tipodocID = "FV", numero = "0000001001", fecha = new DateTime(2024, 3, 1, 10, 30, 0), terceroID1 = "900123456", empresaID = 1,
+            vrsubtotal = 100000m, vriva = 19000m, vrtotal = 119000m, observac = "Entrega en bodega",
+        };
+        doc.itarts.Add(new itart { articuloID = "A1", cantidad = 2m, vrunit = 50000m, vrtotal = 100000m, piva = 19m, vriva = 19000m, tarivaID = "19", orden = 1 });
+        doc.itfpagos.Add(new itfpago { fpagoID = "EF", vrfpago = 119000m, orden = 1 });
+        dc.Add(doc);
+        await uow.SaveAsync();
+        return doc.id;
+    }
+
+    [Fact]
+    public async Task E1_the_repository_reads_the_sales_document_with_party_lines_payments_and_taxes()
+    {
+        using var uow = NewUnitOfWork();
+        int id = await SeedSalesInvoice(uow);
+
+        var r = await uow.DocumentoRepo.ReadDocumentForElectronicBilling(id);
+
+        Assert.Equal(ClasesComprobante.FacturaDeVenta.Codigo, r.Clase);
+        Assert.Equal("SETP", r.TipodocPrefijResol);
+        Assert.Equal("18760000001", r.TipodocResol);
+        Assert.Equal("900123456", r.TerceroID1);
+        Assert.Equal(TiposIdTercero.Nit.Codigo, r.TerceroClaseID);
+        Assert.Equal("Bogotá", r.TerceroNomCiudad);
+        Assert.Equal("Bogotá D.C.", r.TerceroNomDpto);
+        Assert.Equal("11001", r.EmpresaCodCiudad);
+        var line = Assert.Single(r.ItartForElectronicBillingResult);
+        Assert.Equal(("A1", "Arroz 500 g", 2m, 19000m), (line.ArticuloID, line.NomArticulo, line.Cantidad, line.VrIva));
+        var payment = Assert.Single(r.ItFpagoForElectronicBillingResults);
+        Assert.Equal(((int)TipoFormaPago.Efectivo, (int?)TipoPago.Efectivo, 119000m), (payment.tipo, payment.tipopago, payment.vrfpago));
+        Assert.Equal(19000m, r.ImptoForElectronicBillingResult.VrIva);
+        Assert.Null(await uow.DocumentoRepo.ReadDocumentForElectronicBilling(id + 100));
+    }
+
+    [Fact]
+    public async Task E1_a_customer_without_city_or_email_is_refused_before_anything_is_built()
+    {
+        using var uow = NewUnitOfWork();
+        int id = await SeedSalesInvoice(uow, complete: false);
+        var transform = new InvoiceTransform(uow);
+
+        var r = await uow.DocumentoRepo.ReadDocumentForElectronicBilling(id);
+        var ex = Assert.Throws<ApplicationException>(() => transform.PreviousValidations(r));
+
+        Assert.Contains("no tiene una ciudad asignada", ex.Message);
+        Assert.Contains("no tiene un email válido", ex.Message);
+        Assert.DoesNotContain("teléfono", ex.Message);
+
+        r.TerceroCodCiudad = "11001";
+        r.TerceroEmail = "compras@cliente.example";
+        transform.PreviousValidations(r);
+    }
+
+    // Switched off until DocumentRepositoryEF.GetDocumentForElectronicBilling reads through
+    // ReadDocumentForElectronicBilling (asked of its owner wdD): it calls a stored procedure the stand-in lacks.
+    [Fact(Skip = "waits for GetDocumentForElectronicBilling to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    public async Task E1_the_sales_invoice_goes_from_the_document_to_the_service_and_its_status_back()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 9 };
+        int id;
+        using (var uow = NewUnitOfWork())
+        {
+            id = await SeedSalesInvoice(uow);
+            AttachDbo(uow);
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 9), connection);
+
+            var response = await client.SendDocumentTmp(id);
+
+            Assert.Equal("cufe-fv-1001", response.Cufe);
+        }
+
+        string body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        var json = JObject.Parse(body);
+        Assert.Equal("900123456", (string)json["CustomerInformation"]["Identification"]);
+        Assert.Equal(7, (int)json["CustomerInformation"]["DV"]);
+        Assert.Equal("compras@cliente.example", (string)json["CustomerInformation"]["Email"]);
+        Assert.Equal("1001", (string)json["InvoiceGeneralInformation"]["InvoiceNumber"]);
+        Assert.Equal("SETP", (string)json["InvoiceGeneralInformation"]["InvoiceAuthorizationPrefix"]);
+        Assert.Equal("COP", (string)json["InvoiceGeneralInformation"]["Currency"]);
+        var item = Assert.Single((JArray)json["DocumentItems"]);
+        Assert.Equal("A1", (string)item["ItemReference"]);
+        Assert.Equal(2m, (decimal)item["Quantity"]);
+        Assert.Equal(19000m, (decimal)item["TaxesInformation"][0]["TaxAmount"]);
+        Assert.Equal(119000m, (decimal)json["InvoiceTotal"]["PayableAmount"]);
+        Assert.Equal("10", (string)json["PaymentMeans"][0]["PaymentMeansCode"]);
+        Assert.Equal(id, (int)json["DocumentID"]);
+
+        using var db = DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
+        var doc = db.Set<documento>().AsNoTracking().Single(d => d.id == id);
+        Assert.Equal("cufe-fv-1001", doc.cufe);
+        Assert.Equal((short)EDocumentStatus.ProcessedAndIssuedToAcquirer, doc.estadofe);
+        Assert.Equal("Emitida", db.Set<itestadofe>().AsNoTracking().Single(h => h.documentID == id).observac);
+    }
+
+    /// <summary>SQL Server's schema dbo on the stand-in (see EBEDocumentsTests.ErpWithOneDocument).</summary>
+    private static void AttachDbo(UnitOfWorkEF uow)
+    {
+        var db = uow.DC.Database;
+        db.OpenConnection();
+        db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
+        db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT, ebdocumentid BLOB)");
+        db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe, ebdocumentid FROM main.documento");
+        db.ExecuteSqlRaw("CREATE TEMP TRIGGER dbo_documento_update AFTER UPDATE ON dbo.documento BEGIN " +
+                         "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe, ebdocumentid = NEW.ebdocumentid WHERE id = NEW.id; END");
+    }
+}
