@@ -82,6 +82,7 @@ namespace ERP.Core
             doc.itarts = new List<itart>(elements.Itarts ?? doc.itarts?.ToList() ?? new List<itart>());
             doc.itfpagos = new List<itfpago>(elements.Itfpagos ?? doc.itfpagos?.ToList() ?? new List<itfpago>());
             SetDocumento(doc);
+            CurrentNewItfpago = elements.CurrentNewItfpago;
             LoadFromDocumentBuilderElements(elements);
         }
 
@@ -173,6 +174,9 @@ namespace ERP.Core
                 return empresaCache;
             }
         }
+
+        /// <summary>Payment line being entered by the user, not yet added to the document (the counterpart of CurrentNewItart).</summary>
+        public itfpago CurrentNewItfpago { get; set; }
 
         /// <summary>True while the document has not been saved.</summary>
         public bool IsNewDocument { get; set; }
@@ -817,6 +821,7 @@ namespace ERP.Core
                 Itfpagos = Itfpagos.ToList(),
                 IsNewDocument = IsNewDocument,
                 MachineName = MachineName,
+                CurrentNewItfpago = CurrentNewItfpago,
             };
         }
 

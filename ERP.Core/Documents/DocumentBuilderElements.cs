@@ -17,6 +17,8 @@ namespace ERP.Core
         public List<itfpago> Itfpagos { get; set; } = new List<itfpago>();
         public bool IsNewDocument { get; set; }
         public string MachineName { get; set; }
+        /// <summary>Payment line being entered (see DocumentBuilderBase.CurrentNewItfpago).</summary>
+        public itfpago CurrentNewItfpago { get; set; }
 
         // Sales documents
         public string ListPrecioID { get; set; }

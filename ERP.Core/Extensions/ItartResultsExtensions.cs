@@ -53,7 +53,7 @@ namespace ERP.Core
                     r.tiponumeropedido = $"{doc.tipo}-{doc.numero}";
                 }
                 EntityMapper.Set(r, "itart", it);
-                EntityMapper.Set(r, "itartID", it.id);
+                r.itartID = it.id;
                 results.Add(r);
             }
             if (detach && dc != null)
