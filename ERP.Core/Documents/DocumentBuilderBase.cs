@@ -735,15 +735,18 @@ namespace ERP.Core
 
         /// <summary>
         /// Validates and saves the document through the save manager, passing the processes to run
-        /// after the save, the SQL command to execute with it, the lock check and the numbering.
+        /// after the save, the SQL command to execute with it and the numbering (consecType). With
+        /// getConsecutiveFromVirtualNum the number the document already shows (its virtual number) is
+        /// kept as given (ConsecFueManual) instead.
         /// </summary>
-        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager saveManager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL taskCommandParameter,
-            bool validarExistLock = true, TipoConsecNuevoDoc tipoConsec = TipoConsecNuevoDoc.ConsecAutomatico)
+        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager manager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL configuracion,
+            bool getConsecutiveFromVirtualNum = false, TipoConsecNuevoDoc consecType = TipoConsecNuevoDoc.ConsecAutomatico)
         {
-            if (saveManager == null) throw new ArgumentNullException(nameof(saveManager));
+            if (manager == null) throw new ArgumentNullException(nameof(manager));
             await Validate();
             PrepararParaGuardar();
-            bool ok = await saveManager.SaveDocumentAsync(IsNewDocument, tipoConsec, validarExistLock, false, procesos, taskCommandParameter);
+            var tipoConsec = getConsecutiveFromVirtualNum && !string.IsNullOrWhiteSpace(Documento.numero) ? TipoConsecNuevoDoc.ConsecFueManual : consecType;
+            bool ok = await manager.SaveDocumentAsync(IsNewDocument, tipoConsec, true, false, procesos, configuracion);
             if (ok) IsNewDocument = false;
             return ok;
         }
