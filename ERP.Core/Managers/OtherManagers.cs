@@ -350,26 +350,166 @@ namespace ERP.Core
             => throw new NotSupportedException("El informe de DataCrédito no está escrito en ERP.Core.");
     }
 
-    /// <summary>Query of loyalty-redemption sales orders (duplicates by consecutive, filters).</summary>
+    /// <summary>
+    /// Query of the loyalty-redemption sales orders of the given document types (not cancelled): of the given
+    /// loyalty programmes (all when none), whose total compares with the value by the operator (=, &lt;&gt;, &lt;, &lt;=, &gt;, &gt;=;
+    /// none: no condition), leaving out the repeated orders that <see cref="HashQueryGeneratorFilters"/> names. The
+    /// repeated orders are those that carry the same external consecutive (numexterno, the platform's order number):
+    /// <see cref="GeneraConsecutivoTipodocsQueryStr"/> makes the next <see cref="GetResultsAsync{T}"/> return one row per
+    /// repeated consecutive (numexterno, DocumentIDs in id order, NumDocsRepetidos = the copies beyond the first).
+    /// Values go to the database as parameters.
+    /// </summary>
     public class HashQueryGeneratorPedidoLealtad
     {
-        public HashQueryGeneratorPedidoLealtad(IEnumerable<string> tipodocIDs, object operadorMatematico, object valor, object programas)
+        private static readonly string[] Operadores = { "=", "<>", "<", "<=", ">", ">=" };
+        private readonly Dictionary<string, object> filtroParametros = new Dictionary<string, object>();
+        private bool consecutivoPendiente;
+
+        public HashQueryGeneratorPedidoLealtad(IEnumerable<string> tipodocIDs, string operadorMatematico, decimal? valor, IEnumerable<int> programas)
         {
             TipodocIDs = tipodocIDs?.ToList() ?? new List<string>();
+            OperadorMatematico = string.IsNullOrWhiteSpace(operadorMatematico) ? null : operadorMatematico.Trim();
+            if (OperadorMatematico == "!=") OperadorMatematico = "<>";
+            if (OperadorMatematico != null && !Operadores.Contains(OperadorMatematico))
+                throw new ArgumentException($"Operador no admitido: {operadorMatematico}", nameof(operadorMatematico));
+            Valor = valor;
+            Programas = programas?.ToList() ?? new List<int>();
         }
 
         public List<string> TipodocIDs { get; }
+        public string OperadorMatematico { get; }
+        public decimal? Valor { get; }
+        public List<int> Programas { get; }
 
+        /// <summary>Condition that leaves orders out (from <see cref="HashQueryGeneratorFilters"/>); empty: none.</summary>
         public string queryStrConsecutive { get; set; }
 
+        /// <summary>The next <see cref="GetResultsAsync{T}"/> returns the repeated consecutives instead of the orders.</summary>
         public HashQueryGeneratorPedidoLealtad GeneraConsecutivoTipodocsQueryStr()
-            => throw new NotSupportedException("La consulta de pedidos de lealtad no está escrita en ERP.Core.");
+        {
+            consecutivoPendiente = true;
+            return this;
+        }
 
-        public string HashQueryGeneratorFilters(object consecutivos)
-            => throw new NotSupportedException("La consulta de pedidos de lealtad no está escrita en ERP.Core.");
+        /// <summary>Condition leaving out every repeated order but the first of each consecutive (its parameters kept here).</summary>
+        public string HashQueryGeneratorFilters(IEnumerable<ERP.Entities.Results.Document.PedidoVentaResult> consecutivos)
+        {
+            filtroParametros.Clear();
+            var ids = (consecutivos ?? Enumerable.Empty<ERP.Entities.Results.Document.PedidoVentaResult>()).SelectMany(c => c.DocumentIDsExceptTop1).Distinct().ToList();
+            if (!ids.Any()) return string.Empty;
+            var nombres = new List<string>();
+            for (int i = 0; i < ids.Count; i++)
+            {
+                var n = "@x" + i;
+                nombres.Add(n);
+                filtroParametros[n] = ids[i];
+            }
+            return $"d.id NOT IN ({string.Join(", ", nombres)})";
+        }
 
-        public Task<List<T>> GetResultsAsync<T>(System.Data.Common.DbConnection connection)
-            => throw new NotSupportedException("La consulta de pedidos de lealtad no está escrita en ERP.Core.");
+        private string Where(Dictionary<string, object> ps)
+        {
+            var condiciones = new List<string> { "d.anulado = 0" };
+            var tipos = new List<string>();
+            for (int i = 0; i < TipodocIDs.Count; i++)
+            {
+                tipos.Add("@t" + i);
+                ps["@t" + i] = TipodocIDs[i];
+            }
+            condiciones.Add(tipos.Any() ? $"d.tipo IN ({string.Join(", ", tipos)})" : "1 = 0");
+            if (Programas.Any())
+            {
+                var progs = new List<string>();
+                for (int i = 0; i < Programas.Count; i++)
+                {
+                    progs.Add("@f" + i);
+                    ps["@f" + i] = Programas[i];
+                }
+                condiciones.Add($"d.fideprogramaID IN ({string.Join(", ", progs)})");
+            }
+            if (OperadorMatematico != null && Valor.HasValue)
+            {
+                condiciones.Add($"CAST(d.vrtotal AS DECIMAL(19,4)) {OperadorMatematico} @valor");
+                ps["@valor"] = Valor.Value;
+            }
+            return string.Join(" AND ", condiciones);
+        }
+
+        /// <summary>The pending query (repeated consecutives, or the orders) on the connection, as rows of T by column name.</summary>
+        public async Task<List<T>> GetResultsAsync<T>(System.Data.Common.DbConnection connection) where T : new()
+        {
+            if (connection == null) throw new ArgumentNullException(nameof(connection));
+            var ps = new Dictionary<string, object>();
+            string sql;
+            bool consecutivo = consecutivoPendiente;
+            consecutivoPendiente = false;
+            if (consecutivo)
+            {
+                var where = Where(ps);
+                sql = "SELECT d.numexterno AS numexterno, d.id AS documentID FROM documento d WHERE " + where +
+                      " AND d.numexterno IS NOT NULL AND d.numexterno <> '' AND d.numexterno IN (SELECT d.numexterno FROM documento d WHERE " + where +
+                      " GROUP BY d.numexterno HAVING COUNT(*) > 1) ORDER BY d.numexterno, d.id";
+            }
+            else
+            {
+                var where = Where(ps);
+                if (!string.IsNullOrWhiteSpace(queryStrConsecutive))
+                {
+                    where += " AND " + queryStrConsecutive;
+                    foreach (var kv in filtroParametros) ps[kv.Key] = kv.Value;
+                }
+                sql = "SELECT d.id AS documentID, d.tipo AS tipo, d.numero AS numero, d.fecha AS fecha, d.terceroID1 AS terceroID, t.nombrecompleto AS nomcliente, " +
+                      "d.numexterno AS numexterno, d.fideprogramaID AS FideProgramaID, d.estado AS estadodoc, d.vrsubtotal AS vrsubtotal, d.vriva AS vriva, d.vrtotal AS vrtotal " +
+                      "FROM documento d LEFT JOIN tercero t ON t.id = d.terceroID1 WHERE " + where + " ORDER BY d.fecha, d.id";
+            }
+
+            var abierta = connection.State == System.Data.ConnectionState.Open;
+            if (!abierta) await connection.OpenAsync();
+            var filas = new List<Dictionary<string, object>>();
+            try
+            {
+                using var cmd = connection.CreateCommand();
+                cmd.CommandText = sql;
+                foreach (var kv in ps)
+                {
+                    var p = cmd.CreateParameter();
+                    p.ParameterName = kv.Key;
+                    p.Value = kv.Value ?? DBNull.Value;
+                    cmd.Parameters.Add(p);
+                }
+                using var reader = await cmd.ExecuteReaderAsync();
+                while (await reader.ReadAsync())
+                {
+                    var fila = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                    for (int i = 0; i < reader.FieldCount; i++) fila[reader.GetName(i)] = reader.IsDBNull(i) ? null : reader.GetValue(i);
+                    filas.Add(fila);
+                }
+            }
+            finally
+            {
+                if (!abierta) await connection.CloseAsync();
+            }
+
+            if (consecutivo)
+            {
+                return filas.GroupBy(f => Convert.ToString(f["numexterno"])).Select(g =>
+                {
+                    var r = new T();
+                    var ids = g.Select(f => Convert.ToInt32(f["documentID"])).OrderBy(i => i).ToList();
+                    EntityMapper.Set(r, "numexterno", g.Key);
+                    EntityMapper.Set(r, "documentID", ids[0]);
+                    EntityMapper.Set(r, "DocumentIDs", string.Join(",", ids));
+                    EntityMapper.Set(r, "NumDocsRepetidos", ids.Count - 1);
+                    return r;
+                }).ToList();
+            }
+            return filas.Select(f =>
+            {
+                var r = new T();
+                foreach (var kv in f) EntityMapper.Set(r, kv.Key, kv.Value);
+                return r;
+            }).ToList();
+        }
     }
 
     /// <summary>Sales document built and calculated from a stored document (registered by the sales layer).</summary>

@@ -302,4 +302,42 @@ public class CoreManagersTests : IDisposable
         using (var uow = NewUnitOfWork())
             Assert.Equal(7m, uow.DC.Set<separado>().Single(s => s.articuloID == "A" && s.bodegaID == "B1").cantidad);
     }
+
+    [Fact]
+    public async Task Loyalty_orders_query_leaves_out_repeated_consecutives_and_applies_amount_and_programme()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tercero { id = "C1", nombrecompleto = "Cliente Uno" });
+            void Pedido(int id, string tipo, string numexterno, decimal total, int? programa, bool anulado = false)
+                => uow.DC.Add(new documento { id = id, tipo = tipo, numero = id.ToString("D10"), fecha = new DateTime(2026, 5, 1).AddDays(id), terceroID1 = "C1",
+                    numexterno = numexterno, vrtotal = total, vrsubtotal = total, fideprogramaID = programa, anulado = anulado });
+            Pedido(1, "PL", "X-1", 1500m, 7);
+            Pedido(2, "PL", "X-1", 1500m, 7);     // repeated consecutive: left out
+            Pedido(3, "PL", "X-1", 1500m, 7);     // repeated consecutive: left out
+            Pedido(4, "PL", "X-2", 900m, 7);      // below the amount
+            Pedido(5, "PL", "X-3", 2500m, 8);     // other programme
+            Pedido(6, "PL", "X-4", 3000m, 7);
+            Pedido(7, "PX", "X-5", 3000m, 7);     // other type
+            Pedido(8, "PL", "X-4", 3000m, 7, anulado: true); // cancelled: not a repetition
+            await uow.DC.SaveChangesAsync();
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var conn = uow.DC.Database.GetDbConnection();
+            var f = new HashQueryGeneratorPedidoLealtad(new[] { "PL" }, ">=", 1000m, new List<int> { 7 });
+            var repetidos = await f.GeneraConsecutivoTipodocsQueryStr().GetResultsAsync<PedidoVentaResult>(conn);
+            var rep = Assert.Single(repetidos);
+            Assert.Equal("X-1", rep.numexterno);
+            Assert.Equal(2, rep.NumDocsRepetidos);
+            Assert.Equal(new[] { 2, 3 }, rep.DocumentIDsExceptTop1.ToArray());
+
+            f.queryStrConsecutive = f.HashQueryGeneratorFilters(repetidos);
+            var pedidos = await f.GetResultsAsync<PedidoVentaResult>(conn);
+            Assert.Equal(new[] { 1, 6 }, pedidos.Select(p => p.documentID).ToArray());
+            Assert.Equal("Cliente Uno", pedidos[0].nomcliente);
+            Assert.Equal(1500m, pedidos[0].vrtotal);
+            Assert.Equal(7, pedidos[0].FideProgramaID);
+        }
+    }
 }
