@@ -178,17 +178,88 @@ public class IntegrationExternalTests : IDisposable
         }
         Assert.Equal(new[] { "/wp-json/uap/affiliates", "/wp-json/uap/List-Referrals" }, service.Seen.Select(s => s.Path));
     }
+    private static LocalService SiesaService() => new LocalService(seen => seen.Path != "/WSUNOEE.asmx"
+        ? (404, "text/plain", "")
+        : (200, "application/soap+xml; charset=utf-8",
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://www.w3.org/2003/05/soap-envelope\"><soap:Body>" +
+            "<ImportarXMLResponse xmlns=\"http://tempuri.org/\"><printTipoError>0</printTipoError></ImportarXMLResponse></soap:Body></soap:Envelope>"));
+
+    /// <summary>The lines (Linea) of the import XML the Siesa client sent in its SOAP call.</summary>
+    private static List<string> SiesaLines(Seen call)
+    {
+        var datos = System.Xml.Linq.XDocument.Parse(call.Body).Descendants(System.Xml.Linq.XName.Get("pvstrDatos", "http://tempuri.org/")).Single().Value;
+        return System.Xml.Linq.XDocument.Parse(datos).Descendants("Linea").Select(l => l.Value).ToList();
+    }
+
+    /// <summary>Copies of what was sent that the Siesa model leaves beside the user's application data (a Windows path there).</summary>
+    private static void DeleteSiesaCopies()
+    {
+        var appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+        foreach (var f in Directory.GetFiles(Path.GetDirectoryName(appData), Path.GetFileName(appData) + "\\IntegradorSiesaBelleza*"))
+            File.Delete(f);
+    }
+
+    [Fact]
+    public async Task I2_siesa_order_sent_as_soap_import_with_its_lines_and_document_closed()
+    {
+        using var service = SiesaService();
+        using (var uow = NewUnitOfWork())
+        {
+            var cliente = new tercero { id = "900123-001", nombre = "Drogueria Central", condipagoID = "30D", observa = "{\"co_movto_fact\":\"001\",\"un_movto_fact\":\"02\"}" };
+            cliente.tergrupos.Add(new tergrupo { id = 1, grupoterID = "20", terceroID = "900123-001" }); // traditional channel
+            uow.DC.Add(cliente);
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", detalle = "Shampoo 400ml", ccostoID = "CC1" });
+            uow.DC.Add(new fpago { codigo = "CR", detalle = "CREDITO" });
+            var doc = new documento
+            {
+                id = 2, tipo = "PV1", numero = "0000000077", fecha = new DateTime(2026, 12, 1), logfecreo = new DateTime(2026, 12, 1), fechaentrega = new DateTime(2026, 12, 4),
+                terceroID = "900123-001", terceroID1 = "900123-001", vendedorID = "V01", repvendID = "V01", observac = "entregar\nen bodega",
+                estado = (int)ERP.Constants.EstadoDocumento.Validado,
+            };
+            doc.itfpagos.Add(new itfpago { id = 3, fpagoID = "CR", documentID = 2 });
+            doc.itarts.Add(new itart { id = 4, documentID = 2, articuloID = "A1", bodegaID = "B01", listprecioID = "L1", presentacion = "UND", cantidadpres = 12m, detalle = "Shampoo 400ml" });
+            uow.DC.Add(doc);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        Tuple<bool, string> result;
+        try
+        {
+            using var uow = NewUnitOfWork();
+            var config = new ConfiguracionIntegracionSiesa { Servicioweb = service.BaseUrl + "WSUNOEE.asmx", NombreConexion = "UNOEE", IdCia = "1", Usuario = "integra", Clave = "k" };
+            var model = new SiesaIntegrationModel(uow, null, new WSUNOEESoapClient("WSUNOEESoap12", config.Servicioweb), config);
+            result = await model.EnviarPedido(2);
+        }
+        finally
+        {
+            DeleteSiesaCopies();
+        }
+
+        Assert.True(result.Item1, result.Item2);
+        var lineas = SiesaLines(Assert.Single(service.Seen));
+        // opening record, the order (type 430), one line per item (type 431), closing record
+        Assert.Equal(4, lineas.Count);
+        Assert.Equal("000000100000001001", lineas[0]);
+        Assert.Contains("0430", lineas[1]);
+        Assert.Contains("OVD", lineas[1]);                 // traditional-channel customer
+        Assert.Contains("900123", lineas[1]);              // the third party without its branch
+        Assert.Contains("V01-77", lineas[1]);              // seller-number reference
+        Assert.Contains("30D", lineas[1]);                 // the customer's payment condition
+        Assert.Contains("entregar en bodega", lineas[1]);  // notes on one line
+        Assert.Contains("0431", lineas[2]);
+        Assert.Contains("A1", lineas[2]);
+        Assert.Contains("B01", lineas[2]);
+        Assert.Contains("CC1", lineas[2]);                 // the article's cost centre
+        Assert.Equal("000000499990001001", lineas[3]);
+
+        using var check = NewUnitOfWork();
+        Assert.Equal((int)ERP.Constants.EstadoDocumento.Cerrado, check.DC.documento.AsNoTracking().Single(d => d.id == 2).estado);
+    }
+
     [Fact]
     public async Task I2_siesa_receipt_sent_as_soap_import_and_document_closed_on_success()
     {
-        using var service = new LocalService(seen =>
-        {
-            if (seen.Path != "/WSUNOEE.asmx") return (404, "text/plain", "");
-            return (200, "application/soap+xml; charset=utf-8",
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://www.w3.org/2003/05/soap-envelope\"><soap:Body>" +
-                "<ImportarXMLResponse xmlns=\"http://tempuri.org/\"><printTipoError>0</printTipoError></ImportarXMLResponse></soap:Body></soap:Envelope>");
-        });
-        var appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+        using var service = SiesaService();
         var fecha = new DateTime(2026, 12, 1);
         using (var uow = NewUnitOfWork())
         {
@@ -219,8 +290,7 @@ public class IntegrationExternalTests : IDisposable
         finally
         {
             // the part leaves a copy of what it sent beside the user's application data and an audit workbook
-            foreach (var f in Directory.GetFiles(Path.GetDirectoryName(appData), Path.GetFileName(appData) + "\\IntegradorSiesaBelleza*"))
-                File.Delete(f);
+            DeleteSiesaCopies();
             foreach (var f in Directory.GetFiles(Directory.GetCurrentDirectory(), "C:\\Temporales\\SiesaRecaudo_*"))
                 File.Delete(f);
         }
@@ -228,8 +298,7 @@ public class IntegrationExternalTests : IDisposable
         Assert.True(result.Item1, result.Item2);
         var call = Assert.Single(service.Seen);
         Assert.Contains("action=\"http://tempuri.org/ImportarXML\"", call.ContentType);
-        var datos = System.Xml.Linq.XDocument.Parse(call.Body).Descendants(System.Xml.Linq.XName.Get("pvstrDatos", "http://tempuri.org/")).Single().Value;
-        var lineas = System.Xml.Linq.XDocument.Parse(datos).Descendants("Linea").Select(l => l.Value).ToList();
+        var lineas = SiesaLines(call);
         // opening record, the receipt (type 357, RC 45), its cash-box payment, one receivable line per accounting row, closing record
         Assert.Equal(6, lineas.Count);
         Assert.Equal("000000100000001001", lineas[0]);
@@ -240,7 +309,7 @@ public class IntegrationExternalTests : IDisposable
         Assert.Contains("110505  ", lineas[3]); // the auxiliary is the account's first six digits unless mapped
         Assert.Contains("13050505", lineas[4]);
         Assert.Equal("000000699990001001", lineas[5]);
-        Assert.Contains("<Usuario>integra</Usuario>", datos);
+        Assert.Contains("<Usuario>integra</Usuario>", System.Xml.Linq.XDocument.Parse(call.Body).Descendants(System.Xml.Linq.XName.Get("pvstrDatos", "http://tempuri.org/")).Single().Value);
 
         using (var uow = NewUnitOfWork())
         {

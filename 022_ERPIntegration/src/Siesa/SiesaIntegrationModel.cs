@@ -1045,6 +1045,9 @@ namespace ERP.Integration.Siesa
             {
                 return new Tuple<bool,string>(false,null);
             }
+            // Read below and loaded lazily before EF Core: the customer with its groups, the lines' articles.
+            await DC.Entry(doc).Reference(d => d.tercero).Query().Include(t => t.tergrupos).LoadAsync();
+            foreach (var it in doc.itarts) await DC.Entry(it).Reference(i => i.articulo).LoadAsync();
 
             ConfiguracionIntegracionSiesa configIntegraSiesa = ConfiguracionIntegracionSiesa;
             // Plain-text copies of each submission are written under the user's AppData folder.
