@@ -28,11 +28,11 @@ namespace ERP.Integration.Model.ExternalERPs.SiigoPyme
         {
             List<MovContabGenTemplate> movs = new List<MovContabGenTemplate>();
 
-            var itContabImportacion = _UoW.DC.itcontab.Where(itc => itc.documentID == doc.id).ToList();
+            var itContabImportacion = _UoW.DC.itcontab.Include(itc => itc.cuenta).Include(itc => itc.documentorela.itfpagos).Where(itc => itc.documentID == doc.id).ToList();
             var docForExport = _UoW.DocumentoRepo.GetDocumentForContabResult(doc.id);
             var itartsForRete = docForExport.ItartsForContabResults;
             var itartsConIngre = docForExport.ItartsForContabResults;
-            var itarsDoc = _UoW.DC.itart.Where(ita => ita.documentID == doc.id).ToList();
+            var itarsDoc = _UoW.DC.itart.Include(ita => ita.articulo.tarete.cuenta_cuentaID).Include(ita => ita.articulo.tarete.cuentainversa).Where(ita => ita.documentID == doc.id).ToList();
 
             string vendedor = "";
             char tipoComp = ' ';
@@ -172,7 +172,7 @@ namespace ERP.Integration.Model.ExternalERPs.SiigoPyme
                 var tipoDebitoCredito = itcontabFpago.credito == 0 ? 'D' : 'C';
                 var valorItcontab = itcontabFpago.credito == 0 ? itcontabFpago.debito : itcontabFpago.credito;
                 decimal porcentIva = 0;
-                var itFPago = _UoW.DC.itfpago.FirstOrDefault(it => it.id == itcontabFpago.itfpagoID.Value);
+                var itFPago = _UoW.DC.itfpago.Include(it => it.fpago).FirstOrDefault(it => it.id == itcontabFpago.itfpagoID.Value);
 
                 var movContabFpago = new MovContabGenTemplate
                 {
@@ -555,7 +555,8 @@ namespace ERP.Integration.Model.ExternalERPs.SiigoPyme
                 List<MovContabGenTemplate> movContabGenTemplates = new List<MovContabGenTemplate>();
                 foreach (var documentId in documentIds)
                 {
-                    var doc = _UoW.DC.documento.FirstOrDefault(d => d.id == documentId);
+                    // the conversions read the document type and the customer (loaded lazily before EF Core)
+                    var doc = _UoW.DC.documento.Include(d => d.tipodoc).Include(d => d.tercero).FirstOrDefault(d => d.id == documentId);
                     List<MovContabGenTemplate> movs = null;
                     if (sonRecibos)
                     {
