@@ -3,7 +3,6 @@ namespace ERP.Entities.Integration;
 public partial class PedidoVenta
 {
     public bool anulado { get; set; }
-    public int? areadatosID { get; set; }
     public string bodegaID { get; set; }
     public string cobradorID { get; set; }
     public string codigoexterno { get; set; }
@@ -14,11 +13,9 @@ public partial class PedidoVenta
     public List<ImpuestoPedidoVenta> DetallesImpuesto { get; set; } = new List<ImpuestoPedidoVenta>();
     public List<ItfpagoPedidoVenta> DetallesPago { get; set; } = new List<ItfpagoPedidoVenta>();
     public List<ItartPedidoVenta> DetallesPedido { get; set; } = new List<ItartPedidoVenta>();
-    public int? docrelaID { get; set; }
     public int empresaID { get; set; }
     public int estado { get; set; }
     public short estadoproceso { get; set; }
-    public string fecha { get; set; }
     public DateTime fechacreacion { get; set; }
     public int? FideProgramaID { get; set; }
     public bool GenerarOrdenDeCompraAutomatica { get; set; }
@@ -26,16 +23,12 @@ public partial class PedidoVenta
     public int id { get; set; }
     public long? idexterno { get; set; }
     public string monedaext { get; set; }
-    public string numero { get; set; }
     public string numexterno { get; set; }
     public string observacion { get; set; }
     public string observacion2 { get; set; }
     public bool OmitirCreacionPorError { get; set; }
-    public string terceroID1 { get; set; }
-    public string terceroID2 { get; set; }
     public tercero TerceroPedido { get; set; }
     public tercero TerceroPedidoEstablecimiento { get; set; }
-    public string tipo { get; set; }
     public string vendedorID { get; set; }
     public decimal vrdescuento { get; set; }
     public decimal vrenvio { get; set; }
