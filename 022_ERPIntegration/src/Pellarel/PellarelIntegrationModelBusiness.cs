@@ -142,10 +142,11 @@ namespace ERP.Integration.Pellarel
         /// Merges changed orders into the staging store, which is kept as JSON in
         /// DatosPedidosRedencionAIntegrar. Each order replaces the stored order with the same
         /// IDPedido, and an order in Delete state only removes it. Returns the whole merged list,
-        /// including orders stored by earlier runs.
+        /// including orders stored by earlier runs. Without changed orders (null) it only reads the store, as the
+        /// connector view model does when it loads (021 PellarelSalesOrderConnectorManagerViewModel.LoadData).
         /// </summary>
         public async Task<List<GalnoLio.PedidosLogisticaEntity>> UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource(
-            List<GalnoLio.PedidosLogisticaEntity> changedSalesOrders)
+            List<GalnoLio.PedidosLogisticaEntity> changedSalesOrders = null)
         {
             PellarelPriteLorSalesOrderDataSource pellarelPriteLorSalesOrderDataSource = new PellarelPriteLorSalesOrderDataSource();
 
