@@ -264,7 +264,7 @@ namespace ERP.Services.Base
         /// Async variant of the same flow. The deletes below omit the dbo prefix and filter on an
         /// unqualified documentID column, and the type counter is not advanced here.
         /// </summary>
-        public async Task<documento> CreateDocumentFromDocMobileV2(Entities.Mobile.documento docMobile)
+        public async Task<documento_aux> CreateDocumentFromDocMobileV2(Entities.Mobile.documento docMobile)
         {
             if (OC.AppDataAccessInfo == null)
             {

@@ -46,7 +46,7 @@ namespace ERP.Services.Base
                 secuencial = 0;
                 // The combo total adds every price row whose article is a part of this kit, using
                 // valor and ignoring the part quantity.
-                totalprecio = precios.Where(r => Artkits.Where(kit => kit.kitID == art.codigo).Select(kit => kit.articuloID).Contains(r.articuloID)).Sum(t => t.valor);
+                totalprecio = precios.Where(r => Artkits.Where(kit => kit.kitID == art.codigo).Select(kit => kit.articuloID).Contains(r.articuloID)).Sum(t => t.valor).GetValueOrDefault();
                 foreach (var kit in Artkits.OrderBy(t => t.kitID).Where(f => f.kitID == art.codigo))
                 {
                     secuencial += 1;
@@ -61,7 +61,7 @@ namespace ERP.Services.Base
                     {
                         // Share = quantity × price with tax / total without tax. For example, 2 ×
                         // 11.90 / 20.00 gives 1.19, so shares need not add up to 1.
-                        tasaParticipacion = ((kit.cantidad) * precioArticulo.valormiva / totalprecio);
+                        tasaParticipacion = ((kit.cantidad) * precioArticulo.valormiva.GetValueOrDefault() / totalprecio);
                     }
                     precioCombo.IDPremio = kit.kit.codigoext;
                     // Convert.ToInt32 throws if the part's codigoext is not numeric, and that

@@ -19,8 +19,8 @@ public partial class Premio
     public DateTime FechaFinVigencia { get; set; }
     public DateTime FechaInicioVigencia { get; set; }
     public short IDGenero { get; set; }
-    public long IDPremio { get; set; }
-    public long IDPremioHomologo { get; set; }
+    public string IDPremio { get; set; }
+    public string IDPremioHomologo { get; set; }
     public string imagen { get; set; }
     public decimal largo { get; set; }
     public string marca { get; set; }

@@ -2,6 +2,6 @@ namespace ERP.Entities.Integration;
 
 public partial class PremioVariante
 {
-    public List<object> Detalle { get; set; } = new List<object>();
+    public List<DetalleCaracteristica> Detalle { get; set; } = new List<DetalleCaracteristica>();
     public PremioPadre PremioPadre { get; set; }
 }

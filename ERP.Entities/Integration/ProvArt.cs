@@ -12,6 +12,6 @@ public class ProvArt
     public DateTime fechahasta { get; set; }
     public string ciudadID { get; set; }
     public decimal vrcosto { get; set; }
-    public int tarivafleteID { get; set; }
+    public int? tarivafleteID { get; set; }
     public decimal vrcostoflete { get; set; }
 }

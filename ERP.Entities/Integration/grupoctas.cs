@@ -17,7 +17,7 @@ public partial class grupoctas
     public string ctasalariopagarID { get; set; }
     public int ctaseparadID { get; set; }
     public string ctasingredev { get; set; }
-    public string CtasIngreDevs { get; set; }
+    public List<CtasIngreDev> CtasIngreDevs { get; set; } = new List<CtasIngreDev>();
     public string ctavacacionpagarID { get; set; }
     public DateTime fcreo { get; set; }
     public DateTime fupdate { get; set; }

@@ -23,6 +23,7 @@ public partial class itcontab
     public bool nodeduc { get; set; }
     public string numdocr { get; set; }
     public int orden { get; set; }
+    public int? itcrelaordenfvid { get; set; }
     public string ref1 { get; set; }
     public string ref2 { get; set; }
     public string ref3 { get; set; }

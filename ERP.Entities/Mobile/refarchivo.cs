@@ -6,7 +6,7 @@ public partial class refarchivo
     public string categoria { get; set; }
     public string miniatura { get; set; }
     public string nombre { get; set; }
-    public string operacion { get; set; }
+    public int operacion { get; set; }
     public string reladocnumero { get; set; }
     public string reladoctipo { get; set; }
     public string tamano { get; set; }

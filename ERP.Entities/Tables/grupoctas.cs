@@ -20,7 +20,6 @@ namespace ERP.Entities
         public string ctaprimapagarID { get; set; }
         public string ctasalariopagarID { get; set; }
         public string ctaseparadID { get; set; }
-        public string ctasingredev { get; set; }
         public string CtasIngreDevs { get; set; }
         public string ctavacacionpagarID { get; set; }
         public DateTime fcreo { get; set; }
@@ -31,5 +30,8 @@ namespace ERP.Entities
         public decimal porcegas2 { get; set; }
         public decimal psalva { get; set; }
         public decimal vrsalva { get; set; }
+        /// <summary>The group's income and sales-return accounts per VAT rate (table ctasingredev).</summary>
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(ERP.Entities.ctasingredev.grupoctasID))]
+        public virtual ICollection<ctasingredev> ctasingredev { get; set; } = new HashSet<ctasingredev>();
     }
 }

@@ -7,7 +7,9 @@ namespace ERP.Entities
     public partial class licenciamovil
     {
         public int id { get; set; }
-        public string licencia { get; set; }
+        public int licenciaID { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(licenciaID))]
+        public virtual licencia licencia { get; set; }
         public string pda { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace ERP.Entities
         public string ciudadID { get; set; }
         public DateTime fechadesde { get; set; }
         public DateTime fechahasta { get; set; }
-        public int tarivafleteID { get; set; }
+        public int? tarivafleteID { get; set; }
         public decimal vrcosto { get; set; }
         public decimal vrcostoflete { get; set; }
     }

@@ -9,7 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public string categoria { get; set; }
         public string miniatura { get; set; }
-        public decimal nombre { get; set; }
+        public string nombre { get; set; }
         public string operacion { get; set; }
         public string reladocnumero { get; set; }
         public string reladoctipo { get; set; }

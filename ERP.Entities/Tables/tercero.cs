@@ -55,7 +55,6 @@ namespace ERP.Entities
         public string postcode { get; set; }
         public string regimen { get; set; }
         public bool regimensimpletributacion { get; set; }
-        public string repvend { get; set; }
         public string repvendID { get; set; }
         public bool retefte { get; set; }
         public string retefteventaID { get; set; }
@@ -71,6 +70,9 @@ namespace ERP.Entities
         public virtual condipago condipago_condipagoID { get; set; }
         public virtual tercerobase tercerobase { get; set; }
         public virtual ICollection<tergrupo> tergrupos { get; set; }
+        /// <summary>The sales representative of this salesman.</summary>
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(repvendID))]
+        public virtual tercero repvend { get; set; }
         /// <summary>Salesmen assigned to this third party as a customer (FK_tervend_cliente).</summary>
         [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(tervend.clienteID))]
         public virtual ICollection<tervend> tervend_cliente { get; set; } = new HashSet<tervend>();

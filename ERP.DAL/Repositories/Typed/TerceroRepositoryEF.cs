@@ -110,7 +110,7 @@ namespace ERP.DAL
                 return null;
             IQueryable<tercero> query = DbSet.Where(t => t.id == vendedorID);
             if (includeRepvendInfo)
-                query = IncludeIfMapped(query, "repvendNavigation");
+                query = query.Include(t => t.repvend);
             return await query.FirstOrDefaultAsync();
         }
 
