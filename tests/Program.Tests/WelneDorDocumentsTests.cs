@@ -193,7 +193,7 @@ public class WelneDorDocumentsTests : IDisposable
     private sealed class ContabResultRepository : DocumentRepositoryEF
     {
         private readonly DocumentContabResult result;
-        public ContabResultRepository(ERPContext dc, DocumentContabResult result) : base(dc) => this.result = result;
+        public ContabResultRepository(ERPContext dc, DocumentContabResult result) : base(new ERPCommonDbContext(dc)) => this.result = result;
         public override DocumentContabResult GetDocumentForContabResult(int documentoID) => documentoID == result.Id ? result : null;
     }
 
