@@ -26,5 +26,9 @@ namespace ERP.Entities
         public bool aplicarredondeoparticularbase { get; set; }
         public string conceptosdependientes { get; set; }
         public string nota { get; set; }
+        public int factorparticularredondeo { get; set; }
+        public int factorparticularredondeobase { get; set; }
+        public string formulaparticularredondeo { get; set; }
+        public string formulaparticularredondeobase { get; set; }
     }
 }

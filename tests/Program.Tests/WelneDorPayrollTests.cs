@@ -311,6 +311,29 @@ public class WelneDorPayrollTests : IDisposable
         Assert.Equal(0m, uow.LimiteRepo.fnReteLimite(limites, 13, null));
     }
 
+    [Fact]
+    public void Payroll_concepts_are_read_with_their_formula_and_dependent_concepts()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            var f = new formula { codigo = "F_SUELDO", nombre = "Sueldo del periodo" };
+            uow.DC.formula.Add(f);
+            uow.DC.conceptonomina.Add(new conceptonomina { codigo = "SUELDO", clase = ClaseConceptoNomina.Salario.Codigo, nombre = "Sueldo", formula = f, conceptosdependientes = "SALUD; PENSION" });
+            uow.DC.conceptonomina.Add(new conceptonomina { codigo = "SALUD", clase = ClaseConceptoNomina.SaludTrabajador.Codigo, nombre = "Salud" });
+            uow.DC.conceptonomina.Add(new conceptonomina { codigo = "PENSION", clase = ClaseConceptoNomina.PensionTrabajador.Codigo, nombre = "Pension" });
+            uow.DC.SaveChanges();
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var sueldo = Assert.Single(uow.ConceptoNominaRepo.GetConceptosnomiResult(conceptoId: "SUELDO"));
+            Assert.Equal("SUELDO", sueldo.conceptonomina.codigo);
+            Assert.Equal(ClaseConceptoNomina.Salario.Codigo, sueldo.clase);
+            Assert.Equal("F_SUELDO", sueldo.codigoformula);
+            Assert.Equal(new[] { "SALUD", "PENSION" }, sueldo.ConceptosDependientes.Select(c => c.codigo));
+            Assert.Null(uow.ConceptoNominaRepo.GetConceptosnomiResult().Single(c => c.codigo == "SALUD").ConceptosDependientes);
+        }
+    }
+
     // ---------------------------------------------------------------- W18: commissions
 
     private static void IniciarAplicacion(string connectionString)

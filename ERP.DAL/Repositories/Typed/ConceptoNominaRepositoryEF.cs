@@ -79,15 +79,37 @@ namespace ERP.DAL
         /// <summary>Classes of the items paid only in the final settlement of a contract.</summary>
         public string[] conceptosLiquidablesFinales => Codes(C.PrimaLiquidada, C.CesantiasLiquidadas, C.InteresesCesantiasLiquidados, C.CesantiasLiquidadasPagadasEfectivamenteAlEmpleado, C.VacacionesLiquidadasPagadasEnDinero, C.Indemnizacion, C.BonoDeRetiro);
 
-        /// <summary>The payroll concepts (optionally only those computed, or not, within the payroll run; or only one).</summary>
+        /// <summary>
+        /// The payroll concepts (optionally only those computed, or not, within the payroll run; or
+        /// only one), each with its row and formula (conceptonomina, codigoformula: the code of the
+        /// formula the payroll evaluates for it, nomformula: that formula's name) and the concepts
+        /// that depend on it (the codes listed in its conceptosdependientes, separated by commas or
+        /// semicolons).
+        /// </summary>
         public List<ConceptonominaResult> GetConceptosnomiResult(bool? enTiempoNomina = null, string conceptoId = null)
         {
-            IQueryable<conceptonomina> query = DbSet.AsNoTracking();
+            IQueryable<conceptonomina> query = DbSet.AsNoTracking().Include(c => c.formula);
             if (conceptoId != null)
                 query = query.Where(c => c.codigo == conceptoId);
             if (enTiempoNomina != null)
                 query = query.Where(c => EF.Property<bool?>(c, "entiemponomina") == enTiempoNomina);
-            return query.ProjectByName<conceptonomina, ConceptonominaResult>().ToList();
+            var rows = query.ToList();
+            var conDependientes = rows.Where(c => !string.IsNullOrWhiteSpace(c.conceptosdependientes)).ToList();
+            var codigos = conDependientes.SelectMany(c => CodigosDependientes(c.conceptosdependientes)).Distinct().ToList();
+            var dependientes = codigos.Count == 0 ? new List<conceptonomina>() : DbSet.AsNoTracking().Where(c => codigos.Contains(c.codigo)).ToList();
+            return rows.Select(c =>
+            {
+                var r = ProjectionExtensions.CopyByName<conceptonomina, ConceptonominaResult>(c);
+                r.conceptonomina = c;
+                r.codigoformula = c.formula?.codigo;
+                r.nomformula = c.formula?.nombre;
+                r.ConceptosDependientes = string.IsNullOrWhiteSpace(c.conceptosdependientes) ? null
+                    : CodigosDependientes(c.conceptosdependientes).Select(cod => dependientes.FirstOrDefault(d => d.codigo == cod)).Where(d => d != null).ToList();
+                return r;
+            }).ToList();
         }
+
+        private static IEnumerable<string> CodigosDependientes(string lista) =>
+            lista.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
     }
 }
