@@ -339,7 +339,7 @@ public class WelneDorPayrollTests : IDisposable
     private static void IniciarAplicacion(string connectionString)
     {
         if (!ERPApplication.IsStarted)
-            ERPApplication.Start(connectionString, "pruebas");
+            ERPApplication.Start(connectionString); // the process user stays the session user
     }
 
     [Fact]
