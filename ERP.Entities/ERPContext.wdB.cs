@@ -8,6 +8,11 @@ namespace ERP.DAL.Core
     {
         partial void OnModelCreatingPartial(ModelBuilder modelBuilder)
         {
+            // A concept names its formula (and a formula knows its concepts); fixed and novelty items name their concept and period.
+            modelBuilder.Entity<conceptonomina>().HasOne(e => e.formula).WithMany(e => e.conceptonominas).HasForeignKey(e => e.formulaID);
+            modelBuilder.Entity<conceptofijo>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptonominaID);
+            modelBuilder.Entity<conceptonov>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptonominaID);
+            modelBuilder.Entity<conceptonov>().HasOne(e => e.periodonomi).WithMany().HasForeignKey(e => e.periodonomiID);
             modelBuilder.Entity<ctasconceptonomi>().HasOne(e => e.conceptonomina).WithMany(e => e.ctasconceptonomis).HasForeignKey(e => e.conceptonominaID);
             // A commission rule names its seller group and its third-party group (both grupoter rows, whose members are tergrupo rows).
             modelBuilder.Entity<regla>().HasOne(e => e.grupovendedor).WithMany().HasForeignKey(e => e.grupovendID);

@@ -8,7 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string codigo { get; set; }
-        public string conceptonominas { get; set; }
+        public virtual ICollection<conceptonomina> conceptonominas { get; set; } = new List<conceptonomina>();
         public string grupo { get; set; }
         public string nombre { get; set; }
         public int redondeo { get; set; }

@@ -27,10 +27,11 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The fixed payroll concepts of the contracts.</summary>
+        /// <summary>The fixed payroll concepts (of a contract, of a payroll or of every one), each with its concept.</summary>
         public List<ConceptoFijoDTO> GetConceptosFijosDTO()
         {
-            return DC.ExecuteProcedure<ConceptoFijoDTO>("GetConceptosFijosDTO");
+            return DC.conceptofijo.AsNoTracking().Include(c => c.conceptonomina).ToList()
+                .Select(c => new ConceptoFijoDTO { conceptofijo = c }).ToList();
         }
     }
 }

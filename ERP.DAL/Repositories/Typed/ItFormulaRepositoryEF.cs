@@ -27,10 +27,17 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The lines of the payroll formulas.</summary>
+        /// <summary>
+        /// The versions (expressions by validity) of the payroll formulas, each with its formula
+        /// (one instance per formula, which the formula collection groups the versions by) and
+        /// whether a payroll concept is computed with that formula.
+        /// </summary>
         public List<ItFormulaDTO> GetItformulasDTO()
         {
-            return DC.ExecuteProcedure<ItFormulaDTO>("GetItformulasDTO");
+            return (from it in DC.itformula.AsNoTrackingWithIdentityResolution()
+                    join f in DC.formula.AsNoTrackingWithIdentityResolution() on it.formulaID equals f.id
+                    select new ItFormulaDTO { itformula = it, formula = f, formutieneconcepto = DC.conceptonomina.Any(c => c.formulaID == f.id) })
+                .ToList();
         }
     }
 }

@@ -27,10 +27,21 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The payroll periods.</summary>
+        /// <summary>
+        /// The payroll periods, each with its dates and the days it pays (diasapagar, or the
+        /// calendar days of the period when it has none).
+        /// </summary>
         public List<PeriodoNomiDTO> GetPeriodonomiTodoDTO()
         {
-            return DC.ExecuteProcedure<PeriodoNomiDTO>("GetPeriodonomiTodoDTO");
+            return DC.periodonomi.AsNoTracking().ToList()
+                .Select(p => new PeriodoNomiDTO
+                {
+                    periodonomi = p,
+                    fechainicio = p.fechainicio,
+                    fechafin = p.fechafin,
+                    dias = p.diasapagar ?? (decimal)(p.fechafin.Date - p.fechainicio.Date).TotalDays + 1,
+                })
+                .ToList();
         }
     }
 }
