@@ -60,6 +60,12 @@ public class WelneDorSalesTests : IDisposable
         Assert.True(dentro.sel);
         Assert.All(pedidosDentro, p => Assert.True(p.sel));
 
+        // a balance exactly at the credit limit is still within it
+        var alLimite = new AproPedCarte_Result { saldo = 1000m, saldovence = 100m, diasmora = 30m };
+        var pedidoAlLimite = new List<Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult> { new() { documentID = 6 } };
+        AprobaPedidoVenta.SugerirAprobacionPedidoCartera(null, alLimite, pedidoAlLimite, filtro);
+        Assert.True(Assert.Single(pedidoAlLimite).sel);
+
         // the balance is over the credit limit: every order of the customer is refused
         var fuera = new AproPedCarte_Result { saldo = 1000.01m, saldovence = 0m, diasmora = 5m, totalped = 400m };
         var pedidosFuera = new List<Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult>
