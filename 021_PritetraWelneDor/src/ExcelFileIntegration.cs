@@ -268,7 +268,7 @@ namespace Pritetra.WelneDor
                 result = false;
                 ErrorValidations.Add(new ExcelFileIntegrationErrorValidation("No coincide el número de posición de columna " + celladdress + " para el campo " + infofield?.NameDescription, celladdress));
             }
-            else if(infofield.NotNull && String.IsNullOrEmpty(Convert.ToString(cell.Value)))
+            else if(infofield.NotNull && String.IsNullOrEmpty(Convert.ToString(CellValueToObject(cell.Value))))
             {
                 ErrorValidations.Add(new ExcelFileIntegrationErrorValidation("El campo '" + infofield.NameDescription +"' no puede estar vacío", celladdress));
                 result = false;
@@ -404,10 +404,10 @@ namespace Pritetra.WelneDor
             return true;
         }
 
-        /// <summary>The cell's value as the plain object the import reads: text, number, boolean, date or time (null when blank).</summary>
+        /// <summary>The cell's value as the plain object the import reads: text (empty when blank, as older ClosedXML gave), number, boolean, date or time.</summary>
         private static object CellValueToObject(XLCellValue v) => v.Type switch
         {
-            XLDataType.Blank => null,
+            XLDataType.Blank => string.Empty,
             XLDataType.Boolean => v.GetBoolean(),
             XLDataType.Number => v.GetNumber(),
             XLDataType.Text => v.GetText(),

@@ -1,6 +1,7 @@
 #if WELNEDOR_BUILDS
 using ERP.Constants;
 using ERP.Core;
+using ERP.Core.DatosExtra;
 using ERP.DAL;
 using ERP.DAL.Core;
 using ERP.DAL.Repositories;
@@ -28,6 +29,8 @@ public class WelneDorSalesTests : IDisposable
 {
     private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-wd-sales-{Guid.NewGuid():N}.db");
 
+    private readonly string _xlsxPath = Path.Combine(Path.GetTempPath(), $"erp-wd-sales-{Guid.NewGuid():N}.xlsx");
+
     private string ConnectionString => $"Data Source={_dbPath};Foreign Keys=False";
 
     private UnitOfWorkEF NewUnitOfWork()
@@ -41,6 +44,7 @@ public class WelneDorSalesTests : IDisposable
     {
         SqliteConnection.ClearAllPools();
         if (File.Exists(_dbPath)) File.Delete(_dbPath);
+        if (File.Exists(_xlsxPath)) File.Delete(_xlsxPath);
     }
 
     // W7: the credit (cartera) approval suggestion, the step before the approval's T-SQL update and
@@ -244,6 +248,84 @@ public class WelneDorSalesTests : IDisposable
             var error = Assert.Single(manager.ErrorValidations);
             Assert.Contains("A3", error);
         }
+    }
+
+    // W14: points balanced: a processed dispatch remittance's redemption line is split between the
+    // third parties that carry its points liability (the order's billing distribution), each
+    // share priced and taxed from the line's cost, and the shares add up to the line's points; the
+    // spreadsheet the points billing exports is read back.
+    [Fact]
+    public async Task Points_of_a_redemption_line_are_split_between_its_liability_parties_and_balance()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.empresa.Add(new empresa { id = 1, nit = "900100200" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "RD", nombre = "Remision despacho", clasedoc = ClasesComprobante.RemisionParaDespachoPedidoVenta.Codigo });
+            uow.TerceroRepo.Add(new tercero { id = "C1", nombre = "Afiliado", nombrecompleto = "Afiliado Uno" });
+            uow.TerceroRepo.Add(new tercero { id = "T1", nombre = "Aliado A", nombrecompleto = "Aliado A" });
+            uow.TerceroRepo.Add(new tercero { id = "T2", nombre = "Aliado B", nombrecompleto = "Aliado B" });
+            uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Olla", detalle = "Olla" });
+            var pedido = new PedidoVentaCyrivikDatosExtra
+            {
+                Programa = "Puntos Club",
+                DistribucionFacturacion = new List<DistribucionFacturacionDatosExtra>
+                {
+                    new() { TerceroID = "T1", Factor = 0.6m },
+                    new() { TerceroID = "T2", Factor = 0.4m },
+                },
+            };
+            var remision = new documento
+            {
+                tipo = "RD", tipodocID = "RD", numero = "0000000031", fecha = new DateTime(2024, 5, 2), terceroID1 = "C1",
+                estado = (int)EstadoDocumento.Procesado, datosextra = DatosExtraHelper.AddObjectToCollection(pedido, null),
+            };
+            var linea = new ItartPedidoVentaCyrivikDatosExtra { PuntosRedimidos = 2000m, PorcPagoPuntos = 100m };
+            remision.itarts.Add(new itart
+            {
+                articuloID = "A1", cantidadpres = 1m, cantidad = 1m, vrcostototal = 500m, piva = 19m, vringresoredepunto = 1000m, orden = 1,
+                datosextra = DatosExtraHelper.AddObjectToCollection(linea, null),
+            });
+            uow.DocumentoRepo.Add(remision);
+            // an invoice is not a pending remittance
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "FV", nombre = "Factura", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            uow.DocumentoRepo.Add(new documento { tipo = "FV", tipodocID = "FV", numero = "0000000001", fecha = new DateTime(2024, 5, 2), terceroID1 = "C1", estado = (int)EstadoDocumento.Procesado });
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var vm = new PointsRedemptionBillingManagerViewModel(uow, NewUnitOfWork);
+            vm.Initialize();
+            var remisiones = await vm.RedemptionBillingManager.GetDocumentsResults(PointsRedemptionBillingStatusView.Pendiente);
+            var remision = Assert.Single(remisiones);
+            Assert.Equal("0000000031", remision.numero);
+            remision.Selecciona = true;
+            vm.RemisionDespachoResults.Add(remision);
+
+            await vm.ComandoExportImportExcelPlanilla(true, _xlsxPath);
+        }
+
+        var planilla = new ExcelFileIntegration<ItartFacturaVentaRedePuntosExcel>(_xlsxPath);
+        await planilla.Import();
+        var filas = planilla.DataImport.OrderBy(f => f.nitterceropasivopuntos).ToList();
+        Assert.Equal(2, filas.Count);
+        Assert.Equal(1000m, filas.Sum(f => f.vringresopuntos));
+
+        Assert.Equal("T1", filas[0].nitterceropasivopuntos);
+        Assert.Equal("Aliado A", filas[0].nombreterceropasivopuntos);
+        Assert.Equal(0.6m, filas[0].porcedistribfact);
+        Assert.Equal(600m, filas[0].vringresopuntos);
+        Assert.Equal(300m, filas[0].facturabasegravable); // 500 of cost x 0.6
+        Assert.Equal(57m, filas[0].vriva);                // 500 x 19% x 0.6
+        Assert.Equal(300m, filas[0].vringresogravado);
+        Assert.Equal(300m, filas[0].vringresonogravado);  // 600 points less the taxed 300
+        Assert.Equal("Puntos Club", filas[0].programa);
+
+        Assert.Equal("T2", filas[1].nitterceropasivopuntos);
+        Assert.Equal(400m, filas[1].vringresopuntos);
+        Assert.Equal(200m, filas[1].facturabasegravable);
+        Assert.Equal(38m, filas[1].vriva);
+        Assert.Equal(200m, filas[1].vringresonogravado);
     }
 
     // W15: the recurring billing templates with their lines: each line carries its article's name

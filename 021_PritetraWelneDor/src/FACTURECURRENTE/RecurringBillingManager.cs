@@ -130,7 +130,7 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
                                    cantidadpres = i.cantidadpres,
                                    descripcion = i.detalle,
                                    documentID = i.documentID,
-                                   estado = i.estado,
+                                   Estado = (EstadoDocumento)i.estado,
                                    estadoproceso = i.estadoproceso,
                                    itemID = i.id,
                                    iva = i.iva,

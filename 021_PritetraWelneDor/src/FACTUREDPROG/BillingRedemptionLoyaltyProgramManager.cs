@@ -116,7 +116,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
         public async Task<List<ItartPedidoVentaResult>> GetItartPedidoVentaResults(List<PedidoVentaResult> remisionDespachoResults)
         {
-            return (await UoW.ItartRepo.GetAsync(filter: t => remisionDespachoResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "tarea")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
+            return (await UoW.ItartRepo.GetAsync(filter: t => remisionDespachoResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "articulo")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
         }
 
 
@@ -406,7 +406,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
         public async Task<List<ItartPedidoVentaResult>> ValidateAndObtainOrderItemsToBeRecostedAndSalesPrices(List<int> itartIds, EstadoDocumento estadoFactuProg)
         {
-            return (await UoW.ItartRepo.GetAsync(filter: t => itartIds.Contains(t.id), includeProperties: "lote,lote1,tarea,itart1.documento,itart1.documento.docrela1,itart1.documento.docrela1.vdoctoprogramacions,equipo,itart1.itartr,itart1.itartr.itpedrelafactuprog_itped,itart1.itartr.documento,itart1.itartr.documento.docrela1as"))
+            return (await UoW.ItartRepo.GetAsync(filter: t => itartIds.Contains(t.id), includeProperties: "articulo,documento"))
                 .GetItartPedidoVentaResultsFromItarts(DC, false);
         }
 
@@ -422,7 +422,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
             }
             else
             {
-                var itemPedidosResults = (await UoW.ItartRepo.GetAsync(filter: t => pedidosResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "tarea")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
+                var itemPedidosResults = (await UoW.ItartRepo.GetAsync(filter: t => pedidosResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "articulo")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
 
                 var progressStart = new ProgressNotificationProperties("Procesando recosteo y recalculo de precios", mostrarModalDisableInteraction: true);
                 var progressRecosteo = new ProgressNotificationProperties("Tiempo Total Transcurrido: {0} segundos, recosteando {1}, tiempo estimado restante: {2} segundos\r\nCantidad a recostear {3}/{4}")

@@ -64,7 +64,6 @@ namespace Pritetra.WelneDor
                     datosextra = it.datosextra,
                     DespachoDirecto = it.despachodirecto.GetValueOrDefault(),
                     Estado = estado,
-                    estado = it.estado,
                     estadonom = ConstantsHelper.GetDescription(estado),
                     estadoproceso = it.estadoproceso,
                     DiasEstadoActual = it.fechaestado == default ? 0 : (int)(DateTime.Now.Date - it.fechaestado.Date).TotalDays,

@@ -123,7 +123,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
         public async Task<List<ItartPedidoVentaResult>> GetItartPedidoVentaResults(List<PedidoVentaResult> pedidoVentaResults)
         {
             var documentIds = pedidoVentaResults.Select(t => t.documentID).ToList();
-            var itartPedidoVentaResults = (await UoW.ItartRepo.GetAsync(filter: t => documentIds.Contains(t.documentID), includeProperties: "tarea"))
+            var itartPedidoVentaResults = (await UoW.ItartRepo.GetAsync(filter: t => documentIds.Contains(t.documentID), includeProperties: "articulo"))
                 .GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
             foreach (var pedidoVentaResult in pedidoVentaResults)
             {

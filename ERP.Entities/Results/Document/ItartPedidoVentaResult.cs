@@ -14,7 +14,6 @@ public partial class ItartPedidoVentaResult
     public int DiasEstadoActual { get; set; }
     public int documentID { get; set; }
     public ERP.Constants.EstadoDocumento Estado { get; set; }
-    public short estado { get; set; }
     public string estadonom { get; set; }
     public int estadoproceso { get; set; }
     public DateTime fecha { get; set; }
