@@ -27,14 +27,4 @@ public partial class ItartPedidoCyrivikDatosExtraResult
     /// <summary>Whether the share is billed to the customer.</summary>
     public bool Facturable { get; set; } = true;
     public PedidoCyrivikDatosExtraResult PedidoCyrivikDatosExtraResult { get; set; }
-    // Dispatch data of the line (ItartPedidoVentaCyrivikDatosExtra), as the dispatch screen lists it.
-    public string NumeroGuia { get; set; }
-    public string NomTransportador { get; set; }
-    public string NumExternoRemision { get; set; }
-    public string NumExternoRemisionFactura { get; set; }
-    public DateTime? FechaFactura { get; set; }
-    public string DocumentoPersonaRecibe { get; set; }
-    public string NombrePersonaRecibe { get; set; }
-    /// <summary>The order's extra data when the line is of the Valemas program (same fields as the Cyrivik one).</summary>
-    public PedidoCyrivikDatosExtraResult PedidoValemasDatosExtraResult { get; set; }
 }
