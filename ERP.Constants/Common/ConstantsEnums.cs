@@ -7,4 +7,9 @@ namespace ERP.Constants;
 /// </summary>
 public static class ConstantsEnums
 {
+    /// <summary>
+    /// Text of an enum value (ConstantsHelper.GetDescription), callable by its simple name under
+    /// <c>using static ERP.Constants.ConstantsEnums</c> (an extension method is not).
+    /// </summary>
+    public static string GetDescription(Enum value) => ConstantsHelper.GetDescription(value);
 }

@@ -122,17 +122,13 @@ namespace ERP.DAL
             return query.FirstOrDefaultAsync(d => d.id == documentoID);
         }
 
-        /// <summary>Header of a document for electronic billing (stored procedure).</summary>
-        public async Task<DocumentElectronicBillingResult> GetDocumentForElectronicBilling(int documentID)
-        {
-            return (await DC.ExecuteProcedureAsync<DocumentElectronicBillingResult>("GetDocumentForElectronicBilling", ("documentID", documentID))).FirstOrDefault();
-        }
+        /// <summary>Header of a document for electronic billing, with its items, payments and tax totals (read from the tables).</summary>
+        public Task<DocumentElectronicBillingResult> GetDocumentForElectronicBilling(int documentID)
+            => ReadDocumentForElectronicBilling(documentID);
 
-        /// <summary>Header of an electronic document by its id (stored procedure).</summary>
-        public async Task<DocumentElectronicBillingResult> GetEletronicDocumentByIdResult(int documentID)
-        {
-            return (await DC.ExecuteProcedureAsync<DocumentElectronicBillingResult>("GetEletronicDocumentByIdResult", ("documentID", documentID))).FirstOrDefault();
-        }
+        /// <summary>Header of an electronic document by its id, with its items, payments and tax totals (read from the tables).</summary>
+        public Task<DocumentElectronicBillingResult> GetEletronicDocumentByIdResult(int documentID)
+            => ReadDocumentForElectronicBilling(documentID);
 
         /// <summary>Payroll document of one contract for electronic payroll (stored procedure).</summary>
         public async Task<DocumentForElectronicPayRollResult> GetDocumentForElectronicPayRollResult(int docNomiContratoId, string subTipodoc, bool esAjuste)
