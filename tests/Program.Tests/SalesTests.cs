@@ -326,4 +326,74 @@ public class SalesTests : IDisposable
             if (File.Exists(centralPath)) File.Delete(centralPath);
         }
     }
+
+    [Fact]
+    public async Task S7_accounts_payable_list_asks_the_GetCuentasPorPagar_procedure_with_the_screen_filters()
+    {
+        // The list is the stored procedure's (SQL Server only): the connection records the call 005 makes, then
+        // SQLite refuses it as it refuses any T-SQL.
+        using var conexion = new RecordingConnection(new SqliteConnection(ConnectionString));
+        var dc = new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>().UseSqlite(conexion).Options);
+        var vm = new ERP.Sales.ViewModels.PaymentsManagerViewModel(new UnitOfWorkEF(dc), NewUnitOfWork);
+        var desde = new DateTime(2026, 1, 1);
+        var hasta = vm.FechaPerfinUltimoDiaMes(new DateTime(2026, 2, 10));
+
+        await Assert.ThrowsAsync<SqliteException>(() => vm.LoadPaymentsResults(desde, hasta, "2205", "P1,P2", null, null, null, 30, 60, 90, 120, 180,
+            true, false, null, 15, "FC%", "3", "1", null, null, null, "110505", null));
+
+        var llamada = Assert.Single(conexion.Ejecutados);
+        Assert.StartsWith("EXEC dbo.GetCuentasPorPagar ", llamada.Sql);
+        Assert.Equal(24, llamada.Parametros.Count);
+        Assert.Equal(desde, llamada.Parametros["@perini"]);
+        Assert.Equal(new DateTime(2026, 2, 28), llamada.Parametros["@perfin"]);
+        Assert.Equal("2205", llamada.Parametros["@cuentas"]);
+        Assert.Equal("P1,P2", llamada.Parametros["@terceros"]);
+        Assert.Equal(180, llamada.Parametros["@p5"]);
+        Assert.Equal(true, llamada.Parametros["@vencidas"]);
+        Assert.Equal("FC%", llamada.Parametros["@tipolike"]);
+        Assert.Equal("3", llamada.Parametros["@areadatosID"]);
+        Assert.Equal("110505", llamada.Parametros["@cuentaEmpresa"]);
+        Assert.Equal(DBNull.Value, llamada.Parametros["@ccostos"]);
+    }
+
+    /// <summary>A SQLite connection that notes every command it runs (text and parameter values) before running it.</summary>
+    private sealed class RecordingConnection(SqliteConnection inner) : System.Data.Common.DbConnection
+    {
+        public List<(string Sql, Dictionary<string, object> Parametros)> Ejecutados { get; } = new();
+        public SqliteConnection Inner => inner;
+#pragma warning disable CS8765
+        public override string ConnectionString { get => inner.ConnectionString; set => inner.ConnectionString = value; }
+#pragma warning restore CS8765
+        public override string Database => inner.Database;
+        public override string DataSource => inner.DataSource;
+        public override string ServerVersion => inner.ServerVersion;
+        public override System.Data.ConnectionState State => inner.State;
+        public override void ChangeDatabase(string databaseName) => inner.ChangeDatabase(databaseName);
+        public override void Close() => inner.Close();
+        public override void Open() => inner.Open();
+        protected override System.Data.Common.DbTransaction BeginDbTransaction(System.Data.IsolationLevel isolationLevel) => inner.BeginTransaction(isolationLevel);
+        protected override System.Data.Common.DbCommand CreateDbCommand() => new RecordingCommand(inner.CreateCommand(), this);
+        protected override void Dispose(bool disposing) { if (disposing) inner.Dispose(); base.Dispose(disposing); }
+    }
+
+    private sealed class RecordingCommand(SqliteCommand inner, RecordingConnection owner) : System.Data.Common.DbCommand
+    {
+#pragma warning disable CS8765
+        public override string CommandText { get => inner.CommandText; set => inner.CommandText = value; }
+#pragma warning restore CS8765
+        public override int CommandTimeout { get => inner.CommandTimeout; set => inner.CommandTimeout = value; }
+        public override System.Data.CommandType CommandType { get => inner.CommandType; set => inner.CommandType = value; }
+        public override bool DesignTimeVisible { get => inner.DesignTimeVisible; set => inner.DesignTimeVisible = value; }
+        public override System.Data.UpdateRowSource UpdatedRowSource { get => inner.UpdatedRowSource; set => inner.UpdatedRowSource = value; }
+        protected override System.Data.Common.DbConnection DbConnection { get => owner; set { } }
+        protected override System.Data.Common.DbParameterCollection DbParameterCollection => inner.Parameters;
+        protected override System.Data.Common.DbTransaction DbTransaction { get => inner.Transaction; set => inner.Transaction = (SqliteTransaction)value; }
+        public override void Cancel() => inner.Cancel();
+        public override void Prepare() => inner.Prepare();
+        protected override System.Data.Common.DbParameter CreateDbParameter() => inner.CreateParameter();
+        private void Note() => owner.Ejecutados.Add((inner.CommandText, inner.Parameters.Cast<SqliteParameter>().ToDictionary(p => p.ParameterName, p => p.Value)));
+        protected override System.Data.Common.DbDataReader ExecuteDbDataReader(System.Data.CommandBehavior behavior) { Note(); return inner.ExecuteReader(behavior); }
+        public override int ExecuteNonQuery() { Note(); return inner.ExecuteNonQuery(); }
+        public override object ExecuteScalar() { Note(); return inner.ExecuteScalar(); }
+    }
 }
