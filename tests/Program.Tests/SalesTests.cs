@@ -184,27 +184,40 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public void S4_cash_receipt_withholding_follows_the_rate_minimum_base_and_customer()
+    public async Task S4_cash_receipt_of_an_invoice_takes_the_income_withholding_and_is_validated_and_saved()
     {
-        using var uow = NewUnitOfWork();
-        SeedMaster(uow);
-        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = "RC" });
-        var rc = new documento { tipo = "RC", numero = "0000000001", fecha = new DateTime(2026, 1, 20), terceroID1 = "C1" };
-        uow.GetRepository<documento>().Add(rc);
-        uow.Save();
-        var recibo = new ReceiptDocument(uow, rc, null);
-        var reteFuente = new tarete { codigo = "RF25", porcentaje = 2.5m, baseminima = 100000m };
+        using (var uow = NewUnitOfWork())
+        {
+            SeedMaster(uow);
+            uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = "RC" });
+            // The receipt pays the receivable of invoice FV-0000000001 (1,000,000), received today.
+            var rc = new documento { tipo = "RC", numero = "0000000001", fecha = DateTime.Today, fecha1 = DateTime.Today, terceroID1 = "C1", empresaID = 1 };
+            rc.itcontabs.Add(new itcontab { cuentaID = "130505", terceroID = "C1", credito = 1000000m, tdr = "FV", numdocr = "0000000001", orden = 1 });
+            uow.GetRepository<documento>().Add(rc);
+            uow.Save();
 
-        Assert.Equal(25000m, recibo.GetCalculoReteFte(reteFuente, 1000000m));
-        Assert.Equal(0m, recibo.GetCalculoReteFte(reteFuente, 50000m));   // below the rate's minimum base
-        Assert.Equal(0m, recibo.GetCalculoReteFte(null, 1000000m));
+            var recibo = new ReceiptDocument(uow, rc, null);
+            var reteFuente = new tarete { codigo = "RF25", porcentaje = 2.5m, baseminima = 100000m };
 
-        recibo.ValidaBaseMinimaImpuestos = false;                           // minimum base not checked
-        Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
+            Assert.Equal(0m, recibo.GetCalculoReteFte(reteFuente, 50000m));        // below the rate's minimum base
+            recibo.Cliente.retetodo = true;                                         // a customer withheld on every amount
+            Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
+            recibo.Cliente.retetodo = false;
 
-        recibo.ValidaBaseMinimaImpuestos = true;
-        recibo.Cliente.retetodo = true;                                     // customer withheld on every amount
-        Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
+            rc.vrretef = recibo.GetCalculoReteFte(reteFuente, 1000000m);
+            Assert.Equal(25000m, rc.vrretef);
+            rc.vrtotal = 1000000m - rc.vrretef;                                     // what the customer pays
+            Assert.Contains("forma de pago", (await Assert.ThrowsAsync<ValidationException>(() => recibo.Validate())).Message);
+
+            recibo.AddItfpago(uow.GetRepository<fpago>().Get(f => f.codigo == "EF"));  // cash for the pending amount
+            Assert.True(await recibo.SaveAsync());
+        }
+
+        using var otra = NewUnitOfWork();
+        var guardado = otra.GetRepository<documento>().Get(d => d.tipo == "RC");
+        Assert.Equal(975000m, guardado.vrtotal);
+        Assert.Equal(25000m, guardado.vrretef);
+        Assert.Equal(975000m, otra.GetRepository<itfpago>().GetQuery().Where(f => f.documentID == guardado.id).Sum(f => f.vrfpago));
     }
 
     [Fact]
