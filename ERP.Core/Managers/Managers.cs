@@ -18,7 +18,7 @@ namespace ERP.Core.Purchase
         /// <summary>Creates the save manager of a document on a unit of work.</summary>
         public delegate IDocSaveManager CreateDocSaveManager(UnitOfWorkEF uow, documento doc);
 
-        public PurchaseOrderManagement(PurchaseOrderSubModule subModule, PurchaseOrderTypeOperation typeOperation, UnitOfWorkEF uow,
+        public PurchaseOrderManagement(PurchaseOrderSubModule subModule, PurchaseOrderTypeOperation? typeOperation, UnitOfWorkEF uow,
             Func<UnitOfWorkEF> delegateCreateUoW, PurchaseCompanySettings parametrosCompra, InventoryCompanySettings parametrosInventario)
         {
             SubModule = subModule;
@@ -30,14 +30,14 @@ namespace ERP.Core.Purchase
         }
 
         public PurchaseOrderSubModule SubModule { get; }
-        public PurchaseOrderTypeOperation TypeOperation { get; }
+        public PurchaseOrderTypeOperation? TypeOperation { get; }
         public UnitOfWorkEF UoW { get; }
         public Func<UnitOfWorkEF> DelegateCreateUoW { get; }
         public PurchaseCompanySettings ParametrosCompra { get; }
         public InventoryCompanySettings ParametrosInventario { get; }
 
         /// <summary>Warnings of the last operation.</summary>
-        public List<string> WarningMessages { get; private set; } = new List<string>();
+        public System.Text.StringBuilder WarningMessages { get; private set; } = new System.Text.StringBuilder();
 
         private static string EstadoTexto(object e) => Convert.ToString(e, System.Globalization.CultureInfo.InvariantCulture);
 
@@ -85,7 +85,7 @@ namespace ERP.Core.Purchase
         /// <summary>Unit costs of the order items from the supplier's current purchase agreement (provart).</summary>
         public async Task UpdatePurcharseCosts(int ordenID, CreateDocSaveManager createDocSaveManager, Action<string> notifyProgress = null, List<int> itemsIds = null)
         {
-            WarningMessages = new List<string>();
+            WarningMessages = new System.Text.StringBuilder();
             var orden = await UoW.DC.Set<documento>().Include(d => d.itarts).FirstOrDefaultAsync(d => d.id == ordenID)
                         ?? throw new Exceptions.ValidationException($"No existe la orden {ordenID}.");
             var builder = new DocCompra(orden, UoW, DelegateCreateUoW);
@@ -94,7 +94,7 @@ namespace ERP.Core.Purchase
                 var costo = new PurchaseOrderSupplierUtility(UoW, DelegateCreateUoW).GetAgreementCost(orden.terceroID1, it.articuloID);
                 if (costo == null)
                 {
-                    WarningMessages.Add($"El artículo {it.articuloID} no tiene acuerdo de compra con el proveedor {orden.terceroID1}.");
+                    WarningMessages.AppendLine($"El artículo {it.articuloID} no tiene acuerdo de compra con el proveedor {orden.terceroID1}.");
                     continue;
                 }
                 builder.SetVrunit(costo.Value * (it.factorpres == 0 ? 1 : it.factorpres), it, false);
@@ -175,27 +175,40 @@ namespace ERP.Core.Purchase
         public void UpdateCurrentCostByPurchaseAgreement(provart agreement)
         {
             var art = UoW.DC.Set<articulo>().FirstOrDefault(a => a.codigo == agreement.articuloID);
-            var costo = EntityMapper.Get(agreement, "costo") ?? EntityMapper.Get(agreement, "vrcosto") ?? EntityMapper.Get(agreement, "precio");
-            if (art != null && costo != null) art.ultcosto = Convert.ToDecimal(costo);
+            if (art != null) art.ultcosto = agreement.vrcosto;
         }
 
+        /// <summary>Cost of the supplier's agreement for the article in force today (the latest one); null without one.</summary>
         internal decimal? GetAgreementCost(string proveedorID, string articuloID)
         {
-            var pa = UoW.DC.Set<provart>().AsNoTracking().Where(p => p.articuloID == articuloID).ToList()
-                .FirstOrDefault(p => Convert.ToString(EntityMapper.Get(p, "proveedorID") ?? EntityMapper.Get(p, "terceroID")) == proveedorID);
-            var costo = pa == null ? null : EntityMapper.Get(pa, "costo") ?? EntityMapper.Get(pa, "vrcosto") ?? EntityMapper.Get(pa, "precio");
-            return costo == null ? null : Convert.ToDecimal(costo);
+            var hoy = DateTime.Today;
+            var pa = UoW.DC.Set<provart>().AsNoTracking()
+                .Where(p => p.articuloID == articuloID && p.proveedorID == proveedorID && p.activo && p.fechadesde <= hoy && p.fechahasta >= hoy)
+                .OrderByDescending(p => p.fechadesde).FirstOrDefault();
+            return pa?.vrcosto;
         }
 
-        /// <summary>For each article, the supplier agreements ordered by cost (cheapest first).</summary>
-        public Task<List<ERP.Entities.Results.Article.ProvArtResult>> GetBestProductCostAmongMultipleSupplierAsync(List<string> articulosIDs, string proveedorID, bool soloVigentes)
+        /// <summary>
+        /// For each article, the supplier agreements (of the supplier, when given; only those active and in force
+        /// today, when soloVigentes) ordered by cost, cheapest first (the latest first among equal costs).
+        /// </summary>
+        public async Task<List<ERP.Entities.Results.Article.ProvArtResult>> GetBestProductCostAmongMultipleSupplierAsync(List<string> articulosIDs, string proveedorID = null, bool soloVigentes = true)
         {
-            var rows = UoW.DC.Set<provart>().AsNoTracking().Where(p => articulosIDs.Contains(p.articuloID)).ToList();
-            var result = rows.Select(p => EntityMapper.CopyTo(p, new ERP.Entities.Results.Article.ProvArtResult()))
-                .Where(r => proveedorID == null || Convert.ToString(EntityMapper.Get(r, "proveedorID")) == proveedorID)
-                .OrderBy(r => Convert.ToDecimal(EntityMapper.Get(r, "costo") ?? EntityMapper.Get(r, "vrcosto") ?? 0m))
-                .ToList();
-            return Task.FromResult(result);
+            var hoy = DateTime.Today;
+            var q = UoW.DC.Set<provart>().AsNoTracking().Where(p => articulosIDs.Contains(p.articuloID));
+            if (proveedorID != null) q = q.Where(p => p.proveedorID == proveedorID);
+            if (soloVigentes) q = q.Where(p => p.activo && p.fechadesde <= hoy && p.fechahasta >= hoy);
+            var rows = await q.ToListAsync();
+            return rows.OrderBy(p => p.articuloID).ThenBy(p => p.vrcosto).ThenByDescending(p => p.fechadesde)
+                .Select((p, i) => new ERP.Entities.Results.Article.ProvArtResult
+                {
+                    articuloID = p.articuloID,
+                    proveedorID = p.proveedorID,
+                    fechadesde = p.fechadesde,
+                    vrcosto = p.vrcosto,
+                    VrUCompra = p.vrcosto,
+                    orden = i + 1,
+                }).ToList();
         }
     }
 }
@@ -276,7 +289,7 @@ namespace ERP.Core.IntegrationIO
         /// <summary>Empty template of the route's details (with its customers when asked).</summary>
         public void ExportFromRutaVenDetResultsAsTemplate(Stream stream, object rutaVen, bool withCustomers) => Export(stream, new List<ERP.Entities.Results.Sales.Route.RutaVenDetResult>(), "Rutas");
 
-        public Task<List<ERP.Entities.Results.Sales.Route.RutaVenDetResult>> ImportAsRutaVenDet(Stream stream) => Import<ERP.Entities.Results.Sales.Route.RutaVenDetResult>(stream, "Rutas");
+        public Task<List<ERP.Entities.rutavendet>> ImportAsRutaVenDet(Stream stream) => Import<ERP.Entities.rutavendet>(stream, "Rutas");
     }
 
     /// <summary>Exogenous tax information formats to Excel.</summary>
