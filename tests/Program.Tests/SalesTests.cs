@@ -120,7 +120,7 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public void S2_discount_and_points_promotions_in_force_are_applied_to_the_document()
+    public void S2_discount_and_points_promotions_given_as_the_cache_of_the_promotions_procedure_are_applied_to_the_document()
     {
         using var uow = NewUnitOfWork();
         SeedMaster(uow);
@@ -155,7 +155,7 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public async Task S3_order_copied_to_another_customer_takes_its_prices_and_leaves_items_without_price_unsaved_before_the_promotions_procedure()
+    public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_stays_unsaved_before_the_promotions_procedure()
     {
         using var uow = NewUnitOfWork();
         SeedMaster(uow);
@@ -221,7 +221,7 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public async Task S5_stock_is_reserved_for_a_sales_order_up_to_what_is_on_hand()
+    public async Task S5_stock_is_reserved_for_a_sales_order_up_to_what_is_free_with_no_promotions_cached_from_the_procedure()
     {
         using var uow = NewUnitOfWork();
         SeedMaster(uow);
