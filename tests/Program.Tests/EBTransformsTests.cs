@@ -80,7 +80,7 @@ public class EBTransformsTests : IDisposable
     private async Task<int> SeedSalesInvoice(UnitOfWorkEF uow, bool complete = true)
     {
         var dc = uow.DC;
-        dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800.100.200-1", direccion = "Calle 1 # 2-3", telefono1 = "6011234567", ciudadID = "11001" });
+        dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800.100.200-1", direccion = "Calle 1 # 2-3", telefono1 = "6011234567", ciudadID = "11001", regimen = ClasesRegimen.Comun.Codigo, email = "facturacion@empresa.example" });
         dc.Add(new dpto { codigo = "11", nombre = "Bogotá D.C.", paisID = "CO" });
         dc.Add(new ciudad { codigo = "11001", nombre = "Bogotá", dptoID = "11" });
         dc.Add(new tercero
@@ -89,7 +89,7 @@ public class EBTransformsTests : IDisposable
             regimen = ClasesRegimen.Comun.Codigo, direccion = "Carrera 7 # 8-9", telefono = "3001234567",
             email = complete ? "compras@cliente.example" : null, ciudadID = complete ? "11001" : null,
         });
-        dc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, prefijoresol = "SETP", resoldian = "18760000001", resoldesde = "1", resolhasta = "5000", fechresol = new DateTime(2024, 1, 1) });
+        dc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, prefijoresol = "SETP", resoldian = "18760000001", resoldesde = "1", resolhasta = "5000", fechresol = new DateTime(2024, 1, 1), fechresolhasta = new DateTime(2025, 12, 31), resolclaveelectro = "fc8eac422eba16e22ffd8c6f94b3f40a6e38162c" });
         dc.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz 500 g" });
         dc.Add(new tariva { codigo = "19", nombre = "IVA 19%", piva = 19m });
         dc.Add(new fpago { codigo = "EF", detalle = "Efectivo", tipo = (int)TipoFormaPago.Efectivo, tipopago = (int)TipoPago.Efectivo });
@@ -99,7 +99,7 @@ public class EBTransformsTests : IDisposable
             vrsubtotal = 100000m, vriva = 19000m, vrtotal = 119000m, observac = "Entrega en bodega",
         };
         doc.itarts.Add(new itart { articuloID = "A1", cantidad = 2m, vrunit = 50000m, vrtotal = 100000m, piva = 19m, vriva = 19000m, tarivaID = "19", orden = 1 });
-        doc.itfpagos.Add(new itfpago { fpagoID = "EF", vrfpago = 119000m, orden = 1 });
+        doc.itfpagos.Add(new itfpago { fpagoID = "EF", vrfpago = 119000m, orden = 1, plazo = 30, fechaven = new DateTime(2024, 3, 31) });
         dc.Add(doc);
         await uow.SaveAsync();
         return doc.id;
@@ -201,5 +201,50 @@ public class EBTransformsTests : IDisposable
         db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe, ebdocumentid FROM main.documento");
         db.ExecuteSqlRaw("CREATE TEMP TRIGGER dbo_documento_update AFTER UPDATE ON dbo.documento BEGIN " +
                          "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe, ebdocumentid = NEW.ebdocumentid WHERE id = NEW.id; END");
+    }
+
+    [Fact(Skip = "waits for GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    public async Task E2_the_Oblelor_loader_writes_the_documents_plain_text_and_reports_a_failed_transport()
+    {
+        int id;
+        using var uow = NewUnitOfWork();
+        id = await SeedSalesInvoice(uow);
+        // The loader's binding is HTTPS only: a plain-HTTP address fails at the transport, after the
+        // document's plain text has been built and written to the loader's log.
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl + "ws/cfd", UserName = "usuario", Password = "clave", NumberIdThird = "800100200", Ambiente = 1 };
+        var loader = new ERP.EB.OblelorIntegration.DocumentLoader(uow, connection);
+        string log = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\FactElectronicaLog\\" + $"FV0000001001-{id}-EBLOG.txt";
+        try
+        {
+            var ex = await Assert.ThrowsAsync<ApplicationException>(() => loader.SendDocument(id));
+
+            Assert.Equal("Error procesando documento FV-0000001001", ex.Message);
+            Assert.Equal("Error procesando texto plano en el web service del proveedor tecnológico", ex.InnerException.Message);
+            var text = File.ReadAllText(log);
+            Assert.Contains("-TEXTO PLANO-", text);
+            Assert.Contains("|1001|", text);
+            Assert.Contains("900123456", text);
+            Assert.Contains("Arroz 500 g", text);
+            Assert.Contains("[@@CRLF]", text);
+            using var db = DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
+            Assert.Null(db.Set<documento>().AsNoTracking().Single(d => d.id == id).cufe);
+        }
+        finally
+        {
+            File.Delete(log);
+        }
+    }
+
+    [Fact(Skip = "waits for GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    public async Task E2_the_Oblelor_loader_refuses_a_customer_without_city_or_email()
+    {
+        using var uow = NewUnitOfWork();
+        int id = await SeedSalesInvoice(uow, complete: false);
+        var loader = new ERP.EB.OblelorIntegration.DocumentLoader(uow, new ElectronicInvoicingConnection { UrlWebService = baseUrl + "ws/cfd" });
+
+        var ex = await Assert.ThrowsAsync<ApplicationException>(() => loader.SendDocument(id));
+
+        Assert.Contains("no tiene una ciudad asignada", ex.InnerException.Message);
+        Assert.Contains("no tiene un email válido", ex.InnerException.Message);
     }
 }
