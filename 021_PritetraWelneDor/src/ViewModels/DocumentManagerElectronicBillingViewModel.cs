@@ -14,6 +14,7 @@ using ERP.EB.EDocuments;
 using ERP.EB.OblelorIntegration;
 using ERP.EB.ObvifenIntegration;
 using ObvifenIntegration = ERP.EB.ObvifenIntegration;
+using OblelorIntegration = ERP.EB.OblelorIntegration;
 using ERP.Entities;
 using ERP.Entities.Queries.Common;
 using ERP.Entities.Results.BillingElectronic;
@@ -433,7 +434,7 @@ namespace Pritetra.WelneDor.ViewModels
                                                     // Each returned item overwrites the row's message
                                                     // and state, so the last item decides what the row
                                                     // shows.
-                                                    if (item.EDocumentStatus == EDocumentStatus.EdsPendienteActualizarEstado)
+                                                    if (item.EDocumentStatus == EDocumentStatus.NotApply)
                                                         document.StatusMessage = "El documento no se encuentra pendiente de actualizar estado.";
                                                     else document.StatusMessage = item.EDocumentStatus.GetDescription();
 

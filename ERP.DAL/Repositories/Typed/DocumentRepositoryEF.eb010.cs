@@ -88,7 +88,7 @@ namespace ERP.DAL
                 Peso = d.peso ?? 0,
                 Bolsas = (int)d.bolsas,
                 EsFacturaDeObsequio = d.facturaobsequio,
-                Imputado = d.imputado == true ? "S" : "N",
+                Imputado = d.imputado == true,
                 Cufe = d.cufe,
                 EbDocumentid = d.ebdocumentid?.ToString(),
                 EstadoDocFE = d.estadofe,

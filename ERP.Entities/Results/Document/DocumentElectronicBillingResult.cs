@@ -34,7 +34,7 @@ public partial class DocumentElectronicBillingResult
     public DateTime? FechaResolHasta { get; set; }
     public int Id { get; set; }
     public ImptoForElectronicBillingResult ImptoForElectronicBillingResult { get; set; } = new ImptoForElectronicBillingResult();
-    public string Imputado { get; set; }
+    public bool Imputado { get; set; }
     public List<ItartForElectronicBillingResult> ItartForElectronicBillingResult { get; set; } = new List<ItartForElectronicBillingResult>();
     public List<ItFpagoForElectronicBillingResult> ItFpagoForElectronicBillingResults { get; set; } = new List<ItFpagoForElectronicBillingResult>();
     public DateTime? LogFeCreoDocumento { get; set; }
