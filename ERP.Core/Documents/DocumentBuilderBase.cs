@@ -503,6 +503,27 @@ namespace ERP.Core
             itf.fpagoID = fp?.codigo;
         }
 
+        /// <summary>The payment method the caller already holds.</summary>
+        public void SetFpago(fpago fp, itfpago itf)
+        {
+            itf.fpago = fp;
+            itf.fpagoID = fp?.codigo;
+        }
+
+        /// <summary>
+        /// Payment of a payment condition: the condition's method (its fpago, loaded or read by fpagoID), the
+        /// condition and its term (due date = document date + term); the value as in <see cref="AddItfpago(fpago, decimal)"/>.
+        /// </summary>
+        public itfpago AddItfpago(condipago cp, decimal valor = 0m)
+        {
+            if (cp == null) throw new ArgumentNullException(nameof(cp));
+            var fp = cp.fpago ?? (string.IsNullOrEmpty(cp.fpagoID) ? null : UOW.Repo<fpago>().Get(f => f.codigo == cp.fpagoID));
+            var itf = AddItfpago(fp, valor);
+            itf.condipagoID = cp.codigo;
+            SetPlazofpago(cp.plazo, itf);
+            return itf;
+        }
+
         public void SetVrfpago(decimal valor, itfpago itf, bool totalizar = true)
         {
             itf.vrfpago = valor;
@@ -710,18 +731,15 @@ namespace ERP.Core
 
         /// <summary>
         /// Validates and saves the document through the save manager, passing the processes to run
-        /// after the save, the SQL command to execute with it and the numbering. With
-        /// getConsecutiveFromVirtualNum the number the document already shows (its virtual number) is
-        /// kept as given (ConsecFueManual) instead of being numbered by consecType.
+        /// after the save, the SQL command to execute with it, the lock check and the numbering.
         /// </summary>
-        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager manager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL configuracion,
-            bool getConsecutiveFromVirtualNum = false, TipoConsecNuevoDoc consecType = TipoConsecNuevoDoc.ConsecAutomatico)
+        public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager saveManager, List<proceso> procesos, DatosExtra.ConfiguracionComandoSQL taskCommandParameter,
+            bool validarExistLock = true, TipoConsecNuevoDoc tipoConsec = TipoConsecNuevoDoc.ConsecAutomatico)
         {
-            if (manager == null) throw new ArgumentNullException(nameof(manager));
+            if (saveManager == null) throw new ArgumentNullException(nameof(saveManager));
             await Validate();
             PrepararParaGuardar();
-            var tipoConsec = getConsecutiveFromVirtualNum && !string.IsNullOrWhiteSpace(Documento.numero) ? TipoConsecNuevoDoc.ConsecFueManual : consecType;
-            bool ok = await manager.SaveDocumentAsync(IsNewDocument, tipoConsec, true, false, procesos, configuracion);
+            bool ok = await saveManager.SaveDocumentAsync(IsNewDocument, tipoConsec, validarExistLock, false, procesos, taskCommandParameter);
             if (ok) IsNewDocument = false;
             return ok;
         }
