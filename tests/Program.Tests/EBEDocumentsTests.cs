@@ -56,6 +56,11 @@ public class EBEDocumentsTests : IDisposable
                 seen.Add(new Seen(req.HttpMethod, req.Url.PathAndQuery, body, req.Headers["Authorization"], req.Headers["TenantId"], req.Headers["SOAPAction"]));
             var (status, type, text) = (req.HttpMethod, req.Url.AbsolutePath) switch
             {
+                // The status check answers for the first code posted, and for a code nobody sent.
+                ("POST", "/api/Invoice/Dian/FixAllDocumentStates") => (200, "application/json",
+                    "[{\"Cufe\":\"" + (string)JArray.Parse(body)[0] + "\",\"EDocumentStatus\":4,\"StatusMessage\":\"Aceptada\"},{\"Cufe\":\"cufe-ajeno\",\"EDocumentStatus\":5,\"StatusMessage\":\"Rechazada\"}]"),
+                ("GET", "/api/Invoice/Dian/SearchDocumentToUpdateStatus") => (200, "application/json",
+                    req.Url.Query.Contains("number=1001") ? "{\"Cufe\":\"cufe-hallado\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\"}" : "{\"Cufe\":null,\"EDocumentStatus\":0,\"StatusMessage\":\"No existe\"}"),
                 ("POST", "/connect/token") => (200, "application/json", "{\"access_token\":\"tok-123\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
                 ("POST", "/api/Factus/Dian/SendIndividualInvoice") => (200, "application/json",
                     "{\"Cufe\":\"cufe-abc\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesado\",\"IsSuccessful\":true,\"ErrorMessages\":[]}"),
@@ -352,5 +357,57 @@ public class EBEDocumentsTests : IDisposable
         Assert.Equal(Guid.Parse("6f1c2a4e-0000-4000-8000-000000000042"), doc.ebdocumentid);
         Assert.Equal((short)EstadoDocumentoFE.EnProceso, doc.estadofe);
         Assert.Equal((short)EstadoDocumentoFE.EnProceso, db.Set<itestadofe>().AsNoTracking().Single(h => h.documentID == documentID).estadofe);
+    }
+
+    [Fact]
+    public async Task E1_the_status_check_writes_the_answer_back_to_the_matching_document_only()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 4 };
+        var (uow, documentID) = await ErpWithOneDocument();
+        using (uow)
+        {
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 4), connection);
+            var sent = new List<ERP.Entities.Results.Document.DocumentElectronicBillingResult>
+            {
+                new() { Id = documentID, Cufe = "cufe-propio" },
+                new() { Id = documentID + 1000, Cufe = "cufe-sin-respuesta" },
+            };
+
+            var responses = await client.CheckAndUpdateStatus(sent, isPayroll: false);
+
+            Assert.Equal(2, responses.Count);
+            Assert.Equal(new[] { "cufe-propio", "cufe-sin-respuesta" }, JArray.Parse(Last("/api/Invoice/Dian/FixAllDocumentStates").Body).Select(t => (string)t));
+        }
+
+        using var db = Reader();
+        var doc = db.Set<documento>().AsNoTracking().Single(d => d.id == documentID);
+        Assert.Equal("cufe-propio", doc.cufe);
+        Assert.Equal((short)EDocumentStatus.DocumentAcceptedByAcquirer, doc.estadofe);
+        Assert.Equal(new[] { "Aceptada" }, db.Set<itestadofe>().AsNoTracking().Select(h => h.observac).ToArray());
+    }
+
+    [Fact]
+    public async Task E1_a_status_search_writes_a_found_code_back_and_reports_a_missing_one()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 4 };
+        var (uow, documentID) = await ErpWithOneDocument();
+        using (uow)
+        {
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 4), connection);
+
+            var missing = await client.UpdateDocumentStatus(documentID, "SETP", 999);
+            Assert.Equal((false, EDocumentStatus.NotSent, "No existe"), (missing.Item1, missing.Item2, missing.Item3));
+            Assert.Equal("/api/Invoice/Dian/SearchDocumentToUpdateStatus?prefix=SETP&number=999", Last("/api/Invoice/Dian/SearchDocumentToUpdateStatus").PathAndQuery);
+
+            var found = await client.UpdateDocumentStatus(documentID, "SETP", 1001);
+            Assert.Equal((true, EDocumentStatus.ProcessedAndIssuedToAcquirer), (found.Item1, found.Item2));
+        }
+
+        using var db = Reader();
+        var doc = db.Set<documento>().AsNoTracking().Single(d => d.id == documentID);
+        Assert.Equal("cufe-hallado", doc.cufe);
+        Assert.Equal("Emitida", db.Set<itestadofe>().AsNoTracking().Single(h => h.documentID == documentID).observac);
     }
 }
