@@ -37,7 +37,6 @@ namespace ERP.Core
                 r.cantidad = it.cantidad.GetValueOrDefault();
                 r.cantidadsugerida = it.cantidadsugerida.GetValueOrDefault();
                 r.Estado = (EstadoDocumento)it.estado;
-                r.estado = it.estado;
                 r.estadonom = Enum.IsDefined(typeof(EstadoDocumento), (int)it.estado) ? ((EstadoDocumento)it.estado).ToString() : it.estado.ToString();
                 r.OrdenPadre = it.ordenpadre;
                 r.descripcion = it.detalle;
