@@ -25,6 +25,8 @@ namespace ERP.Core.DatosExtra
         public const int Ajuste_Documento = 26;
         /// <summary>Shipping/billing address of a WooCommerce order (value not confirmed by a schema).</summary>
         public const int ConfiguracionDireccionPedidoWoocommerce = 27;
+        /// <summary>Inventory account of an account group for one VAT rate (grupoctas.datosextra).</summary>
+        public const int GrupoCtasCuentaInventarioPorImpuestoIva = 253;
     }
 
     /// <summary>
@@ -174,6 +176,18 @@ namespace ERP.Core.DatosExtra
         public PediProvDatosExtra() : base(TiposDatosExtra.PediProvDatosExtra) { }
 
         public List<ERP.Constants.TipoNumeroDoc> DocsGenerados { get; set; } = new List<ERP.Constants.TipoNumeroDoc>();
+    }
+
+    /// <summary>
+    /// Cuenta de inventario de un grupo de cuentas para una tarifa de IVA (en grupoctas.datosextra): los artículos
+    /// del grupo con esa tarifa llevan su inventario a esa cuenta en vez de la del grupo.
+    /// </summary>
+    public class GrupoCtasCuentaInventarioPorImpuestoIva : DatosExtra
+    {
+        public GrupoCtasCuentaInventarioPorImpuestoIva() : base(TiposDatosExtra.GrupoCtasCuentaInventarioPorImpuestoIva) { }
+
+        public string TarivaID { get; set; }
+        public string CtaInventID { get; set; }
     }
 
     /// <summary>Cliente y factor de reparto de una factura recurrente.</summary>

@@ -40,6 +40,9 @@ namespace ERP.Core
             InitializeDocumentBuilder();
             SetDocumento(NewDocumento(tp));
             DefaultValuesForNewDocument();
+            // The new document belongs to the unit of work from the start: saving the unit of work
+            // (or a save manager over it) inserts it with its detail.
+            if (OC != null && OC.Entry(Documento).State == EntityState.Detached) OC.Set<documento>().Add(Documento);
         }
 
         /// <summary>Existing document read by id with its detail.</summary>

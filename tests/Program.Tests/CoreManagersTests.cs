@@ -340,4 +340,41 @@ public class CoreManagersTests : IDisposable
             Assert.Equal(7, pedidos[0].FideProgramaID);
         }
     }
+
+    [Fact]
+    public async Task New_document_of_a_builder_is_inserted_when_its_unit_of_work_saves()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            SeedTipos(uow, ("OC", ClasesComprobante.OrdenDeCompra.Codigo));
+            await uow.DC.SaveChangesAsync();
+            var orden = DocCompraFactory.Create(uow, "OC", "TEST-PC", null);
+            orden.Documento.terceroID1 = "P1";
+            var it = orden.CreateItart();
+            it.articuloID = "A";
+            it.cantidadpres = 2m;
+            it.vrprecio = 10m;
+            orden.AddItartBase(it);
+            await uow.DC.SaveChangesAsync();   // as a save manager does: only SaveChanges
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var doc = uow.DC.Set<documento>().Include(d => d.itarts).AsNoTracking().Single(d => d.tipo == "OC");
+            Assert.Equal("P1", doc.terceroID1);
+            Assert.Equal(20m, Assert.Single(doc.itarts).vrtotal);
+        }
+    }
+
+    [Fact]
+    public void Account_group_inventory_account_by_vat_rate_is_read_typed_from_its_datos_extra()
+    {
+        var json = Newtonsoft.Json.JsonConvert.SerializeObject(new List<ERP.Core.DatosExtra.DatosExtra>
+        {
+            new ERP.Core.DatosExtra.GrupoCtasCuentaInventarioPorImpuestoIva { TarivaID = "19", CtaInventID = "143501" },
+            new ERP.Core.DatosExtra.GrupoCtasCuentaInventarioPorImpuestoIva { TarivaID = "05", CtaInventID = "143505" },
+        });
+        var leidos = ERP.Core.DatosExtra.DatosExtraHelper.GetObjectsFromJSON(json);
+        Assert.All(leidos, d => Assert.Equal(253, d.TipoId));
+        Assert.Equal("143505", leidos.OfType<ERP.Core.DatosExtra.GrupoCtasCuentaInventarioPorImpuestoIva>().Single(t => t.TarivaID == "05").CtaInventID);
+    }
 }
