@@ -303,7 +303,7 @@ namespace ERP.Core
         /// Horizontal calculation of an item after a change of <paramref name="campo"/>; with
         /// totalizar the document totals follow.
         /// </summary>
-        public virtual void CalculoHorzItart(itart it, ItartFields campo, bool totalizar = false)
+        public virtual void CalculoHorzItart(itart it, ItartFields campo = ItartFields.Undefined, bool totalizar = false)
         {
             if (it == null) return;
             if (it.factorpres == 0) it.factorpres = 1m;

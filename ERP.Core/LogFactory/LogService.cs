@@ -8,6 +8,9 @@ namespace ERP.Core.LogFactory
         void TraceError(string messageTemplate, params object[] args);
         void TraceInformation(string messageTemplate, params object[] args);
         void TraceWarning(string messageTemplate, params object[] args);
+
+        /// <summary>Everything this log wrote, one line per entry (the detailed account of what happened).</summary>
+        string detallado { get; }
     }
 
     /// <summary>
@@ -52,9 +55,17 @@ namespace ERP.Core.LogFactory
             return Convert.ToString(o, System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        private readonly System.Text.StringBuilder escrito = new System.Text.StringBuilder();
+
+        public string detallado
+        {
+            get { lock (escrito) return escrito.ToString(); }
+        }
+
         private void Write(string level, string template, object[] args)
         {
             var line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {level} {Render(template, args)}";
+            lock (escrito) escrito.AppendLine(line);
             Trace.WriteLine(line);
             if (string.IsNullOrEmpty(folder)) return;
             lock (sync)

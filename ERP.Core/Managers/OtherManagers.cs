@@ -316,7 +316,8 @@ namespace ERP.Core
 
         public UnitOfWorkEF UoW { get; }
         public Func<UnitOfWorkEF> CreateUoW { get; }
-        public LogFactory.ILogService Logger { get; set; } = new LogFactory.LogService();
+        /// <summary>Log of the run's errors: null while nothing went wrong (callers take a log as a failure).</summary>
+        public LogFactory.ILogService Logger { get; set; }
 
         /// <summary>Issuer registered by the electronic-billing layer; it sends the pending documents.</summary>
         public static Func<UnitOfWorkEF, Task<ElectronicIssuanceResult>> Issuer { get; set; }
@@ -330,6 +331,7 @@ namespace ERP.Core
             }
             catch (Exception ex)
             {
+                Logger ??= new LogFactory.LogService();
                 Logger.TraceError("Emisión electrónica {@error}", ex);
                 throw;
             }

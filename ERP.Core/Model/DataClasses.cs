@@ -81,8 +81,18 @@ namespace ERP.Core
     /// <summary>Body of the notification of changed products of sales orders sent to a webhook.</summary>
     public class SalesOrderProductUpdateEventRequest
     {
+        public SalesOrderProductUpdateEventRequest() { }
+
+        /// <summary>The notification of the given order lines (their state, product and order).</summary>
+        public SalesOrderProductUpdateEventRequest(List<ERP.Entities.DTO.Results.SalesOrderLineStatusResult> salesOrderLines)
+        {
+            SalesOrderLines = salesOrderLines ?? new List<ERP.Entities.DTO.Results.SalesOrderLineStatusResult>();
+            SalesOrderLineIds = SalesOrderLines.Select(l => l.Id).ToList();
+        }
+
         public int WebhookId { get; set; }
         public List<int> SalesOrderLineIds { get; set; } = new List<int>();
+        public List<ERP.Entities.DTO.Results.SalesOrderLineStatusResult> SalesOrderLines { get; set; } = new List<ERP.Entities.DTO.Results.SalesOrderLineStatusResult>();
         public DateTime EventDate { get; set; } = DateTime.Now;
     }
 

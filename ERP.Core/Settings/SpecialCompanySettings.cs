@@ -29,6 +29,13 @@ namespace ERP.Core
         public CompanySetting<string> CorreoNotificacionesEmpresa { get; }
         /// <summary>Destinatarios (separados por ; o ,) de los informes de error de las integraciones.</summary>
         public CompanySetting<string> CorreosNotificacionIntegracion { get; }
+        /// <summary>Base URL of the loyalty platform (RaldeRel) that receives the order-line webhooks.</summary>
+        public CompanySetting<string> URLBaseWebHookRaldeRel { get; }
+        /// <summary>Authentication endpoint (relative to the base URL) of that platform's webhook service.</summary>
+        public CompanySetting<string> EndPointAutenticacionServicioWebHookRaldeRel { get; }
+        /// <summary>User and password the webhook service authenticates with.</summary>
+        public CompanySetting<string> UsuarioAutenticacionWebHookRaldeRel { get; }
+        public CompanySetting<string> ContrasenaAutenticacionWebHookRaldeRel { get; }
 
         public SpecialCompanySettings(IUnitOfWork unitOfWork, Dictionary<string, string> paramConfigs = null, bool omitirValorPredeterminado = false, bool initInmediately = true)
             : base(unitOfWork, paramConfigs, omitirValorPredeterminado, initInmediately)
@@ -47,6 +54,10 @@ namespace ERP.Core
             EndPointNotificacionEstadoProductosProductoServicioWebHook = Setting<string>(nameof(EndPointNotificacionEstadoProductosProductoServicioWebHook), null);
             CorreoNotificacionesEmpresa = Setting<string>(nameof(CorreoNotificacionesEmpresa), null);
             CorreosNotificacionIntegracion = Setting<string>(nameof(CorreosNotificacionIntegracion), null);
+            URLBaseWebHookRaldeRel = Setting<string>(nameof(URLBaseWebHookRaldeRel), null);
+            EndPointAutenticacionServicioWebHookRaldeRel = Setting<string>(nameof(EndPointAutenticacionServicioWebHookRaldeRel), null);
+            UsuarioAutenticacionWebHookRaldeRel = Setting<string>(nameof(UsuarioAutenticacionWebHookRaldeRel), null);
+            ContrasenaAutenticacionWebHookRaldeRel = Setting<string>(nameof(ContrasenaAutenticacionWebHookRaldeRel), null);
             Initialize();
         }
     }

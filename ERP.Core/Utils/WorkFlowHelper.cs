@@ -30,7 +30,7 @@ namespace ERP.Core
         }
 
         /// <summary>Sets the document state and records the change in its history; returns the history row.</summary>
-        public static flujodoc ChangeStatusDocument(ERPContext dc, documento doc, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fechaAlteracion = null)
+        public static flujodoc ChangeStatusDocument(this ERPContext dc, documento doc, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fechaAlteracion = null)
         {
             if (doc == null) throw new ArgumentNullException(nameof(doc));
             var cuando = fechaAlteracion ?? DateTime.Now;
