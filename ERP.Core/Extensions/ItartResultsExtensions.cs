@@ -6,8 +6,8 @@ using Microsoft.EntityFrameworkCore;
 
 namespace ERP.Core
 {
-    /// <summary>Sales-order items (itart) as the order-item results the billing screens list and process.</summary>
-    public static class ItartResultsExtensions
+    /// <summary>Sales-order items (itart) as order-item results, for ERP.Core's own use (021 has the public GetItartPedidoVentaResultsFromItarts).</summary>
+    internal static class ItartResultsExtensions
     {
         /// <summary>
         /// One result per item, in document and line order: the item's own values, its document's type, number,
@@ -15,7 +15,7 @@ namespace ERP.Core
         /// (itart, itartID) when the result carries them. detach: the items leave the context (a read-only
         /// listing); otherwise they stay tracked so that changes made through the results are saved.
         /// </summary>
-        public static List<ItartPedidoVentaResult> GetItartPedidoVentaResultsFromItarts(this IEnumerable<itart> itarts, ERPContext dc, bool detach)
+        internal static List<ItartPedidoVentaResult> ToItartPedidoVentaResults(this IEnumerable<itart> itarts, ERPContext dc, bool detach)
         {
             var items = (itarts ?? Enumerable.Empty<itart>()).ToList();
             var docIds = items.Where(i => i.documento == null).Select(i => i.documentID).Distinct().ToList();

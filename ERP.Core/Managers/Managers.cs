@@ -293,7 +293,7 @@ namespace ERP.Core.Purchase
             if (itartOrdenCompraResult.CargadosItartsPedidoVentaRelacionados) return;
             var ids = await GetSalesOrderItemsIdsRelatedToPurchaseOrder(itartOrdenCompraResult.id);
             var its = await UoW.DC.Set<itart>().AsNoTracking().Include(i => i.documento).Where(i => ids.Contains(i.id)).ToListAsync();
-            var results = its.GetItartPedidoVentaResultsFromItarts(UoW.DC, false);
+            var results = its.ToItartPedidoVentaResults(UoW.DC, false);
             var claseRemision = ClasesComprobante.RemisionParaDespachoPedidoVenta.Codigo;
             var remisiones = await (from r in UoW.DC.Set<itart>()
                                     join d in UoW.DC.Set<documento>() on r.documentID equals d.id
