@@ -377,4 +377,106 @@ public class CoreManagersTests : IDisposable
         Assert.All(leidos, d => Assert.Equal(253, d.TipoId));
         Assert.Equal("143505", leidos.OfType<ERP.Core.DatosExtra.GrupoCtasCuentaInventarioPorImpuestoIva>().Single(t => t.TarivaID == "05").CtaInventID);
     }
+
+    private static async Task<(int orden, int itA, int itB)> OrdenConDosItems(UnitOfWorkEF uow, string proveedor, decimal cantA, decimal cantB)
+    {
+        var orden = new DocCompra(uow, "OC", "TEST-PC");
+        orden.Documento.terceroID1 = proveedor;
+        foreach (var (art, cant) in new[] { ("A", cantA), ("B", cantB) })
+        {
+            var it = orden.CreateItart();
+            it.articuloID = art;
+            it.cantidadpres = cant;
+            it.vrprecio = 10m;
+            orden.AddItartBase(it);
+        }
+        await orden.SaveAsync(false);
+        return (orden.Documento.id, orden.Itarts.Single(i => i.articuloID == "A").id, orden.Itarts.Single(i => i.articuloID == "B").id);
+    }
+
+    [Fact]
+    public async Task Withdrawn_quantity_moves_to_a_new_order_of_the_new_supplier_with_its_selected_sales_items()
+    {
+        (int orden, int itA, int itB) o;
+        using (var uow = NewUnitOfWork())
+        {
+            SeedTipos(uow, ("OC", ClasesComprobante.OrdenDeCompra.Codigo));
+            await uow.DC.SaveChangesAsync();
+            o = await OrdenConDosItems(uow, "P1", 10m, 4m);
+            uow.DC.Add(new itordcomprarelaitpedido { itordcompraID = o.itA, itpedID = 501 });
+            uow.DC.Add(new itordcomprarelaitpedido { itordcompraID = o.itA, itpedID = 502 });
+            await uow.DC.SaveChangesAsync();
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var orden = uow.DC.Set<documento>().Single(d => d.id == o.orden);
+            var mgr = new PurchaseOrderManagement(PurchaseOrderSubModule.ServiciosPedidos, PurchaseOrderTypeOperation.Transformar, uow, NewUnitOfWork, null, null);
+            await mgr.MoveItemsToNewOrder(orden, EstadoDocumento.Anulado, "P2", new[]
+            {
+                new ItartCompraCantRetira
+                {
+                    Id = o.itA, Cantidadretira = 3m,
+                    ItartPedidoRelasARetirar = { new() { Id = 501, Seleccionado = true }, new() { Id = 502, Seleccionado = false } },
+                },
+            }, null);
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var docs = uow.DC.Set<documento>().Include(d => d.itarts).AsNoTracking().ToList();
+            var original = docs.Single(d => d.id == o.orden);
+            var nueva = docs.Single(d => d.id != o.orden);
+            Assert.Equal(7m, original.itarts.Single(i => i.id == o.itA).cantidadpres);
+            Assert.Equal(4m, original.itarts.Single(i => i.id == o.itB).cantidadpres);
+            Assert.Equal(110m, original.vrsubtotal);
+            Assert.Equal("P2", nueva.terceroID1);
+            Assert.Equal("OC", nueva.tipo);
+            var movida = Assert.Single(nueva.itarts);
+            Assert.Equal(3m, movida.cantidadpres);
+            Assert.Equal(o.itA, movida.itartrID);
+            Assert.Equal((short)EstadoDocumento.Anulado, movida.estado);
+            var rels = uow.DC.Set<itordcomprarelaitpedido>().AsNoTracking().ToList();
+            Assert.Equal(movida.id, rels.Single(r => r.itpedID == 501).itordcompraID);
+            Assert.Equal(o.itA, rels.Single(r => r.itpedID == 502).itordcompraID);
+        }
+    }
+
+    [Fact]
+    public async Task Orders_of_one_supplier_are_grouped_into_the_first_and_the_others_cancelled()
+    {
+        (int orden, int itA, int itB) o1, o2, o3;
+        using (var uow = NewUnitOfWork())
+        {
+            SeedTipos(uow, ("OC", ClasesComprobante.OrdenDeCompra.Codigo));
+            await uow.DC.SaveChangesAsync();
+            o1 = await OrdenConDosItems(uow, "P1", 1m, 2m);
+        }
+        using (var uow = NewUnitOfWork())
+            o2 = await OrdenConDosItems(uow, "P1", 3m, 4m);
+        using (var uow = NewUnitOfWork())
+            o3 = await OrdenConDosItems(uow, "P9", 5m, 6m);
+
+        using (var uow = NewUnitOfWork())
+        {
+            var mgr = new PurchaseOrderManagement(PurchaseOrderSubModule.ServiciosPedidos, null, uow, NewUnitOfWork, null, null);
+            await Assert.ThrowsAsync<ERP.Core.Exceptions.ValidationException>(() => mgr.GroupPurchaseOrders(new List<int> { o1.orden, o3.orden }, null));
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var mgr = new PurchaseOrderManagement(PurchaseOrderSubModule.ServiciosPedidos, null, uow, NewUnitOfWork, null, null);
+            await mgr.GroupPurchaseOrders(new List<int> { o1.orden, o2.orden }, null);
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var docs = uow.DC.Set<documento>().Include(d => d.itarts).AsNoTracking().ToList();
+            var destino = docs.Single(d => d.id == o1.orden);
+            Assert.Equal(new[] { o1.itA, o1.itB, o2.itA, o2.itB }, destino.itarts.OrderBy(i => i.orden).Select(i => i.id).ToArray());
+            Assert.Equal(100m, destino.vrsubtotal);
+            var agrupada = docs.Single(d => d.id == o2.orden);
+            Assert.True(agrupada.anulado);
+            Assert.Equal((int)EstadoDocumento.Anulado, agrupada.estado);
+            Assert.Empty(agrupada.itarts);
+            Assert.Equal(0m, agrupada.vrsubtotal);
+            Assert.False(docs.Single(d => d.id == o3.orden).anulado);
+        }
+    }
 }
