@@ -348,8 +348,13 @@ namespace ERP.Core
 
         public UnitOfWorkEF UoW { get; }
 
+        /// <summary>
+        /// Not written: the DataCrédito report needs the customers' obligations (receivable balances, due dates and
+        /// days past due per obligation) and the bureau's record layout, and neither the receivables model nor the
+        /// report rows (inforiesgo/inforiesgodet, DataCredito_Result) carry those columns in this model.
+        /// </summary>
         public Task GenerateDataCredito(object infoRiesgo, bool guardar)
-            => throw new NotSupportedException("El informe de DataCrédito no está escrito en ERP.Core.");
+            => throw new NotSupportedException("El informe de DataCrédito no está escrito en ERP.Core: el modelo no tiene los saldos de cartera por obligación ni el formato del reporte.");
     }
 
     /// <summary>
