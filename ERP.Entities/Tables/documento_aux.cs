@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ERP.Entities
 {
@@ -22,7 +23,173 @@ namespace ERP.Entities
         public string terceroID1 { get; set; }
         public string tipo { get; set; }
         public string vendedorID { get; set; }
-        public virtual itcontab_aux itcontab_aux { get; set; }
-        public virtual itfpago_aux itfpago_aux { get; set; }
+        public int areadatos { get; set; }
+        public string ciudad { get; set; }
+        public bool EsNuevoDoc { get; set; }
+        public string pais { get; set; }
+        public decimal precio { get; set; }
+        public string anulable { get; set; }
+        public bool? apropedcarte { get; set; }
+        public bool? apropedcomer { get; set; }
+        public int areaID { get; set; }
+        public int añogen { get; set; }
+        public string bodega2ID { get; set; }
+        public string bodegaID { get; set; }
+        public decimal bolsas { get; set; }
+        public string calculan { get; set; }
+        public string canastas { get; set; }
+        public string ccostoID { get; set; }
+        public int? chequeid { get; set; }
+        public short clasedocrecepcionordencompra { get; set; }
+        public string conceptoID { get; set; }
+        public string consecutivo { get; set; }
+        public string consignacion { get; set; }
+        public string datosextra { get; set; }
+        public string depto { get; set; }
+        public decimal descuento1 { get; set; }
+        public decimal descuento2 { get; set; }
+        public decimal descuento3 { get; set; }
+        public decimal descuento4 { get; set; }
+        public decimal descuentofac { get; set; }
+        public bool despachodirecto { get; set; }
+        public int? devolcausalID { get; set; }
+        public string direccion { get; set; }
+        public string dispositivoLlave { get; set; }
+        public int? docrela1ID { get; set; }
+        public int estado { get; set; }
+        public int estadoadicional { get; set; }
+        public short estadofe { get; set; }
+        public string estadofludoc { get; set; }
+        public string estadohistorico { get; set; }
+        public string estadolocal { get; set; }
+        public int estadoproceso { get; set; }
+        public DateTime fecentreal { get; set; }
+        public DateTime fecha { get; set; }
+        public DateTime? fecha1 { get; set; }
+        public DateTime? fecha2 { get; set; }
+        public DateTime fechaent { get; set; }
+        public DateTime? fechaestado { get; set; }
+        public DateTime fechafludoc { get; set; }
+        public DateTime fechaimp { get; set; }
+        public DateTime fechaordencom { get; set; }
+        public DateTime? fecharecibe { get; set; }
+        public DateTime fechavence { get; set; }
+        public DateTime fecsist { get; set; }
+        public int? fideprogramaID { get; set; }
+        public bool? forzarNumeracion { get; set; }
+        public string fpagoID { get; set; }
+        public string idexterno { get; set; }
+        public bool? inventariado { get; set; }
+        public string lattitud { get; set; }
+        public string legaliza1 { get; set; }
+        public string listprecioID { get; set; }
+        public DateTime? logfecreo { get; set; }
+        public DateTime? logfemodi { get; set; }
+        public string logpcname { get; set; }
+        public string logpcnamemodi { get; set; }
+        public string logusucreo { get; set; }
+        public string logusumodi { get; set; }
+        public string longitud { get; set; }
+        public string lugarentrega { get; set; }
+        public int mesgen { get; set; }
+        public string meta { get; set; }
+        public string monedaext { get; set; }
+        public int nroimpre { get; set; }
+        public string numexterno { get; set; }
+        public int numimpre { get; set; }
+        public string observac { get; set; }
+        public string observac2 { get; set; }
+        public string observacfac { get; set; }
+        public string observalegaliza { get; set; }
+        public int originalID { get; set; }
+        public bool pendiente { get; set; }
+        public int periodoID { get; set; }
+        public decimal? peso { get; set; }
+        public DateTime phora { get; set; }
+        public int? planientregaID { get; set; }
+        public string plazoadd { get; set; }
+        public string plazoind { get; set; }
+        public string plazomed { get; set; }
+        public string plazoxmedref { get; set; }
+        public string poblado { get; set; }
+        public string poblado2 { get; set; }
+        public bool preconiva { get; set; }
+        public string prefijo { get; set; }
+        public decimal pretefte { get; set; }
+        public decimal preteica { get; set; }
+        public decimal preteiva { get; set; }
+        public int prioridad { get; set; }
+        public string pseudoconsec { get; set; }
+        public decimal puntos { get; set; }
+        public string refnumero1 { get; set; }
+        public string refnumero2 { get; set; }
+        public string refnumero3 { get; set; }
+        public string refnumero4 { get; set; }
+        public string refnumero5 { get; set; }
+        public string refordencom { get; set; }
+        public string refordenpref { get; set; }
+        public string refseccion { get; set; }
+        public string reftipodoc1 { get; set; }
+        public string reftipodoc2 { get; set; }
+        public string reftipodoc3 { get; set; }
+        public string reftipodoc4 { get; set; }
+        public string reftipodoc5 { get; set; }
+        public bool separacionconfirmada { get; set; }
+        public bool? sincfox { get; set; }
+        public string sistemaorigen { get; set; }
+        public string subzona { get; set; }
+        public string sucursal { get; set; }
+        public string sucursalref1 { get; set; }
+        public string sucursalref2 { get; set; }
+        public string tarete_ivaID { get; set; }
+        public string taretecreeID { get; set; }
+        public string tareteID { get; set; }
+        public string taricaID { get; set; }
+        public decimal? tasacambiof { get; set; }
+        public string tasacambioID { get; set; }
+        public string tercero2ID { get; set; }
+        public string terceroID { get; set; }
+        public string tipodocID { get; set; }
+        public string tiporeferido { get; set; }
+        public decimal? totalcajas { get; set; }
+        public decimal? totalvarios { get; set; }
+        public int usuariofludocid { get; set; }
+        public string usuariofludocnombre { get; set; }
+        public decimal valorcheque { get; set; }
+        public decimal valorflete { get; set; }
+        public string versionfila { get; set; }
+        public string viapago { get; set; }
+        public decimal vrbomberil { get; set; }
+        public decimal vrdifcontabmanual { get; set; }
+        public decimal vrdto { get; set; }
+        public decimal? vrdtoglobal { get; set; }
+        public decimal vrexcento { get; set; }
+        public decimal vrfletes { get; set; }
+        public decimal vrgravado { get; set; }
+        public decimal vrimpbolsa { get; set; }
+        public decimal vripocon { get; set; }
+        public decimal vriva { get; set; }
+        public decimal vrretecree { get; set; }
+        public decimal vrretef { get; set; }
+        public decimal vrretei { get; set; }
+        public decimal vrreteic { get; set; }
+        public decimal? vrsaldo { get; set; }
+        public decimal vrsubtotal { get; set; }
+        public decimal vrtotal { get; set; }
+        public decimal vrtotalextranjero { get; set; }
+        [InverseProperty(nameof(ERP.Entities.itart_aux.documento))]
+        public virtual ICollection<itart_aux> itart_aux { get; set; } = new HashSet<itart_aux>();
+        [InverseProperty(nameof(ERP.Entities.itcontab_aux.documento))]
+        public virtual ICollection<itcontab_aux> itcontab_aux { get; set; } = new HashSet<itcontab_aux>();
+        [InverseProperty(nameof(ERP.Entities.itfpago_aux.documento))]
+        public virtual ICollection<itfpago_aux> itfpago_aux { get; set; } = new HashSet<itfpago_aux>();
+        [ForeignKey(nameof(taricaID))]
+        public virtual tarica tarica { get; set; }
+        [ForeignKey(nameof(tarete_ivaID))]
+        public virtual tarete tarete_iva { get; set; }
+        [ForeignKey(nameof(taretecreeID))]
+        public virtual tarete taretecree { get; set; }
+        [ForeignKey(nameof(tareteID))]
+        public virtual tarete tarete_tareteID { get; set; }
     }
 }

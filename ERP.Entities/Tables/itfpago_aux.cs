@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ERP.Entities
 {
@@ -10,5 +11,28 @@ namespace ERP.Entities
         public int? chequeID { get; set; }
         public int? documentID { get; set; }
         public decimal vrfpago { get; set; }
+        public int? areadatosID { get; set; }
+        public string bancotransacbancaria { get; set; }
+        public string ccostoID { get; set; }
+        public string condipagoID { get; set; }
+        public string cuotadocr { get; set; }
+        public int docrelaID { get; set; }
+        public DateTime? fechaven { get; set; }
+        public string fpagoID { get; set; }
+        public string num { get; set; }
+        public int orden { get; set; }
+        public decimal pdtocond { get; set; }
+        public int plazo { get; set; }
+        public string terceroID { get; set; }
+        public bool transacbancariacliente { get; set; }
+        public string voucher { get; set; }
+        public decimal vrdtocond { get; set; }
+        public decimal? vrfpagoex { get; set; }
+        [ForeignKey(nameof(documentID))]
+        public virtual documento_aux documento { get; set; }
+        [ForeignKey(nameof(chequeID))]
+        public virtual cheque cheque { get; set; }
+        [ForeignKey(nameof(fpagoID))]
+        public virtual fpago fpago { get; set; }
     }
 }
