@@ -550,7 +550,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<categoriaproyecto>().HasOne(e => e.categoriagasto).WithMany().HasForeignKey(e => e.categoriagastoID);
             modelBuilder.Entity<ccosto>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
             modelBuilder.Entity<ciudad>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID).HasPrincipalKey(e => e.codigo);
-            modelBuilder.Entity<cliente>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<cliente>().HasOne(e => e.tercero).WithOne(e => e.cliente).HasForeignKey<cliente>(e => e.id);
             modelBuilder.Entity<codbar>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<conceptonomina>().HasOne(e => e.formula).WithMany().HasForeignKey(e => e.formulaID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
@@ -713,7 +713,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<tarica>().HasOne(e => e.cuenta).WithMany();
             modelBuilder.Entity<tarica>().HasOne(e => e.tarbomb).WithMany().HasForeignKey(e => e.tarbombID);
             modelBuilder.Entity<tercero>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
-            modelBuilder.Entity<tercero>().HasOne(e => e.cliente).WithMany();
             modelBuilder.Entity<tercero>().HasOne(e => e.condipago_condipagoID).WithMany();
             modelBuilder.Entity<tercero>().HasOne(e => e.tercerobase).WithMany().HasForeignKey(e => e.tercerobaseID);
             modelBuilder.Entity<tipodoc>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
