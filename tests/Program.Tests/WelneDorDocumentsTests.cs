@@ -18,7 +18,8 @@ using Pritetra.WelneDor.PlanosRegistroControl;
 namespace Program.Tests;
 
 /// <summary>
-/// Part 021 (Pritetra.WelneDor), jobs W1-W5, W16, W17 and W20: documents saved, posted, costed and
+/// Part 021 (Pritetra.WelneDor), jobs W1-W5, W16, W17 and W20 (W19 is the electronic-billing view model
+/// of 010/eb010): documents saved, posted, costed and
 /// queued through 021's own classes on the SQLite stand-in of the ERP database. Where a job reaches a
 /// stored procedure or T-SQL that SQLite cannot run, the test follows the job up to that point and says
 /// so in its name.
@@ -348,6 +349,67 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(0m, diferencia.AjustarTasaCambio(4050m, 1000m, sinTasa));
         Assert.Equal(0m, sinTasa.vrajuste);
         Assert.Empty(diferencia.GetNewItcontabsAjuste(4050m, sinTasa));
+    }
+
+    // W16: a POS invoice entered with DocVenta: the type's next number, each line's value and VAT, and
+    // the document's subtotal, VAT and total follow the lines. (A new
+    // invoice of class FacturaDeVenta asks empresaUtil.miRETECREE for its CREE rate, which 021 keeps as a
+    // retired method that always throws.)
+    [Fact]
+    public void W16_pos_invoice_entered_with_DocVenta_totals_its_lines_and_their_vat()
+    {
+        using var uow = NewUnitOfWork();
+        SeedCompany(uow);
+        uow.DC.tipodoc.Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = ClasesComprobante.FacturaPOS.Codigo, consec = 7, empresaID = 1, areadatosID = 1 });
+        uow.DC.tariva.Add(new tariva { codigo = "IVA19", piva = 19m });
+        uow.DC.tercero.Add(new tercero { id = "C1", nombre = "Cliente" });
+        uow.DC.articulo.Add(new articulo { id = "S1", codigo = "S1", nombre = "Instalacion", tarivaID = "IVA19", nombrepres = "UND", tipo = TiposArticulo.Servicio.Codigo });
+        uow.DC.articulo.Add(new articulo { id = "S2", codigo = "S2", nombre = "Soporte", tarivaID = "IVA19", nombrepres = "UND", tipo = TiposArticulo.Servicio.Codigo });
+        uow.DC.SaveChanges();
+
+        var venta = new DocVenta(uow, NewUnitOfWork, uow.DC.tipodoc.Single());
+        venta.Totalizar = true;
+        venta.SetCliente(uow.DC.tercero.Single());
+        var instalacion = venta.AdicionarServicioMasivo(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "S1"), 1000m, 2m);
+        var soporte = venta.AdicionarServicioMasivo(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "S2"), 500m, 1m);
+
+        Assert.Equal("0000000007", venta.Documento.numero);
+        Assert.Equal(2000m, instalacion.vrtotal);
+        Assert.Equal(380m, instalacion.vriva);
+        Assert.Equal(2500m, venta.Documento.vrsubtotal);
+        Assert.Equal(475m, venta.Documento.vriva);
+        Assert.Equal(2975m, venta.Documento.vrtotal);
+        Assert.Equal(new[] { 1, 2 }, venta.Itarts.Select(i => i.orden));
+    }
+
+    // W16: an inventory note (DocNotinv): each line's cost is its quantity times its unit cost, exits
+    // negative; the note's subtotal is the net cost and it counts the units in and out.
+    [Fact]
+    public void W16_inventory_note_costs_its_lines_and_nets_entries_and_exits()
+    {
+        using var uow = NewUnitOfWork();
+        SeedCompany(uow);
+        uow.DC.tipodoc.Add(new tipodoc { codigo = "NI", nombre = "Nota de inventario", clasedoc = ClasesComprobante.NotaDeInventarios.Codigo, consec = 3, empresaID = 1, areadatosID = 1, bodegaID = "B1" });
+        uow.DC.tariva.Add(new tariva { codigo = "EXC", piva = 0m });
+        uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
+        uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
+        uow.DC.SaveChanges();
+
+        var nota = DocNotinvFactory.Create(uow, "NI", "pc", NewUnitOfWork);
+        var entrada = nota.AdicionarItemConArt(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "A1"), 10m);
+        nota.SetVrunit(100m, entrada, true);
+        var salida = nota.AdicionarItemConArt(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "A2"), -4m);
+        nota.SetVrunit(50m, salida, true);
+
+        Assert.Equal("0000000003", nota.Documento.numero);
+        Assert.Equal("B1", entrada.bodegaID);
+        Assert.Equal(10m, entrada.cantidad);
+        Assert.Equal(1000m, entrada.vrcostototal);
+        Assert.Equal(-200m, salida.vrcostototal);
+        Assert.Equal(800m, nota.Documento.vrsubtotal);
+        Assert.Equal(800m, nota.Documento.vrtotal);
+        Assert.Equal(10m, nota.CantPos);
+        Assert.Equal(-4m, nota.CantNeg);
     }
 
     // W16: a receipt (DocRecaudo) must have its payment methods add up to its total, and its financial

@@ -27,17 +27,14 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The values of the configuration keys.</summary>
+        /// <summary>The values of the configuration keys (paramconfig id -> valor; all keys when null).</summary>
         public Dictionary<string, string> GetParamconfigResult(IEnumerable<string> claves)
         {
-            var rows = DC.ExecuteProcedure<ParamconfigRow>("GetParamconfigResult", ("claves", claves == null ? null : string.Join(",", claves)));
-            return rows.GroupBy(r => r.clave).ToDictionary(g => g.Key, g => g.First().valor);
-        }
-
-        private sealed class ParamconfigRow
-        {
-            public string clave { get; set; }
-            public string valor { get; set; }
+            var lista = claves?.ToList();
+            var query = DbSet.AsNoTracking();
+            if (lista != null)
+                query = query.Where(p => lista.Contains(p.id));
+            return query.ToList().GroupBy(p => p.id).ToDictionary(g => g.Key, g => g.First().valor);
         }
     }
 }
