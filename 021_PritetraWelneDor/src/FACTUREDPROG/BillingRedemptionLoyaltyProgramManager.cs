@@ -81,7 +81,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
             var pedidosTipodocIDsEnabled = new SalesCompanySettings(UoW).ObtenerTiposDocAsociadosAFunction(Functions.pedidosvtascomp);
             // Exactly one configuration row must exist for this operation type; SingleAsync throws
             // when there is none or more than one.
-            var BillingRedemptionLoyaltyProgramResults = await UoW.DC.billredemptionloyaltyprogram.SingleAsync(r => r.BillingRedemptionLoyaltyProgramTypeOperation == TypeOperation);
+            var BillingRedemptionLoyaltyProgramResults = await UoW.DC.billredemptionloyaltyprogram.SingleAsync(r => r.BillingRedemptionLoyaltyProgramTypeOperation == TypeOperation.ToString());
             // A missing filter for the requested view yields null, which leaves the document type
             // list null and skips the duplicate scan.
             var filters = BillingRedemptionLoyaltyProgramResults.BillingRedemptionLoyaltyProgramFilters.SingleOrDefault(s => s.BillingRedemptionLoyaltyProgramStatusView == billingRedemptionLoyaltyProgramStatusView);
@@ -116,7 +116,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
         public async Task<List<ItartPedidoVentaResult>> GetItartPedidoVentaResults(List<PedidoVentaResult> remisionDespachoResults)
         {
-            return (await UoW.ItartRepo.GetAsync(filter: t => remisionDespachoResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "tarea")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
+            return (await UoW.ItartRepo.GetAsync(filter: t => remisionDespachoResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "articulo")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
         }
 
 
@@ -406,7 +406,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
         public async Task<List<ItartPedidoVentaResult>> ValidateAndObtainOrderItemsToBeRecostedAndSalesPrices(List<int> itartIds, EstadoDocumento estadoFactuProg)
         {
-            return (await UoW.ItartRepo.GetAsync(filter: t => itartIds.Contains(t.id), includeProperties: "lote,lote1,tarea,itart1.documento,itart1.documento.docrela1,itart1.documento.docrela1.vdoctoprogramacions,equipo,itart1.itartr,itart1.itartr.itpedrelafactuprog_itped,itart1.itartr.documento,itart1.itartr.documento.docrela1as"))
+            return (await UoW.ItartRepo.GetAsync(filter: t => itartIds.Contains(t.id), includeProperties: "articulo,documento"))
                 .GetItartPedidoVentaResultsFromItarts(DC, false);
         }
 
@@ -422,7 +422,7 @@ namespace Pritetra.WelneDor.FACTUREDPROG
             }
             else
             {
-                var itemPedidosResults = (await UoW.ItartRepo.GetAsync(filter: t => pedidosResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "tarea")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
+                var itemPedidosResults = (await UoW.ItartRepo.GetAsync(filter: t => pedidosResults.Select(t => t.documentID).Contains(t.documentID), includeProperties: "articulo")).GetItartPedidoVentaResultsFromItarts(UoW.DC, true);
 
                 var progressStart = new ProgressNotificationProperties("Procesando recosteo y recalculo de precios", mostrarModalDisableInteraction: true);
                 var progressRecosteo = new ProgressNotificationProperties("Tiempo Total Transcurrido: {0} segundos, recosteando {1}, tiempo estimado restante: {2} segundos\r\nCantidad a recostear {3}/{4}")
@@ -461,26 +461,22 @@ namespace Pritetra.WelneDor.FACTUREDPROG
                                 // Only items whose product was actually recalculated are copied to
                                 // their pre-invoice item; an order item with no pre-invoice item
                                 // is skipped.
-                                if (RecostAndRecalcPricesProcessor.ProductIDsRecalculated.Contains(itPedVenta.arealma_articuloID.Value))
+                                // (ERP model: the processor reports article codes, and the
+                                // pre-invoice line points to the order line through itartrID.)
+                                if (RecostAndRecalcPricesProcessor.ProductIDsRecalculated.Contains(itPedVenta.articuloID))
                                 {
-                                    var itPrefactura = itPedVenta.itart1.SingleOrDefault();
+                                    var itPrefactura = UoW.DC.itart.Include(t => t.documento).SingleOrDefault(t => t.itartrID == itPedVenta.id);
                                     if (itPrefactura != null)
                                     {
-                                        itPrefactura.erptha1ID = itPedVenta.erptha1ID;
-                                        itPrefactura.erptha2ID = itPedVenta.erptha2ID;
                                         itPrefactura.cantidad = itPedVenta.cantidad;
-                                        itPrefactura.costounit = itPedVenta.costounit;
-                                        itPrefactura.precioPublicounit = itPedVenta.precioPublicounit;
-                                        itPrefactura.precioPublictotal = itPedVenta.precioPublictotal;
-                                        itPrefactura.precioNetounit = itPedVenta.precioNetounit;
-                                        itPrefactura.precioNeto = itPedVenta.precioNeto;
-                                        itPrefactura.costo = itPedVenta.costo;
-                                        itPrefactura.cantusada = itPedVenta.cantusada;
-                                        itPrefactura.usacantusada = itPedVenta.usacantusada;
-                                        itPrefactura.egreso = itPedVenta.egreso;
-                                        itPrefactura.ingreso = itPedVenta.ingreso;
-                                        itPrefactura.ultimocliprov = itPedVenta.ultimocliprov;
-                                        itPrefactura.ultimoprecio = itPedVenta.ultimoprecio;
+                                        itPrefactura.cantidadpres = itPedVenta.cantidadpres;
+                                        itPrefactura.vrcosto = itPedVenta.vrcosto;
+                                        itPrefactura.vrcostototal = itPedVenta.vrcostototal;
+                                        itPrefactura.vrprecio = itPedVenta.vrprecio;
+                                        itPrefactura.vrunit = itPedVenta.vrunit;
+                                        itPrefactura.vrsubtotal = itPedVenta.vrsubtotal;
+                                        itPrefactura.vriva = itPedVenta.vriva;
+                                        itPrefactura.vrtotal = itPedVenta.vrtotal;
 
                                         WorkFlowHelper.ChangeStatusFactuPrograItart(UoW.DC, itPrefactura.documento, itPrefactura, EstadoDocumento.PrefacturaCreada, UoW.DC.CurrentUser, observacEstado: "Prefactura recosteada y precio recalculado", fechaAlteracion: UoW.DC.GetDateTimeWithElapsedTime(-1));
                                     }
