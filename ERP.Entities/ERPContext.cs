@@ -568,7 +568,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<consservicio>().HasOne(e => e.articulo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.cargo).WithMany();
             modelBuilder.Entity<contrato>().HasOne(e => e.nomina).WithMany();
-            modelBuilder.Entity<contrato>().HasOne(e => e.tercero1).WithMany();
+            modelBuilder.Entity<contrato>().HasOne(e => e.tercero1).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<ctasconceptonomi>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptonominaID);
             modelBuilder.Entity<direccionpostal>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
             modelBuilder.Entity<docnomicontrato>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
@@ -603,8 +603,6 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.tercero1).WithMany().HasForeignKey(e => e.terceroID1);
             modelBuilder.Entity<documento>().HasOne(e => e.tipodoc).WithMany().HasForeignKey(e => e.tipo);
             modelBuilder.Entity<documento>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
-            modelBuilder.Entity<documento_aux>().HasOne(e => e.itcontab_aux).WithMany();
-            modelBuilder.Entity<documento_aux>().HasOne(e => e.itfpago_aux).WithMany();
             modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany();
             modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany().HasForeignKey(e => e.reteftedescontID);
@@ -616,7 +614,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<flujodoc>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
             modelBuilder.Entity<flujodoc>().HasOne(e => e.planientregadt).WithMany();
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
-            modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercerofondo).WithMany();
+            modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercerofondo).WithMany().HasForeignKey(e => e.fondoID);
             modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
             modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany().HasForeignKey(e => e.imptoimpuestoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
@@ -665,7 +663,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany(e => e.itimptoretes).HasForeignKey(e => e.documentoID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.itart).WithMany();
             modelBuilder.Entity<itimptorete>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
-            modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany();
+            modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptoID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany();
             modelBuilder.Entity<itnomi>().HasOne(e => e.contrato).WithMany().HasForeignKey(e => e.contratoID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);

@@ -186,10 +186,10 @@ namespace ERP.DAL
                 ("vista", (int)vista), ("vendedorID", vendedorID));
 
         /// <summary>Electronic documents in the states, of the document classes, between the state dates.</summary>
-        public Task<List<DocumentElectronicBillingResult>> GetEletronicDocumentsByStateResults(IEnumerable<object> estados, IEnumerable<string> clasesdoc, int topRows,
+        public Task<List<DocumentElectronicBillingResult>> GetEletronicDocumentsByStateResults(IEnumerable<ERP.Constants.EstadoDocumentoFE> estados, IEnumerable<string> clasesdoc, int topRows,
             DateTime? fechaDesde, DateTime? fechaHasta, bool incluirPOS) =>
             DC.ExecuteProcedureAsync<DocumentElectronicBillingResult>("GetEletronicDocumentsByStateResults",
-                ("estados", estados == null ? null : string.Join(",", estados.Select(e => Convert.ToInt32(e)))),
+                ("estados", estados == null ? null : string.Join(",", estados.Select(e => (int)e))),
                 ("clasesdoc", clasesdoc == null ? null : string.Join(",", clasesdoc)), ("topRows", topRows), ("fechaDesde", fechaDesde),
                 ("fechaHasta", fechaHasta), ("incluirPOS", incluirPOS));
 
