@@ -69,7 +69,7 @@ namespace Pritetra.WelneDor
                     {
                         PropertyValues originalValues = this.DC.Entry<itart>(entity).OriginalValues;
                         decimal num = Convert.ToDecimal(originalValues["cantidad"]);
-                        short estadoProceso = (short)originalValues["estadoproceso"];
+                        short estadoProceso = Convert.ToInt16(originalValues["estadoproceso"]);
                         bool cantidadCambiada = num != entity.cantidad;
                         // A line already processed (estadoproceso 1) whose quantity changed goes
                         // back to state 2, and its previous quantity is kept in cantidadoriginal.
@@ -452,6 +452,8 @@ namespace Pritetra.WelneDor
                 if (isPrivateTransaction)
                     Transac?.Rollback();
                 string message = string.Empty;
+                // The Windows event log exists only on Windows; elsewhere the failure is only rethrown.
+                if (OperatingSystem.IsWindows())
                 using (EventLog eventLog = new EventLog("Application"))
                 {
                     eventLog.Source = "Application";
