@@ -334,6 +334,51 @@ public class WelneDorPayrollTests : IDisposable
         }
     }
 
+    [Fact]
+    public void Company_formulas_are_read_from_the_database_in_the_version_in_force_at_the_document_date()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            var sueldo = new formula { codigo = "F_SUELDO", nombre = "Sueldo" };
+            var dias = new formula { codigo = "DIASMES", nombre = "Dias del mes" };
+            uow.DC.formula.AddRange(sueldo, dias);
+            uow.DC.SaveChanges();
+            uow.DC.itformula.AddRange(
+                new itformula { formulaID = sueldo.id, expresion = "SalarioBasico / DIASMES * 10", fechainicio = new DateTime(2023, 1, 1), fechafin = new DateTime(2023, 12, 31) },
+                new itformula { formulaID = sueldo.id, expresion = "SalarioBasico / HorasMesLaboral * HorasPeriocidad", fechainicio = new DateTime(2024, 1, 1), fechafin = new DateTime(2024, 12, 31) },
+                new itformula { formulaID = dias.id, expresion = "30", fechainicio = new DateTime(2020, 1, 1), fechafin = new DateTime(2030, 12, 31) });
+            uow.DC.conceptonomina.Add(new conceptonomina { codigo = "SUELDO", clase = ClaseConceptoNomina.Salario.Codigo, formulaID = sueldo.id });
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var vars = VarsCollection.ConstruirColeccion(Fin, () => NewUnitOfWork(), uow);
+            Assert.Equal("SalarioBasico / HorasMesLaboral * HorasPeriocidad", vars["F_SUELDO"].Expresion);
+            Assert.Equal(TipoVarNomi.FormulaConcepto, vars["F_SUELDO"].Tipo);
+            Assert.Equal(TipoVarNomi.FormulaLibre, vars["DIASMES"].Tipo);
+            Assert.Equal(TipoVarNomi.FuncionSistema, vars["SalarioBasico"].Tipo);
+
+            var info = new DatosFNomi
+            {
+                UoW = uow,
+                DC = uow.DC,
+                Itnomi = new itnomi { salariobasico = 2400000m },
+                ContratoDTO = new ContratoDTO { id = ContratoId, HorasMesLaboral = 240, HorasTurnoLaboral = 8 },
+                periodonomiDTO = new PeriodoNomiDTO { fechainicio = Inicio, fechafin = Fin, dias = 15 },
+                VariablesCalculadas = new Dictionary<string, decimal>(),
+            };
+            // 2,400,000 / 240 x (15 x 8)
+            Assert.Equal(1200000m, FormulaNomiUtil.CalcularFNomina(vars["F_SUELDO"], vars, info));
+
+            // the collection of a document of 2023 takes the 2023 version: 2,400,000 / 30 x 10
+            var vars2023 = VarsCollection.ConstruirColeccion(new DateTime(2023, 6, 30), () => NewUnitOfWork(), uow);
+            info.VariablesCalculadas = new Dictionary<string, decimal>();
+            Assert.Equal(800000m, FormulaNomiUtil.CalcularFNomina(vars2023["F_SUELDO"], vars2023, info));
+            Assert.Equal(new[] { "DIASMES", "SalarioBasico" }, vars2023["F_SUELDO"].Variables.OrderBy(v => v, StringComparer.Ordinal));
+        }
+    }
+
     // ---------------------------------------------------------------- W18: commissions
 
     private static void IniciarAplicacion(string connectionString)
