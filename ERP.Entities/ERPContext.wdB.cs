@@ -13,6 +13,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<conceptofijo>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptonominaID);
             modelBuilder.Entity<conceptonov>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptonominaID);
             modelBuilder.Entity<conceptonov>().HasOne(e => e.periodonomi).WithMany().HasForeignKey(e => e.periodonomiID);
+            modelBuilder.Entity<contrato>().HasOne(e => e.cargo).WithMany().HasForeignKey(e => e.cargoID);
             modelBuilder.Entity<ctasconceptonomi>().HasOne(e => e.conceptonomina).WithMany(e => e.ctasconceptonomis).HasForeignKey(e => e.conceptonominaID);
             // A commission rule names its seller group and its third-party group (both grupoter rows, whose members are tergrupo rows).
             modelBuilder.Entity<regla>().HasOne(e => e.grupovendedor).WithMany().HasForeignKey(e => e.grupovendID);

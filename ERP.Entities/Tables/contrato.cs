@@ -9,6 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int? areadatosID { get; set; }
         public string ccostoID { get; set; }
+        public string cargoID { get; set; }
         public DateTime fechafin { get; set; }
         public DateTime fechaini { get; set; }
         public string numcontrato { get; set; }
