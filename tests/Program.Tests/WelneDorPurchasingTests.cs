@@ -269,5 +269,62 @@ public class WelneDorPurchasingTests : IDisposable
         Assert.Equal("No se encontró la factura de venta 'FV9' en la base de datos ", ex.Message);
         Assert.Equal(1, uow.DC.documento.Count());
     }
+    [Fact]
+    public async Task Purchase_order_draft_is_generated_as_a_purchase_order_of_the_supplier_in_presentations()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            SavePurchaseSettings(uow, "OCP", "B01");
+            uow.DC.Add(new tipodoc { codigo = "OCP", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new bodega { codigo = "B01", nombre = "Principal" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            await uow.DC.SaveChangesAsync();
+        }
+
+        PediprovdetResult line;
+        List<PediprovOrdenCompraPreliminarResult> drafts;
+        using (var uow = NewUnitOfWork())
+        {
+            var manager = new SupplierPuchasingManager(uow, NewUnitOfWork, NewSupplierOrder("P1"), SupplierPuchasingManager.MetodoPedidoProv.ReposicionMinima);
+            // 25 units in boxes of 12, at 2.50 a unit
+            line = new PediprovdetResult
+            {
+                sel = true,
+                proveedorID = "P1",
+                nomproveedor = "Proveedor uno",
+                cantidadpres = 25,
+                datosextra = ERP.Core.DatosExtra.DatosExtraHelper.AddObjectToCollection(new ItartCompraDatosExtra(), null),
+                pediprovdet = new pediprovdet { articuloID = "A1", proveedorID = "P1", factorpres = 1, cantidadpres = 25, vrcostounit = 2.5m },
+                PediprovdetCantidadesBodegasOrdenCompraResult = new List<PediprovdetCantidadBodegaOrdenCompraResult>
+                {
+                    new PediprovdetCantidadBodegaOrdenCompraResult { BodegaID = "B01", BodegaOrigenID = "B01", CantidadPres = 25, FactorPres = 12 }
+                }
+            };
+            manager.PediProvDetResults.Add(line);
+            drafts = manager.GenerarOrdenesCompraPreliminar();
+            // the orders are saved first; then the document process scheduler is loaded, which reads a
+            // stored procedure (EXEC) the SQLite stand-in does not have
+            var ex = await Assert.ThrowsAsync<SqliteException>(() => manager.CreateOrdenesCompraAsync());
+            Assert.Contains("EXEC", ex.Message);
+        }
+
+        // the draft's line is marked as crossed into a purchase order, so a second run skips it
+        var draftLine = drafts.Single().pediprovdetResults.Single();
+        Assert.True(ERP.Core.DatosExtra.DatosExtraHelper.FindObject<ItartCompraDatosExtra>(draftLine.datosextra).PediProvDetCruzado);
+        Assert.Equal(draftLine.datosextra, draftLine.pediprovdet.datosextra);
+        using (var uow = NewUnitOfWork())
+        {
+            var orden = uow.DC.documento.Include(d => d.itarts).Single();
+            Assert.Equal("OCP", orden.tipo);
+            Assert.Equal("P1", orden.terceroID1);
+            var item = Assert.Single(orden.itarts);
+            Assert.Equal("A1", item.articuloID);
+            Assert.Equal(12m, item.factorpres);
+            Assert.Equal(2m, item.cantidadpres);     // 25 / 12 = 2.08 boxes, rounded
+            Assert.Equal(30m, item.vrunit);          // 2.50 x 12 a box
+            Assert.Equal("B01", item.bodegaID);
+        }
+    }
 }
 #endif
