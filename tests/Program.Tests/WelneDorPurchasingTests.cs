@@ -194,9 +194,9 @@ public class WelneDorPurchasingTests : IDisposable
     {
         // the WMS confirmation tables live in the ERP database, filled by the WMS (Inlog)
         uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_cabecera (pedido TEXT, estado TEXT, Albara TEXT, numfic TEXT)");
-        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_detalle (pedido TEXT, articu TEXT, canteo NUMERIC, numfic TEXT)");
+        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_detalle (pedido TEXT, articu TEXT, canteo NUMERIC, numfic TEXT, estado TEXT)");
         uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_cabecera (pedido, estado, Albara, numfic) VALUES ({0}, 'PE', 'ALB-1', {1})", pedido.ToString(), numfic);
-        uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_detalle (pedido, articu, canteo, numfic) VALUES ({0}, 'A1', 6, {1})", pedido.ToString(), numfic);
+        uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_detalle (pedido, articu, canteo, numfic, estado) VALUES ({0}, 'A1', 6, {1}, 'PE')", pedido.ToString(), numfic);
     }
 
     [Fact]
@@ -215,6 +215,47 @@ public class WelneDorPurchasingTests : IDisposable
         Assert.Contains("OC1-77 no se encuentra procesado", ex.InnerException.Message);
         Assert.Contains(wms.logs, l => l.mensaje == "Consultando ordenes de compra confirmadas en Inlog");
         Assert.False(wms.ProcesoOcupado);
+    }
+
+    [Fact]
+    public async Task Wms_confirmed_purchase_order_becomes_a_purchase_of_the_received_quantities()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "OC1", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            // manual numbering: the automatic one is a T-SQL update the stand-in does not run
+            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            uow.DC.Add(new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", detalle = "Tuerca" });
+            var orden = new documento { id = 501, tipo = "OC1", numero = "77", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.Procesado, fecha = new DateTime(2026, 3, 2) };
+            orden.itarts.Add(new itart { id = 5011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, vrunit = 3, vrprecio = 3 });
+            orden.itarts.Add(new itart { id = 5012, articuloID = "A2", orden = 2, factorpres = 1, cantidadpres = 5, cantidad = 5, vrunit = 4, vrprecio = 4 });
+            uow.DC.Add(orden);
+            await uow.DC.SaveChangesAsync();
+            // the WMS received 6 of the 10 screws and none of the nuts
+            CreateWmsPurchaseConfirmation(uow, 501, "F1");
+        }
+
+        bool done;
+        using (var uow = NewUnitOfWork())
+        {
+            done = await new IntegracionWMS(uow, NewUnitOfWork).IntegrarWmsOrdenesCompra();
+        }
+
+        Assert.True(done);
+        using (var uow = NewUnitOfWork())
+        {
+            var compra = uow.DC.documento.Include(d => d.itarts).Single(d => d.tipo == "FC01");
+            Assert.Equal(501, compra.docrela1ID);
+            Assert.Equal("ALB-1", compra.numexterno);
+            var item = Assert.Single(compra.itarts);
+            Assert.Equal("A1", item.articuloID);
+            Assert.Equal(6m, item.cantidadpres);
+            Assert.Equal(5011, item.itartrID);
+            Assert.Equal(6m, uow.DC.itart.Single(i => i.id == 5011).cantcruza);
+            Assert.Equal("OK", uow.DC.Database.SqlQueryRaw<string>("SELECT estado AS Value FROM wms_confirmacion_orden_cabecera").Single());
+        }
     }
 
     [Fact]
