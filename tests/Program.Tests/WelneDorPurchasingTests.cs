@@ -10,6 +10,7 @@ using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Pritetra.WelneDor;
 using Pritetra.WelneDor.Purchase;
+using Pritetra.WelneDor.ViewModels;
 
 namespace Program.Tests;
 
@@ -188,6 +189,51 @@ public class WelneDorPurchasingTests : IDisposable
         Assert.Equal(new[] { 11, 12, 21 }, conversion.ItartsRemisionResults.Select(t => t.id).OrderBy(i => i).ToArray());
         Assert.All(conversion.ItartsRemisionResults, t => Assert.Equal("P1", t.proveedorID));
         Assert.Equal(4m, conversion.ItartsRemisionResults.Single(t => t.id == 21).cantidadpres);
+    }
+
+    [Fact]
+    public async Task Selected_purchase_order_is_received_into_a_purchase_of_what_is_left_to_receive()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "OC1", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            // manual numbering: the automatic one is a T-SQL update the stand-in does not run
+            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            uow.DC.Add(new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", detalle = "Tuerca" });
+            var orden = new documento { id = 601, tipo = "OC1", numero = "88", terceroID1 = "P1", estado = (int)EstadoDocumento.Aprobado, fecha = DateTime.Today };
+            // 4 of the 10 screws were received before; the nuts are all pending
+            orden.itarts.Add(new itart { id = 6011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, cantcruza = 4, vrunit = 3, vrprecio = 3 });
+            orden.itarts.Add(new itart { id = 6012, articuloID = "A2", orden = 2, factorpres = 1, cantidadpres = 5, cantidad = 5, vrunit = 4, vrprecio = 4 });
+            uow.DC.Add(orden);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var gestion = new GestionOrdenCompraViewModel(uow, NewUnitOfWork, PurchaseOrderSubModule.ServiciosPedidos);
+            await gestion.CargarOrdenesCompra(new[] { EstadoDocumento.Aprobado });
+            var ordenRes = Assert.Single(gestion.OrdenCompraResults);
+            Assert.Equal(601, ordenRes.documentoID);
+            ordenRes.Sel = true;
+            // the purchase is saved first; then the pending document processes are run, which reads a
+            // stored procedure (EXEC) the SQLite stand-in does not have
+            var ex = await Assert.ThrowsAsync<SqliteException>(() => gestion.ComandoCompletarRecepcion(EstadoDocumento.Completado, entradaParcial: false));
+            Assert.Contains("EXEC", ex.Message);
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var compra = uow.DC.documento.Include(d => d.itarts).Single(d => d.tipo == "FC01");
+            Assert.Equal(601, compra.docrela1ID);
+            Assert.Equal("P1", compra.terceroID1);
+            Assert.Equal(new[] { ("A1", 6m, (int?)6011), ("A2", 5m, (int?)6012) },
+                compra.itarts.OrderBy(i => i.articuloID).Select(i => (i.articuloID, i.cantidadpres, i.itartrID)).ToArray());
+            var lineasOrden = uow.DC.itart.Where(i => i.documentID == 601).OrderBy(i => i.id).ToList();
+            Assert.All(lineasOrden, i => Assert.Equal(i.cantidadpres, i.cantcruza));
+            Assert.Equal((int)EstadoDocumento.Completado, uow.DC.documento.Single(d => d.id == 601).estado);
+        }
     }
 
     private void CreateWmsPurchaseConfirmation(UnitOfWorkEF uow, int pedido, string numfic)
