@@ -386,11 +386,10 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
 
                             var manager = new DocSaveManager(UoWEx, nuevoDocObsequio);
                             await salesDocumentObsequio.SaveDocumentAsync(
-                                manager: manager,
+                                saveManager: manager,
                                 procesos: null,
-                                configuracion: null,
-                                getConsecutiveFromVirtualNum: false,
-                                consecType: TipoConsecNuevoDoc.TipoDoc);
+                                taskCommandParameter: null,
+                                tipoConsec: TipoConsecNuevoDoc.TipoDoc);
 
                         }
                     #endregion
@@ -425,11 +424,10 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
 
                             var manager = new DocSaveManager(UoWEx, nuevoDocObsequio);
                             await salesDocumentValor.SaveDocumentAsync(
-                                manager: manager,
+                                saveManager: manager,
                                 procesos: null,
-                                configuracion: null,
-                                getConsecutiveFromVirtualNum: false,
-                                consecType: TipoConsecNuevoDoc.TipoDoc);
+                                taskCommandParameter: null,
+                                tipoConsec: TipoConsecNuevoDoc.TipoDoc);
                         }
 
                         #endregion

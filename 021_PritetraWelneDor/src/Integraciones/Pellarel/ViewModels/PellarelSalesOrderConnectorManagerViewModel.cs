@@ -66,7 +66,7 @@ namespace Pritetra.WelneDor.Integraciones.Pellarel.ViewModels
             try
             {
                 ReportProcess?.Invoke("Cargando datos..");
-                var list = await _pellarelIntegrationModel.UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource();
+                var list = await _pellarelIntegrationModel.UpdateSalesOrderInPellarelPriteLorSalesOrderDataSource(null);
                 PedidosLogisticaEntities.Clear();
                 list.ForEach(t => PedidosLogisticaEntities.Add(t));
                 IsDirty = false;
