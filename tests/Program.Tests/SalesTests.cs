@@ -120,7 +120,7 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public void S2_discount_and_points_promotions_in_force_are_applied_to_the_document()
+    public void S2_discount_and_points_promotions_given_as_the_cache_of_the_promotions_procedure_are_applied_to_the_document()
     {
         using var uow = NewUnitOfWork();
         SeedMaster(uow);
@@ -155,7 +155,7 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public async Task S3_order_copied_to_another_customer_takes_its_prices_and_leaves_items_without_price_unsaved_before_the_promotions_procedure()
+    public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_stays_unsaved_before_the_promotions_procedure()
     {
         using var uow = NewUnitOfWork();
         SeedMaster(uow);
@@ -184,31 +184,44 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public void S4_cash_receipt_withholding_follows_the_rate_minimum_base_and_customer()
+    public async Task S4_cash_receipt_of_an_invoice_takes_the_income_withholding_and_is_validated_and_saved()
     {
-        using var uow = NewUnitOfWork();
-        SeedMaster(uow);
-        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = "RC" });
-        var rc = new documento { tipo = "RC", numero = "0000000001", fecha = new DateTime(2026, 1, 20), terceroID1 = "C1" };
-        uow.GetRepository<documento>().Add(rc);
-        uow.Save();
-        var recibo = new ReceiptDocument(uow, rc, null);
-        var reteFuente = new tarete { codigo = "RF25", porcentaje = 2.5m, baseminima = 100000m };
+        using (var uow = NewUnitOfWork())
+        {
+            SeedMaster(uow);
+            uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = "RC" });
+            // The receipt pays the receivable of invoice FV-0000000001 (1,000,000), received today.
+            var rc = new documento { tipo = "RC", numero = "0000000001", fecha = DateTime.Today, fecha1 = DateTime.Today, terceroID1 = "C1", empresaID = 1 };
+            rc.itcontabs.Add(new itcontab { cuentaID = "130505", terceroID = "C1", credito = 1000000m, tdr = "FV", numdocr = "0000000001", orden = 1 });
+            uow.GetRepository<documento>().Add(rc);
+            uow.Save();
 
-        Assert.Equal(25000m, recibo.GetCalculoReteFte(reteFuente, 1000000m));
-        Assert.Equal(0m, recibo.GetCalculoReteFte(reteFuente, 50000m));   // below the rate's minimum base
-        Assert.Equal(0m, recibo.GetCalculoReteFte(null, 1000000m));
+            var recibo = new ReceiptDocument(uow, rc, null);
+            var reteFuente = new tarete { codigo = "RF25", porcentaje = 2.5m, baseminima = 100000m };
 
-        recibo.ValidaBaseMinimaImpuestos = false;                           // minimum base not checked
-        Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
+            Assert.Equal(0m, recibo.GetCalculoReteFte(reteFuente, 50000m));        // below the rate's minimum base
+            recibo.Cliente.retetodo = true;                                         // a customer withheld on every amount
+            Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
+            recibo.Cliente.retetodo = false;
 
-        recibo.ValidaBaseMinimaImpuestos = true;
-        recibo.Cliente.retetodo = true;                                     // customer withheld on every amount
-        Assert.Equal(1250m, recibo.GetCalculoReteFte(reteFuente, 50000m));
+            rc.vrretef = recibo.GetCalculoReteFte(reteFuente, 1000000m);
+            Assert.Equal(25000m, rc.vrretef);
+            rc.vrtotal = 1000000m - rc.vrretef;                                     // what the customer pays
+            Assert.Contains("forma de pago", (await Assert.ThrowsAsync<ValidationException>(() => recibo.Validate())).Message);
+
+            recibo.AddItfpago(uow.GetRepository<fpago>().Get(f => f.codigo == "EF"));  // cash for the pending amount
+            Assert.True(await recibo.SaveAsync());
+        }
+
+        using var otra = NewUnitOfWork();
+        var guardado = otra.GetRepository<documento>().Get(d => d.tipo == "RC");
+        Assert.Equal(975000m, guardado.vrtotal);
+        Assert.Equal(25000m, guardado.vrretef);
+        Assert.Equal(975000m, otra.GetRepository<itfpago>().GetQuery().Where(f => f.documentID == guardado.id).Sum(f => f.vrfpago));
     }
 
     [Fact]
-    public async Task S5_stock_is_reserved_for_a_sales_order_up_to_what_is_on_hand()
+    public async Task S5_stock_is_reserved_for_a_sales_order_up_to_what_is_free_with_no_promotions_cached_from_the_procedure()
     {
         using var uow = NewUnitOfWork();
         SeedMaster(uow);
@@ -325,5 +338,75 @@ public class SalesTests : IDisposable
             SqliteConnection.ClearAllPools();
             if (File.Exists(centralPath)) File.Delete(centralPath);
         }
+    }
+
+    [Fact]
+    public async Task S7_accounts_payable_list_asks_the_GetCuentasPorPagar_procedure_with_the_screen_filters()
+    {
+        // The list is the stored procedure's (SQL Server only): the connection records the call 005 makes, then
+        // SQLite refuses it as it refuses any T-SQL.
+        using var conexion = new RecordingConnection(new SqliteConnection(ConnectionString));
+        var dc = new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>().UseSqlite(conexion).Options);
+        var vm = new ERP.Sales.ViewModels.PaymentsManagerViewModel(new UnitOfWorkEF(dc), NewUnitOfWork);
+        var desde = new DateTime(2026, 1, 1);
+        var hasta = vm.FechaPerfinUltimoDiaMes(new DateTime(2026, 2, 10));
+
+        await Assert.ThrowsAsync<SqliteException>(() => vm.LoadPaymentsResults(desde, hasta, "2205", "P1,P2", null, null, null, 30, 60, 90, 120, 180,
+            true, false, null, 15, "FC%", "3", "1", null, null, null, "110505", null));
+
+        var llamada = Assert.Single(conexion.Ejecutados);
+        Assert.StartsWith("EXEC dbo.GetCuentasPorPagar ", llamada.Sql);
+        Assert.Equal(24, llamada.Parametros.Count);
+        Assert.Equal(desde, llamada.Parametros["@perini"]);
+        Assert.Equal(new DateTime(2026, 2, 28), llamada.Parametros["@perfin"]);
+        Assert.Equal("2205", llamada.Parametros["@cuentas"]);
+        Assert.Equal("P1,P2", llamada.Parametros["@terceros"]);
+        Assert.Equal(180, llamada.Parametros["@p5"]);
+        Assert.Equal(true, llamada.Parametros["@vencidas"]);
+        Assert.Equal("FC%", llamada.Parametros["@tipolike"]);
+        Assert.Equal("3", llamada.Parametros["@areadatosID"]);
+        Assert.Equal("110505", llamada.Parametros["@cuentaEmpresa"]);
+        Assert.Equal(DBNull.Value, llamada.Parametros["@ccostos"]);
+    }
+
+    /// <summary>A SQLite connection that notes every command it runs (text and parameter values) before running it.</summary>
+    private sealed class RecordingConnection(SqliteConnection inner) : System.Data.Common.DbConnection
+    {
+        public List<(string Sql, Dictionary<string, object> Parametros)> Ejecutados { get; } = new();
+        public SqliteConnection Inner => inner;
+#pragma warning disable CS8765
+        public override string ConnectionString { get => inner.ConnectionString; set => inner.ConnectionString = value; }
+#pragma warning restore CS8765
+        public override string Database => inner.Database;
+        public override string DataSource => inner.DataSource;
+        public override string ServerVersion => inner.ServerVersion;
+        public override System.Data.ConnectionState State => inner.State;
+        public override void ChangeDatabase(string databaseName) => inner.ChangeDatabase(databaseName);
+        public override void Close() => inner.Close();
+        public override void Open() => inner.Open();
+        protected override System.Data.Common.DbTransaction BeginDbTransaction(System.Data.IsolationLevel isolationLevel) => inner.BeginTransaction(isolationLevel);
+        protected override System.Data.Common.DbCommand CreateDbCommand() => new RecordingCommand(inner.CreateCommand(), this);
+        protected override void Dispose(bool disposing) { if (disposing) inner.Dispose(); base.Dispose(disposing); }
+    }
+
+    private sealed class RecordingCommand(SqliteCommand inner, RecordingConnection owner) : System.Data.Common.DbCommand
+    {
+#pragma warning disable CS8765
+        public override string CommandText { get => inner.CommandText; set => inner.CommandText = value; }
+#pragma warning restore CS8765
+        public override int CommandTimeout { get => inner.CommandTimeout; set => inner.CommandTimeout = value; }
+        public override System.Data.CommandType CommandType { get => inner.CommandType; set => inner.CommandType = value; }
+        public override bool DesignTimeVisible { get => inner.DesignTimeVisible; set => inner.DesignTimeVisible = value; }
+        public override System.Data.UpdateRowSource UpdatedRowSource { get => inner.UpdatedRowSource; set => inner.UpdatedRowSource = value; }
+        protected override System.Data.Common.DbConnection DbConnection { get => owner; set { } }
+        protected override System.Data.Common.DbParameterCollection DbParameterCollection => inner.Parameters;
+        protected override System.Data.Common.DbTransaction DbTransaction { get => inner.Transaction; set => inner.Transaction = (SqliteTransaction)value; }
+        public override void Cancel() => inner.Cancel();
+        public override void Prepare() => inner.Prepare();
+        protected override System.Data.Common.DbParameter CreateDbParameter() => inner.CreateParameter();
+        private void Note() => owner.Ejecutados.Add((inner.CommandText, inner.Parameters.Cast<SqliteParameter>().ToDictionary(p => p.ParameterName, p => p.Value)));
+        protected override System.Data.Common.DbDataReader ExecuteDbDataReader(System.Data.CommandBehavior behavior) { Note(); return inner.ExecuteReader(behavior); }
+        public override int ExecuteNonQuery() { Note(); return inner.ExecuteNonQuery(); }
+        public override object ExecuteScalar() { Note(); return inner.ExecuteScalar(); }
     }
 }
