@@ -12,6 +12,7 @@ using Microsoft.Data.Sqlite;
 using Pritetra.WelneDor;
 using Pritetra.WelneDor.AprobacionPedidos;
 using Pritetra.WelneDor.FACTURECURRENTE;
+using Pritetra.WelneDor.FACTUREDPROG;
 using Pritetra.WelneDor.FACTUREDPUNTOS;
 using Pritetra.WelneDor.Precios;
 
@@ -210,6 +211,52 @@ public class WelneDorSalesTests : IDisposable
             uow.DC.SaveChanges();
             Assert.NotEqual(pedidoID, prefactura.id);
             Assert.Equal(2, uow.DC.itart.Count(i => i.documentID == prefactura.id));
+        }
+    }
+
+    // W13: the orders pending loyalty-programme billing: sales orders (with or without their
+    // dispatch remission) whose lines no programme pre-invoice has taken yet.
+    [Fact]
+    public async Task Loyalty_programme_billing_lists_the_orders_not_yet_pre_invoiced()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            var sales = new SalesCompanySettings(uow);
+            sales.TipodocParaPreFacturarPedidos.Value = "PF";
+            sales.TipodocParaPreFacturarPedidos.Save();
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "RD", nombre = "Remision despacho", clasedoc = ClasesComprobante.RemisionParaDespachoPedidoVenta.Codigo });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PF", nombre = "Prefactura programa", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            documento Pedido(string numero)
+            {
+                var d = new documento { tipo = "PE", tipodocID = "PE", numero = numero, fecha = new DateTime(2024, 4, 1), terceroID1 = "C1" };
+                d.itarts.Add(new itart { articuloID = "A1", cantidadpres = 1m, cantidad = 1m, orden = 1 });
+                uow.DocumentoRepo.Add(d);
+                return d;
+            }
+            var despachado = Pedido("0000000001");
+            var prefacturado = Pedido("0000000002");
+            var sinDespacho = Pedido("0000000003");
+            var anulado = Pedido("0000000004");
+            anulado.anulado = true;
+            uow.DC.SaveChanges();
+
+            uow.DocumentoRepo.Add(new documento { tipo = "RD", tipodocID = "RD", numero = "0000000011", fecha = new DateTime(2024, 4, 2), terceroID1 = "C1", docrela1ID = despachado.id });
+            uow.DocumentoRepo.Add(new documento { tipo = "RD", tipodocID = "RD", numero = "0000000012", fecha = new DateTime(2024, 4, 2), terceroID1 = "C1", docrela1ID = prefacturado.id });
+            var prefactura = new documento { tipo = "PF", tipodocID = "PF", numero = "0000000021", fecha = new DateTime(2024, 4, 3), terceroID1 = "C1", docrela1ID = prefacturado.id };
+            prefactura.itarts.Add(new itart { articuloID = "A1", cantidadpres = 1m, cantidad = 1m, orden = 1, itartrID = prefacturado.itarts.Single().id });
+            uow.DocumentoRepo.Add(prefactura);
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var manager = new BillingRedemptionLoyaltyProgramManager(BillRedemtionsLoyaltyTypeOperation.PreBillRedemptions, uow, NewUnitOfWork);
+            var pendientes = await manager.PF_getBillingRedemptionLoyaltyProgram(BillingRedemptionLoyaltyProgramStatusView.Pendients);
+
+            // the dispatched order first (orders with movement documents), then the one without
+            Assert.Equal(new[] { "0000000001", "0000000003" }, pendientes.Select(p => p.numero));
+            Assert.All(pendientes, p => Assert.Equal("PE", p.tipo));
         }
     }
 
