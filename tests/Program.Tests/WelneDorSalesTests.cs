@@ -23,8 +23,9 @@ namespace Program.Tests;
 /// from their price model (W12), loyalty redemption billing (W13), points billing (W14) and
 /// recurring billing (W15). Where a job reaches a stored procedure, a SQL Server function or raw
 /// T-SQL (the approval's "UPDATE dbo.documento", the credit limit's dbo.Cupo/dbo.SaldoCXC, the
-/// price list's GetPreciosDTOs, the schedule's "UPDATE dbo.favrecurrprogramacion"), the test
-/// covers the step before it and its name says so.
+/// price list's GetPreciosDTOs, the schedule's "UPDATE dbo.favrecurrprogramacion", the sales
+/// document factory's IS_ROLEMEMBER check that every invoice built from an order or a template
+/// passes), the test covers the step before it and its name says so.
 /// </summary>
 public class WelneDorSalesTests : IDisposable
 {
@@ -376,8 +377,10 @@ public class WelneDorSalesTests : IDisposable
     }
 
     // W15: the recurring billing templates with their lines: each line carries its article's name
-    // and points back to its template, as the billing of a schedule reads them (the schedule's own
-    // state is then written with T-SQL "UPDATE dbo.favrecurrprogramacion").
+    // and points back to its template, as the billing of a schedule reads them. The billing then
+    // builds the invoice through the sales document factory, which checks SQL Server role
+    // membership (IS_ROLEMEMBER), and writes the schedule's state with T-SQL
+    // "UPDATE dbo.favrecurrprogramacion": neither runs on the SQLite stand-in.
     [Fact]
     public async Task Recurring_template_lines_are_read_with_their_services_before_the_schedule_update()
     {
