@@ -156,6 +156,14 @@ public class WelneDorSalesTests : IDisposable
             Assert.Equal(1250m, util.GetNuevoValor(23m, utilidad, 1000m, FormulasRedondeo.Redondmult.Codigo, 50));
             // factor 1 keeps the cost, unrounded
             Assert.Equal(99.99m, util.GetNuevoValor(1m, utilidad, 99.99m, FormulasRedondeo.Redondmult.Codigo, 50));
+
+            // the price with VAT the generation stores beside it (valormiva): 125 + 19%, no company rounding set
+            Assert.Equal(148.75m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, util.infoprecioemp, 1, impoconsumo: 0m));
+            // the consumption tax goes after VAT, once per unit of the presentation: 250 + 19% + 2 x 300
+            Assert.Equal(897.5m, UtilPrecios.GetCalcPrecio(uow, "A1", 250m, null, true, 19m, util.infoprecioemp, 2, impoconsumo: 300m));
+            // the company's rounding to a multiple of 50 applies to it
+            var redondeaA50 = new InfoPrecioEmpresa { FactorRedondPrecio = 50, FormulaRedondPrecios = FormulasRedondeo.Redondmult.Codigo };
+            Assert.Equal(150m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, redondeaA50, 1, impoconsumo: 0m));
         }
     }
 
