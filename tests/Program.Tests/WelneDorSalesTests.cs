@@ -12,6 +12,7 @@ using Microsoft.Data.Sqlite;
 using Pritetra.WelneDor;
 using Pritetra.WelneDor.AprobacionPedidos;
 using Pritetra.WelneDor.FACTURECURRENTE;
+using Pritetra.WelneDor.FACTUREDPROG;
 using Pritetra.WelneDor.FACTUREDPUNTOS;
 using Pritetra.WelneDor.Precios;
 
@@ -22,8 +23,9 @@ namespace Program.Tests;
 /// from their price model (W12), loyalty redemption billing (W13), points billing (W14) and
 /// recurring billing (W15). Where a job reaches a stored procedure, a SQL Server function or raw
 /// T-SQL (the approval's "UPDATE dbo.documento", the credit limit's dbo.Cupo/dbo.SaldoCXC, the
-/// price list's GetPreciosDTOs, the schedule's "UPDATE dbo.favrecurrprogramacion"), the test
-/// covers the step before it and its name says so.
+/// price list's GetPreciosDTOs, the schedule's "UPDATE dbo.favrecurrprogramacion", the sales
+/// document factory's IS_ROLEMEMBER check that every invoice built from an order or a template
+/// passes), the test covers the step before it and its name says so.
 /// </summary>
 public class WelneDorSalesTests : IDisposable
 {
@@ -154,6 +156,14 @@ public class WelneDorSalesTests : IDisposable
             Assert.Equal(1250m, util.GetNuevoValor(23m, utilidad, 1000m, FormulasRedondeo.Redondmult.Codigo, 50));
             // factor 1 keeps the cost, unrounded
             Assert.Equal(99.99m, util.GetNuevoValor(1m, utilidad, 99.99m, FormulasRedondeo.Redondmult.Codigo, 50));
+
+            // the price with VAT the generation stores beside it (valormiva): 125 + 19%, no company rounding set
+            Assert.Equal(148.75m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, util.infoprecioemp, 1, impoconsumo: 0m));
+            // the consumption tax goes after VAT, once per unit of the presentation: 250 + 19% + 2 x 300
+            Assert.Equal(897.5m, UtilPrecios.GetCalcPrecio(uow, "A1", 250m, null, true, 19m, util.infoprecioemp, 2, impoconsumo: 300m));
+            // the company's rounding to a multiple of 50 applies to it
+            var redondeaA50 = new InfoPrecioEmpresa { FactorRedondPrecio = 50, FormulaRedondPrecios = FormulasRedondeo.Redondmult.Codigo };
+            Assert.Equal(150m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, redondeaA50, 1, impoconsumo: 0m));
         }
     }
 
@@ -210,6 +220,52 @@ public class WelneDorSalesTests : IDisposable
             uow.DC.SaveChanges();
             Assert.NotEqual(pedidoID, prefactura.id);
             Assert.Equal(2, uow.DC.itart.Count(i => i.documentID == prefactura.id));
+        }
+    }
+
+    // W13: the orders pending loyalty-programme billing: sales orders (with or without their
+    // dispatch remission) whose lines no programme pre-invoice has taken yet.
+    [Fact]
+    public async Task Loyalty_programme_billing_lists_the_orders_not_yet_pre_invoiced()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            var sales = new SalesCompanySettings(uow);
+            sales.TipodocParaPreFacturarPedidos.Value = "PF";
+            sales.TipodocParaPreFacturarPedidos.Save();
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "RD", nombre = "Remision despacho", clasedoc = ClasesComprobante.RemisionParaDespachoPedidoVenta.Codigo });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PF", nombre = "Prefactura programa", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            documento Pedido(string numero)
+            {
+                var d = new documento { tipo = "PE", tipodocID = "PE", numero = numero, fecha = new DateTime(2024, 4, 1), terceroID1 = "C1" };
+                d.itarts.Add(new itart { articuloID = "A1", cantidadpres = 1m, cantidad = 1m, orden = 1 });
+                uow.DocumentoRepo.Add(d);
+                return d;
+            }
+            var despachado = Pedido("0000000001");
+            var prefacturado = Pedido("0000000002");
+            var sinDespacho = Pedido("0000000003");
+            var anulado = Pedido("0000000004");
+            anulado.anulado = true;
+            uow.DC.SaveChanges();
+
+            uow.DocumentoRepo.Add(new documento { tipo = "RD", tipodocID = "RD", numero = "0000000011", fecha = new DateTime(2024, 4, 2), terceroID1 = "C1", docrela1ID = despachado.id });
+            uow.DocumentoRepo.Add(new documento { tipo = "RD", tipodocID = "RD", numero = "0000000012", fecha = new DateTime(2024, 4, 2), terceroID1 = "C1", docrela1ID = prefacturado.id });
+            var prefactura = new documento { tipo = "PF", tipodocID = "PF", numero = "0000000021", fecha = new DateTime(2024, 4, 3), terceroID1 = "C1", docrela1ID = prefacturado.id };
+            prefactura.itarts.Add(new itart { articuloID = "A1", cantidadpres = 1m, cantidad = 1m, orden = 1, itartrID = prefacturado.itarts.Single().id });
+            uow.DocumentoRepo.Add(prefactura);
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var manager = new BillingRedemptionLoyaltyProgramManager(BillRedemtionsLoyaltyTypeOperation.PreBillRedemptions, uow, NewUnitOfWork);
+            var pendientes = await manager.PF_getBillingRedemptionLoyaltyProgram(BillingRedemptionLoyaltyProgramStatusView.Pendients);
+
+            // the dispatched order first (orders with movement documents), then the one without
+            Assert.Equal(new[] { "0000000001", "0000000003" }, pendientes.Select(p => p.numero));
+            Assert.All(pendientes, p => Assert.Equal("PE", p.tipo));
         }
     }
 
@@ -329,8 +385,10 @@ public class WelneDorSalesTests : IDisposable
     }
 
     // W15: the recurring billing templates with their lines: each line carries its article's name
-    // and points back to its template, as the billing of a schedule reads them (the schedule's own
-    // state is then written with T-SQL "UPDATE dbo.favrecurrprogramacion").
+    // and points back to its template, as the billing of a schedule reads them. The billing then
+    // builds the invoice through the sales document factory, which checks SQL Server role
+    // membership (IS_ROLEMEMBER), and writes the schedule's state with T-SQL
+    // "UPDATE dbo.favrecurrprogramacion": neither runs on the SQLite stand-in.
     [Fact]
     public async Task Recurring_template_lines_are_read_with_their_services_before_the_schedule_update()
     {
