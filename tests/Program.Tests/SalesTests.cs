@@ -12,8 +12,10 @@ namespace Program.Tests;
 /// <summary>
 /// 005 (ERP.Sales) on the SQLite stand-in of the ERP database (DCUtil.CreateOC2 on "Data Source=....db").
 /// Where a job reaches a SQL Server object (T-SQL function or stored procedure), the test follows the job up to
-/// that call and its name says so: the promotions in force (GetPromocionesVigentes), the company's CREE rate
-/// (ReteCreeEmpresa), the credit situation (GetCarteraInfo) and the accounts of a type (GetCtasPorTipo).
+/// that call and its name says so: the promotions in force (procedure GetPromocionesVigentes, stood in for by the
+/// document's cache of them), the company's CREE rate (function ReteCreeEmpresa: the invoices carry their rate) and
+/// the accounts-payable list (procedure GetCuentasPorPagar). The credit-limit rule is not tested: the credit payments
+/// are told by the procedure GetCtasPorTipo and the credit situation by GetCarteraInfo (the invoices here are cash).
 /// </summary>
 public class SalesTests : IDisposable
 {
@@ -56,7 +58,7 @@ public class SalesTests : IDisposable
         uow.Save();
     }
 
-    /// <summary>An invoice header for customer-to-be; its CREE rate is already chosen (the company's rate is a T-SQL function).</summary>
+    /// <summary>An invoice header (customer still to be set); its CREE rate is already chosen (the company's rate is a T-SQL function).</summary>
     private static SalesDocument NewInvoice(UnitOfWorkEF uow)
     {
         var d = new documento { tipo = "FV", numero = "0000000001", fecha = Fecha, bodegaID = "B1", empresaID = 1, taretecreeID = "CREE04" };
