@@ -51,6 +51,7 @@ public class EBTransformsTests : IDisposable
             {
                 "/connect/token" => (200, "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
                 "/api/Factus/Dian/SendIndividualInvoice" => (200, "{\"Cufe\":\"cufe-fv-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
+                "/api/Factus/Dian/SendIndividualNote" => (200, "{\"Cufe\":\"cude-dv-7\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesada\",\"ErrorMessages\":[]}"),
                 _ => (404, ""),
             };
             ctx.Response.StatusCode = status;
@@ -69,6 +70,11 @@ public class EBTransformsTests : IDisposable
         if (File.Exists(dbPath))
             File.Delete(dbPath);
     }
+
+    // These tests start from the document id: they need DocumentRepositoryEF.GetDocumentForElectronicBilling and
+    // GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (asked of ERP.DAL's wdD);
+    // until then they stop at a stored procedure the stand-in lacks. Set to null to switch them on.
+    private const string WaitsForDal = "waits for DocumentRepositoryEF.GetDocumentForElectronicBilling/GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)";
 
     private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False"));
 
@@ -148,9 +154,7 @@ public class EBTransformsTests : IDisposable
         transform.PreviousValidations(r);
     }
 
-    // Switched off until DocumentRepositoryEF.GetDocumentForElectronicBilling reads through
-    // ReadDocumentForElectronicBilling (asked of its owner wdD): it calls a stored procedure the stand-in lacks.
-    [Fact(Skip = "waits for GetDocumentForElectronicBilling to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    [Fact(Skip = WaitsForDal)]
     public async Task E1_the_sales_invoice_goes_from_the_document_to_the_service_and_its_status_back()
     {
         BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
@@ -203,7 +207,7 @@ public class EBTransformsTests : IDisposable
                          "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe, ebdocumentid = NEW.ebdocumentid WHERE id = NEW.id; END");
     }
 
-    [Fact(Skip = "waits for GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    [Fact(Skip = WaitsForDal)]
     public async Task E2_the_Oblelor_loader_writes_the_documents_plain_text_and_reports_a_failed_transport()
     {
         int id;
@@ -235,7 +239,7 @@ public class EBTransformsTests : IDisposable
         }
     }
 
-    [Fact(Skip = "waits for GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    [Fact(Skip = WaitsForDal)]
     public async Task E2_the_Oblelor_loader_refuses_a_customer_without_city_or_email()
     {
         using var uow = NewUnitOfWork();
@@ -246,5 +250,46 @@ public class EBTransformsTests : IDisposable
 
         Assert.Contains("no tiene una ciudad asignada", ex.InnerException.Message);
         Assert.Contains("no tiene un email válido", ex.InnerException.Message);
+    }
+
+    [Fact(Skip = WaitsForDal)]
+    public async Task E1_a_sales_return_goes_as_a_credit_note_on_the_invoice_it_returns()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 9 };
+        int returnID;
+        using (var uow = NewUnitOfWork())
+        {
+            int invoiceID = await SeedSalesInvoice(uow);
+            var invoice = uow.DC.Set<documento>().Single(d => d.id == invoiceID);
+            invoice.cufe = "cufe-fv-1001";
+            uow.DC.Add(new tipodoc { codigo = "DV", nombre = "Devolución en venta", clasedoc = ClasesComprobante.DevolucionesEnVenta.Codigo, prefijoresol = "DV" });
+            var ret = new documento
+            {
+                tipo = "DV", tipodocID = "DV", numero = "0000000007", fecha = new DateTime(2024, 3, 5), terceroID1 = "900123456", empresaID = 1, docrela1ID = invoiceID,
+                vrsubtotal = 50000m, vriva = 9500m, vrtotal = 59500m, observac = "Producto averiado",
+            };
+            ret.itarts.Add(new itart { articuloID = "A1", cantidad = 1m, vrunit = 50000m, vrtotal = 50000m, piva = 19m, vriva = 9500m, tarivaID = "19", orden = 1 });
+            uow.DC.Add(ret);
+            await uow.SaveAsync();
+            returnID = ret.id;
+            AttachDbo(uow);
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 9), connection);
+
+            var response = await client.SendDocumentTmp(returnID);
+
+            Assert.Equal("cude-dv-7", response.Cufe);
+        }
+
+        string body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualNote").Body;
+        var json = JObject.Parse(body);
+        Assert.Equal("7", (string)json["NoteGeneralInformation"]["NoteNumber"]);
+        Assert.Equal("cufe-fv-1001", (string)json["NoteGeneralInformation"]["CUFE"]);
+        Assert.Equal("0000001001", (string)json["NoteGeneralInformation"]["DiscrepancyReferenceID"]);
+        Assert.Equal((int)Fennetix.EDocuments.Constants.DianUbl.DocumentType.NotaCredito, (int)json["DocumentType"]);
+        Assert.Equal(59500m, (decimal)json["InvoiceTotal"]["PayableAmount"]);
+        using var db = DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
+        Assert.Equal("cude-dv-7", db.Set<documento>().AsNoTracking().Single(d => d.id == returnID).cufe);
     }
 }
