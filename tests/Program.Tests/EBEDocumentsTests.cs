@@ -69,6 +69,9 @@ public class EBEDocumentsTests : IDisposable
                 ("POST", "/api/EPayroll/Dian/SendIndividualAdjustReplacePayroll") => (200, "application/json",
                     "{\"Cufe\":\"cune-xyz\",\"EDocumentStatus\":45,\"StatusMessage\":\"Rechazado\",\"ErrorMessages\":[\"Regla 90\"]}"),
                 ("POST", "/api/login") => (200, "application/json", "\"obv-tok\""),
+                ("POST", "/api/insertnote") => req.Url.Query.Contains("IDNumber=900123456")
+                    ? (200, "application/json", "{\"DocumentId\":\"0b7e5a10-0000-4000-8000-000000000091\"}")
+                    : (500, "application/json", "{\"Message\":\"Emisor desconocido\"}"),
                 ("POST", "/api/InsertInvoice") => (200, "application/json", "{\"DocumentId\":\"6f1c2a4e-0000-4000-8000-000000000042\"}"),
                 ("POST", "/ws/cfd") => (200, "text/xml; charset=utf-8",
                     "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" +
@@ -409,5 +412,36 @@ public class EBEDocumentsTests : IDisposable
         var doc = db.Set<documento>().AsNoTracking().Single(d => d.id == documentID);
         Assert.Equal("cufe-hallado", doc.cufe);
         Assert.Equal("Emitida", db.Set<itestadofe>().AsNoTracking().Single(h => h.documentID == documentID).observac);
+    }
+
+    [Fact]
+    public async Task E3_NoteTemp_inserts_the_credit_note_as_type_91_and_a_refused_insertion_writes_nothing()
+    {
+        var (uow, documentID) = await ErpWithOneDocument();
+        using (uow)
+        {
+#pragma warning disable CS0618 // NoteTemp is marked obsolete in the given code; it is still the Obvifen note sender.
+            var sender = new ERP.EB.ObvifenIntegration.NoteTemp(uow, new ObviFenModel(baseUrl),
+                new ElectronicInvoicingConnection { UrlWebService = baseUrl, UserName = "ana", Password = "x", NumberIdThird = "900123456" });
+            var refused = new ERP.EB.ObvifenIntegration.NoteTemp(uow, new ObviFenModel(baseUrl),
+                new ElectronicInvoicingConnection { UrlWebService = baseUrl, UserName = "ana", Password = "x", NumberIdThird = "111" });
+#pragma warning restore CS0618
+            var note = new Note { NoteGeneralInformation = new NoteGeneralInformation { NoteNumber = "7", CUFE = "cufe-abc", Currency = "COP" } };
+
+            await Assert.ThrowsAnyAsync<Exception>(() => refused.SendDocument(note, documentID));
+            using (var db = Reader())
+                Assert.Null(db.Set<documento>().AsNoTracking().Single(d => d.id == documentID).ebdocumentid);
+
+            await sender.SendDocument(note, documentID);
+
+            var sent = Last("/api/insertnote?SchemaID=31&IDNumber=900123456");
+            Assert.EndsWith("&NoteType=91", sent.PathAndQuery);
+            Assert.Equal("cufe-abc", (string)JObject.Parse(sent.Body)["NoteGeneralInformation"]["CUFE"]);
+        }
+
+        using var check = Reader();
+        var doc = check.Set<documento>().AsNoTracking().Single(d => d.id == documentID);
+        Assert.Equal(Guid.Parse("0b7e5a10-0000-4000-8000-000000000091"), doc.ebdocumentid);
+        Assert.Equal((short)EstadoDocumentoFE.EnProceso, doc.estadofe);
     }
 }
