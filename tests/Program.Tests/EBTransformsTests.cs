@@ -19,6 +19,8 @@ namespace Program.Tests;
 // party, lines, payments and taxes (ReadDocumentForElectronicBilling), the transforms turn it into the
 // provider's document, the client sends it to a local listener standing in for the e-documents service,
 // and the answer's status is written back to the document.
+// One collection with EBEDocumentsTests: both point the shared BaseErpSecuredHttpModel.AuthorityUrls at their own listener.
+[Collection("EB e-documents")]
 public class EBTransformsTests : IDisposable
 {
     private readonly HttpListener listener = new();
@@ -70,11 +72,6 @@ public class EBTransformsTests : IDisposable
         if (File.Exists(dbPath))
             File.Delete(dbPath);
     }
-
-    // These tests start from the document id: they need DocumentRepositoryEF.GetDocumentForElectronicBilling and
-    // GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (asked of ERP.DAL's wdD);
-    // until then they stop at a stored procedure the stand-in lacks. Set to null to switch them on.
-    private const string WaitsForDal = "waits for DocumentRepositoryEF.GetDocumentForElectronicBilling/GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)";
 
     private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False"));
 
@@ -154,7 +151,7 @@ public class EBTransformsTests : IDisposable
         transform.PreviousValidations(r);
     }
 
-    [Fact(Skip = WaitsForDal)]
+    [Fact]
     public async Task E1_the_sales_invoice_goes_from_the_document_to_the_service_and_its_status_back()
     {
         BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
@@ -207,7 +204,7 @@ public class EBTransformsTests : IDisposable
                          "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe, ebdocumentid = NEW.ebdocumentid WHERE id = NEW.id; END");
     }
 
-    [Fact(Skip = WaitsForDal)]
+    [Fact]
     public async Task E2_the_Oblelor_loader_writes_the_documents_plain_text_and_reports_a_failed_transport()
     {
         int id;
@@ -239,7 +236,7 @@ public class EBTransformsTests : IDisposable
         }
     }
 
-    [Fact(Skip = WaitsForDal)]
+    [Fact]
     public async Task E2_the_Oblelor_loader_refuses_a_customer_without_city_or_email()
     {
         using var uow = NewUnitOfWork();
@@ -252,7 +249,7 @@ public class EBTransformsTests : IDisposable
         Assert.Contains("no tiene un email válido", ex.InnerException.Message);
     }
 
-    [Fact(Skip = WaitsForDal)]
+    [Fact]
     public async Task E1_a_sales_return_goes_as_a_credit_note_on_the_invoice_it_returns()
     {
         BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
