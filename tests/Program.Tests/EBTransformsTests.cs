@@ -289,4 +289,32 @@ public class EBTransformsTests : IDisposable
         using var db = DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
         Assert.Equal("cude-dv-7", db.Set<documento>().AsNoTracking().Single(d => d.id == returnID).cufe);
     }
+
+    [Theory]
+    [InlineData(null, (int)Fennetix.EDocuments.Constants.DianUbl.DocumentType.EquivalentDocumentPOS, true)]
+    [InlineData("S", (int)Fennetix.EDocuments.Constants.DianUbl.DocumentType.FacturaDeVenta, false)]
+    public async Task E1_a_POS_invoice_goes_as_the_POS_equivalent_document_unless_the_company_emits_POS_as_electronic(string emitirPosComoElectronico, int documentType, bool equivalent)
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 9 };
+        using var uow = NewUnitOfWork();
+        int invoiceID = await SeedSalesInvoice(uow);
+        uow.DC.Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = ClasesComprobante.FacturaPOS.Codigo, prefijoresol = "POS", resoldian = "18760000009" });
+        if (emitirPosComoElectronico != null)
+            uow.DC.Add(new paramconfig { id = "EmitirDocumentosPOSComoElectronicos", valor = emitirPosComoElectronico });
+        var pos = uow.DC.Set<documento>().Single(d => d.id == invoiceID);
+        pos.tipo = pos.tipodocID = "FP";
+        await uow.SaveAsync();
+        AttachDbo(uow);
+        var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 9), connection);
+
+        await client.SendDocumentTmp(invoiceID);
+
+        string body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        var json = JObject.Parse(body);
+        Assert.Equal(documentType, (int)json["DocumentType"]);
+        Assert.Equal(equivalent, (bool)json["isEquivalentDocument"]);
+        Assert.Equal("POS", (string)json["InvoiceGeneralInformation"]["InvoiceAuthorizationPrefix"]);
+    }
 }
