@@ -53,6 +53,7 @@ public class EBTransformsTests : IDisposable
             {
                 "/connect/token" => (200, "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
                 "/api/Factus/Dian/SendIndividualInvoice" => (200, "{\"Cufe\":\"cufe-fv-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
+                "/api/EPayroll/Dian/SendIndividualPayroll" => (200, "{\"Cufe\":\"cune-15\",\"EDocumentStatus\":1,\"StatusMessage\":\"Nómina procesada\",\"ErrorMessages\":[\"Aviso NIE024\"]}"),
                 "/api/Factus/Dian/SendIndividualNote" => (200, "{\"Cufe\":\"cude-dv-7\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesada\",\"ErrorMessages\":[]}"),
                 _ => (404, ""),
             };
@@ -316,5 +317,73 @@ public class EBTransformsTests : IDisposable
         Assert.Equal(documentType, (int)json["DocumentType"]);
         Assert.Equal(equivalent, (bool)json["isEquivalentDocument"]);
         Assert.Equal("POS", (string)json["InvoiceGeneralInformation"]["InvoiceAuthorizationPrefix"]);
+    }
+
+    // Needs DocumentRepositoryEF.GetDocumentForElectronicPayRollResult to read through ReadDocumentForElectronicPayRoll
+    // (asked of ERP.DAL's wdD; passes with it, tried): it calls a stored procedure the stand-in lacks. Set to null to switch on.
+    private const string WaitsForDalPayroll = "waits for DocumentRepositoryEF.GetDocumentForElectronicPayRollResult to read through ReadDocumentForElectronicPayRoll (ERP.DAL, wdD)";
+
+    [Fact(Skip = WaitsForDalPayroll)]
+    public async Task E1_a_payroll_settlement_goes_from_the_contract_to_the_service_and_its_status_back()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 9 };
+        int documentID, docNomiContratoID;
+        using (var uow = NewUnitOfWork())
+        {
+            var dc = uow.DC;
+            dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800100200", digver = "1", direccion = "Calle 1 # 2-3", ciudadID = "11001" });
+            dc.Add(new tipodoc { codigo = "NM", nombre = "Nómina", clasedoc = ClasesComprobante.Nomina.Codigo, subtipodoc = SubTiposNomina.LiquidacionPeriodica.Codigo });
+            dc.Add(new periodonomi { id = 3, fechainicio = new DateTime(2024, 3, 1), fechafin = new DateTime(2024, 3, 31), periocidadnominaID = 5 });
+            dc.Add(new tercero { id = "1020304050", nombre = "Ana", apellido1 = "Gómez", claseid = TiposIdTercero.CedulaCiudadania.Codigo, email = "ana@empresa.example", direccion = "Calle 5", ciudadID = "11001" });
+            dc.Add(new contrato { id = 21, terceroID = "1020304050", fechaini = new DateTime(2023, 1, 1), fechafin = new DateTime(2030, 12, 31), tipocontrato = "0", tipocotizante = "01", subtipocotizante = "00" });
+            dc.Add(new conceptonomina { codigo = "SAL", nombre = "Salario", clase = ClaseConceptoNomina.Salario.Codigo, tipo = TiposConceptoNomina.Devengado.Codigo });
+            dc.Add(new conceptonomina { codigo = "EPS", nombre = "Salud", clase = ClaseConceptoNomina.SaludTrabajador.Codigo, tipo = TiposConceptoNomina.Deducido.Codigo });
+            var nomina = new documento { tipo = "NM", tipodocID = "NM", numero = "0000000015", fecha = new DateTime(2024, 3, 31), empresaID = 1, periodonomiID = 3 };
+            dc.Add(nomina);
+            await uow.SaveAsync();
+            documentID = nomina.id;
+            dc.Add(new itnomi { documentID = documentID, contratoID = 21, conceptoID = "SAL", valor = 2000000m, salariobasico = 2000000m, horasturnolaboral = 8m, canthoraslab = 240m });
+            dc.Add(new itnomi { documentID = documentID, contratoID = 21, conceptoID = "EPS", valor = 80000m, porcen = 0.04m, salariobasico = 2000000m, horasturnolaboral = 8m });
+            var dnc = new docnomicontrato { contratoID = 21, documentID = documentID };
+            dc.Add(dnc);
+            await uow.SaveAsync();
+            docNomiContratoID = dnc.id;
+
+            var db = dc.Database;
+            db.OpenConnection();
+            // SQL Server's schema th on the stand-in, as dbo in AttachDbo.
+            db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS th");
+            db.ExecuteSqlRaw("CREATE TABLE th.docnomicontrato (id INTEGER PRIMARY KEY, cune TEXT, estadone INTEGER)");
+            db.ExecuteSqlRaw("INSERT INTO th.docnomicontrato SELECT id, cune, estadone FROM main.docnomicontrato");
+            db.ExecuteSqlRaw("CREATE TEMP TRIGGER th_docnomicontrato_update AFTER UPDATE ON th.docnomicontrato BEGIN " +
+                             "UPDATE main.docnomicontrato SET cune = NEW.cune, estadone = NEW.estadone WHERE id = NEW.id; END");
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 9), connection);
+
+            var response = await client.SendPayrollDocument(docNomiContratoID, SubTiposNomina.LiquidacionPeriodica.Codigo);
+
+            Assert.Equal("cune-15", response.Cufe);
+        }
+
+        string body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/EPayroll/Dian/SendIndividualPayroll").Body;
+        var json = JObject.Parse(body);
+        Assert.Equal(documentID, (int)json["DocumentID"]);
+        Assert.Equal(2000000m, (decimal)json["TotalAccrued"]);
+        Assert.Equal(80000m, (decimal)json["TotalDeductions"]);
+        Assert.Equal(1920000m, (decimal)json["TotalDocument"]);
+        Assert.Equal(1020304050m, (decimal)json["PayrollWorker"]["IdentificationNumber"]);
+        Assert.Equal(800100200m, (decimal)json["PayRollEmployer"]["IdentificationNumber"]);
+        Assert.Equal(4m, (decimal)json["Deductions"]["PayRollHealthDeduc"]["Percentage"]);
+        Assert.Equal("A", (string)json["PayRollSequenceNumber"]["Prefix"]);
+
+        using var check = DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
+        var row = check.Set<docnomicontrato>().AsNoTracking().Single(x => x.id == docNomiContratoID);
+        Assert.Equal(("cune-15", (int)EDocumentStatus.SuccessfullyProcessed), (row.cune, row.estadone));
+        var history = check.Set<itestadofe>().AsNoTracking().Where(h => h.docnomicontratoID == docNomiContratoID).OrderBy(h => h.id).Select(h => h.observac).ToList();
+        Assert.Equal(2, history.Count);
+        Assert.EndsWith(", Nómina procesada", history[0]);
+        Assert.EndsWith(", Aviso NIE024", history[1]);
+        Assert.StartsWith("A-", history[0]);
     }
 }
