@@ -19,6 +19,8 @@ namespace Program.Tests;
 // party, lines, payments and taxes (ReadDocumentForElectronicBilling), the transforms turn it into the
 // provider's document, the client sends it to a local listener standing in for the e-documents service,
 // and the answer's status is written back to the document.
+// One collection with EBEDocumentsTests: both point the shared BaseErpSecuredHttpModel.AuthorityUrls at their own listener.
+[Collection("EB e-documents")]
 public class EBTransformsTests : IDisposable
 {
     private readonly HttpListener listener = new();
@@ -51,6 +53,8 @@ public class EBTransformsTests : IDisposable
             {
                 "/connect/token" => (200, "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
                 "/api/Factus/Dian/SendIndividualInvoice" => (200, "{\"Cufe\":\"cufe-fv-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
+                "/api/EPayroll/Dian/SendIndividualPayroll" => (200, "{\"Cufe\":\"cune-15\",\"EDocumentStatus\":1,\"StatusMessage\":\"Nómina procesada\",\"ErrorMessages\":[\"Aviso NIE024\"]}"),
+                "/api/Factus/Dian/SendIndividualNote" => (200, "{\"Cufe\":\"cude-dv-7\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesada\",\"ErrorMessages\":[]}"),
                 _ => (404, ""),
             };
             ctx.Response.StatusCode = status;
@@ -148,9 +152,7 @@ public class EBTransformsTests : IDisposable
         transform.PreviousValidations(r);
     }
 
-    // Switched off until DocumentRepositoryEF.GetDocumentForElectronicBilling reads through
-    // ReadDocumentForElectronicBilling (asked of its owner wdD): it calls a stored procedure the stand-in lacks.
-    [Fact(Skip = "waits for GetDocumentForElectronicBilling to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    [Fact]
     public async Task E1_the_sales_invoice_goes_from_the_document_to_the_service_and_its_status_back()
     {
         BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
@@ -203,7 +205,7 @@ public class EBTransformsTests : IDisposable
                          "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe, ebdocumentid = NEW.ebdocumentid WHERE id = NEW.id; END");
     }
 
-    [Fact(Skip = "waits for GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    [Fact]
     public async Task E2_the_Oblelor_loader_writes_the_documents_plain_text_and_reports_a_failed_transport()
     {
         int id;
@@ -235,7 +237,7 @@ public class EBTransformsTests : IDisposable
         }
     }
 
-    [Fact(Skip = "waits for GetEletronicDocumentByIdResult to read through ReadDocumentForElectronicBilling (ERP.DAL, wdD)")]
+    [Fact]
     public async Task E2_the_Oblelor_loader_refuses_a_customer_without_city_or_email()
     {
         using var uow = NewUnitOfWork();
@@ -246,5 +248,142 @@ public class EBTransformsTests : IDisposable
 
         Assert.Contains("no tiene una ciudad asignada", ex.InnerException.Message);
         Assert.Contains("no tiene un email válido", ex.InnerException.Message);
+    }
+
+    [Fact]
+    public async Task E1_a_sales_return_goes_as_a_credit_note_on_the_invoice_it_returns()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 9 };
+        int returnID;
+        using (var uow = NewUnitOfWork())
+        {
+            int invoiceID = await SeedSalesInvoice(uow);
+            var invoice = uow.DC.Set<documento>().Single(d => d.id == invoiceID);
+            invoice.cufe = "cufe-fv-1001";
+            uow.DC.Add(new tipodoc { codigo = "DV", nombre = "Devolución en venta", clasedoc = ClasesComprobante.DevolucionesEnVenta.Codigo, prefijoresol = "DV" });
+            var ret = new documento
+            {
+                tipo = "DV", tipodocID = "DV", numero = "0000000007", fecha = new DateTime(2024, 3, 5), terceroID1 = "900123456", empresaID = 1, docrela1ID = invoiceID,
+                vrsubtotal = 50000m, vriva = 9500m, vrtotal = 59500m, observac = "Producto averiado",
+            };
+            ret.itarts.Add(new itart { articuloID = "A1", cantidad = 1m, vrunit = 50000m, vrtotal = 50000m, piva = 19m, vriva = 9500m, tarivaID = "19", orden = 1 });
+            uow.DC.Add(ret);
+            await uow.SaveAsync();
+            returnID = ret.id;
+            AttachDbo(uow);
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 9), connection);
+
+            var response = await client.SendDocumentTmp(returnID);
+
+            Assert.Equal("cude-dv-7", response.Cufe);
+        }
+
+        string body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualNote").Body;
+        var json = JObject.Parse(body);
+        Assert.Equal("7", (string)json["NoteGeneralInformation"]["NoteNumber"]);
+        Assert.Equal("cufe-fv-1001", (string)json["NoteGeneralInformation"]["CUFE"]);
+        Assert.Equal("0000001001", (string)json["NoteGeneralInformation"]["DiscrepancyReferenceID"]);
+        Assert.Equal((int)Fennetix.EDocuments.Constants.DianUbl.DocumentType.NotaCredito, (int)json["DocumentType"]);
+        Assert.Equal(59500m, (decimal)json["InvoiceTotal"]["PayableAmount"]);
+        using var db = DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
+        Assert.Equal("cude-dv-7", db.Set<documento>().AsNoTracking().Single(d => d.id == returnID).cufe);
+    }
+
+    [Theory]
+    [InlineData(null, (int)Fennetix.EDocuments.Constants.DianUbl.DocumentType.EquivalentDocumentPOS, true)]
+    [InlineData("S", (int)Fennetix.EDocuments.Constants.DianUbl.DocumentType.FacturaDeVenta, false)]
+    public async Task E1_a_POS_invoice_goes_as_the_POS_equivalent_document_unless_the_company_emits_POS_as_electronic(string emitirPosComoElectronico, int documentType, bool equivalent)
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 9 };
+        using var uow = NewUnitOfWork();
+        int invoiceID = await SeedSalesInvoice(uow);
+        uow.DC.Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = ClasesComprobante.FacturaPOS.Codigo, prefijoresol = "POS", resoldian = "18760000009" });
+        if (emitirPosComoElectronico != null)
+            uow.DC.Add(new paramconfig { id = "EmitirDocumentosPOSComoElectronicos", valor = emitirPosComoElectronico });
+        var pos = uow.DC.Set<documento>().Single(d => d.id == invoiceID);
+        pos.tipo = pos.tipodocID = "FP";
+        await uow.SaveAsync();
+        AttachDbo(uow);
+        var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 9), connection);
+
+        await client.SendDocumentTmp(invoiceID);
+
+        string body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        var json = JObject.Parse(body);
+        Assert.Equal(documentType, (int)json["DocumentType"]);
+        Assert.Equal(equivalent, (bool)json["isEquivalentDocument"]);
+        Assert.Equal("POS", (string)json["InvoiceGeneralInformation"]["InvoiceAuthorizationPrefix"]);
+    }
+
+    // Needs DocumentRepositoryEF.GetDocumentForElectronicPayRollResult to read through ReadDocumentForElectronicPayRoll
+    // (asked of ERP.DAL's wdD; passes with it, tried): it calls a stored procedure the stand-in lacks. Set to null to switch on.
+    private const string WaitsForDalPayroll = "waits for DocumentRepositoryEF.GetDocumentForElectronicPayRollResult to read through ReadDocumentForElectronicPayRoll (ERP.DAL, wdD)";
+
+    [Fact(Skip = WaitsForDalPayroll)]
+    public async Task E1_a_payroll_settlement_goes_from_the_contract_to_the_service_and_its_status_back()
+    {
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+        var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 9 };
+        int documentID, docNomiContratoID;
+        using (var uow = NewUnitOfWork())
+        {
+            var dc = uow.DC;
+            dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800100200", digver = "1", direccion = "Calle 1 # 2-3", ciudadID = "11001" });
+            dc.Add(new tipodoc { codigo = "NM", nombre = "Nómina", clasedoc = ClasesComprobante.Nomina.Codigo, subtipodoc = SubTiposNomina.LiquidacionPeriodica.Codigo });
+            dc.Add(new periodonomi { id = 3, fechainicio = new DateTime(2024, 3, 1), fechafin = new DateTime(2024, 3, 31), periocidadnominaID = 5 });
+            dc.Add(new tercero { id = "1020304050", nombre = "Ana", apellido1 = "Gómez", claseid = TiposIdTercero.CedulaCiudadania.Codigo, email = "ana@empresa.example", direccion = "Calle 5", ciudadID = "11001" });
+            dc.Add(new contrato { id = 21, terceroID = "1020304050", fechaini = new DateTime(2023, 1, 1), fechafin = new DateTime(2030, 12, 31), tipocontrato = "0", tipocotizante = "01", subtipocotizante = "00" });
+            dc.Add(new conceptonomina { codigo = "SAL", nombre = "Salario", clase = ClaseConceptoNomina.Salario.Codigo, tipo = TiposConceptoNomina.Devengado.Codigo });
+            dc.Add(new conceptonomina { codigo = "EPS", nombre = "Salud", clase = ClaseConceptoNomina.SaludTrabajador.Codigo, tipo = TiposConceptoNomina.Deducido.Codigo });
+            var nomina = new documento { tipo = "NM", tipodocID = "NM", numero = "0000000015", fecha = new DateTime(2024, 3, 31), empresaID = 1, periodonomiID = 3 };
+            dc.Add(nomina);
+            await uow.SaveAsync();
+            documentID = nomina.id;
+            dc.Add(new itnomi { documentID = documentID, contratoID = 21, conceptoID = "SAL", valor = 2000000m, salariobasico = 2000000m, horasturnolaboral = 8m, canthoraslab = 240m });
+            dc.Add(new itnomi { documentID = documentID, contratoID = 21, conceptoID = "EPS", valor = 80000m, porcen = 0.04m, salariobasico = 2000000m, horasturnolaboral = 8m });
+            var dnc = new docnomicontrato { contratoID = 21, documentID = documentID };
+            dc.Add(dnc);
+            await uow.SaveAsync();
+            docNomiContratoID = dnc.id;
+
+            var db = dc.Database;
+            db.OpenConnection();
+            // SQL Server's schema th on the stand-in, as dbo in AttachDbo.
+            db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS th");
+            db.ExecuteSqlRaw("CREATE TABLE th.docnomicontrato (id INTEGER PRIMARY KEY, cune TEXT, estadone INTEGER)");
+            db.ExecuteSqlRaw("INSERT INTO th.docnomicontrato SELECT id, cune, estadone FROM main.docnomicontrato");
+            db.ExecuteSqlRaw("CREATE TEMP TRIGGER th_docnomicontrato_update AFTER UPDATE ON th.docnomicontrato BEGIN " +
+                             "UPDATE main.docnomicontrato SET cune = NEW.cune, estadone = NEW.estadone WHERE id = NEW.id; END");
+            var client = new InvoiceWsClient(uow, new EDocumentsModel(baseUrl, ApplicationEnvironment.Test, 9), connection);
+
+            var response = await client.SendPayrollDocument(docNomiContratoID, SubTiposNomina.LiquidacionPeriodica.Codigo);
+
+            Assert.Equal("cune-15", response.Cufe);
+        }
+
+        string body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/EPayroll/Dian/SendIndividualPayroll").Body;
+        var json = JObject.Parse(body);
+        Assert.Equal(documentID, (int)json["DocumentID"]);
+        Assert.Equal(2000000m, (decimal)json["TotalAccrued"]);
+        Assert.Equal(80000m, (decimal)json["TotalDeductions"]);
+        Assert.Equal(1920000m, (decimal)json["TotalDocument"]);
+        Assert.Equal(1020304050m, (decimal)json["PayrollWorker"]["IdentificationNumber"]);
+        Assert.Equal(800100200m, (decimal)json["PayRollEmployer"]["IdentificationNumber"]);
+        Assert.Equal(4m, (decimal)json["Deductions"]["PayRollHealthDeduc"]["Percentage"]);
+        Assert.Equal("A", (string)json["PayRollSequenceNumber"]["Prefix"]);
+
+        using var check = DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
+        var row = check.Set<docnomicontrato>().AsNoTracking().Single(x => x.id == docNomiContratoID);
+        Assert.Equal(("cune-15", (int)EDocumentStatus.SuccessfullyProcessed), (row.cune, row.estadone));
+        var history = check.Set<itestadofe>().AsNoTracking().Where(h => h.docnomicontratoID == docNomiContratoID).OrderBy(h => h.id).Select(h => h.observac).ToList();
+        Assert.Equal(2, history.Count);
+        Assert.EndsWith(", Nómina procesada", history[0]);
+        Assert.EndsWith(", Aviso NIE024", history[1]);
+        Assert.StartsWith("A-", history[0]);
     }
 }

@@ -10,16 +10,18 @@ using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Pritetra.WelneDor;
 using Pritetra.WelneDor.Purchase;
+using Pritetra.WelneDor.ViewModels;
 
 namespace Program.Tests;
 
 /// <summary>
 /// 021 Pritetra.WelneDor dispatch, purchasing, receipt and WMS jobs (W8-W11) on the SQLite stand-in of the
 /// ERP database: a supplier order suggested from the pending customer orders and split into purchase-order
-/// drafts per supplier and warehouse, the received remissions of a supplier loaded to be invoiced, the
-/// confirmed purchase-order records of the WMS taken in against their ERP documents (up to the document
-/// check that comes before the purchase is built), and an order dispatched into its invoice (up to the
-/// invoice type; the save runs the document process queue).
+/// drafts per supplier and warehouse, a draft generated as the supplier's purchase order, a purchase order
+/// received into a purchase, the received remissions of a supplier loaded to be invoiced, the confirmed
+/// purchase-order records of the WMS taken in as a purchase of the received quantities, and an order
+/// dispatched into its invoice (up to the invoice type; the save runs the document process queue). Where the
+/// job then reaches a stored procedure (the process scheduler, EXEC), the test checks what was done before.
 /// </summary>
 public class WelneDorPurchasingTests : IDisposable
 {
@@ -190,13 +192,58 @@ public class WelneDorPurchasingTests : IDisposable
         Assert.Equal(4m, conversion.ItartsRemisionResults.Single(t => t.id == 21).cantidadpres);
     }
 
+    [Fact]
+    public async Task Selected_purchase_order_is_received_into_a_purchase_of_what_is_left_to_receive()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "OC1", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            // manual numbering: the automatic one is a T-SQL update the stand-in does not run
+            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            uow.DC.Add(new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", detalle = "Tuerca" });
+            var orden = new documento { id = 601, tipo = "OC1", numero = "88", terceroID1 = "P1", estado = (int)EstadoDocumento.Aprobado, fecha = DateTime.Today };
+            // 4 of the 10 screws were received before; the nuts are all pending
+            orden.itarts.Add(new itart { id = 6011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, cantcruza = 4, vrunit = 3, vrprecio = 3 });
+            orden.itarts.Add(new itart { id = 6012, articuloID = "A2", orden = 2, factorpres = 1, cantidadpres = 5, cantidad = 5, vrunit = 4, vrprecio = 4 });
+            uow.DC.Add(orden);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var gestion = new GestionOrdenCompraViewModel(uow, NewUnitOfWork, PurchaseOrderSubModule.ServiciosPedidos);
+            await gestion.CargarOrdenesCompra(new[] { EstadoDocumento.Aprobado });
+            var ordenRes = Assert.Single(gestion.OrdenCompraResults);
+            Assert.Equal(601, ordenRes.documentoID);
+            ordenRes.Sel = true;
+            // the purchase is saved first; then the pending document processes are run, which reads a
+            // stored procedure (EXEC) the SQLite stand-in does not have
+            var ex = await Assert.ThrowsAsync<SqliteException>(() => gestion.ComandoCompletarRecepcion(EstadoDocumento.Completado, entradaParcial: false));
+            Assert.Contains("EXEC", ex.Message);
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var compra = uow.DC.documento.Include(d => d.itarts).Single(d => d.tipo == "FC01");
+            Assert.Equal(601, compra.docrela1ID);
+            Assert.Equal("P1", compra.terceroID1);
+            Assert.Equal(new[] { ("A1", 6m, (int?)6011), ("A2", 5m, (int?)6012) },
+                compra.itarts.OrderBy(i => i.articuloID).Select(i => (i.articuloID, i.cantidadpres, i.itartrID)).ToArray());
+            var lineasOrden = uow.DC.itart.Where(i => i.documentID == 601).OrderBy(i => i.id).ToList();
+            Assert.All(lineasOrden, i => Assert.Equal(i.cantidadpres, i.cantcruza));
+            Assert.Equal((int)EstadoDocumento.Completado, uow.DC.documento.Single(d => d.id == 601).estado);
+        }
+    }
+
     private void CreateWmsPurchaseConfirmation(UnitOfWorkEF uow, int pedido, string numfic)
     {
         // the WMS confirmation tables live in the ERP database, filled by the WMS (Inlog)
         uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_cabecera (pedido TEXT, estado TEXT, Albara TEXT, numfic TEXT)");
-        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_detalle (pedido TEXT, articu TEXT, canteo NUMERIC, numfic TEXT)");
+        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_detalle (pedido TEXT, articu TEXT, canteo NUMERIC, numfic TEXT, estado TEXT)");
         uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_cabecera (pedido, estado, Albara, numfic) VALUES ({0}, 'PE', 'ALB-1', {1})", pedido.ToString(), numfic);
-        uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_detalle (pedido, articu, canteo, numfic) VALUES ({0}, 'A1', 6, {1})", pedido.ToString(), numfic);
+        uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_detalle (pedido, articu, canteo, numfic, estado) VALUES ({0}, 'A1', 6, {1}, 'PE')", pedido.ToString(), numfic);
     }
 
     [Fact]
@@ -215,6 +262,47 @@ public class WelneDorPurchasingTests : IDisposable
         Assert.Contains("OC1-77 no se encuentra procesado", ex.InnerException.Message);
         Assert.Contains(wms.logs, l => l.mensaje == "Consultando ordenes de compra confirmadas en Inlog");
         Assert.False(wms.ProcesoOcupado);
+    }
+
+    [Fact]
+    public async Task Wms_confirmed_purchase_order_becomes_a_purchase_of_the_received_quantities()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "OC1", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            // manual numbering: the automatic one is a T-SQL update the stand-in does not run
+            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            uow.DC.Add(new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", detalle = "Tuerca" });
+            var orden = new documento { id = 501, tipo = "OC1", numero = "77", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.Procesado, fecha = new DateTime(2026, 3, 2) };
+            orden.itarts.Add(new itart { id = 5011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, vrunit = 3, vrprecio = 3 });
+            orden.itarts.Add(new itart { id = 5012, articuloID = "A2", orden = 2, factorpres = 1, cantidadpres = 5, cantidad = 5, vrunit = 4, vrprecio = 4 });
+            uow.DC.Add(orden);
+            await uow.DC.SaveChangesAsync();
+            // the WMS received 6 of the 10 screws and none of the nuts
+            CreateWmsPurchaseConfirmation(uow, 501, "F1");
+        }
+
+        bool done;
+        using (var uow = NewUnitOfWork())
+        {
+            done = await new IntegracionWMS(uow, NewUnitOfWork).IntegrarWmsOrdenesCompra();
+        }
+
+        Assert.True(done);
+        using (var uow = NewUnitOfWork())
+        {
+            var compra = uow.DC.documento.Include(d => d.itarts).Single(d => d.tipo == "FC01");
+            Assert.Equal(501, compra.docrela1ID);
+            Assert.Equal("ALB-1", compra.numexterno);
+            var item = Assert.Single(compra.itarts);
+            Assert.Equal("A1", item.articuloID);
+            Assert.Equal(6m, item.cantidadpres);
+            Assert.Equal(5011, item.itartrID);
+            Assert.Equal(6m, uow.DC.itart.Single(i => i.id == 5011).cantcruza);
+            Assert.Equal("OK", uow.DC.Database.SqlQueryRaw<string>("SELECT estado AS Value FROM wms_confirmacion_orden_cabecera").Single());
+        }
     }
 
     [Fact]
@@ -268,6 +356,63 @@ public class WelneDorPurchasingTests : IDisposable
 
         Assert.Equal("No se encontró la factura de venta 'FV9' en la base de datos ", ex.Message);
         Assert.Equal(1, uow.DC.documento.Count());
+    }
+    [Fact]
+    public async Task Purchase_order_draft_is_generated_as_a_purchase_order_of_the_supplier_in_presentations()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            SavePurchaseSettings(uow, "OCP", "B01");
+            uow.DC.Add(new tipodoc { codigo = "OCP", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new bodega { codigo = "B01", nombre = "Principal" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            await uow.DC.SaveChangesAsync();
+        }
+
+        PediprovdetResult line;
+        List<PediprovOrdenCompraPreliminarResult> drafts;
+        using (var uow = NewUnitOfWork())
+        {
+            var manager = new SupplierPuchasingManager(uow, NewUnitOfWork, NewSupplierOrder("P1"), SupplierPuchasingManager.MetodoPedidoProv.ReposicionMinima);
+            // 25 units in boxes of 12, at 2.50 a unit
+            line = new PediprovdetResult
+            {
+                sel = true,
+                proveedorID = "P1",
+                nomproveedor = "Proveedor uno",
+                cantidadpres = 25,
+                datosextra = ERP.Core.DatosExtra.DatosExtraHelper.AddObjectToCollection(new ItartCompraDatosExtra(), null),
+                pediprovdet = new pediprovdet { articuloID = "A1", proveedorID = "P1", factorpres = 1, cantidadpres = 25, vrcostounit = 2.5m },
+                PediprovdetCantidadesBodegasOrdenCompraResult = new List<PediprovdetCantidadBodegaOrdenCompraResult>
+                {
+                    new PediprovdetCantidadBodegaOrdenCompraResult { BodegaID = "B01", BodegaOrigenID = "B01", CantidadPres = 25, FactorPres = 12 }
+                }
+            };
+            manager.PediProvDetResults.Add(line);
+            drafts = manager.GenerarOrdenesCompraPreliminar();
+            // the orders are saved first; then the document process scheduler is loaded, which reads a
+            // stored procedure (EXEC) the SQLite stand-in does not have
+            var ex = await Assert.ThrowsAsync<SqliteException>(() => manager.CreateOrdenesCompraAsync());
+            Assert.Contains("EXEC", ex.Message);
+        }
+
+        // the draft's line is marked as crossed into a purchase order, so a second run skips it
+        var draftLine = drafts.Single().pediprovdetResults.Single();
+        Assert.True(ERP.Core.DatosExtra.DatosExtraHelper.FindObject<ItartCompraDatosExtra>(draftLine.datosextra).PediProvDetCruzado);
+        Assert.Equal(draftLine.datosextra, draftLine.pediprovdet.datosextra);
+        using (var uow = NewUnitOfWork())
+        {
+            var orden = uow.DC.documento.Include(d => d.itarts).Single();
+            Assert.Equal("OCP", orden.tipo);
+            Assert.Equal("P1", orden.terceroID1);
+            var item = Assert.Single(orden.itarts);
+            Assert.Equal("A1", item.articuloID);
+            Assert.Equal(12m, item.factorpres);
+            Assert.Equal(2m, item.cantidadpres);     // 25 / 12 = 2.08 boxes, rounded
+            Assert.Equal(30m, item.vrunit);          // 2.50 x 12 a box
+            Assert.Equal("B01", item.bodegaID);
+        }
     }
 }
 #endif
