@@ -386,10 +386,11 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
 
                             var manager = new DocSaveManager(UoWEx, nuevoDocObsequio);
                             await salesDocumentObsequio.SaveDocumentAsync(
-                                saveManager: manager,
+                                manager: manager,
                                 procesos: null,
-                                taskCommandParameter: null,
-                                tipoConsec: TipoConsecNuevoDoc.TipoDoc);
+                                configuracion: null,
+                                getConsecutiveFromVirtualNum: false,
+                                consecType: TipoConsecNuevoDoc.TipoDoc);
 
                         }
                     #endregion
@@ -424,10 +425,11 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
 
                             var manager = new DocSaveManager(UoWEx, nuevoDocObsequio);
                             await salesDocumentValor.SaveDocumentAsync(
-                                saveManager: manager,
+                                manager: manager,
                                 procesos: null,
-                                taskCommandParameter: null,
-                                tipoConsec: TipoConsecNuevoDoc.TipoDoc);
+                                configuracion: null,
+                                getConsecutiveFromVirtualNum: false,
+                                consecType: TipoConsecNuevoDoc.TipoDoc);
                         }
 
                         #endregion
