@@ -479,4 +479,44 @@ public class CoreManagersTests : IDisposable
             Assert.False(docs.Single(d => d.id == o3.orden).anulado);
         }
     }
+
+    [Fact]
+    public async Task Dispatch_list_preview_has_a_row_per_document_by_destination_with_a_service_the_carrier_offers()
+    {
+        int doc1, doc2;
+        var ids = new Dictionary<int, List<int>>();
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tercero { id = "T1", nombrecompleto = "Transportes", datosextra = "[{\"OfreceServicioMensajeria\":false,\"OfreceServicioPaqueteo\":true,\"OfreceServicioValores\":false}]" });
+            uow.DC.Add(new tercero { id = "C1", ciudadID = "001" });
+            uow.DC.Add(new tercero { id = "C2", ciudadID = "002" });
+            var d1 = new documento { tipo = "PE", numero = "1", fecha = DateTime.Today, terceroID1 = "C1" };
+            d1.itarts.Add(new itart { articuloID = "A", cantidad = 2m, cantidadpres = 2m, peso = 3m, vrtotal = 100m, vriva = 19m, orden = 1 });
+            d1.itarts.Add(new itart { articuloID = "B", cantidad = 1m, cantidadpres = 1m, peso = 1m, vrtotal = 50m, orden = 2 });
+            var d2 = new documento { tipo = "PE", numero = "2", fecha = DateTime.Today, terceroID1 = "C2" };
+            d2.itarts.Add(new itart { articuloID = "A", cantidad = 1m, cantidadpres = 1m, peso = 1.5m, vrtotal = 40m, orden = 1 });
+            uow.DC.AddRange(d1, d2);
+            await uow.DC.SaveChangesAsync();
+            doc1 = d1.id;
+            doc2 = d2.id;
+            ids[doc1] = d1.itarts.OrderBy(i => i.orden).Select(i => i.id).ToList();
+            ids[doc2] = d2.itarts.Select(i => i.id).ToList();
+        }
+        var items = ids.SelectMany(kv => kv.Value.Select(i => new ERP.Entities.Results.CEDI.ItartGeneralResult { id = i, documentID = kv.Key })).ToList();
+        var servicios = new[] { TipoServicioTransporte.Mensajeria, TipoServicioTransporte.Paqueteo };
+
+        using (var uow = NewUnitOfWork())
+        {
+            var filas = await new TransportShippingManagement(uow).CalculateTransportation("T1", servicios, "000", new List<string> { "002" }, false, items);
+            Assert.Equal(new[] { doc2, doc1 }, filas.Select(f => f.documentID).ToArray());   // preferred destination first
+            Assert.All(filas, f => Assert.Equal((int)TipoServicioTransporte.Paqueteo, f.serviciotransporte));
+            Assert.Equal(ids[doc1], filas[1].ItartsContieneIds);
+
+            var soloDestino = await new TransportShippingManagement(uow).CalculateTransportation("T1", servicios, "000", new List<string> { "002" }, true, items);
+            Assert.Equal(new[] { doc2 }, soloDestino.Select(f => f.documentID).ToArray());
+
+            await Assert.ThrowsAsync<ERP.Core.Exceptions.ValidationException>(() =>
+                new TransportShippingManagement(uow).CalculateTransportation("T1", new[] { TipoServicioTransporte.Valores }, "000", null, false, items));
+        }
+    }
 }
