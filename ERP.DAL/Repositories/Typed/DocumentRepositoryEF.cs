@@ -130,12 +130,9 @@ namespace ERP.DAL
         public Task<DocumentElectronicBillingResult> GetEletronicDocumentByIdResult(int documentID)
             => ReadDocumentForElectronicBilling(documentID);
 
-        /// <summary>Payroll document of one contract for electronic payroll (stored procedure).</summary>
-        public async Task<DocumentForElectronicPayRollResult> GetDocumentForElectronicPayRollResult(int docNomiContratoId, string subTipodoc, bool esAjuste)
-        {
-            return (await DC.ExecuteProcedureAsync<DocumentForElectronicPayRollResult>("GetDocumentForElectronicPayRollResult",
-                ("docNomiContratoId", docNomiContratoId), ("subTipodoc", subTipodoc), ("esAjuste", esAjuste))).FirstOrDefault();
-        }
+        /// <summary>Payroll document of one contract for electronic payroll, with its worker, period, employer and payroll lines (read from the tables).</summary>
+        public Task<DocumentForElectronicPayRollResult> GetDocumentForElectronicPayRollResult(int docNomiContratoId, string subTipodoc, bool esAjuste)
+            => ReadDocumentForElectronicPayRoll(docNomiContratoId, subTipodoc, esAjuste);
 
         /// <summary>Sales orders with the given ids, of a document class, in approval state (stored procedure).</summary>
         public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByApprovalResults(IEnumerable<int> docsID, string clasedoc, string estado)
