@@ -135,19 +135,19 @@ namespace ERP.DAL
             => ReadDocumentForElectronicPayRoll(docNomiContratoId, subTipodoc, esAjuste);
 
         /// <summary>Sales orders with the given ids, of a document class, in approval state (stored procedure).</summary>
-        public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByApprovalResults(IEnumerable<int> docsID, string clasedoc, string estado)
+        public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByApprovalResults(IEnumerable<int> docsID, string clasedoc, ERP.Constants.StateOrderApprovalView estado)
         {
             return DC.ExecuteProcedureAsync<PedidoVentaAprobaResult>("GetSalesOrderByApprovalResults",
-                ("docsID", docsID == null ? null : string.Join(",", docsID)), ("clasedoc", clasedoc), ("estado", estado));
+                ("docsID", docsID == null ? null : string.Join(",", docsID)), ("clasedoc", clasedoc), ("estado", (int)estado));
         }
 
         /// <summary>Sales orders between two dates in the filtered states (stored procedure).</summary>
         public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByStateResults(DateTime? fechaDesde, DateTime? fechaHasta, string tipo = null,
-            IEnumerable<string> estadosfiltro = null, bool consolidado = false, int? docID = null)
+            IEnumerable<ERP.Constants.EstadoDocumento> estadosfiltro = null, bool consolidado = false, int? docID = null)
         {
             return DC.ExecuteProcedureAsync<PedidoVentaAprobaResult>("GetSalesOrderByStateResults",
                 ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta), ("tipo", tipo),
-                ("estadosfiltro", estadosfiltro == null ? null : string.Join(",", estadosfiltro)), ("consolidado", consolidado), ("docID", docID));
+                ("estadosfiltro", estadosfiltro == null ? null : string.Join(",", estadosfiltro.Select(e => (int)e))), ("consolidado", consolidado), ("docID", docID));
         }
     }
 }
