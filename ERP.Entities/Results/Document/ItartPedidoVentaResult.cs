@@ -14,12 +14,6 @@ public partial class ItartPedidoVentaResult
     public int DiasEstadoActual { get; set; }
     public int documentID { get; set; }
     public ERP.Constants.EstadoDocumento Estado { get; set; }
-    /// <summary>
-    /// The line's state as stored (itart.estado), as ERP.Core's GetItartPedidoVentaResultsFromItarts
-    /// fills it. A field, not a property: the serialization clone helper matches property names
-    /// case-insensitively and would take it for Estado.
-    /// </summary>
-    public short estado;
     public string estadonom { get; set; }
     public int estadoproceso { get; set; }
     public DateTime fecha { get; set; }
