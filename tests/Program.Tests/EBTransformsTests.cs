@@ -319,11 +319,7 @@ public class EBTransformsTests : IDisposable
         Assert.Equal("POS", (string)json["InvoiceGeneralInformation"]["InvoiceAuthorizationPrefix"]);
     }
 
-    // Needs DocumentRepositoryEF.GetDocumentForElectronicPayRollResult to read through ReadDocumentForElectronicPayRoll
-    // (asked of ERP.DAL's wdD; passes with it, tried): it calls a stored procedure the stand-in lacks. Set to null to switch on.
-    private const string WaitsForDalPayroll = "waits for DocumentRepositoryEF.GetDocumentForElectronicPayRollResult to read through ReadDocumentForElectronicPayRoll (ERP.DAL, wdD)";
-
-    [Fact(Skip = WaitsForDalPayroll)]
+    [Fact]
     public async Task E1_a_payroll_settlement_goes_from_the_contract_to_the_service_and_its_status_back()
     {
         BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
