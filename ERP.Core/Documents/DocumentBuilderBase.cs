@@ -204,7 +204,7 @@ namespace ERP.Core
             {
                 return OC.Set<documento>()
                     .Include(d => d.tipodoc)
-                    .Include(d => d.itarts).ThenInclude(i => i.articulo)
+                    .Include(d => d.itarts).ThenInclude(i => i.articulo).ThenInclude(a => a.grupoctas)
                     .Include(d => d.itfpagos)
                     .Include(d => d.ittrans)
                     .Include(d => d.itcontabs)
