@@ -130,27 +130,24 @@ namespace ERP.DAL
         public Task<DocumentElectronicBillingResult> GetEletronicDocumentByIdResult(int documentID)
             => ReadDocumentForElectronicBilling(documentID);
 
-        /// <summary>Payroll document of one contract for electronic payroll (stored procedure).</summary>
-        public async Task<DocumentForElectronicPayRollResult> GetDocumentForElectronicPayRollResult(int docNomiContratoId, string subTipodoc, bool esAjuste)
-        {
-            return (await DC.ExecuteProcedureAsync<DocumentForElectronicPayRollResult>("GetDocumentForElectronicPayRollResult",
-                ("docNomiContratoId", docNomiContratoId), ("subTipodoc", subTipodoc), ("esAjuste", esAjuste))).FirstOrDefault();
-        }
+        /// <summary>Payroll document of one contract for electronic payroll, with its worker, period, employer and payroll lines (read from the tables).</summary>
+        public Task<DocumentForElectronicPayRollResult> GetDocumentForElectronicPayRollResult(int docNomiContratoId, string subTipodoc, bool esAjuste)
+            => ReadDocumentForElectronicPayRoll(docNomiContratoId, subTipodoc, esAjuste);
 
         /// <summary>Sales orders with the given ids, of a document class, in approval state (stored procedure).</summary>
-        public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByApprovalResults(IEnumerable<int> docsID, string clasedoc, string estado)
+        public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByApprovalResults(IEnumerable<int> docsID, string clasedoc, ERP.Constants.StateOrderApprovalView estado)
         {
             return DC.ExecuteProcedureAsync<PedidoVentaAprobaResult>("GetSalesOrderByApprovalResults",
-                ("docsID", docsID == null ? null : string.Join(",", docsID)), ("clasedoc", clasedoc), ("estado", estado));
+                ("docsID", docsID == null ? null : string.Join(",", docsID)), ("clasedoc", clasedoc), ("estado", (int)estado));
         }
 
         /// <summary>Sales orders between two dates in the filtered states (stored procedure).</summary>
         public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByStateResults(DateTime? fechaDesde, DateTime? fechaHasta, string tipo = null,
-            IEnumerable<string> estadosfiltro = null, bool consolidado = false, int? docID = null)
+            IEnumerable<ERP.Constants.EstadoDocumento> estadosfiltro = null, bool consolidado = false, int? docID = null)
         {
             return DC.ExecuteProcedureAsync<PedidoVentaAprobaResult>("GetSalesOrderByStateResults",
                 ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta), ("tipo", tipo),
-                ("estadosfiltro", estadosfiltro == null ? null : string.Join(",", estadosfiltro)), ("consolidado", consolidado), ("docID", docID));
+                ("estadosfiltro", estadosfiltro == null ? null : string.Join(",", estadosfiltro.Select(e => (int)e))), ("consolidado", consolidado), ("docID", docID));
         }
     }
 }
