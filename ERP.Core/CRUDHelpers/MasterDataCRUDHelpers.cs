@@ -150,10 +150,15 @@ namespace ERP.Core
                 var ciudad = DC.Set<ciudad>().Where(c => c.nombre.ToLower() == nombre).FirstOrDefault();
                 if (ciudad != null) EntityMapper.Set(dp, "ciudadID", EntityMapper.Get(ciudad, "id"));
             }
-            if (ter != null)
+            if (nueva)
             {
-                var contacto = EntityMapper.Get(ter, "tercerobaseID");
-                if (contacto != null) EntityMapper.Set(dp, "dircontactbaseID", contacto);
+                // A new address is a location of its own (dircontactbase), related to the third party's base.
+                var ubicacion = new dircontactbase { esdireccion = true, descripcion = direccion.descripcion, fechacreacion = DateTime.Now, fechamodifica = DateTime.Now };
+                DC.Set<dircontactbase>().Add(ubicacion);
+                DC.SaveChanges(); // its key, for the relation row below
+                dp.dircontactbaseID = ubicacion.id;
+                if (ter?.tercerobaseID != null)
+                    DC.Set<terdircontactrela>().Add(new terdircontactrela { tercerobaseID = ter.tercerobaseID, dircontactbaseID = ubicacion.id, esdireccion = true });
             }
             if (nueva) Set.Add(dp);
             if (!BatchMode) DC.SaveChanges();
