@@ -4,7 +4,7 @@ public partial class articulo
 {
     public string id { get; set; }
     public decimal alto { get; set; }
-    public decimal altocosto { get; set; }
+    public bool altocosto { get; set; }
     public decimal ancho { get; set; }
     public string anexo { get; set; }
     public string anexo2 { get; set; }

@@ -15,7 +15,7 @@ namespace ERP.Entities
 
         public string id { get; set; }
         public decimal alto { get; set; }
-        public decimal altocosto { get; set; }
+        public bool altocosto { get; set; }
         public decimal ancho { get; set; }
         public string anexo { get; set; }
         public string anexo2 { get; set; }
