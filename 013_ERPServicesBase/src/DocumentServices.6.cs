@@ -214,7 +214,7 @@ namespace ERP.Services.Base
                 {
                     documento = doc,
                     fechahora = OC.GetDateTime(),
-                    estadofe = doc.estadofe.Value
+                    estadofe = doc.estadofe
                 };
 
                 OC.itestadofe.Add(hEstado);

@@ -618,7 +618,7 @@ namespace ERP.Services.Base
                                 ProductVariantId = salesOrderLineDto.ProductVariantId,
                                 Status = productStatus,
                                 StatusName = $"{(ERP.Constants.EstadoDocumento)productStatus}",
-                                StatusDate = salesOrderLineDto.StatusDate,
+                                StatusDate = salesOrderLineDto.StatusDate ?? new DateTime(),
                                 ExtraData = salesOrderLineDto.ExtraData
                             });
                         }

@@ -115,7 +115,7 @@ namespace ERP.Services.Base
                 newDocument.fecha2 = SalesOrder.fechacreacion.Date;
 
                 newDocument.anulado = false;
-                newDocument.estadoproceso = (short)Constants.ProcessStatusEnum.Pendiente;
+                newDocument.estadoproceso = (short)Constants.EstadoProceso.Pendiente;
 
                 newDocument.terceroID1 = SalesOrder.terceroID1;
                 newDocument.vendedorID = SalesOrder.vendedorID;
@@ -162,7 +162,7 @@ namespace ERP.Services.Base
                     // lines all lack it is still saved, with no items.
                     if (!string.IsNullOrEmpty(itartPedidoVenta.articuloID))
                     {
-                        ProductCRUDHelper crud = new(UOW.DC);
+                        ERP.Core.ProductCRUDHelper crud = new(UOW.DC);
 
                         var itartArticulo = UOW.ArticuloRepo.GetById(itartPedidoVenta.articuloID);
                         // The document price list is switched for each line before AddItart, so
@@ -172,11 +172,9 @@ namespace ERP.Services.Base
                         // chosen price list; the real quantity is set afterwards by
                         // SetCantidadPres.
                         var itArtnew = salesDocumentW.AddItart(
-                            itart: itartArticulo,
-                            cantidad: 1,
-                            recalcPrices: true,
-                            recalcPorcBonific: false,
-                            promocionID: null);
+                            art: itartArticulo,
+                            cant: 1,
+                            editando: true);
 
                         itArtnew.detalle = itartPedidoVenta.detalle;
 
@@ -196,7 +194,7 @@ namespace ERP.Services.Base
                         // Component lines of a kit are those whose ordenpadre equals the kit
                         // line's orden; lines without a parent use -1, which never matches an
                         // orden here. Components get the kit's datosextra and the same approval.
-                        if (itArtnew.tipoit == (short)Constants.TipoITART.KIT)
+                        if (itArtnew.tipoit == (short)Constants.itart_tipoit.KIT)
                         {
                             // Este debería ser el último item del Kit que es procesado
                             IEnumerable<Entities.itart> itarts = newDocument.itarts.Where(t => t.ordenpadre.GetValueOrDefault(-1) == itArtnew.orden);

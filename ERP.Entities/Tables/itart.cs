@@ -23,7 +23,7 @@ namespace ERP.Entities
         public decimal cantidadpres { get; set; }
         public decimal? cantidadrecibe { get; set; }
         public decimal? cantidadsugerida { get; set; }
-        public int catalogoID { get; set; }
+        public int? catalogoID { get; set; }
         public short causalcancelacion { get; set; }
         public int causalestadoID { get; set; }
         public string ccostoID { get; set; }
