@@ -159,6 +159,7 @@ public class ConsoleTests : IDisposable
         var logfecreo = new DateTime(2026, 12, 10, 9, 30, 0);
         using (var uow = Uow("erp_weldario.db"))
         {
+            uow.DC.empresa.Add(new empresa { id = 1 }); // the company the order belongs to
             uow.TipoDocRepo.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo });
             uow.TerceroRepo.Add(new tercero { id = "C001", nombre = "TIENDA LA ESQUINA" });
             uow.TerceroRepo.Add(new tercero { id = "07", nombre = "REPRESENTANTE SIETE", esrepvend = true });
@@ -166,7 +167,7 @@ public class ConsoleTests : IDisposable
             uow.ArticuloRepo.Add(new articulo { id = "A001", codigo = "A001", nombre = "ARROZ 500G" });
             var doc = new documento
             {
-                tipo = "PE", tipodocID = "PE", numero = "0000000123", fecha = logfecreo.Date, logfecreo = logfecreo,
+                empresaID = 1, tipo = "PE", tipodocID = "PE", numero = "0000000123", fecha = logfecreo.Date, logfecreo = logfecreo,
                 terceroID = "C001", terceroID1 = "C001", vendedorID = "V01", observac = "Entregar en la mañana",
                 estadofludoc = EstadosFludoc.RecibidoEnServidor.Codigo, revisado = null,
             };
