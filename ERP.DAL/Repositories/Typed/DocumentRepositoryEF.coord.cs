@@ -29,13 +29,5 @@ namespace ERP.DAL
             return result;
         }
 
-        /// <summary>Sales orders with the given ids, of a document class, in an approval phase's state (013 SalesApprovalService): the state as its number.</summary>
-        public Task<List<ERP.Entities.Results.PedidoVentaAprobaResult>> GetSalesOrderByApprovalResults(IEnumerable<int> docsID, string clasedoc, ERP.Constants.StateOrderApprovalView estado)
-            => GetSalesOrderByApprovalResults(docsID, clasedoc, ((int)estado).ToString());
-
-        /// <summary>Sales orders between two dates in the filtered document states (013 SalesOrderService): the states as their numbers.</summary>
-        public Task<List<ERP.Entities.Results.PedidoVentaAprobaResult>> GetSalesOrderByStateResults(DateTime? fechaDesde, DateTime? fechaHasta, string tipo,
-            IEnumerable<ERP.Constants.EstadoDocumento> estadosfiltro, bool consolidado = false, int? docID = null)
-            => GetSalesOrderByStateResults(fechaDesde, fechaHasta, tipo, estadosfiltro?.Select(e => ((int)e).ToString()), consolidado, docID);
     }
 }
