@@ -31,13 +31,15 @@ namespace ERP.Services.Base
             {
                 cfg.CreateMap<documento, ERP.Entities.Mobile.documento>()
                     .ForMember(dest => dest.revisado, b => b.Ignore())
+                    // The table keeps the agent's id; the device's document carries the agent as a third party.
+                    .ForMember(dest => dest.agente, m => m.MapFrom(src => src.agente == null ? null : new ERP.Entities.Mobile.tercero { id = src.agente }))
                     .ForMember(dest => dest.itarts, m => m.MapFrom(src => src.itarts))
                     .ForMember(dest => dest.itfpagos, m => m.MapFrom(src => src.itfpagos))
                     .ForMember(dest => dest.itcontabs, m => m.MapFrom(src => src.itcontabs))
-                    .ForMember(dest => dest.tarica, b => b.Ignore())
-                    .ForMember(dest => dest.tareteiva, b => b.Ignore())
-                    .ForMember(dest => dest.taretecree, b => b.Ignore())
-                    .ForMember(dest => dest.tarete, b => b.Ignore())
+                    .ForSourceMember(src => src.tarica, b => b.DoNotValidate())
+                    .ForSourceMember(src => src.tareteiva, b => b.DoNotValidate())
+                    .ForSourceMember(src => src.taretecree, b => b.DoNotValidate())
+                    .ForSourceMember(src => src.tarete, b => b.DoNotValidate())
                     .ForMember(dest => dest.tipodoc, b => b.Ignore());
 
                 cfg.CreateMap<itart, Entities.Mobile.itart>()
@@ -49,8 +51,8 @@ namespace ERP.Services.Base
                     .ForMember(dest => dest.bancotransacbancaria, b => b.Ignore());
 
                 cfg.CreateMap<itcontab, Entities.Mobile.itcontab>()
-                    .ForMember(dest => dest.documento, b => b.Ignore())
-                    .ForMember(dest => dest.tercero, b => b.Ignore());
+                    .ForSourceMember(src => src.documento, b => b.DoNotValidate())
+                    .ForSourceMember(src => src.tercero, b => b.DoNotValidate());
 
                 cfg.CreateMap<cheque, ERP.Entities.cheque>()
                     .ForMember(dest => dest.banco, b => b.Ignore());
@@ -68,10 +70,10 @@ namespace ERP.Services.Base
                     .ForMember(dest => dest.itarts, m => m.MapFrom(src => src.itarts))
                     .ForMember(dest => dest.itfpagos, m => m.MapFrom(src => src.itfpagos))
                     .ForMember(dest => dest.itcontabs, m => m.MapFrom(src => src.itcontabs))
-                    .ForMember(dest => dest.tarica, b => b.Ignore())
-                    .ForMember(dest => dest.tareteiva, b => b.Ignore())
-                    .ForMember(dest => dest.taretecree, b => b.Ignore())
-                    .ForMember(dest => dest.tarete, b => b.Ignore())
+                    .ForSourceMember(src => src.tarica, b => b.DoNotValidate())
+                    .ForSourceMember(src => src.tareteiva, b => b.DoNotValidate())
+                    .ForSourceMember(src => src.taretecree, b => b.DoNotValidate())
+                    .ForSourceMember(src => src.tarete, b => b.DoNotValidate())
                     .ForMember(dest => dest.tipodoc, b => b.Ignore());
 
                 cfg.CreateMap<itart, Entities.Mobile.itart>()
@@ -83,11 +85,14 @@ namespace ERP.Services.Base
                     .ForMember(dest => dest.bancotransacbancaria, b => b.Ignore());
 
                 cfg.CreateMap<itcontab, Entities.Mobile.itcontab>()
-                    .ForMember(dest => dest.documento, b => b.Ignore())
-                    .ForMember(dest => dest.tercero, b => b.Ignore());
+                    .ForSourceMember(src => src.documento, b => b.DoNotValidate())
+                    .ForSourceMember(src => src.tercero, b => b.DoNotValidate());
 
-                cfg.CreateMap<cheque, ERP.Entities.cheque>()
+                cfg.CreateMap<ERP.Entities.Mobile.cheque, ERP.Entities.cheque>()
                     .ForMember(dest => dest.banco, b => b.Ignore());
+
+                cfg.CreateMap<Entities.Mobile.itart, itart>()
+                    .ForMember(dest => dest.articulo, b => b.Ignore());
 
             });
             IMapper mapper = mapperConfiguration.CreateMapper();
@@ -102,7 +107,7 @@ namespace ERP.Services.Base
 
                 // A document whose id already exists is reused, and its own tipodoc drives
                 // numbering. Otherwise the tipodoc is looked up by the code the device sent.
-                documento = OC.documento.FirstOrDefault(d => d.id == docMobile.id);
+                documento = OC.documento.Include(d => d.tipodoc).FirstOrDefault(d => d.id == docMobile.id);
                 bool exist = false;
 
                 if (documento != null)
@@ -111,7 +116,7 @@ namespace ERP.Services.Base
                     // if the document were new, even on the reuse branch.
                     config = new TipoDocExtensions(documento.tipodoc, exist)
                     {
-                        consecObj = new ERP.Entities.Extended.tipodocExtended(documento.tipodoc, this.OC as ApplicationContext)
+                        consecObj = new ERP.Entities.Extended.tipodocExtended(documento.tipodoc, this.OC)
                     };
                     exist = true;
                 }
@@ -122,7 +127,7 @@ namespace ERP.Services.Base
                     tipodoc _tipodoc = OC.tipodoc.FirstOrDefault(t => t.codigo == docMobile.tipodoc.codigo);
                     config = new TipoDocExtensions(_tipodoc, exist)
                     {
-                        consecObj = new ERP.Entities.Extended.tipodocExtended(_tipodoc, this.OC as ApplicationContext)
+                        consecObj = new ERP.Entities.Extended.tipodocExtended(_tipodoc, this.OC)
                     };
                 }
 
@@ -138,20 +143,20 @@ namespace ERP.Services.Base
                     // For ordinary devices a fresh documento is always created, even if one with
                     // the same id was found above.
                     if (!usesequence)
-                        documento = new Entities.documento(this.OC as ApplicationContext);
+                        documento = new Entities.documento();
 
                     documento.prefijo = docMobile.prefijo;
                     documento.fecha = docMobile.fecha;
                     documento.forzarNumeracion = docMobile.forzarNumeracion;
                     //mantener la fecha enviada si el tado es diferente a pendiente, de esa forma se conserva la fecha de disponibilidad
-                    if (documento.estadofludoc == (int)EstadoTipoFlujo.Pendiente)
+                    if ((int)WorkFlowHelper.GetEquivalentStateForTheOldState(documento.estadofludoc) == (int)EstadoTipoFlujo.Pendiente)
                     {
                         var fechaAgregadaDocMobile = docMobile.fechaent;
                         // phora takes the server clock, not the device clock.
                         documento.phora = OC.GetDate();
-                        documento.fechaent = (DateTime?)fechaAgregadaDocMobile;
+                        documento.fechaent = fechaAgregadaDocMobile;
                         documento.prioridad = docMobile.prioridad;
-                        documento.fecentreal = (DateTime?)fechaAgregadaDocMobile;
+                        documento.fecentreal = fechaAgregadaDocMobile;
                     }
                     documento.fecsist = OC.GetDate();
                     documento.vendedorID = docMobile.vendedorID;
@@ -185,23 +190,23 @@ namespace ERP.Services.Base
                     // ChangeStatusDocument is given documento.estadofludoc as the target state.
                     documento.estadofludoc = docMobile.estadofludoc;
 
-                    if (documento.estadofludoc != (int)EstadoTipoFlujo.Pendiente)
-                        WorkFlowHelper.ChangeStatusDocument(this.OC, documento, documento.estadofludoc, this.OC.CurrentUser, docMobile.observac, null);
+                    if ((int)WorkFlowHelper.GetEquivalentStateForTheOldState(documento.estadofludoc) != (int)EstadoTipoFlujo.Pendiente)
+                        WorkFlowHelper.ChangeStatusDocument(this.OC, documento, WorkFlowHelper.GetEquivalentStateForTheOldState(documento.estadofludoc), this.OC.CurrentUser, docMobile.observac, null);
 
                     // GetUserById must find the user. Its nombre is read with no null check.
-                    documento.usuariofludocnombre = OC.GetUserById(docMobile.usuariofludocid).nombre;
+                    documento.usuariofludocnombre = OC.GetUserById(docMobile.usuariofludocid.ToString()).nombre;
                     documento.usuariofludocid = docMobile.usuariofludocid;
                     documento.fechaestado = OC.GetDate();
                     // A document left in Error goes back to PendienteProceso so the process run
                     // below can pick it up again.
                     if (documento.estadoproceso == (int)EstadoProceso.Error)
                         documento.estadoproceso = (int)EstadoProceso.PendienteProceso;
-                    documento.pendiente = docMobile.pendiente ?? false;
+                    documento.pendiente = docMobile.pendiente;
                     documento.tiporeferido = docMobile.tiporeferido;
                     documento.ccostoID = docMobile.ccostoID;
-                    documento.meta = docMobile.meta ?? false;
+                    documento.meta = docMobile.meta;
                     documento.subzona = docMobile.subzona;
-                    documento.areadatos = docMobile.areadatos;
+                    documento.areadatosID = docMobile.areadatos;
                     documento.refordencom = docMobile.refordencom;
                     documento.viapago = docMobile.viapago;
                     documento.calculan = docMobile.calculan;
@@ -231,12 +236,11 @@ namespace ERP.Services.Base
                     documento.anulable = docMobile.anulable;
                     documento.plazoadd = docMobile.plazoadd;
                     documento.consignacion = docMobile.consignacion;
-                    // fecha must be set on the device document. .Value throws if it is null.
-                    documento.añogen = docMobile.fecha.Value.Year;
-                    documento.mesgen = docMobile.fecha.Value.Month;
+                    // Year and month of generation come from the device document's fecha.
+                    documento.añogen = docMobile.fecha.Year;
+                    documento.mesgen = docMobile.fecha.Month;
                     documento.plazomed = docMobile.plazomed;
                     documento.fechavence = docMobile.fechavence;
-                    documento.precio = docMobile.precio;
                     documento.sucursal = docMobile.sucursal;
                     // fechaimp set to DateTime.MaxValue with nroimpre 0 is the "not yet printed"
                     // state of a new document.
@@ -252,15 +256,18 @@ namespace ERP.Services.Base
                         documento.tercero1 = OC.tercero.FirstOrDefault(x => x.id == docMobile.tercero1.id);
                     if (docMobile.cheque != null)
                     {
+                        var chequeDB = mapper.Map<ERP.Entities.cheque>(docMobile.cheque);
                         // A cheque id is drawn from the branch sequence only for special devices
-                        // and only when the device sent no id. Branch falls back from the
-                        // document's sucursal to the cheque's sucursal to 1.
+                        // and only when the device sent no id: the highest cheque id of the branch
+                        // plus one. Branch falls back from the document's sucursal to the cheque's
+                        // sucursal to 1.
                         if (usesequence && docMobile.cheque.id == 0)
                         {
-                            docMobile.cheque.id = (this.OC as ApplicationContext).GetNextConsecByBranch("id", docMobile.sucursal ?? docMobile.cheque.sucursal ?? 1);
-                            OC.cheque.Add(docMobile.cheque);
+                            var sucursalCheque = docMobile.sucursal ?? docMobile.cheque.sucursal ?? "1";
+                            chequeDB.id = docMobile.cheque.id = (OC.cheque.Where(c => c.sucursal == sucursalCheque).Max(c => (int?)c.id) ?? 0) + 1;
+                            OC.cheque.Add(chequeDB);
                         }
-                        documento.cheque = docMobile.cheque;
+                        documento.cheque = chequeDB;
                         // The cheque always takes the document's branch, whatever branch it came
                         // with.
                         documento.cheque.sucursal = documento.sucursal;
@@ -269,18 +276,19 @@ namespace ERP.Services.Base
                         // chequeid is copied from it.
                         OC.SaveChanges();
                         documento.chequeid = documento.cheque.id;
-                        documento.valorcheque = docMobile.cheque.valorcheque;
+                        documento.valorcheque = docMobile.cheque.valor;
                     }
                     documento.sucursalref1 = docMobile.sucursalref1;
                     documento.sucursalref2 = docMobile.sucursalref2;
                     if (docMobile.agente != null)
-                        documento.agente = OC.tercero.FirstOrDefault(x => x.id == docMobile.agente.id);
-                    // Text location fields are stored as empty strings, never null.
-                    documento.ciudad = docMobile.ciudad ?? "";
+                        documento.agente = OC.tercero.FirstOrDefault(x => x.id == docMobile.agente.id)?.id;
+                    // Text location fields are stored as empty strings, never null. City and
+                    // country are looked up by the code the device sent.
+                    documento.ciudad = OC.ciudad.FirstOrDefault(x => x.codigo == docMobile.ciudad);
                     documento.direccion = docMobile.direccion ?? "";
                     documento.lattitud = docMobile.lattitud;
                     documento.longitud = docMobile.longitud;
-                    documento.pais = docMobile.pais ?? "";
+                    documento.pais = OC.pais.FirstOrDefault(x => x.codigo == docMobile.pais);
                     documento.depto = docMobile.depto ?? "";
                     documento.poblado = docMobile.poblado ?? "";
                     documento.poblado2 = docMobile.poblado2 ?? "";
@@ -297,12 +305,12 @@ namespace ERP.Services.Base
                         // later change to entrega.
                         documento.planentrega.entregaoriginal = docMobile.planentrega.entrega;
 
-                        docMobile.planentrega.documentoreferenciaini = docMobile;
+                        docMobile.planentrega.documentoreferenciaini = documento;
                         if (docMobile.planentrega.detalle is null)
                         {
                             // With no detalle, the plan's detalle becomes the total quantity of
                             // all lines as text. For example, lines of 2 and 3 give "5".
-                            docMobile.planentrega.detalle = docMobile.itarts.Sum(x=>x.cant).ToString();
+                            docMobile.planentrega.detalle = docMobile.itarts.Sum(x=>x.cantidad).ToString();
                         }
                         // The new alca key is the current maximum plus one. DefaultIfEmpty lets an
                         // empty table be handled here too.
@@ -324,7 +332,7 @@ namespace ERP.Services.Base
                     // used afterwards.
                     var articulo1 = OC.articulo.First(x => x.id == itart1.articuloID);
 
-                    foreach (itart itartDB in docMobile.itarts)
+                    foreach (itart itartDB in docMobile.itarts.Select(x => mapper.Map<itart>(x)).ToList())
                     {
                         // All lines and the document share one warehouse: the first line's
                         // bodegaID, or the tipodoc's default when it is null.
@@ -349,7 +357,7 @@ namespace ERP.Services.Base
                             itfis_precioBD = itFisicPrecBD.ToList().FirstOrDefault(x => x.fisico.bodegaID == itartDB.bodegaID && x.fisico.articuloID == itartDB.articuloID && x.listprecioID == null);
                             if (itfis_precioBD == null)
                             {
-                                precio precioitemDB = precDB.ToList().FirstOrDefault(x => x.listprecioID == documento.listprecioID && precDB.ToList().Where(xx => xx.listprecioID == x.listprecioID).Contains(x.listprecioprincID));
+                                precio precioitemDB = precDB.ToList().FirstOrDefault(x => x.listprecioID == documento.listprecioID && precDB.ToList().Where(xx => xx.listprecioID == x.listprecioID).Select(xx => xx.listprecioID).Contains(x.listprecioprincID));
                                 if (precioitemDB == null)
                                 {
                                     throw new KeyNotFoundException("Error al calcular el IVA.1");
@@ -361,19 +369,19 @@ namespace ERP.Services.Base
                                     // row's ivaprecio and the line's own iva, where a null iva
                                     // counts as 0. The ivaprecio value must be set, or .Value
                                     // throws.
-                                    itartDB.imp_carteraiva = CalculoIVA.calcIva(precioitemDB.precio1, (int)itartDB.noiva, new ValorAIVA(fisprecioDB.ivaprecio.Value), new ValorAIVA(itartDB.iva?.Value??0));
+                                    itartDB.imp_carteraiva = CalculoIVA.calcIva(precioitemDB.valormiva ?? 0, itartDB.noiva ? 1 : 0, new ValorAIVA(fisprecioDB.ivaprecio.Value), new ValorAIVA(itartDB.iva ?? 0));
                                     ("Gestion Mobile precio cartera 1.2").WriteLine();
                                 }
                             }
                             else
                             {
-                                itartDB.imp_carteraiva = CalculoIVA.calcIva((double)itfis_precioBD.precioprinc, (int)itartDB.noiva, new ValorAIVA(itfis_precioBD.ivaprecio.Value), new ValorAIVA(itartDB.iva?.Value??0));
+                                itartDB.imp_carteraiva = CalculoIVA.calcIva((double)itfis_precioBD.precioprinc, itartDB.noiva ? 1 : 0, new ValorAIVA(itfis_precioBD.ivaprecio.Value), new ValorAIVA(itartDB.iva ?? 0));
                                 ("Gestion Mobile precio cartera 1.3").WriteLine();
                             }
                         }
                         else
                         {
-                            itartDB.imp_carteraiva = CalculoIVA.calcIva((double)itfis_precioBD.precioprinc, (int)itartDB.noiva, new ValorAIVA(itfis_precioBD.ivaprecio.Value), new ValorAIVA(itartDB.iva?.Value ?? 0));
+                            itartDB.imp_carteraiva = CalculoIVA.calcIva((double)itfis_precioBD.precioprinc, itartDB.noiva ? 1 : 0, new ValorAIVA(itfis_precioBD.ivaprecio.Value), new ValorAIVA(itartDB.iva ?? 0));
                             ("Gestion Mobile precio cartera 2").WriteLine();
                         }
                         itartDB.documento = documento;
