@@ -134,7 +134,9 @@ namespace ERP.Services.Base
                 // usesequence is true only for a device flagged movil_especial. Only then is the
                 // document found by id kept and updated in place.
                 bool usesequence = false;
-                using (UnitOfWorkEF uow = new UnitOfWorkEF(this.OC, this.UoWCreator))
+                // The service's own unit of work on OC: disposing a new one here would dispose OC,
+                // which the processes below still use.
+                UnitOfWorkEF uow = this.UOW;
                 {
                     // A device matches on either serial, so one serial alone is enough to find it.
                     var movil = OC.movil.FirstOrDefault(m => m.serial1 == docMobile.movil.serial1 || m.serial2 == docMobile.movil.serial2);
@@ -322,7 +324,7 @@ namespace ERP.Services.Base
                     #region Gestion Mobile
                     ("Gestion Mobile incialización").WriteLine();
 
-                    var itFisicPrecBD = OC.GetTable<itfis_precio>();
+                    var itFisicPrecBD = OC.GetTable<itfis_precio>().Include(x => x.fisico);
                     var precDB = OC.GetTable<precio>();
 
                     // First throws if the order has no lines, so an order needs at least one item.
@@ -385,12 +387,15 @@ namespace ERP.Services.Base
                             ("Gestion Mobile precio cartera 2").WriteLine();
                         }
                         itartDB.documento = documento;
+                        documento.itarts.Add(itartDB);
                         ("Gestion Mobile carte 8.1").WriteLine();
                     }
                     #endregion
-                    // The document is added only here, after its lines point at it through
+                    // A new document is added only here, after its lines point at it through
                     // itartDB.documento, so one save inserts the header and the lines together.
-                    OC.documento.Add(documento);
+                    // A reused document is already tracked and is updated in place.
+                    if (OC.Entry(documento).State == EntityState.Detached)
+                        OC.documento.Add(documento);
 
                     uow.SaveChanges();
                     // The transaction completes before processes and electronic issuance run. A
