@@ -28,5 +28,6 @@ namespace ERP.DAL
             result.ForEach(d => d.estado = d.estadofludoc);
             return result;
         }
+
     }
 }
