@@ -21,7 +21,7 @@ public partial class SalesProductLineDto
     public decimal DiscountAmount { get; set; }
     public decimal SpecialDiscountPercent { get; set; }
     public string WarehouseId { get; set; }
-    public int Status { get; set; }
+    public short Status { get; set; }
     public DateTime? StatusDate { get; set; }
     public string ExtraData { get; set; }
     public string PriceListCode { get; set; }

@@ -230,7 +230,10 @@ public class ServicesTests : IDisposable
         using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
         {
             erp.tipodoc.Add(new tipodoc { codigo = "PV", nombre = "Pedido de venta", clasedoc = ERP.Constants.ClasesComprobante.Pedido.Codigo });
-            var pedido = new documento { tipo = "PV", tipodocID = "PV", numero = "0000000100", fecha = new DateTime(2024, 3, 1) };
+            erp.articulo.Add(new articulo { id = "A1", codigo = "A1", detalle = "Articulo uno", grupoctas = new grupoctas { id = "G1", clase = "1" } });
+            erp.empresa.Add(new empresa { id = 1, nombre = "Empresa 1" });
+            erp.tercero.Add(new tercero { id = "C1", nombrecompleto = "Cliente uno" });
+            var pedido = new documento { tipo = "PV", tipodocID = "PV", numero = "0000000100", fecha = new DateTime(2024, 3, 1), empresaID = 1, terceroID1 = "C1" };
             var line = new itart { articuloID = "A1", cantidad = 5m, cantidadpres = 5m, factorpres = 1m, vrunit = 10m, vrtotal = 50m, orden = 1 };
             pedido.itarts.Add(line);
             erp.documento.Add(pedido);
