@@ -110,6 +110,8 @@ namespace ERP.Mappers
 				.ForMember(dest => dest.ProductVariantLoyaltyPrograms, opt => opt.MapFrom(src => src.productloyaltyprograms))
 				.ReverseMap();
 
+			CreateMap<articulo, ArticuloDTO>().IncludeBase<articulo, ProductVariantDto>();
+
 			// A second DTO shape for the same entity. It carries the tax group but maps no
 			// supplier purchase agreements or loyalty programs, so callers wanting those
 			// collections must use ProductVariantDto.

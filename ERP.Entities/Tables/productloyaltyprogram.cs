@@ -7,7 +7,7 @@ namespace ERP.Entities
     public partial class productloyaltyprogram
     {
         public int Id { get; set; }
-        public string active { get; set; }
+        public bool active { get; set; }
         public int loyaltyprogramId { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual fideprograma fideprograma { get; set; }
