@@ -164,7 +164,8 @@ public class ConsoleTests : IDisposable
             uow.TerceroRepo.Add(new tercero { id = "C001", nombre = "TIENDA LA ESQUINA" });
             uow.TerceroRepo.Add(new tercero { id = "07", nombre = "REPRESENTANTE SIETE", esrepvend = true });
             uow.TerceroRepo.Add(new tercero { id = "V01", nombre = "VENDEDOR UNO", repvendID = "07" });
-            uow.ArticuloRepo.Add(new articulo { id = "A001", codigo = "A001", nombre = "ARROZ 500G" });
+            // stored as Vision's catalogue run stores it: codigo the SKU, codigo2 Vision's code, detalle the name
+            uow.ArticuloRepo.Add(new articulo { id = "A001", codigo = "SKU1", codigo2 = "A001", detalle = "ARROZ 500G", nombre = "ARROZ 500G" });
             var doc = new documento
             {
                 empresaID = 1, tipo = "PE", tipodocID = "PE", numero = "0000000123", fecha = logfecreo.Date, logfecreo = logfecreo,
@@ -182,8 +183,11 @@ public class ConsoleTests : IDisposable
 
         Assert.Equal(0, code);
         var file = outFolder + "PEDIDOS_20261210_PED07" + "0000123" + ".txt";
-        Assert.True(File.Exists(file), output + string.Join(",", Directory.Exists(outFolder) ? Directory.GetFiles(outFolder) : Array.Empty<string>()));
-        Assert.Contains("A001", File.ReadAllText(file));
+        Assert.True(File.Exists(file), output + string.Join(",", Directory.Exists(outFolder) ? Directory.GetFiles(outFolder) : Array.Empty<string>())
+            + string.Join("\n", Logs("IntegradorVision", "").Select(f => f + ":\n" + File.ReadAllText(f))));
+        var line = File.ReadAllText(file);
+        Assert.Contains("A001", line); // Vision's article code
+        Assert.Contains("ARROZ 500G", line);
     }
 
     // ---- C12 ------------------------------------------------------------------------------------------
@@ -196,7 +200,8 @@ public class ConsoleTests : IDisposable
             [{"IDPedido": 5001, "Numero": "5001", "Fecha": "2026-12-01", "IDPrograma": 3, "PuntosRedimidos": 1200,
               "TipoDocTercero": "CC", "terceroID1": "1017000111", "NombrePersonaReclama": "ANA RUIZ",
               "lstPedidosPremiosLogistica": [{"IDPremio": 77, "Nombre": "TERMO", "Item": 1, "Cantidad": 1, "ArticuloID": "A001",
-                "Direccion": "CALLE 10 # 20-30", "CodCiudad": "05001", "Ciudad": "MEDELLIN", "ValorVentaEnDinero": 0}]}]
+                "IdDireccion": 901, "Direccion": "CALLE 10 # 20-30", "CodCiudad": "05001", "Ciudad": "MEDELLIN", "ValorVentaEnDinero": 0}],
+              "lstPedidosCentrosCosto": [{"Numero": "5001", "CodCentroCosto": "CC01", "NitCentroCosto": "900100200", "FactorDistribucion": 1}]}]
             """);
         await using var pellarel = await PellarelServiceHost.StartAsync(ordersFile, 0, "prueba", "secreto");
         var certFile = Path.Combine(_work, "pellarel.crt");
@@ -238,5 +243,14 @@ public class ConsoleTests : IDisposable
         var html = mail.RootElement.GetProperty("content")[0].GetProperty("value").GetString();
         Assert.Contains("Integración de Órdenes de Pedido con Pellarel iniciada", html);
         Assert.True(html.Contains("Pedidos: 1, ItemsPedidos: 1"), output + html); // the order read from the service reached the log
+        SqliteConnection.ClearAllPools();
+        using var db = Uow("erp_cyrivik.db");
+        // the claimant became a customer, and the delivery address a location of his
+        var cliente = db.DC.tercero.Single(t => t.id == "1017000111");
+        Assert.Equal("ANA RUIZ", cliente.nombre);
+        Assert.Equal("001", cliente.ciudadID);
+        var direccion = db.DC.direccionpostal.Single(d => d.codigoexterno == "901");
+        Assert.Equal("CALLE 10 # 20-30", direccion.direccion);
+        Assert.Contains(db.DC.terdircontactrela, r => r.tercerobaseID == cliente.tercerobaseID && r.dircontactbaseID == direccion.dircontactbaseID);
     }
 }
