@@ -199,7 +199,8 @@ public class ConsoleTests : IDisposable
         File.WriteAllText(ordersFile, """
             [{"IDPedido": 5001, "Numero": "5001", "Fecha": "2026-12-01", "IDPrograma": 3, "PuntosRedimidos": 1200,
               "TipoDocTercero": "CC", "terceroID1": "1017000111", "NombrePersonaReclama": "ANA RUIZ",
-              "lstPedidosPremiosLogistica": [{"IDPremio": 77, "Nombre": "TERMO", "Item": 1, "Cantidad": 1, "ArticuloID": "A001",
+              "ValorPunto": 10, "IdCuenta": 41,
+              "lstPedidosPremiosLogistica": [{"IDPremio": 77, "Nombre": "TERMO", "Item": 1, "Cantidad": 1, "ArticuloID": "A001", "IdCatalogo": 12, "PuntosXUnidad": 1200, "PuntosRedimidos": 1200, "Numero": "1",
                 "IdDireccion": 901, "Direccion": "CALLE 10 # 20-30", "CodCiudad": "05001", "Ciudad": "MEDELLIN", "ValorVentaEnDinero": 0}],
               "lstPedidosCentrosCosto": [{"Numero": "5001", "CodCentroCosto": "CC01", "NitCentroCosto": "900100200", "FactorDistribucion": 1}]}]
             """);
@@ -220,6 +221,20 @@ public class ConsoleTests : IDisposable
             settings.CorreoNotificacionesEmpresa.Value = "erp@cyrivik.example";
             settings.CorreoNotificacionesEmpresa.Save();
             uow.CiudadRepo.Add(new ciudad { codigo = "001", nombre = "MEDELLIN" }); // the order's city (05001 less Pellarel's two-digit prefix)
+            // the master data the ERP holds for the loyalty programme: its company, warehouse and order type, the award as an
+            // article priced in the catalogue's price list, the programme, the party billed and the employee of the orders
+            uow.DC.empresa.Add(new empresa { id = 1 });
+            uow.DC.bodega.Add(new bodega { codigo = "01", nombre = "PRINCIPAL" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PEF1", nombre = "Pedido redención", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01" });
+            uow.DC.tariva.Add(new tariva { codigo = "002", nombre = "EXCLUIDO" });
+            uow.DC.grupoctas.Add(new grupoctas { id = "201", clase = ClaseGrupoCtas.MercanciasNoFabricadasEmpresa.Codigo });
+            uow.ArticuloRepo.Add(new articulo { id = "00077", codigo = "00077", detalle = "TERMO", nombre = "TERMO", tarivaID = "002", grupoctasID = "201", articulobase = new articulobase { codigo = "00077" } });
+            uow.DC.listprecio.Add(new listprecio { codigo = "12", nombre = "CATALOGO 12" });
+            uow.DC.precio.Add(new precio { articuloID = "00077", listprecioID = "12", empresaID = 1 });
+            uow.DC.fpago.Add(new fpago { codigo = "001", detalle = "PUNTOS" });
+            uow.DC.fideprograma.Add(new fideprograma { codigo = "3", nombre = "PUNTOS" });
+            uow.TerceroRepo.Add(new tercero { id = "900100200", nombre = "HOTEL CENTRO" });
+            uow.TerceroRepo.Add(new tercero { id = "900353867", nombre = "EMPLEADO PEDIDOS REDENCION" });
             uow.SaveChanges();
         }
         SqliteConnection.ClearAllPools();
@@ -243,6 +258,9 @@ public class ConsoleTests : IDisposable
         var html = mail.RootElement.GetProperty("content")[0].GetProperty("value").GetString();
         Assert.Contains("Integración de Órdenes de Pedido con Pellarel iniciada", html);
         Assert.True(html.Contains("Pedidos: 1, ItemsPedidos: 1"), output + html); // the order read from the service reached the log
+        // with the master data in place the order passes every check and goes to the sales-order import (on SQLite
+        // the import itself does not complete: the sales document's save runs stored procedures, raw T-SQL kept as given)
+        Assert.True(html.Contains("Convirtiendo pedido: 5001") && html.Contains("Importando nuevo pedido: 5001"), html);
         SqliteConnection.ClearAllPools();
         using var db = Uow("erp_cyrivik.db");
         // the claimant became a customer, and the delivery address a location of his
