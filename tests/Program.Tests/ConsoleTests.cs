@@ -164,7 +164,8 @@ public class ConsoleTests : IDisposable
             uow.TerceroRepo.Add(new tercero { id = "C001", nombre = "TIENDA LA ESQUINA" });
             uow.TerceroRepo.Add(new tercero { id = "07", nombre = "REPRESENTANTE SIETE", esrepvend = true });
             uow.TerceroRepo.Add(new tercero { id = "V01", nombre = "VENDEDOR UNO", repvendID = "07" });
-            uow.ArticuloRepo.Add(new articulo { id = "A001", codigo = "A001", nombre = "ARROZ 500G" });
+            // stored as Vision's catalogue run stores it: codigo the SKU, codigo2 Vision's code, detalle the name
+            uow.ArticuloRepo.Add(new articulo { id = "A001", codigo = "SKU1", codigo2 = "A001", detalle = "ARROZ 500G", nombre = "ARROZ 500G" });
             var doc = new documento
             {
                 empresaID = 1, tipo = "PE", tipodocID = "PE", numero = "0000000123", fecha = logfecreo.Date, logfecreo = logfecreo,
@@ -182,8 +183,11 @@ public class ConsoleTests : IDisposable
 
         Assert.Equal(0, code);
         var file = outFolder + "PEDIDOS_20261210_PED07" + "0000123" + ".txt";
-        Assert.True(File.Exists(file), output + string.Join(",", Directory.Exists(outFolder) ? Directory.GetFiles(outFolder) : Array.Empty<string>()));
-        Assert.Contains("A001", File.ReadAllText(file));
+        Assert.True(File.Exists(file), output + string.Join(",", Directory.Exists(outFolder) ? Directory.GetFiles(outFolder) : Array.Empty<string>())
+            + string.Join("\n", Logs("IntegradorVision", "").Select(f => f + ":\n" + File.ReadAllText(f))));
+        var line = File.ReadAllText(file);
+        Assert.Contains("A001", line); // Vision's article code
+        Assert.Contains("ARROZ 500G", line);
     }
 
     // ---- C12 ------------------------------------------------------------------------------------------
@@ -195,8 +199,10 @@ public class ConsoleTests : IDisposable
         File.WriteAllText(ordersFile, """
             [{"IDPedido": 5001, "Numero": "5001", "Fecha": "2026-12-01", "IDPrograma": 3, "PuntosRedimidos": 1200,
               "TipoDocTercero": "CC", "terceroID1": "1017000111", "NombrePersonaReclama": "ANA RUIZ",
-              "lstPedidosPremiosLogistica": [{"IDPremio": 77, "Nombre": "TERMO", "Item": 1, "Cantidad": 1, "ArticuloID": "A001",
-                "Direccion": "CALLE 10 # 20-30", "CodCiudad": "05001", "Ciudad": "MEDELLIN", "ValorVentaEnDinero": 0}]}]
+              "ValorPunto": 10, "IdCuenta": 41,
+              "lstPedidosPremiosLogistica": [{"IDPremio": 77, "Nombre": "TERMO", "Item": 1, "Cantidad": 1, "ArticuloID": "A001", "IdCatalogo": 12, "PuntosXUnidad": 1200, "PuntosRedimidos": 1200, "Numero": "1",
+                "IdDireccion": 901, "Direccion": "CALLE 10 # 20-30", "CodCiudad": "05001", "Ciudad": "MEDELLIN", "ValorVentaEnDinero": 0}],
+              "lstPedidosCentrosCosto": [{"Numero": "5001", "CodCentroCosto": "CC01", "NitCentroCosto": "900100200", "FactorDistribucion": 1}]}]
             """);
         await using var pellarel = await PellarelServiceHost.StartAsync(ordersFile, 0, "prueba", "secreto");
         var certFile = Path.Combine(_work, "pellarel.crt");
@@ -215,6 +221,20 @@ public class ConsoleTests : IDisposable
             settings.CorreoNotificacionesEmpresa.Value = "erp@cyrivik.example";
             settings.CorreoNotificacionesEmpresa.Save();
             uow.CiudadRepo.Add(new ciudad { codigo = "001", nombre = "MEDELLIN" }); // the order's city (05001 less Pellarel's two-digit prefix)
+            // the master data the ERP holds for the loyalty programme: its company, warehouse and order type, the award as an
+            // article priced in the catalogue's price list, the programme, the party billed and the employee of the orders
+            uow.DC.empresa.Add(new empresa { id = 1 });
+            uow.DC.bodega.Add(new bodega { codigo = "01", nombre = "PRINCIPAL" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PEF1", nombre = "Pedido redención", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01" });
+            uow.DC.tariva.Add(new tariva { codigo = "002", nombre = "EXCLUIDO" });
+            uow.DC.grupoctas.Add(new grupoctas { id = "201", clase = ClaseGrupoCtas.MercanciasNoFabricadasEmpresa.Codigo });
+            uow.ArticuloRepo.Add(new articulo { id = "00077", codigo = "00077", detalle = "TERMO", nombre = "TERMO", tarivaID = "002", grupoctasID = "201", articulobase = new articulobase { codigo = "00077" } });
+            uow.DC.listprecio.Add(new listprecio { codigo = "12", nombre = "CATALOGO 12" });
+            uow.DC.precio.Add(new precio { articuloID = "00077", listprecioID = "12", empresaID = 1 });
+            uow.DC.fpago.Add(new fpago { codigo = "001", detalle = "PUNTOS" });
+            uow.DC.fideprograma.Add(new fideprograma { codigo = "3", nombre = "PUNTOS" });
+            uow.TerceroRepo.Add(new tercero { id = "900100200", nombre = "HOTEL CENTRO" });
+            uow.TerceroRepo.Add(new tercero { id = "900353867", nombre = "EMPLEADO PEDIDOS REDENCION" });
             uow.SaveChanges();
         }
         SqliteConnection.ClearAllPools();
@@ -238,5 +258,17 @@ public class ConsoleTests : IDisposable
         var html = mail.RootElement.GetProperty("content")[0].GetProperty("value").GetString();
         Assert.Contains("Integración de Órdenes de Pedido con Pellarel iniciada", html);
         Assert.True(html.Contains("Pedidos: 1, ItemsPedidos: 1"), output + html); // the order read from the service reached the log
+        // with the master data in place the order passes every check and goes to the sales-order import (on SQLite
+        // the import itself does not complete: the sales document's save runs stored procedures, raw T-SQL kept as given)
+        Assert.True(html.Contains("Convirtiendo pedido: 5001") && html.Contains("Importando nuevo pedido: 5001"), html);
+        SqliteConnection.ClearAllPools();
+        using var db = Uow("erp_cyrivik.db");
+        // the claimant became a customer, and the delivery address a location of his
+        var cliente = db.DC.tercero.Single(t => t.id == "1017000111");
+        Assert.Equal("ANA RUIZ", cliente.nombre);
+        Assert.Equal("001", cliente.ciudadID);
+        var direccion = db.DC.direccionpostal.Single(d => d.codigoexterno == "901");
+        Assert.Equal("CALLE 10 # 20-30", direccion.direccion);
+        Assert.Contains(db.DC.terdircontactrela, r => r.tercerobaseID == cliente.tercerobaseID && r.dircontactbaseID == direccion.dircontactbaseID);
     }
 }
