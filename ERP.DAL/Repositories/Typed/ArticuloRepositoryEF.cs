@@ -26,7 +26,7 @@ namespace ERP.DAL
         /// <summary>The article with its accounting group loaded, or null.</summary>
         public articulo GetByIDWithIncludeGrupoCtas(string articuloID)
         {
-            return IncludeIfMapped(DbSet.Where(a => a.id == articuloID), "grupoctas").FirstOrDefault();
+            return IncludeIfMapped(IncludeIfMapped(DbSet.Where(a => a.id == articuloID), "grupoctas"), "articulobase").FirstOrDefault();
         }
 
         /// <summary>
