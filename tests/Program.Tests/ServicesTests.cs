@@ -1,6 +1,3 @@
-// Built once 013 (ERP.Services.Base) compiles and the test project references it: define ERP_SERVICES_BASE
-// (<DefineConstants>$(DefineConstants);ERP_SERVICES_BASE</DefineConstants>) beside that ProjectReference.
-#if ERP_SERVICES_BASE
 using ERP.DAL;
 using ERP.DAL.Core;
 using ERP.DAL.Repositories;
@@ -263,4 +260,3 @@ public class ServicesTests : IDisposable
         Assert.Null(service.GetQRImage("[\"sin valor\",\"a,b,c\"]"));
     }
 }
-#endif

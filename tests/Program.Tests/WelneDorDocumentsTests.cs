@@ -1,4 +1,3 @@
-#if WELNEDOR_BUILDS
 using ERP.Constants;
 using ERP.Core;
 using ERP.Core.DatosExtra;
@@ -476,4 +475,3 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 }
-#endif

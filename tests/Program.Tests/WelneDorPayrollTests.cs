@@ -1,4 +1,3 @@
-#if WELNEDOR_BUILDS
 using ERP.Constants;
 using ERP.DAL;
 using ERP.DAL.Repositories;
@@ -463,4 +462,3 @@ public class WelneDorPayrollTests : IDisposable
         Assert.ThrowsAny<Flee.PublicTypes.ExpressionCompileException>(() => FormulaComisionUtil.CalcularFComision(info, vars));
     }
 }
-#endif

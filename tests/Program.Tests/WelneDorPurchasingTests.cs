@@ -1,4 +1,3 @@
-#if WELNEDOR_BUILDS
 using ERP.Constants;
 using ERP.Core;
 using ERP.DAL;
@@ -415,4 +414,3 @@ public class WelneDorPurchasingTests : IDisposable
         }
     }
 }
-#endif

@@ -1,4 +1,3 @@
-#if WELNEDOR_BUILDS
 using ERP.Constants;
 using ERP.Core;
 using ERP.Core.DatosExtra;
@@ -424,4 +423,3 @@ public class WelneDorSalesTests : IDisposable
         }
     }
 }
-#endif
