@@ -46,7 +46,7 @@ public class IntegrationExternalTests : IDisposable
     /// prefix is dropped and a stored procedure call (EXEC dbo.Name ...) reads the rows of the table
     /// proc_Name, which the test fills in the procedure's stead.
     /// </summary>
-    private sealed class SqlServerDialectConnection : SqliteConnection
+    internal sealed class SqlServerDialectConnection : SqliteConnection
     {
         public SqlServerDialectConnection(string connectionString) : base(connectionString) { }
 

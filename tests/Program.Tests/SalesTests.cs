@@ -14,8 +14,8 @@ namespace Program.Tests;
 /// Where a job reaches a SQL Server object (T-SQL function or stored procedure), the test follows the job up to
 /// that call and its name says so: the promotions in force (procedure GetPromocionesVigentes, stood in for by the
 /// document's cache of them), the company's CREE rate (function ReteCreeEmpresa: the invoices carry their rate) and
-/// the accounts-payable list (procedure GetCuentasPorPagar). The credit-limit rule is not tested: the credit payments
-/// are told by the procedure GetCtasPorTipo and the credit situation by GetCarteraInfo (the invoices here are cash).
+/// the accounts-payable list (procedure GetCuentasPorPagar). The credit-limit rule reads the procedures GetCtasPorTipo
+/// and GetCarteraInfo, whose rows come from tables the test fills (IntegrationExternalTests.SqlServerDialectConnection).
 /// </summary>
 public class SalesTests : IDisposable
 {
@@ -119,6 +119,39 @@ public class SalesTests : IDisposable
         var sinPrecio = doc.CreateItart(Art(uow, "A3"), 1m);
         Assert.Equal(0m, sinPrecio.vrprecio);
         Assert.Contains("precio", Assert.Throws<ValidationException>(() => doc.ValidarItem(sinPrecio)).Message);
+    }
+
+    [Fact]
+    public void S1_rules_a_credit_sale_is_refused_over_the_credit_limit_or_after_the_credit_expires_and_passes_within_it()
+    {
+        var dc = new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>()
+            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options);
+        dc.Database.EnsureCreated();
+        using var uow = UnitOfWorkEFFactory.Create(dc);
+        SeedMaster(uow);
+        uow.GetRepository<fpago>().Add(new fpago { codigo = "CR", detalle = "Crédito", cuentaID = "130505" });
+        uow.Save();
+        // the receivable accounts (GetCtasPorTipo) and the customer's credit situation (GetCarteraInfo)
+        dc.Database.ExecuteSqlRaw("CREATE TABLE proc_GetCtasPorTipo (Value TEXT)");
+        dc.Database.ExecuteSqlRaw("INSERT INTO proc_GetCtasPorTipo VALUES ('130505')");
+        dc.Database.ExecuteSqlRaw("CREATE TABLE proc_GetCarteraInfo (Calificacion TEXT, CarteraVencida NUMERIC, Cupo NUMERIC, Cupodisponible NUMERIC, SaldoCartera NUMERIC, FechaExpira TEXT)");
+        dc.Database.ExecuteSqlRaw("INSERT INTO proc_GetCarteraInfo VALUES ('A', 0, 100000, -500, 100500, NULL)");
+
+        var doc = NewInvoice(uow);
+        doc.SetCliente("C2");
+        doc.AddItart(Art(uow, "A1"), 1m);
+        doc.SetFpago("CR", Assert.Single(doc.Documento.itfpagos));
+        Task Guardar() => doc.SaveAsync(validateItFpago: true, crearEnTransaccionSql: false);
+
+        var sobrecupo = Assert.ThrowsAny<CupoNoDisponibleException>(() => Guardar().GetAwaiter().GetResult());
+        Assert.Contains("$500", sobrecupo.Message);                    // balance minus limit
+
+        dc.Database.ExecuteSqlRaw("UPDATE proc_GetCarteraInfo SET Cupodisponible = 5000, FechaExpira = '2020-01-01'");
+        Assert.ThrowsAny<FechaExpiracionCarteraException>(() => Guardar().GetAwaiter().GetResult());
+
+        // within the limit the save goes on to the discount ceilings (the promotions procedure)
+        dc.Database.ExecuteSqlRaw("UPDATE proc_GetCarteraInfo SET FechaExpira = NULL");
+        Assert.Contains("topes de descuento", Assert.Throws<ApplicationException>(() => Guardar().GetAwaiter().GetResult()).Message);
     }
 
     [Fact]
