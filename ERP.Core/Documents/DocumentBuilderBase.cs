@@ -721,9 +721,12 @@ namespace ERP.Core
             if (TipDoc == null) throw new Exceptions.ValidationException("El documento no tiene tipo.");
             if (string.IsNullOrWhiteSpace(Documento.numero)) throw new Exceptions.ValidationException("El documento no tiene número.");
             if (Documento.fecha == default) throw new Exceptions.ValidationException("El documento no tiene fecha.");
-            foreach (var itf in Itfpagos) ValidarItFpago(itf);
+            if (validarItFpagos)
+                foreach (var itf in Itfpagos) ValidarItFpago(itf);
             return Task.CompletedTask;
         }
+
+        private bool validarItFpagos = true;
 
         /// <summary>Validates and saves the document through the save manager (numbering, processes, log).</summary>
         public virtual async Task<bool> SaveDocumentAsync(IDocSaveManager saveManager)
@@ -755,25 +758,27 @@ namespace ERP.Core
         }
 
         /// <summary>
-        /// Validates (payments too unless told) and saves the document through the unit of work.
+        /// Validates (the payment lines and their difference with the total too, unless told) and saves the
+        /// document through the unit of work.
         /// crearEnTransaccionSql: the save runs inside a database transaction.
         /// </summary>
         public virtual async Task<bool> SaveAsync(bool validateItFpago = true, bool crearEnTransaccionSql = true)
         {
             var noValidar = NoCalcularDiferenciaFpago;
-            if (!validateItFpago) NoCalcularDiferenciaFpago = true;
-            try
+            if (!validateItFpago)
             {
-                if (validateItFpago) await Validate();
-                else
-                {
-                    var pagos = Itfpagos.ToList();
-                    Itfpagos.Clear();
-                    try { await Validate(); }
-                    finally { foreach (var p in pagos) Itfpagos.Add(p); }
-                }
+                // the payment lines and their difference with the total are not checked
+                NoCalcularDiferenciaFpago = true;
+                DiferenciaVrfpago = 0;
+                validarItFpagos = false;
             }
-            finally { NoCalcularDiferenciaFpago = noValidar; }
+            try { await Validate(); }
+            finally
+            {
+                validarItFpagos = true;
+                NoCalcularDiferenciaFpago = noValidar;
+                CalcularDiferenciaVrfpago();
+            }
             PrepararParaGuardar();
             if (IsNewDocument && DocumentoRep.GetRepositoryEntityState(Documento) != RepositoryEntityState.Added)
                 DocumentoRep.Add(Documento);

@@ -11,17 +11,24 @@ namespace Program.Tests;
 
 /// <summary>
 /// 005 (ERP.Sales) on the SQLite stand-in of the ERP database (DCUtil.CreateOC2 on "Data Source=....db").
-/// Where a job reaches a SQL Server object (T-SQL function or stored procedure), the test follows the job up to
-/// that call and its name says so: the promotions in force (procedure GetPromocionesVigentes, stood in for by the
-/// document's cache of them), the company's CREE rate (function ReteCreeEmpresa: the invoices carry their rate) and
-/// the accounts-payable list (procedure GetCuentasPorPagar). The credit-limit rule reads the procedures GetCtasPorTipo
-/// and GetCarteraInfo, whose rows come from tables the test fills (IntegrationExternalTests.SqlServerDialectConnection).
+/// Where a job reaches a SQL Server object (T-SQL function or stored procedure), the test either gives the
+/// procedure's rows from a table it fills (IntegrationExternalTests.SqlServerDialectConnection: the promotions in
+/// force GetPromocionesVigentes, the credit rule's GetCtasPorTipo and GetCarteraInfo), or follows the job up to that
+/// call and its name says so: the company's CREE rate (function ReteCreeEmpresa: the invoices carry their rate) and
+/// the accounts-payable list (procedure GetCuentasPorPagar).
 /// </summary>
 public class SalesTests : IDisposable
 {
     private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-sales-{Guid.NewGuid():N}.db");
     private string ConnectionString => $"Data Source={_dbPath};Foreign Keys=False";
     private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ConnectionString));
+    private UnitOfWorkEF NewDialectUnitOfWork()
+    {
+        var dc = new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>()
+            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options);
+        dc.Database.EnsureCreated();
+        return UnitOfWorkEFFactory.Create(dc);
+    }
     public void Dispose() { SqliteConnection.ClearAllPools(); if (File.Exists(_dbPath)) File.Delete(_dbPath); }
 
     private static readonly DateTime Fecha = new DateTime(2026, 1, 15);
@@ -70,9 +77,9 @@ public class SalesTests : IDisposable
     private static articulo Art(UnitOfWorkEF uow, string id) => uow.GetRepository<articulo>().Get(a => a.id == id);
 
     [Fact]
-    public void S1_invoice_with_two_items_is_priced_discounted_taxed_withheld_paid_and_validated_up_to_the_promotions_procedure()
+    public void S1_invoice_with_two_items_is_priced_discounted_taxed_withheld_paid_validated_and_saved()
     {
-        using var uow = NewUnitOfWork();
+        using var uow = NewDialectUnitOfWork();
         SeedMaster(uow);
         var doc = NewInvoice(uow);
         doc.SetCliente("C1");                                       // price list L1, income withholding RF25, cash
@@ -97,10 +104,16 @@ public class SalesTests : IDisposable
         Assert.Equal(d.vrtotal, pago.vrfpago);                       // the single cash payment follows the total
         Assert.Equal(0m, doc.CalcularDiferenciaVrfpago());
 
-        // Every rule of Validate passes up to the discount ceilings, whose promotions come from a stored procedure.
-        var ex = Assert.Throws<ApplicationException>(() => doc.SaveAsync(validateItFpago: true, crearEnTransaccionSql: false).GetAwaiter().GetResult());
-        Assert.Contains("topes de descuento", ex.Message);
-        Assert.IsType<SqliteException>(ex.InnerException);
+        // Every rule of Validate passes (no promotions in force: the procedure's table is empty) and the invoice is saved.
+        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");
+        Assert.True(doc.SaveAsync(validateItFpago: true, crearEnTransaccionSql: false).GetAwaiter().GetResult());
+
+        using var otra = NewUnitOfWork();
+        var guardada = otra.GetRepository<documento>().Get(x => x.tipo == "FV");
+        Assert.Equal(3300m + 342m - 82.5m - 13.2m, guardada.vrtotal);
+        Assert.Equal(82.5m, guardada.vrretef);
+        Assert.Equal(new[] { 1800m, 1500m }, otra.GetRepository<itart>().GetQuery().Where(i => i.documentID == guardada.id).OrderBy(i => i.articuloID).Select(i => i.vrtotal).ToList());
+        Assert.Equal(guardada.vrtotal, otra.GetRepository<itfpago>().GetQuery().Where(f => f.documentID == guardada.id).Sum(f => f.vrfpago));
     }
 
     [Fact]
@@ -124,10 +137,8 @@ public class SalesTests : IDisposable
     [Fact]
     public void S1_rules_a_credit_sale_is_refused_over_the_credit_limit_or_after_the_credit_expires_and_passes_within_it()
     {
-        var dc = new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>()
-            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options);
-        dc.Database.EnsureCreated();
-        using var uow = UnitOfWorkEFFactory.Create(dc);
+        using var uow = NewDialectUnitOfWork();
+        var dc = uow.DC;
         SeedMaster(uow);
         uow.GetRepository<fpago>().Add(new fpago { codigo = "CR", detalle = "Crédito", cuentaID = "130505" });
         uow.Save();
@@ -190,10 +201,11 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_stays_unsaved_before_the_promotions_procedure()
+    public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_is_saved()
     {
-        using var uow = NewUnitOfWork();
+        using var uow = NewDialectUnitOfWork();
         SeedMaster(uow);
+        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");   // no promotions in force
         var origen = new ERP.Entities.DTO.documentoDTO
         {
             tipo = "PE", numero = "0000000007", clienteID = "C1", clasedoc = "PE", observac = "Urgente",
@@ -205,7 +217,7 @@ public class SalesTests : IDisposable
             },
         };
 
-        var copia = await new DocumentHelper(uow, null).CopyDocument(origen, saveCopiedDocument: false, otherCliente: "C2");
+        var copia = await new DocumentHelper(uow, null).CopyDocument(origen, saveCopiedDocument: true, otherCliente: "C2");
 
         var d = copia.Documento;
         Assert.Equal("PE", d.tipo);
@@ -216,6 +228,12 @@ public class SalesTests : IDisposable
         Assert.Equal(1000m, linea.vrprecio);
         Assert.Equal(4000m, d.vrsubtotal);
         Assert.Equal("Urgente" + Environment.NewLine + "documento copiado de (PE-0000000007)", d.observac);
+
+        using var otra = NewUnitOfWork();
+        var guardada = otra.GetRepository<documento>().Get(x => x.tipo == "PE");
+        Assert.Equal("C2", guardada.terceroID1);
+        Assert.Equal(4000m, guardada.vrsubtotal);
+        Assert.Single(otra.GetRepository<itart>().GetQuery().Where(i => i.documentID == guardada.id).ToList());
     }
 
     [Fact]
