@@ -2,8 +2,8 @@ using System;
 
 namespace ERP.Entities
 {
-    /// <summary>Row of table uvt of the ERP database (payroll schema), as the payroll procedures return it inside their result
-    /// rows; 021 reads it there only, so it is not mapped in ERPContext.</summary>
+    /// <summary>Row of table uvt of the ERP database (payroll schema), mapped in ERPContext; the payroll
+    /// repositories read it into their result rows.</summary>
     public partial class uvt
     {
         public int id { get; set; }

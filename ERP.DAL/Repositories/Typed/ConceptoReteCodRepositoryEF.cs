@@ -27,10 +27,17 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The payroll concepts of each withholding code.</summary>
+        /// <summary>
+        /// The payroll concepts of each withholding code: every row of table conceptoretecod (payroll
+        /// concept, withholding class and subclass), ordered by id. A concept mapped to several
+        /// codes gives one row per code.
+        /// </summary>
         public List<ConceptoReteCodResult> GetConceptoReteCodResults()
         {
-            return DC.ExecuteProcedure<ConceptoReteCodResult>("GetConceptoReteCodResults");
+            return DC.conceptoretecod.AsNoTracking()
+                .OrderBy(c => c.id)
+                .Select(c => new ConceptoReteCodResult { conceptoretecod = c })
+                .ToList();
         }
     }
 }

@@ -27,10 +27,18 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The fixed withholding percentages (of the employee when given).</summary>
+        /// <summary>
+        /// The withholding brackets of table reteporcefijo (from/to value in UVT, rate, deduction and
+        /// addition), those of employee <paramref name="terceroID"/> only when given (all rows when
+        /// null), in the order they were stored (by id): the calculation applies them in that order.
+        /// </summary>
         public List<RetePorceFijoResult> GetRetePorceFijoResults(string terceroID)
         {
-            return DC.ExecuteProcedure<RetePorceFijoResult>("GetRetePorceFijoResults", ("terceroID", terceroID));
+            return DC.reteporcefijo.AsNoTracking()
+                .Where(r => terceroID == null || r.terceroID == terceroID)
+                .OrderBy(r => r.id)
+                .Select(r => new RetePorceFijoResult { reteporcefijo = r })
+                .ToList();
         }
     }
 }

@@ -27,10 +27,17 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The tax value units (UVT) of a year (all when null).</summary>
+        /// <summary>
+        /// The tax value units (UVT): one row of table uvt per year with its value, those of year
+        /// <paramref name="ano"/> only when given (all years when null), ordered by year.
+        /// </summary>
         public List<UvtResult> GetUvtResults(int? ano)
         {
-            return DC.ExecuteProcedure<UvtResult>("GetUvtResults", ("ano", ano));
+            return DC.uvt.AsNoTracking()
+                .Where(u => ano == null || u.año == ano)
+                .OrderBy(u => u.año).ThenBy(u => u.id)
+                .Select(u => new UvtResult { uvt = u })
+                .ToList();
         }
     }
 }
