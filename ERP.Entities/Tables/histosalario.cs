@@ -2,8 +2,8 @@ using System;
 
 namespace ERP.Entities
 {
-    /// <summary>Row of table histosalario of the ERP database (payroll schema), as the payroll procedures return it inside their result
-    /// rows; 021 reads it there only, so it is not mapped in ERPContext.</summary>
+    /// <summary>Table histosalario of the ERP database (payroll schema): a contract's basic salary (and non-salary benefit)
+    /// from fechadesde to fechahasta.</summary>
     public partial class histosalario
     {
         public int id { get; set; }

@@ -2,8 +2,8 @@ using System;
 
 namespace ERP.Entities
 {
-    /// <summary>Row of table resulcomi of the ERP database (payroll schema), as the payroll procedures return it inside their result
-    /// rows; 021 reads it there only, so it is not mapped in ERPContext.</summary>
+    /// <summary>Table resulcomi of the ERP database (payroll schema): the commission a third party earned from fechaini
+    /// to fechafin.</summary>
     public partial class resulcomi
     {
         public int id { get; set; }

@@ -15,6 +15,7 @@ using ERP.Entities.Results.Inventory;
 using ERP.Entities.Results.Payroll;
 using ERP.Entities.Results.Payroll.Taxes;
 using ERP.Entities.Results.Sales.Route;
+using Fennetix.Common.Core.Extensions;
 using Fennetix.Common.Data.Core.Context;
 using Microsoft.EntityFrameworkCore;
 
@@ -27,10 +28,29 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The commission results for the payroll period.</summary>
+        /// <summary>
+        /// The commission results (table resulcomi) that the payroll period <paramref name="periodonomi"/> pays, each
+        /// with the parent third party (idpadre: tercero.idpadre of its third party, so a result also counts for the
+        /// parent): with <paramref name="cancelarComisionElMismoMes"/> the results lying within the month of the
+        /// period's start (fechainicio), otherwise those lying within the month before it (rows whose fechaini is on or
+        /// after the month's first day and whose fechafin is on or before its last day). Ordered by third party and
+        /// start date.
+        /// </summary>
         public List<ResulComiDTO> GetResulcomiDTO(PeriodoNomiDTO periodonomi, bool cancelarComisionElMismoMes)
         {
-            return DC.ExecuteProcedure<ResulComiDTO>("GetResulcomiDTO", ("fechainicio", periodonomi?.fechainicio), ("fechafin", periodonomi?.fechafin), ("cancelarComisionElMismoMes", cancelarComisionElMismoMes));
+            if (periodonomi == null)
+                throw new ArgumentNullException(nameof(periodonomi));
+            DateTime desde = periodonomi.fechainicio.FechaConPrimerDia();
+            if (!cancelarComisionElMismoMes)
+                desde = desde.AddMonths(-1);
+            DateTime hasta = desde.FechaUltimoDia();
+            return (from r in DC.resulcomi.AsNoTracking()
+                    join t in DC.tercero on r.terceroID equals t.id into terceros
+                    from t in terceros.DefaultIfEmpty()
+                    where r.fechaini >= desde && r.fechafin <= hasta
+                    orderby r.terceroID, r.fechaini, r.id
+                    select new ResulComiDTO { resulcomi = r, idpadre = t.idpadre })
+                .ToList();
         }
     }
 }
