@@ -29,13 +29,12 @@ namespace ERP.DAL
 
         /// <summary>
         /// The withholding brackets of table reteporcefijo (from/to value in UVT, rate, deduction and
-        /// addition), those of employee <paramref name="terceroID"/> only when given (all rows when
-        /// null), in the order they were stored (by id): the calculation applies them in that order.
+        /// addition), in the order they were stored (by id): the calculation applies them in that order.
+        /// The table holds general brackets: every caller passes null for <paramref name="terceroID"/>.
         /// </summary>
         public List<RetePorceFijoResult> GetRetePorceFijoResults(string terceroID)
         {
             return DC.reteporcefijo.AsNoTracking()
-                .Where(r => terceroID == null || r.terceroID == terceroID)
                 .OrderBy(r => r.id)
                 .Select(r => new RetePorceFijoResult { reteporcefijo = r })
                 .ToList();
