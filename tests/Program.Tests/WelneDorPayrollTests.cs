@@ -7,6 +7,7 @@ using ERP.Entities.Results;
 using ERP.Entities.Results.Payroll;
 using ERP.Entities.Results.Payroll.Taxes;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using Pritetra.WelneDor;
 
 namespace Program.Tests;
@@ -20,6 +21,8 @@ namespace Program.Tests;
 /// worked hours, formulas, tax tables) is handed to the builder as those procedures return it.
 /// W18: the commission rules are read by Comisiones and each rule's formula is worked out by
 /// FormulaComisionUtil with FuncionComi's variables.
+/// W6 also: CalculadoraRetencionEmpleados' fixed-rate procedure of 2016 reads the employee's payroll data
+/// (lines, limits, UVT, rates, codes, deductions) and clears only his monthly results of the application window.
 /// Hand-worked figures: salary 2,000,000 a month, 240 hours a month, 8-hour shifts, a 15-day
 /// period (120 hours), minimum salary 1,300,000, transport aid 162,000 a month, health and pension
 /// 4% each of the salary earned.
@@ -376,6 +379,66 @@ public class WelneDorPayrollTests : IDisposable
             Assert.Equal(800000m, FormulaNomiUtil.CalcularFNomina(vars2023["F_SUELDO"], vars2023, info));
             Assert.Equal(new[] { "DIASMES", "SalarioBasico" }, vars2023["F_SUELDO"].Variables.OrderBy(v => v, StringComparer.Ordinal));
         }
+    }
+
+    [Fact]
+    public void Fixed_rate_withholding_2016_reads_the_employee_data_and_clears_only_his_monthly_results_of_the_window()
+    {
+        var desde = new DateTime(2023, 12, 1);            // 12 months accumulated ...
+        var hasta = new DateTime(2024, 11, 30);
+        var iniAplica = new DateTime(2024, 12, 1);        // ... for the month of application
+        var finAplica = new DateTime(2024, 12, 31);
+        const string otro = "79000111";
+
+        // The flat reads stay procedures: their rows come from proc_ tables (SqlServerDialectConnection).
+        using var uow = UnitOfWorkEFFactory.Create(new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>()
+            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options));
+        var dc = uow.DC;
+        var db = dc.Database;
+        db.EnsureCreated();
+        db.OpenConnection(); // th is attached to this connection only
+        db.ExecuteSqlRaw("CREATE TABLE proc_GetLimiteResults (claseid INTEGER, subclaseid INTEGER, valor NUMERIC)");
+        db.ExecuteSqlRaw("INSERT INTO proc_GetLimiteResults VALUES (NULL, 9, 95), (NULL, 10, 0.25), (NULL, 11, 240), (12, NULL, 100), (4, NULL, 0.3)");
+        db.ExecuteSqlRaw("CREATE TABLE proc_GetReteCodigosResults (id INTEGER)");
+        db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS th");
+        db.ExecuteSqlRaw("CREATE TABLE th.reteresultado (id INTEGER PRIMARY KEY, terceroID TEXT, fechainiaplica TEXT, fechafinaplica TEXT, procedimiento INTEGER)");
+        void Resultado(int id, string tercero, DateTime ini, DateTime fin, int procedimiento) =>
+            db.ExecuteSqlRaw("INSERT INTO th.reteresultado VALUES ({0}, {1}, {2}, {3}, {4})", id, tercero, ini, fin, procedimiento);
+        Resultado(1, EmpleadoId, iniAplica, finAplica, ReteProcedimiento.Mensualmente);     // the one to clear
+        Resultado(2, EmpleadoId, iniAplica, finAplica, 2);                                  // another procedure
+        Resultado(3, EmpleadoId, new DateTime(2024, 11, 1), new DateTime(2024, 11, 30), ReteProcedimiento.Mensualmente); // another window
+        Resultado(4, otro, iniAplica, finAplica, ReteProcedimiento.Mensualmente);          // another employee
+
+        // The employee's data: minimum salary of the next year, UVT, fixed rates, concept codes (salary
+        // class 1/1, health class 3), monthly deductions and his payroll lines (with another employee's).
+        var smlv = new formula { codigo = "SMLV", nombre = "Salario minimo" };
+        dc.formula.Add(smlv);
+        dc.SaveChanges();
+        dc.itformula.Add(new itformula { formulaID = smlv.id, año = 2025, expresion = "1423500", fechainicio = new DateTime(2025, 1, 1), fechafin = new DateTime(2025, 12, 31) });
+        dc.AddRange(new uvt { año = 2023, valor = 42412m }, new uvt { año = 2024, valor = 47065m }, new uvt { año = 2025, valor = 49799m });
+        dc.Add(new reteporcefijo { vrdesde = 0m, vrhasta = 95m, tasa = 0m });
+        dc.AddRange(new conceptoretecod { conceptonominaID = "SUELDO", claseid = 1, subclaseid = 1 }, new conceptoretecod { conceptonominaID = "SALUD", claseid = 3, subclaseid = 1 });
+        dc.Add(new retededucmensual { terceroID = EmpleadoId, clase = 5, subclase = 1, fechaini = desde, fechafin = hasta, valor = 100000m });
+        dc.AddRange(new tercero { id = EmpleadoId, nombre = "Empleado" }, new tercero { id = otro, nombre = "Otro" });
+        dc.AddRange(new contrato { id = ContratoId, terceroID = EmpleadoId, fechaini = new DateTime(2020, 1, 1), fechafin = new DateTime(2030, 12, 31) },
+                    new contrato { id = 8, terceroID = otro, fechaini = new DateTime(2020, 1, 1), fechafin = new DateTime(2030, 12, 31) });
+        var nomina = new documento { tipo = "NOM", tipodocID = "NOM", numero = "200", fecha = new DateTime(2024, 6, 30), empresaID = 1 };
+        nomina.itnomis.Add(new itnomi { contratoID = ContratoId, terceroID = EmpleadoId, conceptoID = "SUELDO", valor = 4000000m, salariobasico = 4000000m });
+        nomina.itnomis.Add(new itnomi { contratoID = ContratoId, terceroID = EmpleadoId, conceptoID = "SALUD", valor = 160000m, salariobasico = 4000000m });
+        nomina.itnomis.Add(new itnomi { contratoID = 8, terceroID = otro, conceptoID = "SUELDO", valor = 1500000m, salariobasico = 1500000m });
+        dc.Add(nomina);
+        dc.SaveChanges();
+        dc.ChangeTracker.Clear();
+
+        var calculadora = new CalculadoraRetencionEmpleados(uow);
+        Assert.Equal(decimal.Zero, calculadora.fnProc2CalculoReteporceAplicaFijoMetodo2016(EmpleadoId, desde, hasta, 1, iniAplica, finAplica));
+
+        // The sums ran over the employee's lines with their document and contract read.
+        Assert.Equal(new[] { 160000m, 4000000m }, uow.ItNomiRepo.GetItNomiTodo(EmpleadoId)
+            .Where(r => r.itnomi.documento.fecha >= desde && r.itnomi.documento.fecha <= hasta && r.itnomi.contrato.terceroID == EmpleadoId)
+            .Select(r => r.itnomi.valor).OrderBy(v => v));
+        // Only the employee's monthly-procedure results of that application window are gone.
+        Assert.Equal(new long[] { 2, 3, 4 }, dc.Database.SqlQueryRaw<long>("SELECT id AS Value FROM th.reteresultado ORDER BY id").ToList());
     }
 
     // ---------------------------------------------------------------- W18: commissions
