@@ -406,8 +406,9 @@ public class WelneDorPayrollTests : IDisposable
             db.ExecuteSqlRaw("INSERT INTO th.reteresultado VALUES ({0}, {1}, {2}, {3}, {4})", id, tercero, ini, fin, procedimiento);
         Resultado(1, EmpleadoId, iniAplica, finAplica, ReteProcedimiento.Mensualmente);     // the one to clear
         Resultado(2, EmpleadoId, iniAplica, finAplica, 2);                                  // another procedure
-        Resultado(3, EmpleadoId, new DateTime(2024, 11, 1), new DateTime(2024, 11, 30), ReteProcedimiento.Mensualmente); // another window
-        Resultado(4, otro, iniAplica, finAplica, ReteProcedimiento.Mensualmente);          // another employee
+        Resultado(3, EmpleadoId, new DateTime(2024, 11, 1), finAplica, ReteProcedimiento.Mensualmente);  // another start
+        Resultado(4, EmpleadoId, iniAplica, new DateTime(2024, 12, 15), ReteProcedimiento.Mensualmente); // another end
+        Resultado(5, otro, iniAplica, finAplica, ReteProcedimiento.Mensualmente);          // another employee
 
         // The employee's data: minimum salary of the next year, UVT, fixed rates, concept codes (salary
         // class 1/1, health class 3), monthly deductions and his payroll lines (with another employee's).
@@ -438,7 +439,7 @@ public class WelneDorPayrollTests : IDisposable
             .Where(r => r.itnomi.documento.fecha >= desde && r.itnomi.documento.fecha <= hasta && r.itnomi.contrato.terceroID == EmpleadoId)
             .Select(r => r.itnomi.valor).OrderBy(v => v));
         // Only the employee's monthly-procedure results of that application window are gone.
-        Assert.Equal(new long[] { 2, 3, 4 }, dc.Database.SqlQueryRaw<long>("SELECT id AS Value FROM th.reteresultado ORDER BY id").ToList());
+        Assert.Equal(new long[] { 2, 3, 4, 5 }, dc.Database.SqlQueryRaw<long>("SELECT id AS Value FROM th.reteresultado ORDER BY id").ToList());
     }
 
     // ---------------------------------------------------------------- W18: commissions
