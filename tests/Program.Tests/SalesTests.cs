@@ -12,8 +12,8 @@ namespace Program.Tests;
 /// <summary>
 /// 005 (ERP.Sales) on the SQLite stand-in of the ERP database (DCUtil.CreateOC2 on "Data Source=....db").
 /// Where a job reaches a SQL Server object (T-SQL function or stored procedure), the test either gives the
-/// procedure's rows from a table it fills (IntegrationExternalTests.SqlServerDialectConnection: the promotions in
-/// force GetPromocionesVigentes, the credit rule's GetCtasPorTipo and GetCarteraInfo), or follows the job up to that
+/// procedure's rows from a table it fills (IntegrationExternalTests.SqlServerDialectConnection: the credit rule's
+/// GetCtasPorTipo and GetCarteraInfo), or follows the job up to that
 /// call and its name says so: the company's CREE rate (function ReteCreeEmpresa: the invoices carry their rate) and
 /// the accounts-payable list (procedure GetCuentasPorPagar).
 /// </summary>
@@ -104,8 +104,7 @@ public class SalesTests : IDisposable
         Assert.Equal(d.vrtotal, pago.vrfpago);                       // the single cash payment follows the total
         Assert.Equal(0m, doc.CalcularDiferenciaVrfpago());
 
-        // Every rule of Validate passes (no promotions in force: the procedure's table is empty) and the invoice is saved.
-        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");
+        // Every rule of Validate passes (no promotions in force: the promotion tables are empty) and the invoice is saved.
         Assert.True(doc.SaveAsync(validateItFpago: true, crearEnTransaccionSql: false).GetAwaiter().GetResult());
 
         using var otra = NewUnitOfWork();
@@ -152,7 +151,7 @@ public class SalesTests : IDisposable
         doc.SetCliente("C2");
         doc.AddItart(Art(uow, "A1"), 1m);
         doc.SetFpago("CR", Assert.Single(doc.Documento.itfpagos));
-        Task Guardar() => doc.SaveAsync(validateItFpago: true, crearEnTransaccionSql: false);
+        Task<bool> Guardar() => doc.SaveAsync(validateItFpago: true, crearEnTransaccionSql: false);
 
         var sobrecupo = Assert.ThrowsAny<CupoNoDisponibleException>(() => Guardar().GetAwaiter().GetResult());
         Assert.Contains("$500", sobrecupo.Message);                    // balance minus limit
@@ -160,41 +159,102 @@ public class SalesTests : IDisposable
         dc.Database.ExecuteSqlRaw("UPDATE proc_GetCarteraInfo SET Cupodisponible = 5000, FechaExpira = '2020-01-01'");
         Assert.ThrowsAny<FechaExpiracionCarteraException>(() => Guardar().GetAwaiter().GetResult());
 
-        // within the limit the save goes on to the discount ceilings (the promotions procedure)
+        // within the limit (and with no promotions in force) the credit sale is saved
         dc.Database.ExecuteSqlRaw("UPDATE proc_GetCarteraInfo SET FechaExpira = NULL");
-        Assert.Contains("topes de descuento", Assert.Throws<ApplicationException>(() => Guardar().GetAwaiter().GetResult()).Message);
+        Assert.True(Guardar().GetAwaiter().GetResult());
+        using var otra = NewUnitOfWork();
+        var guardada = otra.GetRepository<documento>().Get(x => x.tipo == "FV");
+        Assert.Equal("C2", guardada.terceroID1);
+        Assert.Equal("CR", otra.GetRepository<itfpago>().Get(f => f.documentID == guardada.id).fpagoID);
+    }
+
+    /// <summary>
+    /// The promotion tables: group 1 (active) and group 2 (inactive); in force on Thursday 15 January 2026 at 10:00:
+    /// 1 "10% off every article but A2" when the document reaches 3000 (its last day), 2 "20% off A2" from 9000, 3 one
+    /// point per 1000 bought of any article. Each of the others would give 50% off A2 from 1000 and is not in force:
+    /// 4 inactive, 5 ended the day before, 6 starts the day after, 7 every day but Thursday, 8 from 14:00 to 18:00,
+    /// 9 of the inactive group.
+    /// </summary>
+    private static void SeedPromociones(UnitOfWorkEF uow)
+    {
+        var campaña = new grupopromo { id = 1, nombre = "Enero", activo = true };
+        var cerrada = new grupopromo { id = 2, nombre = "Cerrada", activo = false };
+        uow.GetRepository<grupopromo>().Add(campaña);
+        uow.GetRepository<grupopromo>().Add(cerrada);
+        promocion Promo(int id, string nombre, string tipo, grupopromo grupo)
+        {
+            var p = new promocion
+            {
+                id = id, nombre = nombre, tipobeneficio = tipo, acumulable = true, activa = true, grupopromo = grupo,
+                fdesde = new DateTime(2026, 1, 1), fhasta = new DateTime(2026, 1, 31),
+                lun = true, mar = true, mie = true, jue = true, vie = true, sab = true, dom = true,
+            };
+            uow.GetRepository<promocion>().Add(p);
+            return p;
+        }
+        void Condicion(promocion p, decimal montovalor, decimal vrveneficio) =>
+            p.condicionpromos.Add(new condicionpromo { promocionID = p.id, montovalor = montovalor, vrveneficio = vrveneficio });
+
+        var descuento = Promo(1, "10% menos A2", "Descuentos", campaña);
+        descuento.fhasta = Fecha;
+        descuento.artspromos.Add(new artspromo());                                     // every article ...
+        descuento.artspromos.Add(new artspromo { articuloID = "A2", excluir = true }); // ... but A2
+        Condicion(descuento, 3000m, 10m);
+        var inalcanzable = Promo(2, "20% A2", "Descuentos", campaña);
+        inalcanzable.artspromos.Add(new artspromo { articuloID = "A2" });
+        Condicion(inalcanzable, 9000m, 20m);
+        var puntos = Promo(3, "Puntos", "Puntos", campaña);
+        puntos.artspromos.Add(new artspromo());
+        Condicion(puntos, 1000m, 1m);
+
+        var fuera = new[]
+        {
+            Promo(4, "Inactiva", "Descuentos", campaña),
+            Promo(5, "Terminada", "Descuentos", campaña),
+            Promo(6, "Futura", "Descuentos", campaña),
+            Promo(7, "No los jueves", "Descuentos", campaña),
+            Promo(8, "Por la tarde", "Descuentos", campaña),
+            Promo(9, "Campaña cerrada", "Descuentos", cerrada),
+        };
+        fuera[0].activa = false;
+        fuera[1].fhasta = Fecha.AddDays(-1);
+        fuera[2].fdesde = Fecha.AddDays(1);
+        fuera[3].jue = false;
+        fuera[4].hdesde = new TimeSpan(14, 0, 0);
+        fuera[4].hhasta = new TimeSpan(18, 0, 0);
+        foreach (var p in fuera)
+        {
+            p.artspromos.Add(new artspromo { articuloID = "A2" });
+            Condicion(p, 1000m, 50m);
+        }
+        uow.Save();
     }
 
     [Fact]
-    public void S2_discount_and_points_promotions_given_as_the_cache_of_the_promotions_procedure_are_applied_to_the_document()
+    public async Task S2_discount_and_points_promotions_in_force_are_read_from_the_promotion_tables_and_applied_to_the_document()
     {
         using var uow = NewUnitOfWork();
         SeedMaster(uow);
+        SeedPromociones(uow);
         var doc = NewInvoice(uow);
+        doc.Documento.logfecreo = Fecha.AddHours(10);                // created on Thursday at 10:00
         doc.SetCliente("C1");
         var a1 = doc.AddItart(Art(uow, "A1"), 2m);                  // 2000 + VAT 380
         var a2 = doc.AddItart(Art(uow, "A2"), 3m);                  // 1500
         decimal totalAntes = doc.Documento.vrtotal;
 
-        // The promotions in force (normally read by CargarPromocionesVigentesEnCache from a stored procedure):
-        // 10% off A1 when the document reaches 3000; 1 point per 1000 bought of any article.
-        var descuento = new PromocionResult { id = 1, nombre = "10% A1", tipobeneficio = "Descuentos", acumulable = true };
-        descuento.ArtsPromoResults.Add(new ArtsPromoResult { promocionID = 1, articuloID = "A1" });
-        descuento.CondicionPromoResults.Add(new CondicionPromoResult { id = 1, promocionID = 1, PromocionResult = descuento, montovalor = 3000m, vrveneficio = 10m });
-        var inalcanzable = new PromocionResult { id = 2, nombre = "20% A2", tipobeneficio = "Descuentos", acumulable = true };
-        inalcanzable.ArtsPromoResults.Add(new ArtsPromoResult { promocionID = 2, articuloID = "A2" });
-        inalcanzable.CondicionPromoResults.Add(new CondicionPromoResult { id = 2, promocionID = 2, PromocionResult = inalcanzable, montovalor = 9000m, vrveneficio = 20m });
-        var puntos = new PromocionResult { id = 3, nombre = "Puntos", tipobeneficio = "Puntos", acumulable = true };
-        puntos.ArtsPromoResults.Add(new ArtsPromoResult { promocionID = 3 });
-        puntos.CondicionPromoResults.Add(new CondicionPromoResult { id = 3, promocionID = 3, PromocionResult = puntos, montovalor = 1000m, vrveneficio = 1m });
-        doc.PromosVigentes = new List<PromocionResult> { descuento, inalcanzable, puntos };
+        // The document caches the promotions in force at its date and creation hour, as the sales services do.
+        await doc.CargarPromocionesVigentesEnCache();
+        Assert.Equal(new[] { 1, 2, 3 }, doc.PromosVigentes.Select(p => p.id));
+        Assert.All(doc.PromosVigentes, p => Assert.Equal("Enero", p.GrupoPromoResult.nombre));
+        Assert.All(doc.PromosVigentes.SelectMany(p => p.CondicionPromoResults), c => Assert.Contains(c, c.PromocionResult.CondicionPromoResults));
 
         doc.AplicarPromosyPuntos();
 
         Assert.Equal(10m, a1.pdtoe);
         Assert.Equal(1800m, a1.vrtotal);
         Assert.Contains("\"PromoId\":1", a1.promosaplicadas);
-        Assert.Equal(0m, a2.pdtoe.GetValueOrDefault());               // its condition (9000) is not reached
+        Assert.Equal(0m, a2.pdtoe.GetValueOrDefault());               // excluded from 1; the condition of 2 (9000) is not reached
         Assert.Equal(3300m + 342m - 82.5m - 13.2m, doc.Documento.vrtotal);  // 200 off A1 (and its VAT and withholdings)
         Assert.True(doc.Documento.vrtotal < totalAntes);
         Assert.Equal(3, doc.Documento.puntos);                         // (1800 + 342 + 1500) / 1000, whole points
@@ -205,7 +265,6 @@ public class SalesTests : IDisposable
     {
         using var uow = NewDialectUnitOfWork();
         SeedMaster(uow);
-        uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");   // no promotions in force
         var origen = new ERP.Entities.DTO.documentoDTO
         {
             tipo = "PE", numero = "0000000007", clienteID = "C1", clasedoc = "PE", observac = "Urgente",
@@ -274,7 +333,7 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public async Task S5_stock_is_reserved_for_a_sales_order_up_to_what_is_free_with_no_promotions_cached_from_the_procedure()
+    public async Task S5_stock_is_reserved_for_a_sales_order_up_to_what_is_free_with_no_promotions_in_force()
     {
         using var uow = NewUnitOfWork();
         SeedMaster(uow);
@@ -293,7 +352,6 @@ public class SalesTests : IDisposable
         orden.SetCliente("C1");
         var a1 = orden.AddItart(Art(uow, "A1"), 8m);
         var a2 = orden.AddItart(Art(uow, "A2"), 8m);
-        orden.PromosVigentes = new List<PromocionResult>();          // no promotions in force (a stored procedure reads them)
 
         var picking = ERP.Sales.WMS.SalesOrderPickingFactory.Create(uow, orden, DateTime.Today, "ventas");
         await picking.ValidarExistenciaSepararActualizarCantidadV2();

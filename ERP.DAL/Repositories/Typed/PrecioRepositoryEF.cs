@@ -34,10 +34,58 @@ namespace ERP.DAL
             return DC.precio.Where(p => p.articuloID == articuloID && (!soloVigentes || (p.vigenciaInicial <= hoy && p.vigenciaFinal >= hoy))).ToList();
         }
 
-        /// <summary>The prices of the articles in the price lists.</summary>
+        /// <summary>
+        /// The stored prices of the articles (precio.articuloID among articulos) in the price lists (listprecioID among
+        /// listas); a null filter takes them all. Each price is the tracked entity of this context (the price generation
+        /// of 021 UtilModeloPrecios changes it and saves the context), with the article's description, VAT rate and
+        /// consumption tax, the list's name and pricing model (as ModeloPrecioRepositoryEF.GetModelosResults gives it;
+        /// null for a list without model) and the presentation's name and factor (1 for the base unit). The values of
+        /// the proposal (costobase, vrprecioanterior, vrprecionuevo, tendencia, sel) are left to the generation.
+        /// </summary>
         public List<PrecioDTO> GetPreciosDTOs(List<string> articulos = null, List<string> listas = null)
         {
-            return DC.ExecuteProcedure<PrecioDTO>("GetPreciosDTOs", ("articulos", articulos == null ? null : string.Join(",", articulos)), ("listas", listas == null ? null : string.Join(",", listas)));
+            IQueryable<precio> query = DbSet;
+            if (articulos != null)
+                query = query.Where(p => articulos.Contains(p.articuloID));
+            if (listas != null)
+                query = query.Where(p => listas.Contains(p.listprecioID));
+
+            var filas = (from p in query
+                         join l in DC.listprecio on p.listprecioID equals l.codigo into listasJ
+                         from l in listasJ.DefaultIfEmpty()
+                         join pr in DC.presentacion on p.presentacionID equals (int?)pr.id into presJ
+                         from pr in presJ.DefaultIfEmpty()
+                         orderby p.articuloID, p.listprecioID, p.presentacionID, p.id
+                         select new
+                         {
+                             precio = p,
+                             nomarticulo = p.articulo.detalle,
+                             piva = (decimal?)p.articulo.tariva.piva,
+                             impoconsumo = (decimal?)p.articulo.impoconsumo,
+                             nomlistprecio = l.nombre,
+                             modeloprecioID = l.modeloprecioID,
+                             presentacionID = (int?)pr.id,
+                             nompresentacion = pr.nombrepres,
+                             factor = pr.factor,
+                         }).ToList();
+
+            Dictionary<int, ModeloPrecioResult> modelos = new Dictionary<int, ModeloPrecioResult>();
+            if (filas.Any(f => f.modeloprecioID != null))
+                modelos = new ModeloPrecioRepositoryEF(DC).GetModelosResults().GroupBy(m => m.id).ToDictionary(g => g.Key, g => g.First());
+
+            return filas.Select(f => new PrecioDTO
+            {
+                precio = f.precio,
+                nomarticulo = f.nomarticulo,
+                pivaarticulo = f.piva ?? 0m,
+                impconsumoArticulo = f.impoconsumo ?? 0m,
+                nomlistprecio = f.nomlistprecio,
+                ModelPrecioResult = f.modeloprecioID != null && modelos.TryGetValue(f.modeloprecioID.Value, out var modelo) ? modelo : null,
+                nompresentacion = f.nompresentacion,
+                // the price of a presentation is for its factor of units (truncated, as the generation does); a
+                // presentation without factor counts as one unit
+                factorpres = f.presentacionID == null ? 1 : (int)(f.factor ?? 1m),
+            }).ToList();
         }
 
         /// <summary>
