@@ -189,18 +189,9 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    /// <summary>The document repository with the rows of the procedure GetDocumentForContabResult given.</summary>
-    private sealed class ContabResultRepository : DocumentRepositoryEF
-    {
-        private readonly DocumentContabResult result;
-        public ContabResultRepository(ERPContext dc, DocumentContabResult result) : base(new ERPCommonDbContext(dc)) => this.result = result;
-        public override DocumentContabResult GetDocumentForContabResult(int documentoID) => documentoID == result.Id ? result : null;
-    }
-
-    // W3: contabUtil.Imputar posts a sales invoice from the rows of the procedure
-    // GetDocumentForContabResult (given here: SQLite has no such procedure): payment, income, VAT,
-    // inventory and cost of sales; the saved lines balance. The totals update that follows is T-SQL
-    // (ISNULL) and fails on SQLite after the lines are stored.
+    // W3: contabUtil.Imputar posts a sales invoice read from the tables by the document repository
+    // (GetDocumentForContabResult): payment, income, VAT, inventory and cost of sales; the saved lines
+    // balance. The totals update that follows is T-SQL (ISNULL) and fails on SQLite after the lines are stored.
     [Fact]
     public void W3_sales_invoice_posting_saves_balanced_lines_before_the_TSQL_totals_update()
     {
@@ -210,47 +201,25 @@ public class WelneDorDocumentsTests : IDisposable
             SeedCompany(uow);
             var tipo = SalesInvoiceType(manualNumbering: true);
             uow.DC.tipodoc.Add(tipo);
+            uow.DC.grupoctas.Add(new grupoctas { id = "G1", nombre = "Mercancias", ctainventID = "143505", ctacostovenID = "613505" });
+            uow.DC.ctasingredev.Add(new ctasingredev { id = 1, grupoctasID = "G1", tarivaID = "IVA19", ctaingreID = "413505", ctadevvenID = "417505" });
+            uow.DC.tariva.Add(new tariva { codigo = "IVA19", nombre = "IVA 19", piva = 19m, ctaivaventaID = "240805", ctaivadevventaID = "240810" });
+            uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", tipo = TiposArticulo.Articulo.Codigo, grupoctasID = "G1", tarivaID = "IVA19" });
+            uow.DC.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo", cuentaID = "110505", empresaID = 1 });
             uow.DC.SaveChanges();
             var doc = NewSalesInvoice(tipo, "0000000044");
             doc.inventariado = true;
+            doc.estado = (int)EstadoDocumento.Activo;
+            doc.itarts.Add(new itart { articuloID = "A1", orden = 1, areadatosID = 1, cantidad = 2m, vrunit = 1000m, tarivaID = "IVA19", piva = 19m,
+                                       vrtotal = 2000m, vriva = 380m, vrcostototal = 1200m });
+            doc.itfpagos.Add(new itfpago { fpagoID = "EF", orden = 1, vrfpago = 2380m });
             uow.DC.documento.Add(doc);
             uow.DC.SaveChanges();
             id = doc.id;
         }
 
-        var grupo = new GrupoCtasResult
-        {
-            id = "G1",
-            nombre = "Mercancias",
-            ctainventID = "143505",
-            ctacostovenID = "613505",
-            CtasIngreDevResults = { new CtaIngreDevResult { Id = 1, GrupoCtasID = "G1", TarIvaID = "IVA19", CtaIngreID = "413505", CtaDevVenID = "417505" } },
-        };
-        var result = new DocumentContabResult
-        {
-            Id = id,
-            ClaseDoc = ClasesComprobante.FacturaDeVenta.Codigo,
-            Estado = (int)EstadoDocumento.Activo,
-            Tipo = "FV",
-            Numero = "0000000044",
-            TerceroID1 = "C1",
-            AreadatosID = 1,
-            ItFpagoInfoResults = { new ItFpagoInfoResult { id = 1, DocumentoID = id, fpagoID = "EF", cuentaID = "110505", vrfpago = 2380m } },
-            ItartsForContabResults =
-            {
-                new DocumentContabItartResult
-                {
-                    Id = 1, Orden = 1, ArticuloID = "A1", NomArticulo = "Arroz", TipoArt = TiposArticulo.Articulo.Codigo,
-                    AreaDatosID = 1, Cantidad = 2m, GrupoCtasResult = grupo,
-                    TarIvaID = "IVA19", PIva = 19m, CtaIvaVentaID = "240805", CtaIvaDevVentaID = "240810",
-                    VrTotal = 2000m, VrIva = 380m, VrCostoTotal = 1200m,
-                },
-            },
-        };
-
         using (var uow = NewUnitOfWork())
         {
-            uow.DocumentoRepo = new ContabResultRepository(uow.DC, result);
             Assert.ThrowsAny<Exception>(() => contabUtil.Imputar(id, ClasesComprobante.FacturaDeVenta.Codigo, true, NewUnitOfWork, uow));
         }
 

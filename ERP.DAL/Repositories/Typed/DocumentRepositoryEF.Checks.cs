@@ -6,6 +6,7 @@ using ERP.Entities.Results;
 using ERP.Entities.Results.CEDI;
 using ERP.Entities.Results.Document;
 using ERP.Entities.Results.Inventory;
+using ERP.Entities.Results.Taxes;
 using Microsoft.EntityFrameworkCore;
 
 namespace ERP.DAL
@@ -200,13 +201,276 @@ namespace ERP.DAL
         public Task<List<ArticuloRecosteoResult>> GetConteoArticulosConOrigenReajusteCosto() =>
             DC.ExecuteProcedureAsync<ArticuloRecosteoResult>("GetConteoArticulosConOrigenReajusteCosto");
 
-        /// <summary>A document as its accounting posting reads it (procedure GetDocumentForContabResult; virtual: the SQLite stand-in has no such procedure).</summary>
+        /// <summary>
+        /// A document as its accounting posting reads it (contabUtil, ImpuFaventa, ImpuFacompra, ImpuNotaInventario,
+        /// ImpuTorvivik), or null when it does not exist. Read untracked from the tables:
+        /// <list type="bullet">
+        /// <item>header: documento; ClaseDoc, SubTipoDoc, TipodocCcostoID, TipodocInvePerio, TipodocAplicaTasaCambio,
+        /// TipodocAplicaIvaAsumido, TipodocReteFuenteAsumida from its tipodoc (codigo = documento.tipo); EmpresaInveperio from
+        /// its empresa; Tercero1PadreID (idpadre) and TerRegimenSimpleTributacion from the tercero terceroID1; DocRela1Tipo from
+        /// the document docrela1ID; NombreConcepto (detalle) from concepto; ProgramaCcostoID from the fideprograma.</item>
+        /// <item>ImptoTarResult: the document's own withholdings and taxes: the tarete of tareteID, taretecreeID and
+        /// tarete_ivaID (account, inverse account, percentage), the tarica of taricaID (pica, ctareticaID, detalle) and the
+        /// tarbomb of that tarica, with the document's amounts vrretef, vrretecree, vrretei, vriva, vrreteic, vrbomberil and
+        /// vrimpbolsa.</item>
+        /// <item>ItImptoReteResults: the document's itimptorete rows (in their order): tarete, its accounts, porcevalor,
+        /// vrbaseimponible and vrimpuesto (VrRetef).</item>
+        /// <item>ItartsForContabResults: the document's itart lines (in their order) with their articulo (name, type, account
+        /// group), tariva (accounts, INC flag, name), areadatos (company), bodega (data area) and the VAT rate of the parent
+        /// line (itartpID); GrupoCtasResult is the articulo's grupoctas with its ctasingredev rows.</item>
+        /// <item>ItFpagoInfoResults: the document's itfpago rows (in their order), the account from their fpago.</item>
+        /// <item>Itcontabsauto: empty; the posting fills it.</item>
+        /// </list>
+        /// Left unfilled (no column of these tables is named for them; the callers read the defaults): TipoContabilizacion,
+        /// ImptoTarResult.TareteVrBaseImponible, item TerceroID1 (itart has no third party: the posting falls back to the
+        /// document's), TipoServArt, CtaInvenArtID, CtaIvaRedencionID, esIVAAsumido, TarIvaCtaGastoIvaConsumoID,
+        /// TipoImpExogena, and of GrupoCtasResult ccostoID, datosextra, ctaproduprocesoID, ctaingredevcompID,
+        /// ctagastodevcompID, ctapasivoestimadorecepcionordencompraID, CtaIngreVenExID, CtaDevVenExID.
+        /// Virtual: a test may hand its own rows.
+        /// </summary>
         public virtual DocumentContabResult GetDocumentForContabResult(int documentoID) =>
-            DC.ExecuteProcedure<DocumentContabResult>("GetDocumentForContabResult", ("documentoID", documentoID)).FirstOrDefault();
+            DocumentsForContab(DC.documento.AsNoTracking().Where(d => d.id == documentoID)).FirstOrDefault();
 
-        /// <summary>The child documents of a document, as their accounting posting reads them.</summary>
+        /// <summary>
+        /// The child documents of a document (those whose docrela1ID is the document, as ImpuTorvivik marks them posted),
+        /// in id order, each read as GetDocumentForContabResult reads a document (its own lines, withholdings and payments).
+        /// </summary>
         public List<DocumentContabResult> GetDocumentHijosForContabResults(int documentoID) =>
-            DC.ExecuteProcedure<DocumentContabResult>("GetDocumentHijosForContabResults", ("documentoID", documentoID));
+            DocumentsForContab(DC.documento.AsNoTracking().Where(d => d.docrela1ID == documentoID).OrderBy(d => d.id));
+
+        /// <summary>An account id of tariva stored as a number (0: none) as the account code the posting writes.</summary>
+        private static string CuentaID(int cuentaID) => cuentaID == 0 ? null : cuentaID.ToString();
+
+        /// <summary>The documents of the query as their posting reads them (see GetDocumentForContabResult).</summary>
+        private List<DocumentContabResult> DocumentsForContab(IQueryable<documento> query)
+        {
+            var docs = query.ToList();
+            if (docs.Count == 0)
+                return new List<DocumentContabResult>();
+            var ids = docs.Select(d => d.id).ToList();
+
+            var tiposIDs = docs.Select(d => d.tipo).Where(t => t != null).Distinct().ToList();
+            var tipos = DC.tipodoc.AsNoTracking().Where(t => tiposIDs.Contains(t.codigo)).ToDictionary(t => t.codigo);
+            var empresasIDs = docs.Select(d => d.empresaID).Distinct().ToList();
+            var empresas = DC.empresa.AsNoTracking().Where(e => empresasIDs.Contains(e.id)).ToDictionary(e => e.id);
+            var tercerosIDs = docs.Select(d => d.terceroID1).Where(t => t != null).Distinct().ToList();
+            var terceros = DC.tercero.AsNoTracking().Where(t => tercerosIDs.Contains(t.id)).ToDictionary(t => t.id);
+            var relasIDs = docs.Where(d => d.docrela1ID != null).Select(d => d.docrela1ID.Value).Distinct().ToList();
+            var relas = DC.documento.AsNoTracking().Where(d => relasIDs.Contains(d.id)).Select(d => new { d.id, d.tipo }).ToDictionary(d => d.id, d => d.tipo);
+            var conceptosIDs = docs.Select(d => d.conceptoID).Where(c => c != null).Distinct().ToList();
+            var conceptos = DC.concepto.AsNoTracking().Where(c => conceptosIDs.Contains(c.codigo)).ToDictionary(c => c.codigo);
+            var programasIDs = docs.Where(d => d.fideprogramaID != null).Select(d => d.fideprogramaID.Value).Distinct().ToList();
+            var programas = DC.fideprograma.AsNoTracking().Where(p => programasIDs.Contains(p.id)).ToDictionary(p => p.id);
+
+            var retes = DC.itimptorete.AsNoTracking().Where(r => ids.Contains(r.documentoID)).OrderBy(r => r.documentoID).ThenBy(r => r.orden).ToList();
+            var taretesIDs = docs.SelectMany(d => new[] { d.tareteID, d.taretecreeID, d.tarete_ivaID }).Concat(retes.Select(r => r.tareteID))
+                .Where(t => t != null).Distinct().ToList();
+            var taretes = DC.tarete.AsNoTracking().Where(t => taretesIDs.Contains(t.codigo)).ToDictionary(t => t.codigo);
+            var taricasIDs = docs.Select(d => d.taricaID).Where(t => t != null).Distinct().ToList();
+            var taricas = DC.tarica.AsNoTracking().Where(t => taricasIDs.Contains(t.codigo)).ToDictionary(t => t.codigo);
+            var tarbombsIDs = taricas.Values.Select(t => t.tarbombID).Where(t => t != null).Distinct().ToList();
+            var tarbombs = DC.tarbomb.AsNoTracking().Where(t => tarbombsIDs.Contains(t.codigo)).ToDictionary(t => t.codigo);
+
+            var fpagos = (from f in DC.itfpago.AsNoTracking()
+                          where ids.Contains(f.documentID)
+                          join fp in DC.fpago on f.fpagoID equals fp.codigo into fps
+                          from fp in fps.DefaultIfEmpty()
+                          orderby f.documentID, f.orden, f.id
+                          select new ItFpagoInfoResult
+                          {
+                              id = f.id,
+                              DocumentoID = f.documentID,
+                              fpagoID = f.fpagoID,
+                              cuentaID = fp.cuentaID,
+                              ccostoID = f.ccostoID,
+                              num = f.num,
+                              terceroID = f.terceroID,
+                              vrfpago = f.vrfpago,
+                          }).ToList();
+
+            var itarts = DC.itart.AsNoTracking().Where(i => ids.Contains(i.documentID)).OrderBy(i => i.documentID).ThenBy(i => i.orden).ThenBy(i => i.id).ToList();
+            var articulosIDs = itarts.Select(i => i.articuloID).Where(a => a != null).Distinct().ToList();
+            var articulos = DC.articulo.AsNoTracking().Where(a => articulosIDs.Contains(a.id))
+                .Select(a => new { a.id, a.nombre, a.tipo, a.grupoctasID }).ToDictionary(a => a.id);
+            var padresIDs = itarts.Select(i => i.itartpID).Where(p => p != 0).Distinct().ToList();
+            var padresTariva = DC.itart.AsNoTracking().Where(i => padresIDs.Contains(i.id)).Select(i => new { i.id, i.tarivaID }).ToDictionary(i => i.id, i => i.tarivaID);
+            var tarivasIDs = itarts.Select(i => i.tarivaID).Where(t => t != null).Distinct().ToList();
+            var tarivas = DC.tariva.AsNoTracking().Where(t => tarivasIDs.Contains(t.codigo)).ToDictionary(t => t.codigo);
+            var areasIDs = itarts.Where(i => i.areadatosID != null).Select(i => i.areadatosID.Value).Distinct().ToList();
+            var areasEmpresa = DC.areadatos.AsNoTracking().Where(a => areasIDs.Contains(a.id)).ToDictionary(a => a.id, a => a.empresaID);
+            var bodegasIDs = itarts.Select(i => i.bodegaID).Where(b => b != null).Distinct().ToList();
+            var bodegasArea = DC.bodega.AsNoTracking().Where(b => bodegasIDs.Contains(b.codigo)).ToDictionary(b => b.codigo, b => b.areadatosID);
+            var gruposIDs = articulos.Values.Select(a => a.grupoctasID).Where(g => g != null).Distinct().ToList();
+            var ctasIngreDev = DC.ctasingredev.AsNoTracking().Where(c => gruposIDs.Contains(c.grupoctasID)).OrderBy(c => c.id).ToList();
+            var grupos = DC.grupoctas.AsNoTracking().Where(g => gruposIDs.Contains(g.id)).ToList().ToDictionary(g => g.id, g => new GrupoCtasResult
+            {
+                id = g.id,
+                nombre = g.nombre,
+                clase = g.clase,
+                inveperio = g.inveperio,
+                ctainventID = g.ctainventID,
+                ctaipoconID = g.ctaipoconID,
+                ctacostovenID = g.ctacostovenID,
+                ctacostocomID = g.ctacostocomID,
+                ctadevcompID = g.ctadevcompID,
+                CtasIngreDevResults = ctasIngreDev.Where(c => c.grupoctasID == g.id).Select(c => new CtaIngreDevResult
+                {
+                    Id = c.id,
+                    GrupoCtasID = c.grupoctasID,
+                    TarIvaID = c.tarivaID,
+                    CtaIngreID = c.ctaingreID,
+                    CtaDevVenID = c.ctadevvenID,
+                }).ToList(),
+            });
+
+            T Find<K, T>(Dictionary<K, T> map, K key) where T : class => key != null && map.TryGetValue(key, out var value) ? value : null;
+
+            var results = new List<DocumentContabResult>();
+            foreach (var d in docs)
+            {
+                var tipo = Find(tipos, d.tipo);
+                var tercero = Find(terceros, d.terceroID1);
+                var tarete = Find(taretes, d.tareteID);
+                var taretecree = Find(taretes, d.taretecreeID);
+                var tareteiva = Find(taretes, d.tarete_ivaID);
+                var tarica = Find(taricas, d.taricaID);
+                var tarbomb = Find(tarbombs, tarica?.tarbombID);
+                var result = new DocumentContabResult
+                {
+                    Id = d.id,
+                    Tipo = d.tipo,
+                    Numero = d.numero,
+                    AreadatosID = d.areadatosID ?? 0,
+                    CcostoID = d.ccostoID,
+                    ConceptoID = d.conceptoID,
+                    NombreConcepto = Find(conceptos, d.conceptoID)?.detalle,
+                    Estado = d.estado,
+                    EstadoFactuProg = d.estadofactuprog,
+                    EstadoFludoc = d.estadofludoc,
+                    EsFacturaObsequio = d.facturaobsequio,
+                    DocRela1ID = d.docrela1ID,
+                    DocRela1Tipo = d.docrela1ID != null && relas.TryGetValue(d.docrela1ID.Value, out var relaTipo) ? relaTipo : null,
+                    Observac = d.observac,
+                    ProgramaCcostoID = d.fideprogramaID != null && programas.TryGetValue(d.fideprogramaID.Value, out var programa) ? programa.ccostoID : null,
+                    TerceroID1 = d.terceroID1,
+                    Tercero2ID = d.tercero2ID,
+                    Tercero1PadreID = tercero?.idpadre,
+                    TerRegimenSimpleTributacion = tercero?.regimensimpletributacion,
+                    EmpresaInveperio = empresas.TryGetValue(d.empresaID, out var empresa) && empresa.inveperio,
+                    ClaseDoc = tipo?.clasedoc,
+                    SubTipoDoc = tipo?.subtipodoc,
+                    TipodocCcostoID = tipo?.ccostoID,
+                    TipodocInvePerio = tipo?.inveperio ?? false,
+                    TipodocAplicaTasaCambio = tipo?.aplicatasacambio ?? false,
+                    TipodocAplicaIvaAsumido = tipo?.aplicaivaasumido ?? false,
+                    TipodocReteFuenteAsumida = tipo?.retefuenteasumida ?? false,
+                    Bolsas = d.bolsas,
+                    VrBono = d.vrbono ?? 0,
+                    VrDtoGlobal = d.vrdtoglobal,
+                    VrFletes = d.vrfletes,
+                    VrIbuaIcui = d.vribuaicui,
+                    VrIngresoRedePunto = d.vringresoredepunto ?? 0,
+                    VrSubtotal = d.vrsubtotal,
+                    VrTotal = d.vrtotal,
+                    ImptoTarResult = new DocumentImptoTareteResult
+                    {
+                        TareteID = d.tareteID,
+                        TareteCuentaID = tarete?.cuentaID,
+                        TareteCuentaInversaID = tarete?.cuentainversaID,
+                        TaretePorcent = tarete?.porcentaje,
+                        VrRetef = d.vrretef,
+                        TareteCreeID = d.taretecreeID,
+                        TareteCREEcuentaID = taretecree?.cuentaID,
+                        TareteCreePorcent = taretecree?.porcentaje,
+                        VrReteCree = d.vrretecree,
+                        Tarete_IvaID = d.tarete_ivaID,
+                        TareteIVACuentaID = tareteiva?.cuentaID,
+                        TareteIVAporcen = tareteiva?.porcentaje,
+                        VrReteI = d.vrretei,
+                        VrIva = d.vriva,
+                        TaricaID = d.taricaID,
+                        TaricaCuentaID = tarica?.ctareticaID,
+                        TaricaPorcen = tarica?.pica,
+                        TaricaDetalle = tarica?.detalle,
+                        VrReteIc = d.vrreteic,
+                        TarBombID = tarica?.tarbombID,
+                        TarbombCuentaID = tarbomb?.cuentaID,
+                        TarBombPorcen = tarbomb?.porcentaje,
+                        VrBomberil = d.vrbomberil,
+                        VrImpBolsa = d.vrimpbolsa,
+                    },
+                    ItImptoReteResults = retes.Where(r => r.documentoID == d.id).Select(r =>
+                    {
+                        var rete = Find(taretes, r.tareteID);
+                        return new DocumentImptoTareteResult
+                        {
+                            TareteID = r.tareteID,
+                            TareteCuentaID = rete?.cuentaID,
+                            TareteCuentaInversaID = rete?.cuentainversaID,
+                            TaretePorcent = r.porcevalor,
+                            TareteVrBaseImponible = r.vrbaseimponible,
+                            VrRetef = r.vrimpuesto,
+                        };
+                    }).ToList(),
+                    ItFpagoInfoResults = fpagos.Where(f => f.DocumentoID == d.id).ToList(),
+                };
+
+                foreach (var i in itarts.Where(i => i.documentID == d.id))
+                {
+                    var articulo = Find(articulos, i.articuloID);
+                    var tariva = Find(tarivas, i.tarivaID);
+                    result.ItartsForContabResults.Add(new DocumentContabItartResult
+                    {
+                        Id = i.id,
+                        Orden = i.orden,
+                        ArticuloID = i.articuloID,
+                        NomArticulo = articulo?.nombre,
+                        TipoArt = articulo?.tipo,
+                        GrupoCtasResult = Find(grupos, articulo?.grupoctasID),
+                        Especial = i.especial,
+                        Cantidad = i.cantidad ?? 0,
+                        AreaDatosID = i.areadatosID ?? 0,
+                        AreadatosEmpresaID = i.areadatosID != null && areasEmpresa.TryGetValue(i.areadatosID.Value, out var empresaID) ? empresaID : 0,
+                        AreaDatosBodegaID = i.bodegaID != null && bodegasArea.TryGetValue(i.bodegaID, out var bodegaArea) ? bodegaArea : null,
+                        ccostoID = i.ccostoID,
+                        CcostoIDItem = i.ccostoID,
+                        // contabUtil.GetCcosto: the line's cost centre, else the group's (grupoctas has none), else the document's
+                        CcostoFinalID = !string.IsNullOrEmpty(i.ccostoID) ? i.ccostoID : d.ccostoID,
+                        CostError = i.costerror?.ToString(),
+                        CtaSalidaID = i.ctasalidaID,
+                        Detalle = i.detalle,
+                        GrupoImptoID = i.grupoimptoID,
+                        ItartRId = i.itartrID ?? 0,
+                        ItartPadreTarivaID = padresTariva.TryGetValue(i.itartpID, out var padreTariva) ? padreTariva : null,
+                        Ref1 = i.ref1,
+                        Ref2 = i.ref2,
+                        Ref3 = i.ref3,
+                        TarIvaID = i.tarivaID,
+                        PIva = i.piva,
+                        NombreTarIva = tariva?.nombre,
+                        TarIvaEsInc = tariva?.esinc ?? false,
+                        CtaIvaVentaID = tariva?.ctaivaventaID,
+                        CtaIvaDevVentaID = tariva?.ctaivadevventaID,
+                        CtaIvaCompraID = tariva?.ctaivacompraID,
+                        CtaIvaDevCompraID = tariva?.ctaivadevcompraID,
+                        CtaIvaAsumidoID = tariva == null ? null : CuentaID(tariva.ctaivaasumidoID),
+                        TarIvaCtaIvaConsumoID = tariva == null ? null : CuentaID(tariva.ctaivaconsumoID),
+                        VrCostoTotal = i.vrcostototal,
+                        VrDto = i.vrdto,
+                        VrIbuaIcui = i.vribuaicui,
+                        VrIco = i.vrico,
+                        VrIva = i.vriva,
+                        VrReteIva = i.vrreteiva,
+                        VrTotal = i.vrtotal,
+                        VrValor1 = i.vrvalor1,
+                        VrValor2 = i.vrvalor2,
+                        VrValor3 = i.vrvalor3,
+                    });
+                }
+                results.Add(result);
+            }
+            return results;
+        }
 
         /// <summary>The document (tracked, with its document type) and its class, for its posting; null when it does not exist.</summary>
         public DocumentoDTO GetDocumentoParaContabilizacionDTO(int documentoID)
