@@ -77,7 +77,8 @@ namespace Pritetra.WelneDor
         /// <summary>How business code reports messages and errors to the user.</summary>
         public IMessagingService Messaging { get; set; }
 
-        public ERPContext CreateNewERPContext()
+        /// <summary>A new context on the company database (a host may give its own kind of connection).</summary>
+        public virtual ERPContext CreateNewERPContext()
         {
             var context = DCUtil.CreateOC2(ConnectionString);
             if (!string.IsNullOrEmpty(CurrentUser)) context.SetConfigAppDataAccess(new ConfigAppDataAccess { CurrentUser = CurrentUser });

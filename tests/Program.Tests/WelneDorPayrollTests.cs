@@ -19,6 +19,8 @@ namespace Program.Tests;
 /// the transport aid and its limit of two minimum salaries), and withholds the income tax by
 /// procedure 1 (UVT brackets). The data the payroll procedures give on SQL Server (contracts,
 /// worked hours, formulas, tax tables) is handed to the builder as those procedures return it.
+/// One test builds the document as the program does (DocNominaFactory, CargarEntornoNomina) from
+/// the tables, the flat procedure reads answered from proc_ tables (SqlServerDialectConnection).
 /// W18: the commission rules are read by Comisiones and each rule's formula is worked out by
 /// FormulaComisionUtil with FuncionComi's variables.
 /// W6 also: CalculadoraRetencionEmpleados' fixed-rate procedure of 2016 reads the employee's payroll data
@@ -27,6 +29,10 @@ namespace Program.Tests;
 /// period (120 hours), minimum salary 1,300,000, transport aid 162,000 a month, health and pension
 /// 4% each of the salary earned.
 /// </summary>
+// The tests here set the process-wide ERPApplication.Current, as WelneDorDocumentsTests does in its
+// constructor: both classes run in one test collection (xunit's default collection of that class),
+// so never at the same time.
+[Collection("Test collection for Program.Tests.WelneDorDocumentsTests")]
 public class WelneDorPayrollTests : IDisposable
 {
     private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-payroll-{Guid.NewGuid():N}.db");
@@ -440,6 +446,88 @@ public class WelneDorPayrollTests : IDisposable
             .Select(r => r.itnomi.valor).OrderBy(v => v));
         // Only the employee's monthly-procedure results of that application window are gone.
         Assert.Equal(new long[] { 2, 3, 4, 5 }, dc.Database.SqlQueryRaw<long>("SELECT id AS Value FROM th.reteresultado ORDER BY id").ToList());
+    }
+
+    /// <summary>
+    /// The session (ERPApplication) of a host whose connections speak SQL Server's dialect: DocNomina's
+    /// loaders open their own units of work through it, and the flat procedure reads among them
+    /// (GetHorasLabDTO, GetFondosempleadoDTO ...) then get the rows of the test's proc_ tables.
+    /// </summary>
+    private sealed class DialectApplication(string connectionString) : ERPApplication(connectionString)
+    {
+        public override ERP.DAL.Core.ERPContext CreateNewERPContext() => new(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>()
+            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options);
+    }
+
+    [Fact]
+    public void Half_month_document_from_the_factory_loads_its_environment_from_the_database_and_liquidates_the_employee()
+    {
+        var anterior = ERPApplication.IsStarted ? ERPApplication.Current : null;
+        ERPApplication.Current = new DialectApplication(ConnectionString);
+        try
+        {
+            UnitOfWorkEF NuevaUoW() => UnitOfWorkEFFactory.Create(ERPApplication.Current.CreateNewERPContext());
+            using (var uow = NuevaUoW())
+            {
+                var dc = uow.DC;
+                dc.Database.EnsureCreated();
+                // The company's payroll: document type, half-month period, formulas (with the minimum
+                // salary and the contribution rates) and the concepts that name them.
+                dc.tipodoc.Add(new tipodoc { codigo = "NOM", clasedoc = ClasesComprobante.Nomina.Codigo, subtipodoc = SubTiposNomina.LiquidacionPeriodica.Codigo });
+                dc.periodonomi.Add(new periodonomi { id = 3, fechainicio = Inicio, fechafin = Fin, diasapagar = 15, numeroperiodo = 5, periocidadnominaID = 2 });
+                var formulas = new (string Codigo, string Expresion)[]
+                {
+                    ("F_SUELDO", FSueldo), ("F_AUXTRA", FAuxilio), ("F_SALUD", "F_SUELDO * PORCSALUD / 100"), ("F_PENSION", "F_SUELDO * PORCPENSION / 100"),
+                    ("PORCSALUD", "4"), ("PORCPENSION", "4"), ("SMLV", "1300000"),
+                }.ToDictionary(f => f.Codigo, f => (Formula: new formula { codigo = f.Codigo, nombre = f.Codigo }, f.Expresion));
+                dc.formula.AddRange(formulas.Values.Select(f => f.Formula));
+                dc.SaveChanges();
+                dc.itformula.AddRange(formulas.Values.Select(f => new itformula { formulaID = f.Formula.id, expresion = f.Expresion, año = 2024, fechainicio = new DateTime(2024, 1, 1), fechafin = new DateTime(2024, 12, 31), vigente = true }));
+                void ConceptoNomina(string codigo, string clase, string tipo, string varporcen = null) =>
+                    dc.conceptonomina.Add(new conceptonomina { codigo = codigo, clase = clase, tipo = tipo, nombre = codigo, formula = formulas["F_" + codigo].Formula, varporcen = varporcen });
+                ConceptoNomina("SUELDO", ClaseConceptoNomina.Salario.Codigo, TiposConceptoNomina.Devengado.Codigo);
+                ConceptoNomina("AUXTRA", ClaseConceptoNomina.AuxilioDeTransporte.Codigo, TiposConceptoNomina.Devengado.Codigo);
+                ConceptoNomina("SALUD", ClaseConceptoNomina.SaludTrabajador.Codigo, TiposConceptoNomina.Deducido.Codigo, "PORCSALUD");
+                ConceptoNomina("PENSION", ClaseConceptoNomina.PensionTrabajador.Codigo, TiposConceptoNomina.Deducido.Codigo, "PORCPENSION");
+                dc.SaveChanges();
+                // The flat procedure reads: the contract in force and its worked hours of the period.
+                var db = dc.Database;
+                db.ExecuteSqlRaw("CREATE TABLE proc_GetContratosNomina (id INTEGER, TerceroID TEXT, NominaID TEXT, nomempleado TEXT, fechaini TEXT, fechafin TEXT, HorasMesLaboral NUMERIC, HorasTurnoLaboral NUMERIC, HorasTurnoLaboralAPagar NUMERIC, DiasMesLaboral NUMERIC, auxtransAplica NUMERIC, tipocotizante TEXT, Tipoliquidacion TEXT, sueldobasicoperiodo NUMERIC)");
+                db.ExecuteSqlRaw("INSERT INTO proc_GetContratosNomina VALUES ({0}, {1}, '1', 'Empleado de prueba', '2020-01-01', '2030-12-31', 240, 8, 8, 30, 162000, '1', '1', 2000000)", ContratoId, EmpleadoId);
+                db.ExecuteSqlRaw("CREATE TABLE proc_GetHorasLabDTO (ContratoID INTEGER, periodonomiID INTEGER, SalarioBasicoAplica NUMERIC, canthoraslab NUMERIC)");
+                db.ExecuteSqlRaw("INSERT INTO proc_GetHorasLabDTO VALUES ({0}, 3, 2000000, 120)", ContratoId);
+                db.ExecuteSqlRaw("CREATE TABLE proc_GetFondosempleadoDTO (terceroID TEXT, tipo TEXT, fondoID TEXT)");
+            }
+
+            using (var uow = NuevaUoW())
+            {
+                var documento = new documento { tipo = "NOM", numero = "100", fecha = Fin, periodonomiID = 3 };
+                uow.DC.documento.Add(documento);
+                var doc = DocNominaFactory.Create(documento, uow, NuevaUoW, periodonomiID: 3);
+                // the company's formulas and the minimum salary of the period, by the document's own loaders
+                doc.GetItformulasLoad();
+                doc.SMLVLoad();
+
+                var contrato = Assert.Single(doc.ContratosVigentesDTO);
+                Assert.Equal(120m, Assert.Single(doc.horaslabPeriodoDTO).canthoraslab);
+                Assert.Equal(15m, doc.PeriodonomiDTO.dias);
+                Assert.Equal(1300000m, doc.SMLV);
+                foreach (var codigo in new[] { "SUELDO", "AUXTRA", "SALUD", "PENSION" })
+                    doc.AddConcepto(false, new InfoLiquiConcepto { ConceptoNomiDTO = doc.ConceptosnomiDTO.Single(c => c.codigo == codigo), ContratoDTO = contrato, FondosEmpleadosTodoDTO = doc.FondosempleadosTodoDTO }, contrato.sueldobasicoperiodo.Value);
+
+                doc.LiquidarConceptos(contrato, null);
+
+                decimal Valor(string concepto) => doc.Documento.itnomis.Single(i => i.conceptoID == concepto).valor;
+                Assert.Equal(1000000m, Valor("SUELDO"));   // 2,000,000 / 240 x 120
+                Assert.Equal(81000m, Valor("AUXTRA"));     // 162,000 / 240 x 120
+                Assert.Equal(40000m, Valor("SALUD"));      // 4% of 1,000,000
+                Assert.Equal(40000m, Valor("PENSION"));
+            }
+        }
+        finally
+        {
+            ERPApplication.Current = anterior;
+        }
     }
 
     // ---------------------------------------------------------------- W18: commissions
