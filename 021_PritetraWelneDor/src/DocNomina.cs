@@ -177,6 +177,8 @@ namespace Pritetra.WelneDor
             GetItnomiNovedadesVacacionesLoad();
             GetItnomiMesLoad();
             ItnomiPeriodonominaSinDocActualLoad();
+            GetItformulasLoad();
+            SMLVLoad();
             // Settings are read from ParametrosNomina with .Value, so a missing setting throws
             // rather than defaulting.
             CancelarComisionElMismoMes = ParametrosNomina.CancelarComisionElMismoMes.Value;

@@ -504,9 +504,6 @@ public class WelneDorPayrollTests : IDisposable
                 var documento = new documento { tipo = "NOM", numero = "100", fecha = Fin, periodonomiID = 3 };
                 uow.DC.documento.Add(documento);
                 var doc = DocNominaFactory.Create(documento, uow, NuevaUoW, periodonomiID: 3);
-                // the company's formulas and the minimum salary of the period, by the document's own loaders
-                doc.GetItformulasLoad();
-                doc.SMLVLoad();
 
                 var contrato = Assert.Single(doc.ContratosVigentesDTO);
                 Assert.Equal(120m, Assert.Single(doc.horaslabPeriodoDTO).canthoraslab);
