@@ -1,9 +1,16 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using ERP.Constants;
+using ERP.Core;
 using ERP.DAL;
 using ERP.DAL.Core;
 using ERP.DAL.Repositories;
 using ERP.Entities;
 using ERP.Services.Base;
+using Fennetix.EDocuments.Constants;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -15,8 +22,10 @@ namespace Program.Tests;
 /// LicHelper.GetUserOC reaches them: the user's licence row is looked up in the licence database (the gate
 /// throws "La licencia no existe" without it), the ERP database is the one the licence names, and the context
 /// is configured for the enterprise of the user's device (LicHelper.ConfigureERPContext).
+/// One collection with the EB tests: the electronic-invoice upload (V2) points the shared
+/// BaseErpSecuredHttpModel.AuthorityUrls at its own listener, as they do.
 /// </summary>
-[Collection("LicHelper")]
+[Collection("EB e-documents")]
 public class ServicesTests : IDisposable
 {
     private readonly string _licPath = Path.Combine(Path.GetTempPath(), $"erp-lic-{Guid.NewGuid():N}.db");
@@ -248,6 +257,99 @@ public class ServicesTests : IDisposable
         Assert.Contains("cantidad original: 5", ex.Message);
         using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
         Assert.Equal(5m, check.itart.Single().cantidadpres);
+    }
+
+    // V2: a mobile electronic invoice already stored on the server but not issued (device state
+    // NoEmitidoElectronicamente) is issued through ElectronicDocumentIssuanceTask: the registered issuer sends
+    // it to the company's e-documents service (a local listener) and the send is recorded (enviodocumento row,
+    // electronic state and CUFE of the answer)
+    [Fact]
+    public async Task V2_mobile_electronic_invoice_not_issued_is_sent_to_the_provider_and_recorded()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        string baseUrl = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        using var listener = new HttpListener();
+        listener.Prefixes.Add(baseUrl);
+        listener.Start();
+        var seen = new List<(string Path, string Body)>();
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = await listener.GetContextAsync(); } catch { return; }
+                var body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                lock (seen) seen.Add((ctx.Request.Url.AbsolutePath, body));
+                var text = ctx.Request.Url.AbsolutePath switch
+                {
+                    "/connect/token" => "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}",
+                    "/api/Factus/Dian/SendIndividualInvoice" => "{\"Cufe\":\"cufe-movil-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}",
+                    _ => null,
+                };
+                ctx.Response.StatusCode = text == null ? 404 : 200;
+                var bytes = Encoding.UTF8.GetBytes(text ?? "");
+                ctx.Response.ContentType = "application/json";
+                ctx.Response.ContentLength64 = bytes.Length;
+                await ctx.Response.OutputStream.WriteAsync(bytes);
+                ctx.Response.Close();
+            }
+        });
+        BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
+
+        CreateLicence(10);
+        int id;
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            var connection = new ElectronicInvoicingConnection { TypePT = TipoProveedorPT.EDOCUMENTS, UrlWebService = baseUrl, Ambiente = (short)ApplicationEnvironment.Test, TenantId = 9 };
+            erp.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800.100.200-1", direccion = "Calle 1 # 2-3", telefono1 = "6011234567", ciudadID = "11001", regimen = ClasesRegimen.Comun.Codigo, email = "facturacion@empresa.example", conexfactuelectro = Newtonsoft.Json.JsonConvert.SerializeObject(connection) });
+            erp.Add(new dpto { codigo = "11", nombre = "Bogotá D.C.", paisID = "CO" });
+            erp.Add(new ciudad { codigo = "11001", nombre = "Bogotá", dptoID = "11" });
+            erp.Add(new tercero { id = "900123456", nombre = "Cliente SAS", nombrec = "Cliente SAS", claseid = TiposIdTercero.Nit.Codigo, digver = "7", perjuridic = true, regimen = ClasesRegimen.Comun.Codigo, direccion = "Carrera 7 # 8-9", telefono = "3001234567", email = "compras@cliente.example", ciudadID = "11001" });
+            erp.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, eselectronica = true, prefijoresol = "SETP", resoldian = "18760000001", resoldesde = "1", resolhasta = "5000", fechresol = new DateTime(2024, 1, 1), fechresolhasta = new DateTime(2025, 12, 31), resolclaveelectro = "fc8eac422eba16e22ffd8c6f94b3f40a6e38162c" });
+            erp.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz 500 g" });
+            erp.Add(new tariva { codigo = "19", nombre = "IVA 19%", piva = 19m });
+            erp.Add(new fpago { codigo = "EF", detalle = "Efectivo", tipo = (int)TipoFormaPago.Efectivo, tipopago = (int)TipoPago.Efectivo });
+            // As the upload left it: stored, processed and posted, electronic state NotSent (DocSaveManager's state of a new electronic document).
+            var doc = new documento { tipo = "FV", tipodocID = "FV", numero = "0000001001", fecha = new DateTime(2024, 3, 1, 10, 30, 0), terceroID1 = "900123456", empresaID = 1, vrsubtotal = 100000m, vriva = 19000m, vrtotal = 119000m, imputado = true, estadofe = (short)EDocumentStatus.NotSent };
+            doc.itarts.Add(new itart { articuloID = "A1", cantidad = 2m, vrunit = 50000m, vrtotal = 100000m, piva = 19m, vriva = 19000m, tarivaID = "19", orden = 1 });
+            doc.itfpagos.Add(new itfpago { fpagoID = "EF", vrfpago = 119000m, orden = 1, plazo = 30, fechaven = new DateTime(2024, 3, 31) });
+            erp.Add(doc);
+            erp.SaveChanges();
+            id = doc.id;
+        }
+
+        using var oc = PassGate(10);
+        // SQL Server's schema dbo (the sender writes dbo.documento) and logtransac's server-side date, as in WelneDorElectronicBillingTests.
+        var db = oc.Database;
+        db.OpenConnection();
+        db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
+        db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT)");
+        db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe FROM main.documento");
+        db.ExecuteSqlRaw("CREATE TEMP TRIGGER dbo_documento_update AFTER UPDATE ON dbo.documento BEGIN " +
+                         "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe WHERE id = NEW.id; END");
+        using (var cmd = db.GetDbConnection().CreateCommand())
+        {
+            cmd.CommandText = "SELECT sql FROM main.sqlite_master WHERE type = 'table' AND name = 'logtransac'";
+            var create = (string)cmd.ExecuteScalar();
+            db.ExecuteSqlRaw("DROP TABLE main.logtransac");
+            db.ExecuteSqlRaw(create.Replace("\"fechaoper\" TEXT NOT NULL", "\"fechaoper\" TEXT NOT NULL DEFAULT CURRENT_TIMESTAMP"));
+        }
+
+        var services = new DocumentServices(oc, 10);
+        var issued = await services.ProcessMobileDocumentV2(new ERP.Entities.Mobile.documento { tipo = "FV", numero = "0000001001", estadolocal = EstadosDocLocales.NoEmitidoElectronicamente.Codigo });
+
+        Assert.Equal(id, issued.id);
+        Assert.Single(issued.enviodocumento);
+        string body;
+        lock (seen) body = seen.Single(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        Assert.Equal(id, (int)Newtonsoft.Json.Linq.JObject.Parse(body)["DocumentID"]);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var stored = check.documento.AsNoTracking().Single(d => d.id == id);
+        Assert.Equal(("cufe-movil-1001", (short)EDocumentStatus.ProcessedAndIssuedToAcquirer), (stored.cufe, stored.estadofe));
+        Assert.Equal(id, check.enviodocumento.AsNoTracking().Single().documentID);
+        listener.Stop();
     }
 
     // V9: QR image of the "label,value" pairs
