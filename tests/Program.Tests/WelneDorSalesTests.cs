@@ -27,6 +27,10 @@ namespace Program.Tests;
 /// document factory's IS_ROLEMEMBER check that every invoice built from an order or a template
 /// passes), the test covers the step before it and its name says so.
 /// </summary>
+// The price generation (W12) works out its prices on units of work of the process-wide ERPApplication.Current,
+// which WelneDorDocumentsTests sets in its constructor: the classes run in one test collection (as
+// WelneDorPayrollTests does), so never at the same time.
+[Collection("Test collection for Program.Tests.WelneDorDocumentsTests")]
 public class WelneDorSalesTests : IDisposable
 {
     private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-wd-sales-{Guid.NewGuid():N}.db");
@@ -142,128 +146,134 @@ public class WelneDorSalesTests : IDisposable
     [Fact]
     public async Task Prices_of_the_model_lists_are_recalculated_from_the_average_cost_and_the_confirmation_saves_them()
     {
-        // the generation works out each price with VAT on a unit of work of the application
-        if (!ERPApplication.IsStarted)
-            ERPApplication.Start(ConnectionString, "tester");
-
-        using (var uow = NewDialectUnitOfWork())
+        // the generation works out each price with VAT on a unit of work of the application: this test's database
+        var anterior = ERPApplication.IsStarted ? ERPApplication.Current : null;
+        ERPApplication.Start(ConnectionString, "tester");
+        try
         {
-            uow.DC.empresa.Add(new empresa { id = 1, FactorRedondPrecio = 0m, UtilizaPreciosPOS = true });
-            foreach (var (id, nombre) in new[] { ("A1", "Arroz"), ("A2", "Frijol"), ("A3", "Lenteja") })
-                uow.DC.articulo.Add(new articulo { id = id, codigo = id, nombre = nombre, detalle = nombre + " x 500 g", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "19" });
-            uow.DC.tariva.Add(new tariva { codigo = "19", piva = 19m });
-            uow.DC.listprecio.Add(new listprecio { codigo = "L1", nombre = "Mayorista", modeloprecioID = 1 });
-            uow.DC.listprecio.Add(new listprecio { codigo = "L2", nombre = "Manual" });      // kept by hand: no model
-            uow.DC.presentacion.Add(new presentacion { id = 1, articuloID = "A1", nombrepres = "Caja x 12", factor = 12m });
-            uow.DC.precio.Add(new precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, valormiva = 1190m });
-            uow.DC.precio.Add(new precio { articuloID = "A1", listprecioID = "L1", presentacionID = 1, valor = 12000m, valormiva = 14280m });
-            uow.DC.precio.Add(new precio { articuloID = "A1", listprecioID = "L2", valor = 1500m, valormiva = 1785m });
-            uow.DC.precio.Add(new precio { articuloID = "A3", listprecioID = "L1", valor = 700m, valormiva = 833m });
-            // the current average costs of the company
-            uow.DC.artcostoarticulo.Add(new artcostoarticulo { articuloID = "A1", empresaID = 1, fechadesde = new DateTime(2024, 1, 1), fechahasta = new DateTime(2999, 12, 31), vrcostopromedio = 800m });
-            uow.DC.artcostoarticulo.Add(new artcostoarticulo { articuloID = "A2", empresaID = 1, fechadesde = new DateTime(2024, 1, 1), fechahasta = new DateTime(2999, 12, 31), vrcostopromedio = 100m });
-            uow.DC.SaveChanges();
-
-            // model 1: 30% markup on the average cost, the company's rounding; it applies to every article
-            uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetModelosResults (id INTEGER, nombre TEXT, metodocalc TEXT, tipocostobase TEXT, formularedondeo TEXT, factorredondeo INTEGER)");
-            uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetModelosResults VALUES (1, 'Mayorista', {0}, {1}, {2}, 0)",
-                metodocalcPrecio.Utilidad.Codigo, TipoCostBaseCalcPrecio.CostoPromedio.Codigo, FormulasRedondeo.HeredadoDeEmpresa.Codigo);
-            uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetArtsModeloPreResults (modelopreID INTEGER, listprecioID TEXT, articuloID TEXT, marcaID TEXT, lineaID TEXT, grupoID TEXT, factor NUMERIC, factor2 NUMERIC, tomarputilidadprecio INTEGER)");
-            uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetArtsModeloPreResults VALUES (1, NULL, NULL, NULL, NULL, NULL, 30, 0, 0)");
-        }
-
-        using (var uow = NewDialectUnitOfWork())
-        {
-            var util = new UtilModeloPrecios(uow);
-            Assert.True(util.EmpresaPreciosIvaIncluido);
-
-            string rentabilidad = metodocalcPrecio.Rentabilidad.Codigo;
-            string utilidad = metodocalcPrecio.Utilidad.Codigo;
-
-            // margin on the price: cost / (1 - 20%)
-            Assert.Equal(125m, util.GetNuevoValor(20m, rentabilidad, 100m, null, 0, false));
-            // markup on the cost: cost + 30%
-            Assert.Equal(130m, util.GetNuevoValor(30m, utilidad, 100m, null, 0, false));
-            // a markup above 100 is a multiplier: 150% of the cost
-            Assert.Equal(150m, util.GetNuevoValor(150m, utilidad, 100m, null, 0, false));
-            // a margin of 100% or more cannot be applied and becomes a markup: 120% of the cost
-            Assert.Equal(120m, util.GetNuevoValor(120m, rentabilidad, 100m, null, 0, false));
-            // the model's rounding to a multiple: 1000 + 23% = 1230, to the nearest 50 = 1250
-            Assert.Equal(1250m, util.GetNuevoValor(23m, utilidad, 1000m, FormulasRedondeo.Redondmult.Codigo, 50));
-            // factor 1 keeps the cost, unrounded
-            Assert.Equal(99.99m, util.GetNuevoValor(1m, utilidad, 99.99m, FormulasRedondeo.Redondmult.Codigo, 50));
-
-            // the price with VAT the generation stores beside it (valormiva): 125 + 19%, no company rounding set
-            Assert.Equal(148.75m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, util.infoprecioemp, 1, impoconsumo: 0m));
-            // the consumption tax goes after VAT, once per unit of the presentation: 250 + 19% + 2 x 300
-            Assert.Equal(897.5m, UtilPrecios.GetCalcPrecio(uow, "A1", 250m, null, true, 19m, util.infoprecioemp, 2, impoconsumo: 300m));
-            // the company's rounding to a multiple of 50 applies to it
-            var redondeaA50 = new InfoPrecioEmpresa { FactorRedondPrecio = 50, FormulaRedondPrecios = FormulasRedondeo.Redondmult.Codigo };
-            Assert.Equal(150m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, redondeaA50, 1, impoconsumo: 0m));
-
-            // the generation for A1 and A2 (A3 is not asked for)
-            util.articulosVmProcesarList = new List<ERP.Entities.Results.Article.ArticuloResult>
+            using (var uow = NewDialectUnitOfWork())
             {
-                new() { codigo = "A1", detalle = "Arroz x 500 g", piva = 19m },
-                new() { codigo = "A2", detalle = "Frijol x 500 g", piva = 19m },
-            };
-            await util.Accion_GenerarActualizacionPreciosDTO();
+                uow.DC.empresa.Add(new empresa { id = 1, FactorRedondPrecio = 0m, UtilizaPreciosPOS = true });
+                foreach (var (id, nombre) in new[] { ("A1", "Arroz"), ("A2", "Frijol"), ("A3", "Lenteja") })
+                    uow.DC.articulo.Add(new articulo { id = id, codigo = id, nombre = nombre, detalle = nombre + " x 500 g", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "19" });
+                uow.DC.tariva.Add(new tariva { codigo = "19", piva = 19m });
+                uow.DC.listprecio.Add(new listprecio { codigo = "L1", nombre = "Mayorista", modeloprecioID = 1 });
+                uow.DC.listprecio.Add(new listprecio { codigo = "L2", nombre = "Manual" });      // kept by hand: no model
+                uow.DC.presentacion.Add(new presentacion { id = 1, articuloID = "A1", nombrepres = "Caja x 12", factor = 12m });
+                uow.DC.precio.Add(new precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, valormiva = 1190m });
+                uow.DC.precio.Add(new precio { articuloID = "A1", listprecioID = "L1", presentacionID = 1, valor = 12000m, valormiva = 14280m });
+                uow.DC.precio.Add(new precio { articuloID = "A1", listprecioID = "L2", valor = 1500m, valormiva = 1785m });
+                uow.DC.precio.Add(new precio { articuloID = "A3", listprecioID = "L1", valor = 700m, valormiva = 833m });
+                // the current average costs of the company
+                uow.DC.artcostoarticulo.Add(new artcostoarticulo { articuloID = "A1", empresaID = 1, fechadesde = new DateTime(2024, 1, 1), fechahasta = new DateTime(2999, 12, 31), vrcostopromedio = 800m });
+                uow.DC.artcostoarticulo.Add(new artcostoarticulo { articuloID = "A2", empresaID = 1, fechadesde = new DateTime(2024, 1, 1), fechahasta = new DateTime(2999, 12, 31), vrcostopromedio = 100m });
+                uow.DC.SaveChanges();
 
-            Assert.DoesNotContain(util.preciosDTO, p => p.precio.articuloID == "A3");
-            Assert.Equal(4, util.preciosDTO.Count);
+                // model 1: 30% markup on the average cost, the company's rounding; it applies to every article
+                uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetModelosResults (id INTEGER, nombre TEXT, metodocalc TEXT, tipocostobase TEXT, formularedondeo TEXT, factorredondeo INTEGER)");
+                uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetModelosResults VALUES (1, 'Mayorista', {0}, {1}, {2}, 0)",
+                    metodocalcPrecio.Utilidad.Codigo, TipoCostBaseCalcPrecio.CostoPromedio.Codigo, FormulasRedondeo.HeredadoDeEmpresa.Codigo);
+                uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetArtsModeloPreResults (modelopreID INTEGER, listprecioID TEXT, articuloID TEXT, marcaID TEXT, lineaID TEXT, grupoID TEXT, factor NUMERIC, factor2 NUMERIC, tomarputilidadprecio INTEGER)");
+                uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetArtsModeloPreResults VALUES (1, NULL, NULL, NULL, NULL, NULL, 30, 0, 0)");
+            }
 
-            // A1 in L1: 800 + 30% = 1040, with VAT 1237.60 (was 1190: up 4%)
-            var unidad = util.preciosDTO.Single(p => p.precio.articuloID == "A1" && p.precio.listprecioID == "L1" && p.precio.presentacionID == null);
-            Assert.Equal("Arroz x 500 g", unidad.nomarticulo);
-            Assert.Equal("Mayorista", unidad.nomlistprecio);
-            Assert.Equal(1, unidad.ModelPrecioResult.id);
-            Assert.Equal(1, unidad.factorpres);
-            Assert.Equal(800m, unidad.costobase);
-            Assert.Equal(1040m, unidad.precio.valor);
-            Assert.Equal(1237.6m, unidad.precio.valormiva);
-            Assert.Equal(1190m, unidad.vrprecioanterior);
-            Assert.Equal(1237.6m, unidad.vrprecionuevo);
-            Assert.Equal(ERP.Constants.TendenciaPrecio.Sube.ToString(), unidad.tendencia);
-            Assert.Equal(4m, unidad.vrPorcenTendencia);
-            Assert.True(unidad.sel);
+            using (var uow = NewDialectUnitOfWork())
+            {
+                var util = new UtilModeloPrecios(uow);
+                Assert.True(util.EmpresaPreciosIvaIncluido);
 
-            // its box of 12: the cost of 12 units, 9600 + 30% = 12480, with VAT 14851.20
-            var caja = util.preciosDTO.Single(p => p.precio.articuloID == "A1" && p.precio.presentacionID == 1);
-            Assert.Equal("Caja x 12", caja.nompresentacion);
-            Assert.Equal(12, caja.factorpres);
-            Assert.Equal(9600m, caja.costobase);
-            Assert.Equal(12480m, caja.precio.valor);
-            Assert.Equal(14851.2m, caja.precio.valormiva);
-            Assert.True(caja.sel);
+                string rentabilidad = metodocalcPrecio.Rentabilidad.Codigo;
+                string utilidad = metodocalcPrecio.Utilidad.Codigo;
 
-            // the list without model is shown as it is
-            var manual = util.preciosDTO.Single(p => p.precio.listprecioID == "L2");
-            Assert.Null(manual.ModelPrecioResult);
-            Assert.Equal(1500m, manual.precio.valor);
-            Assert.False(manual.sel);
+                // margin on the price: cost / (1 - 20%)
+                Assert.Equal(125m, util.GetNuevoValor(20m, rentabilidad, 100m, null, 0, false));
+                // markup on the cost: cost + 30%
+                Assert.Equal(130m, util.GetNuevoValor(30m, utilidad, 100m, null, 0, false));
+                // a markup above 100 is a multiplier: 150% of the cost
+                Assert.Equal(150m, util.GetNuevoValor(150m, utilidad, 100m, null, 0, false));
+                // a margin of 100% or more cannot be applied and becomes a markup: 120% of the cost
+                Assert.Equal(120m, util.GetNuevoValor(120m, rentabilidad, 100m, null, 0, false));
+                // the model's rounding to a multiple: 1000 + 23% = 1230, to the nearest 50 = 1250
+                Assert.Equal(1250m, util.GetNuevoValor(23m, utilidad, 1000m, FormulasRedondeo.Redondmult.Codigo, 50));
+                // factor 1 keeps the cost, unrounded
+                Assert.Equal(99.99m, util.GetNuevoValor(1m, utilidad, 99.99m, FormulasRedondeo.Redondmult.Codigo, 50));
 
-            // A2 had no price in L1: a new one, 100 + 30% = 130, with VAT 154.70
-            var nuevo = util.preciosDTO.Single(p => p.precio.articuloID == "A2");
-            Assert.Equal(130m, nuevo.precio.valor);
-            Assert.Equal(154.7m, nuevo.precio.valormiva);
-            Assert.Equal(ERP.Constants.TendenciaPrecio.Nuevo.ToString(), nuevo.tendencia);
-            Assert.True(nuevo.sel);
+                // the price with VAT the generation stores beside it (valormiva): 125 + 19%, no company rounding set
+                Assert.Equal(148.75m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, util.infoprecioemp, 1, impoconsumo: 0m));
+                // the consumption tax goes after VAT, once per unit of the presentation: 250 + 19% + 2 x 300
+                Assert.Equal(897.5m, UtilPrecios.GetCalcPrecio(uow, "A1", 250m, null, true, 19m, util.infoprecioemp, 2, impoconsumo: 300m));
+                // the company's rounding to a multiple of 50 applies to it
+                var redondeaA50 = new InfoPrecioEmpresa { FactorRedondPrecio = 50, FormulaRedondPrecios = FormulasRedondeo.Redondmult.Codigo };
+                Assert.Equal(150m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, redondeaA50, 1, impoconsumo: 0m));
 
-            await util.Accion_ConfirmarCambiosPrecios();
+                // the generation for A1 and A2 (A3 is not asked for)
+                util.articulosVmProcesarList = new List<ERP.Entities.Results.Article.ArticuloResult>
+                {
+                    new() { codigo = "A1", detalle = "Arroz x 500 g", piva = 19m },
+                    new() { codigo = "A2", detalle = "Frijol x 500 g", piva = 19m },
+                };
+                await util.Accion_GenerarActualizacionPreciosDTO();
+
+                Assert.DoesNotContain(util.preciosDTO, p => p.precio.articuloID == "A3");
+                Assert.Equal(4, util.preciosDTO.Count);
+
+                // A1 in L1: 800 + 30% = 1040, with VAT 1237.60 (was 1190: up 4%)
+                var unidad = util.preciosDTO.Single(p => p.precio.articuloID == "A1" && p.precio.listprecioID == "L1" && p.precio.presentacionID == null);
+                Assert.Equal("Arroz x 500 g", unidad.nomarticulo);
+                Assert.Equal("Mayorista", unidad.nomlistprecio);
+                Assert.Equal(1, unidad.ModelPrecioResult.id);
+                Assert.Equal(1, unidad.factorpres);
+                Assert.Equal(800m, unidad.costobase);
+                Assert.Equal(1040m, unidad.precio.valor);
+                Assert.Equal(1237.6m, unidad.precio.valormiva);
+                Assert.Equal(1190m, unidad.vrprecioanterior);
+                Assert.Equal(1237.6m, unidad.vrprecionuevo);
+                Assert.Equal(ERP.Constants.TendenciaPrecio.Sube.ToString(), unidad.tendencia);
+                Assert.Equal(4m, unidad.vrPorcenTendencia);
+                Assert.True(unidad.sel);
+
+                // its box of 12: the cost of 12 units, 9600 + 30% = 12480, with VAT 14851.20
+                var caja = util.preciosDTO.Single(p => p.precio.articuloID == "A1" && p.precio.presentacionID == 1);
+                Assert.Equal("Caja x 12", caja.nompresentacion);
+                Assert.Equal(12, caja.factorpres);
+                Assert.Equal(9600m, caja.costobase);
+                Assert.Equal(12480m, caja.precio.valor);
+                Assert.Equal(14851.2m, caja.precio.valormiva);
+                Assert.True(caja.sel);
+
+                // the list without model is shown as it is
+                var manual = util.preciosDTO.Single(p => p.precio.listprecioID == "L2");
+                Assert.Null(manual.ModelPrecioResult);
+                Assert.Equal(1500m, manual.precio.valor);
+                Assert.False(manual.sel);
+
+                // A2 had no price in L1: a new one, 100 + 30% = 130, with VAT 154.70
+                var nuevo = util.preciosDTO.Single(p => p.precio.articuloID == "A2");
+                Assert.Equal(130m, nuevo.precio.valor);
+                Assert.Equal(154.7m, nuevo.precio.valormiva);
+                Assert.Equal(ERP.Constants.TendenciaPrecio.Nuevo.ToString(), nuevo.tendencia);
+                Assert.True(nuevo.sel);
+
+                await util.Accion_ConfirmarCambiosPrecios();
+            }
+
+            using (var uow = NewUnitOfWork())
+            {
+                var precios = uow.DC.precio.AsNoTracking().ToList();
+                Assert.Equal(5, precios.Count);
+                var unidad = precios.Single(p => p.articuloID == "A1" && p.listprecioID == "L1" && p.presentacionID == null);
+                Assert.Equal(1040m, unidad.valor);
+                Assert.Equal(1237.6m, unidad.valormiva);
+                Assert.Equal(30m, unidad.putilidadauto);
+                Assert.Equal(12480m, precios.Single(p => p.presentacionID == 1).valor);
+                Assert.Equal(1500m, precios.Single(p => p.listprecioID == "L2").valor);
+                Assert.Equal(700m, precios.Single(p => p.articuloID == "A3").valor);
+                Assert.Equal(154.7m, precios.Single(p => p.articuloID == "A2" && p.listprecioID == "L1").valormiva);
+            }
         }
-
-        using (var uow = NewUnitOfWork())
+        finally
         {
-            var precios = uow.DC.precio.AsNoTracking().ToList();
-            Assert.Equal(5, precios.Count);
-            var unidad = precios.Single(p => p.articuloID == "A1" && p.listprecioID == "L1" && p.presentacionID == null);
-            Assert.Equal(1040m, unidad.valor);
-            Assert.Equal(1237.6m, unidad.valormiva);
-            Assert.Equal(30m, unidad.putilidadauto);
-            Assert.Equal(12480m, precios.Single(p => p.presentacionID == 1).valor);
-            Assert.Equal(1500m, precios.Single(p => p.listprecioID == "L2").valor);
-            Assert.Equal(700m, precios.Single(p => p.articuloID == "A3").valor);
-            Assert.Equal(154.7m, precios.Single(p => p.articuloID == "A2" && p.listprecioID == "L1").valormiva);
+            ERPApplication.Current = anterior;
         }
     }
 
