@@ -19,7 +19,8 @@ using Pritetra.WelneDor.ViewModels;
 
 namespace Program.Tests;
 
-// W19: 021's DocumentManagerElectronicBillingViewModel sends the selected documents of its grid to the
+// W19: 021's DocumentManagerElectronicBillingViewModel loads the documents waiting to be sent from the tables into its
+// grid (GetEletronicDocumentsByStateResults) and sends the selected documents of its grid to the
 // e-documents service (a local listener on 127.0.0.1, as in EBEDocumentsTests/EBTransformsTests) on the
 // SQLite stand-in of the ERP database, and the answer's state is written back to the document.
 // One collection with the EB tests: all point the shared BaseErpSecuredHttpModel.AuthorityUrls at their own listener.
@@ -92,25 +93,29 @@ public class WelneDorElectronicBillingTests : IDisposable
             id = "900123456", nombre = "Cliente SAS", nombrec = "Cliente SAS", claseid = TiposIdTercero.Nit.Codigo, digver = "7", perjuridic = true,
             regimen = ClasesRegimen.Comun.Codigo, direccion = "Carrera 7 # 8-9", telefono = "3001234567", email = "compras@cliente.example", ciudadID = "11001",
         });
-        dc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, prefijoresol = "SETP", resoldian = "18760000001", resoldesde = "1", resolhasta = "5000", fechresol = new DateTime(2024, 1, 1), fechresolhasta = new DateTime(2025, 12, 31), resolclaveelectro = "fc8eac422eba16e22ffd8c6f94b3f40a6e38162c" });
+        dc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, eselectronica = true, prefijoresol = "SETP", resoldian = "18760000001", resoldesde = "1", resolhasta = "5000", fechresol = new DateTime(2024, 1, 1), fechresolhasta = new DateTime(2025, 12, 31), resolclaveelectro = "fc8eac422eba16e22ffd8c6f94b3f40a6e38162c" });
         dc.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz 500 g" });
         dc.Add(new tariva { codigo = "19", nombre = "IVA 19%", piva = 19m });
         dc.Add(new fpago { codigo = "EF", detalle = "Efectivo", tipo = (int)TipoFormaPago.Efectivo, tipopago = (int)TipoPago.Efectivo });
         var doc = new documento
         {
             tipo = "FV", tipodocID = "FV", numero = "0000001001", fecha = new DateTime(2024, 3, 1, 10, 30, 0), terceroID1 = "900123456", empresaID = 1,
-            vrsubtotal = 100000m, vriva = 19000m, vrtotal = 119000m, imputado = true,
+            vrsubtotal = 100000m, vriva = 19000m, vrtotal = 119000m, imputado = true, versionfila = new byte[] { 0, 0, 0, 0, 0, 0, 0x07, 0xD1 },
         };
         doc.itarts.Add(new itart { articuloID = "A1", cantidad = 2m, vrunit = 50000m, vrtotal = 100000m, piva = 19m, vriva = 19000m, tarivaID = "19", orden = 1 });
         doc.itfpagos.Add(new itfpago { fpagoID = "EF", vrfpago = 119000m, orden = 1, plazo = 30, fechaven = new DateTime(2024, 3, 31) });
         dc.Add(doc);
+        // Not for the grid: an invoice already accepted (another state) and one of a paper invoice type (not electronic).
+        dc.Add(new tipodoc { codigo = "FM", nombre = "Factura manual", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, eselectronica = false });
+        dc.Add(new documento { tipo = "FV", tipodocID = "FV", numero = "0000001000", fecha = new DateTime(2024, 2, 28), terceroID1 = "900123456", empresaID = 1, vrtotal = 5000m, imputado = true, estadofe = (short)EstadoDocumentoFE.AceptadoPD });
+        dc.Add(new documento { tipo = "FM", tipodocID = "FM", numero = "0000000077", fecha = new DateTime(2024, 2, 29), terceroID1 = "900123456", empresaID = 1, vrtotal = 7000m, imputado = true });
         await uow.SaveAsync();
 
         var db = dc.Database;
         db.OpenConnection();
         db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
         db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT, ebdocumentid BLOB, versionfila TEXT)");
-        db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe, ebdocumentid, 'v1' FROM main.documento");
+        db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe, ebdocumentid, '0x' || hex(versionfila) FROM main.documento");
         // SQL Server fills logtransac.fechaoper itself (the log insert names no date); the stand-in gets the same default.
         using (var cmd = db.GetDbConnection().CreateCommand())
         {
@@ -143,9 +148,17 @@ public class WelneDorElectronicBillingTests : IDisposable
             try
             {
                 id = await SeedPostedSalesInvoice(uow);
-                var vm = new DocumentManagerElectronicBillingViewModel(uow, (done, percent) => progress.Add((done, percent)), ElectronicModule.ElectronicInvoice);
-                var row = new DocumentElectronicBillingResult { Id = id, ClaseDoc = ClasesComprobante.FacturaDeVenta.Codigo, Tipo = "FV", Numero = "0000001001", Fecha = new DateTime(2024, 3, 1), Imputado = true, versionfila = "v1", Seleccionado = true };
-                vm.DocumentsElectroBillingResults.Add(row);
+                var vm = new DocumentManagerElectronicBillingViewModel(uow, (done, percent) => progress.Add((done, percent)), ElectronicModule.ElectronicInvoice)
+                {
+                    FilteredState = new[] { EstadoDocumentoFE.Cargado_Exitoso },
+                    IsNotFilterSelector = _ => true,
+                };
+                // The grid loads the documents waiting to be sent (its loading leaves them unselected); the user then selects all.
+                await vm.LoadAllDocumentsResults(null);
+                var row = Assert.Single(vm.DocumentsElectroBillingResults);
+                Assert.Equal((id, "0000001001", true, "0x00000000000007D1"), (row.Id, row.Numero, row.Imputado, row.versionfila));
+                Assert.Equal(("900123456", "Cliente SAS", 119000m), (row.TerceroID1, row.NomTercero, row.VrTotal));
+                vm.SelectAllVisibleDocs();
 
                 await vm.SendUpdateAll("send");
 

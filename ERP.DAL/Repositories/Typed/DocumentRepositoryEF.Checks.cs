@@ -186,13 +186,283 @@ namespace ERP.DAL
             DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetTransferWareHouseVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
                 ("vista", (int)vista), ("vendedorID", vendedorID));
 
-        /// <summary>Electronic documents in the states, of the document classes, between the state dates.</summary>
-        public Task<List<DocumentElectronicBillingResult>> GetEletronicDocumentsByStateResults(IEnumerable<ERP.Constants.EstadoDocumentoFE> estados, IEnumerable<string> clasesdoc, int topRows,
-            DateTime? fechaDesde, DateTime? fechaHasta, bool incluirPOS) =>
-            DC.ExecuteProcedureAsync<DocumentElectronicBillingResult>("GetEletronicDocumentsByStateResults",
-                ("estados", estados == null ? null : string.Join(",", estados.Select(e => (int)e))),
-                ("clasesdoc", clasesdoc == null ? null : string.Join(",", clasesdoc)), ("topRows", topRows), ("fechaDesde", fechaDesde),
-                ("fechaHasta", fechaHasta), ("incluirPOS", incluirPOS));
+        /// <summary>
+        /// The electronic documents listed by the electronic-billing manager (021 DocumentManagerElectronicBillingViewModel),
+        /// read from the tables, oldest first (fecha, id), the first topRows of them (all with a negative topRows):
+        /// <list type="bullet">
+        /// <item>documents whose tipodoc (codigo = tipodocID, else tipo) is of one of clasesdoc (any class when null) and
+        /// is electronic (eselectronica); documents of the POS classes (FacturaPOS, DevolucionEnVentaPOS) are listed only
+        /// when incluirPOS (the company issues its POS documents as electronic ones), then whatever their eselectronica;</item>
+        /// <item>in one of the states estados (any when null): documento.estadofe; a payroll document (class Nomina) is
+        /// listed once per settlement of a contract (docnomicontrato of the document), by its state estadone;</item>
+        /// <item>with their state recorded between the days of fechaDesde and fechaHasta (each bound only when given): the
+        /// date of the latest entry of their state log (itestadofe.fechahora; for a payroll row, the entries of its
+        /// settlement), the date the clients of 010 write with each state they store.</item>
+        /// </list>
+        /// Each row is filled as GetDocumentForElectronicBilling fills a document (header, tipodoc resolution, tercero1 with
+        /// its city and department, company, salesman, docrela1, itart lines with article and tariva, itfpago lines with their
+        /// fpago, tax totals with the withholding rates; StatusMessage is the message of the latest itestadofe entry), and:
+        /// EstadoDocFE is estadofe as an EstadoDocumentoFE and NomEstadoDocumentoFE its name (null for a value that enum does
+        /// not name); versionfila is documento.versionfila in SQL Server's written form of a binary ("0x" and the bytes in
+        /// hexadecimal; null when the row has none); for a payroll row DocNomiContratoId is the settlement, Cufe its cune,
+        /// EstadoDocFE its estadone and the third party (TerceroID1, NomTercero and the other Tercero* fields) the employee of
+        /// the settlement's contrato.
+        /// Left unfilled (no column of these tables holds them): TerceroAgenRet, TerceroAutoRete, TerceroSucursalNomComercial;
+        /// Seleccionado, ProcessException are the view model's own.
+        /// </summary>
+        public async Task<List<DocumentElectronicBillingResult>> GetEletronicDocumentsByStateResults(IEnumerable<ERP.Constants.EstadoDocumentoFE> estados, IEnumerable<string> clasesdoc, int topRows,
+            DateTime? fechaDesde, DateTime? fechaHasta, bool incluirPOS)
+        {
+            var clases = clasesdoc?.ToList();
+            var estadosFE = estados?.Select(e => (short)e).ToList();
+            var estadosNE = estados?.Select(e => (int)e).ToList();
+            var clasesPOS = new List<string> { ERP.Constants.ClasesComprobante.FacturaPOS.Codigo, ERP.Constants.ClasesComprobante.DevolucionEnVentaPOS.Codigo };
+            string nomina = ERP.Constants.ClasesComprobante.Nomina.Codigo;
+            DateTime? desde = fechaDesde?.Date;
+            DateTime? hasta = fechaHasta?.Date.AddDays(1);
+
+            var docs = from d in DC.documento.AsNoTracking()
+                       join t in DC.tipodoc.AsNoTracking() on (d.tipodocID ?? d.tipo) equals t.codigo
+                       select new { d.id, d.fecha, d.estadofe, t.clasedoc, t.eselectronica };
+            if (clases != null)
+                docs = docs.Where(x => clases.Contains(x.clasedoc));
+            docs = incluirPOS
+                ? docs.Where(x => clasesPOS.Contains(x.clasedoc) || x.eselectronica == true)
+                : docs.Where(x => !clasesPOS.Contains(x.clasedoc) && x.eselectronica == true);
+
+            var facturas = docs.Where(x => x.clasedoc != nomina);
+            if (estadosFE != null)
+                facturas = facturas.Where(x => estadosFE.Contains(x.estadofe));
+            if (desde != null)
+                facturas = facturas.Where(x => DC.itestadofe.Where(e => e.documentID == x.id && e.docnomicontratoID == null).Max(e => (DateTime?)e.fechahora) >= desde);
+            if (hasta != null)
+                facturas = facturas.Where(x => DC.itestadofe.Where(e => e.documentID == x.id && e.docnomicontratoID == null).Max(e => (DateTime?)e.fechahora) < hasta);
+            var claves = facturas.OrderBy(x => x.fecha).ThenBy(x => x.id).Select(x => new { x.id, x.fecha, docnomicontratoID = (int?)null });
+            if (topRows >= 0)
+                claves = claves.Take(topRows);
+            var keys = await claves.ToListAsync();
+
+            if (clases == null || clases.Contains(nomina))
+            {
+                var nominas = from x in docs
+                              where x.clasedoc == nomina
+                              join n in DC.docnomicontrato.AsNoTracking() on (int?)x.id equals n.documentID
+                              select new { x.id, x.fecha, n.estadone, docnomicontratoID = (int?)n.id };
+                if (estadosNE != null)
+                    nominas = nominas.Where(x => estadosNE.Contains(x.estadone));
+                if (desde != null)
+                    nominas = nominas.Where(x => DC.itestadofe.Where(e => e.docnomicontratoID == x.docnomicontratoID).Max(e => (DateTime?)e.fechahora) >= desde);
+                if (hasta != null)
+                    nominas = nominas.Where(x => DC.itestadofe.Where(e => e.docnomicontratoID == x.docnomicontratoID).Max(e => (DateTime?)e.fechahora) < hasta);
+                var clavesNomina = nominas.OrderBy(x => x.fecha).ThenBy(x => x.id).ThenBy(x => x.docnomicontratoID).Select(x => new { x.id, x.fecha, x.docnomicontratoID });
+                if (topRows >= 0)
+                    clavesNomina = clavesNomina.Take(topRows);
+                keys.AddRange(await clavesNomina.ToListAsync());
+                keys = keys.OrderBy(k => k.fecha).ThenBy(k => k.id).ThenBy(k => k.docnomicontratoID).ToList();
+                if (topRows >= 0)
+                    keys = keys.Take(topRows).ToList();
+            }
+            if (keys.Count == 0)
+                return new List<DocumentElectronicBillingResult>();
+
+            T Find<K, T>(Dictionary<K, T> map, K key) where T : class => key != null && map.TryGetValue(key, out var value) ? value : null;
+
+            var ids = keys.Select(k => k.id).Distinct().ToList();
+            var documentos = await DC.documento.AsNoTracking().Where(d => ids.Contains(d.id)).ToDictionaryAsync(d => d.id);
+            var nominasIDs = keys.Where(k => k.docnomicontratoID != null).Select(k => k.docnomicontratoID.Value).ToList();
+            var liquidaciones = await DC.docnomicontrato.AsNoTracking().Where(n => nominasIDs.Contains(n.id)).ToDictionaryAsync(n => n.id);
+            var contratosIDs = liquidaciones.Values.Select(n => n.contratoID).Distinct().ToList();
+            var empleados = await DC.contrato.AsNoTracking().Where(c => contratosIDs.Contains(c.id)).ToDictionaryAsync(c => c.id, c => c.terceroID);
+
+            var relasIDs = documentos.Values.Where(d => d.docrela1ID != null).Select(d => d.docrela1ID.Value).Distinct().ToList();
+            var relas = await DC.documento.AsNoTracking().Where(d => relasIDs.Contains(d.id)).ToDictionaryAsync(d => d.id);
+            var tiposIDs = documentos.Values.Concat(relas.Values).Select(d => d.tipodocID ?? d.tipo).Where(t => t != null).Distinct().ToList();
+            var tipos = await DC.tipodoc.AsNoTracking().Where(t => tiposIDs.Contains(t.codigo)).ToDictionaryAsync(t => t.codigo);
+            var tercerosIDs = documentos.Values.SelectMany(d => new[] { d.terceroID1 ?? d.terceroID, d.vendedorID }).Concat(empleados.Values)
+                .Where(t => t != null).Distinct().ToList();
+            var terceros = await DC.tercero.AsNoTracking().Where(t => tercerosIDs.Contains(t.id)).ToDictionaryAsync(t => t.id);
+            var empresas = await DC.empresa.AsNoTracking().ToDictionaryAsync(e => e.id);
+            var ciudadesIDs = terceros.Values.Select(t => t.ciudadID).Concat(empresas.Values.Select(e => e.ciudadID)).Where(c => c != null).Distinct().ToList();
+            var ciudades = await DC.ciudad.AsNoTracking().Where(c => ciudadesIDs.Contains(c.codigo)).ToDictionaryAsync(c => c.codigo);
+            var dptosIDs = ciudades.Values.Select(c => c.dptoID).Where(c => c != null).Distinct().ToList();
+            var dptos = await DC.dpto.AsNoTracking().Where(p => dptosIDs.Contains(p.codigo)).ToDictionaryAsync(p => p.codigo);
+            var taretesIDs = documentos.Values.SelectMany(d => new[] { d.tareteID, d.tarete_ivaID }).Where(t => t != null).Distinct().ToList();
+            var taretes = await DC.tarete.AsNoTracking().Where(t => taretesIDs.Contains(t.codigo)).ToDictionaryAsync(t => t.codigo, t => t.porcentaje);
+            var taricasIDs = documentos.Values.Select(d => d.taricaID).Where(t => t != null).Distinct().ToList();
+            var taricas = await DC.tarica.AsNoTracking().Where(t => taricasIDs.Contains(t.codigo)).ToDictionaryAsync(t => t.codigo, t => t.pica);
+
+            var lineas = await DC.itart.AsNoTracking().Where(i => ids.Contains(i.documentID)).OrderBy(i => i.documentID).ThenBy(i => i.orden).ThenBy(i => i.id).ToListAsync();
+            var articulosIDs = lineas.Select(i => i.articuloID).Where(a => a != null).Distinct().ToList();
+            var articulos = await DC.articulo.AsNoTracking().Where(a => articulosIDs.Contains(a.id)).ToDictionaryAsync(a => a.id, a => a.nombre);
+            var tarivasIDs = lineas.Select(i => i.tarivaID).Where(t => t != null).Distinct().ToList();
+            var tarivas = await DC.tariva.AsNoTracking().Where(t => tarivasIDs.Contains(t.codigo)).ToDictionaryAsync(t => t.codigo, t => t.esinc);
+            var pagos = await (from i in DC.itfpago.AsNoTracking()
+                               where ids.Contains(i.documentID)
+                               join f in DC.fpago.AsNoTracking() on i.fpagoID equals f.codigo
+                               orderby i.documentID, i.orden
+                               select new { i.documentID, pago = new ItFpagoForElectronicBillingResult
+                               {
+                                   tipo = f.tipo,
+                                   tipopago = f.tipopago,
+                                   vrfpago = i.vrfpago,
+                                   nombrefpago = f.detalle,
+                                   FechaVen = i.fechaven,
+                                   Plazo = i.plazo,
+                               } }).ToListAsync();
+            var estadosLog = await DC.itestadofe.AsNoTracking().Where(e => ids.Contains(e.documentID)).OrderBy(e => e.fechahora).ThenBy(e => e.id)
+                .Select(e => new { e.documentID, e.docnomicontratoID, e.observac }).ToListAsync();
+
+            var results = new List<DocumentElectronicBillingResult>();
+            foreach (var k in keys)
+            {
+                var d = documentos[k.id];
+                var liquidacion = k.docnomicontratoID == null ? null : Find(liquidaciones, k.docnomicontratoID.Value);
+                string terceroID = liquidacion == null ? d.terceroID1 ?? d.terceroID
+                    : empleados.TryGetValue(liquidacion.contratoID, out var empleadoID) ? empleadoID : null;
+                string tipodocID = d.tipodocID ?? d.tipo;
+                var td = Find(tipos, tipodocID);
+                var ter = Find(terceros, terceroID);
+                var terCiudad = Find(ciudades, ter?.ciudadID);
+                var terDpto = Find(dptos, terCiudad?.dptoID);
+                var emp = (empresas.TryGetValue(d.empresaID, out var empresa) ? empresa : null) ?? empresas.Values.OrderBy(e => e.id).FirstOrDefault();
+                var empCiudad = Find(ciudades, emp?.ciudadID);
+                var empDpto = Find(dptos, empCiudad?.dptoID);
+                var vend = Find(terceros, d.vendedorID);
+                var rela = d.docrela1ID != null && relas.TryGetValue(d.docrela1ID.Value, out var relaDoc) ? relaDoc : null;
+                var relaTd = rela == null ? null : Find(tipos, rela.tipodocID ?? rela.tipo);
+                int estado = liquidacion?.estadone ?? d.estadofe;
+                var estadoFE = (ERP.Constants.EstadoDocumentoFE)estado;
+
+                results.Add(new DocumentElectronicBillingResult
+                {
+                    Id = d.id,
+                    Tipo = d.tipo,
+                    TipodocCodigo = td?.codigo ?? tipodocID,
+                    Numero = d.numero,
+                    Fecha = d.fecha,
+                    LogFeCreoDocumento = d.logfecreo,
+                    Clase = td?.clasedoc,
+                    ClaseDoc = td?.clasedoc,
+                    SubTipoDoc = td?.subtipodoc,
+                    TipodocResol = td?.resoldian,
+                    TipodocPrefijResol = td?.prefijoresol,
+                    NumResolDesde = td?.resoldesde,
+                    NumResolHasta = td?.resolhasta,
+                    FechaResolDesde = td?.fechresol,
+                    FechaResolHasta = td?.fechresolhasta,
+                    TipodocPreConIva = td?.preconiva ?? d.preconiva,
+                    ClaveTecResol = td?.resolclaveelectro,
+                    TipodocContingenciaFE = td?.contingenciafe ?? false,
+                    TipodocExportacion = td?.exportacion ?? false,
+                    Encabezado = td == null ? null : string.Join(Environment.NewLine, new[] { td.encabe1, td.encabe2, td.encabe3, td.encabe4 }.Where(x => !string.IsNullOrWhiteSpace(x))),
+                    PieDePagina = td?.piepagina,
+                    Observac = d.observac,
+                    NumeroOrdenCompra = d.refordencom,
+                    Peso = d.peso ?? 0,
+                    Bolsas = (int)d.bolsas,
+                    EsFacturaDeObsequio = d.facturaobsequio,
+                    Imputado = d.imputado == true,
+                    Cufe = liquidacion == null ? d.cufe : liquidacion.cune,
+                    EbDocumentid = d.ebdocumentid?.ToString(),
+                    EstadoDocFE = estadoFE,
+                    NomEstadoDocumentoFE = Enum.IsDefined(estadoFE) ? estadoFE.ToString() : null,
+                    StatusMessage = estadosLog.LastOrDefault(e => e.documentID == d.id && e.docnomicontratoID == k.docnomicontratoID)?.observac,
+                    versionfila = d.versionfila == null || d.versionfila.Length == 0 ? null : "0x" + Convert.ToHexString(d.versionfila),
+                    DocNomiContratoId = k.docnomicontratoID,
+                    VendedorID = d.vendedorID,
+                    TerceroNomVendedor = vend?.nombre,
+                    TerceroApeVendedor = vend == null ? null : $"{vend.apellido1} {vend.apellido2}".Trim(),
+
+                    NomTercero = ter?.nombrecompleto ?? ter?.nombre,
+                    TerceroID1 = ter?.id ?? terceroID,
+                    TerceroID1DigVer = ter?.digver,
+                    TerceroClaseID = ter?.claseid,
+                    TerceroNombre1 = ter?.nombre,
+                    TerceroApellido1 = ter?.apellido1,
+                    TerceroApellido2 = ter?.apellido2,
+                    TerceroNomComercial = ter?.nombrec ?? ter?.nombre,
+                    TerceroPerjuridic = ter?.perjuridic ?? false,
+                    TerceroRegimen = ter?.regimen,
+                    TerceroRegimenSimpleTributacion = ter?.regimensimpletributacion ?? false,
+                    TerceroGranContr = ter?.grancontr ?? false,
+                    TerceroDireccion = ter?.direccion,
+                    TerceroDireccion2 = ter?.direccion2,
+                    TerceroTelefono = ter?.telefono,
+                    TerceroMovil = ter?.movil,
+                    TerceroEmail = ter?.email,
+                    TerceroCodCiudad = terCiudad?.codigo ?? ter?.ciudadID,
+                    TerceroNomCiudad = terCiudad?.nombre,
+                    TerceroCodDpto = terDpto?.codigo ?? terCiudad?.dptoID,
+                    TerceroNomDpto = terDpto?.nombre,
+                    TerceroCodPais = terDpto?.paisID,
+
+                    EmpresaCodCiudad = empCiudad?.codigo ?? emp?.ciudadID,
+                    EmpresaNomCiudad = empCiudad?.nombre,
+                    EmpresaCodDpto = empDpto?.codigo ?? empCiudad?.dptoID,
+                    EmpresaNomDpto = empDpto?.nombre,
+                    EmpresaCodPais = empDpto?.paisID,
+
+                    DocRela1ID = d.docrela1ID,
+                    DocRela1Num = rela?.numero,
+                    DocRela1Fecha = rela?.fecha ?? default,
+                    DocRela1Cufe = rela?.cufe,
+                    DocRela1ClaseDoc = relaTd?.clasedoc,
+                    DocRela1TipodocResol = relaTd?.resoldian,
+                    DocRela1ClaveTecResol = relaTd?.resolclaveelectro,
+                    DocRela1EsElectronica = relaTd?.eselectronica ?? false,
+                    DocRela1NumResolDesde = relaTd?.resoldesde,
+                    DocRela1NumResolHasta = relaTd?.resolhasta,
+                    DocRela1FechaResolDesde = relaTd?.fechresol,
+                    DocRela1FechaResolHasta = relaTd?.fechresolhasta,
+
+                    VrSubtotal = d.vrsubtotal,
+                    VrDescuento = d.vrdto,
+                    VrDtoGlobal = d.vrdtoglobal,
+                    VrImpuestoBolsas = d.vrimpbolsa,
+                    VrTotal = d.vrtotal,
+                    VrTotalExtranjero = d.vrtotalextranjero,
+                    ImptoForElectronicBillingResult = new ImptoForElectronicBillingResult
+                    {
+                        VrIva = d.vriva,
+                        VrIco = d.vripocon,
+                        VrReteI = d.vrretei,
+                        VrReteIc = d.vrreteic,
+                        VrRetef = d.vrretef,
+                        VrBomberil = d.vrbomberil,
+                        VrImpBolsa = d.vrimpbolsa,
+                        TaretePorcent = d.tareteID != null && taretes.TryGetValue(d.tareteID, out var porcentaje) ? porcentaje : 0,
+                        TareteIVAporcen = d.tarete_ivaID != null && taretes.TryGetValue(d.tarete_ivaID, out var porcentajeIva) ? porcentajeIva : 0,
+                        TaricaPorcent = d.taricaID != null && taricas.TryGetValue(d.taricaID, out var pica) ? pica : 0,
+                    },
+                    ItartForElectronicBillingResult = lineas.Where(x => x.documentID == d.id).Select(x => new ItartForElectronicBillingResult
+                    {
+                        ArticuloID = x.articuloID,
+                        NomArticulo = x.articuloID != null && articulos.TryGetValue(x.articuloID, out var nombre) ? nombre : x.articuloID,
+                        BodegaID = x.bodegaID,
+                        Cantidad = x.cantidad ?? 0,
+                        CantidadPres = x.cantidadpres,
+                        Presentacion = x.presentacion,
+                        Empaques = x.cajas,
+                        Detalle = x.detalle,
+                        VrUnit = x.vrunit,
+                        VrUnitExtranjero = x.vrunitextranjero,
+                        VrDto = x.vrdto,
+                        VrDtoGlobal = x.vrdtoglobal,
+                        PIva = x.piva,
+                        VrIva = x.vriva,
+                        VrIco = x.vrico,
+                        VrIcoUnit = x.vricouni,
+                        VrReteIva = x.vrreteiva,
+                        VrTotal = x.vrtotal,
+                        VrTotalExtranjero = x.vrtotalextranjero,
+                        TarIvaID = x.tarivaID,
+                        TarIvaEsImpoconsumo = x.tarivaID != null && tarivas.TryGetValue(x.tarivaID, out var esinc) && esinc,
+                    }).ToList(),
+                    ItFpagoForElectronicBillingResults = pagos.Where(p => p.documentID == d.id).Select(p => p.pago).ToList(),
+                });
+            }
+            return results;
+        }
 
         /// <summary>The electronic-billing state log of a document.</summary>
         public Task<List<ItEstadoFEResult>> GetItEstadoFEResults(DocumentElectronicBillingResult documento) =>
