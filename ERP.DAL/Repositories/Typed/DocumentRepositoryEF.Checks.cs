@@ -172,19 +172,88 @@ namespace ERP.DAL
                 ("documentosFiltraIDs", documentosFiltraIDs == null ? null : string.Join(",", documentosFiltraIDs)),
                 ("documentosProcesarIDs", documentosProcesarIDs == null ? null : string.Join(",", documentosProcesarIDs.Select(d => d.DocumentoID))));
 
+        /// <summary>
+        /// The sales invoices for the verification screen (021 VerificaDocsViewModel), in the view PendientesRevisionOAnulacion
+        /// read from the tables as that screen counts the ones pending before its window (FacturasAnterioresPendientes):
+        /// documents not yet verified (sincronizado false), not voided, received on the server (estadofludoc
+        /// RecibidoEnServidor), whose tipodoc (codigo = tipo) is of one of the classes tipodocs, received (logfecreo) between
+        /// fechaDesde and fechaHasta, of the salesman vendedorID when given; in logfecreo, id order. See VerifierDocuments for
+        /// the fields. usaIntegracionSiigo is applied only through the classes the caller puts in tipodocs. The views
+        /// HistorialDeNoVerificados and InformeResumen have no rule in the code for which documents they list: they stay
+        /// the stored procedure GetSalesInvoiceVerifierResults (whose rows leave Itarts empty).
+        /// </summary>
         public Task<List<DocumentVerifierResult>> GetSalesInvoiceVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista,
-            string[] tipodocs, string vendedorID, bool usaIntegracionSiigo) =>
-            DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetSalesInvoiceVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
-                ("vista", (int)vista), ("tipodocs", tipodocs == null ? null : string.Join(",", tipodocs)), ("vendedorID", vendedorID), ("usaIntegracionSiigo", usaIntegracionSiigo));
+            string[] tipodocs, string vendedorID, bool usaIntegracionSiigo)
+        {
+            if (vista != VistaVerificacionDocumento.PendientesRevisionOAnulacion)
+                return DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetSalesInvoiceVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
+                    ("vista", (int)vista), ("tipodocs", tipodocs == null ? null : string.Join(",", tipodocs)), ("vendedorID", vendedorID), ("usaIntegracionSiigo", usaIntegracionSiigo));
+            var clases = tipodocs?.ToList() ?? new List<string>();
+            return VerifierDocuments(clases, fechaDesde, fechaHasta, vendedorID, null);
+        }
 
         public Task<List<DocumentVerifierResult>> GetCashReceiptVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista,
             string tipodocLegalizaRC, bool conFechaServidor, string vendedorID) =>
             DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetCashReceiptVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
                 ("vista", (int)vista), ("tipodocLegalizaRC", tipodocLegalizaRC), ("conFechaServidor", conFechaServidor), ("vendedorID", vendedorID));
 
-        public Task<List<DocumentVerifierResult>> GetTransferWareHouseVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista, string vendedorID) =>
-            DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetTransferWareHouseVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
-                ("vista", (int)vista), ("vendedorID", vendedorID));
+        /// <summary>
+        /// The transfers between warehouses for the verification screen (021 VerificaDocsViewModel), in the view
+        /// PendientesRevisionOAnulacion read from the tables as that screen counts the ones pending before its window
+        /// (TrasladosBodAnterioresPendientes): documents not yet verified (sincronizado false), not voided, received on the
+        /// server (estadofludoc RecibidoEnServidor), of class TrasladoEntreBodegas, of the current transaction company,
+        /// received (logfecreo) between fechaDesde and fechaHasta, of the salesman vendedorID when given; in logfecreo, id
+        /// order, each with its item lines (Itarts). See VerifierDocuments for the fields. The views HistorialDeNoVerificados
+        /// and InformeResumen have no rule in the code for which documents they list: they stay the stored procedure
+        /// GetTransferWareHouseVerifierResults (whose rows leave Itarts empty).
+        /// </summary>
+        public Task<List<DocumentVerifierResult>> GetTransferWareHouseVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista, string vendedorID)
+        {
+            if (vista != VistaVerificacionDocumento.PendientesRevisionOAnulacion)
+                return DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetTransferWareHouseVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
+                    ("vista", (int)vista), ("vendedorID", vendedorID));
+            return VerifierDocuments(new List<string> { ERP.Constants.ClasesComprobante.TrasladoEntreBodegas.Codigo }, fechaDesde, fechaHasta, vendedorID, DC.CurrentTransactionEnterpriseID);
+        }
+
+        /// <summary>
+        /// The documents pending verification of the classes (see the verifier reads), each as a DocumentVerifierResult: id,
+        /// tipo, numero, fecha, numexterno of the document; clasedoc of its tipodoc; estado its estadofludoc; bodegaOrigenID its
+        /// bodegaID (the warehouse the transfer's stock check reads); versionfila documento.versionfila in SQL Server's
+        /// written form of a binary ("0x" and the bytes in hexadecimal; null when the row has none); Itarts its itart lines in
+        /// their order (articuloID; SaldoB is the screen's to fill). Left unfilled (no column holds them): MensajeEstado,
+        /// modifidenegada; observacanulacion and sel are the screen's input.
+        /// </summary>
+        private async Task<List<DocumentVerifierResult>> VerifierDocuments(List<string> clases, DateTime fechaDesde, DateTime fechaHasta, string vendedorID, int? empresaID)
+        {
+            string recibido = ERP.Constants.EstadosFludoc.RecibidoEnServidor.Codigo;
+            var query = from d in DC.documento.AsNoTracking()
+                        join t in DC.tipodoc.AsNoTracking() on d.tipo equals t.codigo
+                        where d.sincronizado == false && d.anulado == false && d.estadofludoc == recibido && clases.Contains(t.clasedoc)
+                              && d.logfecreo >= fechaDesde && d.logfecreo <= fechaHasta
+                        select new { d, t.clasedoc };
+            if (!string.IsNullOrEmpty(vendedorID))
+                query = query.Where(x => x.d.vendedorID == vendedorID);
+            if (empresaID != null)
+                query = query.Where(x => x.d.empresaID == empresaID.Value);
+            var rows = await query.OrderBy(x => x.d.logfecreo).ThenBy(x => x.d.id)
+                .Select(x => new { x.d.id, x.d.tipo, x.d.numero, x.d.fecha, x.d.numexterno, x.d.estadofludoc, x.d.bodegaID, x.d.versionfila, x.clasedoc }).ToListAsync();
+            var ids = rows.Select(r => r.id).ToList();
+            var lineas = await DC.itart.AsNoTracking().Where(i => ids.Contains(i.documentID)).OrderBy(i => i.documentID).ThenBy(i => i.orden).ThenBy(i => i.id)
+                .Select(i => new { i.documentID, i.articuloID }).ToListAsync();
+            return rows.Select(r => new DocumentVerifierResult
+            {
+                id = r.id,
+                tipo = r.tipo,
+                numero = r.numero,
+                fecha = r.fecha,
+                numexterno = r.numexterno,
+                clasedoc = r.clasedoc,
+                estado = r.estadofludoc,
+                bodegaOrigenID = r.bodegaID,
+                versionfila = r.versionfila == null || r.versionfila.Length == 0 ? null : "0x" + Convert.ToHexString(r.versionfila),
+                Itarts = lineas.Where(i => i.documentID == r.id).Select(i => new DocumentVerifierItartResult { articuloID = i.articuloID }).ToList(),
+            }).ToList();
+        }
 
         /// <summary>
         /// The electronic documents listed by the electronic-billing manager (021 DocumentManagerElectronicBillingViewModel),
