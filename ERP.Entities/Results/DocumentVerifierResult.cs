@@ -15,5 +15,5 @@ public partial class DocumentVerifierResult
     public string observacanulacion { get; set; }
     public bool sel { get; set; }
     public string tipo { get; set; }
-    public string versionfila { get; set; }
+    public byte[] versionfila { get; set; }
 }

@@ -114,8 +114,8 @@ public class WelneDorElectronicBillingTests : IDisposable
         var db = dc.Database;
         db.OpenConnection();
         db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
-        db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT, ebdocumentid BLOB, versionfila TEXT)");
-        db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe, ebdocumentid, '0x' || hex(versionfila) FROM main.documento");
+        db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT, ebdocumentid BLOB, versionfila BLOB)");
+        db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe, ebdocumentid, versionfila FROM main.documento");
         // SQL Server fills logtransac.fechaoper itself (the log insert names no date); the stand-in gets the same default.
         using (var cmd = db.GetDbConnection().CreateCommand())
         {
@@ -156,7 +156,7 @@ public class WelneDorElectronicBillingTests : IDisposable
                 // The grid loads the documents waiting to be sent (its loading leaves them unselected); the user then selects all.
                 await vm.LoadAllDocumentsResults(null);
                 var row = Assert.Single(vm.DocumentsElectroBillingResults);
-                Assert.Equal((id, "0000001001", true, "0x00000000000007D1"), (row.Id, row.Numero, row.Imputado, row.versionfila));
+                Assert.Equal((id, "0000001001", true, "00000000000007D1"), (row.Id, row.Numero, row.Imputado, Convert.ToHexString(row.versionfila)));
                 Assert.Equal(("900123456", "Cliente SAS", 119000m), (row.TerceroID1, row.NomTercero, row.VrTotal));
                 vm.SelectAllVisibleDocs();
 

@@ -218,8 +218,7 @@ namespace ERP.DAL
         /// <summary>
         /// The documents pending verification of the classes (see the verifier reads), each as a DocumentVerifierResult: id,
         /// tipo, numero, fecha, numexterno of the document; clasedoc of its tipodoc; estado its estadofludoc; bodegaOrigenID its
-        /// bodegaID (the warehouse the transfer's stock check reads); versionfila documento.versionfila in SQL Server's
-        /// written form of a binary ("0x" and the bytes in hexadecimal; null when the row has none); Itarts its itart lines in
+        /// bodegaID (the warehouse the transfer's stock check reads); versionfila documento.versionfila; Itarts its itart lines in
         /// their order (articuloID; SaldoB is the screen's to fill). Left unfilled (no column holds them): MensajeEstado,
         /// modifidenegada; observacanulacion and sel are the screen's input.
         /// </summary>
@@ -250,7 +249,7 @@ namespace ERP.DAL
                 clasedoc = r.clasedoc,
                 estado = r.estadofludoc,
                 bodegaOrigenID = r.bodegaID,
-                versionfila = r.versionfila == null || r.versionfila.Length == 0 ? null : "0x" + Convert.ToHexString(r.versionfila),
+                versionfila = r.versionfila,
                 Itarts = lineas.Where(i => i.documentID == r.id).Select(i => new DocumentVerifierItartResult { articuloID = i.articuloID }).ToList(),
             }).ToList();
         }
@@ -272,8 +271,7 @@ namespace ERP.DAL
         /// its city and department, company, salesman, docrela1, itart lines with article and tariva, itfpago lines with their
         /// fpago, tax totals with the withholding rates; StatusMessage is the message of the latest itestadofe entry), and:
         /// EstadoDocFE is estadofe as an EstadoDocumentoFE and NomEstadoDocumentoFE its name (null for a value that enum does
-        /// not name); versionfila is documento.versionfila in SQL Server's written form of a binary ("0x" and the bytes in
-        /// hexadecimal; null when the row has none); for a payroll row DocNomiContratoId is the settlement, Cufe its cune,
+        /// not name); versionfila is documento.versionfila; for a payroll row DocNomiContratoId is the settlement, Cufe its cune,
         /// EstadoDocFE its estadone and the third party (TerceroID1, NomTercero and the other Tercero* fields) the employee of
         /// the settlement's contrato.
         /// Left unfilled (no column of these tables holds them): TerceroAgenRet, TerceroAutoRete, TerceroSucursalNomComercial;
@@ -436,7 +434,7 @@ namespace ERP.DAL
                     EstadoDocFE = estadoFE,
                     NomEstadoDocumentoFE = Enum.IsDefined(estadoFE) ? estadoFE.ToString() : null,
                     StatusMessage = estadosLog.LastOrDefault(e => e.documentID == d.id && e.docnomicontratoID == k.docnomicontratoID)?.observac,
-                    versionfila = d.versionfila == null || d.versionfila.Length == 0 ? null : "0x" + Convert.ToHexString(d.versionfila),
+                    versionfila = d.versionfila,
                     DocNomiContratoId = k.docnomicontratoID,
                     VendedorID = d.vendedorID,
                     TerceroNomVendedor = vend?.nombre,

@@ -85,7 +85,7 @@ public partial class DocumentElectronicBillingResult
     public string TipodocPrefijResol { get; set; }
     public string TipodocResol { get; set; }
     public string VendedorID { get; set; }
-    public string versionfila { get; set; }
+    public byte[] versionfila { get; set; }
     public decimal VrDescuento { get; set; }
     public decimal VrDtoGlobal { get; set; }
     public decimal VrImpuestoBolsas { get; set; }
