@@ -20,5 +20,7 @@ public partial class PedidoVentaAprobaResult
     public List<object> remPedvs { get; set; } = new List<object>();
     public bool sel { get; set; }
     public string tipo { get; set; }
-    public string versionfila { get; set; }
+    /// <summary>The order's row version (documento.versionfila, a SQL Server rowversion), which the approval's
+    /// UPDATEs compare with the stored row (SalesOrderApprovalWorkFlow).</summary>
+    public byte[] versionfila { get; set; }
 }

@@ -134,20 +134,107 @@ namespace ERP.DAL
         public Task<DocumentForElectronicPayRollResult> GetDocumentForElectronicPayRollResult(int docNomiContratoId, string subTipodoc, bool esAjuste)
             => ReadDocumentForElectronicPayRoll(docNomiContratoId, subTipodoc, esAjuste);
 
-        /// <summary>Sales orders with the given ids, of a document class, in approval state (stored procedure).</summary>
+        /// <summary>
+        /// Sales orders for the approval steps (SalesApprovalService): the documents with the given ids (every one
+        /// when docsID is null) whose document type (tipodoc by documento.tipo) is of the class clasedoc (any class
+        /// when null), in the approval view estado: PENDIENTE, orders without commercial approval (documento.apropedcomer
+        /// not true); APROBADO_COMERCIAL, orders commercially approved (apropedcomer true); NINGUNO, no approval
+        /// filter. In id order; each row as <see cref="SalesOrderRows"/> fills it.
+        /// </summary>
         public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByApprovalResults(IEnumerable<int> docsID, string clasedoc, ERP.Constants.StateOrderApprovalView estado)
         {
-            return DC.ExecuteProcedureAsync<PedidoVentaAprobaResult>("GetSalesOrderByApprovalResults",
-                ("docsID", docsID == null ? null : string.Join(",", docsID)), ("clasedoc", clasedoc), ("estado", (int)estado));
+            IQueryable<documento> query = DC.documento.AsNoTracking();
+            if (docsID != null)
+            {
+                var ids = docsID.ToList();
+                query = query.Where(d => ids.Contains(d.id));
+            }
+            if (clasedoc != null)
+                query = query.Where(d => DC.tipodoc.Any(t => t.codigo == d.tipo && t.clasedoc == clasedoc));
+            if (estado == ERP.Constants.StateOrderApprovalView.PENDIENTE)
+                query = query.Where(d => d.apropedcomer != true);
+            else if (estado == ERP.Constants.StateOrderApprovalView.APROBADO_COMERCIAL)
+                query = query.Where(d => d.apropedcomer == true);
+            return SalesOrderRows(query);
         }
 
-        /// <summary>Sales orders between two dates in the filtered states (stored procedure).</summary>
+        /// <summary>
+        /// Sales orders by date and state (SalesOrderService's automatic purchase order): the documents dated from
+        /// fechaDesde to fechaHasta, both days included (open ends when null), whose document type is of the class
+        /// given in tipo (the caller passes ClasesComprobante.Pedido.Codigo; any class when null), whose state
+        /// (documento.estado) is one of estadosfiltro (any when null), and the document docID when given. In id
+        /// order; each row as <see cref="SalesOrderRows"/> fills it. consolidado is not used: nothing names what a
+        /// consolidated list would join or group (its one caller passes false).
+        /// </summary>
         public Task<List<PedidoVentaAprobaResult>> GetSalesOrderByStateResults(DateTime? fechaDesde, DateTime? fechaHasta, string tipo = null,
             IEnumerable<ERP.Constants.EstadoDocumento> estadosfiltro = null, bool consolidado = false, int? docID = null)
         {
-            return DC.ExecuteProcedureAsync<PedidoVentaAprobaResult>("GetSalesOrderByStateResults",
-                ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta), ("tipo", tipo),
-                ("estadosfiltro", estadosfiltro == null ? null : string.Join(",", estadosfiltro.Select(e => (int)e))), ("consolidado", consolidado), ("docID", docID));
+            IQueryable<documento> query = DC.documento.AsNoTracking();
+            if (fechaDesde != null)
+            {
+                var desde = fechaDesde.Value.Date;
+                query = query.Where(d => d.fecha >= desde);
+            }
+            if (fechaHasta != null)
+            {
+                var hastaExcl = fechaHasta.Value.Date.AddDays(1);
+                query = query.Where(d => d.fecha < hastaExcl);
+            }
+            if (tipo != null)
+                query = query.Where(d => DC.tipodoc.Any(t => t.codigo == d.tipo && t.clasedoc == tipo));
+            if (estadosfiltro != null)
+            {
+                var estados = estadosfiltro.Select(e => (int)e).ToList();
+                query = query.Where(d => estados.Contains(d.estado));
+            }
+            if (docID != null)
+                query = query.Where(d => d.id == docID.Value);
+            return SalesOrderRows(query);
+        }
+
+        /// <summary>
+        /// The sales orders of the query as the approval and purchasing callers read them, in id order:
+        /// documentID, tipo, numero, estadofludoc, bodegaID and versionfila from the documento row; ClaseDoc, the
+        /// class (tipodoc.clasedoc) of its type; estado, the description of its state (documento.estado as
+        /// EstadoDocumento, as SalesOrderApprovalWorkFlow writes it back); ciudadID, the city of its customer
+        /// (tercero.ciudadID of terceroID1: the workflow refuses an order whose customer has no city); Bodega, the
+        /// name of its warehouse; docped, its pedidoventa row (doctoid = the document's id), null when it has none;
+        /// Itarts, its lines (itart ids, by orden). Left unfilled, having no column that holds them: sel (the user's
+        /// selection of the order or line, false), pediprovdetResult (set by the supplier purchasing), remPedvs
+        /// (empty), Doc, pedV, ProveedorID and IvaProveedor.
+        /// </summary>
+        private async Task<List<PedidoVentaAprobaResult>> SalesOrderRows(IQueryable<documento> query)
+        {
+            var docs = await query.OrderBy(d => d.id).ToListAsync();
+            if (docs.Count == 0)
+                return new List<PedidoVentaAprobaResult>();
+            var ids = docs.Select(d => d.id).ToList();
+
+            var tiposIDs = docs.Select(d => d.tipo).Where(t => t != null).Distinct().ToList();
+            var clases = await DC.tipodoc.AsNoTracking().Where(t => tiposIDs.Contains(t.codigo)).Select(t => new { t.codigo, t.clasedoc }).ToListAsync();
+            var terceroIDs = docs.Select(d => d.terceroID1).Where(t => t != null).Distinct().ToList();
+            var ciudades = await DC.tercero.AsNoTracking().Where(t => terceroIDs.Contains(t.id)).Select(t => new { t.id, t.ciudadID }).ToListAsync();
+            var bodegasIDs = docs.Select(d => d.bodegaID).Where(b => b != null).Distinct().ToList();
+            var bodegas = await DC.bodega.AsNoTracking().Where(b => bodegasIDs.Contains(b.codigo)).Select(b => new { b.codigo, b.nombre }).ToListAsync();
+            var pedidos = await DC.pedidoventa.AsNoTracking().Where(p => ids.Contains(p.doctoid)).ToListAsync();
+            var lineas = await DC.itart.AsNoTracking().Where(i => ids.Contains(i.documentID))
+                .OrderBy(i => i.orden).ThenBy(i => i.id).Select(i => new { i.id, i.documentID }).ToListAsync();
+
+            return docs.Select(d => new PedidoVentaAprobaResult
+            {
+                documentID = d.id,
+                tipo = d.tipo,
+                numero = d.numero,
+                ClaseDoc = clases.FirstOrDefault(t => t.codigo == d.tipo)?.clasedoc,
+                estado = ERP.Constants.ConstantsHelper.GetDescription((ERP.Constants.EstadoDocumento)d.estado),
+                estadofludoc = d.estadofludoc,
+                versionfila = d.versionfila,
+                ciudadID = ciudades.FirstOrDefault(t => t.id == d.terceroID1)?.ciudadID,
+                bodegaID = d.bodegaID,
+                Bodega = bodegas.FirstOrDefault(b => b.codigo == d.bodegaID)?.nombre,
+                docped = pedidos.FirstOrDefault(p => p.doctoid == d.id),
+                Itarts = lineas.Where(i => i.documentID == d.id).Select(i => new PedidoVentaAprobaItartResult { id = i.id }).ToList(),
+            }).ToList();
         }
     }
 }
