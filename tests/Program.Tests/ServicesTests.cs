@@ -259,6 +259,81 @@ public class ServicesTests : IDisposable
         Assert.Equal(5m, check.itart.Single().cantidadpres);
     }
 
+    // V6: approval by credit (fase 4, undo the credit approval) behind the gate: the orders are read by ids, class
+    // Pedido and commercial approval (GetSalesOrderByApprovalResults over the tables); each order read is unapproved
+    // by credit through its row version (the workflow's UPDATE of dbo.documento), gets the Desaprobado state and a log
+    // entry; orders of another class, without commercial approval or not asked for are left alone
+    [Fact]
+    public async Task V6_sales_approval_undoes_the_credit_approval_of_the_asked_commercially_approved_orders()
+    {
+        CreateLicence(10);
+        var ids = new Dictionary<string, int>();
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.tipodoc.Add(new tipodoc { codigo = "PV", nombre = "Pedido de venta", clasedoc = ClasesComprobante.Pedido.Codigo });
+            erp.tipodoc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            erp.tercero.Add(new tercero { id = "C1", nombrecompleto = "Cliente uno", ciudadID = "11001" });
+            documento Pedido(string tipo, string numero, bool? apropedcomer) => new documento
+            {
+                tipo = tipo, tipodocID = tipo, numero = numero, fecha = new DateTime(2024, 3, 1), empresaID = 1, terceroID1 = "C1",
+                apropedcomer = apropedcomer, apropedcarte = true, estado = (int)EstadoDocumento.Aprobado,
+                estadofludoc = EstadosFludoc.AprobaCartera.Codigo, estadoproceso = (int)ERP.Entities.Enums.ProcessingStatus.Procesado,
+                versionfila = new byte[] { 0, 0, 0, 0, 0, 0, 7, (byte)numero[^1] },
+            };
+            var docs = new Dictionary<string, documento>
+            {
+                ["aprobado"] = Pedido("PV", "0000000101", true),
+                ["sinComercial"] = Pedido("PV", "0000000102", null),
+                ["factura"] = Pedido("FV", "0000000103", true),
+                ["noPedido"] = Pedido("PV", "0000000104", true),
+            };
+            docs["aprobado"].itarts.Add(new itart { articuloID = "A1", cantidad = 1m, vrunit = 10m, vrtotal = 10m, orden = 1 });
+            foreach (var d in docs.Values)
+                erp.documento.Add(d);
+            erp.SaveChanges();
+            foreach (var kv in docs)
+                ids[kv.Key] = kv.Value.id;
+        }
+
+        using var service = new ERP.Services.Base.CEDI.SalesApprovalService(PassGate(10));
+        // logtransac's server-side date (the log insert leaves fechaoper to the table), as in the V2 test.
+        using (var cmd = service.OC.Database.GetDbConnection().CreateCommand())
+        {
+            service.OC.Database.OpenConnection();
+            cmd.CommandText = "SELECT sql FROM main.sqlite_master WHERE type = 'table' AND name = 'logtransac'";
+            var create = (string)cmd.ExecuteScalar();
+            service.OC.Database.ExecuteSqlRaw("DROP TABLE main.logtransac");
+            service.OC.Database.ExecuteSqlRaw(create.Replace("\"fechaoper\" TEXT NOT NULL", "\"fechaoper\" TEXT NOT NULL DEFAULT CURRENT_TIMESTAMP"));
+        }
+        // SQL Server's schema dbo on each context the workflow opens: dbo.documento mirrors the orders' approval
+        // columns and row version, and its updates go back to the table.
+        string connectionString = service.OC.Database.GetDbConnection().ConnectionString;
+        service.CreateUoW = () =>
+        {
+            var oc = DCUtil.CrearOC(connectionString, false, false);
+            var db = oc.Database;
+            db.OpenConnection();
+            db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
+            db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, apropedcomer INTEGER, apropedcarte INTEGER, versionfila BLOB)");
+            db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, apropedcomer, apropedcarte, versionfila FROM main.documento");
+            db.ExecuteSqlRaw("CREATE TEMP TRIGGER dbo_documento_update AFTER UPDATE ON dbo.documento BEGIN " +
+                             "UPDATE main.documento SET apropedcomer = NEW.apropedcomer, apropedcarte = NEW.apropedcarte WHERE id = NEW.id; END");
+            return UnitOfWorkEFFactory.Create(oc);
+        };
+
+        var problems = await service.ExecuteSalesApproval(4, new[] { ids["aprobado"], ids["sinComercial"], ids["factura"] });
+
+        Assert.Empty(problems);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var stored = check.documento.AsNoTracking().ToDictionary(d => d.id);
+        Assert.False(stored[ids["aprobado"]].apropedcarte);
+        Assert.Equal((int)EstadoDocumento.Desaprobado, stored[ids["aprobado"]].estado);
+        foreach (var other in new[] { "sinComercial", "factura", "noPedido" })
+            Assert.Equal((true, (int)EstadoDocumento.Aprobado), (stored[ids[other]].apropedcarte, stored[ids[other]].estado));
+        var log = check.logtransac.AsNoTracking().Single();
+        Assert.Equal(("PV", "0000000101", TipoOperacionLog.DesAprobaCartera.Codigo), (log.tipo, log.numero, log.tipooper));
+    }
+
     // V2: a mobile electronic invoice already stored on the server but not issued (device state
     // NoEmitidoElectronicamente) is issued through ElectronicDocumentIssuanceTask: the registered issuer sends
     // it to the company's e-documents service (a local listener) and the send is recorded (enviodocumento row,
