@@ -174,6 +174,83 @@ public class ServicesTests : IDisposable
         Assert.Null(await service.GetProductStatus("0000000999", 1));
     }
 
+    // V5: a sales order posted through the integration API asking for the automatic purchase order, behind the gate: the
+    // order is saved approved, a supplier-order header is made, and the order just made is read back for it by date,
+    // class Pedido, state Aprobado and id (GetSalesOrderByStateResults over the tables); the supplier purchasing uses
+    // only the orders and lines selected (sel), which that read leaves unselected, so no purchase order is made
+    [Fact]
+    public async Task V5_sales_order_with_automatic_purchase_order_is_saved_approved_and_read_back_with_nothing_selected_to_buy()
+    {
+        CreateLicence(10);
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "B1", fpagoID = "EF" });
+            erp.tipodoc.Add(new tipodoc { codigo = "OC", nombre = "Orden de compra", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            erp.empresa.Add(new empresa { id = 1, nombre = "Empresa", NumDecimalesCant = 2 });
+            erp.areadatos.Add(new areadatos { id = 1, empresaID = 1 });
+            erp.bodega.Add(new bodega { codigo = "B1", nombre = "Principal" });
+            erp.listprecio.Add(new listprecio { codigo = "L1" });
+            erp.tariva.Add(new tariva { codigo = "19", piva = 19m });
+            erp.tercero.Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno", ciudadID = "11001" });
+            erp.cliente.Add(new cliente { id = "C1", listprecioID = "L1" });
+            erp.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo" });
+            erp.grupoctas.Add(new grupoctas { id = "G1", clase = "1" });
+            erp.articulobase.Add(new articulobase { id = 1L, codigo = "A1" });
+            erp.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Artículo A1", detalle = "Artículo A1", tipo = "A", tarivaID = "19", grupoctasID = "G1", articulobaseID = 1L });
+            erp.precio.Add(new precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, vigenciaInicial = new DateTime(2020, 1, 1) });
+            // another approved order of the same day
+            erp.documento.Add(new documento { tipo = "PE", tipodocID = "PE", numero = "0000000054", fecha = new DateTime(2024, 3, 1), terceroID1 = "C1", bodegaID = "B1", estado = (int)EstadoDocumento.Aprobado });
+            erp.SaveChanges();
+            var compras = new PurchaseCompanySettings(UnitOfWorkEFFactory.Create(erp));
+            compras.TipodocOrdenCompraAprovisionaPedidoVenta.Value = "OC";
+            compras.TipodocOrdenCompraAprovisionaPedidoVenta.Save();
+        }
+
+        // Through the gate as PassGate goes, on a connection that reads a stored procedure's rows from a table
+        // (proc_<name>) as IntegrationExternalTests does, for the service and the units of work it opens.
+        licencia licence = LicHelper.GetLicencia(10);
+        ERPContext Context()
+        {
+            var context = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new ProcedureRowsConnection($"Data Source={licence.servidorbd};Foreign Keys=False")).Options);
+            context.ChangeTracker.LazyLoadingEnabled = false;
+            int enterpriseId = context.pda.Where(p => p.codigo == LicHelper.GetPdaID(10)).Select(p => p.empresaID).Single().Value;
+            return LicHelper.ConfigureERPContext(context, $"Data Source={licence.servidorbd}", enterpriseId);
+        }
+        using var service = new SalesOrderService(Context(), 10);
+        service.CreateUoW = () => UnitOfWorkEFFactory.Create(Context());
+        // no promotions in force, no queued process tasks
+        service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");
+        service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetQueueTasksSchedulerResults (id INTEGER)");
+        // the article's base article and account group, the tax rate and the customer, which the sales document
+        // reads through navigations (no lazy loading here)
+        service.OC.articulobase.Load();
+        service.OC.grupoctas.Load();
+        service.OC.tariva.Load();
+        service.OC.tercero.Load();
+        var responses = await service.Post(new ERP.Entities.Integration.PedidoVenta
+        {
+            tipo = "PE", numero = "55", fecha = "2024-03-01", fechacreacion = new DateTime(2024, 3, 1), terceroID1 = "C1", areadatosID = 1,
+            GenerarOrdenDeCompraAutomatica = true,
+            DetallesPedido = { new ERP.Entities.Integration.ItartPedidoVenta { articuloID = "A1", bodegaID = "B1", areadatosID = 1, tarivaID = "19", listprecioID = "L1", cantidadpres = 2m } },
+            DetallesPago = { new ERP.Entities.Integration.ItfpagoPedidoVenta { fpagoID = "EF", vrpago = 2380m } },
+        });
+
+        Assert.Equal(new[] { "Pedido generado exitosamente" }, responses.Select(r => r.Message).ToArray());
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var pedido = check.documento.AsNoTracking().Single(d => d.numero == "0000000055");
+        Assert.Equal((int)EstadoDocumento.Aprobado, pedido.estado);
+        Assert.Equal(TipoPedidoProveedor.PedidoAProveedor.Codigo, check.pediprov.AsNoTracking().Single().tipo);
+        Assert.False(check.documento.Any(d => d.tipo == "OC"));
+        // what the purchase step read: the order just made, with its class, state, customer city, warehouse and line
+        var leido = Assert.Single(await UnitOfWorkEFFactory.Create(check).DocumentoRepo.GetSalesOrderByStateResults(pedido.fecha, pedido.fecha,
+            tipo: ClasesComprobante.Pedido.Codigo, estadosfiltro: new[] { EstadoDocumento.Aprobado }, consolidado: false, docID: pedido.id));
+        Assert.Equal((pedido.id, "PE", "0000000055", ClasesComprobante.Pedido.Codigo, "B1", "Principal", "11001"),
+            (leido.documentID, leido.tipo, leido.numero, leido.ClaseDoc, leido.bodegaID, leido.Bodega, leido.ciudadID));
+        Assert.Equal(check.itart.Where(i => i.documentID == pedido.id).Select(i => i.id).ToList(), leido.Itarts.Select(i => i.id).ToList());
+        Assert.Equal("Aprobado", leido.estado);
+        Assert.False(leido.sel);
+    }
+
     // V7: Pellarel orders, behind the gate: one record per order line, its event and state from the line state
     [Fact]
     public void V7_pellarel_orders_report_each_line_with_its_state()
@@ -435,5 +512,30 @@ public class ServicesTests : IDisposable
         byte[] png = service.GetQRImage("[\"Total,100\",\"NIT,900123\"]");
         Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, png.Take(4).ToArray());
         Assert.Null(service.GetQRImage("[\"sin valor\",\"a,b,c\"]"));
+    }
+
+    /// <summary>SQLite connection that reads "EXEC dbo.name ..." as the rows of table proc_name (a stored procedure's stand-in, as in IntegrationExternalTests).</summary>
+    private sealed class ProcedureRowsConnection : SqliteConnection
+    {
+        public ProcedureRowsConnection(string connectionString) : base(connectionString) { }
+
+        public override SqliteCommand CreateCommand()
+        {
+            using var plain = base.CreateCommand();
+            return new ProcedureRowsCommand { Connection = this, CommandTimeout = plain.CommandTimeout, Transaction = plain.Transaction };
+        }
+
+        private sealed class ProcedureRowsCommand : SqliteCommand
+        {
+            public override string CommandText
+            {
+                get => base.CommandText;
+                set
+                {
+                    var exec = value == null ? null : System.Text.RegularExpressions.Regex.Match(value, @"^\s*EXEC\s+dbo\.(\w+)");
+                    base.CommandText = exec != null && exec.Success ? $"SELECT * FROM proc_{exec.Groups[1].Value}" : value;
+                }
+            }
+        }
     }
 }
