@@ -174,6 +174,83 @@ public class ServicesTests : IDisposable
         Assert.Null(await service.GetProductStatus("0000000999", 1));
     }
 
+    // V5: a sales order posted through the integration API asking for the automatic purchase order, behind the gate: the
+    // order is saved approved, a supplier-order header is made, and the order just made is read back for it by date,
+    // class Pedido, state Aprobado and id (GetSalesOrderByStateResults over the tables); the supplier purchasing uses
+    // only the orders and lines selected (sel), which that read leaves unselected, so no purchase order is made
+    [Fact]
+    public async Task V5_sales_order_with_automatic_purchase_order_is_saved_approved_and_read_back_with_nothing_selected_to_buy()
+    {
+        CreateLicence(10);
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "B1", fpagoID = "EF" });
+            erp.tipodoc.Add(new tipodoc { codigo = "OC", nombre = "Orden de compra", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            erp.empresa.Add(new empresa { id = 1, nombre = "Empresa", NumDecimalesCant = 2 });
+            erp.areadatos.Add(new areadatos { id = 1, empresaID = 1 });
+            erp.bodega.Add(new bodega { codigo = "B1", nombre = "Principal" });
+            erp.listprecio.Add(new listprecio { codigo = "L1" });
+            erp.tariva.Add(new tariva { codigo = "19", piva = 19m });
+            erp.tercero.Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno", ciudadID = "11001" });
+            erp.cliente.Add(new cliente { id = "C1", listprecioID = "L1" });
+            erp.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo" });
+            erp.grupoctas.Add(new grupoctas { id = "G1", clase = "1" });
+            erp.articulobase.Add(new articulobase { id = 1L, codigo = "A1" });
+            erp.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Artículo A1", detalle = "Artículo A1", tipo = "A", tarivaID = "19", grupoctasID = "G1", articulobaseID = 1L });
+            erp.precio.Add(new precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, vigenciaInicial = new DateTime(2020, 1, 1) });
+            // another approved order of the same day
+            erp.documento.Add(new documento { tipo = "PE", tipodocID = "PE", numero = "0000000054", fecha = new DateTime(2024, 3, 1), terceroID1 = "C1", bodegaID = "B1", estado = (int)EstadoDocumento.Aprobado });
+            erp.SaveChanges();
+            var compras = new PurchaseCompanySettings(UnitOfWorkEFFactory.Create(erp));
+            compras.TipodocOrdenCompraAprovisionaPedidoVenta.Value = "OC";
+            compras.TipodocOrdenCompraAprovisionaPedidoVenta.Save();
+        }
+
+        // Through the gate as PassGate goes, on a connection that reads a stored procedure's rows from a table
+        // (proc_<name>) as IntegrationExternalTests does, for the service and the units of work it opens.
+        licencia licence = LicHelper.GetLicencia(10);
+        ERPContext Context()
+        {
+            var context = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new ProcedureRowsConnection($"Data Source={licence.servidorbd};Foreign Keys=False")).Options);
+            context.ChangeTracker.LazyLoadingEnabled = false;
+            int enterpriseId = context.pda.Where(p => p.codigo == LicHelper.GetPdaID(10)).Select(p => p.empresaID).Single().Value;
+            return LicHelper.ConfigureERPContext(context, $"Data Source={licence.servidorbd}", enterpriseId);
+        }
+        using var service = new SalesOrderService(Context(), 10);
+        service.CreateUoW = () => UnitOfWorkEFFactory.Create(Context());
+        // no promotions in force, no queued process tasks
+        service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");
+        service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetQueueTasksSchedulerResults (id INTEGER)");
+        // the article's base article and account group, the tax rate and the customer, which the sales document
+        // reads through navigations (no lazy loading here)
+        service.OC.articulobase.Load();
+        service.OC.grupoctas.Load();
+        service.OC.tariva.Load();
+        service.OC.tercero.Load();
+        var responses = await service.Post(new ERP.Entities.Integration.PedidoVenta
+        {
+            tipo = "PE", numero = "55", fecha = "2024-03-01", fechacreacion = new DateTime(2024, 3, 1), terceroID1 = "C1", areadatosID = 1,
+            GenerarOrdenDeCompraAutomatica = true,
+            DetallesPedido = { new ERP.Entities.Integration.ItartPedidoVenta { articuloID = "A1", bodegaID = "B1", areadatosID = 1, tarivaID = "19", listprecioID = "L1", cantidadpres = 2m } },
+            DetallesPago = { new ERP.Entities.Integration.ItfpagoPedidoVenta { fpagoID = "EF", vrpago = 2380m } },
+        });
+
+        Assert.Equal(new[] { "Pedido generado exitosamente" }, responses.Select(r => r.Message).ToArray());
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var pedido = check.documento.AsNoTracking().Single(d => d.numero == "0000000055");
+        Assert.Equal((int)EstadoDocumento.Aprobado, pedido.estado);
+        Assert.Equal(TipoPedidoProveedor.PedidoAProveedor.Codigo, check.pediprov.AsNoTracking().Single().tipo);
+        Assert.False(check.documento.Any(d => d.tipo == "OC"));
+        // what the purchase step read: the order just made, with its class, state, customer city, warehouse and line
+        var leido = Assert.Single(await UnitOfWorkEFFactory.Create(check).DocumentoRepo.GetSalesOrderByStateResults(pedido.fecha, pedido.fecha,
+            tipo: ClasesComprobante.Pedido.Codigo, estadosfiltro: new[] { EstadoDocumento.Aprobado }, consolidado: false, docID: pedido.id));
+        Assert.Equal((pedido.id, "PE", "0000000055", ClasesComprobante.Pedido.Codigo, "B1", "Principal", "11001"),
+            (leido.documentID, leido.tipo, leido.numero, leido.ClaseDoc, leido.bodegaID, leido.Bodega, leido.ciudadID));
+        Assert.Equal(check.itart.Where(i => i.documentID == pedido.id).Select(i => i.id).ToList(), leido.Itarts.Select(i => i.id).ToList());
+        Assert.Equal("Aprobado", leido.estado);
+        Assert.False(leido.sel);
+    }
+
     // V7: Pellarel orders, behind the gate: one record per order line, its event and state from the line state
     [Fact]
     public void V7_pellarel_orders_report_each_line_with_its_state()
@@ -257,6 +334,81 @@ public class ServicesTests : IDisposable
         Assert.Contains("cantidad original: 5", ex.Message);
         using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
         Assert.Equal(5m, check.itart.Single().cantidadpres);
+    }
+
+    // V6: approval by credit (fase 4, undo the credit approval) behind the gate: the orders are read by ids, class
+    // Pedido and commercial approval (GetSalesOrderByApprovalResults over the tables); each order read is unapproved
+    // by credit through its row version (the workflow's UPDATE of dbo.documento), gets the Desaprobado state and a log
+    // entry; orders of another class, without commercial approval or not asked for are left alone
+    [Fact]
+    public async Task V6_sales_approval_undoes_the_credit_approval_of_the_asked_commercially_approved_orders()
+    {
+        CreateLicence(10);
+        var ids = new Dictionary<string, int>();
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.tipodoc.Add(new tipodoc { codigo = "PV", nombre = "Pedido de venta", clasedoc = ClasesComprobante.Pedido.Codigo });
+            erp.tipodoc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            erp.tercero.Add(new tercero { id = "C1", nombrecompleto = "Cliente uno", ciudadID = "11001" });
+            documento Pedido(string tipo, string numero, bool? apropedcomer) => new documento
+            {
+                tipo = tipo, tipodocID = tipo, numero = numero, fecha = new DateTime(2024, 3, 1), empresaID = 1, terceroID1 = "C1",
+                apropedcomer = apropedcomer, apropedcarte = true, estado = (int)EstadoDocumento.Aprobado,
+                estadofludoc = EstadosFludoc.AprobaCartera.Codigo, estadoproceso = (int)ERP.Entities.Enums.ProcessingStatus.Procesado,
+                versionfila = new byte[] { 0, 0, 0, 0, 0, 0, 7, (byte)numero[^1] },
+            };
+            var docs = new Dictionary<string, documento>
+            {
+                ["aprobado"] = Pedido("PV", "0000000101", true),
+                ["sinComercial"] = Pedido("PV", "0000000102", null),
+                ["factura"] = Pedido("FV", "0000000103", true),
+                ["noPedido"] = Pedido("PV", "0000000104", true),
+            };
+            docs["aprobado"].itarts.Add(new itart { articuloID = "A1", cantidad = 1m, vrunit = 10m, vrtotal = 10m, orden = 1 });
+            foreach (var d in docs.Values)
+                erp.documento.Add(d);
+            erp.SaveChanges();
+            foreach (var kv in docs)
+                ids[kv.Key] = kv.Value.id;
+        }
+
+        using var service = new ERP.Services.Base.CEDI.SalesApprovalService(PassGate(10));
+        // logtransac's server-side date (the log insert leaves fechaoper to the table), as in the V2 test.
+        using (var cmd = service.OC.Database.GetDbConnection().CreateCommand())
+        {
+            service.OC.Database.OpenConnection();
+            cmd.CommandText = "SELECT sql FROM main.sqlite_master WHERE type = 'table' AND name = 'logtransac'";
+            var create = (string)cmd.ExecuteScalar();
+            service.OC.Database.ExecuteSqlRaw("DROP TABLE main.logtransac");
+            service.OC.Database.ExecuteSqlRaw(create.Replace("\"fechaoper\" TEXT NOT NULL", "\"fechaoper\" TEXT NOT NULL DEFAULT CURRENT_TIMESTAMP"));
+        }
+        // SQL Server's schema dbo on each context the workflow opens: dbo.documento mirrors the orders' approval
+        // columns and row version, and its updates go back to the table.
+        string connectionString = service.OC.Database.GetDbConnection().ConnectionString;
+        service.CreateUoW = () =>
+        {
+            var oc = DCUtil.CrearOC(connectionString, false, false);
+            var db = oc.Database;
+            db.OpenConnection();
+            db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
+            db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, apropedcomer INTEGER, apropedcarte INTEGER, versionfila BLOB)");
+            db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, apropedcomer, apropedcarte, versionfila FROM main.documento");
+            db.ExecuteSqlRaw("CREATE TEMP TRIGGER dbo_documento_update AFTER UPDATE ON dbo.documento BEGIN " +
+                             "UPDATE main.documento SET apropedcomer = NEW.apropedcomer, apropedcarte = NEW.apropedcarte WHERE id = NEW.id; END");
+            return UnitOfWorkEFFactory.Create(oc);
+        };
+
+        var problems = await service.ExecuteSalesApproval(4, new[] { ids["aprobado"], ids["sinComercial"], ids["factura"] });
+
+        Assert.Empty(problems);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var stored = check.documento.AsNoTracking().ToDictionary(d => d.id);
+        Assert.False(stored[ids["aprobado"]].apropedcarte);
+        Assert.Equal((int)EstadoDocumento.Desaprobado, stored[ids["aprobado"]].estado);
+        foreach (var other in new[] { "sinComercial", "factura", "noPedido" })
+            Assert.Equal((true, (int)EstadoDocumento.Aprobado), (stored[ids[other]].apropedcarte, stored[ids[other]].estado));
+        var log = check.logtransac.AsNoTracking().Single();
+        Assert.Equal(("PV", "0000000101", TipoOperacionLog.DesAprobaCartera.Codigo), (log.tipo, log.numero, log.tipooper));
     }
 
     // V2: a mobile electronic invoice already stored on the server but not issued (device state
@@ -360,5 +512,30 @@ public class ServicesTests : IDisposable
         byte[] png = service.GetQRImage("[\"Total,100\",\"NIT,900123\"]");
         Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, png.Take(4).ToArray());
         Assert.Null(service.GetQRImage("[\"sin valor\",\"a,b,c\"]"));
+    }
+
+    /// <summary>SQLite connection that reads "EXEC dbo.name ..." as the rows of table proc_name (a stored procedure's stand-in, as in IntegrationExternalTests).</summary>
+    private sealed class ProcedureRowsConnection : SqliteConnection
+    {
+        public ProcedureRowsConnection(string connectionString) : base(connectionString) { }
+
+        public override SqliteCommand CreateCommand()
+        {
+            using var plain = base.CreateCommand();
+            return new ProcedureRowsCommand { Connection = this, CommandTimeout = plain.CommandTimeout, Transaction = plain.Transaction };
+        }
+
+        private sealed class ProcedureRowsCommand : SqliteCommand
+        {
+            public override string CommandText
+            {
+                get => base.CommandText;
+                set
+                {
+                    var exec = value == null ? null : System.Text.RegularExpressions.Regex.Match(value, @"^\s*EXEC\s+dbo\.(\w+)");
+                    base.CommandText = exec != null && exec.Success ? $"SELECT * FROM proc_{exec.Groups[1].Value}" : value;
+                }
+            }
+        }
     }
 }
