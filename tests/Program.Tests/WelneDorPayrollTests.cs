@@ -489,6 +489,7 @@ public class WelneDorPayrollTests : IDisposable
                 ConceptoNomina("AUXTRA", ClaseConceptoNomina.AuxilioDeTransporte.Codigo, TiposConceptoNomina.Devengado.Codigo);
                 ConceptoNomina("SALUD", ClaseConceptoNomina.SaludTrabajador.Codigo, TiposConceptoNomina.Deducido.Codigo, "PORCSALUD");
                 ConceptoNomina("PENSION", ClaseConceptoNomina.PensionTrabajador.Codigo, TiposConceptoNomina.Deducido.Codigo, "PORCPENSION");
+                dc.histosalario.Add(new histosalario { contratoID = ContratoId, fechadesde = new DateTime(2023, 1, 1), fechahasta = new DateTime(2024, 12, 31), salariobasico = 2000000m });
                 dc.SaveChanges();
                 // The flat procedure reads: the contract in force and its worked hours of the period.
                 var db = dc.Database;
@@ -506,6 +507,7 @@ public class WelneDorPayrollTests : IDisposable
                 var doc = DocNominaFactory.Create(documento, uow, NuevaUoW, periodonomiID: 3);
 
                 var contrato = Assert.Single(doc.ContratosVigentesDTO);
+                Assert.Equal(2000000m, Assert.Single(contrato.SueldosbasicosAplican).salariobasico);   // its salary history in the period
                 Assert.Equal(120m, Assert.Single(doc.horaslabPeriodoDTO).canthoraslab);
                 Assert.Equal(15m, doc.PeriodonomiDTO.dias);
                 Assert.Equal(1300000m, doc.SMLV);
