@@ -15,7 +15,7 @@ namespace Program.Tests;
 /// The console (012) run as its own process, from its own build output (its runtimeconfig, deps and shipped
 /// appsettings.json, whose "Data Source=....db" names are relative to the working folder): C1 argument errors,
 /// C5/C7 Vision/Oceanic flat files into the SQLite stand-in, C6 orders out to a PEDIDOS_ file, C12 Pellarel
-/// through the SOAP and SendGrid stand-ins. Each run gets its own working folder, also used as HOME, so the
+/// through the SOAP and SendGrid stand-ins, C8/C9 WooCommerce up to the shop client. Each run gets its own working folder, also used as HOME, so the
 /// logs (application data: $HOME/.config) land there.
 /// </summary>
 public class ConsoleTests : IDisposable
@@ -270,5 +270,41 @@ public class ConsoleTests : IDisposable
         var direccion = db.DC.direccionpostal.Single(d => d.codigoexterno == "901");
         Assert.Equal("CALLE 10 # 20-30", direccion.direccion);
         Assert.Contains(db.DC.terdircontactrela, r => r.tercerobaseID == cliente.tercerobaseID && r.dircontactbaseID == direccion.dircontactbaseID);
+    }
+
+    // ---- C8 / C9 --------------------------------------------------------------------------------------
+
+    /// <summary>
+    /// Runs `Woocommerce &lt;operation&gt; ERPContext_cyrivik cyrivik` and returns its output and error log. The console
+    /// takes the connection string from the name in args[2] and opens that SQLite file (giving it the schema), reads
+    /// the notification sender there, then builds the shop's REST client from an address, key and secret that it sets
+    /// to "" itself (012 Program.cs, given code: no setting, table row or argument feeds them, and the model's own
+    /// RestAPI property is never assigned). WooCommerceNET's RestAPI refuses an empty address, so no shop (nor a local
+    /// stand-in) can be reached from the console as joined: the run stops there, before the operation's first log
+    /// line, and the failure goes to the logerror.txt file.
+    /// </summary>
+    private string RunWoocommerceUpToTheShopClient(string operacion)
+    {
+        var (code, output) = Run(null, "Woocommerce", operacion, "ERPContext_cyrivik", "cyrivik");
+
+        Assert.Equal(0, code);
+        Assert.True(File.Exists(Path.Combine(_work, "erp_cyrivik.db")), output); // the database of the connection name
+        var logs = Logs("IntegradorWoocommerce", "");
+        var log = Assert.Single(logs, f => f.Replace('\\', '/').Contains("/" + operacion + "_"));
+        Assert.DoesNotContain("WooCommerce iniciada", File.ReadAllText(log)); // the operation never started
+        var error = Assert.Single(logs, f => f.EndsWith("logerror.txt"));
+        return File.ReadAllText(error);
+    }
+
+    [Fact]
+    public void C8_woocommerce_inventory_stops_at_the_shop_client_the_console_builds_with_an_empty_address()
+    {
+        Assert.Contains("(Parameter 'url')", RunWoocommerceUpToTheShopClient("Inventario"));
+    }
+
+    [Fact]
+    public void C9_woocommerce_orders_stop_at_the_shop_client_the_console_builds_with_an_empty_address()
+    {
+        Assert.Contains("(Parameter 'url')", RunWoocommerceUpToTheShopClient("Pedidos"));
     }
 }
