@@ -332,6 +332,15 @@ namespace ERP.DAL
             if (keys.Count == 0)
                 return new List<DocumentElectronicBillingResult>();
 
+            return await BuildElectronicBillingResults(keys.Select(k => (k.id, k.docnomicontratoID)).ToList());
+        }
+
+        /// <summary>
+        /// The electronic-billing rows of the given documents (with their payroll settlement when one is given), read from
+        /// their tables as GetEletronicDocumentsByStateResults describes; a document that does not exist gives no row.
+        /// </summary>
+        private async Task<List<DocumentElectronicBillingResult>> BuildElectronicBillingResults(List<(int id, int? docnomicontratoID)> keys)
+        {
             T Find<K, T>(Dictionary<K, T> map, K key) where T : class => key != null && map.TryGetValue(key, out var value) ? value : null;
 
             var ids = keys.Select(k => k.id).Distinct().ToList();
@@ -382,7 +391,8 @@ namespace ERP.DAL
             var results = new List<DocumentElectronicBillingResult>();
             foreach (var k in keys)
             {
-                var d = documentos[k.id];
+                if (!documentos.TryGetValue(k.id, out var d))
+                    continue;
                 var liquidacion = k.docnomicontratoID == null ? null : Find(liquidaciones, k.docnomicontratoID.Value);
                 string terceroID = liquidacion == null ? d.terceroID1 ?? d.terceroID
                     : empleados.TryGetValue(liquidacion.contratoID, out var empleadoID) ? empleadoID : null;
