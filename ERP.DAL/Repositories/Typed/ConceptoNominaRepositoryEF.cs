@@ -109,7 +109,9 @@ namespace ERP.DAL
             }).ToList();
         }
 
-        private static IEnumerable<string> CodigosDependientes(string lista) =>
-            lista.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        /// <summary>The concept codes listed in conceptosdependientes (none for an empty list).</summary>
+        internal static IEnumerable<string> CodigosDependientes(string lista) =>
+            string.IsNullOrWhiteSpace(lista) ? Enumerable.Empty<string>()
+                : lista.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
     }
 }

@@ -78,14 +78,14 @@ namespace ERP.DAL
                 query = query.Where(r => r.empleadoID == terceroID);
             var rows = query.OrderBy(r => r.n.id).ToList();
 
-            var codigos = rows.Where(r => r.conceptonomina != null).SelectMany(r => CodigosDependientes(r.conceptonomina.conceptosdependientes)).Distinct().ToList();
+            var codigos = rows.Where(r => r.conceptonomina != null).SelectMany(r => ConceptoNominaRepositoryEF.CodigosDependientes(r.conceptonomina.conceptosdependientes)).Distinct().ToList();
             var dependientes = codigos.Count == 0 ? new List<conceptonomina>() : DC.conceptonomina.AsNoTracking().Where(c => codigos.Contains(c.codigo)).ToList();
 
             return rows.Select(r =>
             {
                 r.n.conceptonomina = r.conceptonomina;
                 r.n.periodonomi = r.periodonomi;
-                var codigosDep = CodigosDependientes(r.conceptonomina?.conceptosdependientes).ToList();
+                var codigosDep = ConceptoNominaRepositoryEF.CodigosDependientes(r.conceptonomina?.conceptosdependientes).ToList();
                 return new ConceptoNovDTO
                 {
                     conceptonov = r.n,
@@ -101,9 +101,5 @@ namespace ERP.DAL
                 };
             }).ToList();
         }
-
-        private static IEnumerable<string> CodigosDependientes(string lista) =>
-            string.IsNullOrWhiteSpace(lista) ? Enumerable.Empty<string>()
-                : lista.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
     }
 }
