@@ -239,6 +239,7 @@ namespace ERP.DAL
             var ids = rows.Select(r => r.id).ToList();
             var lineas = await DC.itart.AsNoTracking().Where(i => ids.Contains(i.documentID)).OrderBy(i => i.documentID).ThenBy(i => i.orden).ThenBy(i => i.id)
                 .Select(i => new { i.documentID, i.articuloID }).ToListAsync();
+            var lineasPorDoc = lineas.ToLookup(i => i.documentID);
             return rows.Select(r => new DocumentVerifierResult
             {
                 id = r.id,
@@ -250,7 +251,7 @@ namespace ERP.DAL
                 estado = r.estadofludoc,
                 bodegaOrigenID = r.bodegaID,
                 versionfila = r.versionfila,
-                Itarts = lineas.Where(i => i.documentID == r.id).Select(i => new DocumentVerifierItartResult { articuloID = i.articuloID }).ToList(),
+                Itarts = lineasPorDoc[r.id].Select(i => new DocumentVerifierItartResult { articuloID = i.articuloID }).ToList(),
             }).ToList();
         }
 
@@ -341,8 +342,6 @@ namespace ERP.DAL
         /// </summary>
         private async Task<List<DocumentElectronicBillingResult>> BuildElectronicBillingResults(List<(int id, int? docnomicontratoID)> keys)
         {
-            T Find<K, T>(Dictionary<K, T> map, K key) where T : class => key != null && map.TryGetValue(key, out var value) ? value : null;
-
             var ids = keys.Select(k => k.id).Distinct().ToList();
             var documentos = await DC.documento.AsNoTracking().Where(d => ids.Contains(d.id)).ToDictionaryAsync(d => d.id);
             var nominasIDs = keys.Where(k => k.docnomicontratoID != null).Select(k => k.docnomicontratoID.Value).ToList();
@@ -385,8 +384,10 @@ namespace ERP.DAL
                                    FechaVen = i.fechaven,
                                    Plazo = i.plazo,
                                } }).ToListAsync();
-            var estadosLog = await DC.itestadofe.AsNoTracking().Where(e => ids.Contains(e.documentID)).OrderBy(e => e.fechahora).ThenBy(e => e.id)
-                .Select(e => new { e.documentID, e.docnomicontratoID, e.observac }).ToListAsync();
+            var estadosLog = (await DC.itestadofe.AsNoTracking().Where(e => ids.Contains(e.documentID)).OrderBy(e => e.fechahora).ThenBy(e => e.id)
+                .Select(e => new { e.documentID, e.docnomicontratoID, e.observac }).ToListAsync()).ToLookup(e => e.documentID);
+            var lineasPorDoc = lineas.ToLookup(i => i.documentID);
+            var pagosPorDoc = pagos.ToLookup(p => p.documentID, p => p.pago);
 
             var results = new List<DocumentElectronicBillingResult>();
             foreach (var k in keys)
@@ -443,7 +444,7 @@ namespace ERP.DAL
                     EbDocumentid = d.ebdocumentid?.ToString(),
                     EstadoDocFE = estadoFE,
                     NomEstadoDocumentoFE = Enum.IsDefined(estadoFE) ? estadoFE.ToString() : null,
-                    StatusMessage = estadosLog.LastOrDefault(e => e.documentID == d.id && e.docnomicontratoID == k.docnomicontratoID)?.observac,
+                    StatusMessage = estadosLog[d.id].LastOrDefault(e => e.docnomicontratoID == k.docnomicontratoID)?.observac,
                     versionfila = d.versionfila,
                     DocNomiContratoId = k.docnomicontratoID,
                     VendedorID = d.vendedorID,
@@ -511,7 +512,7 @@ namespace ERP.DAL
                         TareteIVAporcen = d.tarete_ivaID != null && taretes.TryGetValue(d.tarete_ivaID, out var porcentajeIva) ? porcentajeIva : 0,
                         TaricaPorcent = d.taricaID != null && taricas.TryGetValue(d.taricaID, out var pica) ? pica : 0,
                     },
-                    ItartForElectronicBillingResult = lineas.Where(x => x.documentID == d.id).Select(x => new ItartForElectronicBillingResult
+                    ItartForElectronicBillingResult = lineasPorDoc[d.id].Select(x => new ItartForElectronicBillingResult
                     {
                         ArticuloID = x.articuloID,
                         NomArticulo = x.articuloID != null && articulos.TryGetValue(x.articuloID, out var nombre) ? nombre : x.articuloID,
@@ -535,7 +536,7 @@ namespace ERP.DAL
                         TarIvaID = x.tarivaID,
                         TarIvaEsImpoconsumo = x.tarivaID != null && tarivas.TryGetValue(x.tarivaID, out var esinc) && esinc,
                     }).ToList(),
-                    ItFpagoForElectronicBillingResults = pagos.Where(p => p.documentID == d.id).Select(p => p.pago).ToList(),
+                    ItFpagoForElectronicBillingResults = pagosPorDoc[d.id].ToList(),
                 });
             }
             return results;
@@ -585,6 +586,9 @@ namespace ERP.DAL
         public List<DocumentContabResult> GetDocumentHijosForContabResults(int documentoID) =>
             DocumentsForContab(DC.documento.AsNoTracking().Where(d => d.docrela1ID == documentoID).OrderBy(d => d.id));
 
+        /// <summary>The value of the key in the map; null for a null or missing key.</summary>
+        private static T Find<K, T>(Dictionary<K, T> map, K key) where T : class => key != null && map.TryGetValue(key, out var value) ? value : null;
+
         /// <summary>An account id of tariva stored as a number (0: none) as the account code the posting writes.</summary>
         private static string CuentaID(int cuentaID) => cuentaID == 0 ? null : cuentaID.ToString();
 
@@ -610,6 +614,7 @@ namespace ERP.DAL
             var programas = DC.fideprograma.AsNoTracking().Where(p => programasIDs.Contains(p.id)).ToDictionary(p => p.id);
 
             var retes = DC.itimptorete.AsNoTracking().Where(r => ids.Contains(r.documentoID)).OrderBy(r => r.documentoID).ThenBy(r => r.orden).ToList();
+            var retesPorDoc = retes.ToLookup(r => r.documentoID);
             var taretesIDs = docs.SelectMany(d => new[] { d.tareteID, d.taretecreeID, d.tarete_ivaID }).Concat(retes.Select(r => r.tareteID))
                 .Where(t => t != null).Distinct().ToList();
             var taretes = DC.tarete.AsNoTracking().Where(t => taretesIDs.Contains(t.codigo)).ToDictionary(t => t.codigo);
@@ -633,9 +638,10 @@ namespace ERP.DAL
                               num = f.num,
                               terceroID = f.terceroID,
                               vrfpago = f.vrfpago,
-                          }).ToList();
+                          }).ToList().ToLookup(f => f.DocumentoID);
 
             var itarts = DC.itart.AsNoTracking().Where(i => ids.Contains(i.documentID)).OrderBy(i => i.documentID).ThenBy(i => i.orden).ThenBy(i => i.id).ToList();
+            var itartsPorDoc = itarts.ToLookup(i => i.documentID);
             var articulosIDs = itarts.Select(i => i.articuloID).Where(a => a != null).Distinct().ToList();
             var articulos = DC.articulo.AsNoTracking().Where(a => articulosIDs.Contains(a.id))
                 .Select(a => new { a.id, a.nombre, a.tipo, a.grupoctasID }).ToDictionary(a => a.id);
@@ -669,8 +675,6 @@ namespace ERP.DAL
                     CtaDevVenID = c.ctadevvenID,
                 }).ToList(),
             });
-
-            T Find<K, T>(Dictionary<K, T> map, K key) where T : class => key != null && map.TryGetValue(key, out var value) ? value : null;
 
             var results = new List<DocumentContabResult>();
             foreach (var d in docs)
@@ -746,7 +750,7 @@ namespace ERP.DAL
                         VrBomberil = d.vrbomberil,
                         VrImpBolsa = d.vrimpbolsa,
                     },
-                    ItImptoReteResults = retes.Where(r => r.documentoID == d.id).Select(r =>
+                    ItImptoReteResults = retesPorDoc[d.id].Select(r =>
                     {
                         var rete = Find(taretes, r.tareteID);
                         return new DocumentImptoTareteResult
@@ -759,10 +763,10 @@ namespace ERP.DAL
                             VrRetef = r.vrimpuesto,
                         };
                     }).ToList(),
-                    ItFpagoInfoResults = fpagos.Where(f => f.DocumentoID == d.id).ToList(),
+                    ItFpagoInfoResults = fpagos[d.id].ToList(),
                 };
 
-                foreach (var i in itarts.Where(i => i.documentID == d.id))
+                foreach (var i in itartsPorDoc[d.id])
                 {
                     var articulo = Find(articulos, i.articuloID);
                     var tariva = Find(tarivas, i.tarivaID);

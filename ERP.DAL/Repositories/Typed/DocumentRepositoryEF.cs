@@ -211,29 +211,30 @@ namespace ERP.DAL
             var ids = docs.Select(d => d.id).ToList();
 
             var tiposIDs = docs.Select(d => d.tipo).Where(t => t != null).Distinct().ToList();
-            var clases = await DC.tipodoc.AsNoTracking().Where(t => tiposIDs.Contains(t.codigo)).Select(t => new { t.codigo, t.clasedoc }).ToListAsync();
+            var clases = await DC.tipodoc.AsNoTracking().Where(t => tiposIDs.Contains(t.codigo)).ToDictionaryAsync(t => t.codigo, t => t.clasedoc);
             var terceroIDs = docs.Select(d => d.terceroID1).Where(t => t != null).Distinct().ToList();
-            var ciudades = await DC.tercero.AsNoTracking().Where(t => terceroIDs.Contains(t.id)).Select(t => new { t.id, t.ciudadID }).ToListAsync();
+            var ciudades = await DC.tercero.AsNoTracking().Where(t => terceroIDs.Contains(t.id)).ToDictionaryAsync(t => t.id, t => t.ciudadID);
             var bodegasIDs = docs.Select(d => d.bodegaID).Where(b => b != null).Distinct().ToList();
-            var bodegas = await DC.bodega.AsNoTracking().Where(b => bodegasIDs.Contains(b.codigo)).Select(b => new { b.codigo, b.nombre }).ToListAsync();
-            var pedidos = await DC.pedidoventa.AsNoTracking().Where(p => ids.Contains(p.doctoid)).ToListAsync();
+            var bodegas = await DC.bodega.AsNoTracking().Where(b => bodegasIDs.Contains(b.codigo)).ToDictionaryAsync(b => b.codigo, b => b.nombre);
+            var pedidos = (await DC.pedidoventa.AsNoTracking().Where(p => ids.Contains(p.doctoid)).ToListAsync()).ToLookup(p => p.doctoid);
             var lineas = await DC.itart.AsNoTracking().Where(i => ids.Contains(i.documentID))
                 .OrderBy(i => i.orden).ThenBy(i => i.id).Select(i => new { i.id, i.documentID }).ToListAsync();
+            var lineasPorDoc = lineas.ToLookup(i => i.documentID);
 
             return docs.Select(d => new PedidoVentaAprobaResult
             {
                 documentID = d.id,
                 tipo = d.tipo,
                 numero = d.numero,
-                ClaseDoc = clases.FirstOrDefault(t => t.codigo == d.tipo)?.clasedoc,
+                ClaseDoc = d.tipo != null && clases.TryGetValue(d.tipo, out var clase) ? clase : null,
                 estado = ERP.Constants.ConstantsHelper.GetDescription((ERP.Constants.EstadoDocumento)d.estado),
                 estadofludoc = d.estadofludoc,
                 versionfila = d.versionfila,
-                ciudadID = ciudades.FirstOrDefault(t => t.id == d.terceroID1)?.ciudadID,
+                ciudadID = d.terceroID1 != null && ciudades.TryGetValue(d.terceroID1, out var ciudad) ? ciudad : null,
                 bodegaID = d.bodegaID,
-                Bodega = bodegas.FirstOrDefault(b => b.codigo == d.bodegaID)?.nombre,
-                docped = pedidos.FirstOrDefault(p => p.doctoid == d.id),
-                Itarts = lineas.Where(i => i.documentID == d.id).Select(i => new PedidoVentaAprobaItartResult { id = i.id }).ToList(),
+                Bodega = d.bodegaID != null && bodegas.TryGetValue(d.bodegaID, out var bodega) ? bodega : null,
+                docped = pedidos[d.id].FirstOrDefault(),
+                Itarts = lineasPorDoc[d.id].Select(i => new PedidoVentaAprobaItartResult { id = i.id }).ToList(),
             }).ToList();
         }
     }
