@@ -207,11 +207,11 @@ public class ServicesTests : IDisposable
         }
 
         // Through the gate as PassGate goes, on a connection that reads a stored procedure's rows from a table
-        // (proc_<name>) as IntegrationExternalTests does, for the service and the units of work it opens.
+        // (proc_<name>: IntegrationExternalTests.SqlServerDialectConnection), for the service and the units of work it opens.
         licencia licence = LicHelper.GetLicencia(10);
         ERPContext Context()
         {
-            var context = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new ProcedureRowsConnection($"Data Source={licence.servidorbd};Foreign Keys=False")).Options);
+            var context = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection($"Data Source={licence.servidorbd};Foreign Keys=False")).Options);
             context.ChangeTracker.LazyLoadingEnabled = false;
             int enterpriseId = context.pda.Where(p => p.codigo == LicHelper.GetPdaID(10)).Select(p => p.empresaID).Single().Value;
             return LicHelper.ConfigureERPContext(context, $"Data Source={licence.servidorbd}", enterpriseId);
@@ -512,30 +512,5 @@ public class ServicesTests : IDisposable
         byte[] png = service.GetQRImage("[\"Total,100\",\"NIT,900123\"]");
         Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, png.Take(4).ToArray());
         Assert.Null(service.GetQRImage("[\"sin valor\",\"a,b,c\"]"));
-    }
-
-    /// <summary>SQLite connection that reads "EXEC dbo.name ..." as the rows of table proc_name (a stored procedure's stand-in, as in IntegrationExternalTests).</summary>
-    private sealed class ProcedureRowsConnection : SqliteConnection
-    {
-        public ProcedureRowsConnection(string connectionString) : base(connectionString) { }
-
-        public override SqliteCommand CreateCommand()
-        {
-            using var plain = base.CreateCommand();
-            return new ProcedureRowsCommand { Connection = this, CommandTimeout = plain.CommandTimeout, Transaction = plain.Transaction };
-        }
-
-        private sealed class ProcedureRowsCommand : SqliteCommand
-        {
-            public override string CommandText
-            {
-                get => base.CommandText;
-                set
-                {
-                    var exec = value == null ? null : System.Text.RegularExpressions.Regex.Match(value, @"^\s*EXEC\s+dbo\.(\w+)");
-                    base.CommandText = exec != null && exec.Success ? $"SELECT * FROM proc_{exec.Groups[1].Value}" : value;
-                }
-            }
-        }
     }
 }
