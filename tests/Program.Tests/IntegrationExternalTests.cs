@@ -74,9 +74,13 @@ public class IntegrationExternalTests : IDisposable
         }
     }
 
+    /// <summary>A context on the SQLite file through a SqlServerDialectConnection.</summary>
+    internal static ERPContext DialectContext(string connectionString) =>
+        new(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new SqlServerDialectConnection(connectionString)).Options);
+
     private UnitOfWorkEF NewDialectUnitOfWork()
     {
-        var dc = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new SqlServerDialectConnection(ConnectionString)).Options);
+        var dc = DialectContext(ConnectionString);
         dc.Database.EnsureCreated();
         return UnitOfWorkEFFactory.Create(dc);
     }

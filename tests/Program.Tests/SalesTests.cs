@@ -24,8 +24,7 @@ public class SalesTests : IDisposable
     private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ConnectionString));
     private UnitOfWorkEF NewDialectUnitOfWork()
     {
-        var dc = new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>()
-            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options);
+        var dc = IntegrationExternalTests.DialectContext(ConnectionString);
         dc.Database.EnsureCreated();
         return UnitOfWorkEFFactory.Create(dc);
     }

@@ -211,7 +211,7 @@ public class ServicesTests : IDisposable
         licencia licence = LicHelper.GetLicencia(10);
         ERPContext Context()
         {
-            var context = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection($"Data Source={licence.servidorbd};Foreign Keys=False")).Options);
+            var context = IntegrationExternalTests.DialectContext($"Data Source={licence.servidorbd};Foreign Keys=False");
             context.ChangeTracker.LazyLoadingEnabled = false;
             int enterpriseId = context.pda.Where(p => p.codigo == LicHelper.GetPdaID(10)).Select(p => p.empresaID).Single().Value;
             return LicHelper.ConfigureERPContext(context, $"Data Source={licence.servidorbd}", enterpriseId);

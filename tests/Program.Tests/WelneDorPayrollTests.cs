@@ -397,8 +397,7 @@ public class WelneDorPayrollTests : IDisposable
         const string otro = "79000111";
 
         // The flat reads stay procedures: their rows come from proc_ tables (SqlServerDialectConnection).
-        using var uow = UnitOfWorkEFFactory.Create(new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>()
-            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options));
+        using var uow = UnitOfWorkEFFactory.Create(IntegrationExternalTests.DialectContext(ConnectionString));
         var dc = uow.DC;
         var db = dc.Database;
         db.EnsureCreated();
@@ -455,8 +454,7 @@ public class WelneDorPayrollTests : IDisposable
     /// </summary>
     private sealed class DialectApplication(string connectionString) : ERPApplication(connectionString)
     {
-        public override ERP.DAL.Core.ERPContext CreateNewERPContext() => new(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>()
-            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options);
+        public override ERP.DAL.Core.ERPContext CreateNewERPContext() => IntegrationExternalTests.DialectContext(ConnectionString);
     }
 
     [Fact]

@@ -49,8 +49,7 @@ public class WelneDorSalesTests : IDisposable
     // The stored procedures a job calls read the rows of the table proc_<name> (see IntegrationExternalTests).
     private UnitOfWorkEF NewDialectUnitOfWork()
     {
-        var dc = new ERPContext(new DbContextOptionsBuilder<ERPContext>()
-            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection(ConnectionString)).Options);
+        var dc = IntegrationExternalTests.DialectContext(ConnectionString);
         dc.Database.EnsureCreated();
         dc.SetConfigAppDataAccess(new ConfigAppDataAccess { CurrentTransactionEnterpriseID = 1, CurrentUser = "tester" });
         return UnitOfWorkEFFactory.Create(dc);
