@@ -42,6 +42,12 @@ namespace ERP.DAL
         {
             var hijos = DbSet.AsNoTracking().Select(g => new { g.codigo, g.grupopadre }).ToList()
                 .Where(g => g.grupopadre != null).ToLookup(g => g.grupopadre, g => g.codigo);
+            return HijosIds(grupoID, hijos);
+        }
+
+        /// <summary>The group and all the groups below it in the tree given as each group's children (none for no group).</summary>
+        internal static List<string> HijosIds(string grupoID, ILookup<string, string> hijos)
+        {
             var ids = new List<string>();
             var pendientes = new Queue<string>();
             pendientes.Enqueue(grupoID);

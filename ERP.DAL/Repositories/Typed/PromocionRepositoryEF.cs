@@ -108,7 +108,7 @@ namespace ERP.DAL
                         proveedorID = a.proveedorID,
                         bodegaID = a.bodegaID,
                         cantidad = a.cantidad,
-                        GrupoJerarqIds = GrupoYDescendientes(a.grupoID, hijos),
+                        GrupoJerarqIds = GrupoRepositoryEF.HijosIds(a.grupoID, hijos),
                     });
                 }
                 foreach (condicionpromo c in p.condicionpromos.OrderBy(c => c.id))
@@ -139,26 +139,6 @@ namespace ERP.DAL
                 resultados.Add(promo);
             }
             return resultados;
-        }
-
-        /// <summary>The group and every group below it (empty when the entry names no group).</summary>
-        private static List<string> GrupoYDescendientes(string grupoID, ILookup<string, string> hijos)
-        {
-            var ids = new List<string>();
-            if (string.IsNullOrEmpty(grupoID))
-                return ids;
-            var pendientes = new Queue<string>();
-            pendientes.Enqueue(grupoID);
-            while (pendientes.Count > 0)
-            {
-                string actual = pendientes.Dequeue();
-                if (string.IsNullOrEmpty(actual) || ids.Contains(actual))
-                    continue;
-                ids.Add(actual);
-                foreach (string hijo in hijos?[actual] ?? Enumerable.Empty<string>())
-                    pendientes.Enqueue(hijo);
-            }
-            return ids;
         }
     }
 }
