@@ -86,10 +86,10 @@ public class IntegrationExternalTests : IDisposable
     }
 
     /// <summary>A request the local service received.</summary>
-    private sealed record Seen(string Method, string Path, string Body, string Authorization, string ContentType);
+    internal sealed record Seen(string Method, string Path, string Body, string Authorization, string ContentType);
 
     /// <summary>HTTP listener on a free port of 127.0.0.1 answering with the given handler.</summary>
-    private sealed class LocalService : IDisposable
+    internal sealed class LocalService : IDisposable
     {
         private readonly HttpListener _listener = new();
         private readonly Func<Seen, (int Status, string ContentType, string Text)> _answer;

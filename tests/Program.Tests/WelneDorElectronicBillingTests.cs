@@ -27,50 +27,25 @@ namespace Program.Tests;
 [Collection("EB e-documents")]
 public class WelneDorElectronicBillingTests : IDisposable
 {
-    private readonly HttpListener listener = new();
+    private readonly IntegrationExternalTests.LocalService service;
     private readonly string baseUrl;
-    private readonly List<(string Path, string Body)> seen = new();
+    private List<IntegrationExternalTests.Seen> seen => service.Seen;
     private readonly string dbPath = Path.Combine(Path.GetTempPath(), $"welnedor-eb-{Guid.NewGuid():N}.db");
 
     public WelneDorElectronicBillingTests()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        baseUrl = $"http://127.0.0.1:{port}/";
-        listener.Prefixes.Add(baseUrl);
-        listener.Start();
-        _ = Task.Run(ServeAsync);
-    }
-
-    private async Task ServeAsync()
-    {
-        while (listener.IsListening)
+        service = new IntegrationExternalTests.LocalService(request => request.Path switch
         {
-            HttpListenerContext ctx;
-            try { ctx = await listener.GetContextAsync(); }
-            catch { return; }
-            var body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
-            lock (seen) seen.Add((ctx.Request.Url.AbsolutePath, body));
-            var (status, text) = ctx.Request.Url.AbsolutePath switch
-            {
-                "/connect/token" => (200, "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
-                "/api/Factus/Dian/SendIndividualInvoice" => (200, "{\"Cufe\":\"cufe-vm-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
-                _ => (404, ""),
-            };
-            ctx.Response.StatusCode = status;
-            ctx.Response.ContentType = "application/json";
-            var bytes = Encoding.UTF8.GetBytes(text);
-            ctx.Response.ContentLength64 = bytes.Length;
-            await ctx.Response.OutputStream.WriteAsync(bytes);
-            ctx.Response.Close();
-        }
+            "/connect/token" => (200, "application/json", "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
+            "/api/Factus/Dian/SendIndividualInvoice" => (200, "application/json", "{\"Cufe\":\"cufe-vm-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
+            _ => (404, "application/json", ""),
+        });
+        baseUrl = service.BaseUrl;
     }
 
     public void Dispose()
     {
-        listener.Close();
+        service.Dispose();
         SqliteConnection.ClearAllPools();
         if (File.Exists(dbPath))
             File.Delete(dbPath);
