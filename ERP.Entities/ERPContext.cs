@@ -1,4 +1,5 @@
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
 using ERP.Entities;
 
 namespace ERP.DAL.Core
@@ -256,6 +257,17 @@ namespace ERP.DAL.Core
         public virtual DbSet<ventasDw> ventasDw { get; set; }
         public virtual DbSet<versionsincro> versionsincro { get; set; }
         public virtual DbSet<zona> zona { get; set; }
+
+        /// <summary>
+        /// Lazy-loading proxies on every provider: the ERP code reads navigations it never includes and switches
+        /// ChangeTracker.LazyLoadingEnabled. As in EF6, an Include on a derived navigation is skipped and a navigation
+        /// read after the context is disposed stays unloaded instead of throwing.
+        /// </summary>
+        protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
+        {
+            optionsBuilder.UseLazyLoadingProxies().ConfigureWarnings(w => w.Ignore(
+                CoreEventId.NavigationBaseIncludeIgnored, CoreEventId.LazyLoadOnDisposedContextWarning));
+        }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
