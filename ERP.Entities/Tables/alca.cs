@@ -11,6 +11,7 @@ namespace ERP.Entities
         public string detalle { get; set; }
         public decimal entrega { get; set; }
         public decimal entregaoriginal { get; set; }
+        public int? documentoreferenciainiID { get; set; }
         public virtual documento documentoreferenciaini { get; set; }
     }
 }

@@ -14,6 +14,7 @@ namespace ERP.Entities
         public DateTime fupdate { get; set; }
         public string kitID { get; set; }
         public decimal? valor { get; set; }
+        public int? presentacionID { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual articulo kit { get; set; }
         public virtual presentacion presentacion { get; set; }

@@ -9,6 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int orden { get; set; }
         public int tipoatributoID { get; set; }
+        public int valorID { get; set; }
         public virtual artvalor artvalor { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public int articulobasevarianteID { get; set; }
+        public long? articulobaseID { get; set; }
         public string articuloID { get; set; }
         public string bodegaID { get; set; }
         public DateTime fcreo { get; set; }

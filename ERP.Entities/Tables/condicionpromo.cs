@@ -29,6 +29,8 @@ namespace ERP.Entities
         public string tipodocID { get; set; }
         public string vendedorID { get; set; }
         public decimal vrveneficio { get; set; }
+        public string listprecioID { get; set; }
+        public long? articulobaseID { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual articulobase articulobase { get; set; }
         public virtual ciudad ciudad { get; set; }

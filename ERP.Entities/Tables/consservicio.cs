@@ -11,6 +11,7 @@ namespace ERP.Entities
         public decimal cantidad { get; set; }
         public int? contratocopID { get; set; }
         public decimal valor { get; set; }
+        public string articuloID { get; set; }
         public virtual articulo articulo { get; set; }
     }
 }

@@ -189,6 +189,15 @@ namespace ERP.Entities
         public decimal vrsubtotal { get; set; }
         public decimal vrtotal { get; set; }
         public decimal vrtotalextranjero { get; set; }
+        public string ciudadID { get; set; }
+        public long? direccionpostalcobroID { get; set; }
+        public long? direccionpostalenvioID { get; set; }
+        public long? infocontactocobroID { get; set; }
+        public long? infocontactoenvioID { get; set; }
+        public string paisID { get; set; }
+        public int? placaID { get; set; }
+        public int? planentregaID { get; set; }
+        public int? precioID { get; set; }
         public virtual areadatos areadatos { get; set; }
         public virtual bodega bodega { get; set; }
         public virtual ccosto ccosto { get; set; }

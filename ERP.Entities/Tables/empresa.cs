@@ -68,6 +68,8 @@ namespace ERP.Entities
         public string tprevfiscal { get; set; }
         public bool UtilizaPreciosPOS { get; set; }
         public bool utjorfis { get; set; }
+        public int? periodoID { get; set; }
+        public string reteftepagarID { get; set; }
         public virtual periodos periodo { get; set; }
         public virtual tarete reteftedescon { get; set; }
         public virtual tarete reteftepagar { get; set; }

@@ -14,6 +14,9 @@ namespace ERP.Entities
         public string observac { get; set; }
         public int? planientregaID { get; set; }
         public string usuario { get; set; }
+        public int? itartID { get; set; }
+        public int? planientregadtID { get; set; }
+        public int empresaID { get; set; }
         public virtual documento documento { get; set; }
         public virtual itart itart { get; set; }
         public virtual planientrega planientrega { get; set; }

@@ -26,6 +26,7 @@ namespace ERP.Entities
         public decimal? redondefectifactor { get; set; }
         /// <summary>Rounding method (FormulasRedondeo code) of cash payments.</summary>
         public string redondefectimetodo { get; set; }
+        public string terceroID { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(redondefectifpagoID))]
         public virtual fpago redondefectifpago { get; set; }
         public int tipo { get; set; }

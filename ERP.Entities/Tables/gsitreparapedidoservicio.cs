@@ -7,12 +7,17 @@ namespace ERP.Entities
     public partial class gsitreparapedidoservicio
     {
         public int id { get; set; }
-        public int? areasintomaID { get; set; }
-        public int? condicionID { get; set; }
+        public long? areasintomaID { get; set; }
+        public long? condicionID { get; set; }
         public string descripcion { get; set; }
-        public int? diagnosticoID { get; set; }
-        public int? resolucionID { get; set; }
+        public long? diagnosticoID { get; set; }
+        public long? resolucionID { get; set; }
         public int? trabajadorID { get; set; }
+        public long? areadiagnosticoID { get; set; }
+        public long? etapareparacionID { get; set; }
+        public long objetoservicioID { get; set; }
+        public long pedidoservicioID { get; set; }
+        public long relacionobjetoservicioID { get; set; }
         public virtual gsareadiagnostico gsareadiagnostico { get; set; }
         public virtual gsareasintoma gsareasintoma { get; set; }
         public virtual gscondicion gscondicion { get; set; }

@@ -100,6 +100,8 @@ namespace ERP.Entities
         public decimal? vrvalor1 { get; set; }
         public decimal? vrvalor2 { get; set; }
         public decimal? vrvalor3 { get; set; }
+        public int? devolcausalID { get; set; }
+        public int? itpedreladoccediID { get; set; }
         public virtual areadatos areadatos { get; set; }
         public virtual artcatalogo artcatalogo { get; set; }
         public virtual articulo articulo { get; set; }

@@ -9,6 +9,7 @@ namespace ERP.Entities
         public int id { get; set; }
         public int itcontabafectadoID { get; set; }
         public int itcontaborigenID { get; set; }
+        public int documentID { get; set; }
         public virtual documento documento { get; set; }
     }
 }

@@ -14,6 +14,7 @@ namespace ERP.Entities
         public string tareteID { get; set; }
         public decimal vrbaseimponible { get; set; }
         public decimal vrimpuesto { get; set; }
+        public int? itartID { get; set; }
         public virtual documento documento { get; set; }
         public virtual itart itart { get; set; }
         public virtual tarete tarete { get; set; }

@@ -39,6 +39,7 @@ namespace ERP.Entities
         public bool solotiempo { get; set; }
         public string tercerofondoID { get; set; }
         public decimal valor { get; set; }
+        public int? itnomiresolformulaID { get; set; }
         public virtual conceptonomina conceptonomina { get; set; }
         public virtual conceptonov conceptonov { get; set; }
         public virtual contrato contrato { get; set; }

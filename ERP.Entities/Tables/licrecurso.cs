@@ -7,6 +7,7 @@ namespace ERP.Entities
     public partial class licrecurso
     {
         public int id { get; set; }
+        public int? cuentausuarioID { get; set; }
         public virtual liccuentausuario liccuentausuario { get; set; }
     }
 }

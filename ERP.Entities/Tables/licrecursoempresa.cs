@@ -10,6 +10,7 @@ namespace ERP.Entities
         public string cadenaconexiondb { get; set; }
         public string descripcion { get; set; }
         public string seriallicencia { get; set; }
+        public int? recursoID { get; set; }
         public virtual licrecurso licrecurso { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace ERP.Entities
     {
         public int id { get; set; }
         public string tercerousuario { get; set; }
+        public int? moduloempresaID { get; set; }
         public virtual licmoduloempresa licmoduloempresa { get; set; }
     }
 }

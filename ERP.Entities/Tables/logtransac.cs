@@ -15,5 +15,7 @@ namespace ERP.Entities
         public string tipo { get; set; }
         public string tipooper { get; set; }
         public string usuario { get; set; }
+        public string terceroID { get; set; }
+        public string articuloID { get; set; }
     }
 }

@@ -15,6 +15,7 @@ namespace ERP.Entities
         public int serviciotransporte { get; set; }
         public int tipoempaque { get; set; }
         public decimal vrtotaldoc { get; set; }
+        public int planientregaID { get; set; }
         public virtual documento documento { get; set; }
         public virtual planientrega planientrega { get; set; }
     }

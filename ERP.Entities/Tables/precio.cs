@@ -30,6 +30,7 @@ namespace ERP.Entities
         public decimal? valormivaincl { get; set; }
         public DateTime vigenciaFinal { get; set; }
         public DateTime vigenciaInicial { get; set; }
+        public int? precioID { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual precio precio1 { get; set; }
     }

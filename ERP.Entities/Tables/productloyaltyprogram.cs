@@ -9,6 +9,7 @@ namespace ERP.Entities
         public int Id { get; set; }
         public bool active { get; set; }
         public int loyaltyprogramId { get; set; }
+        public string productId { get; set; }
         public virtual articulo articulo { get; set; }
         public virtual fideprograma fideprograma { get; set; }
     }

@@ -31,6 +31,7 @@ namespace ERP.Entities
         public string tipobeneficio { get; set; }
         public bool vie { get; set; }
         public decimal VrVeneficioDefinitivo { get; set; }
+        public int? grupopromoID { get; set; }
         public virtual ICollection<artspromo> artspromos { get; set; }
         public virtual ICollection<condicionpromo> condicionpromos { get; set; }
         public virtual grupopromo grupopromo { get; set; }

@@ -14,5 +14,6 @@ namespace ERP.Entities
         public int? tarivafleteID { get; set; }
         public decimal vrcosto { get; set; }
         public decimal vrcostoflete { get; set; }
+        public int provartID { get; set; }
     }
 }

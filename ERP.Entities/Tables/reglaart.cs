@@ -12,6 +12,8 @@ namespace ERP.Entities
         public string lineaID { get; set; }
         public string marcaID { get; set; }
         public string proveedorID { get; set; }
+        public int? metaID { get; set; }
+        public int reglaID { get; set; }
         public virtual meta meta { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace ERP.Entities
     public partial class revelacion
     {
         public int id { get; set; }
+        public int? documentID { get; set; }
         public virtual documento documento { get; set; }
     }
 }

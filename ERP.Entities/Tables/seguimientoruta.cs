@@ -17,6 +17,7 @@ namespace ERP.Entities
         public string terceroID { get; set; }
         public string tipo { get; set; }
         public string vendedorID { get; set; }
+        public int? rutavenprogramacionID { get; set; }
         public virtual rutavenprogramacion rutavenprogramacion { get; set; }
     }
 }

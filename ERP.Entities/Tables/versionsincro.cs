@@ -10,5 +10,6 @@ namespace ERP.Entities
         public DateTime? fechahora { get; set; }
         public int numversion { get; set; }
         public string tabla { get; set; }
+        public int empresaID { get; set; }
     }
 }

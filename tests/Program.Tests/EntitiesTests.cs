@@ -41,4 +41,14 @@ public class EntitiesTests
             Assert.All(doc.itarts, i => Assert.Same(doc, i.documento));
         }
     }
+
+    [Fact]
+    public void Model_binds_every_relation_to_a_column_of_its_table()
+    {
+        using var context = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite("Data Source=:memory:").Options);
+        var shadow = context.Model.GetEntityTypes().SelectMany(e => e.GetForeignKeys())
+            .Where(fk => fk.Properties.Any(p => p.IsShadowProperty()))
+            .Select(fk => $"{fk.DeclaringEntityType.ClrType.Name}.{string.Join(",", fk.Properties.Select(p => p.Name))} -> {fk.PrincipalEntityType.ClrType.Name}.{fk.DependentToPrincipal?.Name}/{fk.PrincipalToDependent?.Name}");
+        Assert.True(!shadow.Any(), string.Join("\n", shadow));
+    }
 }
