@@ -276,6 +276,7 @@ namespace ERP.Core
             doc.itfpagos = Itfpagos;
             ItTrans = new ObservableCollection<ittran>(doc.ittrans.OrderBy(i => i.orden));
             Itcontabs = new ObservableCollection<itcontab>(doc.itcontabs.OrderBy(i => i.orden));
+            doc.itcontabs = Itcontabs;
             OnPropertyChanged(nameof(Documento));
         }
 

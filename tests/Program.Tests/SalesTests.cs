@@ -35,7 +35,7 @@ public class SalesTests : IDisposable
     /// <summary>
     /// Invoice and order types (cash by default), the company, price list L1, VAT 19% and 0%, income withholding
     /// 2.5% and CREE 0.4%, customers C1 (withholding agent, list L1) and C2 (list L1), articles A1 (VAT 19%,
-    /// 1000), A2 (VAT 0%, 500) and A3 (no price).
+    /// 1000), A2 (VAT 0%, 500) and A3 (no price), and invoice header FV-0000000001.
     /// </summary>
     private static void SeedMaster(UnitOfWorkEF uow)
     {
@@ -61,25 +61,21 @@ public class SalesTests : IDisposable
         }
         uow.GetRepository<precio>().Add(new precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, vigenciaInicial = new DateTime(2020, 1, 1) });
         uow.GetRepository<precio>().Add(new precio { articuloID = "A2", listprecioID = "L1", valor = 500m, vigenciaInicial = new DateTime(2020, 1, 1) });
+        // an invoice header (customer still to be set); its CREE rate is already chosen (the company's rate is a T-SQL function)
+        uow.GetRepository<documento>().Add(new documento { tipo = "FV", numero = "0000000001", fecha = Fecha, bodegaID = "B1", empresaID = 1, taretecreeID = "CREE04" });
         uow.Save();
     }
 
-    /// <summary>An invoice header (customer still to be set); its CREE rate is already chosen (the company's rate is a T-SQL function).</summary>
-    private static SalesDocument NewInvoice(UnitOfWorkEF uow)
-    {
-        var d = new documento { tipo = "FV", numero = "0000000001", fecha = Fecha, bodegaID = "B1", empresaID = 1, taretecreeID = "CREE04" };
-        uow.GetRepository<documento>().Add(d);
-        uow.Save();
-        return new SalesDocument(uow, d, null);
-    }
+    /// <summary>The invoice header of SeedMaster, opened as a sales document.</summary>
+    private static SalesDocument NewInvoice(UnitOfWorkEF uow) => new SalesDocument(uow, uow.GetRepository<documento>().Get(d => d.tipo == "FV"), null);
 
     private static articulo Art(UnitOfWorkEF uow, string id) => uow.GetRepository<articulo>().Get(a => a.id == id);
 
     [Fact]
     public void S1_invoice_with_two_items_is_priced_discounted_taxed_withheld_paid_validated_and_saved()
     {
+        using (var seed = NewUnitOfWork()) SeedMaster(seed);
         using var uow = NewDialectUnitOfWork();
-        SeedMaster(uow);
         var doc = NewInvoice(uow);
         doc.SetCliente("C1");                                       // price list L1, income withholding RF25, cash
 
@@ -117,8 +113,8 @@ public class SalesTests : IDisposable
     [Fact]
     public void S1_rules_a_repeated_article_a_quantity_of_zero_and_an_item_without_price_are_refused()
     {
+        using (var seed = NewUnitOfWork()) SeedMaster(seed);
         using var uow = NewUnitOfWork();
-        SeedMaster(uow);
         var doc = NewInvoice(uow);
         doc.SetCliente("C1");
         doc.AddItart(Art(uow, "A1"), 1m);
@@ -184,7 +180,7 @@ public class SalesTests : IDisposable
         {
             var p = new promocion
             {
-                id = id, nombre = nombre, tipobeneficio = tipo, acumulable = true, activa = true, grupopromo = grupo,
+                id = id, nombre = nombre, tipobeneficio = tipo, acumulable = true, activa = true, grupopromoID = grupo.id,
                 fdesde = new DateTime(2026, 1, 1), fhasta = new DateTime(2026, 1, 31),
                 lun = true, mar = true, mie = true, jue = true, vie = true, sab = true, dom = true,
             };
@@ -262,8 +258,8 @@ public class SalesTests : IDisposable
     [Fact]
     public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_is_saved()
     {
+        using (var seed = NewUnitOfWork()) SeedMaster(seed);
         using var uow = NewDialectUnitOfWork();
-        SeedMaster(uow);
         var origen = new ERP.Entities.DTO.documentoDTO
         {
             tipo = "PE", numero = "0000000007", clienteID = "C1", clasedoc = "PE", observac = "Urgente",
@@ -297,17 +293,19 @@ public class SalesTests : IDisposable
     [Fact]
     public async Task S4_cash_receipt_of_an_invoice_takes_the_income_withholding_and_is_validated_and_saved()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedMaster(seed);
+            seed.GetRepository<tipodoc>().Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = "RC" });
+            seed.GetRepository<documento>().Add(new documento { tipo = "RC", numero = "0000000001", fecha = DateTime.Today, fecha1 = DateTime.Today, terceroID1 = "C1", empresaID = 1 });
+            seed.Save();
+        }
         using (var uow = NewUnitOfWork())
         {
-            SeedMaster(uow);
-            uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = "RC" });
-            // The receipt pays the receivable of invoice FV-0000000001 (1,000,000), received today.
-            var rc = new documento { tipo = "RC", numero = "0000000001", fecha = DateTime.Today, fecha1 = DateTime.Today, terceroID1 = "C1", empresaID = 1 };
-            rc.itcontabs.Add(new itcontab { cuentaID = "130505", terceroID = "C1", credito = 1000000m, tdr = "FV", numdocr = "0000000001", orden = 1 });
-            uow.GetRepository<documento>().Add(rc);
-            uow.Save();
-
+            var rc = uow.GetRepository<documento>().Get(d => d.tipo == "RC");
             var recibo = new ReceiptDocument(uow, rc, null);
+            // The receipt pays the receivable of invoice FV-0000000001 (1,000,000), added as the receipts upload adds it.
+            recibo.Itcontabs.Add(new itcontab { cuentaID = "130505", terceroID = "C1", credito = 1000000m, tdr = "FV", numdocr = "0000000001", orden = 1 });
             var reteFuente = new tarete { codigo = "RF25", porcentaje = 2.5m, baseminima = 100000m };
 
             Assert.Equal(0m, recibo.GetCalculoReteFte(reteFuente, 50000m));        // below the rate's minimum base
@@ -329,24 +327,27 @@ public class SalesTests : IDisposable
         Assert.Equal(975000m, guardado.vrtotal);
         Assert.Equal(25000m, guardado.vrretef);
         Assert.Equal(975000m, otra.GetRepository<itfpago>().GetQuery().Where(f => f.documentID == guardado.id).Sum(f => f.vrfpago));
+        Assert.Equal(1000000m, otra.GetRepository<itcontab>().GetQuery().Where(c => c.documentID == guardado.id).Sum(c => c.credito));
     }
 
     [Fact]
     public async Task S5_stock_is_reserved_for_a_sales_order_up_to_what_is_free_with_no_promotions_in_force()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedMaster(seed);
+            // Opening balances in B1: 5 of A1, 10 of A2; 3 of A2 already reserved by another order.
+            seed.GetRepository<tipodoc>().Add(new tipodoc { codigo = "SI", nombre = "Saldos iniciales", clasedoc = "SI", bodegaID = "B1" });
+            var saldos = new documento { tipo = "SI", numero = "0000000001", fecha = new DateTime(2026, 1, 1), bodegaID = "B1", empresaID = 1 };
+            saldos.itarts.Add(new itart { articuloID = "A1", bodegaID = "B1", cantidad = 5m, cantidadpres = 5m, factorpres = 1m });
+            saldos.itarts.Add(new itart { articuloID = "A2", bodegaID = "B1", cantidad = 10m, cantidadpres = 10m, factorpres = 1m });
+            seed.GetRepository<documento>().Add(saldos);
+            seed.GetRepository<separado>().Add(new separado { articuloID = "A2", bodegaID = "B1", cantidad = 3m });
+            seed.GetRepository<documento>().Add(new documento { tipo = "PE", numero = "0000000001", fecha = Fecha, bodegaID = "B1", empresaID = 1 });
+            seed.Save();
+        }
         using var uow = NewUnitOfWork();
-        SeedMaster(uow);
-        // Opening balances in B1: 5 of A1, 10 of A2; 3 of A2 already reserved by another order.
-        uow.GetRepository<tipodoc>().Add(new tipodoc { codigo = "SI", nombre = "Saldos iniciales", clasedoc = "SI", bodegaID = "B1" });
-        var saldos = new documento { tipo = "SI", numero = "0000000001", fecha = new DateTime(2026, 1, 1), bodegaID = "B1", empresaID = 1 };
-        saldos.itarts.Add(new itart { articuloID = "A1", bodegaID = "B1", cantidad = 5m, cantidadpres = 5m, factorpres = 1m });
-        saldos.itarts.Add(new itart { articuloID = "A2", bodegaID = "B1", cantidad = 10m, cantidadpres = 10m, factorpres = 1m });
-        uow.GetRepository<documento>().Add(saldos);
-        uow.GetRepository<separado>().Add(new separado { articuloID = "A2", bodegaID = "B1", cantidad = 3m });
-        var pedido = new documento { tipo = "PE", numero = "0000000001", fecha = Fecha, bodegaID = "B1", empresaID = 1 };
-        uow.GetRepository<documento>().Add(pedido);
-        uow.Save();
-
+        var pedido = uow.GetRepository<documento>().Get(d => d.tipo == "PE");
         var orden = new SalesDocument(uow, pedido, null);
         orden.SetCliente("C1");
         var a1 = orden.AddItart(Art(uow, "A1"), 8m);
