@@ -152,8 +152,9 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W1: the queued job of a saved document is claimed with T-SQL against dbo.proceso; on SQLite the
-    // claim fails and the job stays pending (estado 0) instead of being half processed.
+    // W1: the task manager reads the queue (pending tasks, then the queued document) from the tables
+    // and hands the document job to its executor, which claims it with T-SQL against dbo.proceso; on
+    // SQLite the claim fails and the job stays pending (estado 0) instead of being half processed.
     [Fact]
     public async Task W1_queued_document_job_run_stops_at_the_TSQL_claim_and_the_job_stays_pending()
     {
@@ -170,17 +171,12 @@ public class WelneDorDocumentsTests : IDisposable
             jobId = uow.DC.proceso.Single().id;
         }
 
-        using (var uow = NewUnitOfWork())
-        {
-            var job = uow.DC.proceso.Single(p => p.id == jobId);
-            var config = (ConfiguracionProcesoDocumentoBase)DatosExtraHelper.GetObjectFromJson(job.parametros);
-            var doc = uow.DC.documento.Include(d => d.tipodoc).Include(d => d.itarts).Single(d => d.id == config.DocumentoID);
-            var queued = new QueueDocument { documentoID = doc.id, documento = doc, TipoDoc = doc.tipodoc, tipo = doc.tipo, numero = doc.numero };
-            var task = new ProcesoResult { id = job.id, estado = job.estado, parametros = job.parametros, ConfigProcesoDocumento = config };
-
-            var executor = new ProcessTaskManagerExecute(uow, NewUnitOfWork, new LogTaskListener());
-            await Assert.ThrowsAnyAsync<Exception>(() => executor.ProcessDocument(task, queued, config));
-        }
+        var manager = new ProcessTaskManager(NewUnitOfWork);
+        var error = await Assert.ThrowsAnyAsync<Exception>(() => manager.LoadTasksSchedulers());
+        Assert.Contains("dbo.proceso", error.Message);
+        var task = Assert.Single(manager.tareasprogramadasResults);
+        Assert.Equal(jobId, task.id);
+        Assert.EndsWith("FV-0000000043", task.tarea);
 
         using (var uow = NewUnitOfWork())
         {

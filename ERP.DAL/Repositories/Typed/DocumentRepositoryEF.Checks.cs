@@ -839,16 +839,30 @@ namespace ERP.DAL
         public List<VisionPedidoResult> GetItartVisionPedidoResult(string clasedoc, DateTime? fechaDesde, DateTime? fechaHasta) =>
             DC.ExecuteProcedure<VisionPedidoResult>("GetItartVisionPedidoResult", ("clasedoc", clasedoc), ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta));
 
-        /// <summary>The document (or the documents) waiting in the process queue, each with its document (and its lines) and its document type loaded.</summary>
+        /// <summary>
+        /// The document (or the documents) waiting in the process queue (estadoproceso neither processed, 1, nor being processed, 4),
+        /// each with its document (and its lines) and its document type loaded; estadoshistoricos names the states of its history (flujodoc).
+        /// </summary>
         public async Task<List<QueueDocument>> GetQueueDocuments(int? documentoID = null)
         {
-            var rows = await DC.ExecuteProcedureAsync<QueueDocument>("GetQueueDocuments", ("documentoID", documentoID));
-            foreach (var row in rows)
+            var docs = await DbSet.Include(d => d.itarts).Include(d => d.tipodoc)
+                .Where(d => (documentoID == null || d.id == documentoID) && d.estadoproceso != 1 && d.estadoproceso != (int)ERP.Constants.EstadoProcesoSistema.Procesando)
+                .OrderBy(d => d.id).ToListAsync();
+            var ids = docs.Select(d => d.id).ToList();
+            var historia = (await DC.flujodoc.AsNoTracking().Where(f => ids.Contains(f.documentID)).OrderBy(f => f.fechahora).ThenBy(f => f.id)
+                .Select(f => new { f.documentID, f.estado }).ToListAsync()).ToLookup(f => f.documentID, f => int.TryParse(f.estado, out int e) ? ((ERP.Constants.EstadoDocumento)e).ToString() : f.estado);
+            return docs.Select(d => new QueueDocument
             {
-                row.documento ??= await DbSet.Include(d => d.itarts).Include(d => d.tipodoc).FirstOrDefaultAsync(d => d.id == row.documentoID);
-                row.TipoDoc ??= row.documento?.tipodoc;
-            }
-            return rows;
+                documentoID = d.id,
+                documento = d,
+                TipoDoc = d.tipodoc,
+                tipo = d.tipo,
+                numero = d.numero,
+                estadofludoc = d.estadofludoc,
+                estadoproceso = d.estadoproceso,
+                estadoshistoricos = string.Join(",", historia[d.id]),
+                versionfila = d.versionfila,
+            }).ToList();
         }
 
         /// <summary>The fixed-asset transactions of the document, summed for their posting.</summary>

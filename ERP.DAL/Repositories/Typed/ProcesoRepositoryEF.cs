@@ -27,10 +27,13 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The scheduled tasks of the job queue in the states (all valid states when null).</summary>
+        /// <summary>The scheduled tasks of the job queue in the states (when null, the ones still to run: initial or failed), in id order.</summary>
         public Task<List<ProcesoResult>> GetQueueTasksSchedulerResults(int[] estados = null)
         {
-            return DC.ExecuteProcedureAsync<ProcesoResult>("GetQueueTasksSchedulerResults", ("estados", estados == null ? null : string.Join(",", estados)));
+            estados ??= new[] { (int)ERP.Constants.EstadoProcesoSistema.INICIAL, (int)ERP.Constants.EstadoProcesoSistema.ERROR };
+            return DbSet.AsNoTracking().Where(p => estados.Contains(p.estado)).OrderBy(p => p.id)
+                .Select(p => new ProcesoResult { id = p.id, idpadre = p.idpadre, estado = p.estado, parametros = p.parametros, resultado = p.resultado, versionfila = p.versionfila })
+                .ToListAsync();
         }
     }
 }
