@@ -13,6 +13,7 @@ using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Pritetra.WelneDor;
 using Pritetra.WelneDor.PlanosRegistroControl;
+using Pritetra.WelneDor.ViewModels;
 
 namespace Program.Tests;
 
@@ -187,11 +188,12 @@ public class WelneDorDocumentsTests : IDisposable
 
     // W3: contabUtil.Imputar posts a sales invoice read from the tables by the document repository
     // (GetDocumentForContabResult): payment, income, VAT, inventory and cost of sales; the saved lines
-    // balance. The totals update that follows is T-SQL (ISNULL) and fails on SQLite after the lines are stored.
+    // balance. A purchase (no subclass) posts its inventory and payable. The totals update that follows
+    // is T-SQL (ISNULL) and fails on SQLite after the lines are stored.
     [Fact]
-    public void W3_sales_invoice_posting_saves_balanced_lines_before_the_TSQL_totals_update()
+    public void W3_sales_invoice_and_purchase_posting_save_balanced_lines_before_the_TSQL_totals_update()
     {
-        int id;
+        int id, compraID;
         using (var uow = NewUnitOfWork())
         {
             SeedCompany(uow);
@@ -210,13 +212,25 @@ public class WelneDorDocumentsTests : IDisposable
                                        vrtotal = 2000m, vriva = 380m, vrcostototal = 1200m });
             doc.itfpagos.Add(new itfpago { fpagoID = "EF", orden = 1, vrfpago = 2380m });
             uow.DC.documento.Add(doc);
+            uow.DC.tipodoc.Add(new tipodoc { codigo = "FC", nombre = "Compra", clasedoc = ClasesComprobante.Compras.Codigo, empresaID = 1, areadatosID = 1 });
+            var compra = new documento { tipo = "FC", tipodocID = "FC", numero = "0000000001", fecha = new DateTime(2026, 3, 9), terceroID1 = "P1", empresaID = 1, areadatosID = 1,
+                                         vrsubtotal = 1000m, vrtotal = 1000m, inventariado = true, estado = (int)EstadoDocumento.Activo };
+            compra.itarts.Add(new itart { articuloID = "A1", orden = 1, areadatosID = 1, cantidad = 10m, vrunit = 100m, vrtotal = 1000m, vrcostototal = 1000m });
+            compra.itfpagos.Add(new itfpago { fpagoID = "EF", orden = 1, vrfpago = 1000m });
+            uow.DC.documento.Add(compra);
             uow.DC.SaveChanges();
             id = doc.id;
+            compraID = compra.id;
         }
 
         using (var uow = NewUnitOfWork())
         {
             Assert.ThrowsAny<Exception>(() => contabUtil.Imputar(id, ClasesComprobante.FacturaDeVenta.Codigo, true, NewUnitOfWork, uow));
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var error = Assert.ThrowsAny<Exception>(() => contabUtil.Imputar(compraID, ClasesComprobante.Compras.Codigo, true, NewUnitOfWork, uow));
+            Assert.IsNotType<NullReferenceException>(error);
         }
 
         using (var uow = NewUnitOfWork())
@@ -230,6 +244,10 @@ public class WelneDorDocumentsTests : IDisposable
             Assert.Equal(1200m, lines.Where(l => l.cuentaID == "613505").Sum(l => l.debito + l.credito));
             Assert.Equal(1200m, lines.Where(l => l.cuentaID == "143505").Sum(l => l.debito + l.credito));
             Assert.True(uow.DC.documento.Single(d => d.id == id).imputado);
+
+            var compra = uow.DC.itcontab.Where(l => l.documentID == compraID).ToList();
+            Assert.Equal(1000m, compra.Where(l => l.cuentaID == "143505").Sum(l => l.debito));
+            Assert.Equal(1000m, compra.Where(l => l.cuentaID == "110505").Sum(l => l.credito));
         }
     }
 
@@ -313,6 +331,37 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(0m, diferencia.AjustarTasaCambio(4050m, 1000m, sinTasa));
         Assert.Equal(0m, sinTasa.vrajuste);
         Assert.Empty(diferencia.GetNewItcontabsAjuste(4050m, sinTasa));
+    }
+
+    // W17: the verification screen lists the cash receipts received on the server in its window and not
+    // yet verified (a verified or voided one is left out) and counts those still pending from before it.
+    [Fact]
+    public async Task W17_verifier_lists_the_pending_receipts_of_its_window_and_counts_the_older_ones()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            SeedCompany(uow);
+            uow.DC.tipodoc.Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo, empresaID = 1, areadatosID = 1 });
+            documento Recibo(string numero, DateTime recibido, bool verificado = false, bool anulado = false) => new documento
+            {
+                tipo = "RC", numero = numero, fecha = recibido, logfecreo = recibido, empresaID = 1, areadatosID = 1, terceroID1 = "C1",
+                estadofludoc = EstadosFludoc.RecibidoEnServidor.Codigo, sincronizado = verificado, anulado = anulado,
+            };
+            uow.DC.documento.AddRange(Recibo("1", new DateTime(2026, 3, 10, 9, 0, 0)), Recibo("2", new DateTime(2026, 3, 10, 10, 0, 0), verificado: true),
+                Recibo("3", new DateTime(2026, 3, 10, 11, 0, 0), anulado: true), Recibo("4", new DateTime(2026, 3, 2)));
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var verifier = new VerificaDocsViewModel(uow, NewUnitOfWork) { FechaIni = new DateTime(2026, 3, 10), FechaFin = new DateTime(2026, 3, 10) };
+            await verifier.CargarDatosInMemory();
+
+            var recibo = Assert.Single(verifier.Recaudos);
+            Assert.Equal("1", recibo.numero);
+            Assert.Equal(ClasesComprobante.ReciboDeCaja.Codigo, recibo.clasedoc);
+            Assert.Equal(1, verifier.RecibosAnterioresPendientes);
+        }
     }
 
     // W16: a POS invoice entered with DocVenta: the type's next number, each line's value and VAT, and

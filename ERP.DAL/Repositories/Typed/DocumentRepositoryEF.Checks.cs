@@ -130,9 +130,16 @@ namespace ERP.DAL
 
         public Task<int> GetTotalPendingAccountingFromInvent() => Count("GetTotalPendingAccountingFromInvent");
 
-        /// <summary>Cash receipts before the date not yet verified (legalised with the document type).</summary>
-        public Task<int> GetUnverifiedCashReceiptCount(DateTime fechaDesde, string tipodocLegalizaRC) =>
-            Count("GetUnverifiedCashReceiptCount", ("fechaDesde", fechaDesde), ("tipodocLegalizaRC", tipodocLegalizaRC));
+        /// <summary>Cash receipts received before the date still pending verification (as the verifier lists them), but for those of the legalisation type.</summary>
+        public Task<int> GetUnverifiedCashReceiptCount(DateTime fechaDesde, string tipodocLegalizaRC)
+        {
+            string recibido = ERP.Constants.EstadosFludoc.RecibidoEnServidor.Codigo, recibo = ERP.Constants.ClasesComprobante.ReciboDeCaja.Codigo;
+            return (from d in DC.documento
+                    join t in DC.tipodoc on d.tipo equals t.codigo
+                    where t.clasedoc == recibo && d.tipo != tipodocLegalizaRC && d.sincronizado == false && d.anulado == false
+                          && d.estadofludoc == recibido && d.logfecreo < fechaDesde
+                    select d).CountAsync();
+        }
 
         public Task<List<(string, string, decimal)>> GetDocumentsItemsWithoutCab() => DocumentAmounts("GetDocumentsItemsWithoutCab");
 
@@ -173,63 +180,58 @@ namespace ERP.DAL
                 ("documentosProcesarIDs", documentosProcesarIDs == null ? null : string.Join(",", documentosProcesarIDs.Select(d => d.DocumentoID))));
 
         /// <summary>
-        /// The sales invoices for the verification screen (021 VerificaDocsViewModel), in the view PendientesRevisionOAnulacion
-        /// read from the tables as that screen counts the ones pending before its window (FacturasAnterioresPendientes):
-        /// documents not yet verified (sincronizado false), not voided, received on the server (estadofludoc
-        /// RecibidoEnServidor), whose tipodoc (codigo = tipo) is of one of the classes tipodocs, received (logfecreo) between
-        /// fechaDesde and fechaHasta, of the salesman vendedorID when given; in logfecreo, id order. See VerifierDocuments for
-        /// the fields. usaIntegracionSiigo is applied only through the classes the caller puts in tipodocs. The views
-        /// HistorialDeNoVerificados and InformeResumen have no rule in the code for which documents they list: they stay
-        /// the stored procedure GetSalesInvoiceVerifierResults (whose rows leave Itarts empty).
+        /// The sales invoices for the verification screen (021 VerificaDocsViewModel), of the classes tipodocs and of the salesman
+        /// vendedorID when given, in the view (see VerifierDocuments). usaIntegracionSiigo is applied only through the classes the
+        /// caller puts in tipodocs.
         /// </summary>
         public Task<List<DocumentVerifierResult>> GetSalesInvoiceVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista,
             string[] tipodocs, string vendedorID, bool usaIntegracionSiigo)
         {
-            if (vista != VistaVerificacionDocumento.PendientesRevisionOAnulacion)
-                return DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetSalesInvoiceVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
-                    ("vista", (int)vista), ("tipodocs", tipodocs == null ? null : string.Join(",", tipodocs)), ("vendedorID", vendedorID), ("usaIntegracionSiigo", usaIntegracionSiigo));
             var clases = tipodocs?.ToList() ?? new List<string>();
-            return VerifierDocuments(clases, fechaDesde, fechaHasta, vendedorID, null);
+            return VerifierDocuments(clases, fechaDesde, fechaHasta, vendedorID, null, vista);
         }
 
+        /// <summary>
+        /// The cash receipts (class ReciboDeCaja) for the verification screen, in the view (see VerifierDocuments), but for the
+        /// receipts of the type tipodocLegalizaRC (the ones the office makes to legalise a dispatch sheet); received (logfecreo)
+        /// in the window, or dated (fecha) in it when conFechaServidor is false.
+        /// </summary>
         public Task<List<DocumentVerifierResult>> GetCashReceiptVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista,
             string tipodocLegalizaRC, bool conFechaServidor, string vendedorID) =>
-            DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetCashReceiptVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
-                ("vista", (int)vista), ("tipodocLegalizaRC", tipodocLegalizaRC), ("conFechaServidor", conFechaServidor), ("vendedorID", vendedorID));
+            VerifierDocuments(new List<string> { ERP.Constants.ClasesComprobante.ReciboDeCaja.Codigo }, fechaDesde, fechaHasta, vendedorID, null, vista, tipodocLegalizaRC, conFechaServidor);
 
         /// <summary>
-        /// The transfers between warehouses for the verification screen (021 VerificaDocsViewModel), in the view
-        /// PendientesRevisionOAnulacion read from the tables as that screen counts the ones pending before its window
-        /// (TrasladosBodAnterioresPendientes): documents not yet verified (sincronizado false), not voided, received on the
-        /// server (estadofludoc RecibidoEnServidor), of class TrasladoEntreBodegas, of the current transaction company,
-        /// received (logfecreo) between fechaDesde and fechaHasta, of the salesman vendedorID when given; in logfecreo, id
-        /// order, each with its item lines (Itarts). See VerifierDocuments for the fields. The views HistorialDeNoVerificados
-        /// and InformeResumen have no rule in the code for which documents they list: they stay the stored procedure
-        /// GetTransferWareHouseVerifierResults (whose rows leave Itarts empty).
+        /// The transfers between warehouses (class TrasladoEntreBodegas) of the current transaction company for the verification
+        /// screen, in the view (see VerifierDocuments), each with its item lines (Itarts).
         /// </summary>
-        public Task<List<DocumentVerifierResult>> GetTransferWareHouseVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista, string vendedorID)
-        {
-            if (vista != VistaVerificacionDocumento.PendientesRevisionOAnulacion)
-                return DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetTransferWareHouseVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
-                    ("vista", (int)vista), ("vendedorID", vendedorID));
-            return VerifierDocuments(new List<string> { ERP.Constants.ClasesComprobante.TrasladoEntreBodegas.Codigo }, fechaDesde, fechaHasta, vendedorID, DC.CurrentTransactionEnterpriseID);
-        }
+        public Task<List<DocumentVerifierResult>> GetTransferWareHouseVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista, string vendedorID) =>
+            VerifierDocuments(new List<string> { ERP.Constants.ClasesComprobante.TrasladoEntreBodegas.Codigo }, fechaDesde, fechaHasta, vendedorID, DC.CurrentTransactionEnterpriseID, vista);
 
         /// <summary>
-        /// The documents pending verification of the classes (see the verifier reads), each as a DocumentVerifierResult: id,
-        /// tipo, numero, fecha, numexterno of the document; clasedoc of its tipodoc; estado its estadofludoc; bodegaOrigenID its
-        /// bodegaID (the warehouse the transfer's stock check reads); versionfila documento.versionfila; Itarts its itart lines in
-        /// their order (articuloID; SaldoB is the screen's to fill). Left unfilled (no column holds them): MensajeEstado,
-        /// modifidenegada; observacanulacion and sel are the screen's input.
+        /// The documents of the verification screen of the classes (tipodoc codigo = tipo), received (logfecreo; fecha when
+        /// porFechaRecibido is false) between fechaDesde and fechaHasta, of the salesman vendedorID and the company empresaID when
+        /// given, but of the type tipoExcluido: in the view PendientesRevisionOAnulacion the ones not yet verified (sincronizado
+        /// false), not voided and received on the server (estadofludoc RecibidoEnServidor), as the screen counts the ones pending
+        /// before its window; in HistorialDeNoVerificados the ones voided (anulado, as the screen discards them); in InformeResumen
+        /// all. Each is a DocumentVerifierResult: id, tipo, numero, fecha, numexterno of the document; clasedoc of its tipodoc;
+        /// estado its estadofludoc; bodegaOrigenID its bodegaID (the warehouse the transfer's stock check reads); versionfila;
+        /// Itarts its itart lines in their order (articuloID; SaldoB is the screen's to fill); in logfecreo, id order. Left
+        /// unfilled (no column holds them): MensajeEstado, modifidenegada; observacanulacion and sel are the screen's input.
         /// </summary>
-        private async Task<List<DocumentVerifierResult>> VerifierDocuments(List<string> clases, DateTime fechaDesde, DateTime fechaHasta, string vendedorID, int? empresaID)
+        private async Task<List<DocumentVerifierResult>> VerifierDocuments(List<string> clases, DateTime fechaDesde, DateTime fechaHasta, string vendedorID, int? empresaID,
+            VistaVerificacionDocumento vista, string tipoExcluido = null, bool porFechaRecibido = true)
         {
             string recibido = ERP.Constants.EstadosFludoc.RecibidoEnServidor.Codigo;
             var query = from d in DC.documento.AsNoTracking()
                         join t in DC.tipodoc.AsNoTracking() on d.tipo equals t.codigo
-                        where d.sincronizado == false && d.anulado == false && d.estadofludoc == recibido && clases.Contains(t.clasedoc)
-                              && d.logfecreo >= fechaDesde && d.logfecreo <= fechaHasta
+                        where clases.Contains(t.clasedoc) && d.tipo != tipoExcluido
                         select new { d, t.clasedoc };
+            query = porFechaRecibido ? query.Where(x => x.d.logfecreo >= fechaDesde && x.d.logfecreo <= fechaHasta)
+                                     : query.Where(x => x.d.fecha >= fechaDesde && x.d.fecha <= fechaHasta);
+            if (vista == VistaVerificacionDocumento.PendientesRevisionOAnulacion)
+                query = query.Where(x => x.d.sincronizado == false && x.d.anulado == false && x.d.estadofludoc == recibido);
+            else if (vista == VistaVerificacionDocumento.HistorialDeNoVerificados)
+                query = query.Where(x => x.d.anulado == true);
             if (!string.IsNullOrEmpty(vendedorID))
                 query = query.Where(x => x.d.vendedorID == vendedorID);
             if (empresaID != null)
@@ -836,8 +838,41 @@ namespace ERP.DAL
         public Task<List<ItartGeneralResult>> GetItartGeneralDespachoEnProcesoTransporteResults() =>
             DC.ExecuteProcedureAsync<ItartGeneralResult>("GetItartGeneralDespachoEnProcesoTransporteResults");
 
+        /// <summary>
+        /// The lines of the documents of the class clasedoc (not voided) dated between two dates (each bound when given), for the
+        /// Vision order file, in date, document and line order: the document's customer (terceroID1), type, number, date,
+        /// salesman; the line's warehouse (else the document's), article, barcode (articulo.codbarra), detail (else the article's
+        /// name), unit (articulo.nombrepres), quantity (cantidadpres), unit price, VAT rate, percentage and value, total and
+        /// price list (else the document's).
+        /// </summary>
         public List<VisionPedidoResult> GetItartVisionPedidoResult(string clasedoc, DateTime? fechaDesde, DateTime? fechaHasta) =>
-            DC.ExecuteProcedure<VisionPedidoResult>("GetItartVisionPedidoResult", ("clasedoc", clasedoc), ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta));
+            (from i in DC.itart.AsNoTracking()
+             join d in DC.documento.AsNoTracking() on i.documentID equals d.id
+             join t in DC.tipodoc.AsNoTracking() on d.tipo equals t.codigo
+             join a in DC.articulo.AsNoTracking() on i.articuloID equals a.id into arts
+             from a in arts.DefaultIfEmpty()
+             where t.clasedoc == clasedoc && !d.anulado && (fechaDesde == null || d.fecha >= fechaDesde) && (fechaHasta == null || d.fecha <= fechaHasta)
+             orderby d.fecha, d.id, i.orden
+             select new VisionPedidoResult
+             {
+                 clienteID = d.terceroID1,
+                 bodegaID = i.bodegaID ?? d.bodegaID,
+                 tipo = d.tipo,
+                 numero = d.numero,
+                 articuloID = i.articuloID,
+                 codbar = a.codbarra,
+                 detalle = i.detalle ?? a.nombre,
+                 nombrepres = a.nombrepres,
+                 cantidadpres = i.cantidadpres,
+                 vrunit = i.vrunit,
+                 tarivaID = i.tarivaID,
+                 piva = i.piva,
+                 vriva = i.vriva,
+                 vrtotal = i.vrtotal,
+                 fecha = d.fecha,
+                 vendedorID = d.vendedorID,
+                 listprecioID = i.listprecioID ?? d.listprecioID,
+             }).ToList();
 
         /// <summary>
         /// The document (or the documents) waiting in the process queue (estadoproceso neither processed, 1, nor being processed, 4),
