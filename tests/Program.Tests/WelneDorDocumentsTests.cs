@@ -70,7 +70,6 @@ public class WelneDorDocumentsTests : IDisposable
 
     private static documento NewSalesInvoice(tipodoc tipo, string numero) => new documento
     {
-        tipodoc = tipo,
         tipo = tipo.codigo,
         tipodocID = tipo.codigo,
         numero = numero,
@@ -257,8 +256,9 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W4_sale_costed_at_the_running_average_of_the_purchases_from_the_kardex_rows()
     {
+        using (var seed = NewUnitOfWork())
+            SeedCompany(seed);
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
         var rows = new List<Kardex_Result>
         {
             new() { documentID = 1, itemsID = 1, itcontabID = 1, tipo = "FC", numero = "1", articuloID = "A1", fecha = new DateTime(2026, 3, 1),
@@ -290,13 +290,15 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public async Task W5_account_balances_start_at_the_oldest_outdated_period_before_the_balance_procedure()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedCompany(seed);
+            seed.DC.periodos.Add(new periodos { ano = 2026, mes = 1, empresaID = 1, saldoactualizado = true });
+            seed.DC.periodos.Add(new periodos { ano = 2026, mes = 3, empresaID = 1, saldoactualizado = false });
+            seed.DC.periodos.Add(new periodos { ano = 2026, mes = 2, empresaID = 1, saldoactualizado = false });
+            seed.DC.SaveChanges();
+        }
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
-        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 1, empresaID = 1, saldoactualizado = true });
-        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 3, empresaID = 1, saldoactualizado = false });
-        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 2, empresaID = 1, saldoactualizado = false });
-        uow.DC.SaveChanges();
-
         var saldos = new ProcesaSaldos(uow.DC);
         var desde = saldos.GetFechaDesdeSugerida();
         Assert.Equal(new DateTime(2026, 2, 28), desde);
@@ -316,8 +318,9 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W17_exchange_difference_of_a_foreign_balance_is_the_rate_change_times_the_foreign_amount()
     {
+        using (var seed = NewUnitOfWork())
+            SeedCompany(seed);
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
         var diferencia = new DiferenciaEnCambio(uow);
 
         var cartera = new SaldosCXCP_TRM_Result { cuentaID = "130510", tdr = "FX", numdocr = "1", saldoextranjero = 1000m, tasacambiof = 4000m };
@@ -371,6 +374,8 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W16_pos_invoice_entered_with_DocVenta_totals_its_lines_and_their_vat()
     {
+        // Seeded in the job's own unit of work: read back from SQLite, tipodoc.consec 7 comes as 7.0 and numbers the
+        // invoice "00000007.0" (the stand-in's decimal text keeps a scale SQL Server's numeric(18,0) has not).
         using var uow = NewUnitOfWork();
         SeedCompany(uow);
         uow.DC.tipodoc.Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = ClasesComprobante.FacturaPOS.Codigo, consec = 7, empresaID = 1, areadatosID = 1 });
@@ -383,8 +388,8 @@ public class WelneDorDocumentsTests : IDisposable
         var venta = new DocVenta(uow, NewUnitOfWork, uow.DC.tipodoc.Single());
         venta.Totalizar = true;
         venta.SetCliente(uow.DC.tercero.Single());
-        var instalacion = venta.AdicionarServicioMasivo(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "S1"), 1000m, 2m);
-        var soporte = venta.AdicionarServicioMasivo(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "S2"), 500m, 1m);
+        var instalacion = venta.AdicionarServicioMasivo(uow.DC.articulo.Single(a => a.id == "S1"), 1000m, 2m);
+        var soporte = venta.AdicionarServicioMasivo(uow.DC.articulo.Single(a => a.id == "S2"), 500m, 1m);
 
         Assert.Equal("0000000007", venta.Documento.numero);
         Assert.Equal(2000m, instalacion.vrtotal);
@@ -400,18 +405,20 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W16_inventory_note_costs_its_lines_and_nets_entries_and_exits()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedCompany(seed);
+            seed.DC.tipodoc.Add(new tipodoc { codigo = "NI", nombre = "Nota de inventario", clasedoc = ClasesComprobante.NotaDeInventarios.Codigo, consec = 3, empresaID = 1, areadatosID = 1, bodegaID = "B1" });
+            seed.DC.tariva.Add(new tariva { codigo = "EXC", piva = 0m });
+            seed.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
+            seed.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
+            seed.DC.SaveChanges();
+        }
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
-        uow.DC.tipodoc.Add(new tipodoc { codigo = "NI", nombre = "Nota de inventario", clasedoc = ClasesComprobante.NotaDeInventarios.Codigo, consec = 3, empresaID = 1, areadatosID = 1, bodegaID = "B1" });
-        uow.DC.tariva.Add(new tariva { codigo = "EXC", piva = 0m });
-        uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
-        uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
-        uow.DC.SaveChanges();
-
         var nota = DocNotinvFactory.Create(uow, "NI", "pc", NewUnitOfWork);
-        var entrada = nota.AdicionarItemConArt(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "A1"), 10m);
+        var entrada = nota.AdicionarItemConArt(uow.DC.articulo.Single(a => a.id == "A1"), 10m);
         nota.SetVrunit(100m, entrada, true);
-        var salida = nota.AdicionarItemConArt(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "A2"), -4m);
+        var salida = nota.AdicionarItemConArt(uow.DC.articulo.Single(a => a.id == "A2"), -4m);
         nota.SetVrunit(50m, salida, true);
 
         Assert.Equal("0000000003", nota.Documento.numero);
@@ -430,12 +437,14 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W16_receipt_checks_its_payments_against_its_total_and_computes_the_financial_discount()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedCompany(seed);
+            seed.DC.tipodoc.Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo, empresaID = 1, areadatosID = 1 });
+            seed.DC.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo", cuentaID = "110505", empresaID = 1 });
+            seed.DC.SaveChanges();
+        }
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
-        uow.DC.tipodoc.Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo, empresaID = 1, areadatosID = 1 });
-        uow.DC.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo", cuentaID = "110505", empresaID = 1 });
-        uow.DC.SaveChanges();
-
         var doc = new documento { tipo = "RC", numero = "0000000001", fecha = DateTime.Today, fecha1 = DateTime.Today, empresaID = 1, areadatosID = 1, terceroID1 = "C1", numexterno = "R-1", vrtotal = 1000m };
         var recibo = DocRecaudoFactory.Create(doc, uow, NewUnitOfWork);
         recibo.Itcontabs.Add(new itcontab { cuentaID = "130505", credito = 1000m, terceroID = "C1" });

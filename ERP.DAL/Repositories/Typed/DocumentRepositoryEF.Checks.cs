@@ -122,7 +122,17 @@ namespace ERP.DAL
         /// <summary>Compacts the accounting of the documents (comma-separated ids).</summary>
         public Task ProcessCompactAccounting(string documentosIDs) => DC.ExecuteProcedureNonQueryAsync("ProcessCompactAccounting", ("documentosIDs", documentosIDs));
 
-        public Task<int> GetTotalDocumentsNonInventoried() => Count("GetTotalDocumentsNonInventoried");
+        public Task<int> GetTotalDocumentsNonInventoried() => NonInventoried().CountAsync();
+
+        /// <summary>The documents of the inventory classes (ClaseComprobante.Inventariable) not yet inventoried (inventariado false), not voided.</summary>
+        private IQueryable<documento> NonInventoried()
+        {
+            var clases = ERP.Constants.ClasesComprobante.Coleccion.Where(c => c.Inventariable).Select(c => c.Codigo).ToList();
+            return from d in DC.documento
+                   join t in DC.tipodoc on d.tipo equals t.codigo
+                   where clases.Contains(t.clasedoc) && d.inventariado != true && !d.anulado
+                   select d;
+        }
 
         public Task<int> GetTotalDocumentWithDifferenceBetweenDocAndSummaryValues() => Count("GetTotalDocumentWithDifferenceBetweenDocAndSummaryValues");
 
@@ -168,16 +178,70 @@ namespace ERP.DAL
             DC.ExecuteProcedureAsync<DocumentoContabInventarioDifResult>("GetDocumentsWithDiferencesBetweenInventoredAndAccountingSummarizedResults", ("fechaDesde", fechaDesde),
                 ("fechaHasta", fechaHasta), ("topRows", topRows), ("fechaInicial", fechaInicial));
 
-        /// <summary>Documents not yet inventoried (the first topRows; all with -1), or of the given batch.</summary>
-        public Task<List<DocumentoNoInventariadoResult>> GetDocumentsNonInventoriedResults(int topRows, bool conProblemas = false, IEnumerable<int> documentosIDs = null) =>
-            DC.ExecuteProcedureAsync<DocumentoNoInventariadoResult>("GetDocumentsNonInventoriedResults", ("topRows", topRows), ("conProblemas", conProblemas),
-                ("documentosIDs", documentosIDs == null ? null : string.Join(",", documentosIDs)));
+        /// <summary>
+        /// Documents not yet inventoried (see NonInventoried), oldest first, the first topRows (all with -1); with conProblemas the
+        /// documents of the given batch (the ones whose inventory and accounting differ), whatever their state. Each gives its id,
+        /// date and whether it is posted (imputado); EstadoOperacion is the screen's.
+        /// </summary>
+        public Task<List<DocumentoNoInventariadoResult>> GetDocumentsNonInventoriedResults(int topRows, bool conProblemas = false, IEnumerable<int> documentosIDs = null)
+        {
+            var ids = documentosIDs?.ToList() ?? new List<int>();
+            var query = (conProblemas ? DC.documento.Where(d => ids.Contains(d.id)) : NonInventoried()).OrderBy(d => d.fecha).ThenBy(d => d.id)
+                .Select(d => new DocumentoNoInventariadoResult { DocumentoID = d.id, Fecha = d.fecha, Imputado = d.imputado == true });
+            return (topRows >= 0 ? query.Take(topRows) : query).ToListAsync();
+        }
 
-        /// <summary>Documents for the process audit (of the given ids, to process the given ones).</summary>
-        public Task<List<DocumentoProcesoResult>> GetDocumentsProcessResults(object tipoAuditoria, IEnumerable<int> documentosFiltraIDs, IEnumerable<DocumentoContabInventarioDifResult> documentosProcesarIDs) =>
-            DC.ExecuteProcedureAsync<DocumentoProcesoResult>("GetDocumentsProcessResults", ("tipoAuditoria", tipoAuditoria == null ? null : Convert.ToInt32(tipoAuditoria)),
-                ("documentosFiltraIDs", documentosFiltraIDs == null ? null : string.Join(",", documentosFiltraIDs)),
-                ("documentosProcesarIDs", documentosProcesarIDs == null ? null : string.Join(",", documentosProcesarIDs.Select(d => d.DocumentoID))));
+        /// <summary>
+        /// Documents (not voided) for the process audit (021 DocumentManagerProcessViewModel), oldest first, of the audit type
+        /// (TipoFiltroAuditoriaDocumento): without posting (a posting class, imputado not set), not processed (estadoproceso other
+        /// than 1), posted with unequal debits and credits, not inventoried (see NonInventoried), recosted (a line flagged
+        /// origenreajustecosto) or to reprocess (documentosProcesarIDs); restricted to documentosProcesarIDs and to
+        /// documentosFiltraIDs when given. Each gives its id, class, process state, inventoried, posted, costed (no line with a
+        /// cost error), balanced (1 when its accounting lines' debits equal their credits), whether its month is closed and
+        /// versionfila; the rest is the screen's.
+        /// </summary>
+        public async Task<List<DocumentoProcesoResult>> GetDocumentsProcessResults(object tipoAuditoria, IEnumerable<int> documentosFiltraIDs, IEnumerable<DocumentoContabInventarioDifResult> documentosProcesarIDs)
+        {
+            var tipo = tipoAuditoria == null ? (ERP.Constants.TipoFiltroAuditoriaDocumento?)null : (ERP.Constants.TipoFiltroAuditoriaDocumento)Convert.ToInt32(tipoAuditoria);
+            var contabilizables = ERP.Constants.ClasesComprobante.Coleccion.Where(c => c.Contabilizable).Select(c => c.Codigo).ToList();
+            IQueryable<documento> docs = tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosSinRegistrarInventario ? NonInventoried() : DbSet.Where(d => !d.anulado);
+            if (tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosSinContabilizacion)
+                docs = docs.Where(d => d.imputado != true && DC.tipodoc.Any(t => t.codigo == d.tipo && contabilizables.Contains(t.clasedoc)));
+            else if (tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosSinProcesar)
+                docs = docs.Where(d => d.estadoproceso != 1);
+            else if (tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosDebitoCreditoDesigual)
+                docs = docs.Where(d => d.imputado == true);
+            else if (tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosRecosteados)
+                docs = docs.Where(d => DC.itart.Any(i => i.documentID == d.id && i.origenreajustecosto));
+            var procesar = documentosProcesarIDs?.Select(d => d.DocumentoID).ToList();
+            if (procesar != null)
+                docs = docs.Where(d => procesar.Contains(d.id));
+            var filtra = documentosFiltraIDs?.ToList();
+            if (filtra != null)
+                docs = docs.Where(d => filtra.Contains(d.id));
+            var rows = await (from d in docs.AsNoTracking()
+                              join t in DC.tipodoc.AsNoTracking() on d.tipo equals t.codigo into tipos
+                              from t in tipos.DefaultIfEmpty()
+                              orderby d.fecha, d.id
+                              select new { d.id, t.clasedoc, d.estadoproceso, d.inventariado, d.imputado, d.versionfila, d.fecha }).ToListAsync();
+            var ids = rows.Select(r => r.id).ToList();
+            var lineas = (await DC.itcontab.AsNoTracking().Where(l => ids.Contains(l.documentID)).Select(l => new { l.documentID, l.debito, l.credito }).ToListAsync()).ToLookup(l => l.documentID);
+            var conErrorCosto = await DC.itart.Where(i => ids.Contains(i.documentID) && i.costerror != null).Select(i => i.documentID).Distinct().ToListAsync();
+            var periodos = new PeriodoRepositoryEF(Context);
+            var result = rows.Select(r => new DocumentoProcesoResult
+            {
+                DocumentoID = r.id,
+                Clasedoc = r.clasedoc,
+                EstadoProceso = (ERP.Constants.EstadoProcesoSistema)r.estadoproceso,
+                Inventariado = r.inventariado == true,
+                Imputado = r.imputado == true,
+                Costeado = !conErrorCosto.Contains(r.id),
+                Balanceado = lineas[r.id].Sum(l => l.debito) == lineas[r.id].Sum(l => l.credito) ? 1 : 0,
+                PeriodoCerrado = periodos.PeriodoCerrado(r.fecha.Year, r.fecha.Month),
+                versionfila = r.versionfila,
+            }).ToList();
+            return tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosDebitoCreditoDesigual ? result.Where(r => r.Balanceado == 0).ToList() : result;
+        }
 
         /// <summary>
         /// The sales invoices for the verification screen (021 VerificaDocsViewModel), of the classes tipodocs and of the salesman
@@ -544,12 +608,23 @@ namespace ERP.DAL
             return results;
         }
 
-        /// <summary>The electronic-billing state log of a document.</summary>
-        public Task<List<ItEstadoFEResult>> GetItEstadoFEResults(DocumentElectronicBillingResult documento) =>
-            DC.ExecuteProcedureAsync<ItEstadoFEResult>("GetItEstadoFEResults", ("documentID", documento?.Id));
+        /// <summary>The electronic-billing state log of a document (of its payroll settlement, for a payroll row), oldest first.</summary>
+        public Task<List<ItEstadoFEResult>> GetItEstadoFEResults(DocumentElectronicBillingResult documento)
+        {
+            int id = documento?.Id ?? 0;
+            int? nominaID = documento?.DocNomiContratoId;
+            return DC.itestadofe.AsNoTracking().Where(e => e.documentID == id && e.docnomicontratoID == nominaID).OrderBy(e => e.fechahora).ThenBy(e => e.id)
+                .Select(e => new ItEstadoFEResult { id = e.id, fechahora = e.fechahora, estadofe = e.estadofe, observac = e.observac }).ToListAsync();
+        }
 
+        /// <summary>The articles whose lines were flagged for a cost readjustment (origenreajustecosto), per company, to recost between the first and last date of those documents.</summary>
         public Task<List<ArticuloRecosteoResult>> GetConteoArticulosConOrigenReajusteCosto() =>
-            DC.ExecuteProcedureAsync<ArticuloRecosteoResult>("GetConteoArticulosConOrigenReajusteCosto");
+            (from i in DC.itart
+             where i.origenreajustecosto
+             join d in DC.documento on i.documentID equals d.id
+             group d by new { i.articuloID, d.empresaID } into g
+             select new ArticuloRecosteoResult { ArticuloID = g.Key.articuloID, EmpresaID = g.Key.empresaID, FechaDesdeRecosteo = g.Min(d => d.fecha), FechaHastaRecosteo = g.Max(d => d.fecha), Seleccionado = true })
+            .ToListAsync();
 
         /// <summary>
         /// A document as its accounting posting reads it (contabUtil, ImpuFaventa, ImpuFacompra, ImpuNotaInventario,
@@ -832,11 +907,52 @@ namespace ERP.DAL
             return doc == null ? null : new DocumentoDTO { documento = doc, clasedoc = doc.tipodoc?.clasedoc };
         }
 
-        public Task<List<ItartGeneralResult>> GetItartGeneralResults(IEnumerable<int> itartIDs) =>
-            DC.ExecuteProcedureAsync<ItartGeneralResult>("GetItartGeneralResults", ("itartIDs", itartIDs == null ? null : string.Join(",", itartIDs)));
+        /// <summary>The order items of the ids (see ItartGeneral).</summary>
+        public Task<List<ItartGeneralResult>> GetItartGeneralResults(IEnumerable<int> itartIDs)
+        {
+            var ids = itartIDs?.ToList() ?? new List<int>();
+            return ItartGeneral(DC.itart.Where(i => ids.Contains(i.id)));
+        }
 
+        /// <summary>The order items in the state EnProcesoDespachoTransporte (see ItartGeneral).</summary>
         public Task<List<ItartGeneralResult>> GetItartGeneralDespachoEnProcesoTransporteResults() =>
-            DC.ExecuteProcedureAsync<ItartGeneralResult>("GetItartGeneralDespachoEnProcesoTransporteResults");
+            ItartGeneral(DC.itart.Where(i => i.estado == (short)ERP.Constants.EstadoDocumento.EnProcesoDespachoTransporte));
+
+        /// <summary>
+        /// The items as the distribution center lists them, in document and line order: the line's id, document, order, the
+        /// order of its parent line (itartpID), article and its name, state (and its EstadoDocumento name), direct dispatch and
+        /// extra data; its document's type, number, extra data and third party's name (terceroID1); and the purchase-order line
+        /// it is tied to (itpedreladoccedi.itordcompraID).
+        /// </summary>
+        private async Task<List<ItartGeneralResult>> ItartGeneral(IQueryable<itart> lineas)
+        {
+            var rows = await (from i in lineas.AsNoTracking()
+                              join d in DC.documento.AsNoTracking() on i.documentID equals d.id
+                              join a in DC.articulo.AsNoTracking() on i.articuloID equals a.id into arts
+                              from a in arts.DefaultIfEmpty()
+                              join t in DC.tercero.AsNoTracking() on d.terceroID1 equals t.id into ters
+                              from t in ters.DefaultIfEmpty()
+                              orderby i.documentID, i.orden
+                              select new ItartGeneralResult
+                              {
+                                  id = i.id,
+                                  documentID = i.documentID,
+                                  orden = i.orden,
+                                  ordenpadre = DC.itart.Where(p => p.id == i.itartpID).Select(p => (int?)p.orden).FirstOrDefault(),
+                                  articuloID = i.articuloID,
+                                  nomarticulo = a.nombre,
+                                  estado = i.estado,
+                                  TipoDocumento = d.tipo,
+                                  NumeroDocumento = d.numero,
+                                  NomTerceroDoc = t.nombre,
+                                  despachodirecto = i.despachodirecto,
+                                  DatosExtra = i.datosextra,
+                                  DatosExtraDoc = d.datosextra,
+                                  ItPedRelaDocCediItOrdCompraID = DC.itpedreladoccedi.Where(r => r.itpedID == i.id).Select(r => r.itordcompraID).FirstOrDefault(),
+                              }).ToListAsync();
+            rows.ForEach(r => r.NomEstado = Enum.GetName(typeof(ERP.Constants.EstadoDocumento), r.estado));
+            return rows;
+        }
 
         /// <summary>
         /// The lines of the documents of the class clasedoc (not voided) dated between two dates (each bound when given), for the
@@ -900,9 +1016,27 @@ namespace ERP.DAL
             }).ToList();
         }
 
-        /// <summary>The fixed-asset transactions of the document, summed for their posting.</summary>
+        /// <summary>
+        /// The fixed-asset transactions of the document (its ittran lines tied to an asset, ittranactivo), summed per transaction
+        /// type, asset group, data area, counter account and third party for their posting.
+        /// </summary>
         public List<ItTransActivoResumidoResult> GetItTransActivoResumido(int documentoID) =>
-            DC.ExecuteProcedure<ItTransActivoResumidoResult>("GetItTransActivoResumido", ("documentoID", documentoID));
+            (from t in DC.ittran.AsNoTracking()
+             where t.documentID == documentoID
+             join ta in DC.ittranactivo.AsNoTracking() on t.id equals ta.ittranID
+             join a in DC.atfactivo.AsNoTracking() on ta.activoID equals a.id
+             select new { ta.tipotransac, a.grupoactivoID, t.areadatosID, t.cuentacontrapID, t.terceroID, t.vrdebito, t.vrcredito }).ToList()
+            .GroupBy(x => new { x.tipotransac, x.grupoactivoID, x.areadatosID, x.cuentacontrapID, x.terceroID })
+            .Select(g => new ItTransActivoResumidoResult
+            {
+                tipotransac = g.Key.tipotransac,
+                grupoactivoID = g.Key.grupoactivoID,
+                areadatosID = g.Key.areadatosID,
+                cuentacontrapID = g.Key.cuentacontrapID,
+                terceroID = g.Key.terceroID,
+                totdebito = g.Sum(x => x.vrdebito),
+                totcredito = g.Sum(x => x.vrcredito),
+            }).ToList();
 
         /// <summary>The transaction lines of the document (each with its account, debit and credit), in their order.</summary>
         public List<ItTransContableResult> GetItTransContable(int documentoID) =>

@@ -27,10 +27,11 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The articles with inventory movements from the date.</summary>
+        /// <summary>The articles with inventory movements (itinvent) from the date, each selected and to be processed from that date.</summary>
         public Task<List<ArticuloRecosteoResult>> GetArticulosConItInventFechaDesde(DateTime fechaDesde)
         {
-            return DC.ExecuteProcedureAsync<ArticuloRecosteoResult>("GetArticulosConItInventFechaDesde", ("fechaDesde", fechaDesde));
+            return DbSet.Where(t => t.fecha >= fechaDesde).GroupBy(t => t.articuloID)
+                .Select(g => new ArticuloRecosteoResult { ArticuloID = g.Key, FechaDesdeRecosteo = fechaDesde, Seleccionado = true }).ToListAsync();
         }
     }
 }

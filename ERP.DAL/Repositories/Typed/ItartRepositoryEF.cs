@@ -28,13 +28,14 @@ namespace ERP.DAL
         }
 
         /// <summary>
-        /// The lines of the parent documents (of that type) a purchase line comes from: their ids
-        /// from procedure GetItArtDescripcionPadreID, read back as tracked itart rows with their
-        /// document and article.
+        /// The lines of the parent documents a purchase line comes from, as tracked itart rows with their document and article:
+        /// the sales-order lines (the only parent type, DocTypeEnum.PedidoVenta) tied to it as purchase-order line
+        /// (itordcomprarelaitpedido, itpedreladoccedi) or as purchase line (itpedreladoccedi.itcompraID).
         /// </summary>
         public List<itart> GetItArtDescripcionPadreID(int itartID, int? fkDocTypeIDPadre = null)
         {
-            List<int> ids = DC.ExecuteProcedure<int>("GetItArtDescripcionPadreID", ("itartID", itartID), ("fkDocTypeIDPadre", fkDocTypeIDPadre));
+            var ids = DC.itordcomprarelaitpedido.Where(r => r.itordcompraID == itartID).Select(r => r.itpedID)
+                .Concat(DC.itpedreladoccedi.Where(r => r.itordcompraID == itartID || r.itcompraID == itartID).Select(r => r.itpedID));
             return DbSet.Include(i => i.documento).Include(i => i.articulo).Where(i => ids.Contains(i.id)).ToList();
         }
     }

@@ -30,13 +30,26 @@ namespace ERP.DAL
         /// <summary>The delivery sheet with that external number.</summary>
         public planientrega BuscarPorNumExterno(string numexterno)
         {
-            return DC.planientrega.FromSqlRaw("SELECT * FROM planientrega WHERE numexterno = @numexterno", DC.CreateParameter("@numexterno", numexterno)).FirstOrDefault();
+            return DC.planientrega.FirstOrDefault(p => p.numexterno == numexterno);
         }
 
-        /// <summary>The lines of a delivery sheet.</summary>
+        /// <summary>The lines of a delivery sheet (planientregadt), in their order; ItartsContieneIds is the stored JSON list of item ids.</summary>
         public List<PlaniEntregaDetResult> GetPlaniEntregaDtResults(int planientregaID)
         {
-            return DC.ExecuteProcedure<PlaniEntregaDetResult>("GetPlaniEntregaDtResults", ("planientregaID", planientregaID));
+            var lineas = DC.planientregadt.AsNoTracking().Where(d => d.planientrega.id == planientregaID).OrderBy(d => d.orden).ThenBy(d => d.id).ToList();
+            return lineas.Select(d => new PlaniEntregaDetResult
+            {
+                id = d.id,
+                documentID = d.documentID,
+                itartcontieneidscad = d.itartidscontiene,
+                ItartsContieneIds = string.IsNullOrEmpty(d.itartidscontiene) ? new List<int>() : System.Text.Json.JsonSerializer.Deserialize<List<int>>(d.itartidscontiene),
+                observac = d.observac,
+                serviciotransporte = d.serviciotransporte,
+                tipoempaque = d.tipoempaque,
+                orden = d.orden,
+                pesodoc = d.pesodoc,
+                vrtotaldoc = d.vrtotaldoc,
+            }).ToList();
         }
     }
 }
