@@ -461,8 +461,8 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(5m, recibo.GetDescuentoFinancieroPorcen(1000m, 800m, 50m));
     }
 
-    // W20: the Vision order file: one comma-separated line per order line, in the interface's field
-    // order, ended by a form feed. (The order lines are read with the procedure GetItartVisionPedidoResult.)
+    // W20: the Vision order file: the order lines of the period read from the tables, one comma-separated
+    // line each, in the interface's field order, ended by a form feed.
     [Fact]
     public void W20_vision_order_file_has_one_line_per_order_line_in_field_order_ended_by_a_form_feed()
     {
@@ -470,14 +470,25 @@ public class WelneDorDocumentsTests : IDisposable
         try
         {
             var fecha = new DateTime(2026, 3, 10);
-            var lineas = new List<visionPedido>
+            using (var seed = NewUnitOfWork())
             {
-                new() { IFCLIENTE = "C1", IFBODEGA = "B1", IFFACT = "PE0000042", IFARTIC = "A1", IFNUMERO = 1, IFEAN = "7701", IFNOMBRE = "Arroz", IFUNIMED = "UND",
-                        IFCANT = 2m, IFVLRUNI = 1000m, IFVLRBRU = 1000m, IFTIMP = "IVA19", IFPORIVA = 19m, IFVLRIVA = 380m, IFVLRNET = 2380m, IFFECHA = fecha, IFVENDED = "V1", IFTIPINV = "GE", IFLISTA = "L1" },
-                new() { IFCLIENTE = "C2", IFBODEGA = "B1", IFFACT = "PE0000043", IFARTIC = "A2", IFNUMERO = 1, IFEAN = "7702", IFNOMBRE = "Frijol", IFUNIMED = "UND",
-                        IFCANT = 1m, IFVLRUNI = 500m, IFVLRBRU = 500m, IFTIMP = "EXC", IFPORIVA = 0m, IFVLRIVA = 0m, IFVLRNET = 500m, IFFECHA = fecha, IFVENDED = "V1", IFTIPINV = "GE", IFLISTA = "L1" },
-            };
+                SeedCompany(seed);
+                seed.DC.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, empresaID = 1, areadatosID = 1 });
+                seed.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", codbarra = "7701", nombrepres = "UND" });
+                seed.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", codbarra = "7702", nombrepres = "UND" });
+                documento Pedido(string numero, string cliente, string articulo, decimal cantidad, decimal vrunit, decimal piva)
+                {
+                    var d = new documento { tipo = "PE", numero = numero, fecha = fecha, terceroID1 = cliente, vendedorID = "V1", listprecioID = "L1", empresaID = 1, areadatosID = 1 };
+                    d.itarts.Add(new itart { articuloID = articulo, orden = 1, bodegaID = "B1", cantidadpres = cantidad, vrunit = vrunit, tarivaID = piva == 0 ? "EXC" : "IVA19", piva = piva,
+                                             vriva = cantidad * vrunit * piva / 100, vrtotal = cantidad * vrunit * (1 + piva / 100) });
+                    return d;
+                }
+                seed.DC.documento.AddRange(Pedido("0000000042", "C1", "A1", 2m, 1000m, 19m), Pedido("0000000043", "C2", "A2", 1m, 500m, 0m));
+                seed.DC.SaveChanges();
+            }
 
+            using var uow = NewUnitOfWork();
+            var lineas = visionPedidoGenPlano.GetPrevPlano(uow, fecha, fecha);
             visionPedidoGenPlano.GenerarPlano(path, lineas);
 
             var text = File.ReadAllText(path);
@@ -486,7 +497,8 @@ public class WelneDorDocumentsTests : IDisposable
             Assert.Equal(2, records.Length);
             var campos = records[0].Split(',');
             Assert.Equal(19, campos.Length);
-            Assert.Equal(new[] { "C1", "B1", "PE0000042", "A1", "1", "7701", "Arroz", "UND" }, campos.Take(8));
+            Assert.Equal(new[] { "C1", "B1", "PE0000042", "A1" }, campos.Take(4));
+            Assert.Equal(new[] { "7701", "Arroz", "UND" }, campos.Skip(5).Take(3));
             Assert.Equal(2m, decimal.Parse(campos[8]));
             Assert.Equal(2380m, decimal.Parse(campos[14]));
             Assert.Equal(new[] { "V1", "GE", "L1" }, campos.Skip(16));

@@ -13,8 +13,10 @@ namespace ERP.DAL
 {
     /// <summary>
     /// Document queries of the accounting, the verification of documents, the process queue and
-    /// the integrity checks of the document manager. The ones that read many tables are the
-    /// stored procedures of the ERP database named as the methods.
+    /// the integrity checks of the document manager, read from the mapped tables. The server processes
+    /// (index maintenance, CreateAndFillTmpDocResuContab, ProcessCompactAccounting, CalculateTotalBalanceDocument)
+    /// and the checks of what the model does not map (the unit-cost tables citinvent/ciitinvent, itinvent's
+    /// amounts and compaction, the summary those processes fill) are the stored procedures named as the methods.
     /// </summary>
     public partial class DocumentRepositoryEF
     {
@@ -159,9 +161,17 @@ namespace ERP.DAL
 
         public Task<List<(string, string, decimal)>> GetDocumentsWithoutItemsInvertido() => DocumentAmounts("GetDocumentsWithoutItemsInvertido");
 
-        public Task<List<(string, string, decimal)>> GetDocumentsAccountingItemsWithoutCab() => DocumentAmounts("GetDocumentsAccountingItemsWithoutCab");
+        /// <summary>Accounting lines (itcontab) whose document does not exist, per document: their count, the document id and their debits.</summary>
+        public async Task<List<(string, string, decimal)>> GetDocumentsAccountingItemsWithoutCab()
+        {
+            var lineas = await DC.itcontab.AsNoTracking().Where(l => !DC.documento.Any(d => d.id == l.documentID)).Select(l => new { l.documentID, l.debito }).ToListAsync();
+            return lineas.GroupBy(l => l.documentID).Select(g => (g.Count().ToString(), g.Key.ToString(), g.Sum(l => l.debito))).ToList();
+        }
 
-        public Task<List<(string, string, decimal)>> GetDocumentsWithoutAccountingItems() => DocumentAmounts("GetDocumentsWithoutAccountingItems");
+        /// <summary>Posted documents (imputado) without accounting lines: type, number and total.</summary>
+        public async Task<List<(string, string, decimal)>> GetDocumentsWithoutAccountingItems() =>
+            (await DbSet.AsNoTracking().Where(d => d.imputado == true && !DC.itcontab.Any(l => l.documentID == d.id)).Select(d => new { d.tipo, d.numero, d.vrtotal }).ToListAsync())
+                .Select(d => (d.tipo, d.numero, d.vrtotal)).ToList();
 
         /// <summary>Documents with a line repeated: type, number, article, warehouse and times.</summary>
         public async Task<List<Tuple<string, string, string, string, int>>> GetDocumentsWithItemDuplicated()
