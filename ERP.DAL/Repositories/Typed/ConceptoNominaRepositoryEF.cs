@@ -88,7 +88,7 @@ namespace ERP.DAL
         /// </summary>
         public List<ConceptonominaResult> GetConceptosnomiResult(bool? enTiempoNomina = null, string conceptoId = null)
         {
-            IQueryable<conceptonomina> query = DbSet.AsNoTracking().Include(c => c.formula);
+            IQueryable<conceptonomina> query = DbSet.Include(c => c.formula);
             if (conceptoId != null)
                 query = query.Where(c => c.codigo == conceptoId);
             if (enTiempoNomina != null)
@@ -96,7 +96,7 @@ namespace ERP.DAL
             var rows = query.ToList();
             var conDependientes = rows.Where(c => !string.IsNullOrWhiteSpace(c.conceptosdependientes)).ToList();
             var codigos = conDependientes.SelectMany(c => CodigosDependientes(c.conceptosdependientes)).Distinct().ToList();
-            var dependientes = codigos.Count == 0 ? new List<conceptonomina>() : DbSet.AsNoTracking().Where(c => codigos.Contains(c.codigo)).ToList();
+            var dependientes = codigos.Count == 0 ? new List<conceptonomina>() : DbSet.Where(c => codigos.Contains(c.codigo)).ToList();
             return rows.Select(c =>
             {
                 var r = ProjectionExtensions.CopyByName<conceptonomina, ConceptonominaResult>(c);

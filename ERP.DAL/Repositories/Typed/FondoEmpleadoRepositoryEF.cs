@@ -27,10 +27,16 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The employee funds with their balances from the date.</summary>
+        /// <summary>
+        /// The employees' fund memberships (health, pension ...) in force on or after the date (all when null), with
+        /// the fund's name; FechaIniContrato is left for the caller.
+        /// </summary>
         public List<FondoEmpleadoDTO> GetFondosempleadoDTO(DateTime? fechaInicioCalculo)
         {
-            return DC.ExecuteProcedure<FondoEmpleadoDTO>("GetFondosempleadoDTO", ("fechaInicioCalculo", fechaInicioCalculo));
+            return DC.fondoempleado.AsNoTracking()
+                .Where(f => fechaInicioCalculo == null || f.fhasta >= fechaInicioCalculo)
+                .Select(f => new FondoEmpleadoDTO { terceroID = f.terceroID, tipo = f.tipo, fondoID = f.fondoID, nomfondo = f.tercerofondo.nombre, fhasta = f.fhasta })
+                .ToList();
         }
     }
 }

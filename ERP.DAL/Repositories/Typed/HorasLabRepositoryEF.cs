@@ -27,10 +27,27 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The worked hours of the payroll period.</summary>
+        /// <summary>
+        /// The hours to work in the payroll period, per contract in force in it and basic salary of its history that
+        /// applies then: the days of the period under both (at most the period's days to pay) times the contract's
+        /// shift hours.
+        /// </summary>
         public List<HorasLabDTO> GetHorasLabDTO(int periodonomiID)
         {
-            return DC.ExecuteProcedure<HorasLabDTO>("GetHorasLabDTO", ("periodonomiID", periodonomiID));
+            var periodo = DC.periodonomi.AsNoTracking().Single(p => p.id == periodonomiID);
+            var filas = (from c in DC.contrato
+                         join h in DC.histosalario on c.id equals h.contratoID
+                         where c.fechaini <= periodo.fechafin && c.fechafin >= periodo.fechainicio
+                               && h.fechadesde <= periodo.fechafin && h.fechahasta >= periodo.fechainicio
+                         orderby c.id, h.fechadesde
+                         select new { c.id, c.fechaini, c.fechafin, c.horasturnolaboral, h.fechadesde, h.fechahasta, h.salariobasico }).ToList();
+            return filas.Select(f =>
+            {
+                DateTime desde = new[] { periodo.fechainicio, f.fechaini, f.fechadesde }.Max();
+                DateTime hasta = new[] { periodo.fechafin, f.fechafin, f.fechahasta }.Min();
+                decimal dias = Math.Min((hasta.Date - desde.Date).Days + 1, periodo.diasapagar ?? int.MaxValue);
+                return new HorasLabDTO { ContratoID = f.id, periodonomiID = periodonomiID, SalarioBasicoAplica = f.salariobasico, canthoraslab = dias * f.horasturnolaboral };
+            }).ToList();
         }
     }
 }

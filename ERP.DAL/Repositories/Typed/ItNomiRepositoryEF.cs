@@ -12,9 +12,9 @@ namespace ERP.DAL
 {
     /// <summary>
     /// Repository of the payroll lines (itnomi). The accumulated values the payroll formulas need
-    /// (worked days, absences, benefits, bases of the previous month, loan balances ...) come from
-    /// the payroll procedures of the ERP database named as the methods; the reads of whole lines
-    /// (ItNomiDTO, with the itnomi row and its navigations) are queries over the tables.
+    /// (worked days, absences, benefits, bases of a month, loan balances ...) are the lines of
+    /// documents not voided as ItnomiResult rows; the reads of whole lines (ItNomiDTO, with the
+    /// itnomi row and its navigations) carry the line itself.
     /// </summary>
     public partial class ItNomiRepositoryEF : RepositoryEF<itnomi>
     {
@@ -23,32 +23,74 @@ namespace ERP.DAL
         {
         }
 
-        private IQueryable<ItnomiResult> MesesDados(string procedureName, DateTime fecha, int mesesAtras) =>
-            DC.ExecuteProcedure<ItnomiResult>(procedureName, ("fecha", fecha), ("mesesAtras", mesesAtras)).AsQueryable();
+        /// <summary>
+        /// The lines on documents not voided as ItnomiResult rows: fecha is the novelty's start date, else the
+        /// document's date; FechaInicioPeriodonomi the start of the document's period (its date without one); Tipo and
+        /// Numero the document's; clasecn, subclasecn and NombreConcepto the concept's.
+        /// </summary>
+        private IQueryable<ItnomiResult> Resultados(IQueryable<itnomi> lineas) =>
+            lineas.Where(it => !it.documento.anulado).Select(it => new ItnomiResult
+            {
+                @base = it.@base, cantdiaslab = it.cantdiaslab, clasecn = it.conceptonomina.clase, subclasecn = it.conceptonomina.subclase,
+                conceptoID = it.conceptoID, NombreConcepto = it.conceptonomina.nombre, contratoID = it.contratoID, dias = it.dias,
+                documentID = it.documentID, fecha = it.fechaininov ?? it.documento.fecha, porcen = it.porcen, valor = it.valor,
+                FechaInicioPeriodonomi = it.documento.periodonomiID != null ? it.documento.periodonomi.fechainicio : it.documento.fecha,
+                Numero = it.documento.numero, Tipo = it.documento.tipo,
+            });
+
+        /// <summary>The lines of the concept classes dated from the first day of the month mesesAtras months before fecha's to the end of the month before it.</summary>
+        private IQueryable<ItnomiResult> MesesDados(DateTime fecha, int mesesAtras, params ERP.Constants.CodNom[] clases)
+        {
+            DateTime hasta = new DateTime(fecha.Year, fecha.Month, 1);
+            DateTime desde = hasta.AddMonths(-mesesAtras);
+            var codigos = clases.Select(c => c.Codigo).ToArray();
+            return Resultados(DbSet.AsNoTracking()).Where(r => r.fecha >= desde && r.fecha < hasta && codigos.Contains(r.clasecn));
+        }
+
+        private IQueryable<ItnomiResult> MesesDadosLaborados(DateTime fecha, int mesesAtras)
+        {
+            DateTime hasta = new DateTime(fecha.Year, fecha.Month, 1);
+            DateTime desde = hasta.AddMonths(-mesesAtras);
+            return Resultados(DbSet.AsNoTracking().Where(it => it.conceptonomina.esdiaslab)).Where(r => r.fecha >= desde && r.fecha < hasta);
+        }
+
+        private static readonly ERP.Constants.CodNom[] IncapacidadesYLicRem =
+        {
+            ClaseConceptoNomina.IncapacidadLaboral, ClaseConceptoNomina.IncapacidadEnfermedadGeneral, ClaseConceptoNomina.IncapacidadEnfermedadGeneralEmpresa,
+            ClaseConceptoNomina.IncapacidadEnfermedadGeneralEPS, ClaseConceptoNomina.ProrrogaIncapacidadEnfermedadGeneralEmpresa,
+            ClaseConceptoNomina.ProrrogaIncapacidadEnfermedadGeneralEPS, ClaseConceptoNomina.IncapacidadEnfermedadProfesionalARP,
+            ClaseConceptoNomina.IncapacidadEnfermedadProfesionalEmpresa, ClaseConceptoNomina.LicenciaMaternidadPaternidad, ClaseConceptoNomina.LicenciaOComisionRemunerada,
+        };
+
+        private static readonly ERP.Constants.CodNom[] LicNoRemunYSuspension =
+            { ClaseConceptoNomina.LicenciaSuspensionOComisionNoRemunerada, ClaseConceptoNomina.SuspensionTemporalContratoTrabajo };
 
         /// <summary>Days of incapacity and paid leave in the months before the date.</summary>
         public IQueryable<ItnomiResult> GetDiasIncapacidadesYLicRemDesdeMesesDadosList(DateTime fecha, int mesesAtras) =>
-            MesesDados("GetDiasIncapacidadesYLicRemDesdeMesesDadosList", fecha, mesesAtras);
+            MesesDados(fecha, mesesAtras, IncapacidadesYLicRem);
 
-        /// <summary>Days worked in the months before the date.</summary>
+        /// <summary>Days worked (concepts of worked days) in the months before the date.</summary>
         public IQueryable<ItnomiResult> GetDiasLaboradosDesdeMesesDadosList(DateTime fecha, int mesesAtras) =>
-            MesesDados("GetDiasLaboradosDesdeMesesDadosList", fecha, mesesAtras);
+            MesesDadosLaborados(fecha, mesesAtras);
 
         /// <summary>Days of unpaid leave and suspension in the months before the date.</summary>
         public IQueryable<ItnomiResult> GetDiasLicNoRemunYSuspensionDesdeMesesDadosList(DateTime fecha, int mesesAtras) =>
-            MesesDados("GetDiasLicNoRemunYSuspensionDesdeMesesDadosList", fecha, mesesAtras);
+            MesesDados(fecha, mesesAtras, LicNoRemunYSuspension);
 
-        /// <summary>Amounts of the days worked in the months before the date.</summary>
+        /// <summary>Amounts of the days worked (concepts of worked days) in the months before the date.</summary>
         public IQueryable<ItnomiResult> GetValorDiasLaboradosDesdeMesesDadosList(DateTime fecha, int mesesAtras) =>
-            MesesDados("GetValorDiasLaboradosDesdeMesesDadosList", fecha, mesesAtras);
+            MesesDadosLaborados(fecha, mesesAtras);
 
         /// <summary>Amounts of incapacity and paid leave in the months before the date.</summary>
         public IQueryable<ItnomiResult> GetValorIncapacidadesYLicRemDesdeMesesDadosList(DateTime fecha, int mesesAtras) =>
-            MesesDados("GetValorIncapacidadesYLicRemDesdeMesesDadosList", fecha, mesesAtras);
+            MesesDados(fecha, mesesAtras, IncapacidadesYLicRem);
 
-        /// <summary>The values the formula sums read, up to the cut-off date.</summary>
-        public IQueryable<ItnomiResult> GetValoresParaSumatoriasQuery(DateTime fechaCorte, int? documentoActualID = null) =>
-            DC.ExecuteProcedure<ItnomiResult>("GetValoresParaSumatoriasQuery", ("fechaCorte", fechaCorte), ("documentoActualID", documentoActualID)).AsQueryable();
+        /// <summary>The values the formula sums read: the lines dated up to the cut-off day, but those of documentoActualID.</summary>
+        public IQueryable<ItnomiResult> GetValoresParaSumatoriasQuery(DateTime fechaCorte, int? documentoActualID = null)
+        {
+            DateTime hasta = fechaCorte.Date.AddDays(1);
+            return Resultados(DbSet.AsNoTracking().Where(it => it.documentID != documentoActualID)).Where(r => r.fecha < hasta);
+        }
 
         /// <summary>
         /// Every payroll line of the employee (contrato.terceroID == terceroID), of one contract when
@@ -63,10 +105,13 @@ namespace ERP.DAL
             return ADTO(query);
         }
 
-        /// <summary>The earnings since the date.</summary>
-        public List<ItnomiResult> GetItnomiDevengosDesdeFecha(DateTime fechaDesde, int? documentoActualID = null, int? documentoRelaID = null) =>
-            DC.ExecuteProcedure<ItnomiResult>("GetItnomiDevengosDesdeFecha", ("fechaDesde", fechaDesde), ("documentoActualID", documentoActualID),
-                ("documentoRelaID", documentoRelaID));
+        /// <summary>The earnings (lines of earned concepts) dated since the date, but those of documentoActualID and documentoRelaID.</summary>
+        public List<ItnomiResult> GetItnomiDevengosDesdeFecha(DateTime fechaDesde, int? documentoActualID = null, int? documentoRelaID = null)
+        {
+            string devengado = TiposConceptoNomina.Devengado.Codigo;
+            return Resultados(DbSet.AsNoTracking().Where(it => it.conceptonomina.tipo == devengado && it.documentID != documentoActualID && it.documentID != documentoRelaID))
+                .Where(r => r.fecha >= fechaDesde).OrderBy(r => r.fecha).ToList();
+        }
 
         /// <summary>
         /// The payroll lines of the month: lines on documents not voided whose payroll period starts
@@ -193,20 +238,42 @@ namespace ERP.DAL
                     terceroDTO = new Tercero2DTO { id = it.tercerofondoID }
                 }).ToList();
 
-        /// <summary>The benefit lines since the date (without the document being settled).</summary>
+        /// <summary>The lines of the benefit and vacation classes dated since the date, but those of documentoActualID.</summary>
         public List<ItnomiResult> GetItnomiPrestaciones(DateTime fechaDesde, int? documentoActualID) =>
-            DC.ExecuteProcedure<ItnomiResult>("GetItnomiPrestaciones", ("fechaDesde", fechaDesde), ("documentoActualID", documentoActualID));
+            DesdeFecha(fechaDesde, documentoActualID, new ConceptoNominaRepositoryEF(Context).ClasesConceptoPrestacionesYVacaciones);
 
-        /// <summary>The consolidated benefits since the date.</summary>
+        /// <summary>The settled and consolidated severance and its interest dated since the date, but those of documentoActualID.</summary>
         public List<ItnomiResult> GetItnomiPrestacionesConsolidadas(DateTime fechaDesde, int? documentoActualID) =>
-            DC.ExecuteProcedure<ItnomiResult>("GetItnomiPrestacionesConsolidadas", ("fechaDesde", fechaDesde), ("documentoActualID", documentoActualID));
+            DesdeFecha(fechaDesde, documentoActualID, new[] { ClaseConceptoNomina.CesantiasLiquidadas.Codigo, ClaseConceptoNomina.CesantiasConsolidadasAnosAnteriores.Codigo,
+                ClaseConceptoNomina.InteresesCesantiasLiquidados.Codigo, ClaseConceptoNomina.InteresesCesantiasConsolidadosAnosAnteriores.Codigo });
 
-        /// <summary>The social security bases of the month before.</summary>
-        public Task<List<ItnomiResult>> GetSSocialBasesMesAnteriorList(int ano, int mes) =>
-            DC.ExecuteProcedureAsync<ItnomiResult>("GetSSocialBasesMesAnteriorList", ("ano", ano), ("mes", mes));
+        private List<ItnomiResult> DesdeFecha(DateTime fechaDesde, int? documentoActualID, string[] clases) =>
+            Resultados(DbSet.AsNoTracking().Where(it => clases.Contains(it.conceptonomina.clase) && it.documentID != documentoActualID))
+                .Where(r => r.fecha >= fechaDesde).OrderBy(r => r.fecha).ToList();
 
-        /// <summary>Balances of the employees' loans at the cut-off date.</summary>
-        public List<NomiSaldoPrestamosDCEmpleados_Result> GetSaldosPrestamosDCEmpleados(DateTime fechacorte, int? docnomiFinal = null) =>
-            DC.ExecuteProcedure<NomiSaldoPrestamosDCEmpleados_Result>("GetSaldosPrestamosDCEmpleados", ("fechacorte", fechacorte), ("docnomiFinal", docnomiFinal));
+        /// <summary>The social security lines (with their base) of the month: lines whose period starts in it (the document's date without one).</summary>
+        public Task<List<ItnomiResult>> GetSSocialBasesMesAnteriorList(int ano, int mes)
+        {
+            DateTime desde = new DateTime(ano, mes, 1);
+            DateTime hasta = desde.AddMonths(1);
+            return Resultados(DbSet.AsNoTracking()).Where(r => r.@base != null && r.FechaInicioPeriodonomi >= desde && r.FechaInicioPeriodonomi < hasta).ToListAsync();
+        }
+
+        /// <summary>
+        /// The loans by installments of the contracts (fixed concepts of class PrestamosPorCuotas): the amount lent
+        /// (valorcredito), the installment (valorfijo) and what the payroll lines of the loan dated before the cut-off
+        /// took of it (valor), leaving out docnomiFinal.
+        /// </summary>
+        public List<NomiSaldoPrestamosDCEmpleados_Result> GetSaldosPrestamosDCEmpleados(DateTime fechacorte, int? docnomiFinal = null)
+        {
+            string prestamo = ClaseConceptoNomina.PrestamosPorCuotas.Codigo;
+            return DC.conceptofijo.AsNoTracking().Where(c => c.contratoID != null && c.conceptonomina.clase == prestamo)
+                .Select(c => new NomiSaldoPrestamosDCEmpleados_Result
+                {
+                    id = c.id, contratoID = c.contratoID.Value, valorcredito = c.valorcredito, valorfijo = c.valorfijo,
+                    valor = DbSet.Where(it => it.conceptofijoID == c.id && it.documentID != docnomiFinal && !it.documento.anulado
+                        && (it.fechaininov ?? it.documento.fecha) < fechacorte).Sum(it => (decimal?)it.valor) ?? 0,
+                }).ToList();
+        }
     }
 }

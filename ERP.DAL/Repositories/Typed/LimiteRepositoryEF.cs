@@ -27,10 +27,11 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The payroll tax limits of a year (all when null).</summary>
+        /// <summary>The payroll withholding limits (table limite) of a year (all when null).</summary>
         public List<LimiteResult> GetLimiteResults(int? ano = null)
         {
-            return DC.ExecuteProcedure<LimiteResult>("GetLimiteResults", ("ano", ano));
+            return DC.limite.AsNoTracking().Where(l => ano == null || l.año == ano)
+                .Select(l => new LimiteResult { claseid = l.claseid, subclaseid = l.subclaseid, valor = l.valor }).ToList();
         }
     }
 }

@@ -27,14 +27,20 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>True when the commission rule applies to the sale (function ReglaEsValidaComisionDocGeneral).</summary>
+        /// <summary>
+        /// True when the commission rule applies to the sale: the sale's seller group is the rule's (when the rule names
+        /// one) and, when the rule lists items (reglaart), one of them matches the sale's article, line, brand and
+        /// warehouse in each of those it names.
+        /// </summary>
         public bool ReglaEsValidaComisionDocGeneral(regla r, VentasComi_Result venta)
         {
             if (r == null || venta == null)
                 return false;
-            return DC.ExecuteScalarFunction<bool?>("ReglaEsValidaComisionDocGeneral", ("reglaID", r.id), ("tipo", venta.tipo),
-                ("grupovendID", venta.grupovendID), ("articuloID", venta.articuloID), ("grupoID", venta.grupoID), ("lineaID", venta.lineaID),
-                ("marcaID", venta.marcaID), ("bodegaID", venta.bodegaID), ("listprecioID", venta.listprecioID)) ?? false;
+            return DC.regla.Any(x => x.id == r.id
+                && (x.grupovendID == null || x.grupovendID == venta.grupovendID)
+                && (!x.reglaarts.Any() || x.reglaarts.Any(a => (a.articuloID == null || a.articuloID == venta.articuloID)
+                    && (a.lineaID == null || a.lineaID == venta.lineaID) && (a.marcaID == null || a.marcaID == venta.marcaID)
+                    && (a.bodegaID == null || a.bodegaID == venta.bodegaID))));
         }
     }
 }

@@ -27,10 +27,10 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The withholding codes.</summary>
+        /// <summary>The withholding codes (table retecodigo).</summary>
         public List<ReteCodigoResult> GetReteCodigosResults()
         {
-            return DC.ExecuteProcedure<ReteCodigoResult>("GetReteCodigosResults");
+            return DC.retecodigo.AsNoTracking().OrderBy(r => r.claseid).ThenBy(r => r.subclaseid).Select(r => new ReteCodigoResult { retecodigo = r }).ToList();
         }
     }
 }

@@ -27,10 +27,11 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The withholding policies.</summary>
+        /// <summary>The withholding procedure each employee is under from a date (table retepoliticaaplica).</summary>
         public List<RetePoliticaAplicaResult> GetRetePoliticaAplicaResults()
         {
-            return DC.ExecuteProcedure<RetePoliticaAplicaResult>("GetRetePoliticaAplicaResults");
+            return DC.retepoliticaaplica.AsNoTracking()
+                .Select(r => new RetePoliticaAplicaResult { terceroID = r.terceroID, fechainicio = r.fechainicio, procedimiento = r.procedimiento }).ToList();
         }
     }
 }

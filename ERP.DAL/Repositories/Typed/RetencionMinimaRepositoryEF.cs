@@ -27,10 +27,10 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The minimum withholdings.</summary>
+        /// <summary>The least withholding of each year (table retencionminima).</summary>
         public List<RetencionMinimaResult> GetRetencionMinimaResults()
         {
-            return DC.ExecuteProcedure<RetencionMinimaResult>("GetRetencionMinimaResults");
+            return DC.retencionminima.AsNoTracking().OrderBy(r => r.año).Select(r => new RetencionMinimaResult { retencionminima = r }).ToList();
         }
     }
 }
