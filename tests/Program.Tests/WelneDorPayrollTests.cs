@@ -397,17 +397,27 @@ public class WelneDorPayrollTests : IDisposable
     [Fact]
     public void Sales_commission_rate_follows_the_goal_compliance()
     {
-        using var uow = NewUnitOfWork();
-        var vars = FormulaComisionUtil.ConstruirColeccionVariablesGlobales(() => NewUnitOfWork(), uow, varformulas: new List<varformula>());
-        var meta = new meta();
-        meta.metaitems.Add(new metaitem { vendedorID = "V01", valormeta = 10000000m, valorcumplido = 10000000m });
-        var regla = new regla { nombre = "VentasEscalonadas", formula = "If(PCumplimientoMeta >= 1.0, VentasVend * 0.05, VentasVend * 0.02)" };
+        using (var uow = NewUnitOfWork())
+        {
+            // a sales rule whose article item carries the seller's goal of 10,000,000
+            var meta = new meta();
+            meta.metaitems.Add(new metaitem { vendedorID = "V01", valormeta = 10000000m, valorcumplido = 10000000m });
+            var grupo = new gruporegla { tipo = TipoRegla.Comision.Codigo, tipocomision = "Ventas" };
+            var nueva = new regla { nombre = "VentasEscalonadas", formula = "If(PCumplimientoMeta >= 1.0, VentasVend * 0.05, VentasVend * 0.02)", activa = true, gruporegla = grupo };
+            nueva.reglaarts.Add(new reglaart { meta = meta });
+            uow.DC.regla.Add(nueva);
+            uow.DC.SaveChanges();
+        }
+
+        using var uow2 = NewUnitOfWork();
+        var regla = Assert.Single(Comisiones.ObtenerReglasAEvaluar("Ventas", uow2.DC, Inicio, Fin));
+        var vars = FormulaComisionUtil.ConstruirColeccionVariablesGlobales(() => NewUnitOfWork(), uow2);
 
         decimal Comision(decimal ventas) => FormulaComisionUtil.CalcularFComision(new DatosParaFormulComision
         {
             Regla = regla,
             vendedorID = "V01",
-            ReglaartMetas = new List<reglaart> { new reglaart { meta = meta } },
+            ReglaartMetas = regla.reglaarts.ToList(),
             Venta = new VentasComi_Result { vrtotventaNeta = ventas },
         }, vars);
 
@@ -421,7 +431,7 @@ public class WelneDorPayrollTests : IDisposable
     public void A_commission_formula_that_does_not_parse_is_refused()
     {
         using var uow = NewUnitOfWork();
-        var vars = FormulaComisionUtil.ConstruirColeccionVariablesGlobales(() => NewUnitOfWork(), uow, varformulas: new List<varformula>());
+        var vars = FormulaComisionUtil.ConstruirColeccionVariablesGlobales(() => NewUnitOfWork(), uow);
         var info = new DatosParaFormulComision { Regla = new regla { nombre = "Rota", formula = "Recaudo * * 2" }, Recaudo = new RecaudoComi_Result { RecaudoTotalPeriodo = 100m } };
 
         Assert.ThrowsAny<Flee.PublicTypes.ExpressionCompileException>(() => FormulaComisionUtil.CalcularFComision(info, vars));
