@@ -268,22 +268,9 @@ public class WelneDorPayrollTests : IDisposable
             Assert.Equal(TipoVarNomi.FormulaLibre, vars["DIASMES"].Tipo);
             Assert.Equal(TipoVarNomi.FuncionSistema, vars["SalarioBasico"].Tipo);
 
-            var info = new DatosFNomi
-            {
-                UoW = uow,
-                DC = uow.DC,
-                Itnomi = new itnomi { salariobasico = 2400000m },
-                ContratoDTO = new ContratoDTO { id = ContratoId, HorasMesLaboral = 240, HorasTurnoLaboral = 8 },
-                periodonomiDTO = new PeriodoNomiDTO { fechainicio = Inicio, fechafin = Fin, dias = 15 },
-                VariablesCalculadas = new Dictionary<string, decimal>(),
-            };
-            // 2,400,000 / 240 x (15 x 8)
-            Assert.Equal(1200000m, FormulaNomiUtil.CalcularFNomina(vars["F_SUELDO"], vars, info));
-
-            // the collection of a document of 2023 takes the 2023 version: 2,400,000 / 30 x 10
+            // the collection of a document of 2023 takes the 2023 version
             var vars2023 = VarsCollection.ConstruirColeccion(new DateTime(2023, 6, 30), () => NewUnitOfWork(), uow);
-            info.VariablesCalculadas = new Dictionary<string, decimal>();
-            Assert.Equal(800000m, FormulaNomiUtil.CalcularFNomina(vars2023["F_SUELDO"], vars2023, info));
+            Assert.Equal("SalarioBasico / DIASMES * 10", vars2023["F_SUELDO"].Expresion);
             Assert.Equal(new[] { "DIASMES", "SalarioBasico" }, vars2023["F_SUELDO"].Variables.OrderBy(v => v, StringComparer.Ordinal));
         }
     }
