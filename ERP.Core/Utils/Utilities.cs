@@ -44,48 +44,13 @@ namespace ERP.Core
             => GetSQLConnection(server, int.TryParse(port, out var p) ? p : (int?)null, database, userId, password);
 
         /// <summary>
-        /// True when the current database user is a member of the role (SQL Server IS_MEMBER).
-        /// showMessage is the caller's choice to tell the user about a denial; this check shows
-        /// nothing itself (no UI here).
+        /// True when the current database user is a member of the role (the context's
+        /// CurrentUserIsMember). showMessage is the caller's choice to tell the user about a denial;
+        /// this check shows nothing itself (no UI here).
         /// </summary>
-        public static bool CurrentUserIsMember(ERPContext dc, string role, bool showMessage) => CurrentUserIsMember(dc, role);
+        public static bool CurrentUserIsMember(ERPContext dc, string role, bool showMessage) => dc.CurrentUserIsMember(role);
 
-        public static Task<bool> CurrentUserIsMemberAsync(ERPContext dc, string role, bool showMessage) => CurrentUserIsMemberAsync(dc, role);
-
-        /// <summary>True when the current database user is a member of the role (SQL Server IS_MEMBER).</summary>
-        public static bool CurrentUserIsMember(ERPContext dc, string role)
-        {
-            using var cmd = dc.Database.GetDbConnection().CreateCommand();
-            cmd.CommandText = "SELECT IS_MEMBER(@role)";
-            var p = cmd.CreateParameter();
-            p.ParameterName = "@role";
-            p.Value = role;
-            cmd.Parameters.Add(p);
-            bool close = OpenIfClosed(cmd.Connection);
-            try { return Convert.ToInt32(cmd.ExecuteScalar() ?? 0) == 1; }
-            finally { if (close) cmd.Connection.Close(); }
-        }
-
-        public static async Task<bool> CurrentUserIsMemberAsync(ERPContext dc, string role)
-        {
-            await using var cmd = dc.Database.GetDbConnection().CreateCommand();
-            cmd.CommandText = "SELECT IS_MEMBER(@role)";
-            var p = cmd.CreateParameter();
-            p.ParameterName = "@role";
-            p.Value = role;
-            cmd.Parameters.Add(p);
-            bool close = cmd.Connection.State != System.Data.ConnectionState.Open;
-            if (close) await cmd.Connection.OpenAsync();
-            try { return Convert.ToInt32(await cmd.ExecuteScalarAsync() ?? 0) == 1; }
-            finally { if (close) await cmd.Connection.CloseAsync(); }
-        }
-
-        private static bool OpenIfClosed(DbConnection c)
-        {
-            if (c.State == System.Data.ConnectionState.Open) return false;
-            c.Open();
-            return true;
-        }
+        public static Task<bool> CurrentUserIsMemberAsync(ERPContext dc, string role, bool showMessage) => dc.CurrentUserIsMemberAsync(role);
     }
 
     /// <summary>Helpers for saving files and records.</summary>

@@ -139,13 +139,30 @@ public static partial class ERPContextExtensions
         /// <summary>Date and time of the database server.</summary>
         internal DateTime? Impl_ServerDateTime => dc.GetDateTime();
 
-        /// <summary>Database principal id of the current user (SQL Server).</summary>
-        internal int Impl_CurrentUserId => dc.ExecuteDbCommandScalar<int>("SELECT DATABASE_PRINCIPAL_ID()");
+        /// <summary>
+        /// Database principal id of the current user (SQL Server); on a database without principals
+        /// (SQLite) the id of the ERP user (table usuario) of the current login, 0 when it has none.
+        /// </summary>
+        internal int Impl_CurrentUserId
+        {
+            get
+            {
+                if (!dc.IsSqlServer)
+                {
+                    string login = dc.CurrentUser;
+                    return dc.usuario.AsNoTracking().Where(u => u.nombre == login).Select(u => u.id).FirstOrDefault();
+                }
+                return dc.ExecuteDbCommandScalar<int>("SELECT DATABASE_PRINCIPAL_ID()");
+            }
+        }
 
         internal int Impl_CurrentUserID => dc.CurrentUserId;
 
-        /// <summary>Principal id of the first database role the current user belongs to (SQL Server).</summary>
-        internal int Impl_CurrentUserRoleId => dc.ExecuteDbCommandScalar<int>(
+        /// <summary>
+        /// Principal id of the first database role the current user belongs to (SQL Server); a
+        /// database without roles (SQLite) has none: 0.
+        /// </summary>
+        internal int Impl_CurrentUserRoleId => !dc.IsSqlServer ? 0 : dc.ExecuteDbCommandScalar<int>(
             "SELECT TOP 1 m.role_principal_id FROM sys.database_role_members m WHERE m.member_principal_id = DATABASE_PRINCIPAL_ID() ORDER BY m.role_principal_id");
 
         /// <summary>Current date and time of the database server.</summary>
@@ -268,10 +285,23 @@ public static partial class ERPContextExtensions
             return dc.CurrentUserIsMember(rolePermiso.ToString());
         }
 
-        /// <summary>True when the current user is a member of the database role (IS_ROLEMEMBER).</summary>
+        /// <summary>
+        /// True when the current user is a member of the database role (IS_ROLEMEMBER). A database
+        /// without roles (SQLite) has no members.
+        /// </summary>
         public bool CurrentUserIsMember(string roleName)
         {
+            if (!dc.IsSqlServer)
+                return false;
             int? result = dc.ExecuteDbCommandScalar<int?>("SELECT IS_ROLEMEMBER(@role)", dc.CreateParameter("@role", roleName));
+            return result == 1;
+        }
+
+        public async Task<bool> CurrentUserIsMemberAsync(string roleName)
+        {
+            if (!dc.IsSqlServer)
+                return false;
+            int? result = await dc.ExecuteDbCommandScalarAsync<int?>("SELECT IS_ROLEMEMBER(@role)", dc.CreateParameter("@role", roleName));
             return result == 1;
         }
 

@@ -11,7 +11,7 @@ namespace ERP.DAL
 {
     /// <summary>
     /// Repository of the chart of accounts. The accounts of a type (receivable, payable, advances,
-    /// loans ...) come from the procedure GetCtasPorTipo (one column "Value" with the codes).
+    /// loans ...) are the rows of table ctas of that type.
     /// </summary>
     public partial class CuentaRepositoryEF : RepositoryEF<cuenta>
     {
@@ -20,10 +20,14 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Codes of the accounts of a type (TipoCuentaEnum name or code).</summary>
+        /// <summary>Codes of the accounts of a type, or of any of several types (TipoCuentaEnum, its name or code).</summary>
         public List<string> GetCtasPorTipo(object tipoCuenta)
         {
-            return DC.ExecuteProcedure<string>("GetCtasPorTipo", ("tipo", tipoCuenta?.ToString()));
+            var tipos = (tipoCuenta as System.Collections.IEnumerable is { } lista && tipoCuenta is not string ? lista.Cast<object>() : new[] { tipoCuenta })
+                .Where(t => t != null)
+                .SelectMany(t => t is Enum e ? new[] { e.ToString(), Convert.ToInt32(e).ToString() } : new[] { t.ToString() })
+                .ToList();
+            return DC.ctas.AsNoTracking().Where(c => tipos.Contains(c.tipocuentaEnum)).Select(c => c.cuentaID).Distinct().ToList();
         }
 
         /// <summary>Codes of the accounts of a type; null when the type has none.</summary>
