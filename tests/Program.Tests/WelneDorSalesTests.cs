@@ -46,15 +46,6 @@ public class WelneDorSalesTests : IDisposable
         return UnitOfWorkEFFactory.Create(dc);
     }
 
-    // The stored procedures a job calls read the rows of the table proc_<name> (see IntegrationExternalTests).
-    private UnitOfWorkEF NewDialectUnitOfWork()
-    {
-        var dc = IntegrationExternalTests.DialectContext(ConnectionString);
-        dc.Database.EnsureCreated();
-        dc.SetConfigAppDataAccess(new ConfigAppDataAccess { CurrentTransactionEnterpriseID = 1, CurrentUser = "tester" });
-        return UnitOfWorkEFFactory.Create(dc);
-    }
-
     public void Dispose()
     {
         SqliteConnection.ClearAllPools();
@@ -140,8 +131,7 @@ public class WelneDorSalesTests : IDisposable
     // W12: a price from its price model's method (margin on price or markup on cost) and the model's rounding, then
     // the list-wide generation: the stored prices of the articles (GetPreciosDTOs) of the lists that have a model are
     // recalculated from the articles' average cost, an article without price in such a list gets a new one, and the
-    // confirmation saves them. The models and their article links are read with stored procedures (GetModelosResults,
-    // GetArtsModeloPreResults), whose rows the test gives (IntegrationExternalTests.SqlServerDialectConnection).
+    // confirmation saves them.
     [Fact]
     public async Task Prices_of_the_model_lists_are_recalculated_from_the_average_cost_and_the_confirmation_saves_them()
     {
@@ -150,7 +140,7 @@ public class WelneDorSalesTests : IDisposable
         ERPApplication.Start(ConnectionString, "tester");
         try
         {
-            using (var uow = NewDialectUnitOfWork())
+            using (var uow = NewUnitOfWork())
             {
                 uow.DC.empresa.Add(new empresa { id = 1, FactorRedondPrecio = 0m, UtilizaPreciosPOS = true });
                 foreach (var (id, nombre) in new[] { ("A1", "Arroz"), ("A2", "Frijol"), ("A3", "Lenteja") })
@@ -166,17 +156,13 @@ public class WelneDorSalesTests : IDisposable
                 // the current average costs of the company
                 uow.DC.artcostoarticulo.Add(new artcostoarticulo { articuloID = "A1", empresaID = 1, fechadesde = new DateTime(2024, 1, 1), fechahasta = new DateTime(2999, 12, 31), vrcostopromedio = 800m });
                 uow.DC.artcostoarticulo.Add(new artcostoarticulo { articuloID = "A2", empresaID = 1, fechadesde = new DateTime(2024, 1, 1), fechahasta = new DateTime(2999, 12, 31), vrcostopromedio = 100m });
-                uow.DC.SaveChanges();
-
                 // model 1: 30% markup on the average cost, the company's rounding; it applies to every article
-                uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetModelosResults (id INTEGER, nombre TEXT, metodocalc TEXT, tipocostobase TEXT, formularedondeo TEXT, factorredondeo INTEGER)");
-                uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetModelosResults VALUES (1, 'Mayorista', {0}, {1}, {2}, 0)",
-                    metodocalcPrecio.Utilidad.Codigo, TipoCostBaseCalcPrecio.CostoPromedio.Codigo, FormulasRedondeo.HeredadoDeEmpresa.Codigo);
-                uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetArtsModeloPreResults (modelopreID INTEGER, listprecioID TEXT, articuloID TEXT, marcaID TEXT, lineaID TEXT, grupoID TEXT, factor NUMERIC, factor2 NUMERIC, tomarputilidadprecio INTEGER)");
-                uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetArtsModeloPreResults VALUES (1, NULL, NULL, NULL, NULL, NULL, 30, 0, 0)");
+                uow.DC.modeloprecio.Add(new modeloprecio { id = 1, nombre = "Mayorista", metodocalc = metodocalcPrecio.Utilidad.Codigo, tipocostobase = TipoCostBaseCalcPrecio.CostoPromedio.Codigo, formularedondeo = FormulasRedondeo.HeredadoDeEmpresa.Codigo });
+                uow.DC.artsmodelopre.Add(new artsmodelopre { modelopreID = 1, factor = 30m });
+                uow.DC.SaveChanges();
             }
 
-            using (var uow = NewDialectUnitOfWork())
+            using (var uow = NewUnitOfWork())
             {
                 var util = new UtilModeloPrecios(uow);
                 Assert.True(util.EmpresaPreciosIvaIncluido);

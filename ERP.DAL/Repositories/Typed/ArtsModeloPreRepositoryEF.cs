@@ -27,10 +27,15 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The articles of each pricing model.</summary>
+        /// <summary>The articles of each pricing model (table artsmodelopre).</summary>
         public List<ArtsModeloPreResult> GetArtsModeloPreResults()
         {
-            return DC.ExecuteProcedure<ArtsModeloPreResult>("GetArtsModeloPreResults");
+            return DC.artsmodelopre.AsNoTracking().OrderBy(a => a.id)
+                .Select(a => new ArtsModeloPreResult
+                {
+                    modelopreID = a.modelopreID, listprecioID = a.listprecioID, articuloID = a.articuloID, marcaID = a.marcaID, lineaID = a.lineaID,
+                    grupoID = a.grupoID, factor = a.factor, factor2 = a.factor2, tomarputilidadprecio = a.tomarputilidadprecio
+                }).ToList();
         }
     }
 }

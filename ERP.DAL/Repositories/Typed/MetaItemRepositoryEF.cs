@@ -15,38 +15,34 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Row of the procedure GetMetaItemResults (the item without its entity).</summary>
-        private sealed class MetaItemRow
-        {
-            public int Id { get; set; }
-            public int? MetaID { get; set; }
-            public string VendedorID { get; set; }
-            public string VendedorNombre { get; set; }
-            public string ArticuloID { get; set; }
-            public string GrupoID { get; set; }
-            public string GrupoNombre { get; set; }
-            public string MarcaID { get; set; }
-            public string MarcaNombre { get; set; }
-            public DateTime? Fdesde { get; set; }
-            public DateTime? Fhasta { get; set; }
-        }
-
         /// <summary>
-        /// Items of a goal (or of all goals) valid in the period, of one seller when given (procedure
-        /// GetMetaItemResults); each comes with its stored metaitem row.
+        /// Items of a goal (or of all goals) whose period meets the given one, of one seller and of
+        /// goals of one class (meta.clasemeta) when given, with the names of their seller, group and
+        /// brand; each comes with its stored metaitem row.
         /// </summary>
         public async Task<List<MetaItemResult>> GetMetaItemResults(int? metaID, DateTime? fechaDesde, DateTime? fechaHasta,
             bool negativesAreZero = false, string vendedorID = null, int? tipo = null)
         {
-            var rows = await DC.ExecuteProcedureAsync<MetaItemRow>("GetMetaItemResults", ("metaID", metaID), ("fechaDesde", fechaDesde),
-                ("fechaHasta", fechaHasta), ("negativesAreZero", negativesAreZero), ("vendedorID", vendedorID), ("tipo", tipo));
-            var ids = rows.Select(r => r.Id).ToList();
-            var items = await DbSet.Where(m => ids.Contains(m.id)).ToDictionaryAsync(m => m.id);
-            return rows.Select(r => new MetaItemResult
+            var items = await DbSet
+                .Where(m => metaID == null || m.metaID == metaID)
+                .Where(m => vendedorID == null || m.vendedorID == vendedorID)
+                .Where(m => fechaHasta == null || m.fdesde == null || m.fdesde <= fechaHasta)
+                .Where(m => fechaDesde == null || m.fhasta == null || m.fhasta >= fechaDesde)
+                .Where(m => tipo == null || DC.meta.Any(g => g.id == m.metaID && g.clasemeta == tipo))
+                .OrderBy(m => m.id)
+                .ToListAsync();
+            var vendedores = items.Select(m => m.vendedorID).Distinct().ToList();
+            var grupos = items.Select(m => m.grupoID).Distinct().ToList();
+            var marcas = items.Select(m => m.marcaID).Distinct().ToList();
+            var nomVendedores = await DC.tercero.AsNoTracking().Where(t => vendedores.Contains(t.id)).ToDictionaryAsync(t => t.id, t => t.nombrecompleto ?? t.nombre);
+            var nomGrupos = await DC.grupo.AsNoTracking().Where(g => grupos.Contains(g.codigo)).ToDictionaryAsync(g => g.codigo, g => g.nombre);
+            var nomMarcas = await DC.marca.AsNoTracking().Where(g => marcas.Contains(g.codigo)).ToDictionaryAsync(g => g.codigo, g => g.nombre);
+            return items.Select(m => new MetaItemResult
             {
-                Id = r.Id, MetaID = r.MetaID, VendedorID = r.VendedorID, VendedorNombre = r.VendedorNombre, ArticuloID = r.ArticuloID,
-                GrupoID = r.GrupoID, GrupoNombre = r.GrupoNombre, MarcaID = r.MarcaID, MarcaNombre = r.MarcaNombre,
-                Fdesde = r.Fdesde, Fhasta = r.Fhasta, MetaItem = items.GetValueOrDefault(r.Id)
+                Id = m.id, MetaID = m.metaID, VendedorID = m.vendedorID, VendedorNombre = m.vendedorID == null ? null : nomVendedores.GetValueOrDefault(m.vendedorID),
+                ArticuloID = m.articuloID, GrupoID = m.grupoID, GrupoNombre = m.grupoID == null ? null : nomGrupos.GetValueOrDefault(m.grupoID),
+                MarcaID = m.marcaID, MarcaNombre = m.marcaID == null ? null : nomMarcas.GetValueOrDefault(m.marcaID),
+                Fdesde = m.fdesde, Fhasta = m.fhasta, MetaItem = m
             }).ToList();
         }
     }

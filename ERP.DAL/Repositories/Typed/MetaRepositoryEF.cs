@@ -16,10 +16,18 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The sales goals (one, or all) in force at the date (procedure GetMetaResults).</summary>
+        /// <summary>
+        /// The sales goals (one, or all; table meta); with a date, those with an item in force at it or
+        /// with no item yet.
+        /// </summary>
         public Task<List<MetaResult>> GetMetaResults(int? metaID, DateTime? fecha)
         {
-            return DC.ExecuteProcedureAsync<MetaResult>("GetMetaResults", ("metaID", metaID), ("fecha", fecha));
+            return DC.meta.AsNoTracking()
+                .Where(m => metaID == null || m.id == metaID)
+                .Where(m => fecha == null || !m.metaitems.Any() || m.metaitems.Any(i => (i.fdesde == null || i.fdesde <= fecha) && (i.fhasta == null || i.fhasta >= fecha)))
+                .OrderBy(m => m.id)
+                .Select(m => new MetaResult { Id = m.id, Nombre = m.nombre, DimensionMeta = m.dimensionmeta, NombreClaseMeta = m.clasemeta.ToString() })
+                .ToListAsync();
         }
     }
 }

@@ -27,10 +27,16 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The pricing models.</summary>
+        /// <summary>The pricing models (table modeloprecio), with the names of their method and cost base.</summary>
         public List<ModeloPrecioResult> GetModelosResults()
         {
-            return DC.ExecuteProcedure<ModeloPrecioResult>("GetModelosResults");
+            return DC.modeloprecio.AsNoTracking().OrderBy(m => m.id).AsEnumerable()
+                .Select(m => new ModeloPrecioResult
+                {
+                    id = m.id, nombre = m.nombre, metodocalc = m.metodocalc, tipocostobase = m.tipocostobase, formularedondeo = m.formularedondeo,
+                    factorredondeo = m.factorredondeo, metodocalcnom = ERP.Constants.metodocalcPrecio.Coleccion[m.metodocalc]?.Nombre,
+                    tipocostobasenom = ERP.Constants.TipoCostBaseCalcPrecio.Coleccion[m.tipocostobase]?.Nombre
+                }).ToList();
         }
     }
 }

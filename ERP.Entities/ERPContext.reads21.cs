@@ -1,0 +1,12 @@
+using Microsoft.EntityFrameworkCore;
+using ERP.Entities;
+
+namespace ERP.DAL.Core
+{
+    /// <summary>Price-model tables the price generation reads (models and the articles they apply to).</summary>
+    public partial class ERPContext
+    {
+        public virtual DbSet<modeloprecio> modeloprecio { get; set; }
+        public virtual DbSet<artsmodelopre> artsmodelopre { get; set; }
+    }
+}
