@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Microsoft.EntityFrameworkCore;
 
 namespace ERP.DAL.Core
 {
@@ -21,16 +22,28 @@ namespace ERP.DAL.Core
             public static Func<ERPContext, int> CurrentUserId;
             public static Func<ERPContext, int> CurrentUserID;
             public static Func<ERPContext, int> CurrentUserRoleId;
+            /// <summary>Provider settings the context takes when it is configured.</summary>
+            public static Action<DbContextOptionsBuilder> Configuring;
+        }
+
+        private static void LoadHooks()
+        {
+            var extensions = Type.GetType("ERPContextExtensions, ERP.DAL", throwOnError: false);
+            if (extensions != null) RuntimeHelpers.RunClassConstructor(extensions.TypeHandle);
         }
 
         private static Func<ERPContext, T> Hook<T>(Func<Func<ERPContext, T>> hook)
         {
             if (hook() == null)
-            {
-                var extensions = Type.GetType("ERPContextExtensions, ERP.DAL", throwOnError: false);
-                if (extensions != null) RuntimeHelpers.RunClassConstructor(extensions.TypeHandle);
-            }
+                LoadHooks();
             return hook() ?? throw new InvalidOperationException("ERP.DAL is not loaded: the session values of the ERP context come from it.");
+        }
+
+        protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
+        {
+            if (SessionHooks.Configuring == null)
+                LoadHooks();
+            SessionHooks.Configuring?.Invoke(optionsBuilder);
         }
 
         public string CurrentUser => Hook(() => SessionHooks.CurrentUser)(this);

@@ -45,6 +45,13 @@ public static partial class ERPContextExtensions
         ERPContext.SessionHooks.CurrentUserId = dc => dc.Impl_CurrentUserId;
         ERPContext.SessionHooks.CurrentUserID = dc => dc.Impl_CurrentUserID;
         ERPContext.SessionHooks.CurrentUserRoleId = dc => dc.Impl_CurrentUserRoleId;
+        // SQLite takes no part in a System.Transactions scope (TransactionUtil.CrearTransactionScope):
+        // on it the work inside such a scope runs in the context's own transactions.
+        ERPContext.SessionHooks.Configuring = options =>
+        {
+            if (options.Options.Extensions.Any(e => e.GetType().Name == "SqliteOptionsExtension"))
+                options.ConfigureWarnings(w => w.Ignore(Microsoft.EntityFrameworkCore.Diagnostics.RelationalEventId.AmbientTransactionWarning));
+        };
     }
 
     extension(ERPContext dc)

@@ -7,7 +7,8 @@ namespace ERP.Entities
     {
         /// <summary>
         /// A scope that joins the ambient transaction or starts one with the isolation level, with
-        /// the longest timeout the machine allows and flowing across await.
+        /// the longest timeout the machine allows and flowing across await. SQLite takes no part in
+        /// it: there the context's own transactions hold the work (see ERPContext.SessionHooks.Configuring).
         /// </summary>
         public static TransactionScope CrearTransactionScope(IsolationLevel isolationLevel)
         {

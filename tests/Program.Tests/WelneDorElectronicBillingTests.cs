@@ -1,6 +1,5 @@
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Text;
 using ERP.Constants;
 using ERP.Core;
@@ -104,49 +103,33 @@ public class WelneDorElectronicBillingTests : IDisposable
         return doc.id;
     }
 
-    // The view model reads the user's permission row by the SQL Server principal ids (DATABASE_PRINCIPAL_ID(),
-    // sys.database_role_members), which SQLite has not: for this test's context only, the session hooks give
-    // fixed ids; every other context keeps the hooks it had.
     [Fact]
     public async Task W19_send_posts_the_selected_invoice_and_writes_its_electronic_state_back()
     {
         BaseErpSecuredHttpModel.AuthorityUrls[ApplicationEnvironment.Test] = baseUrl;
-        RuntimeHelpers.RunClassConstructor(typeof(ERPContextExtensions).TypeHandle);
-        var userHook = ERPContext.SessionHooks.CurrentUserId;
-        var roleHook = ERPContext.SessionHooks.CurrentUserRoleId;
         int id;
         var progress = new List<(int, int)>();
         using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False")))
         {
-            ERPContext.SessionHooks.CurrentUserId = dc => dc == uow.DC ? 5 : userHook(dc);
-            ERPContext.SessionHooks.CurrentUserRoleId = dc => dc == uow.DC ? 6 : roleHook(dc);
-            try
+            id = await SeedPostedSalesInvoice(uow);
+            var vm = new DocumentManagerElectronicBillingViewModel(uow, (done, percent) => progress.Add((done, percent)), ElectronicModule.ElectronicInvoice)
             {
-                id = await SeedPostedSalesInvoice(uow);
-                var vm = new DocumentManagerElectronicBillingViewModel(uow, (done, percent) => progress.Add((done, percent)), ElectronicModule.ElectronicInvoice)
-                {
-                    FilteredState = new[] { EstadoDocumentoFE.Cargado_Exitoso },
-                    IsNotFilterSelector = _ => true,
-                };
-                // The grid loads the documents waiting to be sent (its loading leaves them unselected); the user then selects all.
-                await vm.LoadAllDocumentsResults(null);
-                var row = Assert.Single(vm.DocumentsElectroBillingResults);
-                Assert.Equal((id, "0000001001", true, "00000000000007D1"), (row.Id, row.Numero, row.Imputado, Convert.ToHexString(row.versionfila)));
-                Assert.Equal(("900123456", "Cliente SAS", 119000m), (row.TerceroID1, row.NomTercero, row.VrTotal));
-                vm.SelectAllVisibleDocs();
+                FilteredState = new[] { EstadoDocumentoFE.Cargado_Exitoso },
+                IsNotFilterSelector = _ => true,
+            };
+            // The grid loads the documents waiting to be sent (its loading leaves them unselected); the user then selects all.
+            await vm.LoadAllDocumentsResults(null);
+            var row = Assert.Single(vm.DocumentsElectroBillingResults);
+            Assert.Equal((id, "0000001001", true, "00000000000007D1"), (row.Id, row.Numero, row.Imputado, Convert.ToHexString(row.versionfila)));
+            Assert.Equal(("900123456", "Cliente SAS", 119000m), (row.TerceroID1, row.NomTercero, row.VrTotal));
+            vm.SelectAllVisibleDocs();
 
-                await vm.SendUpdateAll("send");
+            await vm.SendUpdateAll("send");
 
-                Assert.Null(row.ProcessException);
-                Assert.Equal(EDocumentStatus.ProcessedAndIssuedToAcquirer, row.EstadoDocFE);
-                Assert.Equal("Proceso completado 100%", vm.StatusMessage);
-                Assert.Equal(new[] { (1, 100), (0, 100) }, progress);
-            }
-            finally
-            {
-                ERPContext.SessionHooks.CurrentUserId = userHook;
-                ERPContext.SessionHooks.CurrentUserRoleId = roleHook;
-            }
+            Assert.Null(row.ProcessException);
+            Assert.Equal(EDocumentStatus.ProcessedAndIssuedToAcquirer, row.EstadoDocFE);
+            Assert.Equal("Proceso completado 100%", vm.StatusMessage);
+            Assert.Equal(new[] { (1, 100), (0, 100) }, progress);
         }
 
         string body;

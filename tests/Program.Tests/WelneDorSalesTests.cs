@@ -95,37 +95,52 @@ public class WelneDorSalesTests : IDisposable
     }
 
     // W7: the commercial approval suggestion reads each line's article (line, brand, group) and
-    // approves the order only when every line passes.
+    // approves the order only when every line passes; the manual commercial approval of the order
+    // then opens its transaction scope and stops at its T-SQL "Update dbo.documento", which SQLite has not.
     [Fact]
     public void Order_approval_commercial_suggestion_approves_an_order_whose_lines_pass_and_refuses_one_with_a_discount_over_the_limit()
     {
-        using var uow = NewUnitOfWork();
-        uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", lineaID = "L1", marcaID = "M1", grupoID = "G1" });
-        uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", lineaID = "L1", marcaID = "M2", grupoID = "G1" });
-        uow.DC.SaveChanges();
-
-        var filtro = new FiltroAprobaComercial { lineaID = "L1", PdtoMenorOigual = 10m };
-
-        var aprobado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = 1 };
-        var lineasAprobado = new List<PedidoDetAprob>
+        int pedidoID;
+        using (var uow = NewUnitOfWork())
         {
-            new() { id = 11, articuloID = "A1", pdto = 10m },
-            new() { id = 12, articuloID = "A2", pdto = 0m },
-        };
-        AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, aprobado, lineasAprobado, filtro);
-        Assert.True(aprobado.sel);
-        Assert.All(lineasAprobado, l => Assert.True(l.sel));
+            uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", lineaID = "L1", marcaID = "M1", grupoID = "G1" });
+            uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", lineaID = "L1", marcaID = "M2", grupoID = "G1" });
+            var pedido = new documento { tipo = "PE", tipodocID = "PE", numero = "0000000001", fecha = new DateTime(2024, 3, 1), terceroID1 = "C1" };
+            uow.DocumentoRepo.Add(pedido);
+            uow.DC.SaveChanges();
+            pedidoID = pedido.id;
+        }
 
-        var rechazado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = 2 };
-        var lineasRechazado = new List<PedidoDetAprob>
+        using (var uow = NewUnitOfWork())
         {
-            new() { id = 21, articuloID = "A1", pdto = 10.5m },
-            new() { id = 22, articuloID = "A2", pdto = 5m },
-        };
-        AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, rechazado, lineasRechazado, filtro);
-        Assert.False(rechazado.sel);
-        Assert.False(lineasRechazado[0].sel);
-        Assert.True(lineasRechazado[1].sel);
+            var filtro = new FiltroAprobaComercial { lineaID = "L1", PdtoMenorOigual = 10m };
+
+            var aprobado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = pedidoID };
+            var lineasAprobado = new List<PedidoDetAprob>
+            {
+                new() { id = 11, articuloID = "A1", pdto = 10m },
+                new() { id = 12, articuloID = "A2", pdto = 0m },
+            };
+            AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, aprobado, lineasAprobado, filtro);
+            Assert.True(aprobado.sel);
+            Assert.All(lineasAprobado, l => Assert.True(l.sel));
+
+            var rechazado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = 2 };
+            var lineasRechazado = new List<PedidoDetAprob>
+            {
+                new() { id = 21, articuloID = "A1", pdto = 10.5m },
+                new() { id = 22, articuloID = "A2", pdto = 5m },
+            };
+            AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, rechazado, lineasRechazado, filtro);
+            Assert.False(rechazado.sel);
+            Assert.False(lineasRechazado[0].sel);
+            Assert.True(lineasRechazado[1].sel);
+
+            var manager = new SalesOrderWorkFlowManager(uow, NewUnitOfWork);
+            var aprobar = new List<ERP.Entities.Results.PedidoVentaAprobaResult> { new() { documentID = pedidoID, tipo = "PE", numero = "0000000001" } };
+            var ex = Assert.Throws<SqliteException>(() => manager.EjecutarAprobacionComercialManualPedidos(aprobar));
+            Assert.Contains("dbo.documento", ex.Message);
+        }
     }
 
     // W12: a price from its price model's method (margin on price or markup on cost) and the model's rounding, then

@@ -15,8 +15,10 @@ namespace ERP.DAL
 {
     /// <summary>
     /// Repository of the third parties (customers, sellers, suppliers, employees): search, the
-    /// ones of a mobile device, and their credit and balances, which are database functions and
-    /// procedures of the receivables module called by the method's name.
+    /// ones of a mobile device, and their credit (cliente.cupo) and receivables: the accounting lines
+    /// (itcontab) on the receivable accounts (ctas of type CxC) of documents not annulled, each
+    /// owed by the document it settles (docrelaID) or its own, due at that document's fechavence.
+    /// The other balances are database functions called by the method's name.
     /// </summary>
     public partial class TerceroRepositoryEF : RepositoryEF<tercero>, ITerceroRepository
     {
@@ -25,25 +27,44 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Credit limit of the customer (function Cupo).</summary>
+        /// <summary>Credit limit of the customer (cliente.cupo).</summary>
         public decimal Cupo(string terceroID)
         {
-            return DC.ExecuteScalarFunction<decimal?>("Cupo", ("terceroID", terceroID)) ?? 0m;
+            return DC.cliente.AsNoTracking().Where(c => c.id == terceroID).Select(c => (decimal?)c.cupo).FirstOrDefault() ?? 0m;
         }
 
-        /// <summary>Date the customer's temporary credit limit expires, if any (function GetExpiraCupo).</summary>
+        /// <summary>Receivable balance of the customer per document owed, with its due date; without the lines of one document when given.</summary>
+        private List<(decimal Saldo, DateTime Vence)> SaldosCXCPorDocumento(string terceroID, int? sinDocumentoID = null)
+        {
+            var cuentas = new CuentaRepositoryEF(Context).GetCtasPorTipo(ERP.Constants.TipoCuentaEnum.CxC);
+            var lineas = DC.itcontab.AsNoTracking()
+                .Where(i => i.terceroID == terceroID && cuentas.Contains(i.cuentaID) && !i.documento.anulado && i.documentID != sinDocumentoID)
+                .Select(i => new { docID = i.docrelaID ?? i.documentID, i.debito, i.credito })
+                .ToList();
+            var ids = lineas.Select(l => l.docID).Distinct().ToList();
+            var vences = DC.documento.AsNoTracking().Where(d => ids.Contains(d.id)).ToDictionary(d => d.id, d => d.fechavence);
+            return lineas.GroupBy(l => l.docID)
+                .Select(g => (g.Sum(l => l.debito - l.credito), vences.GetValueOrDefault(g.Key)))
+                .ToList();
+        }
+
+        /// <summary>Date the customer's credit limit expires, if any (cliente.fechaexpiracupo).</summary>
         public DateTime? GetExpiraCupo(string terceroID)
         {
-            return DC.ExecuteScalarFunction<DateTime?>("GetExpiraCupo", ("terceroID", terceroID));
+            return DC.cliente.AsNoTracking().Where(c => c.id == terceroID).Select(c => c.fechaexpiracupo).FirstOrDefault();
         }
 
         /// <summary>
-        /// Receivable balance of the customer (function SaldoCXC); with pasado false only what is
-        /// overdue more than the given days.
+        /// Receivable balance of the customer; with pasado false only what is overdue more than the
+        /// given days.
         /// </summary>
         public decimal SaldoCXC(string terceroID, bool pasado = true, int diasVencimiento = 0)
         {
-            return DC.ExecuteScalarFunction<decimal?>("SaldoCXC", ("terceroID", terceroID), ("pasado", pasado), ("diasVencimiento", diasVencimiento)) ?? 0m;
+            var saldos = SaldosCXCPorDocumento(terceroID);
+            if (pasado)
+                return saldos.Sum(s => s.Saldo);
+            DateTime vencidoAntesDe = DateTime.Today.AddDays(-diasVencimiento);
+            return saldos.Where(s => s.Saldo > 0 && s.Vence < vencidoAntesDe).Sum(s => s.Saldo);
         }
 
         /// <summary>Balance of the customer's advance payments on the account, or on all advance accounts (function SaldoAnticipoCXP_Cli).</summary>
@@ -60,27 +81,41 @@ namespace ERP.DAL
                 ("documentoID", documentoID), ("porTercero", porTercero), ("ccostoID", ccostoID)) ?? 0m;
         }
 
-        /// <summary>Credit situation of the customer for a sale on credit (procedure GetCarteraInfo).</summary>
-        /// With diasTolerancia (days of grace of the customer's payment condition) the procedure also
-        /// gets them, so overdue debt within the grace days does not count as overdue.
+        /// <summary>
+        /// Credit situation of the customer for a sale on credit of vrPagoCredito: its limit, balance,
+        /// rating, the date its limit expires, overdue balance (debt due before today less the grace
+        /// days diasTolerancia of its payment condition) and the limit left once the stored credit payments being removed
+        /// (vrPagoCreditoAlmacenado) are freed and the new credit taken. Customers without a row in
+        /// cliente have a limit of 0.
+        /// </summary>
         public CarteraInfoResult GetCarteraInfo(string terceroID, decimal vrPagoCredito, decimal vrPagoCreditoAlmacenado, decimal? diasTolerancia = null)
         {
-            if (diasTolerancia == null)
-                return DC.ExecuteProcedure<CarteraInfoResult>("GetCarteraInfo", ("terceroID", terceroID), ("vrPagoCredito", vrPagoCredito),
-                    ("vrPagoCreditoAlmacenado", vrPagoCreditoAlmacenado)).FirstOrDefault();
-            return DC.ExecuteProcedure<CarteraInfoResult>("GetCarteraInfo", ("terceroID", terceroID), ("vrPagoCredito", vrPagoCredito),
-                ("vrPagoCreditoAlmacenado", vrPagoCreditoAlmacenado), ("diasTolerancia", diasTolerancia.Value)).FirstOrDefault();
+            var cliente = DC.cliente.AsNoTracking().Where(c => c.id == terceroID).Select(c => new { c.cupo, c.permcartvencidatmp, c.calificacion, c.fechaexpiracupo }).FirstOrDefault();
+            var saldos = SaldosCXCPorDocumento(terceroID);
+            decimal saldo = saldos.Sum(s => s.Saldo);
+            DateTime vencidoAntesDe = DateTime.Today.AddDays(-(double)(diasTolerancia ?? 0m));
+            decimal cupo = cliente?.cupo ?? 0m;
+            return new CarteraInfoResult
+            {
+                Cupo = cupo,
+                Calificacion = cliente?.calificacion,
+                FechaExpira = cliente?.fechaexpiracupo,
+                SaldoCartera = saldo,
+                CarteraVencida = saldos.Where(s => s.Saldo > 0 && s.Vence < vencidoAntesDe).Sum(s => s.Saldo),
+                Cupodisponible = cupo - (saldo - vrPagoCreditoAlmacenado) - vrPagoCredito,
+                PermitidoTemporalFacturarConCarteraVencida = cliente?.permcartvencidatmp ?? false,
+            };
         }
 
         /// <summary>
         /// Total receivables of the customer without the document being edited (identified by its
-        /// type, number and data area), for the credit-limit check of a document of that class
-        /// (function GetTotalCartera).
+        /// type, number and data area), for the credit-limit check of a document of that class.
         /// </summary>
         public decimal GetTotalCartera(string clienteID, string tipo, string numero, int? areadatosID, string clasedoc)
         {
-            return DC.ExecuteScalarFunction<decimal?>("GetTotalCartera", ("clienteID", clienteID), ("tipo", tipo), ("numero", numero),
-                ("areadatosID", areadatosID), ("clasedoc", clasedoc)) ?? 0m;
+            int? documentoID = DC.documento.AsNoTracking().Where(d => d.tipo == tipo && d.numero == numero && d.areadatosID == areadatosID)
+                .Select(d => (int?)d.id).FirstOrDefault();
+            return SaldosCXCPorDocumento(clienteID, documentoID).Sum(s => s.Saldo);
         }
 
         /// <summary>Receivable balance of one document of the third party (procedure GetSaldoCarteraTerDoc).</summary>
