@@ -30,7 +30,8 @@ namespace ERP.DAL
         /// <summary>The text value options of every attribute type.</summary>
         public List<ArtOpcionesValorTextoAtributo_Result> GetArtOpcionesValorTextoTipoatributoResults()
         {
-            return DC.ExecuteProcedure<ArtOpcionesValorTextoAtributo_Result>("GetArtOpcionesValorTextoTipoatributoResults");
+            return DbSet.AsNoTracking().OrderBy(o => o.tipoatributoID).ThenBy(o => o.orden)
+                .Select(o => new ArtOpcionesValorTextoAtributo_Result { tipoatributoID = o.tipoatributoID }).ToList();
         }
 
         /// <summary>The options of one attribute type, in their order, each with its value and text loaded.</summary>

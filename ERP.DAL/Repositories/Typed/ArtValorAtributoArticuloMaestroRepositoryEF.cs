@@ -27,10 +27,11 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The attribute values of a master base article.</summary>
+        /// <summary>The attribute values of a master base article, each holding its row.</summary>
         public List<ArtValorAtributoArticuloMaestroResult> GetvaloratributoArticuloMaestroResults(int? articulobasemaestroID)
         {
-            return DC.ExecuteProcedure<ArtValorAtributoArticuloMaestroResult>("GetvaloratributoArticuloMaestroResults", ("articulobasemaestroID", articulobasemaestroID));
+            return DbSet.Where(v => v.articulobasemaestroID == articulobasemaestroID).OrderBy(v => v.id).AsEnumerable()
+                .Select(v => new ArtValorAtributoArticuloMaestroResult(v)).ToList();
         }
     }
 }

@@ -75,13 +75,28 @@ namespace ERP.DAL
             return factor > 0 ? cantidad / factor : cantidad;
         }
 
-        /// <summary>Articles found by text, code or barcode for the sales app and the point of sale (procedure FindArticulo).</summary>
+        /// <summary>
+        /// Active articles found by code, name, description or barcode (all when the text is empty),
+        /// for the sales app and the point of sale: with relatedArtID the articles related to it
+        /// (articulorelacion), with a price list (listprecioID, else listpreCatID) those priced in it,
+        /// with isArticulo only articles proper. employees, isPosSale, isMobile and
+        /// aplicarCodigoBarrasExc have no column of the article to act on.
+        /// </summary>
         public Task<List<FindArticulo_Result>> FindArticulo(string searchText, bool? employees = null, bool? isPosSale = null, string listpreCatID = null,
             bool? isMobile = null, string relatedArtID = null, bool? isArticulo = null, string listprecioID = null, bool? aplicarCodigoBarrasExc = null)
         {
-            return DC.ExecuteProcedureAsync<FindArticulo_Result>("FindArticulo", ("searchText", searchText), ("employees", employees),
-                ("isPosSale", isPosSale), ("listpreCatID", listpreCatID), ("isMobile", isMobile), ("relatedArtID", relatedArtID),
-                ("isArticulo", isArticulo), ("listprecioID", listprecioID), ("aplicarCodigoBarrasExc", aplicarCodigoBarrasExc));
+            IQueryable<articulo> query = DbSet.AsNoTracking().Where(a => !a.inactivo);
+            if (!string.IsNullOrWhiteSpace(searchText))
+                query = query.Where(a => a.codigo.Contains(searchText) || a.nombre.Contains(searchText) || a.detalle.Contains(searchText)
+                    || a.codbarra == searchText || DC.codbar.Any(c => c.articuloID == a.id && c.codbarra == searchText));
+            if (!string.IsNullOrEmpty(relatedArtID))
+                query = query.Where(a => DC.articulorelacion.Any(r => r.articuloID == relatedArtID && (r.articulo1ID == a.id || r.articulo2ID == a.id)));
+            string lista = listprecioID ?? listpreCatID;
+            if (!string.IsNullOrEmpty(lista))
+                query = query.Where(a => DC.precio.Any(p => p.articuloID == a.id && p.listprecioID == lista));
+            if (isArticulo == true)
+                query = query.Where(a => a.tipo == ERP.Constants.TiposArticulo.Articulo.Codigo);
+            return query.OrderBy(a => a.codigo).Select(a => new FindArticulo_Result { codigo = a.codigo, detalle = a.detalle }).ToListAsync();
         }
 
         /// <summary>Ids of the articles of the given suppliers, brands, groups and lines (each filter only when given).</summary>

@@ -1,3 +1,4 @@
+using ERP.Constants;
 using ERP.DAL.Core;
 using ERP.DAL.Core.Extensions;
 using ERP.DAL.Repositories;
@@ -50,7 +51,11 @@ namespace ERP.DAL
         {
             if (string.IsNullOrEmpty(cuentaID))
                 return false;
-            return DC.ExecuteScalarFunction<bool?>("EsCuentaXCP", ("cuentaID", cuentaID), ("incluirAnticipos", incluirAnticipos)) ?? false;
+            var tipos = new List<TipoCuentaEnum> { TipoCuentaEnum.CxC, TipoCuentaEnum.CuentaPorCobrar, TipoCuentaEnum.CuentaXPagarExtranjera, TipoCuentaEnum.CuentaXPagarExtraEmp,
+                TipoCuentaEnum.CuentaXCobrarExtranjera, TipoCuentaEnum.CuentaXCobrarExtraEmp, TipoCuentaEnum.CarteraClientesNaties, TipoCuentaEnum.CarteraNatiesCompraHipotecada };
+            if (incluirAnticipos)
+                tipos.AddRange(new[] { TipoCuentaEnum.PagoAnticipadoCXP, TipoCuentaEnum.PagoAnticipadoCXC, TipoCuentaEnum.Anticipos, TipoCuentaEnum.AnticiposClientes, TipoCuentaEnum.Anticipo });
+            return CuentaPerteneceAlTipoEspecificado(cuentaID, tipos);
         }
 
         /// <summary>The accounts with those codes, for the search boxes of the documents.</summary>

@@ -67,18 +67,31 @@ namespace ERP.DAL
             return saldos.Where(s => s.Saldo > 0 && s.Vence < vencidoAntesDe).Sum(s => s.Saldo);
         }
 
-        /// <summary>Balance of the customer's advance payments on the account, or on all advance accounts (function SaldoAnticipoCXP_Cli).</summary>
+        /// <summary>
+        /// Balance (debit less credit) of the customer's advance payments on the account, or on all
+        /// advance accounts (ctas of type PagoAnticipadoCXP). The document being edited is not in
+        /// the database yet, so incluirDocumentoActual changes nothing.
+        /// </summary>
         public decimal SaldoAnticipoCXP_Cli(string terceroID, string cuentaID, bool incluirDocumentoActual)
         {
-            return DC.ExecuteScalarFunction<decimal?>("SaldoAnticipoCXP_Cli", ("terceroID", terceroID), ("cuentaID", cuentaID),
-                ("incluirDocumentoActual", incluirDocumentoActual)) ?? 0m;
+            var cuentas = cuentaID != null ? new List<string> { cuentaID } : new CuentaRepositoryEF(Context).GetCtasPorTipo(ERP.Constants.TipoCuentaEnum.PagoAnticipadoCXP);
+            return DC.itcontab.AsNoTracking().Where(i => i.terceroID == terceroID && cuentas.Contains(i.cuentaID) && !i.documento.anulado)
+                .Select(i => new { i.debito, i.credito }).AsEnumerable().Sum(i => i.debito - i.credito);
         }
 
-        /// <summary>Balance of the third party on an account up to a date (function Saldo).</summary>
+        /// <summary>
+        /// Balance (debit less credit) on an account up to a date, of the third party when porTercero,
+        /// of the document it settles (documentoID) and of the cost centre when given.
+        /// </summary>
         public decimal Saldo(string terceroID, DateTime fechaHasta, string cuentaID, string documentoID, bool porTercero, string ccostoID)
         {
-            return DC.ExecuteScalarFunction<decimal?>("Saldo", ("terceroID", terceroID), ("fechaHasta", fechaHasta), ("cuentaID", cuentaID),
-                ("documentoID", documentoID), ("porTercero", porTercero), ("ccostoID", ccostoID)) ?? 0m;
+            int? docrelaID = int.TryParse(documentoID, out int id) ? id : null;
+            return DC.itcontab.AsNoTracking()
+                .Where(i => i.cuentaID == cuentaID && !i.documento.anulado && i.documento.fecha <= fechaHasta)
+                .Where(i => !porTercero || i.terceroID == terceroID)
+                .Where(i => docrelaID == null || i.docrelaID == docrelaID)
+                .Where(i => ccostoID == null || i.ccostoID == ccostoID)
+                .Select(i => new { i.debito, i.credito }).AsEnumerable().Sum(i => i.debito - i.credito);
         }
 
         /// <summary>
@@ -118,11 +131,28 @@ namespace ERP.DAL
             return SaldosCXCPorDocumento(clienteID, documentoID).Sum(s => s.Saldo);
         }
 
-        /// <summary>Receivable balance of one document of the third party (procedure GetSaldoCarteraTerDoc).</summary>
+        /// <summary>
+        /// Receivable balance of one document of the third party: its lines (and those that settle it)
+        /// on the accounts given (codes separated by commas) or on the receivable accounts; null when
+        /// it has none.
+        /// </summary>
         public SaldosCXCPTer_Result GetSaldoCarteraTerDoc(int? documentoID, string terceroID, string cuentas)
         {
-            return DC.ExecuteProcedure<SaldosCXCPTer_Result>("GetSaldoCarteraTerDoc", ("documentoID", documentoID), ("terceroID", terceroID),
-                ("cuentas", cuentas)).FirstOrDefault();
+            var ctas = !string.IsNullOrWhiteSpace(cuentas) ? cuentas.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList()
+                : new CuentaRepositoryEF(Context).GetCtasPorTipo(ERP.Constants.TipoCuentaEnum.CxC);
+            var lineas = DC.itcontab.AsNoTracking()
+                .Where(i => i.terceroID == terceroID && ctas.Contains(i.cuentaID) && !i.documento.anulado && (i.docrelaID ?? i.documentID) == documentoID)
+                .Select(i => new { i.cuentaID, i.tdr, i.numdocr, i.cuotadocr, i.debito, i.credito })
+                .ToList();
+            if (lineas.Count == 0)
+                return null;
+            var doc = DC.documento.AsNoTracking().Where(d => d.id == documentoID).Select(d => new { d.fecha, d.areadatosID, d.vendedorID, d.numexterno }).FirstOrDefault();
+            return new SaldosCXCPTer_Result
+            {
+                terceroID = terceroID, docrelaID = documentoID ?? 0, cuentaID = lineas[0].cuentaID, tdr = lineas[0].tdr, numdocr = lineas[0].numdocr,
+                cuotadocr = lineas[0].cuotadocr, fecha = doc?.fecha, areadatosID = doc?.areadatosID, vendedorID = doc?.vendedorID, numexterno = doc?.numexterno,
+                saldo = lineas.Sum(l => l.debito - l.credito),
+            };
         }
 
         /// <summary>Accounts payable list with its filters (procedure GetCuentasPorPagar).</summary>
