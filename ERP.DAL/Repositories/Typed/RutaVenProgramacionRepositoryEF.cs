@@ -27,10 +27,13 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The programmed visits of a sales route between two dates.</summary>
+        /// <summary>The programmed visits (rutavenprogramacion) of the stops of a sales route between two dates.</summary>
         public Task<List<RutaVenProgramaResult>> GetRutaVenProgramacionByRutaVenIDResults(int rutavenID, DateTime? fechaDesde, DateTime? fechaHasta)
         {
-            return DC.ExecuteProcedureAsync<RutaVenProgramaResult>("GetRutaVenProgramacionByRutaVenIDResults", ("rutavenID", rutavenID), ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta));
+            return DC.rutavenprogramacion.AsNoTracking()
+                .Where(p => DC.rutavendet.Any(d => d.id == p.rutavendetID && d.rutavenID == rutavenID))
+                .Where(p => (fechaDesde == null || p.fecha >= fechaDesde) && (fechaHasta == null || p.fecha <= fechaHasta))
+                .OrderBy(p => p.fecha).Select(p => new RutaVenProgramaResult()).ToListAsync();
         }
     }
 }

@@ -45,10 +45,11 @@ namespace ERP.DAL
             return DbSet.AsNoTracking().ProjectByName<rutaven, RutaVenResult>().ToList();
         }
 
-        /// <summary>The stops of a sales route.</summary>
+        /// <summary>The stops of a sales route (rutavendet), in their order.</summary>
         public Task<List<RutaVenDetResult>> GetRutavenDetResults(int rutavenID)
         {
-            return DC.ExecuteProcedureAsync<RutaVenDetResult>("GetRutavenDetResults", ("rutavenID", rutavenID));
+            return DC.rutavendet.AsNoTracking().Where(d => d.rutavenID == rutavenID).OrderBy(d => d.orden).ThenBy(d => d.id)
+                .ProjectByName<rutavendet, RutaVenDetResult>().ToListAsync();
         }
     }
 }

@@ -179,10 +179,13 @@ namespace ERP.DAL
             return await query.FirstOrDefaultAsync();
         }
 
-        /// <summary>The customers of the seller of the mobile device (procedure GetClientesByPda).</summary>
+        /// <summary>The customers of the seller of the mobile device: the stops (rutavendet) of the seller's sales routes.</summary>
         public Task<List<clienteDTO>> GetClientesByPda(string pdaID)
         {
-            return DC.ExecuteProcedureAsync<clienteDTO>("GetClientesByPda", ("pdaID", pdaID));
+            var vendedorID = DC.pda.AsNoTracking().Where(p => p.codigo == pdaID).Select(p => p.vendedorID);
+            return DC.cliente.AsNoTracking()
+                .Where(c => DC.rutavendet.Any(d => d.clienteID == c.id && DC.rutaven.Any(r => r.id == d.rutavenID && vendedorID.Contains(r.vendedorID))))
+                .ProjectByName<cliente, clienteDTO>().ToListAsync();
         }
 
         /// <summary>Active sellers whose id or name contains the text (all when empty).</summary>
