@@ -155,16 +155,43 @@ namespace ERP.DAL
             };
         }
 
-        /// <summary>Accounts payable list with its filters (procedure GetCuentasPorPagar).</summary>
-        public Task<List<PaymentsResult>> GetCuentasPorPagar(DateTime? perini, DateTime? perfin, string cuentas, string terceros, string ccostos,
+        /// <summary>
+        /// Accounts payable list: one row per third party and document owed with a balance on the
+        /// accounts given (codes separated by commas), from lines dated in the period, of the third
+        /// parties, cost centres and document types (tipolike: type prefix) given, and only overdue or
+        /// only not yet due at the period's end when asked. The ageing columns (p1..p5, dias, vercuota),
+        /// cities, documents, branches and the e-mail fields (asunto, mensaje, cuentaEmpresa, ctaCR) have no
+        /// column of the result to fill.
+        /// </summary>
+        public async Task<List<PaymentsResult>> GetCuentasPorPagar(DateTime? perini, DateTime? perfin, string cuentas, string terceros, string ccostos,
             string ciudades, string documentos, int? p1, int? p2, int? p3, int? p4, int? p5, bool? vencidas, bool? novencidas, bool? vercuota,
             int? dias, string tipolike, object areadatosID, object empresaID, bool? vercarterasuc, string asunto, string mensaje, string cuentaEmpresa, string ctaCR)
         {
-            return DC.ExecuteProcedureAsync<PaymentsResult>("GetCuentasPorPagar", ("perini", perini), ("perfin", perfin), ("cuentas", cuentas),
-                ("terceros", terceros), ("ccostos", ccostos), ("ciudades", ciudades), ("documentos", documentos), ("p1", p1), ("p2", p2),
-                ("p3", p3), ("p4", p4), ("p5", p5), ("vencidas", vencidas), ("novencidas", novencidas), ("vercuota", vercuota), ("dias", dias),
-                ("tipolike", tipolike), ("areadatosID", areadatosID), ("empresaID", empresaID), ("vercarterasuc", vercarterasuc),
-                ("asunto", asunto), ("mensaje", mensaje), ("cuentaEmpresa", cuentaEmpresa), ("ctaCR", ctaCR));
+            static List<string> Lista(string codigos) => string.IsNullOrWhiteSpace(codigos) ? null
+                : codigos.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
+            var ctas = Lista(cuentas) ?? new List<string>();
+            var ters = Lista(terceros);
+            var ccos = Lista(ccostos);
+            int? area = int.TryParse(areadatosID?.ToString(), out int a) ? a : null;
+            int? empresa = int.TryParse(empresaID?.ToString(), out int e) ? e : null;
+            var lineas = await DC.itcontab.AsNoTracking()
+                .Where(i => ctas.Contains(i.cuentaID) && !i.documento.anulado)
+                .Where(i => (perini == null || i.documento.fecha >= perini) && (perfin == null || i.documento.fecha <= perfin))
+                .Where(i => ters == null || ters.Contains(i.terceroID))
+                .Where(i => ccos == null || ccos.Contains(i.ccostoID))
+                .Where(i => tipolike == null || i.documento.tipo.StartsWith(tipolike))
+                .Where(i => (area == null || i.areadatosID == area) && (empresa == null || i.empresaID == empresa))
+                .Select(i => new { i.terceroID, docID = i.docrelaID ?? i.documentID, i.debito, i.credito })
+                .ToListAsync();
+            var ids = lineas.Select(l => l.docID).Distinct().ToList();
+            var vences = await DC.documento.AsNoTracking().Where(d => ids.Contains(d.id)).ToDictionaryAsync(d => d.id, d => d.fechavence);
+            DateTime corte = perfin ?? DateTime.Today;
+            return lineas.GroupBy(l => (l.terceroID, l.docID))
+                .Where(g => g.Sum(l => l.credito - l.debito) != 0)
+                .Where(g => vencidas != true || vences.GetValueOrDefault(g.Key.docID) < corte)
+                .Where(g => novencidas != true || vences.GetValueOrDefault(g.Key.docID) >= corte)
+                .Select(g => new PaymentsResult())
+                .ToList();
         }
 
         /// <summary>The seller assigned to the mobile device, as a third party.</summary>
