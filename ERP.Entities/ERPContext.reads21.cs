@@ -3,9 +3,10 @@ using ERP.Entities;
 
 namespace ERP.DAL.Core
 {
-    /// <summary>Price-model tables the price generation reads (models and the articles they apply to).</summary>
+    /// <summary>Price-model tables the price generation reads (models and the articles they apply to) and the CRM activities.</summary>
     public partial class ERPContext
     {
+        public virtual DbSet<actividad> actividad { get; set; }
         public virtual DbSet<modeloprecio> modeloprecio { get; set; }
         public virtual DbSet<artsmodelopre> artsmodelopre { get; set; }
     }

@@ -27,10 +27,26 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Recent CRM activities, of one activity or filtered by dates, third party and person in charge.</summary>
+        /// <summary>
+        /// Recent CRM activities (table actividad), latest first, of one activity or filtered by start
+        /// dates, third party and person in charge, with the names and e-mail addresses of both.
+        /// </summary>
         public List<ActividadResult> GetActividadesRecientesResults(DateTime? fechaDesde = null, DateTime? fechaHasta = null, int? actividadID = null, string terceroID = null, string responsableID = null)
         {
-            return DC.ExecuteProcedure<ActividadResult>("GetActividadesRecientesResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta), ("actividadID", actividadID), ("terceroID", terceroID), ("responsableID", responsableID));
+            return DC.actividad.AsNoTracking()
+                .Where(a => (actividadID == null || a.id == actividadID) && (terceroID == null || a.terceroID == terceroID) && (responsableID == null || a.responsableID == responsableID))
+                .Where(a => (fechaDesde == null || a.fechainicio >= fechaDesde) && (fechaHasta == null || a.fechainicio <= fechaHasta))
+                .OrderByDescending(a => a.fechainicio)
+                .Select(a => new ActividadResult
+                {
+                    id = a.id, asunto = a.asunto, descripcion = a.descripcion, estado = a.estado, tipo = a.tipo, fechainicio = a.fechainicio,
+                    logfecreo = a.logfecreo, notificarporemail = a.notificarporemail,
+                    relacionadocon = DC.tercero.Where(t => t.id == a.terceroID).Select(t => t.nombrecompleto ?? t.nombre).FirstOrDefault(),
+                    emailcliente = DC.tercero.Where(t => t.id == a.terceroID).Select(t => t.email).FirstOrDefault(),
+                    nomresponsable = DC.tercero.Where(t => t.id == a.responsableID).Select(t => t.nombrecompleto ?? t.nombre).FirstOrDefault(),
+                    emailresponsa = DC.tercero.Where(t => t.id == a.responsableID).Select(t => t.email).FirstOrDefault(),
+                })
+                .ToList();
         }
     }
 }
