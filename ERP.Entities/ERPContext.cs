@@ -1,4 +1,6 @@
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using ERP.Entities;
 
 namespace ERP.DAL.Core
@@ -257,6 +259,17 @@ namespace ERP.DAL.Core
         public virtual DbSet<versionsincro> versionsincro { get; set; }
         public virtual DbSet<zona> zona { get; set; }
 
+        /// <summary>
+        /// Lazy-loading proxies on every provider: the ERP code reads navigations it never includes and switches
+        /// ChangeTracker.LazyLoadingEnabled. As in EF6, an Include on a derived navigation is skipped and a navigation
+        /// read after the context is disposed stays unloaded instead of throwing.
+        /// </summary>
+        protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
+        {
+            optionsBuilder.UseLazyLoadingProxies().ConfigureWarnings(w => w.Ignore(
+                CoreEventId.NavigationBaseIncludeIgnored, CoreEventId.LazyLoadOnDisposedContextWarning));
+        }
+
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<__trackentitiesdeleted>().HasKey(e => e.id);
@@ -511,7 +524,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<wms_planilla_result>().HasNoKey();
             modelBuilder.Entity<wms_planilladetalle_result>().HasNoKey();
             modelBuilder.Entity<zona>().HasKey(e => e.codigo);
-            modelBuilder.Entity<alca>().HasOne(e => e.documentoreferenciaini).WithMany();
+            modelBuilder.Entity<alca>().HasOne(e => e.documentoreferenciaini).WithMany().HasForeignKey(e => e.documentoreferenciainiID);
             modelBuilder.Entity<articulo>().HasOne(e => e.articulobase).WithMany().HasForeignKey(e => e.articulobaseID);
             modelBuilder.Entity<articulo>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<articulo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
@@ -526,24 +539,23 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<articulobase>().HasOne(e => e.articulobasepadre).WithMany(e => e.articulobases).HasForeignKey(e => e.articulobasepadreID);
             modelBuilder.Entity<artkit>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<artkit>().HasOne(e => e.kit).WithMany(e => e.artkits_kitID).HasForeignKey(e => e.kitID);
-            modelBuilder.Entity<artkit>().HasOne(e => e.presentacion).WithMany();
-            modelBuilder.Entity<artopcionesvalortipoatributo>().HasOne(e => e.artvalor).WithMany();
+            modelBuilder.Entity<artkit>().HasOne(e => e.presentacion).WithMany().HasForeignKey(e => e.presentacionID);
+            modelBuilder.Entity<artopcionesvalortipoatributo>().HasOne(e => e.artvalor).WithMany().HasForeignKey(e => e.valorID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
-            modelBuilder.Entity<artspromo>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<artspromo>().HasOne(e => e.articulobase).WithMany().HasForeignKey(e => e.articulobaseID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.grupo).WithMany().HasForeignKey(e => e.grupoID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.linea).WithMany().HasForeignKey(e => e.lineaID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.marca).WithMany().HasForeignKey(e => e.marcaID);
             modelBuilder.Entity<artspromo>().HasOne(e => e.promocion).WithMany(e => e.artspromos).HasForeignKey(e => e.promocionID);
-            modelBuilder.Entity<artspromo>().HasOne(e => e.tercero).WithMany();
-            modelBuilder.Entity<artvalor>().HasOne(e => e.artvalortexto).WithMany();
-            modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artatributo).WithMany();
-            modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artvalor).WithMany();
-            modelBuilder.Entity<artvalortexto>().HasOne(e => e.artvalor).WithMany();
-            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artatributo).WithMany();
-            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.articulobase).WithMany();
-            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artvalor).WithMany();
+            modelBuilder.Entity<artspromo>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.proveedorID);
+            modelBuilder.Entity<artvalor>().HasOne(e => e.artvalortexto).WithOne(e => e.artvalor).HasForeignKey<artvalortexto>(e => e.id);
+            modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artatributo).WithMany().HasForeignKey(e => e.atributoID);
+            modelBuilder.Entity<artvaloratributoarticulomaestro>().HasOne(e => e.artvalor).WithMany().HasForeignKey(e => e.valorID);
+            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artatributo).WithMany().HasForeignKey(e => e.atributoID);
+            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.articulobase).WithMany().HasForeignKey(e => e.articulobasevarianteID);
+            modelBuilder.Entity<artvariantecombinacion>().HasOne(e => e.artvalor).WithMany().HasForeignKey(e => e.valorID);
             modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.cuentacontrapartida).WithMany().HasForeignKey(e => e.cuentacontrapartidaID);
             modelBuilder.Entity<atfctasperfilcontab>().HasOne(e => e.atfperfilcontab).WithMany(e => e.atfctasperfilcontab).HasForeignKey(e => e.atfperfilcontabID);
             modelBuilder.Entity<cargo>().HasOne(e => e.riesgo).WithMany().HasForeignKey(e => e.riesgoID);
@@ -554,20 +566,20 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<codbar>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<conceptonomina>().HasOne(e => e.formula).WithMany().HasForeignKey(e => e.formulaID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
-            modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulobase).WithMany();
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.articulobase).WithMany().HasForeignKey(e => e.articulobaseID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.cliente).WithMany().HasForeignKey(e => e.clienteID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.dpto).WithMany().HasForeignKey(e => e.dptoID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.grupoter).WithMany().HasForeignKey(e => e.grupoterID);
-            modelBuilder.Entity<condicionpromo>().HasOne(e => e.listprecio).WithMany();
+            modelBuilder.Entity<condicionpromo>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.tipodoc).WithMany().HasForeignKey(e => e.tipodocID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.tipodocgrupo).WithMany().HasForeignKey(e => e.tipodocgrupoID);
             modelBuilder.Entity<condicionpromo>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
             modelBuilder.Entity<condipago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
-            modelBuilder.Entity<consservicio>().HasOne(e => e.articulo).WithMany();
+            modelBuilder.Entity<consservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<contrato>().HasOne(e => e.cargo).WithMany();
-            modelBuilder.Entity<contrato>().HasOne(e => e.nomina).WithMany();
+            modelBuilder.Entity<contrato>().HasOne(e => e.nomina).WithMany().HasForeignKey("nominaID");
             modelBuilder.Entity<contrato>().HasOne(e => e.tercero1).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<ctasconceptonomi>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptonominaID);
             modelBuilder.Entity<direccionpostal>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
@@ -576,25 +588,25 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<documento>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
             modelBuilder.Entity<documento>().HasOne(e => e.cheque).WithMany().HasForeignKey(e => e.chequeid);
-            modelBuilder.Entity<documento>().HasOne(e => e.ciudad).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<documento>().HasOne(e => e.cobrador).WithMany().HasForeignKey(e => e.cobradorID);
             modelBuilder.Entity<documento>().HasOne(e => e.devolcausal).WithMany().HasForeignKey(e => e.devolcausalID);
-            modelBuilder.Entity<documento>().HasOne(e => e.direccionpostalcobro).WithMany();
-            modelBuilder.Entity<documento>().HasOne(e => e.direccionpostalenvio).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.direccionpostalcobro).WithMany().HasForeignKey(e => e.direccionpostalcobroID);
+            modelBuilder.Entity<documento>().HasOne(e => e.direccionpostalenvio).WithMany().HasForeignKey(e => e.direccionpostalenvioID);
             modelBuilder.Entity<documento>().HasOne(e => e.docrela1).WithMany(e => e.docrelahijos1).HasForeignKey(e => e.docrela1ID);
             modelBuilder.Entity<documento>().HasOne(e => e.empresa).WithMany().HasForeignKey(e => e.empresaID);
             modelBuilder.Entity<documento>().HasOne(e => e.fideprograma).WithMany().HasForeignKey(e => e.fideprogramaID);
-            modelBuilder.Entity<documento>().HasOne(e => e.infocontactocobro).WithMany();
-            modelBuilder.Entity<documento>().HasOne(e => e.infocontactoenvio).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.infocontactocobro).WithMany().HasForeignKey(e => e.infocontactocobroID);
+            modelBuilder.Entity<documento>().HasOne(e => e.infocontactoenvio).WithMany().HasForeignKey(e => e.infocontactoenvioID);
             modelBuilder.Entity<documento>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
-            modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<documento>().HasOne(e => e.periodonomi).WithMany().HasForeignKey(e => e.periodonomiID);
             modelBuilder.Entity<documento>().HasOne(e => e.concepto).WithMany().HasForeignKey(e => e.conceptoID);
             modelBuilder.Entity<documento>().HasOne(e => e.turnocaja).WithMany().HasForeignKey(e => e.turnocajaID);
-            modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany();
-            modelBuilder.Entity<documento>().HasOne(e => e.planentrega).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.placa).WithMany().HasForeignKey(e => e.placaID);
+            modelBuilder.Entity<documento>().HasOne(e => e.planentrega).WithMany().HasForeignKey(e => e.planentregaID);
             modelBuilder.Entity<documento>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
-            modelBuilder.Entity<documento>().HasOne(e => e.precio).WithMany();
+            modelBuilder.Entity<documento>().HasOne(e => e.precio).WithMany().HasForeignKey(e => e.precioID);
             modelBuilder.Entity<documento>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<documento>().HasOne(e => e.taretecree).WithMany().HasForeignKey(e => e.taretecreeID);
             modelBuilder.Entity<documento>().HasOne(e => e.tareteiva).WithMany().HasForeignKey(e => e.tarete_ivaID);
@@ -604,42 +616,42 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.tipodoc).WithMany().HasForeignKey(e => e.tipo);
             modelBuilder.Entity<documento>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
             modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);
-            modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany();
+            modelBuilder.Entity<empresa>().HasOne(e => e.periodo).WithMany().HasForeignKey(e => e.periodoID);
             modelBuilder.Entity<empresa>().HasOne(e => e.reteftedescon).WithMany().HasForeignKey(e => e.reteftedescontID);
-            modelBuilder.Entity<empresa>().HasOne(e => e.reteftepagar).WithMany();
+            modelBuilder.Entity<empresa>().HasOne(e => e.reteftepagar).WithMany().HasForeignKey(e => e.reteftepagarID);
             modelBuilder.Entity<fideprograma>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
-            modelBuilder.Entity<fideprograma>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<fideprograma>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.clienteID);
             modelBuilder.Entity<flujodoc>().HasOne(e => e.documento).WithMany(e => e.flujodocs).HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<flujodoc>().HasOne(e => e.itart).WithMany();
+            modelBuilder.Entity<flujodoc>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
             modelBuilder.Entity<flujodoc>().HasOne(e => e.planientrega).WithMany().HasForeignKey(e => e.planientregaID);
-            modelBuilder.Entity<flujodoc>().HasOne(e => e.planientregadt).WithMany();
+            modelBuilder.Entity<flujodoc>().HasOne(e => e.planientregadt).WithMany().HasForeignKey(e => e.planientregadtID);
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<fondoempleado>().HasOne(e => e.tercerofondo).WithMany().HasForeignKey(e => e.fondoID);
-            modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<fpago>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<grupoimptodetalle>().HasOne(e => e.imptoimpuesto).WithMany().HasForeignKey(e => e.imptoimpuestoID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.categoriaproyecto).WithMany().HasForeignKey(e => e.categoriaproyectoID);
-            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
-            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
-            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gstareaservicio).WithMany();
-            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsareadiagnostico).WithMany();
-            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsareasintoma).WithMany();
-            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gscondicion).WithMany();
-            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsdiagnostico).WithMany();
-            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsetapareparacion).WithMany();
-            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany();
-            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany();
-            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsresolucion).WithMany();
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany().HasForeignKey(e => e.objetoservicioID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany().HasForeignKey(e => e.relacionobjetoservicioID);
+            modelBuilder.Entity<gsitpedidoservicio>().HasOne(e => e.gstareaservicio).WithMany().HasForeignKey(e => e.tareaservicioID);
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsareadiagnostico).WithMany().HasForeignKey(e => e.areadiagnosticoID);
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsareasintoma).WithMany().HasForeignKey(e => e.areasintomaID);
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gscondicion).WithMany().HasForeignKey(e => e.condicionID);
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsdiagnostico).WithMany().HasForeignKey(e => e.diagnosticoID);
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsetapareparacion).WithMany().HasForeignKey(e => e.etapareparacionID);
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsobjetoservicio).WithMany().HasForeignKey(e => e.objetoservicioID);
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsrelacionobjetoservicio).WithMany().HasForeignKey(e => e.relacionobjetoservicioID);
+            modelBuilder.Entity<gsitreparapedidoservicio>().HasOne(e => e.gsresolucion).WithMany().HasForeignKey(e => e.resolucionID);
             modelBuilder.Entity<infocontacto>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
             modelBuilder.Entity<itart>().HasOne(e => e.areadatos).WithMany().HasForeignKey(e => e.areadatosID);
-            modelBuilder.Entity<itart>().HasOne(e => e.artcatalogo).WithMany();
+            modelBuilder.Entity<itart>().HasOne(e => e.artcatalogo).WithMany().HasForeignKey(e => e.catalogoID);
             modelBuilder.Entity<itart>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<itart>().HasOne(e => e.producto).WithMany().HasForeignKey(e => e.productoID);
             modelBuilder.Entity<itart>().HasOne(e => e.bodega).WithMany().HasForeignKey(e => e.bodegaID);
             modelBuilder.Entity<itart>().HasOne(e => e.ccosto).WithMany().HasForeignKey(e => e.ccostoID);
-            modelBuilder.Entity<itart>().HasOne(e => e.devolcausal).WithMany();
+            modelBuilder.Entity<itart>().HasOne(e => e.devolcausal).WithMany().HasForeignKey(e => e.devolcausalID);
             modelBuilder.Entity<itart>().HasOne(e => e.documento).WithMany(e => e.itarts).HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<itart>().HasOne(e => e.itpedreladoccedi).WithMany();
+            modelBuilder.Entity<itart>().HasOne(e => e.itpedreladoccedi).WithMany().HasForeignKey(e => e.itpedreladoccediID);
             modelBuilder.Entity<itart>().HasOne(e => e.listprecio).WithMany().HasForeignKey(e => e.listprecioID);
             modelBuilder.Entity<itart>().HasOne(e => e.tariva).WithMany().HasForeignKey(e => e.tarivaID);
             modelBuilder.Entity<itartimpto>().HasOne(e => e.documento).WithMany(e => e.itartimptos).HasForeignKey(e => e.documentID);
@@ -652,25 +664,25 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itcontab>().HasOne(e => e.documento).WithMany(e => e.itcontabs).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.documentorela).WithMany(e => e.itcontabsdocrela).HasForeignKey(e => e.docrelaID);
             modelBuilder.Entity<itcontab>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
-            modelBuilder.Entity<itcontabrela>().HasOne(e => e.documento).WithMany();
+            modelBuilder.Entity<itcontabrela>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itestadofe>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itfis_precio>().HasOne(e => e.fisico).WithMany().HasForeignKey(e => e.fisicoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.cheque).WithMany().HasForeignKey(e => e.chequeID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.documento).WithMany(e => e.itfpagos).HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany(e => e.itfpagosdocrela);
+            modelBuilder.Entity<itfpago>().HasOne(e => e.documentorela).WithMany(e => e.itfpagosdocrela).HasForeignKey(e => e.docrelaID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<itfpago>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.documento).WithMany(e => e.itimptoretes).HasForeignKey(e => e.documentoID);
-            modelBuilder.Entity<itimptorete>().HasOne(e => e.itart).WithMany();
+            modelBuilder.Entity<itimptorete>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptoID);
-            modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany();
+            modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany().HasForeignKey(e => e.novedadID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.contrato).WithMany().HasForeignKey(e => e.contratoID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.docrela).WithMany().HasForeignKey(e => e.docrelaID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.documento).WithMany(e => e.itnomis).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.itnomipadre).WithMany().HasForeignKey(e => e.itnomipadreID);
-            modelBuilder.Entity<itnomi>().HasOne(e => e.itnomiresolformula).WithMany();
+            modelBuilder.Entity<itnomi>().HasOne(e => e.itnomiresolformula).WithMany().HasForeignKey(e => e.itnomiresolformulaID);
             modelBuilder.Entity<itpedreladoccedi>().HasOne(e => e.itcompra).WithMany().HasForeignKey(e => e.itcompraID);
             modelBuilder.Entity<itpedreladoccedi>().HasOne(e => e.itdevolremidesp).WithMany().HasForeignKey(e => e.itdevolremidespID);
             modelBuilder.Entity<itpedreladoccedi>().HasOne(e => e.itordcompra).WithMany().HasForeignKey(e => e.itordcompraID);
@@ -683,34 +695,34 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<ittran>().HasOne(e => e.documento).WithMany(e => e.ittrans).HasForeignKey(e => e.documentID);
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.ittran).WithOne(e => e.ittranactivo).HasForeignKey<ittranactivo>(e => e.ittranID);
             modelBuilder.Entity<ittranactivo>().HasOne(e => e.atfactivo).WithMany().HasForeignKey(e => e.activoID);
-            modelBuilder.Entity<licmoduloempresa>().HasOne(e => e.licrecursoempresa).WithMany();
-            modelBuilder.Entity<licrecurso>().HasOne(e => e.liccuentausuario).WithMany();
-            modelBuilder.Entity<licrecursoempresa>().HasOne(e => e.licrecurso).WithMany();
-            modelBuilder.Entity<licusuariomodulo>().HasOne(e => e.licmoduloempresa).WithMany();
-            modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany();
+            modelBuilder.Entity<licmoduloempresa>().HasOne(e => e.licrecursoempresa).WithMany().HasForeignKey(e => e.recursoempresaID);
+            modelBuilder.Entity<licrecurso>().HasOne(e => e.liccuentausuario).WithMany().HasForeignKey(e => e.cuentausuarioID);
+            modelBuilder.Entity<licrecursoempresa>().HasOne(e => e.licrecurso).WithMany().HasForeignKey(e => e.recursoID);
+            modelBuilder.Entity<licusuariomodulo>().HasOne(e => e.licmoduloempresa).WithMany().HasForeignKey(e => e.moduloempresaID);
+            modelBuilder.Entity<niiftaxonomia>().HasOne(e => e.niiftaxocomponente).WithMany().HasForeignKey(e => e.taxocomponenteID);
             modelBuilder.Entity<nomina>().HasOne(e => e.grupoctas).WithMany().HasForeignKey(e => e.grupoctasID);
             modelBuilder.Entity<permiso>().HasOne(e => e.usuario).WithMany().HasForeignKey(e => e.usuarioID);
-            modelBuilder.Entity<planientrega>().HasOne(e => e.transportador).WithMany();
+            modelBuilder.Entity<planientrega>().HasOne(e => e.transportador).WithMany().HasForeignKey(e => e.transportaID);
             modelBuilder.Entity<planientrega>().HasOne(e => e.vehiculo).WithMany().HasForeignKey(e => e.vehiculoID);
             modelBuilder.Entity<planientregadt>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<planientregadt>().HasOne(e => e.planientrega).WithMany(e => e.planientregadts);
+            modelBuilder.Entity<planientregadt>().HasOne(e => e.planientrega).WithMany(e => e.planientregadts).HasForeignKey(e => e.planientregaID);
             modelBuilder.Entity<precio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
-            modelBuilder.Entity<precio>().HasOne(e => e.precio1).WithMany();
+            modelBuilder.Entity<precio>().HasOne(e => e.precio1).WithMany().HasForeignKey(e => e.precioID);
             modelBuilder.Entity<presentacion>().HasOne(e => e.articulo).WithMany(e => e.presentaciones).HasForeignKey(e => e.articuloID);
-            modelBuilder.Entity<proceso>().HasOne(e => e.proceso_idpadre).WithMany();
-            modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.articulo).WithMany(e => e.productloyaltyprograms);
-            modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.fideprograma).WithMany();
-            modelBuilder.Entity<promocion>().HasOne(e => e.grupopromo).WithMany();
-            modelBuilder.Entity<provart>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<proceso>().HasOne(e => e.proceso_idpadre).WithMany().HasForeignKey(e => e.idpadre);
+            modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.articulo).WithMany(e => e.productloyaltyprograms).HasForeignKey(e => e.productId);
+            modelBuilder.Entity<productloyaltyprogram>().HasOne(e => e.fideprograma).WithMany().HasForeignKey(e => e.loyaltyprogramId);
+            modelBuilder.Entity<promocion>().HasOne(e => e.grupopromo).WithMany().HasForeignKey(e => e.grupopromoID);
+            modelBuilder.Entity<provart>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.proveedorID);
             modelBuilder.Entity<refarchivoadjunto>().HasOne(e => e.refarchivo).WithMany().HasForeignKey(e => e.refarchivoID);
             modelBuilder.Entity<regla>().HasOne(e => e.gruporegla).WithMany().HasForeignKey(e => e.gruporeglaID);
-            modelBuilder.Entity<reglaart>().HasOne(e => e.meta).WithMany();
+            modelBuilder.Entity<reglaart>().HasOne(e => e.meta).WithMany().HasForeignKey(e => e.metaID);
             modelBuilder.Entity<reteresultado>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
-            modelBuilder.Entity<revelacion>().HasOne(e => e.documento).WithMany();
-            modelBuilder.Entity<rutavendet>().HasOne(e => e.tercero).WithMany();
+            modelBuilder.Entity<revelacion>().HasOne(e => e.documento).WithMany().HasForeignKey(e => e.documentID);
+            modelBuilder.Entity<rutavendet>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.clienteID);
             modelBuilder.Entity<rutavenprogramacion>().HasOne(e => e.rutavendet).WithMany();
-            modelBuilder.Entity<seguimientoruta>().HasOne(e => e.rutavenprogramacion).WithMany();
-            modelBuilder.Entity<tarica>().HasOne(e => e.cuenta).WithMany();
+            modelBuilder.Entity<seguimientoruta>().HasOne(e => e.rutavenprogramacion).WithMany().HasForeignKey(e => e.rutavenprogramacionID);
+            modelBuilder.Entity<tarica>().HasOne(e => e.cuenta).WithMany().HasForeignKey(e => e.ctareticaID);
             modelBuilder.Entity<tarica>().HasOne(e => e.tarbomb).WithMany().HasForeignKey(e => e.tarbombID);
             modelBuilder.Entity<tercero>().HasOne(e => e.ciudad).WithMany().HasForeignKey(e => e.ciudadID).HasPrincipalKey(e => e.codigo);
             modelBuilder.Entity<tercero>().HasOne(e => e.condipago_condipagoID).WithMany();
@@ -727,15 +739,35 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasMany(e => e.itemscambios).WithOne().HasForeignKey(e => e.documentID);
             modelBuilder.Entity<grupo>().HasMany(e => e.grupos).WithOne().HasForeignKey(e => e.grupopadre);
             modelBuilder.Entity<grupoimpto>().HasMany(e => e.grupoimptodetalles).WithOne().HasForeignKey(e => e.grupoimptoID);
-            modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne();
-            modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne();
-            modelBuilder.Entity<itart>().HasMany(e => e.itordcomprarelaitpedidos_itordcompraID).WithOne();
-            modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne();
+            modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne().HasForeignKey(e => e.pedidoservicioID);
+            modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne().HasForeignKey(e => e.pedidoservicioID);
+            modelBuilder.Entity<itart>().HasMany(e => e.itordcomprarelaitpedidos_itordcompraID).WithOne().HasForeignKey(e => e.itordcompraID);
+            modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne().HasForeignKey("metaID");
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
             modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne().HasForeignKey(e => e.promocionID);
-            modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne();
-            modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne();
+            modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne().HasForeignKey(e => e.provartID);
+            modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne().HasForeignKey(e => e.reglaID);
             modelBuilder.Entity<tercero>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.terceroID);
+            // Columns the database fills: the row versions (rowversion on SQL Server; a value on insert on the SQLite
+            // stand-in) and the log's operation time, which the given inserts into logtransac may leave out.
+            bool sqlite = Database.ProviderName == "Microsoft.EntityFrameworkCore.Sqlite";
+            foreach (var versionfila in new[] { modelBuilder.Entity<documento>().Property(e => e.versionfila),
+                modelBuilder.Entity<tariva>().Property(e => e.versionfila), modelBuilder.Entity<proceso>().Property<byte[]>("versionfila") })
+            {
+                if (sqlite) versionfila.HasDefaultValueSql("randomblob(8)");
+                else versionfila.HasColumnType("rowversion").ValueGeneratedOnAddOrUpdate();
+            }
+            modelBuilder.Entity<logtransac>().Property(e => e.fechaoper).HasDefaultValueSql(sqlite ? "CURRENT_TIMESTAMP" : "getdate()");
+            // The consecutive numbers are whole; SQLite keeps decimals as text ("120.0"), so there a decimal with a
+            // scale is read back with that scale, as SQL Server gives it.
+            modelBuilder.Entity<tipodoc>().Property(e => e.consec).HasPrecision(18, 0);
+            if (sqlite)
+                foreach (var decimalProperty in modelBuilder.Model.GetEntityTypes().SelectMany(t => t.GetDeclaredProperties())
+                    .Where(p => (Nullable.GetUnderlyingType(p.ClrType) ?? p.ClrType) == typeof(decimal) && p.GetScale() != null).ToList())
+                {
+                    int scale = decimalProperty.GetScale().Value;
+                    decimalProperty.SetValueConverter(new ValueConverter<decimal, decimal>(v => v, v => decimal.Round(v, scale)));
+                }
             ConfigureQueryTypes(modelBuilder);
             OnModelCreatingPartial(modelBuilder);
         }
