@@ -39,7 +39,8 @@ namespace ERP.DAL.Core
             return hook() ?? throw new InvalidOperationException("ERP.DAL is not loaded: the session values of the ERP context come from it.");
         }
 
-        protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
+        /// <summary>The provider settings of ERP.DAL; OnConfiguring calls it.</summary>
+        private void OnConfiguringSession(DbContextOptionsBuilder optionsBuilder)
         {
             if (SessionHooks.Configuring == null)
                 LoadHooks();

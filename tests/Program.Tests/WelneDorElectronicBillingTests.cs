@@ -90,14 +90,6 @@ public class WelneDorElectronicBillingTests : IDisposable
         db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS dbo");
         db.ExecuteSqlRaw("CREATE TABLE dbo.documento (id INTEGER PRIMARY KEY, cufe TEXT, estadofe INTEGER, fechavalidacionfe TEXT, ebdocumentid BLOB, versionfila BLOB)");
         db.ExecuteSqlRaw("INSERT INTO dbo.documento SELECT id, cufe, estadofe, fechavalidacionfe, ebdocumentid, versionfila FROM main.documento");
-        // SQL Server fills logtransac.fechaoper itself (the log insert names no date); the stand-in gets the same default.
-        using (var cmd = db.GetDbConnection().CreateCommand())
-        {
-            cmd.CommandText = "SELECT sql FROM main.sqlite_master WHERE type = 'table' AND name = 'logtransac'";
-            var create = (string)cmd.ExecuteScalar();
-            db.ExecuteSqlRaw("DROP TABLE main.logtransac");
-            db.ExecuteSqlRaw(create.Replace("\"fechaoper\" TEXT NOT NULL", "\"fechaoper\" TEXT NOT NULL DEFAULT CURRENT_TIMESTAMP"));
-        }
         db.ExecuteSqlRaw("CREATE TEMP TRIGGER dbo_documento_update AFTER UPDATE ON dbo.documento BEGIN " +
                          "UPDATE main.documento SET cufe = NEW.cufe, estadofe = NEW.estadofe, fechavalidacionfe = NEW.fechavalidacionfe, ebdocumentid = NEW.ebdocumentid WHERE id = NEW.id; END");
         return doc.id;
