@@ -1,3 +1,4 @@
+using ERP.Constants;
 using ERP.DAL.Core;
 using ERP.DAL.Core.Extensions;
 using ERP.DAL.Repositories;
@@ -11,7 +12,7 @@ namespace ERP.DAL
 {
     /// <summary>
     /// Repository of the chart of accounts. The accounts of a type (receivable, payable, advances,
-    /// loans ...) come from the procedure GetCtasPorTipo (one column "Value" with the codes).
+    /// loans ...) are the rows of table ctas of that type.
     /// </summary>
     public partial class CuentaRepositoryEF : RepositoryEF<cuenta>
     {
@@ -20,10 +21,14 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Codes of the accounts of a type (TipoCuentaEnum name or code).</summary>
+        /// <summary>Codes of the accounts of a type, or of any of several types (TipoCuentaEnum, its name or code).</summary>
         public List<string> GetCtasPorTipo(object tipoCuenta)
         {
-            return DC.ExecuteProcedure<string>("GetCtasPorTipo", ("tipo", tipoCuenta?.ToString()));
+            var tipos = (tipoCuenta as System.Collections.IEnumerable is { } lista && tipoCuenta is not string ? lista.Cast<object>() : new[] { tipoCuenta })
+                .Where(t => t != null)
+                .SelectMany(t => t is Enum e ? new[] { e.ToString(), Convert.ToInt32(e).ToString() } : new[] { t.ToString() })
+                .ToList();
+            return DC.ctas.AsNoTracking().Where(c => tipos.Contains(c.tipocuentaEnum)).Select(c => c.cuentaID).Distinct().ToList();
         }
 
         /// <summary>Codes of the accounts of a type; null when the type has none.</summary>
@@ -46,7 +51,11 @@ namespace ERP.DAL
         {
             if (string.IsNullOrEmpty(cuentaID))
                 return false;
-            return DC.ExecuteScalarFunction<bool?>("EsCuentaXCP", ("cuentaID", cuentaID), ("incluirAnticipos", incluirAnticipos)) ?? false;
+            var tipos = new List<TipoCuentaEnum> { TipoCuentaEnum.CxC, TipoCuentaEnum.CuentaPorCobrar, TipoCuentaEnum.CuentaXPagarExtranjera, TipoCuentaEnum.CuentaXPagarExtraEmp,
+                TipoCuentaEnum.CuentaXCobrarExtranjera, TipoCuentaEnum.CuentaXCobrarExtraEmp, TipoCuentaEnum.CarteraClientesNaties, TipoCuentaEnum.CarteraNatiesCompraHipotecada };
+            if (incluirAnticipos)
+                tipos.AddRange(new[] { TipoCuentaEnum.PagoAnticipadoCXP, TipoCuentaEnum.PagoAnticipadoCXC, TipoCuentaEnum.Anticipos, TipoCuentaEnum.AnticiposClientes, TipoCuentaEnum.Anticipo });
+            return CuentaPerteneceAlTipoEspecificado(cuentaID, tipos);
         }
 
         /// <summary>The accounts with those codes, for the search boxes of the documents.</summary>
