@@ -12,12 +12,13 @@ namespace ERP.Sales
     /// RecostAndRecalcPricesProcessor and 021's pre-billing of redemptions), registered when ERP.Sales is loaded:
     /// the document is opened as a SalesDocument (SalesDocumentFactory) on the caller's context and, as asked, its
     /// lines priced again from their price lists, the promotions in force applied, the VAT of the lines and the
-    /// withholdings calculated again, and the document totalled.
+    /// withholdings calculated again, and the document totalled. ERP.Core calls Register itself when it needs the
+    /// creator before anything has loaded ERP.Sales.
     /// </summary>
     internal static class SalesDocumentCreatorRegistration
     {
         [ModuleInitializer]
-        internal static void Register()
+        public static void Register()
         {
             SalesDocumentCreatorAndCalc.Creator ??= Create;
         }

@@ -78,8 +78,8 @@ namespace Fennetix.Common.Data.Core.Repositories
         /// All is a member, so GetEntities can be asked for every state at once.
         /// </summary>
         Added, Updated, Removed, Unchanged, None, All,
-        // Names the EF repositories use (018: Modified, Deleted, Detached; 019: Edited, Untracked).
-        Modified = Updated, Edited = Updated, Deleted = Removed, Detached = None, Untracked,
+        // Names the EF repositories use (018: Modified, Deleted, Detached; 019: Edited, and Untracked, a state of its own beside Detached).
+        Modified = Updated, Edited = Updated, Deleted = Removed, Detached = None, Untracked = All + 2,
         // Names 005 compares against: New is an entity not yet saved (EF's Added); IgnoreChangesAndNew is its own
         // state, which no repository here reports.
         IgnoreChangesAndNew = All + 1, New = Added

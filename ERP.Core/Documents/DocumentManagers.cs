@@ -47,6 +47,13 @@ namespace ERP.Core
             return it;
         }
 
+        /// <summary>Units from the presented quantity, then the item's totals (with totalizar the document's too).</summary>
+        public override void ProcesarCantidadPres(itart it, bool totalizar = false)
+        {
+            base.ProcesarCantidadPres(it, totalizar);
+            CalculoHorzItart(it, ERP.Constants.DocumentFields.ItartFields.cantidadpres, totalizar);
+        }
+
         /// <summary>The supplier of the purchase (the document's third party).</summary>
         public void SetProveedor(tercero proveedor)
         {
@@ -152,7 +159,6 @@ namespace ERP.Core
                 if (it.cantidad.GetValueOrDefault() > saldo)
                 {
                     SetCantidadPres(Math.Max(0, saldo) / (it.factorpres == 0 ? 1 : it.factorpres), it);
-                    CalculoHorzItart(it, ERP.Constants.DocumentFields.ItartFields.cantidadpres);
                     cambiados.Add(it);
                 }
             }

@@ -209,7 +209,6 @@ namespace ERP.Core.Purchase
                 nueva.AdicionarItart(copia, false);
                 await WorkFlowHelper.ChangeStatusItart(UoW.DC, nueva.Documento, copia, estado, UoW.CurrentUser, $"Retirado de {original.tipo}-{original.numero}");
                 builderOriginal.SetCantidadPres(it.cantidadpres - retira, it);
-                builderOriginal.CalculoHorzItart(it, ERP.Constants.DocumentFields.ItartFields.cantidadpres, false);
                 relaciones.Add((copia, r.ItartPedidoRelasARetirar.Where(p => p.Seleccionado).Select(p => p.Id).ToList()));
             }
             nueva.CalculoVertical();
@@ -241,7 +240,6 @@ namespace ERP.Core.Purchase
                 var retira = Math.Min(r.Cantidadretira, it.cantidadpres);
                 notifyProgress?.Invoke($"Retirando {retira} de {it.articuloID}");
                 builder.SetCantidadPres(it.cantidadpres - retira, it);
-                builder.CalculoHorzItart(it, ERP.Constants.DocumentFields.ItartFields.cantidadpres, false);
                 var pedidos = r.ItartPedidoRelasARetirar.Where(p => p.Seleccionado).Select(p => p.Id).ToList();
                 if (!pedidos.Any()) continue;
                 var rels = await UoW.DC.Set<itordcomprarelaitpedido>().Where(x => x.itordcompraID == it.id && pedidos.Contains(x.itpedID)).ToListAsync();

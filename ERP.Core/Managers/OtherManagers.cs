@@ -349,12 +349,14 @@ namespace ERP.Core
         public UnitOfWorkEF UoW { get; }
 
         /// <summary>
-        /// Not written: the DataCrédito report needs the customers' obligations (receivable balances, due dates and
-        /// days past due per obligation) and the bureau's record layout, and neither the receivables model nor the
-        /// report rows (inforiesgo/inforiesgodet, DataCredito_Result) carry those columns in this model.
+        /// Not written: what the DataCrédito report computes (a record per customer obligation from the receivables,
+        /// itfpago: balance, due date, days past due, in the layout of 022's Plano_datacredito) has nowhere to be kept
+        /// or shown. The report (inforiesgo) holds only its id (no period or cut-off date to compute at); its rows
+        /// (inforiesgodet) hold only a customer, with no column tying them to their report nor any amount or date;
+        /// DataCredito_Result has no members; and the caller (021 InfoRiesgoManagerViewModel) reads nothing back.
         /// </summary>
         public Task GenerateDataCredito(object infoRiesgo, bool guardar)
-            => throw new NotSupportedException("El informe de DataCrédito no está escrito en ERP.Core: el modelo no tiene los saldos de cartera por obligación ni el formato del reporte.");
+            => throw new NotSupportedException("El informe de DataCrédito no se puede generar: inforiesgo no tiene fecha de corte e inforiesgodet no tiene su informe ni saldos por obligación.");
     }
 
     /// <summary>
@@ -525,8 +527,10 @@ namespace ERP.Core
         /// <summary>Creator registered by the sales layer (it builds its sales document and calculates it).</summary>
         public static Func<documento, ERPContext, bool, bool, bool, bool, DocumentBuilderItartBase> Creator { get; set; }
 
+        /// <summary>Without a creator yet (nothing has loaded the sales layer), the sales layer is loaded and registers it.</summary>
         public static DocumentBuilderItartBase Calculate(documento doc, ERPContext dc, bool recalcularPrecios, bool aplicarPromociones, bool calcularImpuestos, bool totalizar)
         {
+            if (Creator == null) Type.GetType("ERP.Sales.SalesDocumentCreatorRegistration, ERP.Sales")?.GetMethod("Register")?.Invoke(null, null);
             if (Creator == null) throw new InvalidOperationException("No hay un creador de documentos de venta registrado (SalesDocumentCreatorAndCalc.Creator).");
             return Creator(doc, dc, recalcularPrecios, aplicarPromociones, calcularImpuestos, totalizar);
         }

@@ -9,7 +9,7 @@ namespace ERP.Core
 {
     /// <summary>
     /// State changes of documents and items. The new state is written on the document (estado,
-    /// fechaestado) or the item, and each change of a document leaves a row in its status history
+    /// estadofludoc, fechaestado) or the item, and each change of a document leaves a row in its status history
     /// (flujodoc: state, date and time, user and observation). Nothing is saved here: the caller saves
     /// the context.
     /// </summary>
@@ -35,6 +35,7 @@ namespace ERP.Core
             if (doc == null) throw new ArgumentNullException(nameof(doc));
             var cuando = fechaAlteracion ?? DateTime.Now;
             EntityMapper.Set(doc, "estado", (int)nuevoEstado);
+            doc.estadofludoc = GetEquivalentStateForEstadofludoc(nuevoEstado);
             doc.fechaestado = cuando;
             doc.logusumodi = usuario ?? doc.logusumodi;
             var flujo = new flujodoc { documentID = doc.id, fechahora = cuando, observac = Observacion(usuario, observacion) };
@@ -155,18 +156,33 @@ namespace ERP.Core
 
         /// <summary>
         /// State of the enumeration that stands for a state code of the old document flow
-        /// (estadofludoc): its name, or its number. Ninguno when the code is unknown.
+        /// (estadofludoc): the state of that code, its name, or its number. Ninguno when the code is unknown.
         /// </summary>
         public static EstadoDocumento GetEquivalentStateForTheOldState(string estadoFludoc)
         {
             if (string.IsNullOrWhiteSpace(estadoFludoc)) return EstadoDocumento.Ninguno;
             var code = estadoFludoc.Trim();
+            var par = CodigosFludoc.FirstOrDefault(p => p.Value == code);
+            if (par.Value != null) return par.Key;
             if (Enum.TryParse<EstadoDocumento>(code, true, out var e) && (Enum.IsDefined(typeof(EstadoDocumento), e))) return e;
             return EstadoDocumento.Ninguno;
         }
 
-        /// <summary>Code of the old document flow (estadofludoc) for a state: its number as text.</summary>
-        public static string GetEquivalentStateForEstadofludoc(EstadoDocumento estado) => ((int)estado).ToString(CultureInfo.InvariantCulture);
+        /// <summary>States that have a code of their own in the old document flow (<see cref="EstadosFludoc"/>).</summary>
+        private static readonly Dictionary<EstadoDocumento, string> CodigosFludoc = new()
+        {
+            [EstadoDocumento.SeparacionConfirmada] = EstadosFludoc.SeparacionConfirmada.Codigo,
+            [EstadoDocumento.DocBodegaDual] = EstadosFludoc.DocBodegaDual.Codigo,
+            [EstadoDocumento.En_Legalizacion] = EstadosFludoc.LegalizacionEnCurso.Codigo,
+            [EstadoDocumento.Legalizado] = EstadosFludoc.LegalizacionFinalizada.Codigo,
+            [EstadoDocumento.Entregado] = EstadosFludoc.Entregado.Codigo,
+            [EstadoDocumento.ReciboInvalidado] = EstadosFludoc.ReciboInvalidado.Codigo,
+            [EstadoDocumento.Rutado] = EstadosFludoc.EnRutado.Codigo,
+        };
+
+        /// <summary>Code of the old document flow (estadofludoc) for a state: its own code, else its number as text.</summary>
+        public static string GetEquivalentStateForEstadofludoc(EstadoDocumento estado)
+            => CodigosFludoc.TryGetValue(estado, out var codigo) ? codigo : ((int)estado).ToString(CultureInfo.InvariantCulture);
     }
 
     /// <summary>The state changes of <see cref="WorkFlowHelper"/> on one unit of work.</summary>

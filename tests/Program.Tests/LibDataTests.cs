@@ -57,6 +57,7 @@ public class LibDataTests : IDisposable
             var repo = uow.GetRepository<Article>();
             repo.Add(new[] { new Article { Code = "A", Stock = 5 }, new Article { Code = "B", Stock = 0 }, new Article { Code = "C", Stock = 9 } });
             Assert.Equal(3, repo.GetEntities(RepositoryEntityState.Added).Count());
+            Assert.Empty(repo.GetEntities(RepositoryEntityState.Untracked));
             Assert.Equal(3, uow.Save());
         }
 

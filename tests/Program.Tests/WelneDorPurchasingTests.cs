@@ -298,6 +298,8 @@ public class WelneDorPurchasingTests : IDisposable
             var item = Assert.Single(compra.itarts);
             Assert.Equal("A1", item.articuloID);
             Assert.Equal(6m, item.cantidadpres);
+            // the line and the purchase are worth the 6 received at 3, not the 10 ordered
+            Assert.Equal((18m, 18m), (item.vrtotal, compra.vrtotal));
             Assert.Equal(5011, item.itartrID);
             Assert.Equal(6m, uow.DC.itart.Single(i => i.id == 5011).cantcruza);
             Assert.Equal("OK", uow.DC.Database.SqlQueryRaw<string>("SELECT estado AS Value FROM wms_confirmacion_orden_cabecera").Single());

@@ -95,8 +95,8 @@ public partial class SupplierPuchasingManager : BindableBase
     /// <summary>
     /// Preliminary purchase orders for the customer-order method: the lines built from the sales
     /// orders (CrearPedidoAProveedorDesdePedidosDeVenta) carry the product, the pending quantity and
-    /// the sales order's warehouse but no supplier-order detail yet, so one is made per selected line
-    /// with a pending quantity, and the lines are grouped into one order per warehouse of the sales
+    /// the sales order's warehouse but no supplier-order detail nor purchase extra data (ItartCompraDatosExtra,
+    /// no sales lines tied) yet, so both are made per selected line with a pending quantity, and the lines are grouped into one order per warehouse of the sales
     /// orders, all addressed to the supplier of this supplier order.
     /// </summary>
     public List<PediprovOrdenCompraPreliminarResult> GenerarOrdenesCompraMetodoPedidosVentasPreliminar()
@@ -112,8 +112,10 @@ public partial class SupplierPuchasingManager : BindableBase
             det.nomproveedor ??= ProveedorArticulo?.nombrecompleto;
             det.bodegaID ??= det.pediprovBodegaCodigo;
             det.cantidadpres = det.cantidadpedida;
+            det.datosextra ??= DatosExtraHelper.AddObjectToCollection(new ItartCompraDatosExtra(), null);
             det.pediprovdet ??= new pediprovdet
             {
+                datosextra = det.datosextra,
                 pediprovID = pediProv.id,
                 articuloID = det.produ.invref,
                 factorpres = 1,

@@ -119,8 +119,8 @@ namespace Pritetra.WelneDor.ViewModels
         }
 
         /// <summary>
-        /// Preliminary purchase orders for the customer-order method: a supplier-order detail is
-        /// made for each selected line with a pending quantity (those lines come from the sales
+        /// Preliminary purchase orders for the customer-order method: a supplier-order detail and
+        /// purchase extra data (ItartCompraDatosExtra, no sales lines tied) are made for each selected line with a pending quantity (those lines come from the sales
         /// orders and carry none), and the lines are grouped into one order per warehouse of the
         /// sales orders, addressed to the supplier of this supplier order.
         /// </summary>
@@ -139,8 +139,10 @@ namespace Pritetra.WelneDor.ViewModels
                 det.nomproveedor ??= ProveedorArticulo?.nombrecompleto;
                 det.bodegaID ??= det.pediprovBodegaCodigo;
                 det.cantidadpres = det.cantidadpedida;
+                det.datosextra ??= DatosExtraHelper.AddObjectToCollection(new ItartCompraDatosExtra(), null);
                 det.pediprovdet ??= new pediprovdet
                 {
+                    datosextra = det.datosextra,
                     pediprovID = pediProv.id,
                     articuloID = det.produ.invref,
                     factorpres = 1,
