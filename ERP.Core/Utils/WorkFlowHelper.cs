@@ -29,13 +29,18 @@ namespace ERP.Core
             return text;
         }
 
-        /// <summary>Sets the document state and records the change in its history; returns the history row.</summary>
+        /// <summary>
+        /// Sets the document state and records the change in its history; returns the history row. A state with a
+        /// code of the old flow sets that code (estadofludoc); any other state clears a code a state left there and
+        /// keeps the others (those of the approval flow).
+        /// </summary>
         public static flujodoc ChangeStatusDocument(this ERPContext dc, documento doc, EstadoDocumento nuevoEstado, string usuario, string observacion = null, DateTime? fechaAlteracion = null)
         {
             if (doc == null) throw new ArgumentNullException(nameof(doc));
             var cuando = fechaAlteracion ?? DateTime.Now;
             EntityMapper.Set(doc, "estado", (int)nuevoEstado);
-            doc.estadofludoc = GetEquivalentStateForEstadofludoc(nuevoEstado);
+            if (CodigosFludoc.TryGetValue(nuevoEstado, out var codigo)) doc.estadofludoc = codigo;
+            else if (CodigosFludoc.ContainsValue(doc.estadofludoc)) doc.estadofludoc = null;
             doc.fechaestado = cuando;
             doc.logusumodi = usuario ?? doc.logusumodi;
             var flujo = new flujodoc { documentID = doc.id, fechahora = cuando, observac = Observacion(usuario, observacion) };

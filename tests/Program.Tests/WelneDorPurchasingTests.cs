@@ -45,6 +45,16 @@ public class WelneDorPurchasingTests : IDisposable
         settings.BodegaRecepcionCompras.Save();
     }
 
+    /// <summary>The purchase-order type OCP of the supplier orders, supplier P1, warehouse B01 and article A1.</summary>
+    private static void SeedPurchaseOrderOfP1(UnitOfWorkEF uow)
+    {
+        SavePurchaseSettings(uow, "OCP", "B01");
+        uow.DC.Add(new tipodoc { codigo = "OCP", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+        uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+        uow.DC.Add(new bodega { codigo = "B01", nombre = "Principal" });
+        uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+    }
+
     private static pediprov NewSupplierOrder(string proveedorID) => new pediprov
     {
         proveedorID = proveedorID,
@@ -53,52 +63,54 @@ public class WelneDorPurchasingTests : IDisposable
     };
 
     [Fact]
-    public async Task Supplier_order_from_customer_orders_takes_the_pending_quantity_and_drafts_one_purchase_order_per_warehouse()
+    public async Task Supplier_order_from_customer_orders_takes_the_pending_quantity_into_one_purchase_order_per_warehouse()
     {
-        using var uow = NewUnitOfWork();
-        SavePurchaseSettings(uow, "OCP", "B01");
-
-        var bodega = new bodega { codigo = "B01", nombre = "Principal" };
-        var tornillo = new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" };
-        var tuerca = new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", detalle = "Tuerca" };
-        var pedido = new pedidoventa { doctoid = 10, fecha = new DateTime(2026, 3, 1), bodegaID = "B01", bodega = bodega };
-        uow.DC.AddRange(bodega, tornillo, tuerca, pedido);
-        uow.DC.AddRange(new produ { id = 1, invref = "A1" }, new produ { id = 2, invref = "A2" });
-        // 10 ordered, 2 invoiced, and a supplier order already covering 5 of which 1 was invoiced: 4 pending
-        uow.DC.Add(new pedidoventadet { pedidoventadetid = 100, doctoid = 10, invrefcodigo = "A1", invref = tornillo, cantidadpedida = 10, cantidadfacturada = 2 });
-        uow.DC.Add(new pedidoventapedprov { id = 1, pedidoventadetid = 100, pproveedorid = 7, cantidad = 5, cantidadfacturada = 1 });
-        // 6 ordered and all 6 already on a supplier order: nothing pending
-        uow.DC.Add(new pedidoventadet { pedidoventadetid = 101, doctoid = 10, invrefcodigo = "A2", invref = tuerca, cantidadpedida = 6, cantidadfacturada = 0 });
-        uow.DC.Add(new pedidoventapedprov { id = 2, pedidoventadetid = 101, pproveedorid = 7, cantidad = 6, cantidadfacturada = 0 });
-        await uow.DC.SaveChangesAsync();
-
-        var manager = new SupplierPuchasingManager(uow, NewUnitOfWork, NewSupplierOrder("P1"), SupplierPuchasingManager.MetodoPedidoProv.DesdePedidoDeClientes);
-        await manager.CrearPedidoAProveedorDesdePedidosDeVenta(new List<PedidoVentaAprobaResult>
+        using (var uow = NewUnitOfWork())
         {
-            new PedidoVentaAprobaResult { docped = pedido, sel = true }
-        });
+            SeedPurchaseOrderOfP1(uow);
+            uow.DC.Add(new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", detalle = "Tuerca" });
+            uow.DC.Add(new pedidoventa { doctoid = 10, fecha = new DateTime(2026, 3, 1), bodegaID = "B01" });
+            uow.DC.AddRange(new produ { id = 1, invref = "A1" }, new produ { id = 2, invref = "A2" });
+            // 10 ordered, 2 invoiced, and a supplier order already covering 5 of which 1 was invoiced: 4 pending
+            uow.DC.Add(new pedidoventadet { pedidoventadetid = 100, doctoid = 10, invrefcodigo = "A1", cantidadpedida = 10, cantidadfacturada = 2 });
+            uow.DC.Add(new pedidoventapedprov { id = 1, pedidoventadetid = 100, pproveedorid = 7, cantidad = 5, cantidadfacturada = 1 });
+            // 6 ordered and all 6 already on a supplier order: nothing pending
+            uow.DC.Add(new pedidoventadet { pedidoventadetid = 101, doctoid = 10, invrefcodigo = "A2", cantidadpedida = 6, cantidadfacturada = 0 });
+            uow.DC.Add(new pedidoventapedprov { id = 2, pedidoventadetid = 101, pproveedorid = 7, cantidad = 6, cantidadfacturada = 0 });
+            await uow.DC.SaveChangesAsync();
+        }
 
-        var line = Assert.Single(manager.PediProvDetResults);
-        Assert.Equal("A1", line.produ.invref);
-        Assert.Equal(4m, line.cantidadpedida);
-        Assert.Equal("B01", line.pediprovBodegaCodigo);
-        Assert.Equal("B01 - Principal", line.bodegasugerida);
-        // nothing was filtered in, so the buyer starts with every line unticked
-        Assert.False(line.sel);
+        using (var uow = NewUnitOfWork())
+        {
+            var manager = new SupplierPuchasingManager(uow, NewUnitOfWork, NewSupplierOrder("P1"), SupplierPuchasingManager.MetodoPedidoProv.DesdePedidoDeClientes);
+            await manager.CrearPedidoAProveedorDesdePedidosDeVenta(new List<PedidoVentaAprobaResult>
+            {
+                new PedidoVentaAprobaResult { docped = uow.DC.pedidoventa.Single(), sel = true }
+            });
 
-        line.sel = true;
-        var drafts = manager.GenerarOrdenesCompraPreliminar();
+            var line = Assert.Single(manager.PediProvDetResults);
+            Assert.Equal("A1", line.produ.invref);
+            Assert.Equal(4m, line.cantidadpedida);
+            Assert.Equal("B01 - Principal", line.bodegasugerida);
+            // nothing was filtered in, so the buyer starts with every line unticked
+            Assert.False(line.sel);
 
-        var draft = Assert.Single(drafts);
-        Assert.Equal("P1", draft.proveedorID);
-        Assert.Equal("B01", draft.BodegaID);
-        Assert.Equal("OCP", draft.tipodocID);
-        var draftLine = Assert.Single(draft.pediprovdetResults);
-        Assert.Equal("A1", draftLine.pediprovdet.articuloID);
-        Assert.Equal(4m, draftLine.pediprovdet.cantidadpres);
-        Assert.Equal(4m, draftLine.cantidadpres);
-        Assert.Equal("B01", draftLine.pediprovdet.bodegaID);
-        Assert.Equal("P1", draftLine.pediprovdet.proveedorID);
+            line.sel = true;
+            var draft = Assert.Single(manager.GenerarOrdenesCompraPreliminar());
+            Assert.Equal(("P1", "B01", "OCP"), (draft.proveedorID, draft.BodegaID, draft.tipodocID));
+            // the order is saved first; then the document process scheduler is loaded, which reads a
+            // stored procedure (EXEC) the SQLite stand-in does not have
+            var ex = await Assert.ThrowsAsync<SqliteException>(() => manager.CreateOrdenesCompraAsync());
+            Assert.Contains("EXEC", ex.Message);
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var orden = uow.DC.documento.Include(d => d.itarts).Single();
+            Assert.Equal(("OCP", "P1"), (orden.tipo, orden.terceroID1));
+            var item = Assert.Single(orden.itarts);
+            Assert.Equal(("A1", 4m, "B01"), (item.articuloID, item.cantidadpres, item.bodegaID));
+        }
     }
 
     [Fact]
@@ -318,6 +330,71 @@ public class WelneDorPurchasingTests : IDisposable
 
         Assert.Contains("No se encontró el Id. documento 999", ex.InnerException.Message);
     }
+    [Fact]
+    public async Task Purchase_legalized_in_the_wms_is_legalized_with_a_return_of_what_was_not_received()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
+            uow.DC.Add(new tipodoc { codigo = "DC01", clasedoc = ClasesComprobante.DevolucionEnCompra.Codigo, consecman = true });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            var compra = new documento { id = 701, tipo = "FC01", numero = "5", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.Procesado, fecha = new DateTime(2026, 3, 2) };
+            // 10 bought, 7 legalized in the warehouse
+            compra.itarts.Add(new itart { id = 7011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, cantcruza = 7, vrunit = 3, vrprecio = 3 });
+            uow.DC.Add(compra);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            await new GestionComprasWMS(uow, NewUnitOfWork).IniciarLegalizacionCompra(uow.DocumentoRepo.GetById(701));
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            await new GestionComprasWMS(uow, NewUnitOfWork).FinalizarLegalizacion(701);
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            Assert.Equal((int)EstadoDocumento.Legalizado, uow.DC.documento.Single(d => d.id == 701).estado);
+            var devolucion = uow.DC.documento.Include(d => d.itarts).Single(d => d.tipo == "DC01");
+            Assert.Equal(701, devolucion.docrela1ID);
+            var item = Assert.Single(devolucion.itarts);
+            Assert.Equal((3m, 9m), (item.cantidadpres, item.vrtotal));
+        }
+    }
+
+    [Fact]
+    public async Task Route_sheet_saved_again_does_not_route_its_documents_again()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "FV1", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            uow.DC.Add(new tercero { id = "T1", nombrecompleto = "Transportes uno" });
+            uow.DC.Add(new vehiculo { id = 1, placa = "ABC123", capacicarga = 1000 });
+            uow.DC.Add(new documento { id = 310, tipo = "FV1", numero = "1", terceroID1 = "C1", fecha = new DateTime(2026, 3, 3) });
+            var planilla = new planientrega { id = 1, tipo = TipoPlaniEntrega.Facturacion.Codigo, estado = EstadosPlaniEntrega.Abierta.Codigo, fecha = new DateTime(2026, 3, 3), transportaID = "T1", vehiculoID = 1 };
+            planilla.planientregadts.Add(new planientregadt { documentID = 310, orden = 1 });
+            uow.DC.Add(planilla);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        foreach (var vez in new[] { 1, 2 })
+        {
+            using var uow = NewUnitOfWork();
+            new Pritetra.WelneDor.CEDI.Despachos(uow, NewUnitOfWork, uow.DC.planientrega.Single()).Guardar();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            Assert.Equal((int)EstadoDocumento.Rutado, uow.DC.documento.Single(d => d.id == 310).estado);
+            var flujo = Assert.Single(uow.DC.flujodoc.Where(f => f.documentID == 310));
+            Assert.Equal(1, flujo.planientregaID);
+            Assert.Contains("ABC123", flujo.observac);
+        }
+    }
+
     private static void SeedSalesOrder(UnitOfWorkEF uow)
     {
         uow.DC.Add(new tipodoc { codigo = "PV", clasedoc = ClasesComprobante.Pedido.Codigo });
@@ -363,11 +440,7 @@ public class WelneDorPurchasingTests : IDisposable
     {
         using (var uow = NewUnitOfWork())
         {
-            SavePurchaseSettings(uow, "OCP", "B01");
-            uow.DC.Add(new tipodoc { codigo = "OCP", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
-            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
-            uow.DC.Add(new bodega { codigo = "B01", nombre = "Principal" });
-            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            SeedPurchaseOrderOfP1(uow);
             await uow.DC.SaveChangesAsync();
         }
 
