@@ -8,14 +8,10 @@ namespace ERP.DAL.Core
     /// ERPContext.Set&lt;T&gt;().FromSqlRaw(...): they must be part of the model, mapped to no table.
     /// The types of other namespaces (Mobile, DTO, Results) are looked up by name so the context
     /// builds whether or not they are present; types of other assemblies (ERP.Core's DocAno,
-    /// Synchronization's RemoteChangeTableInfo) are added through AdditionalQueryTypes before the
-    /// first context is created.
+    /// Synchronization's RemoteChangeTableInfo) by assembly-qualified name.
     /// </summary>
     public partial class ERPContext
     {
-        /// <summary>Row types of other assemblies to include as keyless query types; fill before the first context is created (the model is built once per process).</summary>
-        public static readonly HashSet<Type> AdditionalQueryTypes = new HashSet<Type>();
-
         private static readonly string[] QueryTypeNames =
         {
             "ERP.Entities.Mobile.articulo",
@@ -89,13 +85,14 @@ namespace ERP.DAL.Core
         private static readonly string[] UpperQueryTypeNames =
         {
             "ERP.Core.DocAno, ERP.Core",
+            "Fennetix.Common.Synchronization.RemoteChangeTableInfo, Fennetix.Common.Synchronization",
         };
 
         private static void ConfigureQueryTypes(ModelBuilder modelBuilder)
         {
             var assembly = typeof(ERPContext).Assembly;
             var upper = UpperQueryTypeNames.Select(n => Type.GetType(n, throwOnError: false)).Where(t => t != null);
-            var types = QueryTypeNames.Select(n => assembly.GetType(n)).Where(t => t != null).Concat(upper).Concat(AdditionalQueryTypes).Distinct();
+            var types = QueryTypeNames.Select(n => assembly.GetType(n)).Where(t => t != null).Concat(upper).Distinct();
             foreach (var type in types)
             {
                 var entity = modelBuilder.Entity(type);

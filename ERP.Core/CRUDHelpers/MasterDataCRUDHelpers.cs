@@ -105,7 +105,9 @@ namespace ERP.Core
         /// <summary>Nuevo artículo a partir del DTO (mismos nombres de propiedad); se le crea su artículo base.</summary>
         public async Task<articulo> CreateProduct(object dto)
         {
-            var art = await Create(dto);
+            var art = dto as articulo ?? EntityMapper.Map<articulo>(dto);
+            art.id ??= art.codigo;
+            art = await Create(art);
             if (art.articulobase == null)
             {
                 var ab = CreateBaseProduct();

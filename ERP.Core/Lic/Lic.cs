@@ -70,18 +70,18 @@ namespace ERP.Lic
     /// <summary>The licensing platform catalogue (applications and modules).</summary>
     public static class Platform
     {
-        /// <summary>The applications of the given modules, each with only those modules.</summary>
+        /// <summary>The applications of the given modules (of every platform), each with only those modules.</summary>
         public static List<Application> GetGroupedSpecificModules(IEnumerable<short> modulos)
         {
             var ids = modulos.Select(m => (int)m).Distinct().ToList();
-            return Fennetix.Licensing.Constants.GlobalPlatform.Instance.GetGroupedSpecificModules(ids)
+            return Fennetix.Licensing.Constants.GlobalPlatform.Instance.AllApplications.Where(a => a.Modules.Any(m => ids.Contains(m.Id)))
                 .Select(a => new Application
                 {
                     Id = a.Id,
                     Name = a.Name,
                     TradeName = a.TradeName,
                     Description = a.Description,
-                    Modules = a.Modules.Select(m => new ApplicationModule { Id = m.Id, Name = m.Name }).ToList(),
+                    Modules = a.Modules.Where(m => ids.Contains(m.Id)).Select(m => new ApplicationModule { Id = m.Id, Name = m.Name }).ToList(),
                 }).ToList();
         }
     }

@@ -65,7 +65,7 @@ public partial class documento
     public DateTime fechaent { get; set; }
     public DateTime? fechaentrega { get; set; }
     public DateTime? fechaestado { get; set; }
-    public DateTime fechafludoc { get; set; }
+    public DateTime? fechafludoc { get; set; }
     public DateTime fechaimp { get; set; }
     public DateTime fechaordencom { get; set; }
     public DateTime? fecharecibe { get; set; }

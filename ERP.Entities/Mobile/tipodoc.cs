@@ -11,10 +11,10 @@ public partial class tipodoc
     public string clasedoc { get; set; }
     public decimal consec { get; set; }
     public bool consecman { get; set; }
-    public string contabtr { get; set; }
+    public bool contabtr { get; set; }
     public bool costeoauto { get; set; }
     public string creadopor { get; set; }
-    public decimal diasplazo { get; set; }
+    public int? diasplazo { get; set; }
     public int empresaID { get; set; }
     public string encabe1 { get; set; }
     public string encabe2 { get; set; }
@@ -26,19 +26,19 @@ public partial class tipodoc
     public DateTime fechresol { get; set; }
     public bool forbodega { get; set; }
     public bool forfpago { get; set; }
-    public string forvende { get; set; }
+    public bool forvende { get; set; }
     public string fpagoID { get; set; }
     public DateTime fupdate { get; set; }
     public bool inactivo { get; set; }
     public bool inveperio { get; set; }
-    public decimal ivaconsumo { get; set; }
-    public string listpreciofij { get; set; }
+    public bool ivaconsumo { get; set; }
+    public bool listpreciofij { get; set; }
     public string listprecioID { get; set; }
     public bool lretefte { get; set; }
     public bool lreteica { get; set; }
     public bool lreteiva { get; set; }
-    public string maneserv { get; set; }
-    public int maxitems { get; set; }
+    public bool maneserv { get; set; }
+    public int? maxitems { get; set; }
     public string modo { get; set; }
     public bool noimpdoc { get; set; }
     public bool noiva { get; set; }
@@ -47,12 +47,12 @@ public partial class tipodoc
     public string piepagina { get; set; }
     public bool preconiva { get; set; }
     public string prefijoresol { get; set; }
-    public string recosteopermitido { get; set; }
+    public bool recosteopermitido { get; set; }
     public bool remifactu { get; set; }
     public string resoldesde { get; set; }
     public string resoldian { get; set; }
     public string resolhasta { get; set; }
-    public string retiva { get; set; }
+    public bool retiva { get; set; }
     public string subtipodoc { get; set; }
     public string tareteID { get; set; }
     public string tareteIvaID { get; set; }

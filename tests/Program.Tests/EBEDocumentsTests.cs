@@ -66,9 +66,9 @@ public class EBEDocumentsTests : IDisposable
                 ("GET", "/api/Invoice/Dian/SearchDocumentToUpdateStatus") => (200, "application/json",
                     req.Url.Query.Contains("number=1001") ? "{\"Cufe\":\"cufe-hallado\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\"}" : "{\"Cufe\":null,\"EDocumentStatus\":0,\"StatusMessage\":\"No existe\"}"),
                 ("POST", "/connect/token") => (200, "application/json", "{\"access_token\":\"tok-123\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
-                ("POST", "/api/Factus/Dian/SendIndividualInvoice") => (200, "application/json",
+                ("POST", "/api/Invoice/Dian/ReleaseInvoice") => (200, "application/json",
                     "{\"Cufe\":\"cufe-abc\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesado\",\"IsSuccessful\":true,\"ErrorMessages\":[]}"),
-                ("POST", "/api/Factus/Dian/SendIndividualNote") => (200, "application/json",
+                ("POST", "/api/Invoice/Dian/CreditNote") => (200, "application/json",
                     "{\"Cufe\":\"cude-nc-9\",\"EDocumentStatus\":45,\"StatusMessage\":\"Rechazada por la DIAN\",\"ErrorMessages\":[\"FAD06: numero\",null]}"),
                 ("POST", "/api/EPayroll/Dian/SendIndividualAdjustReplacePayroll") => (200, "application/json",
                     "{\"Cufe\":\"cune-xyz\",\"EDocumentStatus\":45,\"StatusMessage\":\"Rechazado\",\"ErrorMessages\":[\"Regla 90\"]}"),
@@ -147,7 +147,7 @@ public class EBEDocumentsTests : IDisposable
 
         Assert.Equal("cufe-abc", response.Cufe);
         Assert.Equal(EDocumentStatus.SuccessfullyProcessed, response.EDocumentStatus);
-        var sent = Last("/api/Factus/Dian/SendIndividualInvoice");
+        var sent = Last("/api/Invoice/Dian/ReleaseInvoice");
         Assert.Contains("actionCommand=EnviarSetTestData", sent.PathAndQuery);
         Assert.Equal("Bearer tok-123", sent.Authorization);
         Assert.Equal("77", sent.Tenant);
@@ -269,7 +269,7 @@ public class EBEDocumentsTests : IDisposable
             var response = await client.SendDocumentTmp(invoice, documentID);
 
             Assert.Equal("cufe-abc", response.Cufe);
-            var json = JObject.Parse(Last("/api/Factus/Dian/SendIndividualInvoice").Body);
+            var json = JObject.Parse(Last("/api/Invoice/Dian/ReleaseInvoice").Body);
             Assert.Equal(documentID, (int)json["DocumentID"]);
             Assert.Equal("1001", (string)json["InvoiceGeneralInformation"]["InvoiceNumber"]);
         }
@@ -301,9 +301,9 @@ public class EBEDocumentsTests : IDisposable
             var response = await client.SendDocumentTmp(note, documentID);
 
             Assert.Equal(EDocumentStatus.DocumentRejectedByFiscalAuthority, response.EDocumentStatus);
-            var json = JObject.Parse(Last("/api/Factus/Dian/SendIndividualNote").Body);
+            var json = JObject.Parse(Last("/api/Invoice/Dian/CreditNote").Body);
             Assert.Equal("cufe-abc", (string)json["NoteGeneralInformation"]["CUFE"]);
-            Assert.Equal("3", Last("/api/Factus/Dian/SendIndividualNote").Tenant);
+            Assert.Equal("3", Last("/api/Invoice/Dian/CreditNote").Tenant);
         }
 
         using var db = Reader();

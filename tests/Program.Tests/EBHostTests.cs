@@ -62,7 +62,7 @@ public class EBHostTests : IClassFixture<EBHostFixture>
     private static StringContent Json(object o) => new(JsonSerializer.Serialize(o), Encoding.UTF8, "application/json");
 
     [Fact]
-    public async Task E4_EcomercioRest_advance_invoice_saved_and_invalid_one_unprocessable()
+    public async Task E4_EcomercioRest_advance_invoice_saved_invalid_one_unprocessable_and_mail_answer_relayed()
     {
         var ok = await host.Client.PostAsync("api/EcomercioRest/pruebas/v2/facturaAnticipada",
             Json(new { Serie = "ANT", Folio = 41, Total = 250.75m, RFCReceptor = "XAXX010101000", IdUsuario = 9, Fecha = "2026-03-02T09:30:00" }));
@@ -78,6 +78,13 @@ public class EBHostTests : IClassFixture<EBHostFixture>
         var bad = await host.Client.PostAsync("api/EcomercioRest/pruebas/v2/facturaAnticipada", Json(new { Serie = "ANT", Folio = 0, Total = 0 }));
         Assert.Equal((HttpStatusCode)422, bad.StatusCode);
         Assert.Contains("Folio", await bad.Content.ReadAsStringAsync());
+
+        // the mail relay: the mail service's answer comes back to the caller as it was sent
+        using var mail = new IntegrationExternalTests.LocalService(_ => (200, "application/json", "{\"enviado\":true}"));
+        host.App.Configuration["Resources:EcomercioRestServiceEmail"] = mail.BaseUrl;
+        var sent = await host.Client.PostAsync("api/EcomercioRest/pruebas/correo-email/ventas", Json(new { Para = "a@b.example", Asunto = "Hola", Texto = "Texto" }));
+        Assert.Equal("{\"enviado\":true}", await sent.Content.ReadAsStringAsync());
+        Assert.Equal("/email-click/ventas", Assert.Single(mail.Seen).Path);
     }
 
     [Fact]

@@ -33,9 +33,9 @@ public class EBTransformsTests : IDisposable
         service = new IntegrationExternalTests.LocalService(request => request.Path switch
         {
             "/connect/token" => (200, "application/json", "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
-            "/api/Factus/Dian/SendIndividualInvoice" => (200, "application/json", "{\"Cufe\":\"cufe-fv-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
+            "/api/Invoice/Dian/ReleaseInvoice" => (200, "application/json", "{\"Cufe\":\"cufe-fv-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
             "/api/EPayroll/Dian/SendIndividualPayroll" => (200, "application/json", "{\"Cufe\":\"cune-15\",\"EDocumentStatus\":1,\"StatusMessage\":\"Nómina procesada\",\"ErrorMessages\":[\"Aviso NIE024\"]}"),
-            "/api/Factus/Dian/SendIndividualNote" => (200, "application/json", "{\"Cufe\":\"cude-dv-7\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesada\",\"ErrorMessages\":[]}"),
+            "/api/Invoice/Dian/CreditNote" => (200, "application/json", "{\"Cufe\":\"cude-dv-7\",\"EDocumentStatus\":1,\"StatusMessage\":\"Procesada\",\"ErrorMessages\":[]}"),
             _ => (404, "application/json", ""),
         });
         baseUrl = service.BaseUrl;
@@ -145,7 +145,7 @@ public class EBTransformsTests : IDisposable
         }
 
         string body;
-        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Invoice/Dian/ReleaseInvoice").Body;
         var json = JObject.Parse(body);
         Assert.Equal("900123456", (string)json["CustomerInformation"]["Identification"]);
         Assert.Equal(7, (int)json["CustomerInformation"]["DV"]);
@@ -255,7 +255,7 @@ public class EBTransformsTests : IDisposable
         }
 
         string body;
-        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualNote").Body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Invoice/Dian/CreditNote").Body;
         var json = JObject.Parse(body);
         Assert.Equal("7", (string)json["NoteGeneralInformation"]["NoteNumber"]);
         Assert.Equal("cufe-fv-1001", (string)json["NoteGeneralInformation"]["CUFE"]);
@@ -287,7 +287,7 @@ public class EBTransformsTests : IDisposable
         await client.SendDocumentTmp(invoiceID);
 
         string body;
-        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Invoice/Dian/ReleaseInvoice").Body;
         var json = JObject.Parse(body);
         Assert.Equal(documentType, (int)json["DocumentType"]);
         Assert.Equal(equivalent, (bool)json["isEquivalentDocument"]);

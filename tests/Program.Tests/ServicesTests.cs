@@ -66,7 +66,7 @@ public class ServicesTests : IDisposable
         }
         using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
         {
-            erp.pda.Add(new pda { codigo = "P1", nombre = "Vendedor 1", empresaID = 1 });
+            erp.pda.Add(new pda { codigo = "P1", nombre = "Vendedor 1", empresaID = 1, vendedorID = "V1" });
             erp.SaveChanges();
         }
     }
@@ -93,31 +93,53 @@ public class ServicesTests : IDisposable
 
     // V8: the licence and tenant lookup
     [Fact]
-    public void V8_licence_lookup_gives_the_users_licence_device_and_enterprise()
+    public void V8_licence_lookup_gives_the_users_licence_device_enterprise_and_applications()
     {
         CreateLicence(10);
         Assert.Equal(_erpPath, LicHelper.GetLicencia(10).servidorbd);
         Assert.Equal("P1", LicHelper.GetPdaID(10));
         using var oc = PassGate(10);
         Assert.Equal(1, oc.AppDataAccessInfo.CurrentTransactionEnterpriseID);
+
+        // the user's ERP module (platform ERP5) comes under the application that holds it
+        using (var lic = LicHelper.GetLicensesOC())
+        {
+            var modulo = new licmoduloempresa { id = 4, recursoempresaID = 3, modulo = (short)Fennetix.Licensing.Constants.ERP5PlatformModuleIds.BillingAndSales, licrecursoempresa = new licrecursoempresa { id = 3, descripcion = "Empresa 1" } };
+            lic.licusuariomodulo.Add(new licusuariomodulo { id = 20, tercerousuario = "U1", licmoduloempresa = modulo });
+            lic.SaveChanges();
+        }
+        var app = Assert.Single(Assert.Single(LicPlatformHelper.GetEmpresasAplicacionesYModulos("U1")).Applications);
+        Assert.Equal(((int)Fennetix.Licensing.Constants.ERP5PlatformApplicationIds.ERP, (int)Fennetix.Licensing.Constants.ERP5PlatformModuleIds.BillingAndSales),
+            (app.Id, Assert.Single(app.Modules).Id));
     }
 
-    // V1: mobile sync download (the device table, read before the sp_sync_* procedures)
+    // V1: mobile sync download (the device table, read before the sp_sync_* procedures) and the document types of
+    // the device's seller
     [Fact]
-    public void V1_sync_download_gives_the_device_of_the_licence()
+    public async Task V1_sync_download_gives_the_device_of_the_licence_and_its_document_types()
     {
         CreateLicence(10);
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.tipodoc.Add(new tipodoc { codigo = "PE1", nombre = "Pedido V1", vendedorID = "V1" });
+            erp.tipodoc.Add(new tipodoc { codigo = "PE2", nombre = "Pedido V2", vendedorID = "V2" });
+            erp.SaveChanges();
+        }
         using var oc = PassGate(10);
+        Assert.Equal("PE1", Assert.Single(await new SalesApplicationService(oc, 10).GetValidTipodocs()).codigo);
         var pdas = new DataSyncServices(oc).GetPda(LicHelper.GetPdaID(10));
         var pda = Assert.Single(pdas);
         Assert.Equal("P1", pda.codigo);
         Assert.Equal("Vendedor 1", pda.nombre);
         Assert.Empty(new DataSyncServices(oc).GetPda("P2"));
+        // the change notification's row type is in the model: it reads SQL Server's change tracking (not on the stand-in)
+        var ex = Assert.Throws<SqliteException>(() => new SyncHelper(oc).GetNotificationChangeTables(new List<ERP.Entities.Mobile.versiontabla> { new() { nombre = "articulo" } }));
+        Assert.Contains("change_tracking_tables", ex.Message);
     }
 
-    // V3: drafts are kept per user and per application
+    // V3: drafts are kept per user and per application; a new order draft is made from the tables
     [Fact]
-    public void V3_draft_cache_keeps_each_users_documents_apart()
+    public void V3_draft_cache_keeps_each_users_documents_apart_and_a_new_order_is_drafted()
     {
         var cache = new DocumentsCacheHelper();
         cache.SaveString(10, "doc-1", "{\"numero\":\"1\"}");
@@ -131,12 +153,29 @@ public class ServicesTests : IDisposable
         cache.RemoveString(10, "doc-1");
         Assert.Equal(new[] { "{\"numero\":\"2\"}" }, cache.GetAllStrings(10));
         Assert.Equal(1, cache.GetUserCacheCount(11));
+
+        // a new order draft for a customer, behind the gate, kept in the application's cache
+        CreateLicence(10);
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.empresa.Add(new empresa { id = 1, nombre = "Empresa" });
+            erp.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "B1", fpagoID = "EF" });
+            erp.bodega.Add(new bodega { codigo = "B1", nombre = "Principal" });
+            erp.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo" });
+            erp.listprecio.Add(new listprecio { codigo = "L1" });
+            erp.tercero.Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno" });
+            erp.cliente.Add(new cliente { id = "C1", listprecioID = "L1" });
+            erp.SaveChanges();
+        }
+        var draft = new SalesDocumentService(PassGate(10), 10).CreateNew("PE", "C1");
+        Assert.Equal(("PE", "C1"), (draft.Documento.tipo, draft.Documento.terceroID1));
+        Assert.NotNull(DocumentsCacheHelper.CacheVentapp.GetString(10, draft.DocumentTempID.ToString()));
     }
 
-    // V4: integration API for master data (brands), behind the gate: a brand is created once, a repeat is
-    // not inserted again, and it is read back by its code
+    // V4: integration API for master data, behind the gate: a brand is created once, a repeat is not inserted
+    // again, and it is read back by its code; an article is created with its base article
     [Fact]
-    public async Task V4_brand_service_creates_a_brand_once_and_reads_it_back()
+    public async Task V4_master_data_services_create_a_brand_once_and_an_article()
     {
         CreateLicence(10);
         using var service = new MarcaService(PassGate(10), 10);
@@ -148,6 +187,13 @@ public class ServicesTests : IDisposable
         Assert.Equal(2, service.RequestResponses.Count);
         Assert.Equal("Marca uno", (await service.Get("M1")).nombre);
         Assert.Null(await service.Get("M2"));
+
+        // an article, with its base article, keyed on its code
+        using var articles = new ArticleService(PassGate(10), 10);
+        Assert.Equal("Artículo creado exitosamente", Assert.Single(await articles.InsertArticle(new ERP.Entities.Integration.Articulo { codigo = "A1", detalle = "Arroz" })).Message);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var article = check.articulo.Include(a => a.articulobase).Single();
+        Assert.Equal(("A1", "A1", "Arroz"), (article.id, article.articulobase.codigo, article.detalle));
     }
 
     // V5: sales-order intake with 020's EntityToDtoProfile registered
@@ -437,7 +483,7 @@ public class ServicesTests : IDisposable
                 var text = ctx.Request.Url.AbsolutePath switch
                 {
                     "/connect/token" => "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}",
-                    "/api/Factus/Dian/SendIndividualInvoice" => "{\"Cufe\":\"cufe-movil-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}",
+                    "/api/Invoice/Dian/ReleaseInvoice" => "{\"Cufe\":\"cufe-movil-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}",
                     _ => null,
                 };
                 ctx.Response.StatusCode = text == null ? 404 : 200;
@@ -495,7 +541,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(id, issued.id);
         Assert.Single(issued.enviodocumento);
         string body;
-        lock (seen) body = seen.Single(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        lock (seen) body = seen.Single(s => s.Path == "/api/Invoice/Dian/ReleaseInvoice").Body;
         Assert.Equal(id, (int)Newtonsoft.Json.Linq.JObject.Parse(body)["DocumentID"]);
         using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
         var stored = check.documento.AsNoTracking().Single(d => d.id == id);

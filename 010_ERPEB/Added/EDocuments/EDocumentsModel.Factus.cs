@@ -12,7 +12,8 @@ public partial class EDocumentsModel
 {
     /// <summary>
     /// Sends one invoice or note (any BaseDocument) to the e-documents service and returns its
-    /// answer: a Note goes to the note endpoint, any other document to the invoice endpoint;
+    /// answer: a Note goes to the note route of CreditNoteInsertionTmp, any other document to the invoice
+    /// route of InvoiceInsertionTmp;
     /// actionCommand (e.g. "EnviarSetTestData" for the DIAN test set) goes along in the query
     /// string when given. The access token is asked for the connection's environment first, as
     /// the other sending methods do.
@@ -22,7 +23,7 @@ public partial class EDocumentsModel
         if (document == null)
             throw new ArgumentNullException(nameof(document));
 
-        string uri = document is Note ? "/api/Factus/Dian/SendIndividualNote" : "/api/Factus/Dian/SendIndividualInvoice";
+        string uri = document is Note ? "/api/Invoice/Dian/CreditNote" : "/api/Invoice/Dian/ReleaseInvoice";
         if (!string.IsNullOrEmpty(actionCommand))
             uri += "?actionCommand=" + Uri.EscapeDataString(actionCommand);
 

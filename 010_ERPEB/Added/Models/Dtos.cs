@@ -142,8 +142,9 @@ namespace ERP.EB.Models
             TOut result = default;
             if (!string.IsNullOrEmpty(text))
             {
-                try { result = Newtonsoft.Json.JsonConvert.DeserializeObject<TOut>(text); }
-                catch (Newtonsoft.Json.JsonException) { result = typeof(TOut) == typeof(object) ? (TOut)(object)text : default; }
+                // An untyped answer is kept as a System.Text.Json element, which the host writes back as it came.
+                try { result = typeof(TOut) == typeof(object) ? (TOut)(object)System.Text.Json.JsonSerializer.Deserialize<System.Text.Json.JsonElement>(text) : Newtonsoft.Json.JsonConvert.DeserializeObject<TOut>(text); }
+                catch (Exception e) when (e is Newtonsoft.Json.JsonException || e is System.Text.Json.JsonException) { result = typeof(TOut) == typeof(object) ? (TOut)(object)text : default; }
             }
             return new ServiceResponse<TOut> { StatusCode = (int)response.StatusCode, Content = result };
         }

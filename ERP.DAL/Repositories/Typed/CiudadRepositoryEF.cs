@@ -14,6 +14,12 @@ namespace ERP.DAL
         {
         }
 
+        /// <summary>The city of the given code (the key callers and tercero.ciudadID name), or null.</summary>
+        public ciudad GetById(string codigo)
+        {
+            return DbSet.FirstOrDefault(c => c.codigo == codigo);
+        }
+
         /// <summary>All the cities, read without tracking.</summary>
         public List<ciudad> GetCiudadResults()
         {

@@ -15,17 +15,17 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Codes of the document types assigned to the device (stored procedure).</summary>
+        /// <summary>Codes of the document types assigned to the device.</summary>
         public async Task<List<string>> GetTipdocIDsByPda(string pdaID)
         {
             return (await GetTipdocsByPda(pdaID)).Select(t => t.codigo).ToList();
         }
 
-        /// <summary>The document types assigned to the device (stored procedure GetTipdocsByPda).</summary>
+        /// <summary>The document types assigned to the device: those of the device's seller (tipodoc.vendedorID).</summary>
         public async Task<List<tipodoc>> GetTipdocsByPda(string pdaID)
         {
-            var codigos = await DC.ExecuteProcedureAsync<string>("GetTipdocIDsByPda", ("pdaID", pdaID));
-            return await DC.tipodoc.AsNoTracking().Where(t => codigos.Contains(t.codigo)).ToListAsync();
+            var vendedorIDs = DbSet.Where(p => p.codigo == pdaID).Select(p => p.vendedorID);
+            return await DC.tipodoc.AsNoTracking().Where(t => vendedorIDs.Contains(t.vendedorID)).ToListAsync();
         }
     }
 }
