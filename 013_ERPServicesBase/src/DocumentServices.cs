@@ -70,8 +70,9 @@ public partial class DocumentServices: UserBasedService
         var config = new MapperConfiguration(cfg =>
         {
             // Targets the persisted document entity, not the staging type used by
-            // GetDocumentoMapper. The id, tax-rate and document-type references are ignored so
-            // lookups keep their server-side values and are not overwritten from device data.
+            // GetDocumentoMapper. The id, tax-rate, document-type, data-area, city, country and
+            // price references are ignored so lookups keep their server-side values and are not
+            // overwritten from device data.
             cfg.CreateMap<ERP.Entities.Mobile.documento, ERP.Entities.documento>()
             .ForMember(dest => dest.id, b => { b.Ignore(); })
             .ForMember(dest => dest.itarts, b => { b.MapFrom(src => src.itarts); })
@@ -83,6 +84,10 @@ public partial class DocumentServices: UserBasedService
             .ForMember(dest => dest.taretecree, b => { b.Ignore(); })
             .ForMember(dest => dest.tarete, b => { b.Ignore(); })
             .ForMember(dest => dest.tipodoc, b => { b.Ignore(); })
+            .ForMember(dest => dest.areadatos, b => { b.Ignore(); })
+            .ForMember(dest => dest.ciudad, b => { b.Ignore(); })
+            .ForMember(dest => dest.pais, b => { b.Ignore(); })
+            .ForMember(dest => dest.precio, b => { b.Ignore(); })
             ;
 
             // Source ids are kept in originalID, while id is ignored so the server assigns a new

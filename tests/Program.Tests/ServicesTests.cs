@@ -71,12 +71,16 @@ public class ServicesTests : IDisposable
         }
     }
 
-    /// <summary>Through the licence gate: the user's licence and device, then the ERP database the licence names, for the device's enterprise.</summary>
-    private ERPContext PassGate(int userLicenseID)
+    /// <summary>
+    /// Through the licence gate: the user's licence and device, then the ERP database the licence names, for the device's
+    /// enterprise; dialect: on IntegrationExternalTests.SqlServerDialectConnection (SQL Server's schema dbo).
+    /// </summary>
+    private ERPContext PassGate(int userLicenseID, bool dialect = false)
     {
         licencia licence = LicHelper.GetLicencia(userLicenseID);
         string codPda = LicHelper.GetPdaID(userLicenseID);
-        var oc = DCUtil.CrearOC($"Data Source={licence.servidorbd};Foreign Keys=False", false, false);
+        string connectionString = $"Data Source={licence.servidorbd};Foreign Keys=False";
+        var oc = dialect ? IntegrationExternalTests.DialectContext(connectionString) : DCUtil.CrearOC(connectionString, false, false);
         int enterpriseId = oc.pda.Where(p => p.codigo == codPda).Select(p => p.empresaID).Single().Value;
         return LicHelper.ConfigureERPContext(oc, $"Data Source={licence.servidorbd}", enterpriseId);
     }
@@ -326,9 +330,9 @@ public class ServicesTests : IDisposable
         Assert.Single(service.GetPedidosPellarel(new DateTime(2024, 3, 1), new DateTime(2024, 3, 1), ERP.Constants.EstadoDocumento.Invoiced));
     }
 
-    // V2: route tracking uploaded from the mobile app: one row per document, updated when sent again
+    // V2: route tracking uploaded from the mobile app: one row per document, updated when sent again; a new order
     [Fact]
-    public void V2_route_upload_stores_each_visit_once_and_updates_it()
+    public async Task V2_route_upload_stores_each_visit_once_and_updates_it_and_a_new_order_is_stored()
     {
         CreateLicence(10);
         using var oc = PassGate(10);
@@ -341,6 +345,17 @@ public class ServicesTests : IDisposable
         var stored = Assert.Single(oc.seguimientoruta.ToList());
         Assert.Equal("pedido tomado", stored.observacion);
         Assert.Equal("C1", stored.terceroID);
+
+        // a new order from the device is stored with its line, approved and received on the server
+        oc.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo });
+        oc.SaveChanges();
+        var pedido = new ERP.Entities.Mobile.documento { tipo = "PE", numero = "0000000001", fecha = new DateTime(2024, 3, 1), terceroID1 = "C1", vendedorID = "V1", empresaID = 1, logfecreopkt = new DateTime(2024, 3, 1, 10, 0, 0), EsNuevoDoc = true };
+        pedido.itarts.Add(new ERP.Entities.Mobile.itart { id = 5, articuloID = "A1", cantidad = 2m, vrunit = 10m, vrtotal = 20m, orden = 1 });
+        var saved = await new DocumentServices(PassGate(10, dialect: true), 10).ProcessMobileDocumentV2(pedido);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var doc = check.documento.Include(d => d.itarts).Single(d => d.id == saved.id);
+        Assert.Equal(((int)EstadoDocumento.Aprobado, EstadosFludoc.RecibidoEnServidor.Codigo), (doc.estado, doc.estadofludoc));
+        Assert.Equal(5, Assert.Single(doc.itarts).originalID);
     }
 
     // V6: picking confirmation, behind the module gate (user module -> enterprise resource -> its database):
