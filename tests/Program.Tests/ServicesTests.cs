@@ -288,7 +288,6 @@ public class ServicesTests : IDisposable
         ERPContext Context()
         {
             var context = IntegrationExternalTests.DialectContext($"Data Source={licence.servidorbd};Foreign Keys=False");
-            context.ChangeTracker.LazyLoadingEnabled = false;
             int enterpriseId = context.pda.Where(p => p.codigo == LicHelper.GetPdaID(10)).Select(p => p.empresaID).Single().Value;
             return LicHelper.ConfigureERPContext(context, $"Data Source={licence.servidorbd}", enterpriseId);
         }
@@ -297,12 +296,6 @@ public class ServicesTests : IDisposable
         // no promotions in force, no queued process tasks
         service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");
         service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetQueueTasksSchedulerResults (id INTEGER)");
-        // the article's base article and account group, the tax rate and the customer, which the sales document
-        // reads through navigations (no lazy loading here)
-        service.OC.articulobase.Load();
-        service.OC.grupoctas.Load();
-        service.OC.tariva.Load();
-        service.OC.tercero.Load();
         var responses = await service.Post(new ERP.Entities.Integration.PedidoVenta
         {
             tipo = "PE", numero = "55", fecha = "2024-03-01", fechacreacion = new DateTime(2024, 3, 1), terceroID1 = "C1", areadatosID = 1,
