@@ -156,6 +156,10 @@ namespace ERP.Consola
                     case PerfilIntegration.DynamicsAX2012R3:
                                                                         
                         var connStringAX = Configuration.GetConnectionString("ERPContextAX");
+                        // The AX services' addresses from appsettings.json ("DynamicsAX": QueryService, SMAServiceOrderQService, SRFSMAOrderServices).
+                        ERP.Integration.DynamicsAX.AXClientFactory.QueryServiceAddress = Configuration["DynamicsAX:QueryService"];
+                        ERP.Integration.DynamicsAX.AXClientFactory.SMAServiceOrderAddress = Configuration["DynamicsAX:SMAServiceOrderQService"];
+                        ERP.Integration.DynamicsAX.AXClientFactory.SRFSMAOrderServiceAddress = Configuration["DynamicsAX:SRFSMAOrderServices"];
                         
                         var erpCoreContextAX = DCUtil.CreateOC2(connStringAX);
                         var dbAX = UnitOfWorkEFFactory.Create(erpCoreContextAX);
@@ -255,9 +259,10 @@ namespace ERP.Consola
 
                         senderNotityingEmail = BaseEmailService.GetNotificationCompanyEmailAddress(dbWooc);
 
-                        string ConsumerKey = "";
-                        string ConsumerSecret = "";
-                        string UrlBasePath = "";
+                        // The shop's REST address and API key from appsettings.json ("WooCommerce": Url, ConsumerKey, ConsumerSecret).
+                        string ConsumerKey = Configuration["WooCommerce:ConsumerKey"];
+                        string ConsumerSecret = Configuration["WooCommerce:ConsumerSecret"];
+                        string UrlBasePath = Configuration["WooCommerce:Url"];
 
                         var wcObject = new WooCommerceNET.WooCommerce.v3.WCObject(new WooCommerceNET.RestAPI(UrlBasePath, ConsumerKey, ConsumerSecret));
 

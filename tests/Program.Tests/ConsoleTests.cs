@@ -1,5 +1,9 @@
 using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using ERP.Constants;
 using ERP.Core;
 using ERP.DAL;
@@ -8,19 +12,22 @@ using ERP.Entities;
 using Microsoft.Data.Sqlite;
 using PellarelService;
 using SendGridApi;
+using WooCommerceShop;
 
 namespace Program.Tests;
 
 /// <summary>
 /// The console (012) run as its own process, from its own build output (its runtimeconfig, deps and shipped
 /// appsettings.json, whose "Data Source=....db" names are relative to the working folder): C1 argument errors,
-/// C5/C7 Vision/Oceanic flat files into the SQLite stand-in, C6 orders out to a PEDIDOS_ file, C12 Pellarel
-/// through the SOAP and SendGrid stand-ins, C8/C9 WooCommerce up to the shop client. Each run gets its own working folder, also used as HOME, so the
-/// logs (application data: $HOME/.config) land there.
+/// C3 Dynamics AX up to its configured service address, C5/C7 Vision/Oceanic flat files into the SQLite stand-in, C6
+/// orders out to a PEDIDOS_ file, C12 Pellarel through the SOAP and SendGrid stand-ins, C8/C9 WooCommerce through the
+/// shop stand-in. Each run gets its own working folder, also used as HOME, so the logs (application data:
+/// $HOME/.config) land there; a run that needs other settings gets its own copy of the output folder.
 /// </summary>
 public class ConsoleTests : IDisposable
 {
     private readonly string _work = Path.Combine(Path.GetTempPath(), "consola-" + Guid.NewGuid().ToString("N"));
+    private string _console; // ERP.Consola.dll run; null: the one in 012's output folder
 
     // Application data is $HOME/.config; .NET gives it only when the folder exists.
     public ConsoleTests() => Directory.CreateDirectory(Path.Combine(_work, ".config"));
@@ -52,7 +59,7 @@ public class ConsoleTests : IDisposable
             RedirectStandardOutput = true,
             RedirectStandardError = true,
         };
-        psi.ArgumentList.Add(ConsoleDll());
+        psi.ArgumentList.Add(_console ?? ConsoleDll());
         foreach (var a in args) psi.ArgumentList.Add(a);
         psi.Environment["HOME"] = _work;
         psi.Environment.Remove("XDG_CONFIG_HOME");
@@ -73,6 +80,27 @@ public class ConsoleTests : IDisposable
     private string[] Logs(string folder, string prefix) => Directory.GetFiles(_work, "*", SearchOption.AllDirectories)
         .Where(f => f.Replace('\\', '/').Contains("/.config/" + folder + "/" + prefix))
         .ToArray();
+
+    /// <summary>
+    /// The console reads appsettings.json from its own folder: runs with other settings ("Section:Key" = value) use a
+    /// copy of the output folder whose appsettings.json carries them.
+    /// </summary>
+    private void Settings(Dictionary<string, string> settings)
+    {
+        var bin = Path.GetDirectoryName(ConsoleDll());
+        var app = Path.Combine(_work, "app");
+        foreach (var f in Directory.GetFiles(bin, "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(app, Path.GetRelativePath(bin, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(f, target);
+        }
+        var json = JsonNode.Parse(File.ReadAllText(Path.Combine(app, "appsettings.json")));
+        foreach (var setting in settings)
+            json[setting.Key.Split(':')[0]][setting.Key.Split(':')[1]] = setting.Value;
+        File.WriteAllText(Path.Combine(app, "appsettings.json"), json.ToJsonString());
+        _console = Path.Combine(app, "ERP.Consola.dll");
+    }
 
     private string Db(string file) => "Data Source=" + Path.Combine(_work, file);
 
@@ -274,37 +302,113 @@ public class ConsoleTests : IDisposable
 
     // ---- C8 / C9 --------------------------------------------------------------------------------------
 
-    /// <summary>
-    /// Runs `Woocommerce &lt;operation&gt; ERPContext_cyrivik cyrivik` and returns its output and error log. The console
-    /// takes the connection string from the name in args[2] and opens that SQLite file (giving it the schema), reads
-    /// the notification sender there, then builds the shop's REST client from an address, key and secret that it sets
-    /// to "" itself (012 Program.cs, given code: no setting, table row or argument feeds them, and the model's own
-    /// RestAPI property is never assigned). WooCommerceNET's RestAPI refuses an empty address, so no shop (nor a local
-    /// stand-in) can be reached from the console as joined: the run stops there, before the operation's first log
-    /// line, and the failure goes to the logerror.txt file.
-    /// </summary>
-    private string RunWoocommerceUpToTheShopClient(string operacion)
+    /// <summary>Starts the WooCommerce stand-in on the shop data given and points the console's settings at it.</summary>
+    private async Task<WooCommerceShopHost> Shop(string json)
     {
-        var (code, output) = Run(null, "Woocommerce", operacion, "ERPContext_cyrivik", "cyrivik");
+        var file = Path.Combine(_work, "tienda.json");
+        File.WriteAllText(file, json);
+        var shop = await WooCommerceShopHost.StartAsync(file, 0, "ck_prueba", "cs_prueba");
+        Settings(new() { ["WooCommerce:Url"] = shop.ApiUrl, ["WooCommerce:ConsumerKey"] = "ck_prueba", ["WooCommerce:ConsumerSecret"] = "cs_prueba" });
+        return shop;
+    }
+
+    [Fact]
+    public async Task C8_woocommerce_inventory_loads_the_shop_taxes()
+    {
+        await using var shop = await Shop("""
+            {"taxes": [{"id": 5, "country": "CO", "state": "", "rate": "19.0000", "name": "IVA 19", "priority": 1,
+                        "compound": false, "shipping": true, "order": 1, "class": "standard"}]}
+            """);
+        using (var uow = Uow("erp_cyrivik.db"))
+        {
+            var settings = new WoocommerceSettings(uow);
+            foreach (var (setting, value) in new[] { (settings.SoloCambios, false), (settings.SincronizarIva, true), (settings.SincronizarGrupos, true), (settings.DescargarDatosInicialesDesdeWC, false) })
+            {
+                setting.Value = value;
+                setting.Save(false);
+            }
+            uow.DC.grupo.Add(new grupo { codigo = "G1", nombre = "ASEO" });
+            uow.SaveChanges();
+        }
+        SqliteConnection.ClearAllPools();
+
+        var (code, output) = Run(null, "Woocommerce", "Inventario", "ERPContext_cyrivik", "cyrivik");
 
         Assert.Equal(0, code);
-        Assert.True(File.Exists(Path.Combine(_work, "erp_cyrivik.db")), output); // the database of the connection name
-        var logs = Logs("IntegradorWoocommerce", "");
-        var log = Assert.Single(logs, f => f.Replace('\\', '/').Contains("/" + operacion + "_"));
-        Assert.DoesNotContain("WooCommerce iniciada", File.ReadAllText(log)); // the operation never started
-        var error = Assert.Single(logs, f => f.EndsWith("logerror.txt"));
-        return File.ReadAllText(error);
+        using var db = Uow("erp_cyrivik.db");
+        var iva = db.DC.tariva.SingleOrDefault(t => t.codigo_externo == "5");
+        Assert.True(iva != null, output + string.Join("\n", shop.Requests));
+        Assert.Equal(("IVA 19", 19m), (iva.nombre, iva.piva));
     }
 
     [Fact]
-    public void C8_woocommerce_inventory_stops_at_the_shop_client_the_console_builds_with_an_empty_address()
+    public async Task C9_woocommerce_orders_become_customers_addresses_and_sales_orders()
     {
-        Assert.Contains("(Parameter 'url')", RunWoocommerceUpToTheShopClient("Inventario"));
-    }
+        // two orders of two customers, and a third whose line carries the SKU with a space (the code strips it)
+        await using var shop = await Shop("""
+            {"customers": [
+               {"id": 71, "first_name": "LUISA", "last_name": "GOMEZ", "email": "luisa@example.com",
+                "billing": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO", "phone": "3001112233", "email": "luisa@example.com"},
+                "shipping": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO"}},
+               {"id": 72, "first_name": "PEDRO", "last_name": "MESA", "email": "pedro@example.com",
+                "billing": {"first_name": "PEDRO", "last_name": "MESA", "address_1": "CARRERA 7 # 1-2", "city": "Itagui", "country": "CO", "phone": "3004445566", "email": "pedro@example.com"},
+                "shipping": {"first_name": "PEDRO", "last_name": "MESA", "address_1": "CARRERA 7 # 1-2", "city": "Itagui", "country": "CO"}}],
+             "orders": [
+               {"id": 9001, "status": "processing", "currency": "COP", "date_created": "2026-12-01T10:00:00", "customer_id": 71,
+                "total": "3000.00", "total_tax": "0.00", "discount_total": "0.00", "shipping_total": "0.00", "payment_method_title": "Transferencia",
+                "billing": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO", "email": "luisa@example.com"},
+                "shipping": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO"},
+                "line_items": [{"id": 1, "name": "ARROZ 500G", "product_id": 301, "variation_id": 0, "quantity": 2, "sku": "SKU1",
+                                "subtotal": "3000.00", "subtotal_tax": "0.00", "total": "3000.00", "total_tax": "0.00", "price": 1500, "taxes": []}],
+                "tax_lines": [], "shipping_lines": [], "fee_lines": [], "coupon_lines": []},
+               {"id": 9002, "status": "processing", "currency": "COP", "date_created": "2026-12-01T11:00:00", "customer_id": 72,
+                "total": "1500.00", "total_tax": "0.00", "discount_total": "0.00", "shipping_total": "0.00", "payment_method_title": "Transferencia",
+                "billing": {"first_name": "PEDRO", "last_name": "MESA", "address_1": "CARRERA 7 # 1-2", "city": "Itagui", "country": "CO", "email": "pedro@example.com"},
+                "shipping": {"first_name": "PEDRO", "last_name": "MESA", "address_1": "CARRERA 7 # 1-2", "city": "Itagui", "country": "CO"},
+                "line_items": [{"id": 2, "name": "ARROZ 500G", "product_id": 301, "variation_id": 0, "quantity": 1, "sku": "SKU1",
+                                "subtotal": "1500.00", "subtotal_tax": "0.00", "total": "1500.00", "total_tax": "0.00", "price": 1500, "taxes": []}],
+                "tax_lines": [], "shipping_lines": [], "fee_lines": [], "coupon_lines": []},
+               {"id": 9003, "status": "processing", "currency": "COP", "date_created": "2026-12-02T09:00:00", "customer_id": 71,
+                "total": "1500.00", "total_tax": "0.00", "discount_total": "0.00", "shipping_total": "0.00", "payment_method_title": "Transferencia",
+                "billing": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO", "email": "luisa@example.com"},
+                "shipping": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO"},
+                "line_items": [{"id": 3, "name": "ARROZ 500G", "product_id": 301, "variation_id": 0, "quantity": 1, "sku": "SKU 1",
+                                "subtotal": "1500.00", "subtotal_tax": "0.00", "total": "1500.00", "total_tax": "0.00", "price": 1500, "taxes": []}],
+                "tax_lines": [], "shipping_lines": [], "fee_lines": [], "coupon_lines": []}]}
+            """);
+        using (var uow = Uow("erp_cyrivik.db"))
+        {
+            var settings = new WoocommerceSettings(uow);
+            settings.ConfiguracionWoocommerce.Value = JsonSerializer.Serialize(new { TipodocID = "PW", BodegaID = "01", FPagoID = "001" });
+            settings.ConfiguracionWoocommerce.Save(false);
+            // the shop's master data in the ERP: company, warehouse, order type, the article of the SKU with its
+            // tax rate, the price list new customers get and the payment method
+            uow.DC.empresa.Add(new empresa { id = 1 });
+            uow.DC.bodega.Add(new bodega { codigo = "01", nombre = "PRINCIPAL" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PW", nombre = "Pedido tienda", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01", empresaID = 1 });
+            uow.DC.tariva.Add(new tariva { codigo = "002", nombre = "EXCLUIDO" });
+            uow.DC.grupoctas.Add(new grupoctas { id = "201", clase = ClaseGrupoCtas.MercanciasNoFabricadasEmpresa.Codigo });
+            uow.ArticuloRepo.Add(new articulo { id = "SKU1", codigo = "SKU1", detalle = "ARROZ 500G", nombre = "ARROZ 500G", tarivaID = "002", grupoctasID = "201", articulobase = new articulobase { codigo = "SKU1" } });
+            uow.DC.listprecio.Add(new listprecio { codigo = "001", nombre = "LISTA BASE" });
+            uow.DC.precio.Add(new precio { articuloID = "SKU1", listprecioID = "001", empresaID = 1, valor = 1500m });
+            uow.DC.fpago.Add(new fpago { codigo = "001", detalle = "Transferencia" });
+            uow.SaveChanges();
+        }
+        SqliteConnection.ClearAllPools();
 
-    [Fact]
-    public void C9_woocommerce_orders_stop_at_the_shop_client_the_console_builds_with_an_empty_address()
-    {
-        Assert.Contains("(Parameter 'url')", RunWoocommerceUpToTheShopClient("Pedidos"));
+        var (code, output) = Run(null, "Woocommerce", "Pedidos", "ERPContext_cyrivik", "cyrivik");
+
+        Assert.Equal(0, code);
+        using var db = Uow("erp_cyrivik.db");
+        var pedidos = db.DC.documento.Where(d => d.tipodocID == "PW").OrderBy(d => d.numexterno).ToList();
+        Assert.True(pedidos.Count == 3, output + string.Join("\n", Logs("IntegradorWoocommerce", "").Select(File.ReadAllText)));
+        Assert.Equal(new[] { "9001", "9002", "9003" }, pedidos.Select(d => d.numexterno));
+        Assert.Equal(new[] { "71", "72", "71" }, pedidos.Select(d => d.terceroID));
+        var linea = db.DC.itart.Single(i => i.documentID == pedidos[0].id);
+        Assert.Equal(("SKU1", 2m, 1500m), (linea.articuloID, linea.cantidadpres, linea.vrunit));
+        var cliente = db.DC.tercero.Single(t => t.id == "71");
+        Assert.Equal(("LUISA", "GOMEZ"), (cliente.nombre, cliente.apellido1));
+        Assert.Contains(db.DC.cliente, c => c.id == "72");
+        Assert.Equal("CALLE 5 # 10-20 -ENVIGADO", db.DC.documento.Where(d => d.id == pedidos[0].id).Select(d => d.direccionpostalcobro.direccion).Single());
     }
 }

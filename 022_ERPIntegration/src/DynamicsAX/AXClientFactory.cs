@@ -5,17 +5,22 @@ namespace ERP.Integration.DynamicsAX
 {
     /// <summary>
     /// Builds WCF clients that authenticate with Windows credentials. Each client is created with
-    /// its default generated endpoint configuration.
+    /// the binding of its generated endpoint name (AxServiceEndpoints) and the service address set
+    /// below (the console reads them from appsettings.json: .NET reads no app.config).
     /// </summary>
     public class AXClientFactory
     {
+        public static string QueryServiceAddress { get; set; }
+        public static string SMAServiceOrderAddress { get; set; }
+        public static string SRFSMAOrderServiceAddress { get; set; }
+
         public static DynamicsAXQueryServiceReference.QueryServiceClient GetQueryServiceClient(string domain, string username, string password)
         {
 
-            DynamicsAXQueryServiceReference.QueryServiceClient queryServClient = new DynamicsAXQueryServiceReference.QueryServiceClient();
+            DynamicsAXQueryServiceReference.QueryServiceClient queryServClient = new DynamicsAXQueryServiceReference.QueryServiceClient("NetTcpBinding_QueryService", QueryServiceAddress);
 
             // A null argument is replaced by the built-in default, but an empty string is kept as
-            // given. Only the credential is set here, and the endpoint comes from configuration.
+            // given.
             queryServClient.ClientCredentials.Windows.ClientCredential.Domain = domain ?? "EXAMPLEDOMAIN";
             queryServClient.ClientCredentials.Windows.ClientCredential.UserName = username ?? "demo-user";
             queryServClient.ClientCredentials.Windows.ClientCredential.Password = password ?? "<password>";
@@ -26,7 +31,7 @@ namespace ERP.Integration.DynamicsAX
         public static SMAServiceReference.SMAServiceOrderQServiceClient GetSMAServiceOrderClient(string domain, string username, string password)
         {
 
-            SMAServiceReference.SMAServiceOrderQServiceClient queryServClient = new SMAServiceReference.SMAServiceOrderQServiceClient();
+            SMAServiceReference.SMAServiceOrderQServiceClient queryServClient = new SMAServiceReference.SMAServiceOrderQServiceClient("NetTcpBinding_SMAServiceOrderQService", SMAServiceOrderAddress);
 
             // Same null-to-default credential rule as the query client, so all three clients sign
             // in with the same identity when they are given the same arguments.
@@ -40,7 +45,7 @@ namespace ERP.Integration.DynamicsAX
         public static SRFSMAServicesReference.SRFSMAOrderServicesClient GetSRFSMAOrderServiceClient(string domain, string username, string password)
         {
 
-            SRFSMAServicesReference.SRFSMAOrderServicesClient queryServClient = new SRFSMAServicesReference.SRFSMAOrderServicesClient();
+            SRFSMAServicesReference.SRFSMAOrderServicesClient queryServClient = new SRFSMAServicesReference.SRFSMAOrderServicesClient("NetTcpBinding_SRFSMAOrderServices", SRFSMAOrderServiceAddress);
 
             // Same null-to-default credential rule as the other two factory methods.
             queryServClient.ClientCredentials.Windows.ClientCredential.Domain = domain ?? "EXAMPLEDOMAIN";

@@ -19,10 +19,11 @@ namespace ERP.Integration.Factory
         {
             // The shop client is built straight from the REST API address, key and secret; these
             // values are passed through unchecked.
-            WCObject wc = new WCObject(new RestAPI(apiUri, key, secret));
+            RestAPI api = new RestAPI(apiUri, key, secret);
+            WCObject wc = new WCObject(api);
             // The model gets the shared unit of work plus a factory for creating new units of
-            // work.
-            return new WoocommerceIntegration.WooCommerceIntegrationModel(UoW, createUoW, wc);
+            // work, and the REST client its own requests go through.
+            return new WoocommerceIntegration.WooCommerceIntegrationModel(UoW, createUoW, wc) { API = api };
         }
     }
 }

@@ -17,8 +17,8 @@ namespace ERP.Integration.Vision
         /// </summary>
         public List<EntitiesTrack.precioTrack> GetPrecios(object preciosLocalesGeneric, bool initial_synchronization, int last_sync_version, DateTime? LastDateSync = null)
         {
-            // Throws InvalidCastException unless the caller passes a List<precio>.
-            var preciosLocales = (List<ERP.Entities.precio>)preciosLocalesGeneric;
+            // Throws InvalidCastException unless the caller passes a List<precio> or null (then the local prices are read).
+            var preciosLocales = (List<ERP.Entities.precio>)preciosLocalesGeneric ?? UOW.PrecioRepo.GetQuery().ToList();
             // The file name is appended directly to PathFile, so PathFile must end with a
             // directory separator.
             var pathFilePrecios = this.PathFile + "SALDOS2.TXT";
