@@ -83,17 +83,17 @@ public class ConsoleTests : IDisposable
 
     /// <summary>
     /// The console reads appsettings.json from its own folder: runs with other settings ("Section:Key" = value) use a
-    /// copy of the output folder whose appsettings.json carries them.
+    /// folder of their own holding the console's own files and appsettings.json, with links to the rest of the output.
     /// </summary>
     private void Settings(Dictionary<string, string> settings)
     {
         var bin = Path.GetDirectoryName(ConsoleDll());
-        var app = Path.Combine(_work, "app");
-        foreach (var f in Directory.GetFiles(bin, "*", SearchOption.AllDirectories))
+        var app = Directory.CreateDirectory(Path.Combine(_work, "app")).FullName;
+        foreach (var entry in Directory.GetFileSystemEntries(bin))
         {
-            var target = Path.Combine(app, Path.GetRelativePath(bin, f));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(f, target);
+            var target = Path.Combine(app, Path.GetFileName(entry));
+            if (Path.GetFileName(entry).StartsWith("ERP.Consola.") || Path.GetFileName(entry) == "appsettings.json") File.Copy(entry, target);
+            else File.CreateSymbolicLink(target, entry);
         }
         var json = JsonNode.Parse(File.ReadAllText(Path.Combine(app, "appsettings.json")));
         foreach (var setting in settings)
@@ -138,6 +138,34 @@ public class ConsoleTests : IDisposable
         Assert.Empty(Directory.GetFiles(_work, "*.db")); // returned before opening any database
     }
 
+    // ---- C3 -------------------------------------------------------------------------------------------
+
+    [Fact]
+    public async Task C3_dynamics_ax_master_data_calls_the_query_service_at_the_configured_address()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var services = $"net.tcp://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/DynamicsAx/Services/";
+        Settings(new()
+        {
+            ["DynamicsAX:QueryService"] = services + "QueryService",
+            ["DynamicsAX:SMAServiceOrderQService"] = services + "SMAServiceOrderQService",
+            ["DynamicsAX:SRFSMAOrderServices"] = services + "SRFSMAOrderServices",
+        });
+        var received = Task.Run(async () =>
+        {
+            using var client = await listener.AcceptTcpClientAsync();
+            var buffer = new byte[4096];
+            return Encoding.UTF8.GetString(buffer, 0, await client.GetStream().ReadAsync(buffer)); // the net.tcp preamble names the address called
+        });
+
+        var (code, output) = Run(null, "DynamicsAX2012R3", "IntegrarCatalogos");
+
+        listener.Stop();
+        Assert.Equal(0, code);
+        Assert.Contains(services + "QueryService", await received);
+    }
+
     // ---- C5 / C7 --------------------------------------------------------------------------------------
 
     /// <summary>One record of each Vision flat file (pipe-delimited, FileHelpers layouts of 022's vision_* classes).</summary>
@@ -160,12 +188,24 @@ public class ConsoleTests : IDisposable
     public void C5_vision_catalogues_read_the_flat_files_into_the_erp_database()
     {
         var folder = WriteVisionFiles();
+        using (var seed = Uow("erp_weldario.db"))
+        {
+            // the article of the file's SKU and its tax rate, so its list prices join
+            seed.DC.tariva.Add(new tariva { codigo = "19", nombre = "IVA 19", piva = 19m });
+            seed.ArticuloRepo.Add(new articulo { id = "SKU1", codigo = "SKU1", detalle = "ARROZ 500G", nombre = "ARROZ 500G", tarivaID = "19" });
+            seed.SaveChanges();
+        }
+        SqliteConnection.ClearAllPools();
         var (code, output) = Run(null, "Vision", "IntegrarCatalogos", folder, "x");
         Assert.Equal(0, code);
         using var uow = Uow("erp_weldario.db");
         var zona = uow.DC.zona.SingleOrDefault(z => z.codigo == "Z01");
         Assert.True(zona != null, output + string.Join("\n", Directory.GetFiles(_work, "*logerror.txt", SearchOption.AllDirectories).Select(File.ReadAllText)));
         Assert.Equal("NORTE", zona.nombre);
+        // lists 1-3 of SALDOS2 (1500, 1400, 1300 before tax), with the 19% tax added
+        var precios = uow.DC.precio.Where(p => p.articuloID == "SKU1").OrderBy(p => p.listprecioID).Select(p => new { p.listprecioID, p.valor }).ToList();
+        Assert.True(precios.Count == 3, string.Join("\n", Logs("IntegradorVision", "").Select(File.ReadAllText)));
+        Assert.Equal(new (string, decimal?)[] { ("1", 1785m), ("2", 1666m), ("3", 1547m) }, precios.Select(p => (p.listprecioID, p.valor)));
     }
 
     [Fact]
