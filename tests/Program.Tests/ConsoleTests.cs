@@ -293,7 +293,7 @@ public class ConsoleTests : IDisposable
             // article priced in the catalogue's price list, the programme, the party billed and the employee of the orders
             uow.DC.empresa.Add(new empresa { id = 1 });
             uow.DC.bodega.Add(new bodega { codigo = "01", nombre = "PRINCIPAL" });
-            uow.TipoDocRepo.Add(new tipodoc { codigo = "PEF1", nombre = "Pedido redención", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PEF1", nombre = "Pedido redención", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01", empresaID = 1 });
             uow.DC.tariva.Add(new tariva { codigo = "002", nombre = "EXCLUIDO" });
             uow.DC.grupoctas.Add(new grupoctas { id = "201", clase = ClaseGrupoCtas.MercanciasNoFabricadasEmpresa.Codigo });
             uow.ArticuloRepo.Add(new articulo { id = "00077", codigo = "00077", detalle = "TERMO", nombre = "TERMO", tarivaID = "002", grupoctasID = "201", articulobase = new articulobase { codigo = "00077" } });
@@ -326,8 +326,7 @@ public class ConsoleTests : IDisposable
         var html = mail.RootElement.GetProperty("content")[0].GetProperty("value").GetString();
         Assert.Contains("Integración de Órdenes de Pedido con Pellarel iniciada", html);
         Assert.True(html.Contains("Pedidos: 1, ItemsPedidos: 1"), output + html); // the order read from the service reached the log
-        // with the master data in place the order passes every check and goes to the sales-order import (on SQLite
-        // the import itself does not complete: the sales document's save runs stored procedures, raw T-SQL kept as given)
+        // with the master data in place the order passes every check and is saved as a sales order (checked below)
         Assert.True(html.Contains("Convirtiendo pedido: 5001") && html.Contains("Importando nuevo pedido: 5001"), html);
         SqliteConnection.ClearAllPools();
         using var db = Uow("erp_cyrivik.db");
@@ -338,6 +337,10 @@ public class ConsoleTests : IDisposable
         var direccion = db.DC.direccionpostal.Single(d => d.codigoexterno == "901");
         Assert.Equal("CALLE 10 # 20-30", direccion.direccion);
         Assert.Contains(db.DC.terdircontactrela, r => r.tercerobaseID == cliente.tercerobaseID && r.dircontactbaseID == direccion.dircontactbaseID);
+        var pedido = db.DC.documento.SingleOrDefault(d => d.tipodocID == "PEF1");
+        Assert.True(pedido != null, html);
+        Assert.Equal("1017000111", pedido.terceroID);
+        Assert.Equal(("00077", 1m), db.DC.itart.Where(i => i.documentID == pedido.id).Select(i => new { i.articuloID, i.cantidad }).AsEnumerable().Select(i => (i.articuloID, i.cantidad)).Single());
     }
 
     // ---- C8 / C9 --------------------------------------------------------------------------------------
