@@ -1,5 +1,9 @@
 using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using ERP.Constants;
 using ERP.Core;
 using ERP.DAL;
@@ -8,19 +12,22 @@ using ERP.Entities;
 using Microsoft.Data.Sqlite;
 using PellarelService;
 using SendGridApi;
+using WooCommerceShop;
 
 namespace Program.Tests;
 
 /// <summary>
 /// The console (012) run as its own process, from its own build output (its runtimeconfig, deps and shipped
 /// appsettings.json, whose "Data Source=....db" names are relative to the working folder): C1 argument errors,
-/// C5/C7 Vision/Oceanic flat files into the SQLite stand-in, C6 orders out to a PEDIDOS_ file, C12 Pellarel
-/// through the SOAP and SendGrid stand-ins, C8/C9 WooCommerce up to the shop client. Each run gets its own working folder, also used as HOME, so the
-/// logs (application data: $HOME/.config) land there.
+/// C3 Dynamics AX up to its configured service address, C5/C7 Vision/Oceanic flat files into the SQLite stand-in, C6
+/// orders out to a PEDIDOS_ file, C12 Pellarel through the SOAP and SendGrid stand-ins, C8/C9 WooCommerce through the
+/// shop stand-in. Each run gets its own working folder, also used as HOME, so the logs (application data:
+/// $HOME/.config) land there; a run that needs other settings gets its own copy of the output folder.
 /// </summary>
 public class ConsoleTests : IDisposable
 {
     private readonly string _work = Path.Combine(Path.GetTempPath(), "consola-" + Guid.NewGuid().ToString("N"));
+    private string _console; // ERP.Consola.dll run; null: the one in 012's output folder
 
     // Application data is $HOME/.config; .NET gives it only when the folder exists.
     public ConsoleTests() => Directory.CreateDirectory(Path.Combine(_work, ".config"));
@@ -52,7 +59,7 @@ public class ConsoleTests : IDisposable
             RedirectStandardOutput = true,
             RedirectStandardError = true,
         };
-        psi.ArgumentList.Add(ConsoleDll());
+        psi.ArgumentList.Add(_console ?? ConsoleDll());
         foreach (var a in args) psi.ArgumentList.Add(a);
         psi.Environment["HOME"] = _work;
         psi.Environment.Remove("XDG_CONFIG_HOME");
@@ -73,6 +80,27 @@ public class ConsoleTests : IDisposable
     private string[] Logs(string folder, string prefix) => Directory.GetFiles(_work, "*", SearchOption.AllDirectories)
         .Where(f => f.Replace('\\', '/').Contains("/.config/" + folder + "/" + prefix))
         .ToArray();
+
+    /// <summary>
+    /// The console reads appsettings.json from its own folder: runs with other settings ("Section:Key" = value) use a
+    /// folder of their own holding the console's own files and appsettings.json, with links to the rest of the output.
+    /// </summary>
+    private void Settings(Dictionary<string, string> settings)
+    {
+        var bin = Path.GetDirectoryName(ConsoleDll());
+        var app = Directory.CreateDirectory(Path.Combine(_work, "app")).FullName;
+        foreach (var entry in Directory.GetFileSystemEntries(bin))
+        {
+            var target = Path.Combine(app, Path.GetFileName(entry));
+            if (Path.GetFileName(entry).StartsWith("ERP.Consola.") || Path.GetFileName(entry) == "appsettings.json") File.Copy(entry, target);
+            else File.CreateSymbolicLink(target, entry);
+        }
+        var json = JsonNode.Parse(File.ReadAllText(Path.Combine(app, "appsettings.json")));
+        foreach (var setting in settings)
+            json[setting.Key.Split(':')[0]][setting.Key.Split(':')[1]] = setting.Value;
+        File.WriteAllText(Path.Combine(app, "appsettings.json"), json.ToJsonString());
+        _console = Path.Combine(app, "ERP.Consola.dll");
+    }
 
     private string Db(string file) => "Data Source=" + Path.Combine(_work, file);
 
@@ -110,6 +138,34 @@ public class ConsoleTests : IDisposable
         Assert.Empty(Directory.GetFiles(_work, "*.db")); // returned before opening any database
     }
 
+    // ---- C3 -------------------------------------------------------------------------------------------
+
+    [Fact]
+    public async Task C3_dynamics_ax_master_data_calls_the_query_service_at_the_configured_address()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var services = $"net.tcp://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/DynamicsAx/Services/";
+        Settings(new()
+        {
+            ["DynamicsAX:QueryService"] = services + "QueryService",
+            ["DynamicsAX:SMAServiceOrderQService"] = services + "SMAServiceOrderQService",
+            ["DynamicsAX:SRFSMAOrderServices"] = services + "SRFSMAOrderServices",
+        });
+        var received = Task.Run(async () =>
+        {
+            using var client = await listener.AcceptTcpClientAsync();
+            var buffer = new byte[4096];
+            return Encoding.UTF8.GetString(buffer, 0, await client.GetStream().ReadAsync(buffer)); // the net.tcp preamble names the address called
+        });
+
+        var (code, output) = Run(null, "DynamicsAX2012R3", "IntegrarCatalogos");
+
+        listener.Stop();
+        Assert.Equal(0, code);
+        Assert.Contains(services + "QueryService", await received);
+    }
+
     // ---- C5 / C7 --------------------------------------------------------------------------------------
 
     /// <summary>One record of each Vision flat file (pipe-delimited, FileHelpers layouts of 022's vision_* classes).</summary>
@@ -132,12 +188,24 @@ public class ConsoleTests : IDisposable
     public void C5_vision_catalogues_read_the_flat_files_into_the_erp_database()
     {
         var folder = WriteVisionFiles();
+        using (var seed = Uow("erp_weldario.db"))
+        {
+            // the article of the file's SKU and its tax rate, so its list prices join
+            seed.DC.tariva.Add(new tariva { codigo = "19", nombre = "IVA 19", piva = 19m });
+            seed.ArticuloRepo.Add(new articulo { id = "SKU1", codigo = "SKU1", detalle = "ARROZ 500G", nombre = "ARROZ 500G", tarivaID = "19" });
+            seed.SaveChanges();
+        }
+        SqliteConnection.ClearAllPools();
         var (code, output) = Run(null, "Vision", "IntegrarCatalogos", folder, "x");
         Assert.Equal(0, code);
         using var uow = Uow("erp_weldario.db");
         var zona = uow.DC.zona.SingleOrDefault(z => z.codigo == "Z01");
         Assert.True(zona != null, output + string.Join("\n", Directory.GetFiles(_work, "*logerror.txt", SearchOption.AllDirectories).Select(File.ReadAllText)));
         Assert.Equal("NORTE", zona.nombre);
+        // lists 1-3 of SALDOS2 (1500, 1400, 1300 before tax), with the 19% tax added
+        var precios = uow.DC.precio.Where(p => p.articuloID == "SKU1").OrderBy(p => p.listprecioID).Select(p => new { p.listprecioID, p.valor }).ToList();
+        Assert.True(precios.Count == 3, string.Join("\n", Logs("IntegradorVision", "").Select(File.ReadAllText)));
+        Assert.Equal(new (string, decimal?)[] { ("1", 1785m), ("2", 1666m), ("3", 1547m) }, precios.Select(p => (p.listprecioID, p.valor)));
     }
 
     [Fact]
@@ -225,7 +293,7 @@ public class ConsoleTests : IDisposable
             // article priced in the catalogue's price list, the programme, the party billed and the employee of the orders
             uow.DC.empresa.Add(new empresa { id = 1 });
             uow.DC.bodega.Add(new bodega { codigo = "01", nombre = "PRINCIPAL" });
-            uow.TipoDocRepo.Add(new tipodoc { codigo = "PEF1", nombre = "Pedido redención", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PEF1", nombre = "Pedido redención", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01", empresaID = 1 });
             uow.DC.tariva.Add(new tariva { codigo = "002", nombre = "EXCLUIDO" });
             uow.DC.grupoctas.Add(new grupoctas { id = "201", clase = ClaseGrupoCtas.MercanciasNoFabricadasEmpresa.Codigo });
             uow.ArticuloRepo.Add(new articulo { id = "00077", codigo = "00077", detalle = "TERMO", nombre = "TERMO", tarivaID = "002", grupoctasID = "201", articulobase = new articulobase { codigo = "00077" } });
@@ -258,8 +326,7 @@ public class ConsoleTests : IDisposable
         var html = mail.RootElement.GetProperty("content")[0].GetProperty("value").GetString();
         Assert.Contains("Integración de Órdenes de Pedido con Pellarel iniciada", html);
         Assert.True(html.Contains("Pedidos: 1, ItemsPedidos: 1"), output + html); // the order read from the service reached the log
-        // with the master data in place the order passes every check and goes to the sales-order import (on SQLite
-        // the import itself does not complete: the sales document's save runs stored procedures, raw T-SQL kept as given)
+        // with the master data in place the order passes every check and is saved as a sales order (checked below)
         Assert.True(html.Contains("Convirtiendo pedido: 5001") && html.Contains("Importando nuevo pedido: 5001"), html);
         SqliteConnection.ClearAllPools();
         using var db = Uow("erp_cyrivik.db");
@@ -270,41 +337,121 @@ public class ConsoleTests : IDisposable
         var direccion = db.DC.direccionpostal.Single(d => d.codigoexterno == "901");
         Assert.Equal("CALLE 10 # 20-30", direccion.direccion);
         Assert.Contains(db.DC.terdircontactrela, r => r.tercerobaseID == cliente.tercerobaseID && r.dircontactbaseID == direccion.dircontactbaseID);
+        var pedido = db.DC.documento.SingleOrDefault(d => d.tipodocID == "PEF1");
+        Assert.True(pedido != null, html);
+        Assert.Equal("1017000111", pedido.terceroID);
+        Assert.Equal(("00077", 1m), db.DC.itart.Where(i => i.documentID == pedido.id).Select(i => new { i.articuloID, i.cantidad }).AsEnumerable().Select(i => (i.articuloID, i.cantidad)).Single());
     }
 
     // ---- C8 / C9 --------------------------------------------------------------------------------------
 
-    /// <summary>
-    /// Runs `Woocommerce &lt;operation&gt; ERPContext_cyrivik cyrivik` and returns its output and error log. The console
-    /// takes the connection string from the name in args[2] and opens that SQLite file (giving it the schema), reads
-    /// the notification sender there, then builds the shop's REST client from an address, key and secret that it sets
-    /// to "" itself (012 Program.cs, given code: no setting, table row or argument feeds them, and the model's own
-    /// RestAPI property is never assigned). WooCommerceNET's RestAPI refuses an empty address, so no shop (nor a local
-    /// stand-in) can be reached from the console as joined: the run stops there, before the operation's first log
-    /// line, and the failure goes to the logerror.txt file.
-    /// </summary>
-    private string RunWoocommerceUpToTheShopClient(string operacion)
+    /// <summary>Starts the WooCommerce stand-in on the shop data given and points the console's settings at it.</summary>
+    private async Task<WooCommerceShopHost> Shop(string json)
     {
-        var (code, output) = Run(null, "Woocommerce", operacion, "ERPContext_cyrivik", "cyrivik");
+        var file = Path.Combine(_work, "tienda.json");
+        File.WriteAllText(file, json);
+        var shop = await WooCommerceShopHost.StartAsync(file, 0, "ck_prueba", "cs_prueba");
+        Settings(new() { ["WooCommerce:Url"] = shop.ApiUrl, ["WooCommerce:ConsumerKey"] = "ck_prueba", ["WooCommerce:ConsumerSecret"] = "cs_prueba" });
+        return shop;
+    }
+
+    [Fact]
+    public async Task C8_woocommerce_inventory_loads_the_shop_taxes()
+    {
+        await using var shop = await Shop("""
+            {"taxes": [{"id": 5, "country": "CO", "state": "", "rate": "19.0000", "name": "IVA 19", "priority": 1,
+                        "compound": false, "shipping": true, "order": 1, "class": "standard"}]}
+            """);
+        using (var uow = Uow("erp_cyrivik.db"))
+        {
+            var settings = new WoocommerceSettings(uow);
+            foreach (var (setting, value) in new[] { (settings.SoloCambios, false), (settings.SincronizarIva, true), (settings.SincronizarGrupos, true), (settings.DescargarDatosInicialesDesdeWC, false) })
+            {
+                setting.Value = value;
+                setting.Save(false);
+            }
+            uow.DC.grupo.Add(new grupo { codigo = "G1", nombre = "ASEO" });
+            uow.SaveChanges();
+        }
+        SqliteConnection.ClearAllPools();
+
+        var (code, output) = Run(null, "Woocommerce", "Inventario", "ERPContext_cyrivik", "cyrivik");
 
         Assert.Equal(0, code);
-        Assert.True(File.Exists(Path.Combine(_work, "erp_cyrivik.db")), output); // the database of the connection name
-        var logs = Logs("IntegradorWoocommerce", "");
-        var log = Assert.Single(logs, f => f.Replace('\\', '/').Contains("/" + operacion + "_"));
-        Assert.DoesNotContain("WooCommerce iniciada", File.ReadAllText(log)); // the operation never started
-        var error = Assert.Single(logs, f => f.EndsWith("logerror.txt"));
-        return File.ReadAllText(error);
+        using var db = Uow("erp_cyrivik.db");
+        var iva = db.DC.tariva.SingleOrDefault(t => t.codigo_externo == "5");
+        Assert.True(iva != null, output + string.Join("\n", shop.Requests));
+        Assert.Equal(("IVA 19", 19m), (iva.nombre, iva.piva));
     }
 
     [Fact]
-    public void C8_woocommerce_inventory_stops_at_the_shop_client_the_console_builds_with_an_empty_address()
+    public async Task C9_woocommerce_orders_become_customers_addresses_and_sales_orders()
     {
-        Assert.Contains("(Parameter 'url')", RunWoocommerceUpToTheShopClient("Inventario"));
-    }
+        // two orders of two customers, and a third whose line carries the SKU with a space (the code strips it)
+        await using var shop = await Shop("""
+            {"customers": [
+               {"id": 71, "first_name": "LUISA", "last_name": "GOMEZ", "email": "luisa@example.com",
+                "billing": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO", "phone": "3001112233", "email": "luisa@example.com"},
+                "shipping": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO"}},
+               {"id": 72, "first_name": "PEDRO", "last_name": "MESA", "email": "pedro@example.com",
+                "billing": {"first_name": "PEDRO", "last_name": "MESA", "address_1": "CARRERA 7 # 1-2", "city": "Itagui", "country": "CO", "phone": "3004445566", "email": "pedro@example.com"},
+                "shipping": {"first_name": "PEDRO", "last_name": "MESA", "address_1": "CARRERA 7 # 1-2", "city": "Itagui", "country": "CO"}}],
+             "orders": [
+               {"id": 9001, "status": "processing", "currency": "COP", "date_created": "2026-12-01T10:00:00", "customer_id": 71,
+                "total": "3000.00", "total_tax": "0.00", "discount_total": "0.00", "shipping_total": "0.00", "payment_method_title": "Transferencia",
+                "billing": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO", "email": "luisa@example.com"},
+                "shipping": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO"},
+                "line_items": [{"id": 1, "name": "ARROZ 500G", "product_id": 301, "variation_id": 0, "quantity": 2, "sku": "SKU1",
+                                "subtotal": "3000.00", "subtotal_tax": "0.00", "total": "3000.00", "total_tax": "0.00", "price": 1500, "taxes": []}],
+                "tax_lines": [], "shipping_lines": [], "fee_lines": [], "coupon_lines": []},
+               {"id": 9002, "status": "processing", "currency": "COP", "date_created": "2026-12-01T11:00:00", "customer_id": 72,
+                "total": "1500.00", "total_tax": "0.00", "discount_total": "0.00", "shipping_total": "0.00", "payment_method_title": "Transferencia",
+                "billing": {"first_name": "PEDRO", "last_name": "MESA", "address_1": "CARRERA 7 # 1-2", "city": "Itagui", "country": "CO", "email": "pedro@example.com"},
+                "shipping": {"first_name": "PEDRO", "last_name": "MESA", "address_1": "CARRERA 7 # 1-2", "city": "Itagui", "country": "CO"},
+                "line_items": [{"id": 2, "name": "ARROZ 500G", "product_id": 301, "variation_id": 0, "quantity": 1, "sku": "SKU1",
+                                "subtotal": "1500.00", "subtotal_tax": "0.00", "total": "1500.00", "total_tax": "0.00", "price": 1500, "taxes": []}],
+                "tax_lines": [], "shipping_lines": [], "fee_lines": [], "coupon_lines": []},
+               {"id": 9003, "status": "processing", "currency": "COP", "date_created": "2026-12-02T09:00:00", "customer_id": 71,
+                "total": "1500.00", "total_tax": "0.00", "discount_total": "0.00", "shipping_total": "0.00", "payment_method_title": "Transferencia",
+                "billing": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO", "email": "luisa@example.com"},
+                "shipping": {"first_name": "LUISA", "last_name": "GOMEZ", "address_1": "CALLE 5 # 10-20", "city": "Envigado", "country": "CO"},
+                "line_items": [{"id": 3, "name": "ARROZ 500G", "product_id": 301, "variation_id": 0, "quantity": 1, "sku": "SKU 1",
+                                "subtotal": "1500.00", "subtotal_tax": "0.00", "total": "1500.00", "total_tax": "0.00", "price": 1500, "taxes": []}],
+                "tax_lines": [], "shipping_lines": [], "fee_lines": [], "coupon_lines": []}]}
+            """);
+        using (var uow = Uow("erp_cyrivik.db"))
+        {
+            var settings = new WoocommerceSettings(uow);
+            settings.ConfiguracionWoocommerce.Value = JsonSerializer.Serialize(new { TipodocID = "PW", BodegaID = "01", FPagoID = "001" });
+            settings.ConfiguracionWoocommerce.Save(false);
+            // the shop's master data in the ERP: company, warehouse, order type, the article of the SKU with its
+            // tax rate, the price list new customers get and the payment method
+            uow.DC.empresa.Add(new empresa { id = 1 });
+            uow.DC.bodega.Add(new bodega { codigo = "01", nombre = "PRINCIPAL" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PW", nombre = "Pedido tienda", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01", empresaID = 1 });
+            uow.DC.tariva.Add(new tariva { codigo = "002", nombre = "EXCLUIDO" });
+            uow.DC.grupoctas.Add(new grupoctas { id = "201", clase = ClaseGrupoCtas.MercanciasNoFabricadasEmpresa.Codigo });
+            uow.ArticuloRepo.Add(new articulo { id = "SKU1", codigo = "SKU1", detalle = "ARROZ 500G", nombre = "ARROZ 500G", tarivaID = "002", grupoctasID = "201", articulobase = new articulobase { codigo = "SKU1" } });
+            uow.DC.listprecio.Add(new listprecio { codigo = "001", nombre = "LISTA BASE" });
+            uow.DC.precio.Add(new precio { articuloID = "SKU1", listprecioID = "001", empresaID = 1, valor = 1500m });
+            uow.DC.fpago.Add(new fpago { codigo = "001", detalle = "Transferencia" });
+            uow.SaveChanges();
+        }
+        SqliteConnection.ClearAllPools();
 
-    [Fact]
-    public void C9_woocommerce_orders_stop_at_the_shop_client_the_console_builds_with_an_empty_address()
-    {
-        Assert.Contains("(Parameter 'url')", RunWoocommerceUpToTheShopClient("Pedidos"));
+        var (code, output) = Run(null, "Woocommerce", "Pedidos", "ERPContext_cyrivik", "cyrivik");
+
+        Assert.Equal(0, code);
+        using var db = Uow("erp_cyrivik.db");
+        var pedidos = db.DC.documento.Where(d => d.tipodocID == "PW").OrderBy(d => d.numexterno).ToList();
+        Assert.True(pedidos.Count == 3, output + string.Join("\n", Logs("IntegradorWoocommerce", "").Select(File.ReadAllText)));
+        Assert.Equal(new[] { "9001", "9002", "9003" }, pedidos.Select(d => d.numexterno));
+        Assert.Equal(new[] { "71", "72", "71" }, pedidos.Select(d => d.terceroID));
+        var linea = db.DC.itart.Single(i => i.documentID == pedidos[0].id);
+        Assert.Equal(("SKU1", 2m, 1500m), (linea.articuloID, linea.cantidadpres, linea.vrunit));
+        var cliente = db.DC.tercero.Single(t => t.id == "71");
+        Assert.Equal(("LUISA", "GOMEZ"), (cliente.nombre, cliente.apellido1));
+        Assert.Contains(db.DC.cliente, c => c.id == "72");
+        Assert.Equal("CALLE 5 # 10-20 -ENVIGADO", db.DC.documento.Where(d => d.id == pedidos[0].id).Select(d => d.direccionpostalcobro.direccion).Single());
     }
 }
