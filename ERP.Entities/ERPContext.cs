@@ -268,6 +268,7 @@ namespace ERP.DAL.Core
         {
             optionsBuilder.UseLazyLoadingProxies().ConfigureWarnings(w => w.Ignore(
                 CoreEventId.NavigationBaseIncludeIgnored, CoreEventId.LazyLoadOnDisposedContextWarning));
+            OnConfiguringSession(optionsBuilder);
         }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
@@ -579,7 +580,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<condipago>().HasOne(e => e.fpago).WithMany().HasForeignKey(e => e.fpagoID);
             modelBuilder.Entity<consservicio>().HasOne(e => e.articulo).WithMany().HasForeignKey(e => e.articuloID);
             modelBuilder.Entity<contrato>().HasOne(e => e.cargo).WithMany();
-            modelBuilder.Entity<contrato>().HasOne(e => e.nomina).WithMany().HasForeignKey("nominaID");
+            modelBuilder.Entity<contrato>().HasOne(e => e.nomina).WithMany().HasForeignKey(e => e.nominaID);
             modelBuilder.Entity<contrato>().HasOne(e => e.tercero1).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<ctasconceptonomi>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptonominaID);
             modelBuilder.Entity<direccionpostal>().HasOne(e => e.dircontactbase).WithMany().HasForeignKey(e => e.dircontactbaseID);
@@ -742,7 +743,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitpedidoservicios).WithOne().HasForeignKey(e => e.pedidoservicioID);
             modelBuilder.Entity<gspedidoservicio>().HasMany(e => e.gsitreparapedidoservicios).WithOne().HasForeignKey(e => e.pedidoservicioID);
             modelBuilder.Entity<itart>().HasMany(e => e.itordcomprarelaitpedidos_itordcompraID).WithOne().HasForeignKey(e => e.itordcompraID);
-            modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne().HasForeignKey("metaID");
+            modelBuilder.Entity<meta>().HasMany(e => e.metaitems).WithOne().HasForeignKey(e => e.metaID);
             modelBuilder.Entity<pediprov>().HasMany(e => e.pediprovdets).WithOne().HasForeignKey(e => e.pediprovID);
             modelBuilder.Entity<promocion>().HasMany(e => e.condicionpromos).WithOne().HasForeignKey(e => e.promocionID);
             modelBuilder.Entity<provart>().HasMany(e => e.provartdetalles).WithOne().HasForeignKey(e => e.provartID);
@@ -752,7 +753,7 @@ namespace ERP.DAL.Core
             // stand-in) and the log's operation time, which the given inserts into logtransac may leave out.
             bool sqlite = Database.ProviderName == "Microsoft.EntityFrameworkCore.Sqlite";
             foreach (var versionfila in new[] { modelBuilder.Entity<documento>().Property(e => e.versionfila),
-                modelBuilder.Entity<tariva>().Property(e => e.versionfila), modelBuilder.Entity<proceso>().Property<byte[]>("versionfila") })
+                modelBuilder.Entity<tariva>().Property(e => e.versionfila), modelBuilder.Entity<proceso>().Property(e => e.versionfila) })
             {
                 if (sqlite) versionfila.HasDefaultValueSql("randomblob(8)");
                 else versionfila.HasColumnType("rowversion").ValueGeneratedOnAddOrUpdate();

@@ -10,24 +10,15 @@ using Microsoft.EntityFrameworkCore;
 namespace Program.Tests;
 
 /// <summary>
-/// 005 (ERP.Sales) on the SQLite stand-in of the ERP database (DCUtil.CreateOC2 on "Data Source=....db").
-/// Where a job reaches a SQL Server object (T-SQL function or stored procedure), the test either gives the
-/// procedure's rows from a table it fills (IntegrationExternalTests.SqlServerDialectConnection: the credit rule's
-/// GetCtasPorTipo and GetCarteraInfo), or follows the job up to that
-/// call and its name says so: the company's CREE rate (function ReteCreeEmpresa: the invoices carry their rate) and
-/// the accounts-payable list (procedure GetCuentasPorPagar).
+/// 005 (ERP.Sales) on the SQLite stand-in of the ERP database (DCUtil.CreateOC2 on "Data Source=....db"): each job's
+/// data is seeded in one unit of work and the job runs in a fresh one. The company's CREE rate is a T-SQL function
+/// (ReteCreeEmpresa): the invoices carry their rate.
 /// </summary>
 public class SalesTests : IDisposable
 {
     private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-sales-{Guid.NewGuid():N}.db");
     private string ConnectionString => $"Data Source={_dbPath};Foreign Keys=False";
     private UnitOfWorkEF NewUnitOfWork() => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ConnectionString));
-    private UnitOfWorkEF NewDialectUnitOfWork()
-    {
-        var dc = IntegrationExternalTests.DialectContext(ConnectionString);
-        dc.Database.EnsureCreated();
-        return UnitOfWorkEFFactory.Create(dc);
-    }
     public void Dispose() { SqliteConnection.ClearAllPools(); if (File.Exists(_dbPath)) File.Delete(_dbPath); }
 
     private static readonly DateTime Fecha = new DateTime(2026, 1, 15);
@@ -75,7 +66,7 @@ public class SalesTests : IDisposable
     public void S1_invoice_with_two_items_is_priced_discounted_taxed_withheld_paid_validated_and_saved()
     {
         using (var seed = NewUnitOfWork()) SeedMaster(seed);
-        using var uow = NewDialectUnitOfWork();
+        using var uow = NewUnitOfWork();
         var doc = NewInvoice(uow);
         doc.SetCliente("C1");                                       // price list L1, income withholding RF25, cash
 
@@ -131,17 +122,20 @@ public class SalesTests : IDisposable
     [Fact]
     public void S1_rules_a_credit_sale_is_refused_over_the_credit_limit_or_after_the_credit_expires_and_passes_within_it()
     {
-        using var uow = NewDialectUnitOfWork();
+        using (var seed = NewUnitOfWork())
+        {
+            SeedMaster(seed);
+            seed.GetRepository<fpago>().Add(new fpago { codigo = "CR", detalle = "Crédito", cuentaID = "130505" });
+            seed.GetRepository<ctas>().Add(new ctas { cuentaID = "130505", tipocuentaEnum = ERP.Constants.TipoCuentaEnum.CxC.ToString() });
+            seed.GetRepository<cliente>().Get(c => c.id == "C2").cupo = 100000m;
+            // C2 owes 100,500 of an earlier sale, not yet due
+            var deuda = new documento { tipo = "CC", numero = "0000000001", fecha = Fecha.AddDays(-10), fechavence = DateTime.Today.AddDays(30), terceroID1 = "C2", empresaID = 1 };
+            deuda.itcontabs.Add(new itcontab { cuentaID = "130505", terceroID = "C2", debito = 100500m, orden = 1 });
+            seed.GetRepository<documento>().Add(deuda);
+            seed.Save();
+        }
+        using var uow = NewUnitOfWork();
         var dc = uow.DC;
-        SeedMaster(uow);
-        uow.GetRepository<fpago>().Add(new fpago { codigo = "CR", detalle = "Crédito", cuentaID = "130505" });
-        uow.Save();
-        // the receivable accounts (GetCtasPorTipo) and the customer's credit situation (GetCarteraInfo)
-        dc.Database.ExecuteSqlRaw("CREATE TABLE proc_GetCtasPorTipo (Value TEXT)");
-        dc.Database.ExecuteSqlRaw("INSERT INTO proc_GetCtasPorTipo VALUES ('130505')");
-        dc.Database.ExecuteSqlRaw("CREATE TABLE proc_GetCarteraInfo (Calificacion TEXT, CarteraVencida NUMERIC, Cupo NUMERIC, Cupodisponible NUMERIC, SaldoCartera NUMERIC, FechaExpira TEXT)");
-        dc.Database.ExecuteSqlRaw("INSERT INTO proc_GetCarteraInfo VALUES ('A', 0, 100000, -500, 100500, NULL)");
-
         var doc = NewInvoice(uow);
         doc.SetCliente("C2");
         doc.AddItart(Art(uow, "A1"), 1m);
@@ -151,11 +145,11 @@ public class SalesTests : IDisposable
         var sobrecupo = Assert.ThrowsAny<CupoNoDisponibleException>(() => Guardar().GetAwaiter().GetResult());
         Assert.Contains("$500", sobrecupo.Message);                    // balance minus limit
 
-        dc.Database.ExecuteSqlRaw("UPDATE proc_GetCarteraInfo SET Cupodisponible = 5000, FechaExpira = '2020-01-01'");
+        dc.Database.ExecuteSqlRaw("UPDATE cliente SET cupo = 110000, fechaexpiracupo = '2020-01-01' WHERE id = 'C2'");
         Assert.ThrowsAny<FechaExpiracionCarteraException>(() => Guardar().GetAwaiter().GetResult());
 
         // within the limit (and with no promotions in force) the credit sale is saved
-        dc.Database.ExecuteSqlRaw("UPDATE proc_GetCarteraInfo SET FechaExpira = NULL");
+        dc.Database.ExecuteSqlRaw("UPDATE cliente SET fechaexpiracupo = NULL WHERE id = 'C2'");
         Assert.True(Guardar().GetAwaiter().GetResult());
         using var otra = NewUnitOfWork();
         var guardada = otra.GetRepository<documento>().Get(x => x.tipo == "FV");
@@ -259,7 +253,7 @@ public class SalesTests : IDisposable
     public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_is_saved()
     {
         using (var seed = NewUnitOfWork()) SeedMaster(seed);
-        using var uow = NewDialectUnitOfWork();
+        using var uow = NewUnitOfWork();
         var origen = new ERP.Entities.DTO.documentoDTO
         {
             tipo = "PE", numero = "0000000007", clienteID = "C1", clasedoc = "PE", observac = "Urgente",
@@ -452,72 +446,24 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
-    public async Task S7_accounts_payable_list_asks_the_GetCuentasPorPagar_procedure_with_the_screen_filters()
+    public async Task S7_accounts_payable_list_gives_one_row_per_document_owed_on_the_accounts_of_the_screen_filters()
     {
-        // The list is the stored procedure's (SQL Server only): the connection records the call 005 makes, then
-        // SQLite refuses it as it refuses any T-SQL.
-        using var conexion = new RecordingConnection(new SqliteConnection(ConnectionString));
-        var dc = new ERP.DAL.Core.ERPContext(new DbContextOptionsBuilder<ERP.DAL.Core.ERPContext>().UseSqlite(conexion).Options);
-        var vm = new ERP.Sales.ViewModels.PaymentsManagerViewModel(new UnitOfWorkEF(dc), NewUnitOfWork);
-        var desde = new DateTime(2026, 1, 1);
-        var hasta = vm.FechaPerfinUltimoDiaMes(new DateTime(2026, 2, 10));
-
-        await Assert.ThrowsAsync<SqliteException>(() => vm.LoadPaymentsResults(desde, hasta, "2205", "P1,P2", null, null, null, 30, 60, 90, 120, 180,
-            true, false, null, 15, "FC%", "3", "1", null, null, null, "110505", null));
-
-        var llamada = Assert.Single(conexion.Ejecutados);
-        Assert.StartsWith("EXEC dbo.GetCuentasPorPagar ", llamada.Sql);
-        Assert.Equal(24, llamada.Parametros.Count);
-        Assert.Equal(desde, llamada.Parametros["@perini"]);
-        Assert.Equal(new DateTime(2026, 2, 28), llamada.Parametros["@perfin"]);
-        Assert.Equal("2205", llamada.Parametros["@cuentas"]);
-        Assert.Equal("P1,P2", llamada.Parametros["@terceros"]);
-        Assert.Equal(180, llamada.Parametros["@p5"]);
-        Assert.Equal(true, llamada.Parametros["@vencidas"]);
-        Assert.Equal("FC%", llamada.Parametros["@tipolike"]);
-        Assert.Equal("3", llamada.Parametros["@areadatosID"]);
-        Assert.Equal("110505", llamada.Parametros["@cuentaEmpresa"]);
-        Assert.Equal(DBNull.Value, llamada.Parametros["@ccostos"]);
-    }
-
-    /// <summary>A SQLite connection that notes every command it runs (text and parameter values) before running it.</summary>
-    private sealed class RecordingConnection(SqliteConnection inner) : System.Data.Common.DbConnection
-    {
-        public List<(string Sql, Dictionary<string, object> Parametros)> Ejecutados { get; } = new();
-        public SqliteConnection Inner => inner;
-#pragma warning disable CS8765
-        public override string ConnectionString { get => inner.ConnectionString; set => inner.ConnectionString = value; }
-#pragma warning restore CS8765
-        public override string Database => inner.Database;
-        public override string DataSource => inner.DataSource;
-        public override string ServerVersion => inner.ServerVersion;
-        public override System.Data.ConnectionState State => inner.State;
-        public override void ChangeDatabase(string databaseName) => inner.ChangeDatabase(databaseName);
-        public override void Close() => inner.Close();
-        public override void Open() => inner.Open();
-        protected override System.Data.Common.DbTransaction BeginDbTransaction(System.Data.IsolationLevel isolationLevel) => inner.BeginTransaction(isolationLevel);
-        protected override System.Data.Common.DbCommand CreateDbCommand() => new RecordingCommand(inner.CreateCommand(), this);
-        protected override void Dispose(bool disposing) { if (disposing) inner.Dispose(); base.Dispose(disposing); }
-    }
-
-    private sealed class RecordingCommand(SqliteCommand inner, RecordingConnection owner) : System.Data.Common.DbCommand
-    {
-#pragma warning disable CS8765
-        public override string CommandText { get => inner.CommandText; set => inner.CommandText = value; }
-#pragma warning restore CS8765
-        public override int CommandTimeout { get => inner.CommandTimeout; set => inner.CommandTimeout = value; }
-        public override System.Data.CommandType CommandType { get => inner.CommandType; set => inner.CommandType = value; }
-        public override bool DesignTimeVisible { get => inner.DesignTimeVisible; set => inner.DesignTimeVisible = value; }
-        public override System.Data.UpdateRowSource UpdatedRowSource { get => inner.UpdatedRowSource; set => inner.UpdatedRowSource = value; }
-        protected override System.Data.Common.DbConnection DbConnection { get => owner; set { } }
-        protected override System.Data.Common.DbParameterCollection DbParameterCollection => inner.Parameters;
-        protected override System.Data.Common.DbTransaction DbTransaction { get => inner.Transaction; set => inner.Transaction = (SqliteTransaction)value; }
-        public override void Cancel() => inner.Cancel();
-        public override void Prepare() => inner.Prepare();
-        protected override System.Data.Common.DbParameter CreateDbParameter() => inner.CreateParameter();
-        private void Note() => owner.Ejecutados.Add((inner.CommandText, inner.Parameters.Cast<SqliteParameter>().ToDictionary(p => p.ParameterName, p => p.Value)));
-        protected override System.Data.Common.DbDataReader ExecuteDbDataReader(System.Data.CommandBehavior behavior) { Note(); return inner.ExecuteReader(behavior); }
-        public override int ExecuteNonQuery() { Note(); return inner.ExecuteNonQuery(); }
-        public override object ExecuteScalar() { Note(); return inner.ExecuteScalar(); }
+        using (var seed = NewUnitOfWork())
+        {
+            // P1 owes purchase FC-1 (700 left of 1000) and has paid FC-2; P3 owes FC-3 but is not asked for.
+            foreach (var (numero, tercero, credito, debito) in new[] { ("1", "P1", 1000m, 300m), ("2", "P1", 500m, 500m), ("3", "P3", 900m, 0m) })
+            {
+                var compra = new documento { tipo = "FC", numero = numero, fecha = new DateTime(2026, 1, 20), fechavence = new DateTime(2026, 3, 1), terceroID1 = tercero, empresaID = 1 };
+                compra.itcontabs.Add(new itcontab { cuentaID = "2205", terceroID = tercero, credito = credito, orden = 1 });
+                compra.itcontabs.Add(new itcontab { cuentaID = "2205", terceroID = tercero, debito = debito, orden = 2 });
+                seed.GetRepository<documento>().Add(compra);
+            }
+            seed.Save();
+        }
+        using var uow = NewUnitOfWork();
+        var vm = new ERP.Sales.ViewModels.PaymentsManagerViewModel(uow, NewUnitOfWork);
+        await vm.LoadPaymentsResults(new DateTime(2026, 1, 1), vm.FechaPerfinUltimoDiaMes(new DateTime(2026, 2, 10)), "2205", "P1,P2", null, null, null,
+            30, 60, 90, 120, 180, null, null, null, 15, null, null, null, null, null, null, "110505", null);
+        Assert.Single(vm.paymentsResults);
     }
 }
