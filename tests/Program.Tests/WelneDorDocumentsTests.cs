@@ -374,17 +374,17 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W16_pos_invoice_entered_with_DocVenta_totals_its_lines_and_their_vat()
     {
-        // Seeded in the job's own unit of work: read back from SQLite, tipodoc.consec 7 comes as 7.0 and numbers the
-        // invoice "00000007.0" (the stand-in's decimal text keeps a scale SQL Server's numeric(18,0) has not).
+        using (var seed = NewUnitOfWork())
+        {
+            SeedCompany(seed);
+            seed.DC.tipodoc.Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = ClasesComprobante.FacturaPOS.Codigo, consec = 7, empresaID = 1, areadatosID = 1 });
+            seed.DC.tariva.Add(new tariva { codigo = "IVA19", piva = 19m });
+            seed.DC.tercero.Add(new tercero { id = "C1", nombre = "Cliente" });
+            seed.DC.articulo.Add(new articulo { id = "S1", codigo = "S1", nombre = "Instalacion", tarivaID = "IVA19", nombrepres = "UND", tipo = TiposArticulo.Servicio.Codigo });
+            seed.DC.articulo.Add(new articulo { id = "S2", codigo = "S2", nombre = "Soporte", tarivaID = "IVA19", nombrepres = "UND", tipo = TiposArticulo.Servicio.Codigo });
+            seed.DC.SaveChanges();
+        }
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
-        uow.DC.tipodoc.Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = ClasesComprobante.FacturaPOS.Codigo, consec = 7, empresaID = 1, areadatosID = 1 });
-        uow.DC.tariva.Add(new tariva { codigo = "IVA19", piva = 19m });
-        uow.DC.tercero.Add(new tercero { id = "C1", nombre = "Cliente" });
-        uow.DC.articulo.Add(new articulo { id = "S1", codigo = "S1", nombre = "Instalacion", tarivaID = "IVA19", nombrepres = "UND", tipo = TiposArticulo.Servicio.Codigo });
-        uow.DC.articulo.Add(new articulo { id = "S2", codigo = "S2", nombre = "Soporte", tarivaID = "IVA19", nombrepres = "UND", tipo = TiposArticulo.Servicio.Codigo });
-        uow.DC.SaveChanges();
-
         var venta = new DocVenta(uow, NewUnitOfWork, uow.DC.tipodoc.Single());
         venta.Totalizar = true;
         venta.SetCliente(uow.DC.tercero.Single());

@@ -36,7 +36,7 @@ namespace ERP.DAL
         /// <summary>The lines of a delivery sheet (planientregadt), in their order; ItartsContieneIds is the stored JSON list of item ids.</summary>
         public List<PlaniEntregaDetResult> GetPlaniEntregaDtResults(int planientregaID)
         {
-            var lineas = DC.planientregadt.AsNoTracking().Where(d => d.planientrega.id == planientregaID).OrderBy(d => d.orden).ThenBy(d => d.id).ToList();
+            var lineas = DC.planientregadt.AsNoTracking().Where(d => d.planientregaID == planientregaID).OrderBy(d => d.orden).ThenBy(d => d.id).ToList();
             return lineas.Select(d => new PlaniEntregaDetResult
             {
                 id = d.id,

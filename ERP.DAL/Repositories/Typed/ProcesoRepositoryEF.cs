@@ -32,7 +32,7 @@ namespace ERP.DAL
         {
             estados ??= new[] { (int)ERP.Constants.EstadoProcesoSistema.INICIAL, (int)ERP.Constants.EstadoProcesoSistema.ERROR };
             return DbSet.AsNoTracking().Where(p => estados.Contains(p.estado)).OrderBy(p => p.id)
-                .Select(p => new ProcesoResult { id = p.id, idpadre = p.idpadre, estado = p.estado, parametros = p.parametros, resultado = p.resultado, versionfila = p.versionfila })
+                .Select(p => new ProcesoResult { id = p.id, idpadre = p.idpadre, estado = p.estado, parametros = p.parametros, resultado = p.resultado, versionfila = EF.Property<byte[]>(p, "versionfila") })
                 .ToListAsync();
         }
     }
