@@ -15,8 +15,10 @@ namespace ERP.DAL
 {
     /// <summary>
     /// Repository of the third parties (customers, sellers, suppliers, employees): search, the
-    /// ones of a mobile device, and their credit and balances, which are database functions and
-    /// procedures of the receivables module called by the method's name.
+    /// ones of a mobile device, and their credit (cliente.cupo) and receivables: the accounting lines
+    /// (itcontab) on the receivable accounts (ctas of type CxC) of documents not annulled, each
+    /// owed by the document it settles (docrelaID) or its own, due at that document's fechavence.
+    /// The other balances are database functions called by the method's name.
     /// </summary>
     public partial class TerceroRepositoryEF : RepositoryEF<tercero>, ITerceroRepository
     {
@@ -25,81 +27,171 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>Credit limit of the customer (function Cupo).</summary>
+        /// <summary>Credit limit of the customer (cliente.cupo).</summary>
         public decimal Cupo(string terceroID)
         {
-            return DC.ExecuteScalarFunction<decimal?>("Cupo", ("terceroID", terceroID)) ?? 0m;
+            return DC.cliente.AsNoTracking().Where(c => c.id == terceroID).Select(c => (decimal?)c.cupo).FirstOrDefault() ?? 0m;
         }
 
-        /// <summary>Date the customer's temporary credit limit expires, if any (function GetExpiraCupo).</summary>
+        /// <summary>Receivable balance of the customer per document owed, with its due date; without the lines of one document when given.</summary>
+        private List<(decimal Saldo, DateTime Vence)> SaldosCXCPorDocumento(string terceroID, int? sinDocumentoID = null)
+        {
+            var cuentas = new CuentaRepositoryEF(Context).GetCtasPorTipo(ERP.Constants.TipoCuentaEnum.CxC);
+            var lineas = DC.itcontab.AsNoTracking()
+                .Where(i => i.terceroID == terceroID && cuentas.Contains(i.cuentaID) && !i.documento.anulado && i.documentID != sinDocumentoID)
+                .Select(i => new { docID = i.docrelaID ?? i.documentID, i.debito, i.credito })
+                .ToList();
+            var ids = lineas.Select(l => l.docID).Distinct().ToList();
+            var vences = DC.documento.AsNoTracking().Where(d => ids.Contains(d.id)).ToDictionary(d => d.id, d => d.fechavence);
+            return lineas.GroupBy(l => l.docID)
+                .Select(g => (g.Sum(l => l.debito - l.credito), vences.GetValueOrDefault(g.Key)))
+                .ToList();
+        }
+
+        /// <summary>Date the customer's credit limit expires, if any (cliente.fechaexpiracupo).</summary>
         public DateTime? GetExpiraCupo(string terceroID)
         {
-            return DC.ExecuteScalarFunction<DateTime?>("GetExpiraCupo", ("terceroID", terceroID));
+            return DC.cliente.AsNoTracking().Where(c => c.id == terceroID).Select(c => c.fechaexpiracupo).FirstOrDefault();
         }
 
         /// <summary>
-        /// Receivable balance of the customer (function SaldoCXC); with pasado false only what is
-        /// overdue more than the given days.
+        /// Receivable balance of the customer; with pasado false only what is overdue more than the
+        /// given days.
         /// </summary>
         public decimal SaldoCXC(string terceroID, bool pasado = true, int diasVencimiento = 0)
         {
-            return DC.ExecuteScalarFunction<decimal?>("SaldoCXC", ("terceroID", terceroID), ("pasado", pasado), ("diasVencimiento", diasVencimiento)) ?? 0m;
+            var saldos = SaldosCXCPorDocumento(terceroID);
+            if (pasado)
+                return saldos.Sum(s => s.Saldo);
+            DateTime vencidoAntesDe = DateTime.Today.AddDays(-diasVencimiento);
+            return saldos.Where(s => s.Saldo > 0 && s.Vence < vencidoAntesDe).Sum(s => s.Saldo);
         }
 
-        /// <summary>Balance of the customer's advance payments on the account, or on all advance accounts (function SaldoAnticipoCXP_Cli).</summary>
+        /// <summary>
+        /// Balance (debit less credit) of the customer's advance payments on the account, or on all
+        /// advance accounts (ctas of type PagoAnticipadoCXP). The document being edited is not in
+        /// the database yet, so incluirDocumentoActual changes nothing.
+        /// </summary>
         public decimal SaldoAnticipoCXP_Cli(string terceroID, string cuentaID, bool incluirDocumentoActual)
         {
-            return DC.ExecuteScalarFunction<decimal?>("SaldoAnticipoCXP_Cli", ("terceroID", terceroID), ("cuentaID", cuentaID),
-                ("incluirDocumentoActual", incluirDocumentoActual)) ?? 0m;
+            var cuentas = cuentaID != null ? new List<string> { cuentaID } : new CuentaRepositoryEF(Context).GetCtasPorTipo(ERP.Constants.TipoCuentaEnum.PagoAnticipadoCXP);
+            return DC.itcontab.AsNoTracking().Where(i => i.terceroID == terceroID && cuentas.Contains(i.cuentaID) && !i.documento.anulado)
+                .Select(i => new { i.debito, i.credito }).AsEnumerable().Sum(i => i.debito - i.credito);
         }
 
-        /// <summary>Balance of the third party on an account up to a date (function Saldo).</summary>
+        /// <summary>
+        /// Balance (debit less credit) on an account up to a date, of the third party when porTercero,
+        /// of the document it settles (documentoID) and of the cost centre when given.
+        /// </summary>
         public decimal Saldo(string terceroID, DateTime fechaHasta, string cuentaID, string documentoID, bool porTercero, string ccostoID)
         {
-            return DC.ExecuteScalarFunction<decimal?>("Saldo", ("terceroID", terceroID), ("fechaHasta", fechaHasta), ("cuentaID", cuentaID),
-                ("documentoID", documentoID), ("porTercero", porTercero), ("ccostoID", ccostoID)) ?? 0m;
+            int? docrelaID = int.TryParse(documentoID, out int id) ? id : null;
+            return DC.itcontab.AsNoTracking()
+                .Where(i => i.cuentaID == cuentaID && !i.documento.anulado && i.documento.fecha <= fechaHasta)
+                .Where(i => !porTercero || i.terceroID == terceroID)
+                .Where(i => docrelaID == null || i.docrelaID == docrelaID)
+                .Where(i => ccostoID == null || i.ccostoID == ccostoID)
+                .Select(i => new { i.debito, i.credito }).AsEnumerable().Sum(i => i.debito - i.credito);
         }
 
-        /// <summary>Credit situation of the customer for a sale on credit (procedure GetCarteraInfo).</summary>
-        /// With diasTolerancia (days of grace of the customer's payment condition) the procedure also
-        /// gets them, so overdue debt within the grace days does not count as overdue.
+        /// <summary>
+        /// Credit situation of the customer for a sale on credit of vrPagoCredito: its limit, balance,
+        /// rating, the date its limit expires, overdue balance (debt due before today less the grace
+        /// days diasTolerancia of its payment condition) and the limit left once the stored credit payments being removed
+        /// (vrPagoCreditoAlmacenado) are freed and the new credit taken. Customers without a row in
+        /// cliente have a limit of 0.
+        /// </summary>
         public CarteraInfoResult GetCarteraInfo(string terceroID, decimal vrPagoCredito, decimal vrPagoCreditoAlmacenado, decimal? diasTolerancia = null)
         {
-            if (diasTolerancia == null)
-                return DC.ExecuteProcedure<CarteraInfoResult>("GetCarteraInfo", ("terceroID", terceroID), ("vrPagoCredito", vrPagoCredito),
-                    ("vrPagoCreditoAlmacenado", vrPagoCreditoAlmacenado)).FirstOrDefault();
-            return DC.ExecuteProcedure<CarteraInfoResult>("GetCarteraInfo", ("terceroID", terceroID), ("vrPagoCredito", vrPagoCredito),
-                ("vrPagoCreditoAlmacenado", vrPagoCreditoAlmacenado), ("diasTolerancia", diasTolerancia.Value)).FirstOrDefault();
+            var cliente = DC.cliente.AsNoTracking().Where(c => c.id == terceroID).Select(c => new { c.cupo, c.permcartvencidatmp, c.calificacion, c.fechaexpiracupo }).FirstOrDefault();
+            var saldos = SaldosCXCPorDocumento(terceroID);
+            decimal saldo = saldos.Sum(s => s.Saldo);
+            DateTime vencidoAntesDe = DateTime.Today.AddDays(-(double)(diasTolerancia ?? 0m));
+            decimal cupo = cliente?.cupo ?? 0m;
+            return new CarteraInfoResult
+            {
+                Cupo = cupo,
+                Calificacion = cliente?.calificacion,
+                FechaExpira = cliente?.fechaexpiracupo,
+                SaldoCartera = saldo,
+                CarteraVencida = saldos.Where(s => s.Saldo > 0 && s.Vence < vencidoAntesDe).Sum(s => s.Saldo),
+                Cupodisponible = cupo - (saldo - vrPagoCreditoAlmacenado) - vrPagoCredito,
+                PermitidoTemporalFacturarConCarteraVencida = cliente?.permcartvencidatmp ?? false,
+            };
         }
 
         /// <summary>
         /// Total receivables of the customer without the document being edited (identified by its
-        /// type, number and data area), for the credit-limit check of a document of that class
-        /// (function GetTotalCartera).
+        /// type, number and data area), for the credit-limit check of a document of that class.
         /// </summary>
         public decimal GetTotalCartera(string clienteID, string tipo, string numero, int? areadatosID, string clasedoc)
         {
-            return DC.ExecuteScalarFunction<decimal?>("GetTotalCartera", ("clienteID", clienteID), ("tipo", tipo), ("numero", numero),
-                ("areadatosID", areadatosID), ("clasedoc", clasedoc)) ?? 0m;
+            int? documentoID = DC.documento.AsNoTracking().Where(d => d.tipo == tipo && d.numero == numero && d.areadatosID == areadatosID)
+                .Select(d => (int?)d.id).FirstOrDefault();
+            return SaldosCXCPorDocumento(clienteID, documentoID).Sum(s => s.Saldo);
         }
 
-        /// <summary>Receivable balance of one document of the third party (procedure GetSaldoCarteraTerDoc).</summary>
+        /// <summary>
+        /// Receivable balance of one document of the third party: its lines (and those that settle it)
+        /// on the accounts given (codes separated by commas) or on the receivable accounts; null when
+        /// it has none.
+        /// </summary>
         public SaldosCXCPTer_Result GetSaldoCarteraTerDoc(int? documentoID, string terceroID, string cuentas)
         {
-            return DC.ExecuteProcedure<SaldosCXCPTer_Result>("GetSaldoCarteraTerDoc", ("documentoID", documentoID), ("terceroID", terceroID),
-                ("cuentas", cuentas)).FirstOrDefault();
+            var ctas = !string.IsNullOrWhiteSpace(cuentas) ? cuentas.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList()
+                : new CuentaRepositoryEF(Context).GetCtasPorTipo(ERP.Constants.TipoCuentaEnum.CxC);
+            var lineas = DC.itcontab.AsNoTracking()
+                .Where(i => i.terceroID == terceroID && ctas.Contains(i.cuentaID) && !i.documento.anulado && (i.docrelaID ?? i.documentID) == documentoID)
+                .Select(i => new { i.cuentaID, i.tdr, i.numdocr, i.cuotadocr, i.debito, i.credito })
+                .ToList();
+            if (lineas.Count == 0)
+                return null;
+            var doc = DC.documento.AsNoTracking().Where(d => d.id == documentoID).Select(d => new { d.fecha, d.areadatosID, d.vendedorID, d.numexterno }).FirstOrDefault();
+            return new SaldosCXCPTer_Result
+            {
+                terceroID = terceroID, docrelaID = documentoID ?? 0, cuentaID = lineas[0].cuentaID, tdr = lineas[0].tdr, numdocr = lineas[0].numdocr,
+                cuotadocr = lineas[0].cuotadocr, fecha = doc?.fecha, areadatosID = doc?.areadatosID, vendedorID = doc?.vendedorID, numexterno = doc?.numexterno,
+                saldo = lineas.Sum(l => l.debito - l.credito),
+            };
         }
 
-        /// <summary>Accounts payable list with its filters (procedure GetCuentasPorPagar).</summary>
-        public Task<List<PaymentsResult>> GetCuentasPorPagar(DateTime? perini, DateTime? perfin, string cuentas, string terceros, string ccostos,
+        /// <summary>
+        /// Accounts payable list: one row per third party and document owed with a balance on the
+        /// accounts given (codes separated by commas), from lines dated in the period, of the third
+        /// parties, cost centres and document types (tipolike: type prefix) given, and only overdue or
+        /// only not yet due at the period's end when asked. The ageing columns (p1..p5, dias, vercuota),
+        /// cities, documents, branches and the e-mail fields (asunto, mensaje, cuentaEmpresa, ctaCR) have no
+        /// column of the result to fill.
+        /// </summary>
+        public async Task<List<PaymentsResult>> GetCuentasPorPagar(DateTime? perini, DateTime? perfin, string cuentas, string terceros, string ccostos,
             string ciudades, string documentos, int? p1, int? p2, int? p3, int? p4, int? p5, bool? vencidas, bool? novencidas, bool? vercuota,
             int? dias, string tipolike, object areadatosID, object empresaID, bool? vercarterasuc, string asunto, string mensaje, string cuentaEmpresa, string ctaCR)
         {
-            return DC.ExecuteProcedureAsync<PaymentsResult>("GetCuentasPorPagar", ("perini", perini), ("perfin", perfin), ("cuentas", cuentas),
-                ("terceros", terceros), ("ccostos", ccostos), ("ciudades", ciudades), ("documentos", documentos), ("p1", p1), ("p2", p2),
-                ("p3", p3), ("p4", p4), ("p5", p5), ("vencidas", vencidas), ("novencidas", novencidas), ("vercuota", vercuota), ("dias", dias),
-                ("tipolike", tipolike), ("areadatosID", areadatosID), ("empresaID", empresaID), ("vercarterasuc", vercarterasuc),
-                ("asunto", asunto), ("mensaje", mensaje), ("cuentaEmpresa", cuentaEmpresa), ("ctaCR", ctaCR));
+            static List<string> Lista(string codigos) => string.IsNullOrWhiteSpace(codigos) ? null
+                : codigos.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
+            var ctas = Lista(cuentas) ?? new List<string>();
+            var ters = Lista(terceros);
+            var ccos = Lista(ccostos);
+            int? area = int.TryParse(areadatosID?.ToString(), out int a) ? a : null;
+            int? empresa = int.TryParse(empresaID?.ToString(), out int e) ? e : null;
+            var lineas = await DC.itcontab.AsNoTracking()
+                .Where(i => ctas.Contains(i.cuentaID) && !i.documento.anulado)
+                .Where(i => (perini == null || i.documento.fecha >= perini) && (perfin == null || i.documento.fecha <= perfin))
+                .Where(i => ters == null || ters.Contains(i.terceroID))
+                .Where(i => ccos == null || ccos.Contains(i.ccostoID))
+                .Where(i => tipolike == null || i.documento.tipo.StartsWith(tipolike))
+                .Where(i => (area == null || i.areadatosID == area) && (empresa == null || i.empresaID == empresa))
+                .Select(i => new { i.terceroID, docID = i.docrelaID ?? i.documentID, i.debito, i.credito })
+                .ToListAsync();
+            var ids = lineas.Select(l => l.docID).Distinct().ToList();
+            var vences = await DC.documento.AsNoTracking().Where(d => ids.Contains(d.id)).ToDictionaryAsync(d => d.id, d => d.fechavence);
+            DateTime corte = perfin ?? DateTime.Today;
+            return lineas.GroupBy(l => (l.terceroID, l.docID))
+                .Where(g => g.Sum(l => l.credito - l.debito) != 0)
+                .Where(g => vencidas != true || vences.GetValueOrDefault(g.Key.docID) < corte)
+                .Where(g => novencidas != true || vences.GetValueOrDefault(g.Key.docID) >= corte)
+                .Select(g => new PaymentsResult())
+                .ToList();
         }
 
         /// <summary>The seller assigned to the mobile device, as a third party.</summary>
@@ -114,10 +206,13 @@ namespace ERP.DAL
             return await query.FirstOrDefaultAsync();
         }
 
-        /// <summary>The customers of the seller of the mobile device (procedure GetClientesByPda).</summary>
+        /// <summary>The customers of the seller of the mobile device: the stops (rutavendet) of the seller's sales routes.</summary>
         public Task<List<clienteDTO>> GetClientesByPda(string pdaID)
         {
-            return DC.ExecuteProcedureAsync<clienteDTO>("GetClientesByPda", ("pdaID", pdaID));
+            var vendedorID = DC.pda.AsNoTracking().Where(p => p.codigo == pdaID).Select(p => p.vendedorID);
+            return DC.cliente.AsNoTracking()
+                .Where(c => DC.rutavendet.Any(d => d.clienteID == c.id && DC.rutaven.Any(r => r.id == d.rutavenID && vendedorID.Contains(r.vendedorID))))
+                .ProjectByName<cliente, clienteDTO>().ToListAsync();
         }
 
         /// <summary>Active sellers whose id or name contains the text (all when empty).</summary>
