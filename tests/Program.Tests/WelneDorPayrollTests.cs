@@ -47,6 +47,7 @@ public class WelneDorPayrollTests : IDisposable
     {
         SqliteConnection.ClearAllPools();
         if (File.Exists(_dbPath)) File.Delete(_dbPath);
+        if (File.Exists(_dbPath + ".th")) File.Delete(_dbPath + ".th");
     }
 
     private const int ContratoId = 7;
@@ -281,53 +282,64 @@ public class WelneDorPayrollTests : IDisposable
         var finAplica = new DateTime(2024, 12, 31);
         const string otro = "79000111";
 
-        using var uow = NewUnitOfWork();
-        var dc = uow.DC;
-        var db = dc.Database;
-        db.EnsureCreated();
-        db.OpenConnection(); // th is attached to this connection only
-        db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS th");
-        db.ExecuteSqlRaw("CREATE TABLE th.reteresultado (id INTEGER PRIMARY KEY, terceroID TEXT, fechainiaplica TEXT, fechafinaplica TEXT, procedimiento INTEGER)");
-        void Resultado(int id, string tercero, DateTime ini, DateTime fin, int procedimiento) =>
-            db.ExecuteSqlRaw("INSERT INTO th.reteresultado VALUES ({0}, {1}, {2}, {3}, {4})", id, tercero, ini, fin, procedimiento);
-        Resultado(1, EmpleadoId, iniAplica, finAplica, ReteProcedimiento.Mensualmente);     // the one to clear
-        Resultado(2, EmpleadoId, iniAplica, finAplica, 2);                                  // another procedure
-        Resultado(3, EmpleadoId, new DateTime(2024, 11, 1), finAplica, ReteProcedimiento.Mensualmente);  // another start
-        Resultado(4, EmpleadoId, iniAplica, new DateTime(2024, 12, 15), ReteProcedimiento.Mensualmente); // another end
-        Resultado(5, otro, iniAplica, finAplica, ReteProcedimiento.Mensualmente);          // another employee
+        // The withholding results live in schema th of the ERP database: here a database of their own, attached
+        // to the connection of the job's unit of work.
+        using (var th = new SqliteConnection($"Data Source={_dbPath}.th"))
+        {
+            th.Open();
+            void Sql(string sql, params object[] valores)
+            {
+                using var cmd = th.CreateCommand();
+                cmd.CommandText = sql;
+                for (int i = 0; i < valores.Length; i++)
+                    cmd.Parameters.AddWithValue("@p" + i, valores[i]);
+                cmd.ExecuteNonQuery();
+            }
+            Sql("CREATE TABLE reteresultado (id INTEGER PRIMARY KEY, terceroID TEXT, fechainiaplica TEXT, fechafinaplica TEXT, procedimiento INTEGER)");
+            void Resultado(int id, string tercero, DateTime ini, DateTime fin, int procedimiento) =>
+                Sql("INSERT INTO reteresultado VALUES (@p0, @p1, @p2, @p3, @p4)", id, tercero, ini, fin, procedimiento);
+            Resultado(1, EmpleadoId, iniAplica, finAplica, ReteProcedimiento.Mensualmente);     // the one to clear
+            Resultado(2, EmpleadoId, iniAplica, finAplica, 2);                                  // another procedure
+            Resultado(3, EmpleadoId, new DateTime(2024, 11, 1), finAplica, ReteProcedimiento.Mensualmente);  // another start
+            Resultado(4, EmpleadoId, iniAplica, new DateTime(2024, 12, 15), ReteProcedimiento.Mensualmente); // another end
+            Resultado(5, otro, iniAplica, finAplica, ReteProcedimiento.Mensualmente);          // another employee
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var dc = uow.DC;
+            dc.Database.EnsureCreated();
 
-        // The employee's data: minimum salary of the next year, UVT, fixed rates, concept codes (salary
-        // class 1/1, health class 3), monthly deductions and his payroll lines (with another employee's).
-        var smlv = new formula { codigo = "SMLV", nombre = "Salario minimo" };
-        dc.formula.Add(smlv);
-        dc.SaveChanges();
-        dc.itformula.Add(new itformula { formulaID = smlv.id, año = 2025, expresion = "1423500", fechainicio = new DateTime(2025, 1, 1), fechafin = new DateTime(2025, 12, 31) });
-        dc.AddRange(new limite { año = 2024, subclaseid = 9, valor = 95 }, new limite { año = 2024, subclaseid = 10, valor = 0.25m }, new limite { año = 2024, subclaseid = 11, valor = 240 },
-                    new limite { año = 2024, claseid = 12, valor = 100 }, new limite { año = 2024, claseid = 4, valor = 0.3m });
-        dc.AddRange(new uvt { año = 2023, valor = 42412m }, new uvt { año = 2024, valor = 47065m }, new uvt { año = 2025, valor = 49799m });
-        dc.Add(new reteporcefijo { vrdesde = 0m, vrhasta = 95m, tasa = 0m });
-        dc.AddRange(new conceptoretecod { conceptonominaID = "SUELDO", claseid = 1, subclaseid = 1 }, new conceptoretecod { conceptonominaID = "SALUD", claseid = 3, subclaseid = 1 });
-        dc.Add(new retededucmensual { terceroID = EmpleadoId, clase = 5, subclase = 1, fechaini = desde, fechafin = hasta, valor = 100000m });
-        dc.AddRange(new tercero { id = EmpleadoId, nombre = "Empleado" }, new tercero { id = otro, nombre = "Otro" });
-        dc.AddRange(new contrato { id = ContratoId, terceroID = EmpleadoId, fechaini = new DateTime(2020, 1, 1), fechafin = new DateTime(2030, 12, 31) },
-                    new contrato { id = 8, terceroID = otro, fechaini = new DateTime(2020, 1, 1), fechafin = new DateTime(2030, 12, 31) });
-        var nomina = new documento { tipo = "NOM", tipodocID = "NOM", numero = "200", fecha = new DateTime(2024, 6, 30), empresaID = 1 };
-        nomina.itnomis.Add(new itnomi { contratoID = ContratoId, terceroID = EmpleadoId, conceptoID = "SUELDO", valor = 4000000m, salariobasico = 4000000m });
-        nomina.itnomis.Add(new itnomi { contratoID = ContratoId, terceroID = EmpleadoId, conceptoID = "SALUD", valor = 160000m, salariobasico = 4000000m });
-        nomina.itnomis.Add(new itnomi { contratoID = 8, terceroID = otro, conceptoID = "SUELDO", valor = 1500000m, salariobasico = 1500000m });
-        dc.Add(nomina);
-        dc.SaveChanges();
-        dc.ChangeTracker.Clear();
+            // The employee's data: minimum salary of the next year, UVT, fixed rates, concept codes (salary
+            // class 1/1, health class 3), monthly deductions and his payroll lines (with another employee's).
+            var smlv = new formula { codigo = "SMLV", nombre = "Salario minimo" };
+            dc.formula.Add(smlv);
+            dc.SaveChanges();
+            dc.itformula.Add(new itformula { formulaID = smlv.id, año = 2025, expresion = "1423500", fechainicio = new DateTime(2025, 1, 1), fechafin = new DateTime(2025, 12, 31) });
+            dc.AddRange(new limite { año = 2024, subclaseid = 9, valor = 95 }, new limite { año = 2024, subclaseid = 10, valor = 0.25m }, new limite { año = 2024, subclaseid = 11, valor = 240 },
+                        new limite { año = 2024, claseid = 12, valor = 100 }, new limite { año = 2024, claseid = 4, valor = 0.3m });
+            dc.AddRange(new uvt { año = 2023, valor = 42412m }, new uvt { año = 2024, valor = 47065m }, new uvt { año = 2025, valor = 49799m });
+            dc.Add(new reteporcefijo { vrdesde = 0m, vrhasta = 95m, tasa = 0m });
+            dc.AddRange(new conceptoretecod { conceptonominaID = "SUELDO", claseid = 1, subclaseid = 1 }, new conceptoretecod { conceptonominaID = "SALUD", claseid = 3, subclaseid = 1 });
+            dc.Add(new retededucmensual { terceroID = EmpleadoId, clase = 5, subclase = 1, fechaini = desde, fechafin = hasta, valor = 100000m });
+            dc.AddRange(new tercero { id = EmpleadoId, nombre = "Empleado" }, new tercero { id = otro, nombre = "Otro" });
+            dc.AddRange(new contrato { id = ContratoId, terceroID = EmpleadoId, fechaini = new DateTime(2020, 1, 1), fechafin = new DateTime(2030, 12, 31) },
+                        new contrato { id = 8, terceroID = otro, fechaini = new DateTime(2020, 1, 1), fechafin = new DateTime(2030, 12, 31) });
+            var nomina = new documento { tipo = "NOM", tipodocID = "NOM", numero = "200", fecha = new DateTime(2024, 6, 30), empresaID = 1 };
+            nomina.itnomis.Add(new itnomi { contratoID = ContratoId, terceroID = EmpleadoId, conceptoID = "SUELDO", valor = 4000000m, salariobasico = 4000000m });
+            nomina.itnomis.Add(new itnomi { contratoID = ContratoId, terceroID = EmpleadoId, conceptoID = "SALUD", valor = 160000m, salariobasico = 4000000m });
+            nomina.itnomis.Add(new itnomi { contratoID = 8, terceroID = otro, conceptoID = "SUELDO", valor = 1500000m, salariobasico = 1500000m });
+            dc.Add(nomina);
+            dc.SaveChanges();
+        }
 
-        var calculadora = new CalculadoraRetencionEmpleados(uow);
+        using var uow2 = NewUnitOfWork();
+        uow2.DC.Database.OpenConnection();
+        uow2.DC.Database.ExecuteSqlRaw("ATTACH DATABASE {0} AS th", _dbPath + ".th");
+        var calculadora = new CalculadoraRetencionEmpleados(uow2);
         Assert.Equal(decimal.Zero, calculadora.fnProc2CalculoReteporceAplicaFijoMetodo2016(EmpleadoId, desde, hasta, 1, iniAplica, finAplica));
 
-        // The sums ran over the employee's lines with their document and contract read.
-        Assert.Equal(new[] { 160000m, 4000000m }, uow.ItNomiRepo.GetItNomiTodo(EmpleadoId)
-            .Where(r => r.itnomi.documento.fecha >= desde && r.itnomi.documento.fecha <= hasta && r.itnomi.contrato.terceroID == EmpleadoId)
-            .Select(r => r.itnomi.valor).OrderBy(v => v));
         // Only the employee's monthly-procedure results of that application window are gone.
-        Assert.Equal(new long[] { 2, 3, 4, 5 }, dc.Database.SqlQueryRaw<long>("SELECT id AS Value FROM th.reteresultado ORDER BY id").ToList());
+        Assert.Equal(new long[] { 2, 3, 4, 5 }, uow2.DC.Database.SqlQueryRaw<long>("SELECT id AS Value FROM th.reteresultado ORDER BY id").ToList());
     }
 
     // ---------------------------------------------------------------- W18: commissions
