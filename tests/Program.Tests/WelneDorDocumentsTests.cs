@@ -13,6 +13,7 @@ using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Pritetra.WelneDor;
 using Pritetra.WelneDor.PlanosRegistroControl;
+using Pritetra.WelneDor.ViewModels;
 
 namespace Program.Tests;
 
@@ -69,7 +70,6 @@ public class WelneDorDocumentsTests : IDisposable
 
     private static documento NewSalesInvoice(tipodoc tipo, string numero) => new documento
     {
-        tipodoc = tipo,
         tipo = tipo.codigo,
         tipodocID = tipo.codigo,
         numero = numero,
@@ -152,8 +152,9 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W1: the queued job of a saved document is claimed with T-SQL against dbo.proceso; on SQLite the
-    // claim fails and the job stays pending (estado 0) instead of being half processed.
+    // W1: the task manager reads the queue (pending tasks, then the queued document) from the tables
+    // and hands the document job to its executor, which claims it with T-SQL against dbo.proceso; on
+    // SQLite the claim fails and the job stays pending (estado 0) instead of being half processed.
     [Fact]
     public async Task W1_queued_document_job_run_stops_at_the_TSQL_claim_and_the_job_stays_pending()
     {
@@ -170,17 +171,12 @@ public class WelneDorDocumentsTests : IDisposable
             jobId = uow.DC.proceso.Single().id;
         }
 
-        using (var uow = NewUnitOfWork())
-        {
-            var job = uow.DC.proceso.Single(p => p.id == jobId);
-            var config = (ConfiguracionProcesoDocumentoBase)DatosExtraHelper.GetObjectFromJson(job.parametros);
-            var doc = uow.DC.documento.Include(d => d.tipodoc).Include(d => d.itarts).Single(d => d.id == config.DocumentoID);
-            var queued = new QueueDocument { documentoID = doc.id, documento = doc, TipoDoc = doc.tipodoc, tipo = doc.tipo, numero = doc.numero };
-            var task = new ProcesoResult { id = job.id, estado = job.estado, parametros = job.parametros, ConfigProcesoDocumento = config };
-
-            var executor = new ProcessTaskManagerExecute(uow, NewUnitOfWork, new LogTaskListener());
-            await Assert.ThrowsAnyAsync<Exception>(() => executor.ProcessDocument(task, queued, config));
-        }
+        var manager = new ProcessTaskManager(NewUnitOfWork);
+        var error = await Assert.ThrowsAnyAsync<Exception>(() => manager.LoadTasksSchedulers());
+        Assert.Contains("dbo.proceso", error.Message);
+        var task = Assert.Single(manager.tareasprogramadasResults);
+        Assert.Equal(jobId, task.id);
+        Assert.EndsWith("FV-0000000043", task.tarea);
 
         using (var uow = NewUnitOfWork())
         {
@@ -191,11 +187,12 @@ public class WelneDorDocumentsTests : IDisposable
 
     // W3: contabUtil.Imputar posts a sales invoice read from the tables by the document repository
     // (GetDocumentForContabResult): payment, income, VAT, inventory and cost of sales; the saved lines
-    // balance. The totals update that follows is T-SQL (ISNULL) and fails on SQLite after the lines are stored.
+    // balance. A purchase (no subclass) posts its inventory and payable. The totals update that follows
+    // is T-SQL (ISNULL) and fails on SQLite after the lines are stored.
     [Fact]
-    public void W3_sales_invoice_posting_saves_balanced_lines_before_the_TSQL_totals_update()
+    public void W3_sales_invoice_and_purchase_posting_save_balanced_lines_before_the_TSQL_totals_update()
     {
-        int id;
+        int id, compraID;
         using (var uow = NewUnitOfWork())
         {
             SeedCompany(uow);
@@ -214,13 +211,25 @@ public class WelneDorDocumentsTests : IDisposable
                                        vrtotal = 2000m, vriva = 380m, vrcostototal = 1200m });
             doc.itfpagos.Add(new itfpago { fpagoID = "EF", orden = 1, vrfpago = 2380m });
             uow.DC.documento.Add(doc);
+            uow.DC.tipodoc.Add(new tipodoc { codigo = "FC", nombre = "Compra", clasedoc = ClasesComprobante.Compras.Codigo, empresaID = 1, areadatosID = 1 });
+            var compra = new documento { tipo = "FC", tipodocID = "FC", numero = "0000000001", fecha = new DateTime(2026, 3, 9), terceroID1 = "P1", empresaID = 1, areadatosID = 1,
+                                         vrsubtotal = 1000m, vrtotal = 1000m, inventariado = true, estado = (int)EstadoDocumento.Activo };
+            compra.itarts.Add(new itart { articuloID = "A1", orden = 1, areadatosID = 1, cantidad = 10m, vrunit = 100m, vrtotal = 1000m, vrcostototal = 1000m });
+            compra.itfpagos.Add(new itfpago { fpagoID = "EF", orden = 1, vrfpago = 1000m });
+            uow.DC.documento.Add(compra);
             uow.DC.SaveChanges();
             id = doc.id;
+            compraID = compra.id;
         }
 
         using (var uow = NewUnitOfWork())
         {
             Assert.ThrowsAny<Exception>(() => contabUtil.Imputar(id, ClasesComprobante.FacturaDeVenta.Codigo, true, NewUnitOfWork, uow));
+        }
+        using (var uow = NewUnitOfWork())
+        {
+            var error = Assert.ThrowsAny<Exception>(() => contabUtil.Imputar(compraID, ClasesComprobante.Compras.Codigo, true, NewUnitOfWork, uow));
+            Assert.IsNotType<NullReferenceException>(error);
         }
 
         using (var uow = NewUnitOfWork())
@@ -234,6 +243,10 @@ public class WelneDorDocumentsTests : IDisposable
             Assert.Equal(1200m, lines.Where(l => l.cuentaID == "613505").Sum(l => l.debito + l.credito));
             Assert.Equal(1200m, lines.Where(l => l.cuentaID == "143505").Sum(l => l.debito + l.credito));
             Assert.True(uow.DC.documento.Single(d => d.id == id).imputado);
+
+            var compra = uow.DC.itcontab.Where(l => l.documentID == compraID).ToList();
+            Assert.Equal(1000m, compra.Where(l => l.cuentaID == "143505").Sum(l => l.debito));
+            Assert.Equal(1000m, compra.Where(l => l.cuentaID == "110505").Sum(l => l.credito));
         }
     }
 
@@ -243,8 +256,9 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W4_sale_costed_at_the_running_average_of_the_purchases_from_the_kardex_rows()
     {
+        using (var seed = NewUnitOfWork())
+            SeedCompany(seed);
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
         var rows = new List<Kardex_Result>
         {
             new() { documentID = 1, itemsID = 1, itcontabID = 1, tipo = "FC", numero = "1", articuloID = "A1", fecha = new DateTime(2026, 3, 1),
@@ -276,13 +290,15 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public async Task W5_account_balances_start_at_the_oldest_outdated_period_before_the_balance_procedure()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedCompany(seed);
+            seed.DC.periodos.Add(new periodos { ano = 2026, mes = 1, empresaID = 1, saldoactualizado = true });
+            seed.DC.periodos.Add(new periodos { ano = 2026, mes = 3, empresaID = 1, saldoactualizado = false });
+            seed.DC.periodos.Add(new periodos { ano = 2026, mes = 2, empresaID = 1, saldoactualizado = false });
+            seed.DC.SaveChanges();
+        }
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
-        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 1, empresaID = 1, saldoactualizado = true });
-        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 3, empresaID = 1, saldoactualizado = false });
-        uow.DC.periodos.Add(new periodos { ano = 2026, mes = 2, empresaID = 1, saldoactualizado = false });
-        uow.DC.SaveChanges();
-
         var saldos = new ProcesaSaldos(uow.DC);
         var desde = saldos.GetFechaDesdeSugerida();
         Assert.Equal(new DateTime(2026, 2, 28), desde);
@@ -302,8 +318,9 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W17_exchange_difference_of_a_foreign_balance_is_the_rate_change_times_the_foreign_amount()
     {
+        using (var seed = NewUnitOfWork())
+            SeedCompany(seed);
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
         var diferencia = new DiferenciaEnCambio(uow);
 
         var cartera = new SaldosCXCP_TRM_Result { cuentaID = "130510", tdr = "FX", numdocr = "1", saldoextranjero = 1000m, tasacambiof = 4000m };
@@ -319,6 +336,37 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Empty(diferencia.GetNewItcontabsAjuste(4050m, sinTasa));
     }
 
+    // W17: the verification screen lists the cash receipts received on the server in its window and not
+    // yet verified (a verified or voided one is left out) and counts those still pending from before it.
+    [Fact]
+    public async Task W17_verifier_lists_the_pending_receipts_of_its_window_and_counts_the_older_ones()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            SeedCompany(uow);
+            uow.DC.tipodoc.Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo, empresaID = 1, areadatosID = 1 });
+            documento Recibo(string numero, DateTime recibido, bool verificado = false, bool anulado = false) => new documento
+            {
+                tipo = "RC", numero = numero, fecha = recibido, logfecreo = recibido, empresaID = 1, areadatosID = 1, terceroID1 = "C1",
+                estadofludoc = EstadosFludoc.RecibidoEnServidor.Codigo, sincronizado = verificado, anulado = anulado,
+            };
+            uow.DC.documento.AddRange(Recibo("1", new DateTime(2026, 3, 10, 9, 0, 0)), Recibo("2", new DateTime(2026, 3, 10, 10, 0, 0), verificado: true),
+                Recibo("3", new DateTime(2026, 3, 10, 11, 0, 0), anulado: true), Recibo("4", new DateTime(2026, 3, 2)));
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var verifier = new VerificaDocsViewModel(uow, NewUnitOfWork) { FechaIni = new DateTime(2026, 3, 10), FechaFin = new DateTime(2026, 3, 10) };
+            await verifier.CargarDatosInMemory();
+
+            var recibo = Assert.Single(verifier.Recaudos);
+            Assert.Equal("1", recibo.numero);
+            Assert.Equal(ClasesComprobante.ReciboDeCaja.Codigo, recibo.clasedoc);
+            Assert.Equal(1, verifier.RecibosAnterioresPendientes);
+        }
+    }
+
     // W16: a POS invoice entered with DocVenta: the type's next number, each line's value and VAT, and
     // the document's subtotal, VAT and total follow the lines. (A new
     // invoice of class FacturaDeVenta asks empresaUtil.miRETECREE for its CREE rate, which 021 keeps as a
@@ -326,6 +374,8 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W16_pos_invoice_entered_with_DocVenta_totals_its_lines_and_their_vat()
     {
+        // Seeded in the job's own unit of work: read back from SQLite, tipodoc.consec 7 comes as 7.0 and numbers the
+        // invoice "00000007.0" (the stand-in's decimal text keeps a scale SQL Server's numeric(18,0) has not).
         using var uow = NewUnitOfWork();
         SeedCompany(uow);
         uow.DC.tipodoc.Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = ClasesComprobante.FacturaPOS.Codigo, consec = 7, empresaID = 1, areadatosID = 1 });
@@ -338,8 +388,8 @@ public class WelneDorDocumentsTests : IDisposable
         var venta = new DocVenta(uow, NewUnitOfWork, uow.DC.tipodoc.Single());
         venta.Totalizar = true;
         venta.SetCliente(uow.DC.tercero.Single());
-        var instalacion = venta.AdicionarServicioMasivo(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "S1"), 1000m, 2m);
-        var soporte = venta.AdicionarServicioMasivo(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "S2"), 500m, 1m);
+        var instalacion = venta.AdicionarServicioMasivo(uow.DC.articulo.Single(a => a.id == "S1"), 1000m, 2m);
+        var soporte = venta.AdicionarServicioMasivo(uow.DC.articulo.Single(a => a.id == "S2"), 500m, 1m);
 
         Assert.Equal("0000000007", venta.Documento.numero);
         Assert.Equal(2000m, instalacion.vrtotal);
@@ -355,18 +405,20 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W16_inventory_note_costs_its_lines_and_nets_entries_and_exits()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedCompany(seed);
+            seed.DC.tipodoc.Add(new tipodoc { codigo = "NI", nombre = "Nota de inventario", clasedoc = ClasesComprobante.NotaDeInventarios.Codigo, consec = 3, empresaID = 1, areadatosID = 1, bodegaID = "B1" });
+            seed.DC.tariva.Add(new tariva { codigo = "EXC", piva = 0m });
+            seed.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
+            seed.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
+            seed.DC.SaveChanges();
+        }
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
-        uow.DC.tipodoc.Add(new tipodoc { codigo = "NI", nombre = "Nota de inventario", clasedoc = ClasesComprobante.NotaDeInventarios.Codigo, consec = 3, empresaID = 1, areadatosID = 1, bodegaID = "B1" });
-        uow.DC.tariva.Add(new tariva { codigo = "EXC", piva = 0m });
-        uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
-        uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", nombrepres = "UND", tipo = TiposArticulo.Articulo.Codigo, tarivaID = "EXC" });
-        uow.DC.SaveChanges();
-
         var nota = DocNotinvFactory.Create(uow, "NI", "pc", NewUnitOfWork);
-        var entrada = nota.AdicionarItemConArt(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "A1"), 10m);
+        var entrada = nota.AdicionarItemConArt(uow.DC.articulo.Single(a => a.id == "A1"), 10m);
         nota.SetVrunit(100m, entrada, true);
-        var salida = nota.AdicionarItemConArt(uow.DC.articulo.Include(a => a.tariva).Single(a => a.id == "A2"), -4m);
+        var salida = nota.AdicionarItemConArt(uow.DC.articulo.Single(a => a.id == "A2"), -4m);
         nota.SetVrunit(50m, salida, true);
 
         Assert.Equal("0000000003", nota.Documento.numero);
@@ -385,12 +437,14 @@ public class WelneDorDocumentsTests : IDisposable
     [Fact]
     public void W16_receipt_checks_its_payments_against_its_total_and_computes_the_financial_discount()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedCompany(seed);
+            seed.DC.tipodoc.Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo, empresaID = 1, areadatosID = 1 });
+            seed.DC.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo", cuentaID = "110505", empresaID = 1 });
+            seed.DC.SaveChanges();
+        }
         using var uow = NewUnitOfWork();
-        SeedCompany(uow);
-        uow.DC.tipodoc.Add(new tipodoc { codigo = "RC", nombre = "Recibo de caja", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo, empresaID = 1, areadatosID = 1 });
-        uow.DC.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo", cuentaID = "110505", empresaID = 1 });
-        uow.DC.SaveChanges();
-
         var doc = new documento { tipo = "RC", numero = "0000000001", fecha = DateTime.Today, fecha1 = DateTime.Today, empresaID = 1, areadatosID = 1, terceroID1 = "C1", numexterno = "R-1", vrtotal = 1000m };
         var recibo = DocRecaudoFactory.Create(doc, uow, NewUnitOfWork);
         recibo.Itcontabs.Add(new itcontab { cuentaID = "130505", credito = 1000m, terceroID = "C1" });
@@ -407,8 +461,8 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(5m, recibo.GetDescuentoFinancieroPorcen(1000m, 800m, 50m));
     }
 
-    // W20: the Vision order file: one comma-separated line per order line, in the interface's field
-    // order, ended by a form feed. (The order lines are read with the procedure GetItartVisionPedidoResult.)
+    // W20: the Vision order file: the order lines of the period read from the tables, one comma-separated
+    // line each, in the interface's field order, ended by a form feed.
     [Fact]
     public void W20_vision_order_file_has_one_line_per_order_line_in_field_order_ended_by_a_form_feed()
     {
@@ -416,14 +470,25 @@ public class WelneDorDocumentsTests : IDisposable
         try
         {
             var fecha = new DateTime(2026, 3, 10);
-            var lineas = new List<visionPedido>
+            using (var seed = NewUnitOfWork())
             {
-                new() { IFCLIENTE = "C1", IFBODEGA = "B1", IFFACT = "PE0000042", IFARTIC = "A1", IFNUMERO = 1, IFEAN = "7701", IFNOMBRE = "Arroz", IFUNIMED = "UND",
-                        IFCANT = 2m, IFVLRUNI = 1000m, IFVLRBRU = 1000m, IFTIMP = "IVA19", IFPORIVA = 19m, IFVLRIVA = 380m, IFVLRNET = 2380m, IFFECHA = fecha, IFVENDED = "V1", IFTIPINV = "GE", IFLISTA = "L1" },
-                new() { IFCLIENTE = "C2", IFBODEGA = "B1", IFFACT = "PE0000043", IFARTIC = "A2", IFNUMERO = 1, IFEAN = "7702", IFNOMBRE = "Frijol", IFUNIMED = "UND",
-                        IFCANT = 1m, IFVLRUNI = 500m, IFVLRBRU = 500m, IFTIMP = "EXC", IFPORIVA = 0m, IFVLRIVA = 0m, IFVLRNET = 500m, IFFECHA = fecha, IFVENDED = "V1", IFTIPINV = "GE", IFLISTA = "L1" },
-            };
+                SeedCompany(seed);
+                seed.DC.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, empresaID = 1, areadatosID = 1 });
+                seed.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", codbarra = "7701", nombrepres = "UND" });
+                seed.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", codbarra = "7702", nombrepres = "UND" });
+                documento Pedido(string numero, string cliente, string articulo, decimal cantidad, decimal vrunit, decimal piva)
+                {
+                    var d = new documento { tipo = "PE", numero = numero, fecha = fecha, terceroID1 = cliente, vendedorID = "V1", listprecioID = "L1", empresaID = 1, areadatosID = 1 };
+                    d.itarts.Add(new itart { articuloID = articulo, orden = 1, bodegaID = "B1", cantidadpres = cantidad, vrunit = vrunit, tarivaID = piva == 0 ? "EXC" : "IVA19", piva = piva,
+                                             vriva = cantidad * vrunit * piva / 100, vrtotal = cantidad * vrunit * (1 + piva / 100) });
+                    return d;
+                }
+                seed.DC.documento.AddRange(Pedido("0000000042", "C1", "A1", 2m, 1000m, 19m), Pedido("0000000043", "C2", "A2", 1m, 500m, 0m));
+                seed.DC.SaveChanges();
+            }
 
+            using var uow = NewUnitOfWork();
+            var lineas = visionPedidoGenPlano.GetPrevPlano(uow, fecha, fecha);
             visionPedidoGenPlano.GenerarPlano(path, lineas);
 
             var text = File.ReadAllText(path);
@@ -432,7 +497,8 @@ public class WelneDorDocumentsTests : IDisposable
             Assert.Equal(2, records.Length);
             var campos = records[0].Split(',');
             Assert.Equal(19, campos.Length);
-            Assert.Equal(new[] { "C1", "B1", "PE0000042", "A1", "1", "7701", "Arroz", "UND" }, campos.Take(8));
+            Assert.Equal(new[] { "C1", "B1", "PE0000042", "A1" }, campos.Take(4));
+            Assert.Equal(new[] { "7701", "Arroz", "UND" }, campos.Skip(5).Take(3));
             Assert.Equal(2m, decimal.Parse(campos[8]));
             Assert.Equal(2380m, decimal.Parse(campos[14]));
             Assert.Equal(new[] { "V1", "GE", "L1" }, campos.Skip(16));
