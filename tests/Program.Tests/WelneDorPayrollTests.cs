@@ -391,12 +391,12 @@ public class WelneDorPayrollTests : IDisposable
     }
 
     [Fact]
-    public void Sales_commission_rate_follows_the_goal_compliance()
+    public async Task Sales_commission_rate_follows_the_goal_compliance()
     {
         using (var uow = NewUnitOfWork())
         {
             // a sales rule whose article item carries the seller's goal of 10,000,000
-            var meta = new meta();
+            var meta = new meta { clasemeta = 1 };
             meta.metaitems.Add(new metaitem { vendedorID = "V01", valormeta = 10000000m, valorcumplido = 10000000m });
             var grupo = new gruporegla { tipo = TipoRegla.Comision.Codigo, tipocomision = "Ventas" };
             var nueva = new regla { nombre = "VentasEscalonadas", formula = "If(PCumplimientoMeta >= 1.0, VentasVend * 0.05, VentasVend * 0.02)", activa = true, gruporegla = grupo };
@@ -407,6 +407,7 @@ public class WelneDorPayrollTests : IDisposable
 
         using var uow2 = NewUnitOfWork();
         var regla = Assert.Single(Comisiones.ObtenerReglasAEvaluar("Ventas", uow2.DC, Inicio, Fin));
+        Assert.Equal("V01", Assert.Single(await new Comisiones().GetMetas(uow2, 1, FechaDesde: Inicio, FechaHasta: Fin)).VendedorID);
         var vars = FormulaComisionUtil.ConstruirColeccionVariablesGlobales(() => NewUnitOfWork(), uow2);
 
         decimal Comision(decimal ventas) => FormulaComisionUtil.CalcularFComision(new DatosParaFormulComision
