@@ -201,6 +201,7 @@ public class WelneDorPayrollTests : IDisposable
 
         // 2,000,000 / 240 x (120 - 24)
         Assert.Equal(800000m, Line(doc, "SUELDO").valor);
+        Assert.Equal(96m, Line(doc, "SUELDO").horas);
         Assert.Equal(64800m, Line(doc, "AUXTRA").valor);
         Assert.Equal(32000m, Line(doc, "SALUD").valor);
         Assert.Equal(32000m, Line(doc, "PENSION").valor);
