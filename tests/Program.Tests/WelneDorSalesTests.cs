@@ -1,4 +1,5 @@
 using ERP.Constants;
+using ERP.Constants.RecurringBilling;
 using ERP.Core;
 using ERP.Core.DatosExtra;
 using ERP.DAL;
@@ -494,18 +495,30 @@ public class WelneDorSalesTests : IDisposable
         Assert.Equal(200m, filas[1].vringresonogravado);
     }
 
-    // W15: the recurring billing templates with their lines: each line carries its article's name
-    // and points back to its template, as the billing of a schedule reads them. The billing then
-    // builds the invoice through the sales document factory, which checks SQL Server role
-    // membership (IS_ROLEMEMBER), and writes the schedule's state with T-SQL
-    // "UPDATE dbo.favrecurrprogramacion": neither runs on the SQLite stand-in.
+    // W15: the recurring billing templates with their lines (each line carries its article's name and points back to
+    // its template), then the billing of a schedule from its template: the invoice is built through the sales
+    // document factory and saved, and in the same transaction the schedule's state is written with T-SQL
+    // "UPDATE dbo.favrecurrprogramacion", which SQLite has not: the job stops there and nothing is kept.
     [Fact]
-    public async Task Recurring_template_lines_are_read_with_their_services_before_the_schedule_update()
+    public async Task Recurring_template_lines_are_read_with_their_services_and_a_schedule_is_billed_up_to_the_schedule_update()
     {
         using (var uow = NewUnitOfWork())
         {
-            uow.DC.articulo.Add(new articulo { id = "S1", codigo = "S1", nombre = "Administracion", detalle = "Cuota de administracion" });
-            uow.DC.articulo.Add(new articulo { id = "S2", codigo = "S2", nombre = "Vigilancia", detalle = "Servicio de vigilancia" });
+            var sales = new SalesCompanySettings(uow);
+            sales.FavRecurrTipodocParaFactura.Value = "FV";
+            sales.FavRecurrTipodocParaFactura.Save();
+            uow.DC.empresa.Add(new empresa { id = 1 });
+            uow.DC.areadatos.Add(new areadatos { id = 1, codigo = "01" });
+            uow.DC.bodega.Add(new bodega { codigo = "B1", areadatosID = 1 });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "FV", nombre = "Factura", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, bodegaID = "B1", areadatosID = 1, consec = 1 });
+            uow.TerceroRepo.Add(new tercero { id = "C1", nombre = "Copropietario", nombrecompleto = "Copropietario Uno" });
+            uow.DC.cliente.Add(new cliente { id = "C1" });
+            uow.DC.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo" });
+            uow.DC.condipago.Add(new condipago { codigo = "CO", nombre = "Contado", fpagoID = "EF" });
+            uow.DC.articulo.Add(new articulo { id = "S1", codigo = "S1", nombre = "Administracion", detalle = "Cuota de administracion", tipo = TiposArticulo.Servicio.Codigo, tarivaID = "19", grupoctasID = "SV" });
+            uow.DC.articulo.Add(new articulo { id = "S2", codigo = "S2", nombre = "Vigilancia", detalle = "Servicio de vigilancia", tipo = TiposArticulo.Servicio.Codigo, tarivaID = "19", grupoctasID = "SV" });
+            uow.DC.tariva.Add(new tariva { codigo = "19", piva = 19m });
+            uow.DC.grupoctas.Add(new grupoctas { id = "SV", nombre = "Servicios" });
             uow.DC.favrecurrplantilla.Add(new favrecurrplantilla { id = 1, nombre = "Apartamento" });
             uow.DC.favrecurrplantilla.Add(new favrecurrplantilla { id = 2, nombre = "Local" });
             uow.DC.favrecurrplantilladetalle.Add(new favrecurrplantilladetalle { favrecurrplantillaID = 1, articuloID = "S1", cantidadpres = 1m, valor = 250000m });
@@ -531,6 +544,17 @@ public class WelneDorSalesTests : IDisposable
             Assert.Equal(40000m, vigilancia.Valor);
             // the template's billed total: 250000 + 2 x 40000
             Assert.Equal(330000m, lineas.Sum(l => l.Cantidad * l.Valor));
+
+            var billing = new RecurringBillingManager(uow, NewUnitOfWork, (_, _, _) => { });
+            var programacion = new System.ComponentModel.BindingList<FavRecurrProgramacionResult>
+            {
+                new() { Id = 7, Estado = RecurrBillingScheduleState.TODO, ClienteID = "C1", PlantillaID = 1, CondiPagoID = "CO", FechaProgramacion = new DateTime(2024, 6, 1) },
+            };
+            var ex = await Assert.ThrowsAsync<SqliteException>(() => billing.GenerateInvoicesFromASchedule(programacion));
+            Assert.Contains("dbo.favrecurrprogramacion", ex.ToString());
         }
+
+        using (var uow = NewUnitOfWork())
+            Assert.False(uow.DC.documento.Any(d => d.tipo == "FV"));
     }
 }

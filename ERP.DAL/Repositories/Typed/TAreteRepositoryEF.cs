@@ -17,11 +17,13 @@ namespace ERP.DAL
         {
         }
 
-        /// <summary>The CREE withholding of the current enterprise (its code from function ReteCreeEmpresa); null when it has none.</summary>
+        /// <summary>
+        /// The CREE withholding the sales take: the CREE rate (claseimpuesto 5) that is not of the
+        /// payable type (tiporetencion 1, the self-withholding's counterpart); null when there is none.
+        /// </summary>
         public tarete ReteCreeEmpresa()
         {
-            string codigo = DC.ExecuteScalarFunction<string>("ReteCreeEmpresa", ("empresaID", DC.CurrentTransactionEnterpriseID));
-            return string.IsNullOrEmpty(codigo) ? null : DbSet.Find(codigo);
+            return DbSet.Where(t => t.claseimpuesto == 5 && t.tiporetencion != 1).OrderBy(t => t.codigo).FirstOrDefault();
         }
 
         /// <summary>The withholdings with those codes, for the search boxes of the documents.</summary>
