@@ -13,8 +13,10 @@ namespace ERP.DAL
 {
     /// <summary>
     /// Document queries of the accounting, the verification of documents, the process queue and
-    /// the integrity checks of the document manager. The ones that read many tables are the
-    /// stored procedures of the ERP database named as the methods.
+    /// the integrity checks of the document manager, read from the mapped tables. The server processes
+    /// (index maintenance, CreateAndFillTmpDocResuContab, ProcessCompactAccounting, CalculateTotalBalanceDocument)
+    /// and the checks of what the model does not map (the unit-cost tables citinvent/ciitinvent, itinvent's
+    /// amounts and compaction, the summary those processes fill) are the stored procedures named as the methods.
     /// </summary>
     public partial class DocumentRepositoryEF
     {
@@ -122,7 +124,17 @@ namespace ERP.DAL
         /// <summary>Compacts the accounting of the documents (comma-separated ids).</summary>
         public Task ProcessCompactAccounting(string documentosIDs) => DC.ExecuteProcedureNonQueryAsync("ProcessCompactAccounting", ("documentosIDs", documentosIDs));
 
-        public Task<int> GetTotalDocumentsNonInventoried() => Count("GetTotalDocumentsNonInventoried");
+        public Task<int> GetTotalDocumentsNonInventoried() => NonInventoried().CountAsync();
+
+        /// <summary>The documents of the inventory classes (ClaseComprobante.Inventariable) not yet inventoried (inventariado false), not voided.</summary>
+        private IQueryable<documento> NonInventoried()
+        {
+            var clases = ERP.Constants.ClasesComprobante.Coleccion.Where(c => c.Inventariable).Select(c => c.Codigo).ToList();
+            return from d in DC.documento
+                   join t in DC.tipodoc on d.tipo equals t.codigo
+                   where clases.Contains(t.clasedoc) && d.inventariado != true && !d.anulado
+                   select d;
+        }
 
         public Task<int> GetTotalDocumentWithDifferenceBetweenDocAndSummaryValues() => Count("GetTotalDocumentWithDifferenceBetweenDocAndSummaryValues");
 
@@ -130,9 +142,16 @@ namespace ERP.DAL
 
         public Task<int> GetTotalPendingAccountingFromInvent() => Count("GetTotalPendingAccountingFromInvent");
 
-        /// <summary>Cash receipts before the date not yet verified (legalised with the document type).</summary>
-        public Task<int> GetUnverifiedCashReceiptCount(DateTime fechaDesde, string tipodocLegalizaRC) =>
-            Count("GetUnverifiedCashReceiptCount", ("fechaDesde", fechaDesde), ("tipodocLegalizaRC", tipodocLegalizaRC));
+        /// <summary>Cash receipts received before the date still pending verification (as the verifier lists them), but for those of the legalisation type.</summary>
+        public Task<int> GetUnverifiedCashReceiptCount(DateTime fechaDesde, string tipodocLegalizaRC)
+        {
+            string recibido = ERP.Constants.EstadosFludoc.RecibidoEnServidor.Codigo, recibo = ERP.Constants.ClasesComprobante.ReciboDeCaja.Codigo;
+            return (from d in DC.documento
+                    join t in DC.tipodoc on d.tipo equals t.codigo
+                    where t.clasedoc == recibo && d.tipo != tipodocLegalizaRC && d.sincronizado == false && d.anulado == false
+                          && d.estadofludoc == recibido && d.logfecreo < fechaDesde
+                    select d).CountAsync();
+        }
 
         public Task<List<(string, string, decimal)>> GetDocumentsItemsWithoutCab() => DocumentAmounts("GetDocumentsItemsWithoutCab");
 
@@ -142,9 +161,17 @@ namespace ERP.DAL
 
         public Task<List<(string, string, decimal)>> GetDocumentsWithoutItemsInvertido() => DocumentAmounts("GetDocumentsWithoutItemsInvertido");
 
-        public Task<List<(string, string, decimal)>> GetDocumentsAccountingItemsWithoutCab() => DocumentAmounts("GetDocumentsAccountingItemsWithoutCab");
+        /// <summary>Accounting lines (itcontab) whose document does not exist, per document: their count, the document id and their debits.</summary>
+        public async Task<List<(string, string, decimal)>> GetDocumentsAccountingItemsWithoutCab()
+        {
+            var lineas = await DC.itcontab.AsNoTracking().Where(l => !DC.documento.Any(d => d.id == l.documentID)).Select(l => new { l.documentID, l.debito }).ToListAsync();
+            return lineas.GroupBy(l => l.documentID).Select(g => (g.Count().ToString(), g.Key.ToString(), g.Sum(l => l.debito))).ToList();
+        }
 
-        public Task<List<(string, string, decimal)>> GetDocumentsWithoutAccountingItems() => DocumentAmounts("GetDocumentsWithoutAccountingItems");
+        /// <summary>Posted documents (imputado) without accounting lines: type, number and total.</summary>
+        public async Task<List<(string, string, decimal)>> GetDocumentsWithoutAccountingItems() =>
+            (await DbSet.AsNoTracking().Where(d => d.imputado == true && !DC.itcontab.Any(l => l.documentID == d.id)).Select(d => new { d.tipo, d.numero, d.vrtotal }).ToListAsync())
+                .Select(d => (d.tipo, d.numero, d.vrtotal)).ToList();
 
         /// <summary>Documents with a line repeated: type, number, article, warehouse and times.</summary>
         public async Task<List<Tuple<string, string, string, string, int>>> GetDocumentsWithItemDuplicated()
@@ -161,75 +188,124 @@ namespace ERP.DAL
             DC.ExecuteProcedureAsync<DocumentoContabInventarioDifResult>("GetDocumentsWithDiferencesBetweenInventoredAndAccountingSummarizedResults", ("fechaDesde", fechaDesde),
                 ("fechaHasta", fechaHasta), ("topRows", topRows), ("fechaInicial", fechaInicial));
 
-        /// <summary>Documents not yet inventoried (the first topRows; all with -1), or of the given batch.</summary>
-        public Task<List<DocumentoNoInventariadoResult>> GetDocumentsNonInventoriedResults(int topRows, bool conProblemas = false, IEnumerable<int> documentosIDs = null) =>
-            DC.ExecuteProcedureAsync<DocumentoNoInventariadoResult>("GetDocumentsNonInventoriedResults", ("topRows", topRows), ("conProblemas", conProblemas),
-                ("documentosIDs", documentosIDs == null ? null : string.Join(",", documentosIDs)));
-
-        /// <summary>Documents for the process audit (of the given ids, to process the given ones).</summary>
-        public Task<List<DocumentoProcesoResult>> GetDocumentsProcessResults(object tipoAuditoria, IEnumerable<int> documentosFiltraIDs, IEnumerable<DocumentoContabInventarioDifResult> documentosProcesarIDs) =>
-            DC.ExecuteProcedureAsync<DocumentoProcesoResult>("GetDocumentsProcessResults", ("tipoAuditoria", tipoAuditoria == null ? null : Convert.ToInt32(tipoAuditoria)),
-                ("documentosFiltraIDs", documentosFiltraIDs == null ? null : string.Join(",", documentosFiltraIDs)),
-                ("documentosProcesarIDs", documentosProcesarIDs == null ? null : string.Join(",", documentosProcesarIDs.Select(d => d.DocumentoID))));
+        /// <summary>
+        /// Documents not yet inventoried (see NonInventoried), oldest first, the first topRows (all with -1); with conProblemas the
+        /// documents of the given batch (the ones whose inventory and accounting differ), whatever their state. Each gives its id,
+        /// date and whether it is posted (imputado); EstadoOperacion is the screen's.
+        /// </summary>
+        public Task<List<DocumentoNoInventariadoResult>> GetDocumentsNonInventoriedResults(int topRows, bool conProblemas = false, IEnumerable<int> documentosIDs = null)
+        {
+            var ids = documentosIDs?.ToList() ?? new List<int>();
+            var query = (conProblemas ? DC.documento.Where(d => ids.Contains(d.id)) : NonInventoried()).OrderBy(d => d.fecha).ThenBy(d => d.id)
+                .Select(d => new DocumentoNoInventariadoResult { DocumentoID = d.id, Fecha = d.fecha, Imputado = d.imputado == true });
+            return (topRows >= 0 ? query.Take(topRows) : query).ToListAsync();
+        }
 
         /// <summary>
-        /// The sales invoices for the verification screen (021 VerificaDocsViewModel), in the view PendientesRevisionOAnulacion
-        /// read from the tables as that screen counts the ones pending before its window (FacturasAnterioresPendientes):
-        /// documents not yet verified (sincronizado false), not voided, received on the server (estadofludoc
-        /// RecibidoEnServidor), whose tipodoc (codigo = tipo) is of one of the classes tipodocs, received (logfecreo) between
-        /// fechaDesde and fechaHasta, of the salesman vendedorID when given; in logfecreo, id order. See VerifierDocuments for
-        /// the fields. usaIntegracionSiigo is applied only through the classes the caller puts in tipodocs. The views
-        /// HistorialDeNoVerificados and InformeResumen have no rule in the code for which documents they list: they stay
-        /// the stored procedure GetSalesInvoiceVerifierResults (whose rows leave Itarts empty).
+        /// Documents (not voided) for the process audit (021 DocumentManagerProcessViewModel), oldest first, of the audit type
+        /// (TipoFiltroAuditoriaDocumento): without posting (a posting class, imputado not set), not processed (estadoproceso other
+        /// than 1), posted with unequal debits and credits, not inventoried (see NonInventoried), recosted (a line flagged
+        /// origenreajustecosto) or to reprocess (documentosProcesarIDs); restricted to documentosProcesarIDs and to
+        /// documentosFiltraIDs when given. Each gives its id, class, process state, inventoried, posted, costed (no line with a
+        /// cost error), balanced (1 when its accounting lines' debits equal their credits), whether its month is closed and
+        /// versionfila; the rest is the screen's.
+        /// </summary>
+        public async Task<List<DocumentoProcesoResult>> GetDocumentsProcessResults(object tipoAuditoria, IEnumerable<int> documentosFiltraIDs, IEnumerable<DocumentoContabInventarioDifResult> documentosProcesarIDs)
+        {
+            var tipo = tipoAuditoria == null ? (ERP.Constants.TipoFiltroAuditoriaDocumento?)null : (ERP.Constants.TipoFiltroAuditoriaDocumento)Convert.ToInt32(tipoAuditoria);
+            var contabilizables = ERP.Constants.ClasesComprobante.Coleccion.Where(c => c.Contabilizable).Select(c => c.Codigo).ToList();
+            IQueryable<documento> docs = tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosSinRegistrarInventario ? NonInventoried() : DbSet.Where(d => !d.anulado);
+            if (tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosSinContabilizacion)
+                docs = docs.Where(d => d.imputado != true && DC.tipodoc.Any(t => t.codigo == d.tipo && contabilizables.Contains(t.clasedoc)));
+            else if (tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosSinProcesar)
+                docs = docs.Where(d => d.estadoproceso != 1);
+            else if (tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosDebitoCreditoDesigual)
+                docs = docs.Where(d => d.imputado == true);
+            else if (tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosRecosteados)
+                docs = docs.Where(d => DC.itart.Any(i => i.documentID == d.id && i.origenreajustecosto));
+            var procesar = documentosProcesarIDs?.Select(d => d.DocumentoID).ToList();
+            if (procesar != null)
+                docs = docs.Where(d => procesar.Contains(d.id));
+            var filtra = documentosFiltraIDs?.ToList();
+            if (filtra != null)
+                docs = docs.Where(d => filtra.Contains(d.id));
+            var rows = await (from d in docs.AsNoTracking()
+                              join t in DC.tipodoc.AsNoTracking() on d.tipo equals t.codigo into tipos
+                              from t in tipos.DefaultIfEmpty()
+                              orderby d.fecha, d.id
+                              select new { d.id, t.clasedoc, d.estadoproceso, d.inventariado, d.imputado, d.versionfila, d.fecha }).ToListAsync();
+            var ids = rows.Select(r => r.id).ToList();
+            var lineas = (await DC.itcontab.AsNoTracking().Where(l => ids.Contains(l.documentID)).Select(l => new { l.documentID, l.debito, l.credito }).ToListAsync()).ToLookup(l => l.documentID);
+            var conErrorCosto = await DC.itart.Where(i => ids.Contains(i.documentID) && i.costerror != null).Select(i => i.documentID).Distinct().ToListAsync();
+            var periodos = new PeriodoRepositoryEF(Context);
+            var result = rows.Select(r => new DocumentoProcesoResult
+            {
+                DocumentoID = r.id,
+                Clasedoc = r.clasedoc,
+                EstadoProceso = (ERP.Constants.EstadoProcesoSistema)r.estadoproceso,
+                Inventariado = r.inventariado == true,
+                Imputado = r.imputado == true,
+                Costeado = !conErrorCosto.Contains(r.id),
+                Balanceado = lineas[r.id].Sum(l => l.debito) == lineas[r.id].Sum(l => l.credito) ? 1 : 0,
+                PeriodoCerrado = periodos.PeriodoCerrado(r.fecha.Year, r.fecha.Month),
+                versionfila = r.versionfila,
+            }).ToList();
+            return tipo == ERP.Constants.TipoFiltroAuditoriaDocumento.DocumentosDebitoCreditoDesigual ? result.Where(r => r.Balanceado == 0).ToList() : result;
+        }
+
+        /// <summary>
+        /// The sales invoices for the verification screen (021 VerificaDocsViewModel), of the classes tipodocs and of the salesman
+        /// vendedorID when given, in the view (see VerifierDocuments). usaIntegracionSiigo is applied only through the classes the
+        /// caller puts in tipodocs.
         /// </summary>
         public Task<List<DocumentVerifierResult>> GetSalesInvoiceVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista,
             string[] tipodocs, string vendedorID, bool usaIntegracionSiigo)
         {
-            if (vista != VistaVerificacionDocumento.PendientesRevisionOAnulacion)
-                return DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetSalesInvoiceVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
-                    ("vista", (int)vista), ("tipodocs", tipodocs == null ? null : string.Join(",", tipodocs)), ("vendedorID", vendedorID), ("usaIntegracionSiigo", usaIntegracionSiigo));
             var clases = tipodocs?.ToList() ?? new List<string>();
-            return VerifierDocuments(clases, fechaDesde, fechaHasta, vendedorID, null);
+            return VerifierDocuments(clases, fechaDesde, fechaHasta, vendedorID, null, vista);
         }
 
+        /// <summary>
+        /// The cash receipts (class ReciboDeCaja) for the verification screen, in the view (see VerifierDocuments), but for the
+        /// receipts of the type tipodocLegalizaRC (the ones the office makes to legalise a dispatch sheet); received (logfecreo)
+        /// in the window, or dated (fecha) in it when conFechaServidor is false.
+        /// </summary>
         public Task<List<DocumentVerifierResult>> GetCashReceiptVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista,
             string tipodocLegalizaRC, bool conFechaServidor, string vendedorID) =>
-            DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetCashReceiptVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
-                ("vista", (int)vista), ("tipodocLegalizaRC", tipodocLegalizaRC), ("conFechaServidor", conFechaServidor), ("vendedorID", vendedorID));
+            VerifierDocuments(new List<string> { ERP.Constants.ClasesComprobante.ReciboDeCaja.Codigo }, fechaDesde, fechaHasta, vendedorID, null, vista, tipodocLegalizaRC, conFechaServidor);
 
         /// <summary>
-        /// The transfers between warehouses for the verification screen (021 VerificaDocsViewModel), in the view
-        /// PendientesRevisionOAnulacion read from the tables as that screen counts the ones pending before its window
-        /// (TrasladosBodAnterioresPendientes): documents not yet verified (sincronizado false), not voided, received on the
-        /// server (estadofludoc RecibidoEnServidor), of class TrasladoEntreBodegas, of the current transaction company,
-        /// received (logfecreo) between fechaDesde and fechaHasta, of the salesman vendedorID when given; in logfecreo, id
-        /// order, each with its item lines (Itarts). See VerifierDocuments for the fields. The views HistorialDeNoVerificados
-        /// and InformeResumen have no rule in the code for which documents they list: they stay the stored procedure
-        /// GetTransferWareHouseVerifierResults (whose rows leave Itarts empty).
+        /// The transfers between warehouses (class TrasladoEntreBodegas) of the current transaction company for the verification
+        /// screen, in the view (see VerifierDocuments), each with its item lines (Itarts).
         /// </summary>
-        public Task<List<DocumentVerifierResult>> GetTransferWareHouseVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista, string vendedorID)
-        {
-            if (vista != VistaVerificacionDocumento.PendientesRevisionOAnulacion)
-                return DC.ExecuteProcedureAsync<DocumentVerifierResult>("GetTransferWareHouseVerifierResults", ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta),
-                    ("vista", (int)vista), ("vendedorID", vendedorID));
-            return VerifierDocuments(new List<string> { ERP.Constants.ClasesComprobante.TrasladoEntreBodegas.Codigo }, fechaDesde, fechaHasta, vendedorID, DC.CurrentTransactionEnterpriseID);
-        }
+        public Task<List<DocumentVerifierResult>> GetTransferWareHouseVerifierResults(DateTime fechaDesde, DateTime fechaHasta, VistaVerificacionDocumento vista, string vendedorID) =>
+            VerifierDocuments(new List<string> { ERP.Constants.ClasesComprobante.TrasladoEntreBodegas.Codigo }, fechaDesde, fechaHasta, vendedorID, DC.CurrentTransactionEnterpriseID, vista);
 
         /// <summary>
-        /// The documents pending verification of the classes (see the verifier reads), each as a DocumentVerifierResult: id,
-        /// tipo, numero, fecha, numexterno of the document; clasedoc of its tipodoc; estado its estadofludoc; bodegaOrigenID its
-        /// bodegaID (the warehouse the transfer's stock check reads); versionfila documento.versionfila; Itarts its itart lines in
-        /// their order (articuloID; SaldoB is the screen's to fill). Left unfilled (no column holds them): MensajeEstado,
-        /// modifidenegada; observacanulacion and sel are the screen's input.
+        /// The documents of the verification screen of the classes (tipodoc codigo = tipo), received (logfecreo; fecha when
+        /// porFechaRecibido is false) between fechaDesde and fechaHasta, of the salesman vendedorID and the company empresaID when
+        /// given, but of the type tipoExcluido: in the view PendientesRevisionOAnulacion the ones not yet verified (sincronizado
+        /// false), not voided and received on the server (estadofludoc RecibidoEnServidor), as the screen counts the ones pending
+        /// before its window; in HistorialDeNoVerificados the ones voided (anulado, as the screen discards them); in InformeResumen
+        /// all. Each is a DocumentVerifierResult: id, tipo, numero, fecha, numexterno of the document; clasedoc of its tipodoc;
+        /// estado its estadofludoc; bodegaOrigenID its bodegaID (the warehouse the transfer's stock check reads); versionfila;
+        /// Itarts its itart lines in their order (articuloID; SaldoB is the screen's to fill); in logfecreo, id order. Left
+        /// unfilled (no column holds them): MensajeEstado, modifidenegada; observacanulacion and sel are the screen's input.
         /// </summary>
-        private async Task<List<DocumentVerifierResult>> VerifierDocuments(List<string> clases, DateTime fechaDesde, DateTime fechaHasta, string vendedorID, int? empresaID)
+        private async Task<List<DocumentVerifierResult>> VerifierDocuments(List<string> clases, DateTime fechaDesde, DateTime fechaHasta, string vendedorID, int? empresaID,
+            VistaVerificacionDocumento vista, string tipoExcluido = null, bool porFechaRecibido = true)
         {
             string recibido = ERP.Constants.EstadosFludoc.RecibidoEnServidor.Codigo;
             var query = from d in DC.documento.AsNoTracking()
                         join t in DC.tipodoc.AsNoTracking() on d.tipo equals t.codigo
-                        where d.sincronizado == false && d.anulado == false && d.estadofludoc == recibido && clases.Contains(t.clasedoc)
-                              && d.logfecreo >= fechaDesde && d.logfecreo <= fechaHasta
+                        where clases.Contains(t.clasedoc) && d.tipo != tipoExcluido
                         select new { d, t.clasedoc };
+            query = porFechaRecibido ? query.Where(x => x.d.logfecreo >= fechaDesde && x.d.logfecreo <= fechaHasta)
+                                     : query.Where(x => x.d.fecha >= fechaDesde && x.d.fecha <= fechaHasta);
+            if (vista == VistaVerificacionDocumento.PendientesRevisionOAnulacion)
+                query = query.Where(x => x.d.sincronizado == false && x.d.anulado == false && x.d.estadofludoc == recibido);
+            else if (vista == VistaVerificacionDocumento.HistorialDeNoVerificados)
+                query = query.Where(x => x.d.anulado == true);
             if (!string.IsNullOrEmpty(vendedorID))
                 query = query.Where(x => x.d.vendedorID == vendedorID);
             if (empresaID != null)
@@ -542,12 +618,23 @@ namespace ERP.DAL
             return results;
         }
 
-        /// <summary>The electronic-billing state log of a document.</summary>
-        public Task<List<ItEstadoFEResult>> GetItEstadoFEResults(DocumentElectronicBillingResult documento) =>
-            DC.ExecuteProcedureAsync<ItEstadoFEResult>("GetItEstadoFEResults", ("documentID", documento?.Id));
+        /// <summary>The electronic-billing state log of a document (of its payroll settlement, for a payroll row), oldest first.</summary>
+        public Task<List<ItEstadoFEResult>> GetItEstadoFEResults(DocumentElectronicBillingResult documento)
+        {
+            int id = documento?.Id ?? 0;
+            int? nominaID = documento?.DocNomiContratoId;
+            return DC.itestadofe.AsNoTracking().Where(e => e.documentID == id && e.docnomicontratoID == nominaID).OrderBy(e => e.fechahora).ThenBy(e => e.id)
+                .Select(e => new ItEstadoFEResult { id = e.id, fechahora = e.fechahora, estadofe = e.estadofe, observac = e.observac }).ToListAsync();
+        }
 
+        /// <summary>The articles whose lines were flagged for a cost readjustment (origenreajustecosto), per company, to recost between the first and last date of those documents.</summary>
         public Task<List<ArticuloRecosteoResult>> GetConteoArticulosConOrigenReajusteCosto() =>
-            DC.ExecuteProcedureAsync<ArticuloRecosteoResult>("GetConteoArticulosConOrigenReajusteCosto");
+            (from i in DC.itart
+             where i.origenreajustecosto
+             join d in DC.documento on i.documentID equals d.id
+             group d by new { i.articuloID, d.empresaID } into g
+             select new ArticuloRecosteoResult { ArticuloID = g.Key.articuloID, EmpresaID = g.Key.empresaID, FechaDesdeRecosteo = g.Min(d => d.fecha), FechaHastaRecosteo = g.Max(d => d.fecha), Seleccionado = true })
+            .ToListAsync();
 
         /// <summary>
         /// A document as its accounting posting reads it (contabUtil, ImpuFaventa, ImpuFacompra, ImpuNotaInventario,
@@ -830,30 +917,136 @@ namespace ERP.DAL
             return doc == null ? null : new DocumentoDTO { documento = doc, clasedoc = doc.tipodoc?.clasedoc };
         }
 
-        public Task<List<ItartGeneralResult>> GetItartGeneralResults(IEnumerable<int> itartIDs) =>
-            DC.ExecuteProcedureAsync<ItartGeneralResult>("GetItartGeneralResults", ("itartIDs", itartIDs == null ? null : string.Join(",", itartIDs)));
-
-        public Task<List<ItartGeneralResult>> GetItartGeneralDespachoEnProcesoTransporteResults() =>
-            DC.ExecuteProcedureAsync<ItartGeneralResult>("GetItartGeneralDespachoEnProcesoTransporteResults");
-
-        public List<VisionPedidoResult> GetItartVisionPedidoResult(string clasedoc, DateTime? fechaDesde, DateTime? fechaHasta) =>
-            DC.ExecuteProcedure<VisionPedidoResult>("GetItartVisionPedidoResult", ("clasedoc", clasedoc), ("fechaDesde", fechaDesde), ("fechaHasta", fechaHasta));
-
-        /// <summary>The document (or the documents) waiting in the process queue, each with its document (and its lines) and its document type loaded.</summary>
-        public async Task<List<QueueDocument>> GetQueueDocuments(int? documentoID = null)
+        /// <summary>The order items of the ids (see ItartGeneral).</summary>
+        public Task<List<ItartGeneralResult>> GetItartGeneralResults(IEnumerable<int> itartIDs)
         {
-            var rows = await DC.ExecuteProcedureAsync<QueueDocument>("GetQueueDocuments", ("documentoID", documentoID));
-            foreach (var row in rows)
-            {
-                row.documento ??= await DbSet.Include(d => d.itarts).Include(d => d.tipodoc).FirstOrDefaultAsync(d => d.id == row.documentoID);
-                row.TipoDoc ??= row.documento?.tipodoc;
-            }
+            var ids = itartIDs?.ToList() ?? new List<int>();
+            return ItartGeneral(DC.itart.Where(i => ids.Contains(i.id)));
+        }
+
+        /// <summary>The order items in the state EnProcesoDespachoTransporte (see ItartGeneral).</summary>
+        public Task<List<ItartGeneralResult>> GetItartGeneralDespachoEnProcesoTransporteResults() =>
+            ItartGeneral(DC.itart.Where(i => i.estado == (short)ERP.Constants.EstadoDocumento.EnProcesoDespachoTransporte));
+
+        /// <summary>
+        /// The items as the distribution center lists them, in document and line order: the line's id, document, order, the
+        /// order of its parent line (itartpID), article and its name, state (and its EstadoDocumento name), direct dispatch and
+        /// extra data; its document's type, number, extra data and third party's name (terceroID1); and the purchase-order line
+        /// it is tied to (itpedreladoccedi.itordcompraID).
+        /// </summary>
+        private async Task<List<ItartGeneralResult>> ItartGeneral(IQueryable<itart> lineas)
+        {
+            var rows = await (from i in lineas.AsNoTracking()
+                              join d in DC.documento.AsNoTracking() on i.documentID equals d.id
+                              join a in DC.articulo.AsNoTracking() on i.articuloID equals a.id into arts
+                              from a in arts.DefaultIfEmpty()
+                              join t in DC.tercero.AsNoTracking() on d.terceroID1 equals t.id into ters
+                              from t in ters.DefaultIfEmpty()
+                              orderby i.documentID, i.orden
+                              select new ItartGeneralResult
+                              {
+                                  id = i.id,
+                                  documentID = i.documentID,
+                                  orden = i.orden,
+                                  ordenpadre = DC.itart.Where(p => p.id == i.itartpID).Select(p => (int?)p.orden).FirstOrDefault(),
+                                  articuloID = i.articuloID,
+                                  nomarticulo = a.nombre,
+                                  estado = i.estado,
+                                  TipoDocumento = d.tipo,
+                                  NumeroDocumento = d.numero,
+                                  NomTerceroDoc = t.nombre,
+                                  despachodirecto = i.despachodirecto,
+                                  DatosExtra = i.datosextra,
+                                  DatosExtraDoc = d.datosextra,
+                                  ItPedRelaDocCediItOrdCompraID = DC.itpedreladoccedi.Where(r => r.itpedID == i.id).Select(r => r.itordcompraID).FirstOrDefault(),
+                              }).ToListAsync();
+            rows.ForEach(r => r.NomEstado = Enum.GetName(typeof(ERP.Constants.EstadoDocumento), r.estado));
             return rows;
         }
 
-        /// <summary>The fixed-asset transactions of the document, summed for their posting.</summary>
+        /// <summary>
+        /// The lines of the documents of the class clasedoc (not voided) dated between two dates (each bound when given), for the
+        /// Vision order file, in date, document and line order: the document's customer (terceroID1), type, number, date,
+        /// salesman; the line's warehouse (else the document's), article, barcode (articulo.codbarra), detail (else the article's
+        /// name), unit (articulo.nombrepres), quantity (cantidadpres), unit price, VAT rate, percentage and value, total and
+        /// price list (else the document's).
+        /// </summary>
+        public List<VisionPedidoResult> GetItartVisionPedidoResult(string clasedoc, DateTime? fechaDesde, DateTime? fechaHasta) =>
+            (from i in DC.itart.AsNoTracking()
+             join d in DC.documento.AsNoTracking() on i.documentID equals d.id
+             join t in DC.tipodoc.AsNoTracking() on d.tipo equals t.codigo
+             join a in DC.articulo.AsNoTracking() on i.articuloID equals a.id into arts
+             from a in arts.DefaultIfEmpty()
+             where t.clasedoc == clasedoc && !d.anulado && (fechaDesde == null || d.fecha >= fechaDesde) && (fechaHasta == null || d.fecha <= fechaHasta)
+             orderby d.fecha, d.id, i.orden
+             select new VisionPedidoResult
+             {
+                 clienteID = d.terceroID1,
+                 bodegaID = i.bodegaID ?? d.bodegaID,
+                 tipo = d.tipo,
+                 numero = d.numero,
+                 articuloID = i.articuloID,
+                 codbar = a.codbarra,
+                 detalle = i.detalle ?? a.nombre,
+                 nombrepres = a.nombrepres,
+                 cantidadpres = i.cantidadpres,
+                 vrunit = i.vrunit,
+                 tarivaID = i.tarivaID,
+                 piva = i.piva,
+                 vriva = i.vriva,
+                 vrtotal = i.vrtotal,
+                 fecha = d.fecha,
+                 vendedorID = d.vendedorID,
+                 listprecioID = i.listprecioID ?? d.listprecioID,
+             }).ToList();
+
+        /// <summary>
+        /// The document (or the documents) waiting in the process queue (estadoproceso neither processed, 1, nor being processed, 4),
+        /// each with its document (and its lines) and its document type loaded; estadoshistoricos names the states of its history (flujodoc).
+        /// </summary>
+        public async Task<List<QueueDocument>> GetQueueDocuments(int? documentoID = null)
+        {
+            var docs = await DbSet.Include(d => d.itarts).Include(d => d.tipodoc)
+                .Where(d => (documentoID == null || d.id == documentoID) && d.estadoproceso != 1 && d.estadoproceso != (int)ERP.Constants.EstadoProcesoSistema.Procesando)
+                .OrderBy(d => d.id).ToListAsync();
+            var ids = docs.Select(d => d.id).ToList();
+            var historia = (await DC.flujodoc.AsNoTracking().Where(f => ids.Contains(f.documentID)).OrderBy(f => f.fechahora).ThenBy(f => f.id)
+                .Select(f => new { f.documentID, f.estado }).ToListAsync()).ToLookup(f => f.documentID, f => int.TryParse(f.estado, out int e) ? ((ERP.Constants.EstadoDocumento)e).ToString() : f.estado);
+            return docs.Select(d => new QueueDocument
+            {
+                documentoID = d.id,
+                documento = d,
+                TipoDoc = d.tipodoc,
+                tipo = d.tipo,
+                numero = d.numero,
+                estadofludoc = d.estadofludoc,
+                estadoproceso = d.estadoproceso,
+                estadoshistoricos = string.Join(",", historia[d.id]),
+                versionfila = d.versionfila,
+            }).ToList();
+        }
+
+        /// <summary>
+        /// The fixed-asset transactions of the document (its ittran lines tied to an asset, ittranactivo), summed per transaction
+        /// type, asset group, data area, counter account and third party for their posting.
+        /// </summary>
         public List<ItTransActivoResumidoResult> GetItTransActivoResumido(int documentoID) =>
-            DC.ExecuteProcedure<ItTransActivoResumidoResult>("GetItTransActivoResumido", ("documentoID", documentoID));
+            (from t in DC.ittran.AsNoTracking()
+             where t.documentID == documentoID
+             join ta in DC.ittranactivo.AsNoTracking() on t.id equals ta.ittranID
+             join a in DC.atfactivo.AsNoTracking() on ta.activoID equals a.id
+             select new { ta.tipotransac, a.grupoactivoID, t.areadatosID, t.cuentacontrapID, t.terceroID, t.vrdebito, t.vrcredito }).ToList()
+            .GroupBy(x => new { x.tipotransac, x.grupoactivoID, x.areadatosID, x.cuentacontrapID, x.terceroID })
+            .Select(g => new ItTransActivoResumidoResult
+            {
+                tipotransac = g.Key.tipotransac,
+                grupoactivoID = g.Key.grupoactivoID,
+                areadatosID = g.Key.areadatosID,
+                cuentacontrapID = g.Key.cuentacontrapID,
+                terceroID = g.Key.terceroID,
+                totdebito = g.Sum(x => x.vrdebito),
+                totcredito = g.Sum(x => x.vrcredito),
+            }).ToList();
 
         /// <summary>The transaction lines of the document (each with its account, debit and credit), in their order.</summary>
         public List<ItTransContableResult> GetItTransContable(int documentoID) =>
