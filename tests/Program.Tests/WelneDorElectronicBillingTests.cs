@@ -36,7 +36,7 @@ public class WelneDorElectronicBillingTests : IDisposable
         service = new IntegrationExternalTests.LocalService(request => request.Path switch
         {
             "/connect/token" => (200, "application/json", "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}"),
-            "/api/Factus/Dian/SendIndividualInvoice" => (200, "application/json", "{\"Cufe\":\"cufe-vm-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
+            "/api/Invoice/Dian/ReleaseInvoice" => (200, "application/json", "{\"Cufe\":\"cufe-vm-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}"),
             _ => (404, "application/json", ""),
         });
         baseUrl = service.BaseUrl;
@@ -125,7 +125,7 @@ public class WelneDorElectronicBillingTests : IDisposable
         }
 
         string body;
-        lock (seen) body = seen.Last(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        lock (seen) body = seen.Last(s => s.Path == "/api/Invoice/Dian/ReleaseInvoice").Body;
         var json = JObject.Parse(body);
         Assert.Equal(id, (int)json["DocumentID"]);
         Assert.Equal("1001", (string)json["InvoiceGeneralInformation"]["InvoiceNumber"]);

@@ -22,11 +22,9 @@ namespace Program.Tests;
 /// <summary>
 /// Part 021 (Pritetra.WelneDor) sales jobs on the SQLite stand-in: order approval (W7), prices
 /// from their price model (W12), loyalty redemption billing (W13), points billing (W14) and
-/// recurring billing (W15). Where a job reaches a stored procedure, a SQL Server function or raw
-/// T-SQL (the approval's "UPDATE dbo.documento", the credit limit's dbo.Cupo/dbo.SaldoCXC,
-/// the schedule's "UPDATE dbo.favrecurrprogramacion", the sales
-/// document factory's IS_ROLEMEMBER check that every invoice built from an order or a template
-/// passes), the test covers the step before it and its name says so.
+/// recurring billing (W15). Where a job reaches the given T-SQL (the approval's "Update
+/// dbo.documento", the schedule's "UPDATE dbo.favrecurrprogramacion"), the test runs it up to
+/// there and its name says so.
 /// </summary>
 // The price generation (W12) works out its prices on units of work of the process-wide ERPApplication.Current,
 // which WelneDorDocumentsTests sets in its constructor: the classes run in one test collection (as
@@ -551,7 +549,7 @@ public class WelneDorSalesTests : IDisposable
                 new() { Id = 7, Estado = RecurrBillingScheduleState.TODO, ClienteID = "C1", PlantillaID = 1, CondiPagoID = "CO", FechaProgramacion = new DateTime(2024, 6, 1) },
             };
             var ex = await Assert.ThrowsAsync<SqliteException>(() => billing.GenerateInvoicesFromASchedule(programacion));
-            Assert.Contains("dbo.favrecurrprogramacion", ex.ToString());
+            Assert.Contains("dbo.favrecurrprogramacion", ex.Message);
         }
 
         using (var uow = NewUnitOfWork())
