@@ -158,7 +158,7 @@ namespace ERP.DAL
         /// <summary>
         /// Accounts payable list: one row per third party and document owed with a balance on the
         /// accounts given (codes separated by commas), from lines dated in the period, of the third
-        /// parties, cost centres and document types (tipolike: type prefix) given, and only overdue or
+        /// parties, cost centres and document types (tipolike: a LIKE pattern of the type) given, and only overdue or
         /// only not yet due at the period's end when asked. The ageing columns (p1..p5, dias, vercuota),
         /// cities, documents, branches and the e-mail fields (asunto, mensaje, cuentaEmpresa, ctaCR) have no
         /// column of the result to fill.
@@ -179,7 +179,7 @@ namespace ERP.DAL
                 .Where(i => (perini == null || i.documento.fecha >= perini) && (perfin == null || i.documento.fecha <= perfin))
                 .Where(i => ters == null || ters.Contains(i.terceroID))
                 .Where(i => ccos == null || ccos.Contains(i.ccostoID))
-                .Where(i => tipolike == null || i.documento.tipo.StartsWith(tipolike))
+                .Where(i => tipolike == null || EF.Functions.Like(i.documento.tipo, tipolike))
                 .Where(i => (area == null || i.areadatosID == area) && (empresa == null || i.empresaID == empresa))
                 .Select(i => new { i.terceroID, docID = i.docrelaID ?? i.documentID, i.debito, i.credito })
                 .ToListAsync();
