@@ -15,6 +15,7 @@ using ERP.Integration.Model.ExternalERPs;
 using ERP.Integration.Model.ExternalERPs.PILAColombia;
 using ERP.Integration.Dtos.PILAColombia;
 using ERP.Integration.Model.ExternalERPs.SiigoPyme.SiigoPymeIntegration;
+using ERP.Integration.Model.ExternalERPs.SiigoPyme;
 using ERP.DAL.Core;
 using Fennetix.Common.Synchronization;
 using Microsoft.Data.Sqlite;
@@ -426,6 +427,53 @@ public class IntegrationExternalTests : IDisposable
 
             using var check = NewUnitOfWork();
             Assert.Equal(ERP.Constants.EstadosFludoc.EnviadoAERPExterno.Codigo, check.DC.documento.AsNoTracking().Single(d => d.id == 5).estadofludoc);
+        }
+        finally
+        {
+            File.Delete(ruta);
+        }
+    }
+
+    [Fact]
+    public async Task I6_siigo_pyme_receipt_rows_cross_the_invoice_they_pay_and_the_receipt_is_marked_exported()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new cuenta { codigo = "110505", nombre = "CAJA" });
+            uow.DC.Add(new cuenta { codigo = "130505", nombre = "CLIENTES" });
+            uow.DC.Add(new tercero { id = "900123456", nombre = "Cliente SAS", ciudadID = "5001" });
+            uow.DC.Add(new tipodoc { codigo = "R1", ccostoID = "2" });
+            var factura = new documento { id = 7, tipo = "F1", numero = "0000000100", fecha = new DateTime(2026, 11, 2), terceroID = "900123456", terceroID1 = "900123456" };
+            factura.itfpagos.Add(new itfpago { id = 1, fpagoID = "CR", num = "1", fechaven = new DateTime(2026, 12, 2) });
+            var recibo = new documento { id = 8, tipo = "R1", numero = "0000000045", fecha = new DateTime(2026, 12, 3), terceroID = "900123456", terceroID1 = "900123456", cobradorID = "12" };
+            recibo.itfpagos.Add(new itfpago { id = 2, fpagoID = "EF", vrfpago = 50000m });
+            uow.DC.AddRange(factura, recibo);
+            await uow.DC.SaveChangesAsync();
+            uow.DC.AddRange(
+                new itcontab { documentID = 8, cuentaID = "110505", debito = 50000m, itfpagoID = 2, detalle = "Caja" },
+                new itcontab { documentID = 8, cuentaID = "130505", credito = 50000m, docrelaID = 7, cuotadocr = "1", detalle = "Abono factura" });
+            await uow.DC.SaveChangesAsync();
+        }
+
+        var ruta = Path.Combine(Path.GetTempPath(), $"siigo-{Guid.NewGuid():N}.xlsx");
+        try
+        {
+            using (var uow = NewUnitOfWork())
+                await new SiigoPymeIntegrationClient(uow).ExportarBloqueFacturas(new List<int> { 8 }, ruta, true);
+
+            using var wb = new ClosedXML.Excel.XLWorkbook(ruta);
+            var ws = wb.Worksheet("Docs");
+            var header = ws.Row(5).CellsUsed().ToDictionary(c => c.GetString(), c => c.Address.ColumnNumber); // the receipts' header is row 5
+            string Cell(int row, string title) => ws.Cell(row, header[title]).GetString();
+            // the crossing row (no payment method) comes first and names the invoice and its instalment's due date
+            Assert.Equal("1305050000", Cell(6, "CUENTA CONTABLE   (OBLIGATORIO)"));
+            Assert.Equal("F-001", Cell(6, "TIPO Y COMPROBANTE CRUCE"));
+            Assert.Equal("100", Cell(6, "NÚMERO DE DOCUMENTO CRUCE"));
+            Assert.Equal(("2026", "12", "2"), (Cell(6, "AÑO VENCIMIENTO DE DOCUMENTO CRUCE"), Cell(6, "MES VENCIMIENTO DE DOCUMENTO CRUCE"), Cell(6, "DÍA VENCIMIENTO DE DOCUMENTO CRUCE")));
+            Assert.Equal("1105050000", Cell(7, "CUENTA CONTABLE   (OBLIGATORIO)"));
+            Assert.True(ws.Cell(8, 1).IsEmpty());
+            using var check = NewUnitOfWork();
+            Assert.Equal(18, check.DC.documento.AsNoTracking().Single(d => d.id == 8).estado);
         }
         finally
         {
