@@ -66,17 +66,21 @@ public class ServicesTests : IDisposable
         }
         using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
         {
-            erp.pda.Add(new pda { codigo = "P1", nombre = "Vendedor 1", empresaID = 1 });
+            erp.pda.Add(new pda { codigo = "P1", nombre = "Vendedor 1", empresaID = 1, vendedorID = "V1" });
             erp.SaveChanges();
         }
     }
 
-    /// <summary>Through the licence gate: the user's licence and device, then the ERP database the licence names, for the device's enterprise.</summary>
-    private ERPContext PassGate(int userLicenseID)
+    /// <summary>
+    /// Through the licence gate: the user's licence and device, then the ERP database the licence names, for the device's
+    /// enterprise; dialect: on IntegrationExternalTests.SqlServerDialectConnection (SQL Server's schema dbo).
+    /// </summary>
+    private ERPContext PassGate(int userLicenseID, bool dialect = false)
     {
         licencia licence = LicHelper.GetLicencia(userLicenseID);
         string codPda = LicHelper.GetPdaID(userLicenseID);
-        var oc = DCUtil.CrearOC($"Data Source={licence.servidorbd};Foreign Keys=False", false, false);
+        string connectionString = $"Data Source={licence.servidorbd};Foreign Keys=False";
+        var oc = dialect ? IntegrationExternalTests.DialectContext(connectionString) : DCUtil.CrearOC(connectionString, false, false);
         int enterpriseId = oc.pda.Where(p => p.codigo == codPda).Select(p => p.empresaID).Single().Value;
         return LicHelper.ConfigureERPContext(oc, $"Data Source={licence.servidorbd}", enterpriseId);
     }
@@ -93,31 +97,53 @@ public class ServicesTests : IDisposable
 
     // V8: the licence and tenant lookup
     [Fact]
-    public void V8_licence_lookup_gives_the_users_licence_device_and_enterprise()
+    public void V8_licence_lookup_gives_the_users_licence_device_enterprise_and_applications()
     {
         CreateLicence(10);
         Assert.Equal(_erpPath, LicHelper.GetLicencia(10).servidorbd);
         Assert.Equal("P1", LicHelper.GetPdaID(10));
         using var oc = PassGate(10);
         Assert.Equal(1, oc.AppDataAccessInfo.CurrentTransactionEnterpriseID);
+
+        // the user's ERP module (platform ERP5) comes under the application that holds it
+        using (var lic = LicHelper.GetLicensesOC())
+        {
+            var modulo = new licmoduloempresa { id = 4, recursoempresaID = 3, modulo = (short)Fennetix.Licensing.Constants.ERP5PlatformModuleIds.BillingAndSales, licrecursoempresa = new licrecursoempresa { id = 3, descripcion = "Empresa 1" } };
+            lic.licusuariomodulo.Add(new licusuariomodulo { id = 20, tercerousuario = "U1", licmoduloempresa = modulo });
+            lic.SaveChanges();
+        }
+        var app = Assert.Single(Assert.Single(LicPlatformHelper.GetEmpresasAplicacionesYModulos("U1")).Applications);
+        Assert.Equal(((int)Fennetix.Licensing.Constants.ERP5PlatformApplicationIds.ERP, (int)Fennetix.Licensing.Constants.ERP5PlatformModuleIds.BillingAndSales),
+            (app.Id, Assert.Single(app.Modules).Id));
     }
 
-    // V1: mobile sync download (the device table, read before the sp_sync_* procedures)
+    // V1: mobile sync download (the device table, read before the sp_sync_* procedures) and the document types of
+    // the device's seller
     [Fact]
-    public void V1_sync_download_gives_the_device_of_the_licence()
+    public async Task V1_sync_download_gives_the_device_of_the_licence_and_its_document_types()
     {
         CreateLicence(10);
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.tipodoc.Add(new tipodoc { codigo = "PE1", nombre = "Pedido V1", vendedorID = "V1" });
+            erp.tipodoc.Add(new tipodoc { codigo = "PE2", nombre = "Pedido V2", vendedorID = "V2" });
+            erp.SaveChanges();
+        }
         using var oc = PassGate(10);
+        Assert.Equal("PE1", Assert.Single(await new SalesApplicationService(oc, 10).GetValidTipodocs()).codigo);
         var pdas = new DataSyncServices(oc).GetPda(LicHelper.GetPdaID(10));
         var pda = Assert.Single(pdas);
         Assert.Equal("P1", pda.codigo);
         Assert.Equal("Vendedor 1", pda.nombre);
         Assert.Empty(new DataSyncServices(oc).GetPda("P2"));
+        // the change notification's row type is in the model: it reads SQL Server's change tracking (not on the stand-in)
+        var ex = Assert.Throws<SqliteException>(() => new SyncHelper(oc).GetNotificationChangeTables(new List<ERP.Entities.Mobile.versiontabla> { new() { nombre = "articulo" } }));
+        Assert.Contains("change_tracking_tables", ex.Message);
     }
 
-    // V3: drafts are kept per user and per application
+    // V3: drafts are kept per user and per application; a new order draft is made from the tables
     [Fact]
-    public void V3_draft_cache_keeps_each_users_documents_apart()
+    public void V3_draft_cache_keeps_each_users_documents_apart_and_a_new_order_is_drafted()
     {
         var cache = new DocumentsCacheHelper();
         cache.SaveString(10, "doc-1", "{\"numero\":\"1\"}");
@@ -131,12 +157,29 @@ public class ServicesTests : IDisposable
         cache.RemoveString(10, "doc-1");
         Assert.Equal(new[] { "{\"numero\":\"2\"}" }, cache.GetAllStrings(10));
         Assert.Equal(1, cache.GetUserCacheCount(11));
+
+        // a new order draft for a customer, behind the gate, kept in the application's cache
+        CreateLicence(10);
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.empresa.Add(new empresa { id = 1, nombre = "Empresa" });
+            erp.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "B1", fpagoID = "EF" });
+            erp.bodega.Add(new bodega { codigo = "B1", nombre = "Principal" });
+            erp.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo" });
+            erp.listprecio.Add(new listprecio { codigo = "L1" });
+            erp.tercero.Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno" });
+            erp.cliente.Add(new cliente { id = "C1", listprecioID = "L1" });
+            erp.SaveChanges();
+        }
+        var draft = new SalesDocumentService(PassGate(10), 10).CreateNew("PE", "C1");
+        Assert.Equal(("PE", "C1"), (draft.Documento.tipo, draft.Documento.terceroID1));
+        Assert.NotNull(DocumentsCacheHelper.CacheVentapp.GetString(10, draft.DocumentTempID.ToString()));
     }
 
-    // V4: integration API for master data (brands), behind the gate: a brand is created once, a repeat is
-    // not inserted again, and it is read back by its code
+    // V4: integration API for master data, behind the gate: a brand is created once, a repeat is not inserted
+    // again, and it is read back by its code; an article is created with its base article
     [Fact]
-    public async Task V4_brand_service_creates_a_brand_once_and_reads_it_back()
+    public async Task V4_master_data_services_create_a_brand_once_and_an_article()
     {
         CreateLicence(10);
         using var service = new MarcaService(PassGate(10), 10);
@@ -148,11 +191,18 @@ public class ServicesTests : IDisposable
         Assert.Equal(2, service.RequestResponses.Count);
         Assert.Equal("Marca uno", (await service.Get("M1")).nombre);
         Assert.Null(await service.Get("M2"));
+
+        // an article, with its base article, keyed on its code
+        using var articles = new ArticleService(PassGate(10), 10);
+        Assert.Equal("Artículo creado exitosamente", Assert.Single(await articles.InsertArticle(new ERP.Entities.Integration.Articulo { codigo = "A1", detalle = "Arroz" })).Message);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var article = check.articulo.Include(a => a.articulobase).Single();
+        Assert.Equal(("A1", "A1", "Arroz"), (article.id, article.articulobase.codigo, article.detalle));
     }
 
-    // V5: sales-order intake with 020's EntityToDtoProfile registered
+    // V5: sales-order intake with 020's EntityToDtoProfile registered: the state of an order line, and a new order
     [Fact]
-    public async Task V5_sales_order_service_reports_the_state_of_an_order_line()
+    public async Task V5_sales_order_service_reports_the_state_of_an_order_line_and_creates_an_order()
     {
         using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CrearOC(ErpConnectionString, false, false)))
         {
@@ -172,6 +222,32 @@ public class ServicesTests : IDisposable
         Assert.Equal(1, status.Position);
         Assert.Null(await service.GetProductStatus("0000000100", 2));
         Assert.Null(await service.GetProductStatus("0000000999", 1));
+
+        // a new order for a known customer: the customer takes the city of the order's code (57 + code)
+        using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CrearOC(ErpConnectionString, false, false)))
+        {
+            uow.DC.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "B1" });
+            uow.DC.empresa.Add(new empresa { id = 1, nombre = "Empresa", NumDecimalesCant = 2 });
+            uow.DC.areadatos.Add(new areadatos { id = 1, codigo = "AD", empresaID = 1 });
+            uow.DC.bodega.Add(new bodega { codigo = "B1", nombre = "Principal" });
+            uow.DC.listprecio.Add(new listprecio { codigo = "002" });
+            uow.DC.tariva.Add(new tariva { codigo = "19", piva = 19m });
+            uow.DC.ciudad.Add(new ciudad { codigo = "11001", nombre = "Bogotá" });
+            uow.DC.tercero.Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno", ciudadID = "05001" });
+            uow.DC.cliente.Add(new cliente { id = "C1", listprecioID = "002" });
+            uow.DC.tercero.Add(new tercero { id = "V1", nombre = "Vendedor Uno", nombrecompleto = "Vendedor Uno" });
+            uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", detalle = "Artículo A1", tipo = "A", tarivaID = "19", grupoctas = new grupoctas { id = "G1", clase = "1" }, articulobase = new articulobase { id = 1L, codigo = "A1" } });
+            await uow.SaveAsync();
+        }
+        var created = await service.Create(new ERP.Entities.DTO.SalesHeaderDto
+        {
+            SalesType = "PE", SalesNumber = "200", SalesDate = new DateTime(2024, 3, 1), CustomerId = "C1", CustomerName = "Cliente Uno", SalesPersonId = "V1", DataAreaCode = "AD",
+            ProductLines = new() { new() { Position = 1, ProductVariantId = "A1", UomQty = 2m, UomFactor = 1m, UnitPrice = 10m, WarehouseId = "B1", ExtraData = "[{\"CodCiudad\":\"5711001\"}]" } },
+            PaymentLines = new(),
+        });
+        Assert.True(created.Success, created.Message);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        Assert.Equal("11001", check.tercero.AsNoTracking().Single(t => t.id == "C1").ciudadID);
     }
 
     // V5: a sales order posted through the integration API asking for the automatic purchase order, behind the gate: the
@@ -212,7 +288,6 @@ public class ServicesTests : IDisposable
         ERPContext Context()
         {
             var context = IntegrationExternalTests.DialectContext($"Data Source={licence.servidorbd};Foreign Keys=False");
-            context.ChangeTracker.LazyLoadingEnabled = false;
             int enterpriseId = context.pda.Where(p => p.codigo == LicHelper.GetPdaID(10)).Select(p => p.empresaID).Single().Value;
             return LicHelper.ConfigureERPContext(context, $"Data Source={licence.servidorbd}", enterpriseId);
         }
@@ -221,12 +296,6 @@ public class ServicesTests : IDisposable
         // no promotions in force, no queued process tasks
         service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");
         service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetQueueTasksSchedulerResults (id INTEGER)");
-        // the article's base article and account group, the tax rate and the customer, which the sales document
-        // reads through navigations (no lazy loading here)
-        service.OC.articulobase.Load();
-        service.OC.grupoctas.Load();
-        service.OC.tariva.Load();
-        service.OC.tercero.Load();
         var responses = await service.Post(new ERP.Entities.Integration.PedidoVenta
         {
             tipo = "PE", numero = "55", fecha = "2024-03-01", fechacreacion = new DateTime(2024, 3, 1), terceroID1 = "C1", areadatosID = 1,
@@ -280,9 +349,9 @@ public class ServicesTests : IDisposable
         Assert.Single(service.GetPedidosPellarel(new DateTime(2024, 3, 1), new DateTime(2024, 3, 1), ERP.Constants.EstadoDocumento.Invoiced));
     }
 
-    // V2: route tracking uploaded from the mobile app: one row per document, updated when sent again
+    // V2: route tracking uploaded from the mobile app: one row per document, updated when sent again; a new order
     [Fact]
-    public void V2_route_upload_stores_each_visit_once_and_updates_it()
+    public async Task V2_route_upload_stores_each_visit_once_and_updates_it_and_a_new_order_is_stored()
     {
         CreateLicence(10);
         using var oc = PassGate(10);
@@ -295,6 +364,17 @@ public class ServicesTests : IDisposable
         var stored = Assert.Single(oc.seguimientoruta.ToList());
         Assert.Equal("pedido tomado", stored.observacion);
         Assert.Equal("C1", stored.terceroID);
+
+        // a new order from the device is stored with its line, approved and received on the server
+        oc.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo });
+        oc.SaveChanges();
+        var pedido = new ERP.Entities.Mobile.documento { tipo = "PE", numero = "0000000001", fecha = new DateTime(2024, 3, 1), terceroID1 = "C1", vendedorID = "V1", empresaID = 1, logfecreopkt = new DateTime(2024, 3, 1, 10, 0, 0), EsNuevoDoc = true };
+        pedido.itarts.Add(new ERP.Entities.Mobile.itart { id = 5, articuloID = "A1", cantidad = 2m, vrunit = 10m, vrtotal = 20m, orden = 1 });
+        var saved = await new DocumentServices(PassGate(10, dialect: true), 10).ProcessMobileDocumentV2(pedido);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var doc = check.documento.Include(d => d.itarts).Single(d => d.id == saved.id);
+        Assert.Equal(((int)EstadoDocumento.Aprobado, EstadosFludoc.RecibidoEnServidor.Codigo), (doc.estado, doc.estadofludoc));
+        Assert.Equal(5, Assert.Single(doc.itarts).originalID);
     }
 
     // V6: picking confirmation, behind the module gate (user module -> enterprise resource -> its database):
@@ -437,7 +517,7 @@ public class ServicesTests : IDisposable
                 var text = ctx.Request.Url.AbsolutePath switch
                 {
                     "/connect/token" => "{\"access_token\":\"tok-1\",\"token_type\":\"Bearer\",\"expires_in\":3600}",
-                    "/api/Factus/Dian/SendIndividualInvoice" => "{\"Cufe\":\"cufe-movil-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}",
+                    "/api/Invoice/Dian/ReleaseInvoice" => "{\"Cufe\":\"cufe-movil-1001\",\"EDocumentStatus\":2,\"StatusMessage\":\"Emitida\",\"ErrorMessages\":[]}",
                     _ => null,
                 };
                 ctx.Response.StatusCode = text == null ? 404 : 200;
@@ -495,7 +575,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(id, issued.id);
         Assert.Single(issued.enviodocumento);
         string body;
-        lock (seen) body = seen.Single(s => s.Path == "/api/Factus/Dian/SendIndividualInvoice").Body;
+        lock (seen) body = seen.Single(s => s.Path == "/api/Invoice/Dian/ReleaseInvoice").Body;
         Assert.Equal(id, (int)Newtonsoft.Json.Linq.JObject.Parse(body)["DocumentID"]);
         using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
         var stored = check.documento.AsNoTracking().Single(d => d.id == id);

@@ -46,15 +46,6 @@ public class WelneDorSalesTests : IDisposable
         return UnitOfWorkEFFactory.Create(dc);
     }
 
-    // The stored procedures a job calls read the rows of the table proc_<name> (see IntegrationExternalTests).
-    private UnitOfWorkEF NewDialectUnitOfWork()
-    {
-        var dc = IntegrationExternalTests.DialectContext(ConnectionString);
-        dc.Database.EnsureCreated();
-        dc.SetConfigAppDataAccess(new ConfigAppDataAccess { CurrentTransactionEnterpriseID = 1, CurrentUser = "tester" });
-        return UnitOfWorkEFFactory.Create(dc);
-    }
-
     public void Dispose()
     {
         SqliteConnection.ClearAllPools();
@@ -104,44 +95,58 @@ public class WelneDorSalesTests : IDisposable
     }
 
     // W7: the commercial approval suggestion reads each line's article (line, brand, group) and
-    // approves the order only when every line passes.
+    // approves the order only when every line passes; the manual commercial approval of the order
+    // then opens its transaction scope and stops at its T-SQL "Update dbo.documento", which SQLite has not.
     [Fact]
     public void Order_approval_commercial_suggestion_approves_an_order_whose_lines_pass_and_refuses_one_with_a_discount_over_the_limit()
     {
-        using var uow = NewUnitOfWork();
-        uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", lineaID = "L1", marcaID = "M1", grupoID = "G1" });
-        uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", lineaID = "L1", marcaID = "M2", grupoID = "G1" });
-        uow.DC.SaveChanges();
-
-        var filtro = new FiltroAprobaComercial { lineaID = "L1", PdtoMenorOigual = 10m };
-
-        var aprobado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = 1 };
-        var lineasAprobado = new List<PedidoDetAprob>
+        int pedidoID;
+        using (var uow = NewUnitOfWork())
         {
-            new() { id = 11, articuloID = "A1", pdto = 10m },
-            new() { id = 12, articuloID = "A2", pdto = 0m },
-        };
-        AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, aprobado, lineasAprobado, filtro);
-        Assert.True(aprobado.sel);
-        Assert.All(lineasAprobado, l => Assert.True(l.sel));
+            uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", lineaID = "L1", marcaID = "M1", grupoID = "G1" });
+            uow.DC.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Frijol", lineaID = "L1", marcaID = "M2", grupoID = "G1" });
+            var pedido = new documento { tipo = "PE", tipodocID = "PE", numero = "0000000001", fecha = new DateTime(2024, 3, 1), terceroID1 = "C1" };
+            uow.DocumentoRepo.Add(pedido);
+            uow.DC.SaveChanges();
+            pedidoID = pedido.id;
+        }
 
-        var rechazado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = 2 };
-        var lineasRechazado = new List<PedidoDetAprob>
+        using (var uow = NewUnitOfWork())
         {
-            new() { id = 21, articuloID = "A1", pdto = 10.5m },
-            new() { id = 22, articuloID = "A2", pdto = 5m },
-        };
-        AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, rechazado, lineasRechazado, filtro);
-        Assert.False(rechazado.sel);
-        Assert.False(lineasRechazado[0].sel);
-        Assert.True(lineasRechazado[1].sel);
+            var filtro = new FiltroAprobaComercial { lineaID = "L1", PdtoMenorOigual = 10m };
+
+            var aprobado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = pedidoID };
+            var lineasAprobado = new List<PedidoDetAprob>
+            {
+                new() { id = 11, articuloID = "A1", pdto = 10m },
+                new() { id = 12, articuloID = "A2", pdto = 0m },
+            };
+            AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, aprobado, lineasAprobado, filtro);
+            Assert.True(aprobado.sel);
+            Assert.All(lineasAprobado, l => Assert.True(l.sel));
+
+            var rechazado = new Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult { documentID = 2 };
+            var lineasRechazado = new List<PedidoDetAprob>
+            {
+                new() { id = 21, articuloID = "A1", pdto = 10.5m },
+                new() { id = 22, articuloID = "A2", pdto = 5m },
+            };
+            AprobaPedidoVenta.SugerirAprobacionPedidoComer(uow.DC, rechazado, lineasRechazado, filtro);
+            Assert.False(rechazado.sel);
+            Assert.False(lineasRechazado[0].sel);
+            Assert.True(lineasRechazado[1].sel);
+
+            var manager = new SalesOrderWorkFlowManager(uow, NewUnitOfWork);
+            var aprobar = new List<ERP.Entities.Results.PedidoVentaAprobaResult> { new() { documentID = pedidoID, tipo = "PE", numero = "0000000001" } };
+            var ex = Assert.Throws<SqliteException>(() => manager.EjecutarAprobacionComercialManualPedidos(aprobar));
+            Assert.Contains("dbo.documento", ex.Message);
+        }
     }
 
     // W12: a price from its price model's method (margin on price or markup on cost) and the model's rounding, then
     // the list-wide generation: the stored prices of the articles (GetPreciosDTOs) of the lists that have a model are
     // recalculated from the articles' average cost, an article without price in such a list gets a new one, and the
-    // confirmation saves them. The models and their article links are read with stored procedures (GetModelosResults,
-    // GetArtsModeloPreResults), whose rows the test gives (IntegrationExternalTests.SqlServerDialectConnection).
+    // confirmation saves them.
     [Fact]
     public async Task Prices_of_the_model_lists_are_recalculated_from_the_average_cost_and_the_confirmation_saves_them()
     {
@@ -150,7 +155,7 @@ public class WelneDorSalesTests : IDisposable
         ERPApplication.Start(ConnectionString, "tester");
         try
         {
-            using (var uow = NewDialectUnitOfWork())
+            using (var uow = NewUnitOfWork())
             {
                 uow.DC.empresa.Add(new empresa { id = 1, FactorRedondPrecio = 0m, UtilizaPreciosPOS = true });
                 foreach (var (id, nombre) in new[] { ("A1", "Arroz"), ("A2", "Frijol"), ("A3", "Lenteja") })
@@ -166,17 +171,13 @@ public class WelneDorSalesTests : IDisposable
                 // the current average costs of the company
                 uow.DC.artcostoarticulo.Add(new artcostoarticulo { articuloID = "A1", empresaID = 1, fechadesde = new DateTime(2024, 1, 1), fechahasta = new DateTime(2999, 12, 31), vrcostopromedio = 800m });
                 uow.DC.artcostoarticulo.Add(new artcostoarticulo { articuloID = "A2", empresaID = 1, fechadesde = new DateTime(2024, 1, 1), fechahasta = new DateTime(2999, 12, 31), vrcostopromedio = 100m });
-                uow.DC.SaveChanges();
-
                 // model 1: 30% markup on the average cost, the company's rounding; it applies to every article
-                uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetModelosResults (id INTEGER, nombre TEXT, metodocalc TEXT, tipocostobase TEXT, formularedondeo TEXT, factorredondeo INTEGER)");
-                uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetModelosResults VALUES (1, 'Mayorista', {0}, {1}, {2}, 0)",
-                    metodocalcPrecio.Utilidad.Codigo, TipoCostBaseCalcPrecio.CostoPromedio.Codigo, FormulasRedondeo.HeredadoDeEmpresa.Codigo);
-                uow.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetArtsModeloPreResults (modelopreID INTEGER, listprecioID TEXT, articuloID TEXT, marcaID TEXT, lineaID TEXT, grupoID TEXT, factor NUMERIC, factor2 NUMERIC, tomarputilidadprecio INTEGER)");
-                uow.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetArtsModeloPreResults VALUES (1, NULL, NULL, NULL, NULL, NULL, 30, 0, 0)");
+                uow.DC.modeloprecio.Add(new modeloprecio { id = 1, nombre = "Mayorista", metodocalc = metodocalcPrecio.Utilidad.Codigo, tipocostobase = TipoCostBaseCalcPrecio.CostoPromedio.Codigo, formularedondeo = FormulasRedondeo.HeredadoDeEmpresa.Codigo });
+                uow.DC.artsmodelopre.Add(new artsmodelopre { modelopreID = 1, factor = 30m });
+                uow.DC.SaveChanges();
             }
 
-            using (var uow = NewDialectUnitOfWork())
+            using (var uow = NewUnitOfWork())
             {
                 var util = new UtilModeloPrecios(uow);
                 Assert.True(util.EmpresaPreciosIvaIncluido);
