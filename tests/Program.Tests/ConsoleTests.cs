@@ -222,12 +222,17 @@ public class ConsoleTests : IDisposable
     // ---- C6 -------------------------------------------------------------------------------------------
 
     [Fact]
-    public void C6_vision_documents_write_the_received_order_to_a_PEDIDOS_file()
+    public async Task C6_vision_documents_write_the_received_order_and_receipt_to_PEDIDOS_and_RECAUDOS_files()
     {
         var logfecreo = new DateTime(2026, 12, 10, 9, 30, 0);
         using (var uow = Uow("erp_weldario.db"))
         {
             uow.DC.empresa.Add(new empresa { id = 1 }); // the company the order belongs to
+            var settings = new SpecialCompanySettings(uow, null); // who gets the report of each file's mark-as-sent (raw T-SQL, fails on SQLite)
+            settings.CorreosNotificacionIntegracion.Value = "ops@weldario.example";
+            settings.CorreosNotificacionIntegracion.Save(false);
+            settings.CorreoNotificacionesEmpresa.Value = "erp@weldario.example";
+            settings.CorreoNotificacionesEmpresa.Save(false);
             uow.TipoDocRepo.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo });
             uow.TerceroRepo.Add(new tercero { id = "C001", nombre = "TIENDA LA ESQUINA" });
             uow.TerceroRepo.Add(new tercero { id = "07", nombre = "REPRESENTANTE SIETE", esrepvend = true });
@@ -242,12 +247,29 @@ public class ConsoleTests : IDisposable
             };
             doc.itarts.Add(new itart { articuloID = "A001", cantidad = 2m, vrunit = 1500m, vrprecio = 1500m, vrtotal = 3000m, orden = 1 });
             uow.DocumentoRepo.Add(doc);
+            // a receipt of the same salesman paying an invoice: its receivable and cash accounts are typed in ctas
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "RC", nombre = "Recibo", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "FV", nombre = "Factura", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            uow.DC.cuenta.AddRange(new cuenta { codigo = "130505", nombre = "CLIENTES" }, new cuenta { codigo = "110505", nombre = "CAJA" });
+            uow.DC.ctas.Add(new ctas { cuentaID = "130505", tipocuentaEnum = TipoCuentaEnum.CuentaPorCobrar.ToString() });
+            uow.DC.ctas.Add(new ctas { cuentaID = "110505", tipocuentaEnum = TipoCuentaEnum.CajasBancos.ToString() });
+            var factura = new documento { empresaID = 1, tipo = "FV", numero = "0000000100", fecha = logfecreo.Date, terceroID = "C001", terceroID1 = "C001" };
+            var recibo = new documento
+            {
+                empresaID = 1, tipo = "RC", tipodocID = "RC", numero = "0000000456", fecha = logfecreo.Date, logfecreo = logfecreo,
+                terceroID = "C001", terceroID1 = "C001", cobradorID = "V01", estadofludoc = EstadosFludoc.RecibidoEnServidor.Codigo,
+            };
+            recibo.itcontabs.Add(new itcontab { cuentaID = "130505", credito = 50000m, documentorela = factura, detalle = "Abono factura" });
+            recibo.itcontabs.Add(new itcontab { cuentaID = "110505", debito = 50000m, detalle = "Caja" });
+            uow.DocumentoRepo.Add(factura);
+            uow.DocumentoRepo.Add(recibo);
             uow.SaveChanges();
         }
         SqliteConnection.ClearAllPools();
         var outFolder = Path.Combine(_work, "entrega") + Path.DirectorySeparatorChar;
 
-        var (code, output) = Run(null, "Vision", "IntegrarDocumentos", "northfield", outFolder);
+        await using var sendGrid = await SendGridApiHost.StartAsync(Path.Combine(_work, "correos"), 0, "SG.prueba");
+        var (code, output) = Run(new() { ["SENDGRID_API_KEY"] = "SG.prueba", ["SENDGRID_API_HOST"] = sendGrid.BaseUrl }, "Vision", "IntegrarDocumentos", "northfield", outFolder);
 
         Assert.Equal(0, code);
         var file = outFolder + "PEDIDOS_20261210_PED07" + "0000123" + ".txt";
@@ -256,6 +278,9 @@ public class ConsoleTests : IDisposable
         var line = File.ReadAllText(file);
         Assert.Contains("A001", line); // Vision's article code
         Assert.Contains("ARROZ 500G", line);
+        var recaudos = outFolder + "RECAUDOS_20261210_RC07" + "00000456" + ".txt";
+        Assert.True(File.Exists(recaudos), string.Join("\n", Logs("IntegradorVision", "").Select(File.ReadAllText)));
+        Assert.Contains("FV0000000100", File.ReadAllText(recaudos)); // the invoice paid
     }
 
     // ---- C12 ------------------------------------------------------------------------------------------
