@@ -753,7 +753,7 @@ namespace ERP.DAL.Core
             // stand-in) and the log's operation time, which the given inserts into logtransac may leave out.
             bool sqlite = Database.ProviderName == "Microsoft.EntityFrameworkCore.Sqlite";
             foreach (var versionfila in new[] { modelBuilder.Entity<documento>().Property(e => e.versionfila),
-                modelBuilder.Entity<tariva>().Property(e => e.versionfila), modelBuilder.Entity<proceso>().Property(e => e.versionfila) })
+                modelBuilder.Entity<tariva>().Property(e => e.versionfila), modelBuilder.Entity<proceso>().Property<byte[]>("versionfila") })
             {
                 if (sqlite) versionfila.HasDefaultValueSql("randomblob(8)");
                 else versionfila.HasColumnType("rowversion").ValueGeneratedOnAddOrUpdate();
