@@ -5,14 +5,14 @@ using ERP.DAL.Repositories;
 using ERP.Entities;
 using ERP.Entities.Results.Document;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using Pritetra.WelneDor.FACTUREDPROG;
 
 namespace Program.Tests;
 
 /// <summary>
 /// 021 loyalty redemption billing (W13) from a process where nothing has loaded the sales layer (ERP.Sales) yet:
-/// the pre-invoice of an order is calculated by the sales document the sales layer provides. The test covers the
-/// step before the document factory's IS_ROLEMEMBER check (a SQL Server function).
+/// the pre-invoice of an order is calculated by the sales document the sales layer provides and saved.
 /// </summary>
 public class WelneDorLoyaltyBillingTests : IDisposable
 {
@@ -27,7 +27,7 @@ public class WelneDorLoyaltyBillingTests : IDisposable
     }
 
     [Fact]
-    public async Task Redemption_order_reaches_the_sales_document_before_anything_loaded_the_sales_layer()
+    public async Task Redemption_order_is_pre_invoiced_before_anything_loaded_the_sales_layer()
     {
         int pedidoID;
         using (var uow = NewUnitOfWork())
@@ -35,7 +35,9 @@ public class WelneDorLoyaltyBillingTests : IDisposable
             var sales = new SalesCompanySettings(uow);
             sales.TipodocParaPreFacturarPedidos.Value = "PF";
             sales.TipodocParaPreFacturarPedidos.Save();
-            uow.DC.AddRange(new tipodoc { codigo = "PE", clasedoc = ClasesComprobante.Pedido.Codigo }, new tipodoc { codigo = "PF", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            uow.DC.AddRange(new tipodoc { codigo = "PE", clasedoc = ClasesComprobante.Pedido.Codigo }, new tipodoc { codigo = "PF", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, consecman = true });
+            uow.DC.AddRange(new grupoctas { id = "G1", clase = "1" }, new articulo { id = "A1", codigo = "A1", nombre = "Arroz", detalle = "Arroz", grupoctasID = "G1" },
+                new tercero { id = "C1", nombre = "Afiliado 1" }, new empresa { id = 1 });
             var pedido = new documento { tipo = "PE", numero = "7", fecha = new DateTime(2024, 3, 1), terceroID1 = "C1", fideprogramaID = 3 };
             pedido.itarts.Add(new itart { articuloID = "A1", cantidadpres = 2m, cantidad = 2m, vrprecio = 15000m, orden = 1 });
             uow.DC.Add(pedido);
@@ -48,10 +50,16 @@ public class WelneDorLoyaltyBillingTests : IDisposable
         using (var uow = NewUnitOfWork())
         {
             var manager = new BillingRedemptionLoyaltyProgramManager(BillRedemtionsLoyaltyTypeOperation.PreBillRedemptions, uow, NewUnitOfWork);
-            // the sales layer's document is built; its factory then asks SQL Server for the user's role (IS_ROLEMEMBER),
-            // which the SQLite stand-in does not have
-            var ex = await Assert.ThrowsAsync<SqliteException>(() => manager.PreBillRedemptions(new List<PedidoVentaResult> { new PedidoVentaResult { documentID = pedidoID } }));
-            Assert.Contains("IS_ROLEMEMBER", ex.Message);
+            await manager.PreBillRedemptions(new List<PedidoVentaResult> { new PedidoVentaResult { documentID = pedidoID } });
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var prefactura = uow.DC.documento.Include(d => d.itarts).Single(d => d.tipo == "PF");
+            Assert.Equal(pedidoID, prefactura.docrela1ID);
+            var item = Assert.Single(prefactura.itarts);
+            Assert.Equal(("A1", 2m), (item.articuloID, item.cantidadpres));
+            Assert.Equal((int)EstadoDocumento.PrefacturaCreada, uow.DC.itart.Single(i => i.documentID == pedidoID).estadofactuprog);
         }
     }
 }

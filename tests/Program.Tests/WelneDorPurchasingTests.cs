@@ -20,7 +20,8 @@ namespace Program.Tests;
 /// received into a purchase, the received remissions of a supplier loaded to be invoiced, the confirmed
 /// purchase-order records of the WMS taken in as a purchase of the received quantities, and an order
 /// dispatched into its invoice (up to the invoice type; the save runs the document process queue). Where the
-/// job then reaches a stored procedure (the process scheduler, EXEC), the test checks what was done before.
+/// job then reaches T-SQL the stand-in does not run (the process scheduler's claim, UPDATE dbo.proceso), the test checks
+/// what was done before.
 /// </summary>
 public class WelneDorPurchasingTests : IDisposable
 {
@@ -98,10 +99,10 @@ public class WelneDorPurchasingTests : IDisposable
             line.sel = true;
             var draft = Assert.Single(manager.GenerarOrdenesCompraPreliminar());
             Assert.Equal(("P1", "B01", "OCP"), (draft.proveedorID, draft.BodegaID, draft.tipodocID));
-            // the order is saved first; then the document process scheduler is loaded, which reads a
-            // stored procedure (EXEC) the SQLite stand-in does not have
+            // the order is saved first; then the document process scheduler claims its process with
+            // T-SQL (UPDATE dbo.proceso) the SQLite stand-in does not run
             var ex = await Assert.ThrowsAsync<SqliteException>(() => manager.CreateOrdenesCompraAsync());
-            Assert.Contains("EXEC", ex.Message);
+            Assert.Contains("dbo.proceso", ex.Message);
         }
 
         using (var uow = NewUnitOfWork())
@@ -229,10 +230,10 @@ public class WelneDorPurchasingTests : IDisposable
             var ordenRes = Assert.Single(gestion.OrdenCompraResults);
             Assert.Equal(601, ordenRes.documentoID);
             ordenRes.Sel = true;
-            // the purchase is saved first; then the pending document processes are run, which reads a
-            // stored procedure (EXEC) the SQLite stand-in does not have
+            // the purchase is saved first; then the pending document processes are claimed with T-SQL
+            // (UPDATE dbo.proceso) the SQLite stand-in does not run
             var ex = await Assert.ThrowsAsync<SqliteException>(() => gestion.ComandoCompletarRecepcion(EstadoDocumento.Completado, entradaParcial: false));
-            Assert.Contains("EXEC", ex.Message);
+            Assert.Contains("dbo.proceso", ex.Message);
         }
 
         using (var uow = NewUnitOfWork())
@@ -465,10 +466,10 @@ public class WelneDorPurchasingTests : IDisposable
             };
             manager.PediProvDetResults.Add(line);
             drafts = manager.GenerarOrdenesCompraPreliminar();
-            // the orders are saved first; then the document process scheduler is loaded, which reads a
-            // stored procedure (EXEC) the SQLite stand-in does not have
+            // the orders are saved first; then the document process scheduler claims their processes with
+            // T-SQL (UPDATE dbo.proceso) the SQLite stand-in does not run
             var ex = await Assert.ThrowsAsync<SqliteException>(() => manager.CreateOrdenesCompraAsync());
-            Assert.Contains("EXEC", ex.Message);
+            Assert.Contains("dbo.proceso", ex.Message);
         }
 
         // the draft's line is marked as crossed into a purchase order, so a second run skips it
