@@ -28,7 +28,7 @@ namespace ERP.Services.Base
         public static IServiceCollection AddNewSalesOrderService(this IServiceCollection services, string connectionString)
         {
             services.AddSingleton(_ => CreateEntityToDtoMapper());
-            services.AddTransient(_ => UnitOfWorkEFFactory.Create(DCUtil.CrearOC(connectionString, false, false)));
+            services.AddTransient(_ => UnitOfWorkEFFactory.Create(DCUtil.CrearOC(connectionString)));
             services.AddScoped(sp => new NewSalesOrderService(
                 sp.GetRequiredService<UnitOfWorkEF>(), sp, sp.GetRequiredService<IMapper>()));
             return services;

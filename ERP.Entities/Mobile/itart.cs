@@ -7,14 +7,14 @@ public partial class itart
     public long? articulobasevarianteID { get; set; }
     public string articuloID { get; set; }
     public string bodegaID { get; set; }
-    public decimal cajas { get; set; }
+    public decimal? cajas { get; set; }
     public decimal? cantcruza { get; set; }
     public decimal? cantidad { get; set; }
     public decimal? cantidadoriginal { get; set; }
     public decimal cantidadpres { get; set; }
     public decimal? cantidadrecibe { get; set; }
     public decimal? cantidadsugerida { get; set; }
-    public int catalogoID { get; set; }
+    public int? catalogoID { get; set; }
     public short causalcancelacion { get; set; }
     public int causalestadoID { get; set; }
     public string ccostoID { get; set; }
@@ -68,12 +68,12 @@ public partial class itart
     public string tareterentaID { get; set; }
     public string tarivaID { get; set; }
     public int tipoit { get; set; }
-    public decimal undsueltas { get; set; }
+    public decimal? undsueltas { get; set; }
     public decimal vrcosto { get; set; }
     public decimal vrcostototal { get; set; }
     public decimal vrcostototalrecalc { get; set; }
     public decimal vrdto { get; set; }
-    public decimal vrdtoglobal { get; set; }
+    public decimal? vrdtoglobal { get; set; }
     public decimal vribuaicui { get; set; }
     public decimal vrico { get; set; }
     public decimal vricouni { get; set; }
@@ -85,7 +85,7 @@ public partial class itart
     public decimal vrsubtotal { get; set; }
     public decimal vrtotal { get; set; }
     public decimal vrtotalconiva { get; set; }
-    public decimal vrtotalextranjero { get; set; }
+    public decimal? vrtotalextranjero { get; set; }
     public decimal vrunit { get; set; }
     public decimal? vrunitextranjero { get; set; }
     public decimal? vrvalor1 { get; set; }

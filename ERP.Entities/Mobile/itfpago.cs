@@ -9,7 +9,7 @@ public partial class itfpago
     public int? chequeID { get; set; }
     public string condipagoID { get; set; }
     public string cuotadocr { get; set; }
-    public int docrelaID { get; set; }
+    public int? docrelaID { get; set; }
     public int documentID { get; set; }
     public DateTime? fechaven { get; set; }
     public string fpagoID { get; set; }
