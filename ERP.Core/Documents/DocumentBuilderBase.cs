@@ -519,13 +519,13 @@ namespace ERP.Core
         }
 
         /// <summary>
-        /// Payment of a payment condition: the condition's method (its fpago, loaded or read by fpagoID), the
+        /// Payment of a payment condition: the condition's method (read by fpagoID in this unit of work, else its fpago), the
         /// condition and its term (due date = document date + term); the value as in <see cref="AddItfpago(fpago, decimal)"/>.
         /// </summary>
         public itfpago AddItfpago(condipago cp, decimal valor = 0m)
         {
             if (cp == null) throw new ArgumentNullException(nameof(cp));
-            var fp = cp.fpago ?? (string.IsNullOrEmpty(cp.fpagoID) ? null : UOW.Repo<fpago>().Get(f => f.codigo == cp.fpagoID));
+            var fp = string.IsNullOrEmpty(cp.fpagoID) ? cp.fpago : UOW.Repo<fpago>().Get(f => f.codigo == cp.fpagoID);
             var itf = AddItfpago(fp, valor);
             itf.condipagoID = cp.codigo;
             SetPlazofpago(cp.plazo, itf);
