@@ -4,7 +4,7 @@ namespace ERP.DAL.Core
 {
     /// <summary>
     /// Fixed-asset transactions of a document summed per transaction type, asset group, data area,
-    /// counter account and third party (procedure GetItTransActivoResumido).
+    /// counter account and third party (read by GetItTransActivoResumido).
     /// </summary>
     public class ItTransActivoResumidoResult
     {

@@ -7,7 +7,7 @@ public partial class VisionPedidoResult
     public decimal cantidadpres { get; set; }
     public string clienteID { get; set; }
     public string codbar { get; set; }
-    public bool codigo { get; set; }
+    public int codigo { get; set; }
     public string detalle { get; set; }
     public DateTime fecha { get; set; }
     public string listprecioID { get; set; }

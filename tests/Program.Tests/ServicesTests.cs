@@ -267,9 +267,6 @@ public class ServicesTests : IDisposable
         }
         using var service = new SalesOrderService(Context(), 10);
         service.CreateUoW = () => UnitOfWorkEFFactory.Create(Context());
-        // no promotions in force, no queued process tasks
-        service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetPromocionesVigentes (id INTEGER)");
-        service.OC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetQueueTasksSchedulerResults (id INTEGER)");
         var responses = await service.Post(new ERP.Entities.Integration.PedidoVenta
         {
             tipo = "PE", numero = "55", fecha = "2024-03-01", fechacreacion = new DateTime(2024, 3, 1), terceroID1 = "C1", areadatosID = 1,

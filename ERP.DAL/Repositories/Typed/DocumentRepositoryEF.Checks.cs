@@ -967,7 +967,7 @@ namespace ERP.DAL
         /// <summary>
         /// The lines of the documents of the class clasedoc (not voided) dated between two dates (each bound when given), for the
         /// Vision order file, in date, document and line order: the document's customer (terceroID1), type, number, date,
-        /// salesman; the line's warehouse (else the document's), article, barcode (articulo.codbarra), detail (else the article's
+        /// salesman; the line's number (orden), warehouse (else the document's), article, barcode (articulo.codbarra), detail (else the article's
         /// name), unit (articulo.nombrepres), quantity (cantidadpres), unit price, VAT rate, percentage and value, total and
         /// price list (else the document's).
         /// </summary>
@@ -986,6 +986,7 @@ namespace ERP.DAL
                  tipo = d.tipo,
                  numero = d.numero,
                  articuloID = i.articuloID,
+                 codigo = i.orden,
                  codbar = a.codbarra,
                  detalle = i.detalle ?? a.nombre,
                  nombrepres = a.nombrepres,

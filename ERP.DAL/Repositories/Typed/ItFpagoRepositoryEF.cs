@@ -39,7 +39,7 @@ namespace ERP.DAL
         }
 
         /// <summary>
-        /// The detail of a cash receipt for the Vision file: one row per document it pays (its accounting lines with a docrelaID),
+        /// The detail of a cash receipt for the Vision file: one row per document it pays (docrelaID: its accounting lines with a docrelaID),
         /// with the third party and detail of its first line, the paid document's type, number and due date (fechavence) and
         /// the lines' credit less debit (vrfpago), in line order.
         /// </summary>
@@ -52,6 +52,7 @@ namespace ERP.DAL
                           select new { l.docrelaID, l.terceroID, l.detalle, l.credito, l.debito, r.tipo, r.numero, r.fechavence }).ToList();
             return lineas.GroupBy(l => l.docrelaID).Select(g => new VisionReciboCajaResult
             {
+                docrelaID = g.Key.Value,
                 terceroID = g.First().terceroID,
                 detalle = g.First().detalle,
                 tipodocrela = g.First().tipo,
@@ -63,7 +64,7 @@ namespace ERP.DAL
 
         /// <summary>
         /// The cash receipts (documents of the class clasedoc, not voided) dated between two dates (each bound when given) for
-        /// the Vision file, in date order: type, number, date, class, third party (terceroID1), collector, discount (vrdto) and
+        /// the Vision file, in date order: id (documentID), type, number, date, class, third party (terceroID1), collector, discount (vrdto) and
         /// the sum of their payments (vrfpago).
         /// </summary>
         public List<VisionReciboCajaResult> GetItfpagoParaVision(string clasedoc, DateTime? fechaDesde, DateTime? fechaHasta)
@@ -77,6 +78,7 @@ namespace ERP.DAL
             var pagos = DC.itfpago.AsNoTracking().Where(f => ids.Contains(f.documentID)).Select(f => new { f.documentID, f.vrfpago }).ToList().ToLookup(f => f.documentID, f => f.vrfpago);
             return recibos.Select(r => new VisionReciboCajaResult
             {
+                documentID = r.id,
                 tipo = r.tipo,
                 numero = r.numero,
                 fecha = r.fecha,

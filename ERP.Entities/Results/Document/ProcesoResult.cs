@@ -1,7 +1,7 @@
 namespace ERP.Entities.Results.Document;
 
 /// <summary>
-/// A scheduled task (proceso) in the queue (procedure GetQueueTasksSchedulerResults): id, parent, state,
+/// A scheduled task (proceso) in the queue (read by ProcesoRepositoryEF.GetQueueTasksSchedulerResults): id, parent, state,
 /// JSON parameters and row version, with what the task manager fills in (type, label, state name, the
 /// document configuration read from the parameters, new state and result after running).
 /// </summary>

@@ -5,8 +5,8 @@ public partial class VisionReciboCajaResult
     public string clasedoc { get; set; }
     public string cobradorID { get; set; }
     public string detalle { get; set; }
-    public bool docrelaID { get; set; }
-    public bool documentID { get; set; }
+    public int docrelaID { get; set; }
+    public int documentID { get; set; }
     public DateTime fecha { get; set; }
     public DateTime fechaven { get; set; }
     public string numero { get; set; }
