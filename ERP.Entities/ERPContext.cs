@@ -612,8 +612,8 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<documento>().HasOne(e => e.taretecree).WithMany().HasForeignKey(e => e.taretecreeID);
             modelBuilder.Entity<documento>().HasOne(e => e.tareteiva).WithMany().HasForeignKey(e => e.tarete_ivaID);
             modelBuilder.Entity<documento>().HasOne(e => e.tarica).WithMany().HasForeignKey(e => e.taricaID);
-            modelBuilder.Entity<documento>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
-            modelBuilder.Entity<documento>().HasOne(e => e.tercero1).WithMany().HasForeignKey(e => e.terceroID1);
+            modelBuilder.Entity<documento>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID1);
+            modelBuilder.Entity<documento>().HasOne(e => e.tercero1).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<documento>().HasOne(e => e.tipodoc).WithMany().HasForeignKey(e => e.tipo);
             modelBuilder.Entity<documento>().HasOne(e => e.vendedor).WithMany().HasForeignKey(e => e.vendedorID);
             modelBuilder.Entity<dpto>().HasOne(e => e.pais).WithMany().HasForeignKey(e => e.paisID).HasPrincipalKey(e => e.codigo);

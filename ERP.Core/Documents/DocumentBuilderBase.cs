@@ -63,6 +63,7 @@ namespace ERP.Core
             if (doc == null) throw new ArgumentNullException(nameof(doc));
             IsNewDocument = doc.id == 0;
             if (doc.tipodoc == null && !string.IsNullOrEmpty(doc.tipo)) doc.tipodoc = LoadTipodoc(doc.tipo);
+            doc.terceroID1 ??= doc.tercero?.id;
             InitializeRepositories();
             InitializeDocumentBuilder();
             SetDocumento(doc);

@@ -364,7 +364,7 @@ public class ConsoleTests : IDisposable
         Assert.Contains(db.DC.terdircontactrela, r => r.tercerobaseID == cliente.tercerobaseID && r.dircontactbaseID == direccion.dircontactbaseID);
         var pedido = db.DC.documento.SingleOrDefault(d => d.tipodocID == "PEF1");
         Assert.True(pedido != null, html);
-        Assert.Equal("1017000111", pedido.terceroID);
+        Assert.Equal("1017000111", pedido.terceroID1);
         Assert.Equal(("00077", 1m), db.DC.itart.Where(i => i.documentID == pedido.id).Select(i => new { i.articuloID, i.cantidad }).AsEnumerable().Select(i => (i.articuloID, i.cantidad)).Single());
     }
 
@@ -471,7 +471,7 @@ public class ConsoleTests : IDisposable
         var pedidos = db.DC.documento.Where(d => d.tipodocID == "PW").OrderBy(d => d.numexterno).ToList();
         Assert.True(pedidos.Count == 3, output + string.Join("\n", Logs("IntegradorWoocommerce", "").Select(File.ReadAllText)));
         Assert.Equal(new[] { "9001", "9002", "9003" }, pedidos.Select(d => d.numexterno));
-        Assert.Equal(new[] { "71", "72", "71" }, pedidos.Select(d => d.terceroID));
+        Assert.Equal(new[] { "71", "72", "71" }, pedidos.Select(d => d.terceroID1));
         var linea = db.DC.itart.Single(i => i.documentID == pedidos[0].id);
         Assert.Equal(("SKU1", 2m, 1500m), (linea.articuloID, linea.cantidadpres, linea.vrunit));
         var cliente = db.DC.tercero.Single(t => t.id == "71");
