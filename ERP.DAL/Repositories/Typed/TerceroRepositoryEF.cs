@@ -48,6 +48,14 @@ namespace ERP.DAL
                 .ToList();
         }
 
+        /// <summary>What is owed on the documents due before the date.</summary>
+        private static decimal Vencido(List<(decimal Saldo, DateTime Vence)> saldos, DateTime vencidoAntesDe) =>
+            saldos.Where(s => s.Saldo > 0 && s.Vence < vencidoAntesDe).Sum(s => s.Saldo);
+
+        /// <summary>The codes of a comma-separated list; null when it is empty.</summary>
+        private static List<string> Lista(string codigos) => string.IsNullOrWhiteSpace(codigos) ? null
+            : codigos.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
+
         /// <summary>Date the customer's credit limit expires, if any (cliente.fechaexpiracupo).</summary>
         public DateTime? GetExpiraCupo(string terceroID)
         {
@@ -63,8 +71,7 @@ namespace ERP.DAL
             var saldos = SaldosCXCPorDocumento(terceroID);
             if (pasado)
                 return saldos.Sum(s => s.Saldo);
-            DateTime vencidoAntesDe = DateTime.Today.AddDays(-diasVencimiento);
-            return saldos.Where(s => s.Saldo > 0 && s.Vence < vencidoAntesDe).Sum(s => s.Saldo);
+            return Vencido(saldos, DateTime.Today.AddDays(-diasVencimiento));
         }
 
         /// <summary>
@@ -114,7 +121,7 @@ namespace ERP.DAL
                 Calificacion = cliente?.calificacion,
                 FechaExpira = cliente?.fechaexpiracupo,
                 SaldoCartera = saldo,
-                CarteraVencida = saldos.Where(s => s.Saldo > 0 && s.Vence < vencidoAntesDe).Sum(s => s.Saldo),
+                CarteraVencida = Vencido(saldos, vencidoAntesDe),
                 Cupodisponible = cupo - (saldo - vrPagoCreditoAlmacenado) - vrPagoCredito,
                 PermitidoTemporalFacturarConCarteraVencida = cliente?.permcartvencidatmp ?? false,
             };
@@ -138,8 +145,7 @@ namespace ERP.DAL
         /// </summary>
         public SaldosCXCPTer_Result GetSaldoCarteraTerDoc(int? documentoID, string terceroID, string cuentas)
         {
-            var ctas = !string.IsNullOrWhiteSpace(cuentas) ? cuentas.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList()
-                : new CuentaRepositoryEF(Context).GetCtasPorTipo(ERP.Constants.TipoCuentaEnum.CxC);
+            var ctas = Lista(cuentas) ?? new CuentaRepositoryEF(Context).GetCtasPorTipo(ERP.Constants.TipoCuentaEnum.CxC);
             var lineas = DC.itcontab.AsNoTracking()
                 .Where(i => i.terceroID == terceroID && ctas.Contains(i.cuentaID) && !i.documento.anulado && (i.docrelaID ?? i.documentID) == documentoID)
                 .Select(i => new { i.cuentaID, i.tdr, i.numdocr, i.cuotadocr, i.debito, i.credito })
@@ -167,8 +173,6 @@ namespace ERP.DAL
             string ciudades, string documentos, int? p1, int? p2, int? p3, int? p4, int? p5, bool? vencidas, bool? novencidas, bool? vercuota,
             int? dias, string tipolike, object areadatosID, object empresaID, bool? vercarterasuc, string asunto, string mensaje, string cuentaEmpresa, string ctaCR)
         {
-            static List<string> Lista(string codigos) => string.IsNullOrWhiteSpace(codigos) ? null
-                : codigos.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList();
             var ctas = Lista(cuentas) ?? new List<string>();
             var ters = Lista(terceros);
             var ccos = Lista(ccostos);
