@@ -782,8 +782,6 @@ namespace ERP.Core
                 CalcularDiferenciaVrfpago();
             }
             PrepararParaGuardar();
-            if (IsNewDocument && DocumentoRep.GetRepositoryEntityState(Documento) != RepositoryEntityState.Added)
-                DocumentoRep.Add(Documento);
             Fennetix.Common.Data.Core.Repositories.IDbTransaction tx = crearEnTransaccionSql ? UOW.BeginTransaction() : null;
             try
             {
@@ -804,7 +802,7 @@ namespace ERP.Core
             return true;
         }
 
-        /// <summary>Order of the detail rows and audit fields before saving.</summary>
+        /// <summary>Order of the detail rows, audit fields and, for a new document, its place in the unit of work before saving.</summary>
         protected virtual void PrepararParaGuardar()
         {
             int orden = 1;
@@ -818,6 +816,8 @@ namespace ERP.Core
                 Documento.logfecreo ??= DateTime.Now;
                 Documento.logpcname ??= MachineName;
             }
+            if (IsNewDocument && DocumentoRep.GetRepositoryEntityState(Documento) != RepositoryEntityState.Added)
+                DocumentoRep.Add(Documento);
         }
 
         /// <summary>The elements that rebuild this builder (draft).</summary>

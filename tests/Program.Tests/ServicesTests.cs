@@ -200,9 +200,9 @@ public class ServicesTests : IDisposable
         Assert.Equal(("A1", "A1", "Arroz"), (article.id, article.articulobase.codigo, article.detalle));
     }
 
-    // V5: sales-order intake with 020's EntityToDtoProfile registered
+    // V5: sales-order intake with 020's EntityToDtoProfile registered: the state of an order line, and a new order
     [Fact]
-    public async Task V5_sales_order_service_reports_the_state_of_an_order_line()
+    public async Task V5_sales_order_service_reports_the_state_of_an_order_line_and_creates_an_order()
     {
         using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CrearOC(ErpConnectionString, false, false)))
         {
@@ -222,6 +222,40 @@ public class ServicesTests : IDisposable
         Assert.Equal(1, status.Position);
         Assert.Null(await service.GetProductStatus("0000000100", 2));
         Assert.Null(await service.GetProductStatus("0000000999", 1));
+
+        // a new order for a known customer: the customer takes the city of the order's code (57 + code)
+        using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CrearOC(ErpConnectionString, false, false)))
+        {
+            // manual numbering: the order keeps the number it comes with (the automatic one is a T-SQL update)
+            uow.DC.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "B1", consecman = true });
+            uow.DC.empresa.Add(new empresa { id = 1, nombre = "Empresa", NumDecimalesCant = 2 });
+            uow.DC.areadatos.Add(new areadatos { id = 1, codigo = "AD", empresaID = 1 });
+            uow.DC.bodega.Add(new bodega { codigo = "B1", nombre = "Principal" });
+            uow.DC.listprecio.Add(new listprecio { codigo = "002" });
+            uow.DC.tariva.Add(new tariva { codigo = "19", piva = 19m });
+            uow.DC.ciudad.Add(new ciudad { codigo = "11001", nombre = "Bogotá" });
+            uow.DC.fpago.Add(new fpago { codigo = "01", detalle = "Efectivo" });
+            uow.DC.tercero.Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno", ciudadID = "05001" });
+            uow.DC.cliente.Add(new cliente { id = "C1", listprecioID = "002" });
+            uow.DC.tercero.Add(new tercero { id = "V1", nombre = "Vendedor Uno", nombrecompleto = "Vendedor Uno" });
+            uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", detalle = "Artículo A1", tipo = "A", tarivaID = "19", grupoctas = new grupoctas { id = "G1", clase = "1" }, articulobase = new articulobase { id = 1L, codigo = "A1" } });
+            await uow.SaveAsync();
+        }
+        var created = await service.Create(new ERP.Entities.DTO.SalesHeaderDto
+        {
+            SalesType = "PE", SalesNumber = "200", SalesDate = new DateTime(2024, 3, 1), CustomerId = "C1", CustomerName = "Cliente Uno", SalesPersonId = "V1", DataAreaCode = "AD",
+            ProductLines = new() { new() { Position = 1, ProductVariantId = "A1", UomQty = 2m, UomFactor = 1m, UnitPrice = 10m, WarehouseId = "B1", ExtraData = "[{\"CodCiudad\":\"5711001\"}]" } },
+            PaymentLines = new() { new() { Position = 1, PaymentMethodId = "01", Amount = 23.8m } },
+        });
+        Assert.True(created.Success, created.Message);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        Assert.Equal("11001", check.tercero.AsNoTracking().Single(t => t.id == "C1").ciudadID);
+        // the order is stored under its padded number for the customer and seller, with its line; its single payment
+        // takes the order's total (20, the line comes with no tax)
+        var order = check.documento.AsNoTracking().Single(d => d.id == created.Data);
+        Assert.Equal(("PE", "0000000200", "C1", "V1"), (order.tipo, order.numero, order.terceroID1, order.vendedorID));
+        Assert.Equal(2m, check.itart.AsNoTracking().Single(i => i.documentID == order.id).cantidad);
+        Assert.Equal(20m, check.itfpago.AsNoTracking().Single(f => f.documentID == order.id).vrfpago);
     }
 
     // V5: a sales order posted through the integration API asking for the automatic purchase order, behind the gate: the
