@@ -815,9 +815,8 @@ namespace ERP.Core
             {
                 Documento.logfecreo ??= DateTime.Now;
                 Documento.logpcname ??= MachineName;
+                if (DocumentoRep.GetRepositoryEntityState(Documento) != RepositoryEntityState.Added) DocumentoRep.Add(Documento);
             }
-            if (IsNewDocument && DocumentoRep.GetRepositoryEntityState(Documento) != RepositoryEntityState.Added)
-                DocumentoRep.Add(Documento);
         }
 
         /// <summary>The elements that rebuild this builder (draft).</summary>
