@@ -450,8 +450,8 @@ public class SalesTests : IDisposable
     {
         using (var seed = NewUnitOfWork())
         {
-            // P1 owes purchase FC-1 (700 left of 1000) and has paid FC-2; P3 owes FC-3 but is not asked for.
-            foreach (var (numero, tercero, credito, debito) in new[] { ("1", "P1", 1000m, 300m), ("2", "P1", 500m, 500m), ("3", "P3", 900m, 0m) })
+            // P1 owes purchase FC-1 (700 left of 1000) and has paid FC-2; P3 owes FC-3 (900); P4 owes FC-4 but is not asked for.
+            foreach (var (numero, tercero, credito, debito) in new[] { ("1", "P1", 1000m, 300m), ("2", "P1", 500m, 500m), ("3", "P3", 900m, 0m), ("4", "P4", 100m, 0m) })
             {
                 var compra = new documento { tipo = "FC", numero = numero, fecha = new DateTime(2026, 1, 20), fechavence = new DateTime(2026, 3, 1), terceroID1 = tercero, empresaID = 1 };
                 compra.itcontabs.Add(new itcontab { cuentaID = "2205", terceroID = tercero, credito = credito, orden = 1 });
@@ -462,8 +462,9 @@ public class SalesTests : IDisposable
         }
         using var uow = NewUnitOfWork();
         var vm = new ERP.Sales.ViewModels.PaymentsManagerViewModel(uow, NewUnitOfWork);
-        await vm.LoadPaymentsResults(new DateTime(2026, 1, 1), vm.FechaPerfinUltimoDiaMes(new DateTime(2026, 2, 10)), "2205", "P1,P2", null, null, null,
+        await vm.LoadPaymentsResults(new DateTime(2026, 1, 1), vm.FechaPerfinUltimoDiaMes(new DateTime(2026, 2, 10)), "2205", "P1,P2,P3", null, null, null,
             30, 60, 90, 120, 180, null, null, null, 15, null, null, null, null, null, null, "110505", null);
-        Assert.Single(vm.paymentsResults);
+        Assert.Equal(new[] { ("P1", 700m, new DateTime(2026, 3, 1)), ("P3", 900m, new DateTime(2026, 3, 1)) },
+            vm.paymentsResults.OrderBy(r => r.terceroID).Select(r => (r.terceroID, r.saldo ?? 0, r.fechavence)));
     }
 }

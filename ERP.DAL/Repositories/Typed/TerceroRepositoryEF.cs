@@ -194,7 +194,7 @@ namespace ERP.DAL
                 .Where(g => g.Sum(l => l.credito - l.debito) != 0)
                 .Where(g => vencidas != true || vences.GetValueOrDefault(g.Key.docID) < corte)
                 .Where(g => novencidas != true || vences.GetValueOrDefault(g.Key.docID) >= corte)
-                .Select(g => new PaymentsResult())
+                .Select(g => new PaymentsResult { terceroID = g.Key.terceroID, docrelaID = g.Key.docID, saldo = g.Sum(l => l.credito - l.debito), fechavence = vences.GetValueOrDefault(g.Key.docID) })
                 .ToList();
         }
 
