@@ -3,6 +3,6 @@ namespace ERP.Constants;
 /// <summary>Tipo de forma de pago (fpago.tipo).</summary>
 public enum TipoFormaPago
 {
-    Credito = 0,
-    Efectivo = 1,
+    Credito = 1,
+    Efectivo = 0,
 }

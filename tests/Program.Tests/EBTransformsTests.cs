@@ -53,10 +53,10 @@ public class EBTransformsTests : IDisposable
 
     /// <summary>
     /// A company in Bogotá and a sales invoice FV 0000001001 to a legal-person customer (NIT 900123456-7),
-    /// two units of rice at 50,000 with 19% VAT, paid in cash. withEmail false leaves the customer
+    /// two units of rice at 50,000 with 19% VAT, paid in cash (credit: on 30 days' credit). complete false leaves the customer
     /// without e-mail and city.
     /// </summary>
-    private async Task<int> SeedSalesInvoice(UnitOfWorkEF uow, bool complete = true)
+    private async Task<int> SeedSalesInvoice(UnitOfWorkEF uow, bool complete = true, bool credit = false)
     {
         var dc = uow.DC;
         dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800.100.200-1", direccion = "Calle 1 # 2-3", telefono1 = "6011234567", ciudadID = "11001", regimen = ClasesRegimen.Comun.Codigo, email = "facturacion@empresa.example" });
@@ -71,14 +71,16 @@ public class EBTransformsTests : IDisposable
         dc.Add(new tipodoc { codigo = "FV", nombre = "Factura de venta", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo, prefijoresol = "SETP", resoldian = "18760000001", resoldesde = "1", resolhasta = "5000", fechresol = new DateTime(2024, 1, 1), fechresolhasta = new DateTime(2025, 12, 31), resolclaveelectro = "fc8eac422eba16e22ffd8c6f94b3f40a6e38162c" });
         dc.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz 500 g" });
         dc.Add(new tariva { codigo = "19", nombre = "IVA 19%", piva = 19m });
-        dc.Add(new fpago { codigo = "EF", detalle = "Efectivo", tipo = (int)TipoFormaPago.Efectivo, tipopago = (int)TipoPago.Efectivo });
+        var forma = credit ? new fpago { codigo = "CR", detalle = "Crédito 30 días", tipo = (int)TipoFormaPago.Credito }
+            : new fpago { codigo = "EF", detalle = "Efectivo", tipo = (int)TipoFormaPago.Efectivo, tipopago = (int)TipoPago.Efectivo };
+        dc.Add(forma);
         var doc = new documento
         {
             tipo = "FV", tipodocID = "FV", numero = "0000001001", fecha = new DateTime(2024, 3, 1, 10, 30, 0), terceroID1 = "900123456", empresaID = 1,
             vrsubtotal = 100000m, vriva = 19000m, vrtotal = 119000m, observac = "Entrega en bodega",
         };
         doc.itarts.Add(new itart { articuloID = "A1", cantidad = 2m, vrunit = 50000m, vrtotal = 100000m, piva = 19m, vriva = 19000m, tarivaID = "19", orden = 1 });
-        doc.itfpagos.Add(new itfpago { fpagoID = "EF", vrfpago = 119000m, orden = 1, plazo = 30, fechaven = new DateTime(2024, 3, 31) });
+        doc.itfpagos.Add(new itfpago { fpagoID = forma.codigo, vrfpago = 119000m, orden = 1, plazo = 30, fechaven = new DateTime(2024, 3, 31) });
         dc.Add(doc);
         await uow.SaveAsync();
         return doc.id;
@@ -184,8 +186,9 @@ public class EBTransformsTests : IDisposable
     public async Task E2_the_Oblelor_loader_writes_the_documents_plain_text_and_reports_a_failed_transport()
     {
         int id;
+        using (var seed = NewUnitOfWork())
+            id = await SeedSalesInvoice(seed, credit: true);
         using var uow = NewUnitOfWork();
-        id = await SeedSalesInvoice(uow);
         // The loader's binding is HTTPS only: a plain-HTTP address fails at the transport, after the
         // document's plain text has been built and written to the loader's log.
         var connection = new ElectronicInvoicingConnection { UrlWebService = baseUrl + "ws/cfd", UserName = "usuario", Password = "clave", NumberIdThird = "800100200", Ambiente = 1 };
@@ -203,6 +206,9 @@ public class EBTransformsTests : IDisposable
             Assert.Contains("900123456", text);
             Assert.Contains("Arroz 500 g", text);
             Assert.Contains("[@@CRLF]", text);
+            // The 30-day credit invoice: the header's FormaPago 2 (credit), Dias_Pago 30 and Metodo_Pago ZZZ (mutual agreement).
+            var header = text.Split("-TEXTO PLANO-")[1].Split("[@@CRLF]")[0].Split('|');
+            Assert.Equal(("2", "30", "ZZZ"), (header[28], header[82], header[188]));
             using var db = DCUtil.CreateOC2($"Data Source={dbPath};Foreign Keys=False");
             Assert.Null(db.Set<documento>().AsNoTracking().Single(d => d.id == id).cufe);
         }

@@ -3,7 +3,7 @@ namespace ERP.Entities.Results.Document;
 /// <summary>A form-of-payment line (itfpago with its fpago) of a document, as the electronic-billing transforms read it (010).</summary>
 public partial class ItFpagoForElectronicBillingResult
 {
-    /// <summary>fpago.tipo: the ERP.Constants.TipoFormaPago value (0 credit, 1 cash ...).</summary>
+    /// <summary>fpago.tipo: the ERP.Constants.TipoFormaPago value (0 cash, 1 credit).</summary>
     public int tipo { get; set; }
     /// <summary>fpago.tipopago: the ERP.Constants.TipoPago value, when the form names one.</summary>
     public int? tipopago { get; set; }
