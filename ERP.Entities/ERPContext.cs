@@ -677,7 +677,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<itimptorete>().HasOne(e => e.itart).WithMany().HasForeignKey(e => e.itartID);
             modelBuilder.Entity<itimptorete>().HasOne(e => e.tarete).WithMany().HasForeignKey(e => e.tareteID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonomina).WithMany().HasForeignKey(e => e.conceptoID);
-            modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany().HasForeignKey(e => e.novedadID);
+            modelBuilder.Entity<itnomi>().HasOne(e => e.conceptonov).WithMany().HasForeignKey(e => e.novedadID).IsRequired(false);
             modelBuilder.Entity<itnomi>().HasOne(e => e.contrato).WithMany().HasForeignKey(e => e.contratoID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.tercero).WithMany().HasForeignKey(e => e.terceroID);
             modelBuilder.Entity<itnomi>().HasOne(e => e.docrela).WithMany().HasForeignKey(e => e.docrelaID);

@@ -147,7 +147,7 @@ public class WelneDorPayrollTests : IDisposable
     private static itnomi Line(DocNomina doc, string concepto) => doc.Documento.itnomis.Single(i => i.conceptoID == concepto);
 
     [Fact]
-    public async Task W6_half_month_payroll_is_liquidated_from_the_tables_and_saved()
+    public async Task W6_half_month_payroll_is_liquidated_from_the_tables_saved_and_posted_up_to_the_payroll_results_procedure()
     {
         SembrarNomina(2000000m);
         int id;
@@ -174,6 +174,13 @@ public class WelneDorPayrollTests : IDisposable
         {
             Assert.Equal(new[] { 40000m, 40000m, 81000m, 1000000m }, uow.DC.itnomi.Where(i => i.documentID == id).Select(i => i.valor).ToList().OrderBy(v => v));
             Assert.Equal(9, uow.DC.formula.Count());   // the concepts' formulas were not inserted again
+        }
+
+        // W3: its posting reads its lines, none from a novelty, and goes on to the procedure GetNomiResuLiquidaNomina
+        using (var uow = NewUnitOfWork())
+        {
+            var error = Assert.ThrowsAny<SqliteException>(() => contabUtil.Imputar(id, ClasesComprobante.Nomina.Codigo, true, NewUnitOfWork, uow));
+            Assert.Contains("EXEC", error.Message);
         }
     }
 
