@@ -240,8 +240,8 @@ public class WelneDorDocumentsTests : IDisposable
             Assert.Equal(2380m, lines.Where(l => l.cuentaID == "110505").Sum(l => l.debito));
             Assert.Equal(2000m, lines.Where(l => l.cuentaID == "413505").Sum(l => l.credito));
             Assert.Equal(380m, lines.Where(l => l.cuentaID == "240805").Sum(l => l.credito));
-            Assert.Equal(1200m, lines.Where(l => l.cuentaID == "613505").Sum(l => l.debito + l.credito));
-            Assert.Equal(1200m, lines.Where(l => l.cuentaID == "143505").Sum(l => l.debito + l.credito));
+            Assert.Equal(1200m, lines.Where(l => l.cuentaID == "613505").Sum(l => l.debito));
+            Assert.Equal(1200m, lines.Where(l => l.cuentaID == "143505").Sum(l => l.credito));
             Assert.True(uow.DC.documento.Single(d => d.id == id).imputado);
 
             var compra = uow.DC.itcontab.Where(l => l.documentID == compraID).ToList();

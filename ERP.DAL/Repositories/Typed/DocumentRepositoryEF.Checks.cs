@@ -767,6 +767,8 @@ namespace ERP.DAL
             foreach (var d in docs)
             {
                 var tipo = Find(tipos, d.tipo);
+                // a sale's items leave the inventory: their cost (stored with the sign of the item's quantity) goes with that exit's sign
+                var salida = ERP.Constants.ClasesComprobante.Coleccion[tipo?.clasedoc]?.Enumeracion is ERP.Constants.ClaseComprobanteEnum.FacturaVenta or ERP.Constants.ClaseComprobanteEnum.RemisionPorVentaRealizada;
                 var tercero = Find(terceros, d.terceroID1);
                 var tarete = Find(taretes, d.tareteID);
                 var taretecree = Find(taretes, d.taretecreeID);
@@ -893,7 +895,7 @@ namespace ERP.DAL
                         CtaIvaDevCompraID = tariva?.ctaivadevcompraID,
                         CtaIvaAsumidoID = tariva == null ? null : CuentaID(tariva.ctaivaasumidoID),
                         TarIvaCtaIvaConsumoID = tariva == null ? null : CuentaID(tariva.ctaivaconsumoID),
-                        VrCostoTotal = i.vrcostototal,
+                        VrCostoTotal = salida ? -i.vrcostototal : i.vrcostototal,
                         VrDto = i.vrdto,
                         VrIbuaIcui = i.vribuaicui,
                         VrIco = i.vrico,
