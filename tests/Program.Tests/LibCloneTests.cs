@@ -4,8 +4,8 @@ namespace Program.Tests;
 
 /// <summary>
 /// CloneTo (Fennetix.Common.Serialization): copy into another type by member names, deep, with
-/// excluded members left out, navigation members left to the caller unless the graph is asked for,
-/// and sequences cloned element by element.
+/// excluded members left out, navigation members left to the caller unless the graph is asked for
+/// or the copy is into the source's own type, and sequences cloned element by element.
 /// </summary>
 public class LibCloneTests
 {
@@ -46,6 +46,10 @@ public class LibCloneTests
         LineTarget partial = src.CloneTo<LineTarget>(excludedProps: new[] { "nombre" });
         Assert.Null(partial.nombre);
         Assert.Equal(1, partial.id);
+
+        LineSource sameType = child.CloneTo<LineSource>();   // into its own type the nested objects come too
+        Assert.Equal("doc", sameType.padre?.nombre);
+        Assert.NotSame(src, sameType.padre);
 
         LineTarget full = src.CloneTo<LineTarget>(prepareForTransport: true);
         Assert.Equal("hijo", Assert.Single(full.hijos).nombre);

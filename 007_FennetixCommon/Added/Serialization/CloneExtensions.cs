@@ -14,11 +14,12 @@ namespace Fennetix.Common.Serialization
     /// Copies an object (or each object of a sequence) into a new object of another type, member by
     /// member name (case-insensitive), through a JSON round trip, so the copy shares no reference
     /// with the source.
-    /// <para>A plain call copies only the scalar members (value types, strings and arrays/lists of
+    /// <para>A plain call into another type copies only the scalar members (value types, strings and arrays/lists of
     /// them, byte[] included): navigation members (nested objects and lists of objects) are not read
     /// and the target keeps its own (for example the empty collections its constructor creates), so
     /// callers attach the children themselves.</para>
-    /// <para><c>prepareForTransport</c> and <c>fullClone</c> copy the whole graph, nested objects and
+    /// <para><c>prepareForTransport</c> and <c>fullClone</c>, and a plain copy into the source's own
+    /// type (a lazy-loading proxy is of another type), copy the whole graph, nested objects and
     /// lists too, into the target members' types; a reference back to an object already on the path
     /// is left null, so the copy has no cycles and can be serialized and sent.</para>
     /// <para><c>isODataQuery</c>: the source comes from a query (an entity, maybe a lazy-loading
@@ -81,7 +82,7 @@ namespace Fennetix.Common.Serialization
             if (source == null) {
                 return default;
             }
-            bool graph = (prepareForTransport || fullClone) && !isODataQuery;
+            bool graph = (prepareForTransport || fullClone || source.GetType() == typeof(T)) && !isODataQuery;
             JsonObject node = ToNode(source, graph, ignoreErrorOnCopySource);
 
             if (excludedProps != null) {
