@@ -14,7 +14,7 @@ public partial class articulo
     public string articuloID { get; set; }
     public int articuloPadreID { get; set; }
     public int articuloTipoID { get; set; }
-    public int artkits_kitID { get; set; }
+    public List<artkit> artkits_kitID { get; set; } = new List<artkit>();
     public bool caduca { get; set; }
     public string campoLibre6 { get; set; }
     public decimal cantpeso { get; set; }

@@ -3,7 +3,7 @@ namespace ERP.Entities.Mobile;
 public partial class documento
 {
     public tercero agente { get; set; }
-    public int areadatos { get; set; }
+    public areadatos areadatos { get; set; }
     public cheque cheque { get; set; }
     public string ciudad { get; set; }
     public bool EsNuevoDoc { get; set; }
@@ -15,7 +15,7 @@ public partial class documento
     public string pais { get; set; }
     public placa placa { get; set; }
     public alca planentrega { get; set; }
-    public decimal precio { get; set; }
+    public precio precio { get; set; }
     public tercero tercero1 { get; set; }
     public tipodoc tipodoc { get; set; }
     public int id { get; set; }

@@ -56,6 +56,6 @@ public partial class tercero
     public string telefono { get; set; }
     public string telefono2 { get; set; }
     public long? tercerobaseID { get; set; }
-    public string tervend_cliente { get; set; }
+    public List<tervend> tervend_cliente { get; set; } = new List<tervend>();
     public string tipoctabanco { get; set; }
 }
