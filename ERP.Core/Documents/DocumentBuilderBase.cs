@@ -86,6 +86,9 @@ namespace ERP.Core
             doc.itarts = new List<itart>(elements.Itarts ?? doc.itarts?.ToList() ?? new List<itart>());
             doc.itfpagos = new List<itfpago>(elements.Itfpagos ?? doc.itfpagos?.ToList() ?? new List<itfpago>());
             SetDocumento(doc);
+            // A new draft from the cache joins the unit of work as a new document does, before anything it refers to
+            // is read again: the rows it refers to (key set) as they are, the document and its new rows to be inserted.
+            if (OC != null && IsNewDocument && DocumentTempID != null) OC.Attach(doc);
             CurrentNewItfpago = elements.CurrentNewItfpago;
             LoadFromDocumentBuilderElements(elements);
         }
@@ -467,11 +470,15 @@ namespace ERP.Core
             return itf;
         }
 
-        /// <summary>Adds a payment row to the document.</summary>
+        /// <summary>
+        /// Adds a payment row to the document. A payment with a value takes the place of a lone payment the document
+        /// keeps at its total (its default one, see SalesDocument.CalculoVertical).
+        /// </summary>
         public void AddItfpago(itfpago itf)
         {
             if (itf == null) throw new ArgumentNullException(nameof(itf));
             if (Itfpagos.Contains(itf)) return;
+            if (itf.vrfpago != 0 && Itfpagos.Count == 1 && Itfpagos[0].vrfpago == Documento.vrtotal && string.IsNullOrEmpty(Itfpagos[0].voucher)) RemoveItfpago(Itfpagos[0], false);
             itf.documento = Documento;
             if (itf.orden == 0) itf.orden = Itfpagos.Any() ? Itfpagos.Max(f => f.orden) + 1 : 1;
             Itfpagos.Add(itf);

@@ -37,6 +37,7 @@ namespace ERP.Core
         private static readonly Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings
         {
             ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore,
+            PreserveReferencesHandling = Newtonsoft.Json.PreserveReferencesHandling.Objects,
             NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore,
             MaxDepth = 16,
         };
