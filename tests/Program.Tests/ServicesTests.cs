@@ -80,7 +80,7 @@ public class ServicesTests : IDisposable
         licencia licence = LicHelper.GetLicencia(userLicenseID);
         string codPda = LicHelper.GetPdaID(userLicenseID);
         string connectionString = $"Data Source={licence.servidorbd};Foreign Keys=False";
-        var oc = dialect ? IntegrationExternalTests.DialectContext(connectionString) : DCUtil.CrearOC(connectionString, false, false);
+        var oc = dialect ? IntegrationExternalTests.DialectContext(connectionString) : DCUtil.CrearOC(connectionString);
         int enterpriseId = oc.pda.Where(p => p.codigo == codPda).Select(p => p.empresaID).Single().Value;
         return LicHelper.ConfigureERPContext(oc, $"Data Source={licence.servidorbd}", enterpriseId);
     }
@@ -141,9 +141,10 @@ public class ServicesTests : IDisposable
         Assert.Contains("change_tracking_tables", ex.Message);
     }
 
-    // V3: drafts are kept per user and per application; a new order draft is made from the tables
+    // V3: drafts are kept per user and per application; a new order draft is made from the tables, edited call by
+    // call (a line, the customer, a payment) and saved once
     [Fact]
-    public void V3_draft_cache_keeps_each_users_documents_apart_and_a_new_order_is_drafted()
+    public async Task V3_draft_cache_keeps_each_users_documents_apart_and_a_new_order_is_drafted()
     {
         var cache = new DocumentsCacheHelper();
         cache.SaveString(10, "doc-1", "{\"numero\":\"1\"}");
@@ -163,17 +164,35 @@ public class ServicesTests : IDisposable
         using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
         {
             erp.empresa.Add(new empresa { id = 1, nombre = "Empresa" });
-            erp.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "B1", fpagoID = "EF" });
+            erp.tipodoc.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "B1", fpagoID = "EF", areadatosID = 1 });
+            erp.areadatos.Add(new areadatos { id = 1, codigo = "AD", empresaID = 1 });
             erp.bodega.Add(new bodega { codigo = "B1", nombre = "Principal" });
             erp.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo" });
             erp.listprecio.Add(new listprecio { codigo = "L1" });
             erp.tercero.Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno" });
             erp.cliente.Add(new cliente { id = "C1", listprecioID = "L1" });
+            erp.tariva.Add(new tariva { codigo = "19", piva = 19m });
+            erp.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", detalle = "Arroz", tipo = "A", tarivaID = "19", grupo = new grupo { codigo = "G1", nombre = "Granos" }, grupoctas = new grupoctas { id = "GC", clase = "1" }, articulobase = new articulobase { id = 1L, codigo = "A1" } });
+            erp.precio.Add(new precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, vigenciaInicial = new DateTime(2020, 1, 1) });
             erp.SaveChanges();
         }
         var draft = new SalesDocumentService(PassGate(10), 10).CreateNew("PE", "C1");
         Assert.Equal(("PE", "C1"), (draft.Documento.tipo, draft.Documento.terceroID1));
         Assert.NotNull(DocumentsCacheHelper.CacheVentapp.GetString(10, draft.DocumentTempID.ToString()));
+
+        // the draft edited call by call, each on a fresh service, and saved once with one payment
+        Guid temp = draft.DocumentTempID.Value;
+        SalesDocumentService Service() => new(PassGate(10), 10);
+        Assert.Equal("A1", (await Service().CreateNewItart(temp, "A1")).CurrentItart.articulo.codigo);
+        Assert.Equal(1190m, Service().ConfirmNewItart(temp).Documento.vrtotal);
+        Assert.Equal("C1", Service().GetEdit(temp).Cliente.id);
+        Service().CreateNewItfpago(temp, "EF");
+        var edited = Service().EditItfpago(temp, -1, vrfpago: 1190m, confirm: true);
+        Assert.Equal((1190m, 1190m, (int?)1), (edited.Documento.vrtotal, Assert.Single(edited.Documento.itfpagos).vrfpago, (int?)edited.Documento.areadatos));
+        await Service().SaveDocument(temp);
+        using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
+        var pedido = check.documento.AsNoTracking().Single();
+        Assert.Equal((1190m, 1190m), (pedido.vrtotal, check.itfpago.AsNoTracking().Single(f => f.documentID == pedido.id).vrfpago));
     }
 
     // V4: integration API for master data, behind the gate: a brand is created once, a repeat is not inserted
@@ -354,11 +373,20 @@ public class ServicesTests : IDisposable
         Assert.Single(service.GetPedidosPellarel(new DateTime(2024, 3, 1), new DateTime(2024, 3, 1), ERP.Constants.EstadoDocumento.Invoiced));
     }
 
-    // V2: route tracking uploaded from the mobile app: one row per document, updated when sent again; a new order
+    // V2: the app's settings; route tracking uploaded from the mobile app: one row per document, updated when sent
+    // again; a new order
     [Fact]
     public async Task V2_route_upload_stores_each_visit_once_and_updates_it_and_a_new_order_is_stored()
     {
         CreateLicence(10);
+        // the app's settings: the company of the device's seller
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.empresa.Add(new empresa { id = 1, nombre = "Empresa" });
+            erp.tercero.Add(new tercero { id = "V1", nombre = "Vendedor Uno", nombrecompleto = "Vendedor Uno", empresaID = 1 });
+            erp.SaveChanges();
+        }
+        Assert.Equal("Empresa", (await new SalesApplicationService(PassGate(10), 10).GetConfig()).Empresa.nombre);
         using var oc = PassGate(10);
         var routes = new RouteServices(oc);
         var visit = new ERP.Entities.Mobile.seguimientoruta { tipo = "VIS", numero = "1", empresaID = 1, vendedorID = "V1", terceroID = "C1", fechahora = new DateTime(2024, 3, 1, 9, 0, 0), observacion = "visita" };
