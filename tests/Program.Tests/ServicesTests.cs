@@ -110,7 +110,19 @@ public class ServicesTests : IDisposable
         {
             var modulo = new licmoduloempresa { id = 4, recursoempresaID = 3, modulo = (short)Fennetix.Licensing.Constants.ERP5PlatformModuleIds.BillingAndSales, licrecursoempresa = new licrecursoempresa { id = 3, descripcion = "Empresa 1" } };
             lic.licusuariomodulo.Add(new licusuariomodulo { id = 20, tercerousuario = "U1", licmoduloempresa = modulo });
+            lic.licrecurso.Add(new licrecurso { id = 2, cuentausuarioID = 1 });
+            lic.licrecursoempresa.Add(new licrecursoempresa { id = 5, recursoID = 2, seriallicencia = "S-1" });
+            lic.licrecursoversionaplicacion.AddRange(new licrecursoversionaplicacion { id = 1, recursoID = 2, aplicacion = (int)ERP.Lic.Applications.POS, vmayor = 1, vmenor = 2 },
+                new licrecursoversionaplicacion { id = 2, recursoID = 2, aplicacion = (int)ERP.Lic.Applications.POS, vmayor = 1, vmenor = 10 });
             lic.SaveChanges();
+        }
+        using (var lic = LicHelper.GetLicensesOC())
+        {
+            // the application versions of the account, of the serial (the latest) and those newer than 1.2
+            var licenses = new LicenseServices(lic);
+            Assert.Equal(new[] { 2, 10 }, licenses.GetLicRecursoVersionAplicacionResults(1).Select(v => v.vmenor));
+            Assert.Equal(10, licenses.GetLicRecursoUltimaVersionAplicacionPorSerialLicencia("S-1", ERP.Lic.Applications.POS).vmenor);
+            Assert.Equal(10, Assert.Single(licenses.GetVersionappResults((int)ERP.Lic.Applications.POS, 1, 2, 0, 0)).vmenor);
         }
         var app = Assert.Single(Assert.Single(LicPlatformHelper.GetEmpresasAplicacionesYModulos("U1")).Applications);
         Assert.Equal(((int)Fennetix.Licensing.Constants.ERP5PlatformApplicationIds.ERP, (int)Fennetix.Licensing.Constants.ERP5PlatformModuleIds.BillingAndSales),
@@ -615,6 +627,21 @@ public class ServicesTests : IDisposable
         Assert.Equal(("cufe-movil-1001", (short)EDocumentStatus.ProcessedAndIssuedToAcquirer), (stored.cufe, stored.estadofe));
         Assert.Equal(id, check.enviodocumento.AsNoTracking().Single().documentID);
         listener.Stop();
+    }
+
+    // V9: the goal items of a seller, with their target and achieved values
+    [Fact]
+    public async Task V9_goal_items_come_with_their_target_and_achieved_values()
+    {
+        using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ErpConnectionString)))
+        {
+            uow.DC.meta.Add(new meta { id = 1, nombre = "Marzo" });
+            uow.DC.metaitem.Add(new metaitem { id = 5, metaID = 1, vendedorID = "V1", valormeta = 500m, valorcumplido = 320m });
+            uow.SaveChanges();
+        }
+        using var oc = DCUtil.CreateOC2(ErpConnectionString);
+        var item = Assert.Single(await new BIServices(oc).GetMetaitemResults(metaID: 1, vendedorID: "V1"));
+        Assert.Equal((500m, 320m), (item.MetaItem?.valormeta, item.MetaItem?.valorcumplido));
     }
 
     // V9: QR image of the "label,value" pairs
