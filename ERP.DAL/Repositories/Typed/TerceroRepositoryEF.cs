@@ -191,10 +191,10 @@ namespace ERP.DAL
             var vences = await DC.documento.AsNoTracking().Where(d => ids.Contains(d.id)).ToDictionaryAsync(d => d.id, d => d.fechavence);
             DateTime corte = perfin ?? DateTime.Today;
             return lineas.GroupBy(l => (l.terceroID, l.docID))
-                .Where(g => g.Sum(l => l.credito - l.debito) != 0)
-                .Where(g => vencidas != true || vences.GetValueOrDefault(g.Key.docID) < corte)
-                .Where(g => novencidas != true || vences.GetValueOrDefault(g.Key.docID) >= corte)
                 .Select(g => new PaymentsResult { terceroID = g.Key.terceroID, docrelaID = g.Key.docID, saldo = g.Sum(l => l.credito - l.debito), fechavence = vences.GetValueOrDefault(g.Key.docID) })
+                .Where(r => r.saldo != 0)
+                .Where(r => vencidas != true || r.fechavence < corte)
+                .Where(r => novencidas != true || r.fechavence >= corte)
                 .ToList();
         }
 
