@@ -470,15 +470,11 @@ namespace ERP.Core
             return itf;
         }
 
-        /// <summary>
-        /// Adds a payment row to the document. A payment with a value takes the place of a lone payment the document
-        /// keeps at its total (its default one, see SalesDocument.CalculoVertical).
-        /// </summary>
+        /// <summary>Adds a payment row to the document.</summary>
         public void AddItfpago(itfpago itf)
         {
             if (itf == null) throw new ArgumentNullException(nameof(itf));
             if (Itfpagos.Contains(itf)) return;
-            if (itf.vrfpago != 0 && Itfpagos.Count == 1 && Itfpagos[0].vrfpago == Documento.vrtotal && string.IsNullOrEmpty(Itfpagos[0].voucher)) RemoveItfpago(Itfpagos[0], false);
             itf.documento = Documento;
             if (itf.orden == 0) itf.orden = Itfpagos.Any() ? Itfpagos.Max(f => f.orden) + 1 : 1;
             Itfpagos.Add(itf);
