@@ -154,7 +154,7 @@ public class ServicesTests : IDisposable
     }
 
     // V3: drafts are kept per user and per application; a new order draft is made from the tables, edited call by
-    // call (a line, the customer, a payment) and saved once
+    // call (a line, the customer, its default payment's method) and saved once; a split payment saves with both rows
     [Fact]
     public async Task V3_draft_cache_keeps_each_users_documents_apart_and_a_new_order_is_drafted()
     {
@@ -180,31 +180,42 @@ public class ServicesTests : IDisposable
             erp.areadatos.Add(new areadatos { id = 1, codigo = "AD", empresaID = 1 });
             erp.bodega.Add(new bodega { codigo = "B1", nombre = "Principal" });
             erp.fpago.Add(new fpago { codigo = "EF", detalle = "Efectivo" });
+            erp.fpago.Add(new fpago { codigo = "TC", detalle = "Tarjeta" });
             erp.listprecio.Add(new listprecio { codigo = "L1" });
             erp.tercero.Add(new tercero { id = "C1", nombre = "Cliente Uno", nombrecompleto = "Cliente Uno" });
             erp.cliente.Add(new cliente { id = "C1", listprecioID = "L1" });
             erp.tariva.Add(new tariva { codigo = "19", piva = 19m });
             erp.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Arroz", detalle = "Arroz", tipo = "A", tarivaID = "19", grupo = new grupo { codigo = "G1", nombre = "Granos" }, grupoctas = new grupoctas { id = "GC", clase = "1" }, articulobase = new articulobase { id = 1L, codigo = "A1" } });
             erp.precio.Add(new precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, vigenciaInicial = new DateTime(2020, 1, 1) });
+            erp.tariva.Add(new tariva { codigo = "0", piva = 0m });
+            erp.articulo.Add(new articulo { id = "A2", codigo = "A2", nombre = "Aceite", detalle = "Aceite", tipo = "A", tarivaID = "0", grupoID = "G1", grupoctasID = "GC", articulobase = new articulobase { id = 2L, codigo = "A2" } });
+            erp.precio.Add(new precio { articuloID = "A2", listprecioID = "L1", valor = 19900m, vigenciaInicial = new DateTime(2020, 1, 1) });
             erp.SaveChanges();
         }
         var draft = new SalesDocumentService(PassGate(10), 10).CreateNew("PE", "C1");
         Assert.Equal(("PE", "C1"), (draft.Documento.tipo, draft.Documento.terceroID1));
         Assert.NotNull(DocumentsCacheHelper.CacheVentapp.GetString(10, draft.DocumentTempID.ToString()));
 
-        // the draft edited call by call, each on a fresh service, and saved once with one payment
+        // the draft edited call by call, each on a fresh service, and saved once with its default payment's method changed
         Guid temp = draft.DocumentTempID.Value;
         SalesDocumentService Service() => new(PassGate(10), 10);
         Assert.Equal("A1", (await Service().CreateNewItart(temp, "A1")).CurrentItart.articulo.codigo);
         Assert.Equal(1190m, Service().ConfirmNewItart(temp).Documento.vrtotal);
         Assert.Equal("C1", Service().GetEdit(temp).Cliente.id);
-        Service().CreateNewItfpago(temp, "EF");
-        var edited = Service().EditItfpago(temp, -1, vrfpago: 1190m, confirm: true);
-        Assert.Equal((1190m, 1190m, (int?)1), (edited.Documento.vrtotal, Assert.Single(edited.Documento.itfpagos).vrfpago, (int?)edited.Documento.areadatos));
+        var edited = Service().EditItfpago(temp, 0, fpagoID: "TC");
+        Assert.Equal((1190m, "TC", (int?)1), (edited.Documento.vrtotal, Assert.Single(edited.Documento.itfpagos).fpagoID, (int?)edited.Documento.areadatos));
         await Service().SaveDocument(temp);
+        var split = Service().CreateNew("PE", "C1").DocumentTempID.Value;
+        await Service().CreateNewItart(split, "A2");
+        Service().ConfirmNewItart(split);
+        Service().CreateNewItfpago(split, "TC");
+        Service().EditItfpago(split, -1, vrfpago: 9900m, confirm: true);
+        Service().EditItfpago(split, 0, vrfpago: 10000m);
+        await Service().SaveDocument(split);
         using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
-        var pedido = check.documento.AsNoTracking().Single();
-        Assert.Equal((1190m, 1190m), (pedido.vrtotal, check.itfpago.AsNoTracking().Single(f => f.documentID == pedido.id).vrfpago));
+        Assert.Equal(new[] { 1190m, 19900m }, check.documento.AsNoTracking().OrderBy(d => d.id).Select(d => d.vrtotal));
+        var pagos = check.itfpago.AsNoTracking().OrderBy(f => f.documentID).ThenBy(f => f.orden).ToList().GroupBy(f => f.documentID);
+        Assert.Equal(new[] { "TC 1190", "EF 10000 TC 9900" }, pagos.Select(g => string.Join(" ", g.Select(f => $"{f.fpagoID} {f.vrfpago:0}"))));
     }
 
     // V4: integration API for master data, behind the gate: a brand is created once, a repeat is not inserted
