@@ -358,7 +358,8 @@ namespace ERP.Core
 
         /// <summary>
         /// Document totals from the items: subtotal (sum of line bases), discount, VAT, consumption
-        /// tax, taxed and exempt bases; total = subtotal + VAT + ICO. Then the payment difference.
+        /// tax, taxed and exempt bases; total = subtotal + VAT + ICO. A lone payment not made from a
+        /// voucher follows the total. Then the payment difference.
         /// </summary>
         public override void CalculoVertical()
         {
@@ -370,6 +371,7 @@ namespace ERP.Core
             Documento.vrgravado = its.Where(i => i.piva != 0).Sum(i => i.vrtotal);
             Documento.vrexcento = its.Where(i => i.piva == 0).Sum(i => i.vrtotal);
             Documento.vrtotal = Documento.vrsubtotal + Documento.vriva + Documento.vripocon;
+            if (Itfpagos.Count == 1 && string.IsNullOrEmpty(Itfpagos[0].voucher)) SetVrfpago(Documento.vrtotal, Itfpagos[0], false);
             OnTotalDocChanged();
             CalcularDiferenciaVrfpago();
         }

@@ -255,7 +255,7 @@ public class WelneDorPurchasingTests : IDisposable
         uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_cabecera (pedido TEXT, estado TEXT, Albara TEXT, numfic TEXT)");
         uow.DC.Database.ExecuteSqlRaw("CREATE TABLE IF NOT EXISTS wms_confirmacion_orden_detalle (pedido TEXT, articu TEXT, canteo NUMERIC, numfic TEXT, estado TEXT)");
         uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_cabecera (pedido, estado, Albara, numfic) VALUES ({0}, 'PE', 'ALB-1', {1})", pedido.ToString(), numfic);
-        uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_detalle (pedido, articu, canteo, numfic, estado) VALUES ({0}, 'A1', 6, {1}, 'PE')", pedido.ToString(), numfic);
+        uow.DC.Database.ExecuteSqlRaw("INSERT INTO wms_confirmacion_orden_detalle (pedido, articu, canteo, numfic, estado) VALUES ({0}, 'A1', 60, {1}, 'PE'), ({0}, 'A2', 3, {1}, 'PE')", pedido.ToString(), numfic);
     }
 
     [Fact]
@@ -285,14 +285,16 @@ public class WelneDorPurchasingTests : IDisposable
             // manual numbering: the automatic one is a T-SQL update the stand-in does not run
             uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
             uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
-            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
-            uow.DC.Add(new articulo { id = "A2", codigo = "A2", nombre = "Tuerca", detalle = "Tuerca" });
-            var orden = new documento { id = 501, tipo = "OC1", numero = "77", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.Procesado, fecha = new DateTime(2026, 3, 2) };
-            orden.itarts.Add(new itart { id = 5011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, vrunit = 3, vrprecio = 3 });
-            orden.itarts.Add(new itart { id = 5012, articuloID = "A2", orden = 2, factorpres = 1, cantidadpres = 5, cantidad = 5, vrunit = 4, vrprecio = 4 });
+            uow.DC.Add(new fpago { codigo = "CR", detalle = "Crédito 30 días", tipo = (int)TipoFormaPago.Credito });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Clavo", detalle = "Clavo" });
+            uow.DC.Add(new articulo { id = "A2", codigo = "A2", nombre = "Martillo", detalle = "Martillo" });
+            var orden = new documento { id = 501, tipo = "OC1", numero = "77", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.Procesado, fecha = new DateTime(2026, 3, 2), vrtotal = 65000 };
+            orden.itarts.Add(new itart { id = 5011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 100, cantidad = 100, vrunit = 50, vrprecio = 50 });
+            orden.itarts.Add(new itart { id = 5012, articuloID = "A2", orden = 2, factorpres = 1, cantidadpres = 3, cantidad = 3, vrunit = 20000, vrprecio = 20000 });
+            orden.itfpagos.Add(new itfpago { fpagoID = "CR", vrfpago = 65000, orden = 1, plazo = 30 });
             uow.DC.Add(orden);
             await uow.DC.SaveChangesAsync();
-            // the WMS received 6 of the 10 screws and none of the nuts
+            // the WMS received 60 of the 100 nails and the 3 hammers
             CreateWmsPurchaseConfirmation(uow, 501, "F1");
         }
 
@@ -305,16 +307,18 @@ public class WelneDorPurchasingTests : IDisposable
         Assert.True(done);
         using (var uow = NewUnitOfWork())
         {
-            var compra = uow.DC.documento.Include(d => d.itarts).Single(d => d.tipo == "FC01");
+            var compra = uow.DC.documento.Include(d => d.itarts).Include(d => d.itfpagos).Single(d => d.tipo == "FC01");
             Assert.Equal(501, compra.docrela1ID);
             Assert.Equal("ALB-1", compra.numexterno);
-            var item = Assert.Single(compra.itarts);
-            Assert.Equal("A1", item.articuloID);
-            Assert.Equal(6m, item.cantidadpres);
-            // the line and the purchase are worth the 6 received at 3, not the 10 ordered
-            Assert.Equal((18m, 18m), (item.vrtotal, compra.vrtotal));
+            var item = compra.itarts.Single(i => i.articuloID == "A1");
+            Assert.Equal(60m, item.cantidadpres);
+            // the nails line is worth the 60 received at 50, not the 100 ordered; the purchase 63,000, not 65,000
+            Assert.Equal((3000m, 63000m), (item.vrtotal, compra.vrtotal));
             Assert.Equal(5011, item.itartrID);
-            Assert.Equal(6m, uow.DC.itart.Single(i => i.id == 5011).cantcruza);
+            Assert.Equal(60m, uow.DC.itart.Single(i => i.id == 5011).cantcruza);
+            // the lone credit payment follows the purchase's total
+            var pago = Assert.Single(compra.itfpagos);
+            Assert.Equal(("CR", 30, 63000m), (pago.fpagoID, pago.plazo, pago.vrfpago));
             Assert.Equal("OK", uow.DC.Database.SqlQueryRaw<string>("SELECT estado AS Value FROM wms_confirmacion_orden_cabecera").Single());
         }
     }
