@@ -3,8 +3,9 @@ using ERP.Entities;
 namespace ERP.DAL.Core
 {
     /// <summary>
-    /// One item of a sales goal (metaitem) with the names of its seller, brand and group, as the goal
-    /// sheet shows it. MetaItem is the stored row; it is null for an item not saved yet.
+    /// One item of a sales goal (metaitem) with the names of its seller, brand and group and its target
+    /// and achieved values, as the goal sheet shows it. MetaItem is the stored row; it is null for an
+    /// item not saved yet.
     /// </summary>
     public class MetaItemResult
     {
@@ -19,6 +20,8 @@ namespace ERP.DAL.Core
         public string MarcaNombre { get; set; }
         public DateTime? Fdesde { get; set; }
         public DateTime? Fhasta { get; set; }
+        public decimal ValorMeta { get; set; }
+        public decimal ValorCumplido { get; set; }
         public metaitem MetaItem { get; set; }
     }
 

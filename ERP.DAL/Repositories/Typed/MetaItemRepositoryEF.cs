@@ -18,7 +18,7 @@ namespace ERP.DAL
         /// <summary>
         /// Items of a goal (or of all goals) whose period meets the given one, of one seller and of
         /// goals of one class (meta.clasemeta) when given, with the names of their seller, group and
-        /// brand; each comes with its stored metaitem row.
+        /// brand; each comes with its target and achieved values and its stored metaitem row.
         /// </summary>
         public async Task<List<MetaItemResult>> GetMetaItemResults(int? metaID, DateTime? fechaDesde, DateTime? fechaHasta,
             bool negativesAreZero = false, string vendedorID = null, int? tipo = null)
@@ -42,7 +42,7 @@ namespace ERP.DAL
                 Id = m.id, MetaID = m.metaID, VendedorID = m.vendedorID, VendedorNombre = m.vendedorID == null ? null : nomVendedores.GetValueOrDefault(m.vendedorID),
                 ArticuloID = m.articuloID, GrupoID = m.grupoID, GrupoNombre = m.grupoID == null ? null : nomGrupos.GetValueOrDefault(m.grupoID),
                 MarcaID = m.marcaID, MarcaNombre = m.marcaID == null ? null : nomMarcas.GetValueOrDefault(m.marcaID),
-                Fdesde = m.fdesde, Fhasta = m.fhasta, MetaItem = m
+                Fdesde = m.fdesde, Fhasta = m.fhasta, ValorMeta = m.valormeta, ValorCumplido = m.valorcumplido, MetaItem = m
             }).ToList();
         }
     }
