@@ -367,14 +367,19 @@ public class SalesTests : IDisposable
     [Fact]
     public async Task S6_sales_goals_exported_to_excel_are_read_back_into_the_sheet()
     {
+        using (var seed = NewUnitOfWork())
+        {
+            seed.GetRepository<metaitem>().Add(new metaitem { metaID = 7, vendedorID = "V3", marcaID = "M1", valormeta = 300m, valorcumplido = 120m });
+            seed.Save();
+        }
         using var uow = NewUnitOfWork();
         var vm = new ERP.Sales.ViewModels.MetasManagerViewModel(uow, NewUnitOfWork) { FechaFiltroMeta = new DateTime(2026, 3, 10) };
         vm.InitializeGoalManager();
         var meta = new ERP.Entities.Results.MetaResult { Id = 7, Nombre = "Marzo", DimensionMeta = (int)ERP.DAL.Core.DimensionMeta.VendedorMarca };
         vm.CurrentMetaResult = meta;
         vm.GoalManag.CurrentMetaResult = meta;
-        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V1", MarcaID = "M1" }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes);
-        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V2", MarcaID = "M1" }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes);
+        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V1", MarcaID = "M1", ValorMeta = 1_000_000m }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes);
+        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V2", MarcaID = "M1", ValorMeta = 500_000m }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes);
         vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V1", MarcaID = "M1" }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes); // same key: not added
         Assert.Equal(2, vm.MetaItemPlanillaAddEditResults.Count);
 
@@ -389,8 +394,15 @@ public class SalesTests : IDisposable
             await vm.ImportFromExcelAsMetaItemResults(xlsx);
             Assert.Equal(new[] { "V1", "V2" }, vm.MetaItemPlanillaAddEditResults.Select(r => r.VendedorID).OrderBy(v => v));
             Assert.All(vm.MetaItemPlanillaAddEditResults, r => { Assert.Equal("M1", r.MarcaID); Assert.Equal(7, r.MetaID); Assert.Equal(new DateTime(2026, 3, 1), r.Fdesde); });
+            await vm.SaveGoalsCommand();
         }
         finally { if (File.Exists(xlsx)) File.Delete(xlsx); }
+
+        using var otra = NewUnitOfWork();
+        var metas = otra.GetRepository<metaitem>().GetQuery().ToList().ToDictionary(m => m.vendedorID, m => m.valormeta);
+        Assert.Equal((1_000_000m, 500_000m), (metas["V1"], metas["V2"]));
+        var v3 = (await otra.MetaItemRepo.GetMetaItemResults(7, null, null)).Single(r => r.VendedorID == "V3");
+        Assert.Equal((300m, 120m), (v3.ValorMeta, v3.ValorCumplido));
     }
 
     [Fact]
