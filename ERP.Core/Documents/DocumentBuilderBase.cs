@@ -763,27 +763,16 @@ namespace ERP.Core
         }
 
         /// <summary>
-        /// Validates (the payment lines and their difference with the total too, unless told) and saves the
+        /// Validates (the payment lines too, unless told; their difference with the total always) and saves the
         /// document through the unit of work.
         /// crearEnTransaccionSql: the save runs inside a database transaction.
         /// </summary>
         public virtual async Task<bool> SaveAsync(bool validateItFpago = true, bool crearEnTransaccionSql = true)
         {
-            var noValidar = NoCalcularDiferenciaFpago;
-            if (!validateItFpago)
-            {
-                // the payment lines and their difference with the total are not checked
-                NoCalcularDiferenciaFpago = true;
-                DiferenciaVrfpago = 0;
-                validarItFpagos = false;
-            }
+            // the payment lines are not checked
+            if (!validateItFpago) validarItFpagos = false;
             try { await Validate(); }
-            finally
-            {
-                validarItFpagos = true;
-                NoCalcularDiferenciaFpago = noValidar;
-                CalcularDiferenciaVrfpago();
-            }
+            finally { validarItFpagos = true; }
             PrepararParaGuardar();
             Fennetix.Common.Data.Core.Repositories.IDbTransaction tx = crearEnTransaccionSql ? UOW.BeginTransaction() : null;
             try

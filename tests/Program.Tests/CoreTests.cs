@@ -151,7 +151,7 @@ public class CoreTests : IDisposable
 
         doc.RemoveItart(b);
         Assert.Equal(2142m, doc.Documento.vrtotal);
-        Assert.Equal(-2000m, doc.DiferenciaVrfpago);
+        Assert.Equal((2142m, 0m), (pago.vrfpago, doc.DiferenciaVrfpago)); // a lone payment follows the total
     }
 
     [Fact]

@@ -154,7 +154,8 @@ public class ServicesTests : IDisposable
     }
 
     // V3: drafts are kept per user and per application; a new order draft is made from the tables, edited call by
-    // call (a line, the customer, its default payment's method) and saved once; a split payment saves with both rows
+    // call (a line, the customer, its default payment's method) and saved once; a split payment saves with both rows,
+    // payments over the total are refused
     [Fact]
     public async Task V3_draft_cache_keeps_each_users_documents_apart_and_a_new_order_is_drafted()
     {
@@ -212,6 +213,13 @@ public class ServicesTests : IDisposable
         Service().EditItfpago(split, -1, vrfpago: 9900m, confirm: true);
         Service().EditItfpago(split, 0, vrfpago: 10000m);
         await Service().SaveDocument(split);
+        // a full payment confirmed beside the default one is refused at save
+        var twice = Service().CreateNew("PE", "C1").DocumentTempID.Value;
+        await Service().CreateNewItart(twice, "A2");
+        Service().ConfirmNewItart(twice);
+        Service().CreateNewItfpago(twice, "TC");
+        Service().EditItfpago(twice, -1, vrfpago: 19900m, confirm: true);
+        Assert.Contains("diferente al total del documento. La diferencia es de -19", (await Assert.ThrowsAsync<ERP.Core.Exceptions.ValidationException>(() => Service().SaveDocument(twice))).Message);
         using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
         Assert.Equal(new[] { 1190m, 19900m }, check.documento.AsNoTracking().OrderBy(d => d.id).Select(d => d.vrtotal));
         var pagos = check.itfpago.AsNoTracking().OrderBy(f => f.documentID).ThenBy(f => f.orden).ToList().GroupBy(f => f.documentID);
