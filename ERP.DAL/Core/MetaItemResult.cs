@@ -5,10 +5,11 @@ namespace ERP.DAL.Core
     /// <summary>
     /// One item of a sales goal (metaitem) with the names of its seller, brand and group and its target
     /// and achieved values, as the goal sheet shows it. MetaItem is the stored row; it is null for an
-    /// item not saved yet.
+    /// item not saved yet. The sheet carries no Id: an imported row is a new item (GoalManager.SaveGoals).
     /// </summary>
     public class MetaItemResult
     {
+        [Fennetix.Common.DataIO.Excel.Attributes.ExcelFileIntegrationIgnore]
         public int Id { get; set; }
         public int? MetaID { get; set; }
         public string VendedorID { get; set; }

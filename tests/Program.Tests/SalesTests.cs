@@ -369,40 +369,42 @@ public class SalesTests : IDisposable
     {
         using (var seed = NewUnitOfWork())
         {
-            seed.GetRepository<metaitem>().Add(new metaitem { metaID = 7, vendedorID = "V3", marcaID = "M1", valormeta = 300m, valorcumplido = 120m });
+            foreach (var v in new[] { "V1", "V2", "V3" }) seed.GetRepository<tercero>().Add(new tercero { id = v, nombre = v, nombrecompleto = "Vendedor " + v, esvendedor = true });
+            seed.GetRepository<metaitem>().Add(new metaitem { metaID = 7, vendedorID = "V1", marcaID = "M1", valormeta = 1_000_000m, valorcumplido = 120m, fdesde = new DateTime(2026, 3, 1), fhasta = new DateTime(2026, 3, 31) });
+            seed.GetRepository<metaitem>().Add(new metaitem { metaID = 7, vendedorID = "V2", marcaID = "M1", valormeta = 500_000m, fdesde = new DateTime(2026, 3, 1), fhasta = new DateTime(2026, 3, 31) });
             seed.Save();
         }
         using var uow = NewUnitOfWork();
         var vm = new ERP.Sales.ViewModels.MetasManagerViewModel(uow, NewUnitOfWork) { FechaFiltroMeta = new DateTime(2026, 3, 10) };
         vm.InitializeGoalManager();
-        var meta = new ERP.Entities.Results.MetaResult { Id = 7, Nombre = "Marzo", DimensionMeta = (int)ERP.DAL.Core.DimensionMeta.VendedorMarca };
+        var meta = new ERP.Entities.Results.MetaResult { Id = 7, Nombre = "Marzo", DimensionMeta = (int)ERP.DAL.Core.DimensionMeta.Vendedor };
         vm.CurrentMetaResult = meta;
         vm.GoalManag.CurrentMetaResult = meta;
-        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V1", MarcaID = "M1", ValorMeta = 1_000_000m }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes);
-        vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V2", MarcaID = "M1", ValorMeta = 500_000m }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes);
+        await vm.LoadMetaItemForEditAsResults(7);
         vm.GoalManag.AddNewMetaItemResult(new ERP.DAL.Core.MetaItemResult { VendedorID = "V1", MarcaID = "M1" }, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes); // same key: not added
-        Assert.Equal(2, vm.MetaItemPlanillaAddEditResults.Count);
+        (await vm.GoalManag.SearchVendedorDTOs(null)).ForEach(v => v.Seleccionado = true);
+        vm.GoalManag.GenerateMetaItemWithAllSalespersonResults(7, vm.FechaFiltroMetaPrimerDia, vm.FechaFiltroMetaUltimoDiaMes); // V3 only: V1 and V2 are on the sheet
+        Assert.Equal(new[] { "V1", "V2", "V3" }, vm.MetaItemPlanillaAddEditResults.Select(r => r.VendedorID));
 
         string xlsx = Path.Combine(Path.GetTempPath(), $"metas-{Guid.NewGuid():N}.xlsx");
         try
         {
             vm.ExportMetaItemResultsToExcel(xlsx);
-            Assert.True(new FileInfo(xlsx).Length > 0);
             vm.GoalManag.DeleteMetaItemAll();
             Assert.Empty(vm.MetaItemPlanillaAddEditResults);
 
             await vm.ImportFromExcelAsMetaItemResults(xlsx);
-            Assert.Equal(new[] { "V1", "V2" }, vm.MetaItemPlanillaAddEditResults.Select(r => r.VendedorID).OrderBy(v => v));
-            Assert.All(vm.MetaItemPlanillaAddEditResults, r => { Assert.Equal("M1", r.MarcaID); Assert.Equal(7, r.MetaID); Assert.Equal(new DateTime(2026, 3, 1), r.Fdesde); });
+            Assert.Equal(new[] { "V1", "V2", "V3" }, vm.MetaItemPlanillaAddEditResults.Select(r => r.VendedorID).OrderBy(v => v));
+            Assert.All(vm.MetaItemPlanillaAddEditResults, r => { Assert.Equal(7, r.MetaID); Assert.Equal(new DateTime(2026, 3, 1), r.Fdesde); });
             await vm.SaveGoalsCommand();
         }
         finally { if (File.Exists(xlsx)) File.Delete(xlsx); }
 
         using var otra = NewUnitOfWork();
         var metas = otra.GetRepository<metaitem>().GetQuery().ToList().ToDictionary(m => m.vendedorID, m => m.valormeta);
-        Assert.Equal((1_000_000m, 500_000m), (metas["V1"], metas["V2"]));
-        var v3 = (await otra.MetaItemRepo.GetMetaItemResults(7, null, null)).Single(r => r.VendedorID == "V3");
-        Assert.Equal((300m, 120m), (v3.ValorMeta, v3.ValorCumplido));
+        Assert.Equal((1_000_000m, 500_000m, 0m), (metas["V1"], metas["V2"], metas["V3"]));
+        var v1 = (await otra.MetaItemRepo.GetMetaItemResults(7, null, null)).Single(r => r.VendedorID == "V1");
+        Assert.Equal((1_000_000m, 120m), (v1.ValorMeta, v1.ValorCumplido));
     }
 
     [Fact]

@@ -228,7 +228,7 @@ namespace ERP.DAL
             if (!string.IsNullOrWhiteSpace(searchText))
                 query = query.Where(t => t.id.Contains(searchText) || t.nombre.Contains(searchText) || t.nombrecompleto.Contains(searchText));
             return await query.OrderBy(t => t.nombre)
-                .Select(t => new vendedorDTO { nombrecompleto = t.nombrecompleto })
+                .Select(t => new vendedorDTO { id = t.id, nombrecompleto = t.nombrecompleto })
                 .ToListAsync();
         }
 
