@@ -206,19 +206,21 @@ public class ServicesTests : IDisposable
         var edited = Service().EditItfpago(temp, 0, fpagoID: "TC");
         Assert.Equal((1190m, "TC", (int?)1), (edited.Documento.vrtotal, Assert.Single(edited.Documento.itfpagos).fpagoID, (int?)edited.Documento.areadatos));
         await Service().SaveDocument(temp);
-        var split = Service().CreateNew("PE", "C1").DocumentTempID.Value;
-        await Service().CreateNewItart(split, "A2");
-        Service().ConfirmNewItart(split);
-        Service().CreateNewItfpago(split, "TC");
-        Service().EditItfpago(split, -1, vrfpago: 9900m, confirm: true);
+        // a 19,900 draft with a TC payment confirmed beside its default EF one
+        async Task<Guid> DraftWithTc(decimal vrfpago)
+        {
+            var id = Service().CreateNew("PE", "C1").DocumentTempID.Value;
+            await Service().CreateNewItart(id, "A2");
+            Service().ConfirmNewItart(id);
+            Service().CreateNewItfpago(id, "TC");
+            Service().EditItfpago(id, -1, vrfpago: vrfpago, confirm: true);
+            return id;
+        }
+        var split = await DraftWithTc(9900m);
         Service().EditItfpago(split, 0, vrfpago: 10000m);
         await Service().SaveDocument(split);
         // a full payment confirmed beside the default one is refused at save
-        var twice = Service().CreateNew("PE", "C1").DocumentTempID.Value;
-        await Service().CreateNewItart(twice, "A2");
-        Service().ConfirmNewItart(twice);
-        Service().CreateNewItfpago(twice, "TC");
-        Service().EditItfpago(twice, -1, vrfpago: 19900m, confirm: true);
+        var twice = await DraftWithTc(19900m);
         Assert.Contains("diferente al total del documento. La diferencia es de -19", (await Assert.ThrowsAsync<ERP.Core.Exceptions.ValidationException>(() => Service().SaveDocument(twice))).Message);
         using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
         Assert.Equal(new[] { 1190m, 19900m }, check.documento.AsNoTracking().OrderBy(d => d.id).Select(d => d.vrtotal));
