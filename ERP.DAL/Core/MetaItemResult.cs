@@ -23,6 +23,7 @@ namespace ERP.DAL.Core
         public DateTime? Fhasta { get; set; }
         public decimal ValorMeta { get; set; }
         public decimal ValorCumplido { get; set; }
+        [Fennetix.Common.DataIO.Excel.Attributes.ExcelFileIntegrationIgnore]
         public metaitem MetaItem { get; set; }
     }
 

@@ -390,10 +390,12 @@ public class SalesTests : IDisposable
         try
         {
             vm.ExportMetaItemResultsToExcel(xlsx);
+            using (var wb = new ClosedXML.Excel.XLWorkbook(xlsx))
+                Assert.DoesNotContain("MetaItem", wb.Worksheet(1).Row(1).CellsUsed().Select(c => c.GetString()));
             vm.GoalManag.DeleteMetaItemAll();
             Assert.Empty(vm.MetaItemPlanillaAddEditResults);
 
-            await vm.ImportFromExcelAsMetaItemResults(xlsx);
+            Assert.Empty((await vm.ImportFromExcelAsMetaItemResults(xlsx)).ErrorValidations);
             Assert.Equal(new[] { "V1", "V2", "V3" }, vm.MetaItemPlanillaAddEditResults.Select(r => r.VendedorID).OrderBy(v => v));
             Assert.All(vm.MetaItemPlanillaAddEditResults, r => { Assert.Equal(7, r.MetaID); Assert.Equal(new DateTime(2026, 3, 1), r.Fdesde); });
             await vm.SaveGoalsCommand();
