@@ -30,7 +30,8 @@ namespace Fennetix.Common.Serialization
     /// (graph copies only).</para>
     /// <para>A member that can't be copied (its getter throws, or its value doesn't fit the target
     /// member's type, e.g. a null into an int) throws <see cref="InvalidOperationException"/> naming
-    /// it, unless <c>ignoreErrorOnCopySource</c>, which skips it.</para>
+    /// it, unless <c>ignoreErrorOnCopySource</c>, which skips it. In a whole-graph copy a throwing
+    /// getter's own exception is passed on as it is.</para>
     /// </summary>
     public static class CloneExtensions
     {
