@@ -300,13 +300,13 @@ namespace Fennetix.Common.DataIO.Excel
                             {
                                 if (data.Count <= 1)
                                 {
-                                    sheet.Range(cell.Address.ColumnLetter + "2:" + cell.Address.ColumnLetter + "2").AddToNamed(field.RangeName);
+                                    sheet.Range(cell.Address.ColumnLetter + (this.RowHeaderPosition + 1) + ":" + cell.Address.ColumnLetter + (this.RowHeaderPosition + 1)).AddToNamed(field.RangeName);
                                 }
                                 else
                                 {
-                                    // The range covers rows 2 to Count+1 of the column. For
-                                    // example, 3 items in column B give B2:B4.
-                                    sheet.Range($"{cell.Address.ColumnLetter}2:{cell.Address.ColumnLetter}{(data.Count + 1)}").AddToNamed(field.RangeName);
+                                    // The range covers the data rows below the header. For
+                                    // example, 3 items in column B with the header in row 1 give B2:B4.
+                                    sheet.Range($"{cell.Address.ColumnLetter}{(this.RowHeaderPosition + 1)}:{cell.Address.ColumnLetter}{(this.RowHeaderPosition + data.Count)}").AddToNamed(field.RangeName);
                                 }
                             }
                         }
@@ -367,6 +367,7 @@ namespace Fennetix.Common.DataIO.Excel
                 sheet = workbook.Worksheet(1);
             }
 
+            this.NextColumnPosition = 1;
             var fields = this.SetupFields(typeof(T)).Where(t => !t.Ignore).ToList();
             List<T> dataToImport = new List<T>();
             string fieldCellAddress = null, fieldName = null;
