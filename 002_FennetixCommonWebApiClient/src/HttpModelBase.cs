@@ -127,7 +127,7 @@ namespace Fennetix.Common.WebApi.Client
 		/// </summary>
 		private async Task<TokenResponse> GetAccessToken()
 		{
-			var identityServerClient = new HttpClient();
+			using var identityServerClient = new HttpClient();
 			var discovery = await identityServerClient.GetDiscoveryDocumentAsync(AuthorityServerUrl).ConfigureAwait(false);
 
 			if (discovery.IsError)
@@ -141,15 +141,15 @@ namespace Fennetix.Common.WebApi.Client
 			TokenResponse tokenResponse = null;
 
 			if (TokenRequest is AuthorizationCodeTokenRequest authorizationCodeToken)
-				tokenResponse = await identityServerClient.RequestAuthorizationCodeTokenAsync(authorizationCodeToken);
+				tokenResponse = await identityServerClient.RequestAuthorizationCodeTokenAsync(authorizationCodeToken).ConfigureAwait(false);
 			else if (TokenRequest is ClientCredentialsTokenRequest clientCredentialsToken)
-				tokenResponse = await identityServerClient.RequestClientCredentialsTokenAsync(clientCredentialsToken);
+				tokenResponse = await identityServerClient.RequestClientCredentialsTokenAsync(clientCredentialsToken).ConfigureAwait(false);
 			else if (TokenRequest is PasswordTokenRequest passwordToken)
-				tokenResponse = await identityServerClient.RequestPasswordTokenAsync(passwordToken);
+				tokenResponse = await identityServerClient.RequestPasswordTokenAsync(passwordToken).ConfigureAwait(false);
 			else if (TokenRequest is DeviceTokenRequest deviceToken)
-				tokenResponse = await identityServerClient.RequestDeviceTokenAsync(deviceToken);
+				tokenResponse = await identityServerClient.RequestDeviceTokenAsync(deviceToken).ConfigureAwait(false);
 			else
-				tokenResponse = await identityServerClient.RequestTokenAsync(TokenRequest);
+				tokenResponse = await identityServerClient.RequestTokenAsync(TokenRequest).ConfigureAwait(false);
 
 			// Discovery or token failures throw InvalidOperationException carrying the server's
 			// error description.
@@ -267,7 +267,7 @@ namespace Fennetix.Common.WebApi.Client
 			if (TokenRequest != null)
 			{
 				//Obtener TOKEN
-				var tokenResponse = await GetAccessToken();
+				var tokenResponse = await GetAccessToken().ConfigureAwait(false);
 				if (tokenResponse != null)
 				{
 					if (!string.IsNullOrEmpty(tokenResponse.AccessToken))
@@ -287,7 +287,7 @@ namespace Fennetix.Common.WebApi.Client
 			HttpResponseMessage response;
 			if (method == HttpMethod.Get)
 			{
-				response = await HC.GetAsync(uri);
+				response = await HC.GetAsync(uri).ConfigureAwait(false);
 			}
 			else if (method == HttpMethod.Post)
 			{
@@ -296,29 +296,29 @@ namespace Fennetix.Common.WebApi.Client
 				if (!TEMP_WEBAPI_CLIENT_ReadAsAsync_Alternative)
 				{
 					var aaa = JsonConvert.SerializeObject(content);
-					response = await HC.PostAsJsonAsync(uri, content);
+					response = await HC.PostAsJsonAsync(uri, content).ConfigureAwait(false);
 				}
 				else
 				{
 					var stringContent = GetStringContent(content);
-					response = await HC.PostAsync(uri, stringContent);
+					response = await HC.PostAsync(uri, stringContent).ConfigureAwait(false);
 				}
 			}
 			else if (method == HttpMethod.Put)
 			{
 				if (!TEMP_WEBAPI_CLIENT_ReadAsAsync_Alternative)
 				{
-					response = await HC.PutAsJsonAsync(uri, content);
+					response = await HC.PutAsJsonAsync(uri, content).ConfigureAwait(false);
 				}
 				else
 				{
 					var stringContent = GetStringContent(content);
-					response = await HC.PutAsync(uri, stringContent);
+					response = await HC.PutAsync(uri, stringContent).ConfigureAwait(false);
 				}
 			}
 			else if (method == HttpMethod.Delete)
 			{
-				response = await HC.DeleteAsync(uri);
+				response = await HC.DeleteAsync(uri).ConfigureAwait(false);
 			}
 			else
 			{
@@ -329,9 +329,9 @@ namespace Fennetix.Common.WebApi.Client
 			// used as is; otherwise the code is built as "status name", e.g. "404 NotFound".
 			if (!response.IsSuccessStatusCode)
 			{
-				var errorResponse = await ConvertErrorResponseAsync(response);
+				var errorResponse = await ConvertErrorResponseAsync(response).ConfigureAwait(false);
 				Error error;
-				var contentResp = await response.Content.ReadAsStringAsync();
+				var contentResp = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 				if (errorResponse == null || errorResponse.Error == null)
 				{
 					if (response.StatusCode == HttpStatusCode.NotFound)
@@ -410,11 +410,11 @@ namespace Fennetix.Common.WebApi.Client
 
 			if (!TEMP_WEBAPI_CLIENT_ReadAsAsync_Alternative)
 			{
-				result = await response.Content.ReadAsAsync<T>();
+				result = await response.Content.ReadAsAsync<T>().ConfigureAwait(false);
 			}
 			else
 			{
-				result = JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
+				result = JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
 			}
 			response.Dispose();
 
