@@ -69,6 +69,9 @@ namespace ERP.Sales
             if (!EsNull(artprom.marcaID))
                 if (art.marcaID != artprom.marcaID)
                     return false;
+            if (!EsNull(artprom.proveedorID))
+                if (!art.provarts.Any(p => p.proveedorID == artprom.proveedorID))
+                    return false;
             if (!EsNull(artprom.bodegaID))
                 if (artprom.bodegaID != it.bodegaID)
                     return false;
