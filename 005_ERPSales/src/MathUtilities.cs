@@ -44,7 +44,7 @@ public class MathUtilities
         }
         else if (formula == FormulasRedondeo.Redondear_menos.Codigo)
         {
-            vr = Math.Round(vr, factor);
+            vr = Math.Round(vr, factor, MidpointRounding.ToZero);
         }
         else if (formula == FormulasRedondeo.Redondmult.Codigo) //OK
         {
