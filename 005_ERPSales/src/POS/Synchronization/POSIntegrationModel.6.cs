@@ -77,7 +77,7 @@ namespace ERP.Sales.POS.Synchronization
         {
             List<condicionpromoTrack> result;
             if (lastDateSync != FormatStrings.DateTimeFormats.DateFromMinimum)
-                result = await GetRemoteGenerics<condicionpromo, condicionpromoTrack>(t => (t.fcreo >= lastDateSync || t.fupdate >= lastDateSync) && t.inactivo == false);
+                result = await GetRemoteGenerics<condicionpromo, condicionpromoTrack>(t => (t.fcreo >= lastDateSync || t.fupdate >= lastDateSync));
             else
                 result = await GetRemoteGenerics<condicionpromo, condicionpromoTrack>(t => t.inactivo == false);
 
