@@ -22,10 +22,13 @@ namespace ERP.Sales
         {
             var grupoimptodetRep = this.OC.grupoimptodetalle;
             var imptovaloresRep = this.OC.imptovalorimpuesto;
+            var hoy = DateTime.Today;
             var imptos =
                 (from t in grupoimptodetRep
                     join imptoval in imptovaloresRep on t.imptoimpuestoID equals imptoval.impuestoID
                     where t.grupoimptoID == itsel.grupoimptoID
+                        && imptoval.fechadesde <= hoy
+                        && (imptoval.fechahasta == null || imptoval.fechahasta >= hoy)
                     select new
                     {
                         imptoimpuestoID = t.imptoimpuestoID,
