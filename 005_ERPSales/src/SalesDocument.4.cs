@@ -194,7 +194,7 @@ namespace ERP.Sales
             // Items whose article has no tarete of class 6 end up with no tax rows at all after
             // this method runs.
             var info = it.articulo.grupoimpto.grupoimptodetalles
-                .Join(OC.tarete, gd => gd.imptoimpuestoID, t => t.impuestoID.Value, (gd, t) => new { gd, t })
+                .Join(OC.tarete.Where(t => t.impuestoID.HasValue), gd => gd.imptoimpuestoID, t => t.impuestoID.Value, (gd, t) => new { gd, t })
                 .Where(a => a.t.impuestoID.HasValue && a.t.claseimpuesto == 6)
                 .Select(a => new { a.gd.imptoimpuestoID, a.t.porcentaje, a.t.baseminima, a.t.claseimpuesto })
                 .FirstOrDefault();
@@ -347,6 +347,7 @@ namespace ERP.Sales
                 if (clasesPedido.Contains(InfoClaseDoc.Codigo))
                 {
                     Documento.taretecree = ((UnitOfWorkEF)UOW).TaReteRepo.ReteCreeEmpresa();
+                    Documento.taretecreeID = Documento.taretecree?.codigo;
                 }
             }
         }
@@ -531,9 +532,9 @@ namespace ERP.Sales
             char[] separadores = { '.', ',' };
             var indicesep = strCant.IndexOfAny(separadores) + 1;
             // For example, a quantity of 2.125 with two decimals allowed gives a suffix "125" of
-            // length 3, which is rejected. Trailing zeros kept by the decimal value also count
+            // length 3, which is rejected. Trailing zeros kept by the decimal value do not count
             // toward the length.
-            if (indicesep != 0 && strCant.Substring(indicesep).Length > numDecimales)
+            if (indicesep != 0 && strCant.Substring(indicesep).TrimEnd('0').Length > numDecimales)
             {
                 if (numDecimales == 0)
                     throw new ValidationException("La cantidad no puede tener decimales");
