@@ -518,11 +518,11 @@ namespace ERP.Sales
                             {
                                 if (DenegadoSuperarDtoMaximo)
                                 {
-                                    if(SobreescribirDtomanualAlSuperarTope)
+                                    if(SobreescribirDtomanualAlSuperarTope && it.pdto > pdtoPromoTope)
                                     {
-                                        // The discount is reset to the promotion cap only when the
-                                        // user's role is denied and overwriting is enabled;
-                                        // otherwise the line is left unchanged.
+                                        // The discount is cut back to the promotion cap only when the
+                                        // user's role is denied, overwriting is enabled and the line is
+                                        // above that cap, as in 021's DocVenta; otherwise the line is left unchanged.
                                         SetPdto(pdtoPromoTope, it, true);
                                     }
                                 }
