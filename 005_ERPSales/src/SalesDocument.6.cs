@@ -46,7 +46,7 @@ namespace ERP.Sales
                 // rebuilt from zero rather than added on top of the previous run's quantities.
                 // ToList takes a copy because RemoveItart can change Itarts while the loop is
                 // running.
-                foreach (itart it in Itarts.Where(it => it.especial.GetValueOrDefault()).ToList())
+                foreach (itart it in Itarts.Where(it => it.especial.GetValueOrDefault() && (itUnico == null || tipoPromoItUnico == TipoPromocion.Especie.Codigo)).ToList())
                 {
                     // When this flag is set, gift lines that carry applied promotions are deleted
                     // outright and are recreated further down if they still qualify.
@@ -99,9 +99,10 @@ namespace ERP.Sales
                 List<PromocionResult> promosValidasAcumdtoenimpteporarticulo = deboAplicarTopes ? GetPromosXTipoAcum(TipoPromocion.TopeDtoManual.Codigo, true, PromosAplicablesAdoc).ToList() : Enumerable.Empty<PromocionResult>().ToList();
                 List<PromocionResult> promosValidasNonAcumdtoenimpteporarticulo = deboAplicarTopes ? GetPromosXTipoAcum(TipoPromocion.TopeDtoManual.Codigo, false, PromosAplicablesAdoc).ToList() : Enumerable.Empty<PromocionResult>().ToList();
 
-                // Raffle entries are rebuilt from scratch on every run, so entries from an earlier
-                // run cannot remain.
-                SorteosGenerados.Clear();
+                // Raffle entries are rebuilt from scratch on every run that applies raffles, so
+                // entries from an earlier run cannot remain.
+                if (deboAplicarSorteo)
+                    SorteosGenerados.Clear();
                 List<PromocionResult> promosValidasAcumSorteo = deboAplicarSorteo ? GetPromosXTipoAcum(TipoPromocion.Sorteos.Codigo, true, PromosAplicablesAdoc).ToList() : Enumerable.Empty<PromocionResult>().ToList();
                 List<PromocionResult> promosValidasNoAcumSorteo = deboAplicarSorteo ? GetPromosXTipoAcum(TipoPromocion.Sorteos.Codigo, false, PromosAplicablesAdoc).ToList() : Enumerable.Empty<PromocionResult>().ToList();
 
@@ -397,7 +398,8 @@ namespace ERP.Sales
                 this.CalculoVerticalItart();
 
                 // The cast truncates the decimal points total. For example, 11.5 becomes 11.
-                Documento.puntos = (int)vrTotalPuntos;
+                if (itUnico == null)
+                    Documento.puntos = (int)vrTotalPuntos;
 
                 if (deboAplicarEspecie)
                 {
