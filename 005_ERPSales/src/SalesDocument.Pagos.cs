@@ -36,12 +36,12 @@ namespace ERP.Sales
                 .GroupBy(a => a.itf.fpago.cuentaID)
                 .Select(g => new { g, Key = g.Key })
                 .Select(a => new { a, totalvrfpago = a.g.Sum(t => t.itf.vrfpago) })
-                .Select(a => new { a, saldocuentareal = a.a.g.Sum(t => t.saldocuenta + (t.ItfOriginalValue != null ? Convert.ToDecimal(t.ItfOriginalValue["vrfpago"]) : 0)) })
+                .Select(a => new { a, saldocuentareal = a.a.g.First().saldocuenta + a.a.g.Sum(t => t.ItfOriginalValue != null ? Convert.ToDecimal(t.ItfOriginalValue["vrfpago"]) : 0) })
                 .Select(a => new { cuentaID = a.a.a.Key, totalvrfpago = a.a.totalvrfpago, saldocuentareal = a.saldocuentareal })
                 .ToList();
 
-            // The available balance is summed once per payment line, so an account used by two
-            // lines counts its balance twice in this total.
+            // The available balance is counted once per account, even when several payment
+            // lines use the same account.
             var totalanticipo = result.Sum(r => r.saldocuentareal);
 
             // Item1 is true if any account's payments exceed its available balance. Item2 is the
