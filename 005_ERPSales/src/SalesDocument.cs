@@ -702,7 +702,7 @@ namespace ERP.Sales
         }
         public bool PuedeCambiarCliente()
         {
-            return (bool)SalesCompanySett.NoPermitirCambiarClienteEnVentas.Value;
+            return !(bool)SalesCompanySett.NoPermitirCambiarClienteEnVentas.Value;
         }
 
         public bool ContainsArt(string artID)
@@ -976,12 +976,6 @@ namespace ERP.Sales
         public override void RemoveItart(itart it, bool ignoreCheckChildItem = false, bool totalize = true)
         {
             if (it == null)
-            {
-                return;
-            }
-
-            //  No se ha grabado aún y está en proceso de creación/edición => no tiene datos en BD
-            if (ItartRep.GetRepositoryEntityState(it) == RepositoryEntityState.New)
             {
                 return;
             }
