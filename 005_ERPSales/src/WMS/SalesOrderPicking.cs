@@ -266,7 +266,7 @@ namespace ERP.Sales.WMS
             List<string> separadosArtRelaIds = NuevoDocumento.itarts.Select(t => t.articuloID).Distinct().ToList();
             List<separado> separados = await DC.separado.Where(s => separadosArtRelaIds.Contains(s.articuloID)).ToListAsync();
 
-            ProcesarLimitePromoPedVenta(NuevoDocumento.itarts.Where(condicLimi).ToList(), ItartsLimitePromTracks, limitesPromo);
+            ProcesarLimitePromoPedVenta(NuevoDocumento.itarts.Where(condicLimi).Where(itm => !(itm.especial ?? false)).ToList(), ItartsLimitePromTracks, limitesPromo);
             // This filter treats a null especial as not special, while the limit step treats null
             // as special. So a line with a null especial gets its reservation here but takes the
             // promotion-limit branch.
@@ -486,8 +486,8 @@ namespace ERP.Sales.WMS
                             it.cantidadsugerida = it.cantidadpres;
                         }
                         CantidadCambiadaPorNoDisponibilidadInventario = 0;
-                        // Dictionary.Add throws if the same key is already present.
-                        LogProblems.Add($"Impuesto consumo: {art.detalle}-{it.orden}", "Producto: " + it.articuloID + ", No se puede separar porque el departamento de la bodega, es diferente al departamento del cliente y el artículo tiene impuesto al consumo");
+                        // A repeated key keeps the latest message.
+                        LogProblems[$"Impuesto consumo: {art.detalle}-{it.orden}"] = "Producto: " + it.articuloID + ", No se puede separar porque el departamento de la bodega, es diferente al departamento del cliente y el artículo tiene impuesto al consumo";
                     }
                 }
 
@@ -505,7 +505,7 @@ namespace ERP.Sales.WMS
                     var cantPresFinal = (decimal)CantidadCambiadaPorNoDisponibilidadInventario / (decimal)it.factorpres;
                     SalesDoc.SetCantidadPres(cantPresFinal, it);
 
-                    LogProblems.Add($"{art.detalle}-{it.orden}", $"Producto: {it.articuloID}, se han separado {cantPresFinal} cantidades de las {it.cantidadsugerida} solicitadas");
+                    LogProblems[$"{art.detalle}-{it.orden}"] = $"Producto: {it.articuloID}, se han separado {cantPresFinal} cantidades de las {it.cantidadsugerida} solicitadas";
                 }
                 else
                 {
