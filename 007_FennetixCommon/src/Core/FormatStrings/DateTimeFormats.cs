@@ -25,7 +25,7 @@ namespace Fennetix.Common.Core.FormatStrings
         /// </summary>
         public const String TimeSpanMs = @"mm':'ss";
         public const String TimeSpan3ms = @"hh\:mm\:ss\.fff";
-        public const String TimeSimple = "hh:mm:ss";
+        public const String TimeSimple = "HH:mm:ss";
 
 
 
