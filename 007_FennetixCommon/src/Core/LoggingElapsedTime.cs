@@ -38,7 +38,9 @@ namespace Fennetix.Common.Core
                     // Keeps the text from the last backslash onward, so the logged name keeps its
                     // leading "\". Paths that use '/' have LastIndexOf return -1, and the full
                     // path is kept.
-                    filename = filename.Substring(filename.LastIndexOf("\\"), filename.Length - filename.LastIndexOf("\\"));
+                    int lastSeparator = filename.LastIndexOf("\\");
+                    if (lastSeparator >= 0)
+                        filename = filename.Substring(lastSeparator, filename.Length - lastSeparator);
                 }
 
                 // The "accumulated s" value is TimeSpan.Seconds, the seconds component only, which
