@@ -57,6 +57,8 @@ namespace Fennetix.Common.Core
             ResetOnNextPush = true;
             _CanShowCalculator = Mode == NumKeyboardMode.Text ? false : true;
             OnPropertyChanged("CanShowCalculator");
+            lastOperation = null;
+            accumulator = 0;
 
             if (String.IsNullOrEmpty(initialText)) return;
             if (!String.IsNullOrEmpty(initialText))
@@ -245,6 +247,8 @@ namespace Fennetix.Common.Core
 
         public event EventHandler Completed;
 
+        private EventHandler completedHandler;
+
         public void PushOK()
         {
             if (Mode != NumKeyboardMode.Text)
@@ -367,9 +371,9 @@ namespace Fennetix.Common.Core
         {
             nkb.Initialize(initialText, mode, title);
 
-            // A new handler is attached on every Show and is never removed. Reusing the same nkb
-            // runs earlier handlers too, with their own okAction.
-            nkb.Completed += delegate (object s, EventArgs a)
+            // Each Show replaces the handler attached by the previous Show on the same nkb.
+            if (nkb.completedHandler != null) nkb.Completed -= nkb.completedHandler;
+            nkb.completedHandler = delegate (object s, EventArgs a)
             {
                 // The popup is hidden only on OK. Cancel leaves hiding to the popup, but still
                 // clears the visibility flag.
@@ -396,6 +400,7 @@ namespace Fennetix.Common.Core
                 }
                 _IsKeyboardVisible = false;
             };
+            nkb.Completed += nkb.completedHandler;
 
             _IsKeyboardVisible = true;
 
