@@ -49,12 +49,12 @@ namespace Fennetix.Common.Core
             int padd = totalWidth - str.Length;
             if (padd > 0)
             {
-                // Integer division has already floored the value, and both sides get the same
-                // count. With an odd padding the result is one character short of totalWidth. For
-                // example, "ab" at width 5 becomes " ab ", which is 4 long.
+                // Integer division has already floored the value, and the right side gets the
+                // remainder. With an odd padding the extra character goes on the right. For
+                // example, "ab" at width 5 becomes " ab  ", which is 5 long.
                 int padd2 = Convert.ToInt32(Math.Floor((double)(padd / 2)));
                 str = StringHelper.Duplicate(paddingChar.ToString(), padd2) + str +
-                      StringHelper.Duplicate(paddingChar.ToString(), padd2);
+                      StringHelper.Duplicate(paddingChar.ToString(), padd - padd2);
             }
             return str;
 
