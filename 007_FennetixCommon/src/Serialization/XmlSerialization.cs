@@ -9,17 +9,19 @@ namespace Fennetix.Common.Serialization
     public static class XmlSerialization
     {
         /// <summary>
-        /// Serializers are built once per type and kept; access is not synchronized between
+        /// Serializers are built once per type and kept; access is synchronized between
         /// threads.
         /// </summary>
         private static Dictionary<Type, XmlSerializer> Serializadores = new Dictionary<Type, XmlSerializer>();
 
         public static XmlSerializer GetSerializer(Type t)
         {
-            if (!Serializadores.ContainsKey(t)) {
-                Serializadores.Add(t, new XmlSerializer(t));
+            lock (Serializadores) {
+                if (!Serializadores.ContainsKey(t)) {
+                    Serializadores.Add(t, new XmlSerializer(t));
+                }
+                return Serializadores[t];
             }
-            return Serializadores[t];
         }
 
         private static XmlSerializerNamespaces _BlankNamespace;
