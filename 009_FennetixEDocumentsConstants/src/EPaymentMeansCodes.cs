@@ -12,7 +12,7 @@ namespace Fennetix.EDocuments.Constants
         TransferenciaDebitoBancaria =47,
         ConsignacionBancaria = 42,
         NotaCambiaria = 44,
-        DebitoACH = 2,
+        DebitoACH = 3,
         Cheque=20,
         ChequeCertificado = 25,
         ChequeBancarioDeGenerencia = 23,
