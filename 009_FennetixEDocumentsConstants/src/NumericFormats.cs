@@ -9,9 +9,9 @@ public sealed class NumericFormats
     public const string Money2D = @"$#,0.##";
     public const string Number4D = "#,0.####";
     /// <summary>
-    /// The colon is literal text inside a custom format.
+    /// Two decimals, no thousand separator.
     /// </summary>
-    public const string NumberWithoThousandSeparator2D = @"0:0.00";
+    public const string NumberWithoThousandSeparator2D = @"0.00";
     public const string NumberWithoThousandSeparator0D = "0";
     public const string Number = "N0"; //#,0
     public const string Percent = "P0";
