@@ -42,10 +42,10 @@ namespace ERP.EB.EBCommon
             if (claseid == TiposIdTercero.CedulaCiudadania.Codigo)
                 return IdentificationType.CedulaDeCiudadania;
 
-            // The checks run in order and the first match wins, so the same code tested again
-            // further down for NitOtroPais is never reached and that branch can never return.
+            // The checks run in order and the first match wins; the same code tested again
+            // further down gives the same NITDeOtroPais result.
             if (claseid == TiposIdTercero.Soc1ExtranjeroSintNitEnColombia.Codigo)
-                return IdentificationType.TarjetaDeExtranjeria;
+                return IdentificationType.NITDeOtroPais;
 
             if (claseid == TiposIdTercero.CedulaExtranjeria.Codigo)
                 return IdentificationType.CedulaDeExtranjeria;
@@ -100,7 +100,7 @@ namespace ERP.EB.EBCommon
                 return TipoIdentificacion.CEDULA_DE_CIUDADANIA;
 
             if (claseid == TiposIdTercero.Soc1ExtranjeroSintNitEnColombia.Codigo)
-                return TipoIdentificacion.TARJETA_DE_EXTRANJERIA;
+                return TipoIdentificacion.NIT_OTRO_PAIS;
 
             if (claseid == TiposIdTercero.CedulaExtranjeria.Codigo)
                 return TipoIdentificacion.CEDULA_DE_EXTRANJERIA;
@@ -114,7 +114,7 @@ namespace ERP.EB.EBCommon
             if (claseid == TiposIdTercero.NitExtranjeria.Codigo)
                 return TipoIdentificacion.DOCUMENTO_DE_IDENTIFICACION_EXTRANJERO;
 
-            // This repeats the earlier check on the same code, so NIT_OTRO_PAIS is never returned.
+            // This repeats the earlier check on the same code, which already returns NIT_OTRO_PAIS.
             if (claseid == TiposIdTercero.Soc1ExtranjeroSintNitEnColombia.Codigo)
                 return TipoIdentificacion.NIT_OTRO_PAIS;
 
