@@ -197,7 +197,7 @@ public partial class EDocumentsModel : BaseErpSecuredHttpModel
     }
     public Task<Note> GetDummyNote(int SchemaID, string IDNumber)
     {
-        var uri = string.Format("/GetDummyInvoice?SchemaID={0}&IDNumber={1}", SchemaID, IDNumber);
+        var uri = string.Format("/api/GetDummyNote?SchemaID={0}&IDNumber={1}", SchemaID, IDNumber);
         return GetAsync<Note>(uri);
     }
 }
