@@ -187,11 +187,10 @@ namespace ERP.EB.EDocuments
                     BankAccountType = worker.TipoCuentaBanco == Constants.TipoCuentaBancaria.Ahorros.Codigo ? Constants.TipoCuentaBancaria.Ahorros.Nombre.ToString() :
                                     worker.TipoCuentaBanco == Constants.TipoCuentaBancaria.Corriente.Codigo ? Constants.TipoCuentaBancaria.Corriente.Nombre.ToString() : null
                 };
-                // && binds tighter than ||. Prestational-factor items are therefore summed for
-                // every contract, not only this worker's. Each item is rounded to 2 decimals
-                // before summing.
+                // Salary and prestational-factor items of this worker are summed. Each item is
+                // rounded to 2 decimals before summing.
                 decimal totalSalaryWorked = nominaDTO.ItnomiForElectronicPayRollResults
-                                                .Where(t => t.ContratoId == worker.ContratoId && t.ClaseConcepto == ClaseConceptoNomina.Salario.Codigo || t.ClaseConcepto == ClaseConceptoNomina.FactorPrestacional.Codigo)
+                                                .Where(t => t.ContratoId == worker.ContratoId && (t.ClaseConcepto == ClaseConceptoNomina.Salario.Codigo || t.ClaseConcepto == ClaseConceptoNomina.FactorPrestacional.Codigo))
                                                 .Sum(t => Math.Round(t.Valor, 2));
                 // Hours are summed raw and then rounded, unlike money values, which are rounded
                 // per item.
@@ -473,7 +472,7 @@ namespace ERP.EB.EDocuments
                     }).ToList();
 
                 payRollDocument.Accruals.PayRollAid = nominaDTO.ItnomiForElectronicPayRollResults
-                    .Where(r => r.ContratoId == worker.ContratoId && r.ClaseConcepto == ClaseConceptoNomina.AuxilioSalarial.Codigo)
+                    .Where(r => r.ContratoId == worker.ContratoId && (r.ClaseConcepto == ClaseConceptoNomina.AuxilioSalarial.Codigo || r.ClaseConcepto == ClaseConceptoNomina.AuxilioNoSalarial.Codigo))
                     .GroupBy(r => new { r })
                     .Select(g => new PayRollAid()
                     {
@@ -691,9 +690,9 @@ namespace ERP.EB.EDocuments
 
                 //Total devengados
                 var totalDevengosF = nominaDTO.ItnomiForElectronicPayRollResults
-                    .Where(t=>t.TipoConcepto == ERP.Constants.TiposConceptoNomina.Devengado.Codigo 
+                    .Where(t=>t.ContratoId == worker.ContratoId && (t.TipoConcepto == ERP.Constants.TiposConceptoNomina.Devengado.Codigo 
                         || t.TipoConcepto == ERP.Constants.TiposConceptoNomina.BeneficioNoBaseSalarial.Codigo
-                        || UoW.ConceptoNominaRepo.ClasePrestacionesCausadas.Contains(t.ClaseConcepto))
+                        || UoW.ConceptoNominaRepo.ClasePrestacionesCausadas.Contains(t.ClaseConcepto)))
                     .Where(t => t.ClaseConcepto != ERP.Constants.ClaseConceptoNomina.DevengoBaseCalculoAusenciasNoRemuneradas.Codigo
                         && t.ClaseConcepto != ERP.Constants.ClaseConceptoNomina.LicenciaSuspensionOComisionNoRemunerada.Codigo
                         && t.ClaseConcepto != ERP.Constants.ClaseConceptoNomina.CesantiasConsolidadasAnosAnteriores.Codigo
@@ -701,7 +700,7 @@ namespace ERP.EB.EDocuments
                 decimal totalDevengos = totalDevengosF.Sum(t => Math.Round(t.Valor, 2));
                 //Total deducciones
                 var totalDeduccionesF = nominaDTO.ItnomiForElectronicPayRollResults
-                   .Where(t => t.TipoConcepto == ERP.Constants.TiposConceptoNomina.Deducido.Codigo)
+                   .Where(t => t.ContratoId == worker.ContratoId && t.TipoConcepto == ERP.Constants.TiposConceptoNomina.Deducido.Codigo)
                    .Where(t => t.ClaseConcepto != ERP.Constants.ClaseConceptoNomina.LicenciaSuspensionOComisionNoRemunerada.Codigo);
                 decimal totalDeducciones = totalDeduccionesF.Sum(t => Math.Round(t.Valor, 2));
 
