@@ -84,8 +84,9 @@ namespace ERP.EB
                 // the token stays set and later calls skip login.
                 AuthorizationToken = await PostLogin(username, password);
 
-                // Headers.Add appends and does not replace, so logging in twice on one instance
-                // leaves two Authorization headers on HC.
+                // Any earlier Authorization header is removed first, so logging in twice on one
+                // instance leaves a single Authorization header on HC.
+                HC.DefaultRequestHeaders.Remove(AuthorizationHeaderName);
                 HC.DefaultRequestHeaders.Add(AuthorizationHeaderName, "misfacturas " + AuthorizationToken);
             }
             catch (Exception e)
@@ -115,8 +116,9 @@ namespace ERP.EB
                 // Pedir por servicio.
                 this.AuthorizationToken = await this.PostLogin(username, password);
 
-                // Appends to HC like LoginAndSetAutorization, so using both methods on one
-                // instance duplicates the header.
+                // Replaces the header on HC like LoginAndSetAutorization, so using both methods on
+                // one instance keeps a single header.
+                this.HC.DefaultRequestHeaders.Remove(AuthorizationHeaderName);
                 this.HC.DefaultRequestHeaders.Add(AuthorizationHeaderName, "misfacturas " + this.AuthorizationToken);
 
                 // Only ever returns true, since any failure comes out as an exception instead.
