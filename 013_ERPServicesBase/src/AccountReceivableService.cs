@@ -74,6 +74,7 @@ namespace ERP.Services.Base
 
                 int registrosActualizados = 0;
                 int registrosCreados = 0;
+                var documentosNuevos = new HashSet<(string tipo, string numero)>();
                 using (var OCYA = InjectERPContext())
                 {
                     foreach (AccountReceivableBalance accountReceivableBalance in accountReceivableBalances)
@@ -105,7 +106,8 @@ namespace ERP.Services.Base
                                 }
                                 // A document is matched by the pair tipo plus numero, never by
                                 // numero alone.
-                                if (!documentosYaExistentes.Any(t => t.tipo == accountReceivableBalance.tipo && t.numero == accountReceivableBalance.numero))
+                                if (!documentosYaExistentes.Any(t => t.tipo == accountReceivableBalance.tipo && t.numero == accountReceivableBalance.numero)
+                                    && documentosNuevos.Add((accountReceivableBalance.tipo, accountReceivableBalance.numero)))
                                 {
                                     documento nuevoDocumento = new documento()
                                     {
@@ -180,6 +182,8 @@ namespace ERP.Services.Base
                         // matching document. They are left out of the insert/update counts and are
                         // not saved.
                         if (docRelacion == null) continue;
+                        if (!cuentaIdsYaExistentes.Contains(accountReceivableBalance.cuentaid) || !terceroIdsYaExistentes.Contains(accountReceivableBalance.terceroID)) continue;
+                        if (!String.IsNullOrEmpty(accountReceivableBalance.sucursalID) && !sucursalIdsYaExistentes.Contains(accountReceivableBalance.sucursalID)) continue;
                         accountReceivableBalance.docrelaID = docRelacion.id;
 
                         pdasaldoscxc pdasaldoscxc = pdasaldoscxcs.SingleOrDefault(t => t.id == accountReceivableBalance.id);
