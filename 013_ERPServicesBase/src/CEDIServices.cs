@@ -197,8 +197,8 @@ namespace ERP.Services.Base
             {
                 // The update runs first inside the scope; if it touches no row the method returns
                 // without completing the scope, so nothing is committed.
-                if (this.OC.Database.ExecuteSqlRaw("UPDATE dbo.documento SET estadofludoc={1}, fechafludoc = GETDATE(), sincronizado = 1 FROM documento inner join documento espejo On espejo.id=documento.id WHERE documento.id={0}", 
-                        new object[] { docID, estado }) == 0)
+                if (this.OC.Database.ExecuteSqlRaw("UPDATE dbo.documento SET estadofludoc={1}, fechafludoc = GETDATE(), sincronizado = 1 FROM documento inner join documento espejo On espejo.id=documento.id WHERE documento.id={0} AND espejo.versionfila={2}", 
+                        new object[] { docID, estado, versionfila }) == 0)
                 {
                     return false;
                 }
