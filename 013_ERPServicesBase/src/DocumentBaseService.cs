@@ -60,8 +60,8 @@ namespace ERP.Services.Base
                 if (Convert.ToDateTime(documentoBase.fecha) <= OC.GetDateTime().Date.AddYears(-20))
                     AddRequestResponse(new RequestResponse($"{documentoBase.tipo}-{documentoBase.numero}", ResponseTypeMessage.Error, $"la fecha en el documento: {documentoBase.fecha} no puede ser menor a la fecha mínima posible: {DateTime.MinValue}"));
 
-            // Any non-null, non-zero related document id is reported without a lookup.
-            if (documentoBase.docrelaID != null && documentoBase.docrelaID != 0)
+            // A non-null, non-zero related document id is reported when no stored document has it.
+            if (documentoBase.docrelaID != null && documentoBase.docrelaID != 0 && !OC.documento.Any(t => t.id == documentoBase.docrelaID))
                 AddRequestResponse(new RequestResponse($"{documentoBase.tipo}-{documentoBase.numero}", ResponseTypeMessage.Error, $"El documento relacionado: {documentoBase.docrelaID} no existe en el sistema"));
 
             if (!OC.areadatos.Where(t => t.id == documentoBase.areadatosID).Any())
