@@ -180,9 +180,9 @@ public partial class DocumentServices : UserBasedService
     {
         var sql = $@"Select TOP 200 d.id, d.tipo, d.numero, d.fecha, d.logfecreo, d.logfecreopkt,
                             d.terceroID1 clienteID, t.nombrecompleto nomcliente, 
-                            d.vrtotal, d.versionfila, d.estadofludoc as estado, d.anulado, d.bodega2ID, d.bodegaID, td.clasedoc, d.fecha1, d.msjreqaprobcomer,
+                            d.vrtotal, d.versionfila, d.estadofludoc as estado, d.anulado, d.bodega2ID, d.bodegaID, td.clasedoc, td.eselectronica, d.fecha1, d.msjreqaprobcomer,
                             CAST(null as nvarchar) nomciudad, CAST(null as nvarchar) nomvendedor, CAST(0 as int) numeroint, d.observac, d.observac2,
-                            d.vendedorID, d.vriva, d.vrsubtotal
+                            d.vendedorID, d.vriva, d.vrsubtotal, d.estadoadicional
                     FROM dbo.documento d INNER JOIN tipodoc td ON d.tipo=td.codigo
                                         INNER JOIN dbo.tercero t ON d.terceroID1 = t.id 
                     WHERE (td.clasedoc='{ClasesComprobante.NotaCreditoCausacionCxP.Codigo}')";
@@ -257,7 +257,7 @@ public partial class DocumentServices : UserBasedService
                 }
 
 
-                var sqlitpago = $@"SELECT it.id, it.documentID, fp.detalle As nomfpago, it.vrfpago, it.plazo, it.fechaven
+                var sqlitpago = $@"SELECT it.id, it.documentID, it.fpagoID, fp.detalle As nomfpago, it.vrfpago, it.plazo, it.fechaven
                                                 FROM dbo.documento d INNER JOIN tipodoc td ON d.tipo=td.codigo
                                                                     INNER JOIN dbo.itfpago it ON it.documentID = d.id 
                                                                      INNER JOIN dbo.fpago fp ON fp.codigo=it.fpagoID
