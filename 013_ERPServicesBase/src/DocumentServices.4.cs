@@ -375,9 +375,9 @@ namespace ERP.Services.Base
                 }
             }
         
-            // TransactionScope is created without async flow, yet SaveChangesAsync is awaited
-            // inside it, so completion depends on the continuation staying within the scope.
-            using (var scope = new TransactionScope())
+            // TransactionScope is created with async flow, so the scope stays ambient across the
+            // awaited SaveChangesAsync even when the continuation resumes on another thread.
+            using (var scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
             {
                 //Poner la bandera de sincronizado de documento, por si ya fue copiado, volver a actualizarlo
                 OC.Database.ExecuteSqlRaw("UPDATE dbo.documento_aux Set sincronizado=0 WHERE tipo={0} And numero={1}", docMobile.tipo, docMobile.numero);
