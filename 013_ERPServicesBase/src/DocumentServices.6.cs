@@ -319,7 +319,7 @@ namespace ERP.Services.Base
                     // reached through itfpago, payments, accounting and inventory lines, then the
                     // header. Cheques must be deleted before itfpago, because the join needs those
                     // rows.
-                    OC.Database.ExecuteSqlRaw(@"DELETE p FROM dbo.proceso p CROSS APPLY OPENJSON(p.parametros) WITH(DocumentoId int) t WHERE t.documentoID=@documentID;
+                    OC.Database.ExecuteSqlRaw(@"DELETE p FROM dbo.proceso p CROSS APPLY OPENJSON(p.parametros) WITH(DocumentoID int) t WHERE t.documentoID=@documentID;
                                                    Delete From dbo.itart WHERE documentID=@documentID;
                                                    Delete From dbo.cheque From cheque INNER JOIN dbo.itfpago On cheque.chequeID = itfpago.chequeID WHERE itfpago.documentID=@documentID; 
                                                    Delete From dbo.itfpago WHERE documentID=@documentID; 
