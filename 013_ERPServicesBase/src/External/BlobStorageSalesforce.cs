@@ -99,11 +99,16 @@ namespace ERP.Services.Base.External
         {
             bool resultFlag = false;
 
-            // Unlike UploadFile, the container name here is not padded, so a short name reaches a
-            // different container than the one written to.
+            // As in UploadFile, a container name of three characters or fewer gets "0000" in front,
+            // so a short name reaches the same container that was written to.
             if (string.IsNullOrEmpty(blobContainerName))
             {
                 blobContainerName = GetDefaultBlobContainerName();
+            }
+
+            if (blobContainerName.Length <= 3)
+            {
+                blobContainerName = "0000" + blobContainerName;
             }
 
             try
