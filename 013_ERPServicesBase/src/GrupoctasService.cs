@@ -152,10 +152,10 @@ namespace ERP.Services.Base
 
                         foreach (var ctasIngreDevDto in grupoCtasDto.CtasIngreDevs)
                         {
-                            // Matches an existing child only by the DTO's own grupoctasID and a
-                            // null tarivaID; that row is queried from the database per child, so
+                            // Matches an existing child only by the DTO's own grupoctasID and
+                            // tarivaID; that row is queried from the database per child, so
                             // children added earlier in this loop are not seen here.
-                            var ctasIngreDev = UOW.ctasingredevRepo.GetQuery(t => t.grupoctasID == ctasIngreDevDto.grupoctasID && t.tarivaID == null).SingleOrDefault();
+                            var ctasIngreDev = UOW.ctasingredevRepo.GetQuery(t => t.grupoctasID == ctasIngreDevDto.grupoctasID && t.tarivaID == ctasIngreDevDto.tarivaID).SingleOrDefault();
 
                             if (ctasIngreDev != null)
                             {
