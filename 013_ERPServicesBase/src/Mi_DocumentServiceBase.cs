@@ -75,9 +75,11 @@ public class Mi_DocumentServiceBase : UserModuleBasedService
     protected ERP.Sales.ReceiptDocument GetTempAsReceiptDocument(Guid tempID)
     {
         var strDocument = DocumentsCacheHelper.CacheMiVentapp.GetString(UserModuleID, tempID.ToString());
-        // This cache entry is read as a document number rather than a serialized draft; a
-        // non-numeric entry makes Convert.ToInt32 throw.
-        var doc = new ERP.Sales.ReceiptDocument(UOW, Convert.ToInt32(strDocument));
+        // This cache entry is a serialized draft, the same as sales documents; the receipt is
+        // rebuilt from the draft's document and keeps the draft's temp id.
+        var elements = DeSerializeDocumentBuilder(strDocument);
+        var doc = new ERP.Sales.ReceiptDocument(UOW, elements.Documento, null);
+        doc.DocumentTempID = elements.DocumentTempID;
         return doc;
     }
     public IEnumerable<DocumentoTempDTO> GetTemps()
