@@ -113,10 +113,9 @@ namespace ERP.Services.Base
         /// <returns>Lista de PedidosPellarel listos para serializar e integrar a Pellarel</returns>
         public IEnumerable<PedidoPellarel> GetPedidosPellarel(string clienteID, string tipo = null, string numero = null, string numexterno = null)
         {
-            // Both dates are parsed from clienteID and numexterno; tipo and numero are never read.
-            // Convert.ToDateTime returns DateTime.MinValue for a null string and throws
-            // FormatException on text that is not a date.
-            return GetPedidosPellarelFinal(Convert.ToDateTime(clienteID), Convert.ToDateTime(numexterno));
+            // tipo, numero and numexterno are passed as filters; no date range is applied.
+            // clienteID is not applied as a filter here.
+            return GetPedidosPellarelFinal(null, null, tipo, numero, null, numexterno);
         }
 
         public List<PedidoPellarel> GetPellarelSalesOrderWithProblems()
