@@ -68,9 +68,9 @@ namespace ERP.Services.Base
 
                 OC.SaveChanges();
 
-                // The response reports precio_param.id rather than the created entity's id.
+                // The response reports the created entity's id.
                 AddRequestResponse(
-                  new RequestResponse(precio_param.id.ToString(), ResponseTypeMessage.SuccessOperation, "Lista de precios creada exitosamente")
+                  new RequestResponse(precio.id.ToString(), ResponseTypeMessage.SuccessOperation, "Lista de precios creada exitosamente")
                   );
             }
             catch (Exception ex)
