@@ -152,11 +152,12 @@ namespace ERP.Services.Base
                         // none of the earlier rows in the list are persisted.
                         throw new ApplicationException($"El acuerdo de compra artículo: {provArt.articuloID} - proveedor: {provArt.proveedorID} no existe en el sistema");
                     }
-                    // The header takes this row's values, so when several rows share an agreement
-                    // the last one in the list wins.
+                    // The header keeps the open-ended range; its cost and active flag take this
+                    // row's values, so when several rows share an agreement the last one wins. The
+                    // cost refresh below copies the header's cost to the article's last cost.
                     provartToUpdate.vrcosto = provArt.vrcosto;
-                    provartToUpdate.fechadesde = provArt.fechadesde;
-                    provartToUpdate.fechahasta = provArt.fechahasta;
+                    provartToUpdate.fechadesde = FechaDesdeSinVigencia;
+                    provartToUpdate.fechahasta = FechaHastaSinVigencia;
                     provartToUpdate.activo = provArt.activo;
                     provartdetalle provartDetalle = provartToUpdate.provartdetalles.Where(t => t.id == provArt.id).SingleOrDefault();
                     // A row whose id matches no detail of this agreement still updates the header
