@@ -443,7 +443,8 @@ public class SalesDocumentService: DocumentServiceBase
 			: doc.Documento.itfpagos.ElementAtOrDefault(index);
 
 		var result = itfpago.CloneTo<itfpago>(prepareForTransport: true);
-		result.fpago = itfpago.fpago.CloneTo<tempLic.fpago>(prepareForTransport: true);
+		if (itfpago.fpago != null)
+			result.fpago = itfpago.fpago.CloneTo<tempLic.fpago>(prepareForTransport: true);
 
 		return result;
 	}
