@@ -160,7 +160,7 @@ namespace ERP.Services.Base
             {
                 var tabla_resultante = OC.tariva.Where(a => a.codigo == iva.codigo).FirstOrDefault();
 
-                if (tabla_resultante.codigo != null || tabla_resultante.codigo != "")
+                if (tabla_resultante != null)
                 {
                     tabla_resultante.nombre = iva.nombre;
                     tabla_resultante.piva = iva.piva;
