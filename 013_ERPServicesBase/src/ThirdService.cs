@@ -78,9 +78,9 @@ namespace ERP.Services.Base
                 int thirdsUpdated = 0;
                 int thirdsCreated = 0;
 
-                // Groups are ordered by key, false before true, so records with a parent are
-                // created and saved first and records without a parent follow in a second batch.
-                foreach (var group in thirdDtos.GroupBy(x => x.idpadre == null).ToList().OrderBy(t => t.Key))
+                // Groups are ordered by key, true before false, so records without a parent are
+                // created and saved first and records with a parent follow in a second batch.
+                foreach (var group in thirdDtos.GroupBy(x => x.idpadre == null).ToList().OrderByDescending(t => t.Key))
                 {
                     foreach (var thirdDto in group)
                     {
@@ -127,6 +127,7 @@ namespace ERP.Services.Base
                 // Only new records get a base third record; existing ones keep theirs.
                 thirdsDB.tercerobase = thirdCRUDHelper.CreateBaseThird();
                 OC.tercero.Add(thirdsDB);
+                existingEntities.Add(thirdsDB);
                 ++thirdsCreated;
             }
 
@@ -199,7 +200,7 @@ namespace ERP.Services.Base
 
                     // A salesman not found becomes a placeholder third party, built through this
                     // same method, that uses the customer's city.
-                    if (!existingVendedores.Any(t => t.id == item.vendedorID))
+                    if (!existingVendedores.Any(t => t.id == item.vendedorID) && !existingEntities.Any(t => t.id == item.vendedorID))
                     {
                         var thirdVendedor = new ThirdParty()
                         {
