@@ -101,7 +101,7 @@ namespace Fennetix.Common.Services.Client
 
         public void Post(string uri, object content)
         {
-            PostAsync(uri, content).Wait();
+            PostAsync(uri, content).Result.EnsureSuccessStatusCode();
         }
         public T Post<T>(string uri, object content)
         {
@@ -125,7 +125,7 @@ namespace Fennetix.Common.Services.Client
 
         public void Put(string uri, object content)
         {
-            PutAsync(uri, content).Wait();
+            InvokeApiAsync(uri, HttpMethod.Put, content).Result.EnsureSuccessStatusCode();
         }
 
         public Task PutAsync(string uri, object content)
@@ -135,7 +135,7 @@ namespace Fennetix.Common.Services.Client
 
         public void Delete(string uri, object content)
         {
-            DeleteAsync(uri, content).Wait();
+            InvokeApiAsync(uri, HttpMethod.Delete).Result.EnsureSuccessStatusCode();
         }
 
         public Task DeleteAsync(string uri, object content)
