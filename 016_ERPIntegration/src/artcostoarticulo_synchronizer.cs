@@ -75,10 +75,15 @@ namespace ERP.Integration
                // remote row's own id. This runs before matching, so a local row with a different
                // id is cleared for the remote row to be inserted.
                UOW.DC.Database.ExecuteSqlInterpolated($@"DELETE FROM artcostoarticulo WHERE articuloID={found.ArticuloId} AND fechadesde={found.FechaDesde} AND fechahasta={found.FechaHasta} ");
+               foreach (var deleted in result.Where(r => r.articuloID == found.ArticuloId && r.fechadesde == found.FechaDesde && r.fechahasta == found.FechaHasta).ToList())
+               {
+                  result.Remove(deleted);
+                  UOW.DC.Entry(deleted).State = EntityState.Detached;
+               }
             }
          }
 
-         // Rows deleted above may still be in this list, since it was loaded before the deletes.
+         // Rows deleted above are also taken out of this list, since it was loaded before the deletes.
          return result;
       }
 
