@@ -32,9 +32,8 @@ namespace ERP.Integration
         {
             var clave = porPK ? entRemota.idexterno : entRemota.idexterno;
 
-            // idexterno is nullable; in memory a null key equals a local null idexterno, so such
-            // records can match each other.
-            return LocalEntities.FirstOrDefault(t => t.idexterno == clave);
+            // idexterno is nullable; a null key is never matched to a local record.
+            return clave == null ? null : LocalEntities.FirstOrDefault(t => t.idexterno == clave);
         }
 
         protected override bool ShouldDelete(gsitpedidoservicioTrack ent)
