@@ -39,11 +39,12 @@ namespace ERP.Integration
         {
 
             var listKeys = remoteEntities.Select(t => t.id).ToList();
-            // Local rows are loaded by remote id, yet matched by the client and seller pair, so a
-            // row stored with a different id is found only when 500 or more keys load the whole
-            // table.
+            var clientKeys = remoteEntities.Select(t => t.clienteID).Distinct().ToList();
+            // Local rows are loaded by the remote clients, since they are matched by the client and
+            // seller pair and a row may be stored with a different id; 500 or more keys load the
+            // whole table.
             if (listKeys.Count < 500)
-                return uow.TerVendRepo.GetQuery().Where(ter => listKeys.Any(key => ter.id == key)).ToList();
+                return uow.TerVendRepo.GetQuery().Where(ter => clientKeys.Any(key => ter.clienteID == key)).ToList();
             else
                 return uow.TerVendRepo.GetQuery().Select(ter => ter).ToList();
 
