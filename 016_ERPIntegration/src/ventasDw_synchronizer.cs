@@ -6,7 +6,7 @@ using ERP.DAL.Repositories;
 namespace ERP.Integration
 {
     /// <summary>
-    /// Sales history is matched by order type and order number, not by id.
+    /// Sales history is matched by order type, order number and article, not by id.
     /// </summary>
     public class ventasDw_synchronizer : Synchronizer<ventasDw, EntitiesTrack.ventasDWTrack>
     {
@@ -42,9 +42,9 @@ namespace ERP.Integration
         {
             var clave1 = porPK ? entRemota.tipoped : entRemota.tipoped;
             var clave2 = porPK ? entRemota.numeroped : entRemota.numeroped;
-            // The first local row with the same tipoped and numeroped wins, so other lines of the
-            // same order never match.
-            return LocalEntities.FirstOrDefault(t => t.tipoped == clave1 & t.numeroped == clave2);
+            // A local row matches when tipoped, numeroped and articuloID are the same, so each
+            // line of an order matches its own row.
+            return LocalEntities.FirstOrDefault(t => t.tipoped == clave1 & t.numeroped == clave2 & t.articuloID == entRemota.articuloID);
         }
 
         protected override bool ShouldDelete(EntitiesTrack.ventasDWTrack ent)
