@@ -81,9 +81,9 @@ public class DbManagerUsingDacPac
         }
         finally
         {
-            // This disposes the connection the context owns, so later use of the same context has
-            // to open a new one.
-            connection?.Dispose();
+            // This closes the connection the context owns, so later use of the same context can
+            // open it again.
+            await Context.Database.CloseConnectionAsync().ConfigureAwait(false);
         }
     }
 
