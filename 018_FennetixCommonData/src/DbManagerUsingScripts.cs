@@ -47,9 +47,9 @@ public class DbManagerUsingScripts
     }
     public virtual List<string> GetPendingMigrations()
     {
-        // Newest first. Update runs them in this order, so with more than one pending migration
-        // the newer script runs before the older one.
-        return Context.Database.GetPendingMigrations().OrderByDescending(m => m).ToList();
+        // Oldest first. Update runs them in this order, so with more than one pending migration
+        // the older script runs before the newer one.
+        return Context.Database.GetPendingMigrations().OrderBy(m => m).ToList();
     }
     public bool IsCreated()
     {
@@ -83,9 +83,9 @@ public class DbManagerUsingScripts
         var pendingMigrations = GetPendingMigrations();
         foreach (var pendingMigration in pendingMigrations)
         {
-            // Migration scripts are looked up in the context's assembly, not in
-            // ResourceLocationType's, unlike Create.
-            string script = ResourceHelper.GetDocumentAsString($"{ScriptsPath}.{pendingMigration}.sql", Context.GetType());
+            // Migration scripts are looked up in ResourceLocationType's assembly, like
+            // Create.
+            string script = ResourceHelper.GetDocumentAsString($"{ScriptsPath}.{pendingMigration}.sql", ResourceLocationType);
             ExecuteScript(script);
         }
     }
