@@ -97,9 +97,8 @@ public class CastedRepository<TEntity, TEntityOrigin> : ICastedRepository<TEntit
 
     public void Add(IEnumerable<TEntity> items)
     {
-        // Collections are cast as a whole, not item by item. This relies on the runtime collection
-        // type or on interface covariance.
-        InnerRepository.Add((IEnumerable<TEntityOrigin>)items);
+        // Collections are cast item by item, each through object like the single-item overloads.
+        InnerRepository.Add(items.Select(item => (TEntityOrigin)(object)item));
     }
 
     public void Update(TEntity item)
@@ -109,7 +108,7 @@ public class CastedRepository<TEntity, TEntityOrigin> : ICastedRepository<TEntit
 
     public void Update(IEnumerable<TEntity> items)
     {
-        InnerRepository.Update((IEnumerable<TEntityOrigin>)items);
+        InnerRepository.Update(items.Select(item => (TEntityOrigin)(object)item));
     }
 
     public void Remove(TEntity item)
@@ -119,7 +118,7 @@ public class CastedRepository<TEntity, TEntityOrigin> : ICastedRepository<TEntit
 
     public void Remove(IEnumerable<TEntity> items)
     {
-        InnerRepository.Remove((IEnumerable<TEntityOrigin>)items);
+        InnerRepository.Remove(items.Select(item => (TEntityOrigin)(object)item));
     }
 
     public Task<int> DeleteAsync(Expression<Func<TEntity, bool>>? whereExpr = null)
