@@ -20,8 +20,8 @@ public static class SqlServerHelper
         
         if (!integratedSecurity)
         {
-            builder.UserID = username;
-            builder.Password = password;
+            builder.UserID = username ?? string.Empty;
+            builder.Password = password ?? string.Empty;
         }
 
         return builder.ConnectionString;
