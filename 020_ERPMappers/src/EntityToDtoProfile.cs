@@ -140,7 +140,7 @@ namespace ERP.Mappers
 				.ForMember(dest => dest.WarrantyObservations, opt => opt.MapFrom(src => src.obsgarantia))
 				.ForMember(dest => dest.LongDescription, opt => opt.MapFrom(src => src.anexo))
 				.ForMember(dest => dest.LongDescription2, opt => opt.MapFrom(src => src.anexo2))
-				.ForMember(dest => dest.Weight, opt => opt.MapFrom(src => src.ancho))
+				.ForMember(dest => dest.Weight, opt => opt.MapFrom(src => src.peso))
 				.ForMember(dest => dest.Height, opt => opt.MapFrom(src => src.alto))
 				.ForMember(dest => dest.Depth, opt => opt.MapFrom(src => src.profundidad))
 				.ForMember(dest => dest.Volume, opt => opt.MapFrom(src => src.volumen))
