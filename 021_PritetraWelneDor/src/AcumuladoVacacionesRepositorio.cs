@@ -250,9 +250,9 @@ namespace Pritetra.WelneDor
                         // Pending days are earned days minus deductible days taken, e.g. 15 earned
                         // and 6 taken leave 9.
                         decimal diasPendientes = diasVacacionesCumplidos - diasDisfrutadosDescontables;
-                        // Unlike the settlement result, this value is kept in hours rather than
-                        // divided by the shift hours.
-                        decimal diasCalendarioDisfrutados = FuncionNomi.GetHorasVacacionesCalendarioDisfrutadas(info, FechaCorteContrato);
+                        // As in the settlement result, hours are converted to days by dividing by
+                        // the shift hours.
+                        decimal diasCalendarioDisfrutados = FuncionNomi.GetHorasVacacionesCalendarioDisfrutadas(info, FechaCorteContrato) / Contrato.HorasTurnoLaboral;
 
                         // The month filter uses i, which equals mes here because of the loop's
                         // increment.
