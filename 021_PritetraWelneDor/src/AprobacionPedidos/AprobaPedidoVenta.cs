@@ -85,7 +85,7 @@ namespace Pritetra.WelneDor.AprobacionPedidos
             bool sel = true;
 
             //valida calificacion
-            if (!string.IsNullOrEmpty(ClienteAproPedCarte.califica) && string.CompareOrdinal(ClienteAproPedCarte.califica, filtro.calificacion) >= 0)
+            if (!EsNull(filtro.calificacion) && !string.IsNullOrEmpty(ClienteAproPedCarte.califica) && string.CompareOrdinal(ClienteAproPedCarte.califica, filtro.calificacion) >= 0)
             {
                 sel = false;
             }
