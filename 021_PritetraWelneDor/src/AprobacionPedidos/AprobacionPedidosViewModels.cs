@@ -388,7 +388,11 @@ namespace Pritetra.WelneDor.CEDI {
           // De esta forma no se tiene en cuenta para el update de los registros modificados de la bd y utiliza
           // Asi se actualice el estado de flujo de este registro correctamente, y ademas no permite refrescar la entidad para
           // cargar el nuevo registro actualizado de BD
-          entry.OriginalValues.SetValues(entry.GetDatabaseValues());
+          var dbValues = entry.GetDatabaseValues();
+          entry.OriginalValues.SetValues(dbValues);
+          foreach (var prop in new[] { "estadofludoc", "fechafludoc", "estado", "fechaestado", "separacionconfirmada" }) {
+            entry.Property(prop).CurrentValue = dbValues[prop];
+          }
         }
         if (doc != null && !string.IsNullOrEmpty(estadofldoc)) {
           // This saves the context, so any other pending tracked changes are written along with
