@@ -69,7 +69,8 @@ namespace Pritetra.WelneDor
             else
             {
                 itt.ittranactivo.atfactivo = activo;
-                itt.ittranactivo.activoID = activo.id;
+                if (activo != null)
+                    itt.ittranactivo.activoID = activo.id;
             }
 
             //busca la fila de cuentas, que tenga el mismo tipotransac y el grupo seleccionado o el default
