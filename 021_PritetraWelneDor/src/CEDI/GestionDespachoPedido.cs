@@ -340,7 +340,7 @@ namespace Pritetra.WelneDor.CEDI
                     case EstadoDocumento.PesajeUnidad:
                         if (toNewState == EstadoDocumento.Rechazado)
                         {
-                            aprobAutom.RechazarPesajeDeUnidadAsync(itart,
+                            await aprobAutom.RechazarPesajeDeUnidadAsync(itart,
                                 itpedADevolverId, null, false, null, false);
                         }
                         else if (toNewState == EstadoDocumento.Separado)
@@ -422,11 +422,11 @@ namespace Pritetra.WelneDor.CEDI
                     case EstadoDocumento.DemoraCompra:
                         if (toNewState == EstadoDocumento.Rechazado)
                         {
-                            aprobAutom.RechazarItDemoraCompraAsync(itart, itpedADevolverId, null, false, null);
+                            await aprobAutom.RechazarItDemoraCompraAsync(itart, itpedADevolverId, null, false, null);
                         }
                         else if(toNewState == EstadoDocumento.Cancelado)
                         {
-                            aprobAutom.CancelarItPedConReferenciaFaltanteAsync(itart, itpedADevolverId, null);
+                            await aprobAutom.CancelarItPedConReferenciaFaltanteAsync(itart, itpedADevolverId, null);
                         }
                         break;
                 }
@@ -683,7 +683,6 @@ namespace Pritetra.WelneDor.CEDI
                             }
 
                             itDatEx.NumeroGuia = itExc.numguia;
-                            itDatEx.FechaEntrega = itExc.fechaentrega;
                             itDatEx.FechaFactura = itExc.fechafactura;
                             itDatEx.NumExternoRemisionFactura = itExc.numeroexternoremisionfactura;
                             itDatEx.NumExternoRemision = itExc.numeroexternoremision;
