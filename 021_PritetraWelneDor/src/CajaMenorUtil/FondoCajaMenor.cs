@@ -44,7 +44,7 @@ namespace Pritetra.WelneDor.CajaMenorUtil
                 documento.areadatosID = tipodoc.areadatosID;
                 documento.observac = string.Format("Reembolso de caja menor a fecha {0}", fechareembolso.ToString("dd-MMM-yyyy"));
                 documento.revisado = false;
-                documento.anulado = true;
+                documento.anulado = false;
                 documento.fecha = fechareembolso;
                 // The number is the type's counter padded to ten digits, e.g. 57 becomes
                 // "0000000057".
