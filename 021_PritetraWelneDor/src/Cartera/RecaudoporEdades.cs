@@ -31,8 +31,8 @@ namespace Pritetra.WelneDor.Cartera
         {
             // p1 to p3 are passed as the age-band limits that produce categoedad. Comma lists in
             // vendedores, cobradores, ciudad and zona narrow the rows; the data-area argument is
-            // always null here.
-            return DC.GetRecaudoxEdades(Perini, Perfin, p1, p2, p3, vendedores, cobradores, ciudad, zona, null, DC.CurrentTransactionStrEnterpriseID).Select(r => new RecaudoporEdadesView
+            // taken from areadatosID.
+            return DC.GetRecaudoxEdades(Perini, Perfin, p1, p2, p3, vendedores, cobradores, ciudad, zona, areadatosID, DC.CurrentTransactionStrEnterpriseID).Select(r => new RecaudoporEdadesView
             {
                 categoedad = r.categoedad,
                 nomter = r.nomter,
