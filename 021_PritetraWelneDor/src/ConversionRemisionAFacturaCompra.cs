@@ -146,7 +146,7 @@ namespace Pritetra.WelneDor
             // document.
             docCompraB.ReasignarOrdenIts = false;
 
-            docCompraB.Documento.fecha = OC.GetDateTime();
+            docCompraB.Documento.fecha = this.FechaNuevaCompra != default(DateTime) ? this.FechaNuevaCompra : OC.GetDateTime();
             docCompraB.Documento.numexterno = this.NumeroExternoNuevaCompra;
 
             WorkFlowHelper.ChangeStatusDocument(OC, NuevaFacturaCompra, Constants.EstadoDocumento.Aprobado, OC.CurrentUser);
