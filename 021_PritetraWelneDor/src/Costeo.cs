@@ -67,7 +67,7 @@ namespace Pritetra.WelneDor
         public void Costear(DateTime Perini, DateTime Perfin, string articuloID, List<Tuple<int, int?>> empresasCluster, bool novalidarseguridad = false, string areadatosID = null)
         {
             List<Kardex_Result> lstMovItcontab = OC.GetKardex(Perini.Date, Perfin.Date, null, articuloID, null, areadatosID, OC.CurrentTransactionStrEnterpriseID).ToList();
-            Costear(lstMovItcontab, Perini, Perfin, empresasCluster, false, novalidarseguridad);
+            Costear(lstMovItcontab, Perini, Perfin, empresasCluster, false, novalidarseguridad, areadatosID);
         }
 
         public static bool RecostNP = false;
