@@ -171,7 +171,7 @@ namespace Pritetra.WelneDor
 			docnew.observac = "NOTA CONTABLE AJUSTE EN CAMBIO DE TASA";
 			docnew.fecha = DateTime.Now.Date;
 			docnew.revisado = false;
-			docnew.anulado = true;
+			docnew.anulado = false;
 			// The consecutive number is padded to ten digits, so 42 becomes 0000000042.
 			docnew.numero = docnew.tipodoc.consec.ToString().PadLeft(10, '0');
 			docnew.tasacambiof = TasaNueva;
@@ -372,7 +372,7 @@ namespace Pritetra.WelneDor
         public decimal TotalAjuste()
         {
             if (SaldosCXCPListViewmodel != null)
-                return SaldosCXCPListViewmodel.Select(r => r).Sum(r => r.vrajuste.Value);
+                return SaldosCXCPListViewmodel.Select(r => r).Sum(r => r.vrajuste.GetValueOrDefault());
             return 0;
         }
 
