@@ -1873,10 +1873,10 @@ namespace Pritetra.WelneDor
             this.TotalesCredito.Clear();
             foreach (ittran itt in ItTrans)
             {
-                // SingleOrDefault picks the one area whose padreID equals this line's area, and
-                // the line's amounts are also added under that area's key. If several areas share
-                // that padreID, SingleOrDefault throws.
-                AreaDatosResult areaitadParent = this.AreasDatosList.SingleOrDefault(t => t.padreID.Equals(itt.areadatosID));
+                // The parent of the line's area is looked up, and the line's amounts are also
+                // added under the parent's key.
+                AreaDatosResult areaitad = this.AreasDatosList.FirstOrDefault(t => t.id == itt.areadatosID);
+                AreaDatosResult areaitadParent = (areaitad == null) ? null : this.AreasDatosList.FirstOrDefault(t => areaitad.padreID.Equals(t.id));
                 totdebito += itt.vrdebito;
                 totcredito += itt.vrcredito;
 
