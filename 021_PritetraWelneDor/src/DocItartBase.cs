@@ -261,6 +261,10 @@ namespace Pritetra.WelneDor
                     {
                         UoWEF.DocumentoRepo.Remove(doc2);
                     }
+                    else
+                    {
+                        UoWEF.DocumentoRepo.Remove(doc1);
+                    }
                 }
                 // Deleted and removed entries must be detected before the save manager inspects
                 // the tracker.
@@ -322,6 +326,10 @@ namespace Pritetra.WelneDor
                     if (doc2 != doc)
                     {
                         UoWEF.DocumentoRepo.Remove(doc2);
+                    }
+                    else
+                    {
+                        UoWEF.DocumentoRepo.Remove(doc1);
                     }
                 }
                 OC.ChangeTracker.DetectChanges();
