@@ -152,12 +152,12 @@ namespace Pritetra.WelneDor
         public decimal SMLVLoad()
         {
             // The minimum wage is the first SMLV formula line whose year is empty or matches the
-            // period year, that starts in or after the period year and that ends on or after the
+            // period year, that starts in or before the period year and that ends on or after the
             // period end. It depends on GetItformulasLoad having filled ItformulaTodoDTO first.
             string SMLVExpresion = (from r in ItformulaTodoDTO
                                     where r.formula.codigo == Varios.SMLV.Codigo
                                     && ((r.itformula.año == null || r.itformula.año == PeriodonomiDTO.fechainicio.Year) &&
-                                    r.itformula.fechainicio.Year >= PeriodonomiDTO.fechainicio.Year && r.itformula.fechafin >= PeriodonomiDTO.fechafin)
+                                    r.itformula.fechainicio.Year <= PeriodonomiDTO.fechainicio.Year && r.itformula.fechafin >= PeriodonomiDTO.fechafin)
                                     select r.itformula.expresion).FirstOrDefault();
             // With no matching formula, or an empty expression, SMLV becomes zero rather than
             // failing. A non-empty expression that is not a number makes Convert.ToDecimal throw,
