@@ -74,7 +74,6 @@ namespace Pritetra.WelneDor
                         if (contrato != null)
                         {
                             item.FechaIniContrato = contrato.fechaini;
-                            item.FechaIniContrato = contrato.fechafin;
                             FondosempleadosTodoDTO.Add(fondosempleadod);
                         }
                     }
@@ -206,8 +205,8 @@ namespace Pritetra.WelneDor
             }
 
             bool ExisteContrato = false;
-            // When Docnomicontratos is null, ExisteContrato stays false and the Add below is
-            // called on the null list.
+            // When Docnomicontratos is null, ExisteContrato stays false and a new list is started
+            // for the contract.
             if (Docnomicontratos != null)
             {
                 ExisteContrato = Docnomicontratos.Where(r => r.documentID == Documento.id && r.contratoID == it.contratoID).Any();
@@ -221,7 +220,7 @@ namespace Pritetra.WelneDor
                 cont.documento = Documento;
                 cont.contratoID = it.contratoID;
                 cont.estadone = 40;
-                Docnomicontratos.Add(cont);
+                (Docnomicontratos ??= new List<docnomicontrato>()).Add(cont);
                 this.UoWEF.DocnomicontratoRepo.Add(cont);
             }
 
