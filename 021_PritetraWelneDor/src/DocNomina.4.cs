@@ -156,7 +156,7 @@ namespace Pritetra.WelneDor
                     ////////////////////////////////Manejando la generación de variables en base en la diferencia de previas nóminas/////////////////////////////
                     if (!ParametrosNomina.LiquidarUnMismoConceptoEnUnMismoPeriodoDifsComprobantes.Value)
                     {
-                        conceptosfijoEspeciales.Union(conceptosfijoLiquidar.Where(cfijo => (from r in ItnomiPeriodonominaSinDocActualDTO
+                        conceptosfijoEspeciales = conceptosfijoEspeciales.Union(conceptosfijoLiquidar.Where(cfijo => (from r in ItnomiPeriodonominaSinDocActualDTO
                                                                                            where r.itnomi.documento.periodonomiID == Documento.periodonomiID
                                                                                                  && r.itnomi.itnomipadreID == null
                                                                                                  && r.itnomi.salariobasico == variacionSalario.salariobasico
