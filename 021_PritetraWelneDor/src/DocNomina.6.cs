@@ -174,7 +174,7 @@ namespace Pritetra.WelneDor
                     .ToList();
 
                 // Manual entries with a positive value whose concept has a formula are marked as
-                // calculated, so their entered value is kept unless the list below forces them.
+                // calculated, so their entered value is kept, unless the settlement is forced.
                 itNomisList
                     .Join(formulasConcepto,
                           i => i.conceptoID,
@@ -183,7 +183,7 @@ namespace Pritetra.WelneDor
                                    .Where(a => (a.i.esnovedad == true && a.i.valor > 0)).Select(a => a.i)
                     .ToList().ForEach(a =>
                     {
-                        if (a.valor != 0)
+                        if (a.valor != 0 && !ForzarLiquidacion)
                         {
                             a.calculado = true;
                         }
@@ -263,10 +263,9 @@ namespace Pritetra.WelneDor
         }
 
         /// <summary>
-        /// Declared async void with no await inside, so it runs synchronously; callers cannot await
-        /// it and an exception thrown inside is not passed back to them as a task.
+        /// Runs synchronously; an exception thrown inside is passed back directly to the caller.
         /// </summary>
-        public async void LiquidarConcepto(itnomi it, ContratoDTO contraDTO, decimal? HorasManual = null, decimal? ValorManual = null, List<itnomi> itNomisContrato = null, Dictionary<string, decimal> varsCalculadas = null, decimal? diasProyPri = null, DateTime? fechaHastaPri = null, itnomiViewModel itnomiViewModel = null)
+        public void LiquidarConcepto(itnomi it, ContratoDTO contraDTO, decimal? HorasManual = null, decimal? ValorManual = null, List<itnomi> itNomisContrato = null, Dictionary<string, decimal> varsCalculadas = null, decimal? diasProyPri = null, DateTime? fechaHastaPri = null, itnomiViewModel itnomiViewModel = null)
         {
             if (itNomisContrato == null)
             {
