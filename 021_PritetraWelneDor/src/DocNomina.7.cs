@@ -21,6 +21,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 
 
@@ -220,7 +221,7 @@ namespace Pritetra.WelneDor
 
             // An existing trace reference that isn't loaded yet is loaded first, so the tracked
             // row gets the new trace. A new row is created only when there is none.
-            if (it.itnomiresolformula is not null && !OC.Entry(it).Reference(t => t.itnomiresolformula).IsLoaded)
+            if (OC.Entry(it).State != EntityState.Detached && !OC.Entry(it).Reference(t => t.itnomiresolformula).IsLoaded)
             {
                 OC.Entry(it).Reference(t => t.itnomiresolformula).Load();
             }
