@@ -35,10 +35,10 @@ namespace Pritetra.WelneDor
                 // net quantity is the quantity minus what was already saved: 10 now with 4 saved
                 // earlier gives 6. The balance excludes this document, and service articles are
                 // never corrected.
-                var itemsSaldos = trasladosEntreBodegas
+                var itemsSaldos = trasladosEntreBodegas.Where(it => it.articulo != null)
                     .GroupBy(it => new { art = it.articulo, bodegaID = Documento.bodegaID }) //Agrupo y sumo por saldo: articulo-bodega
                     .Select(g => new { g, cantidad = g.Sum(it => it.cantidad) }) //Agrego la sumatoria de la cantidad
-                    .Select(a => new { a, CantidadOriginal = a.g.Sum(it => (it.estadoproceso == (int)ProcessStatus.Processed) ? it.cantidadoriginal.GetValueOrDefault() : it.cantidad) }) //se trae tambien la cantidad original
+                    .Select(a => new { a, CantidadOriginal = a.g.Sum(it => (it.estadoproceso == (int)ProcessStatus.Processed) ? it.cantidadoriginal.GetValueOrDefault() : 0m) }) //se trae tambien la cantidad original
                     .Select(a => new { a, CantidadReal = a.a.cantidad - a.CantidadOriginal })
                     .Select(a => new { a, SaldoPorBodega = InventoryUtility.GetSaldoCant(OC, a.a.a.g.Key.art.codigo, a.a.a.g.Key.bodegaID, fechaHastaSaldo, null, true) }) //se trae el saldo de inv del articulo-bodega sin incluir el documento mismo
                     .Where(a => a.SaldoPorBodega < a.a.CantidadReal && a.a.a.a.g.Key.art.tipo != TiposArticulo.Servicio.Codigo)
