@@ -113,7 +113,7 @@ public partial class DocNotinv : DocumentBuilderItartBase
         // their parent.
         if (it.orden == 0)
         {
-            it.orden = Documento.itarts.Count + 1;
+            it.orden = Documento.itarts.Select(i => i.orden).DefaultIfEmpty(0).Max() + 1;
         }
 
         Documento.itarts.Add(it);
@@ -282,7 +282,7 @@ public partial class DocNotinv : DocumentBuilderItartBase
     /// </summary>
     public void CalcularProductoTerminado()
     {
-        foreach (var itProduTermi in Itarts.Where(i => i.productoID != null).ToList())
+        foreach (var itProduTermi in Itarts.Where(i => Itarts.Any(c => c.ordenpadre == i.orden)).ToList())
         {
             decimal vrcosto = 0;
             decimal vrPrecioTotal = 0;
