@@ -55,7 +55,7 @@ namespace Pritetra.WelneDor
                 // Lines are grouped per article; Modified and Unchanged rows subtract their saved
                 // quantity, because that amount is already reflected in stock. For example 10
                 // saved and 12 now gives 2 more to check. Added rows count in full, and Deleted
-                // rows contribute their current quantity with no saved amount subtracted.
+                // rows add nothing and subtract their saved quantity.
                 var faltantes =
                     from it in Itarts
                     let articuloIDOriginal = it.articuloID != null
@@ -73,10 +73,11 @@ namespace Pritetra.WelneDor
                     }
                     into g
                     let bodegaID = g.Key.bodegaID
-                    let cantidad = g.Sum(it => it.cantidad)
+                    let cantidad = g.Sum(it => DC.Entry(it).State == EntityState.Deleted ? 0m : it.cantidad)
                     let CantidadOriginal = g.Sum(it =>
                         (decimal)(DC.Entry(it).State == EntityState.Modified ||
-                                  DC.Entry(it).State == EntityState.Unchanged
+                                  DC.Entry(it).State == EntityState.Unchanged ||
+                                  DC.Entry(it).State == EntityState.Deleted
                             ? DC.Entry(it).OriginalValues["cantidad"]
                             : (object)0m))
                     let CantidadReal = cantidad - CantidadOriginal
