@@ -298,7 +298,7 @@ namespace Pritetra.WelneDor
                                     foreach (int index in taskCommandParameter.SentenciaSQLActualizarParametrosSQLConDocumentoID)
                                         taskCommandParameter.SentenciaSQLParametros[index] = (object)this.Documento.id;
                                 }
-                                int num = await this.DC.Database.ExecuteSqlRawAsync(taskCommandParameter.SentenciaSQL, taskCommandParameter.SentenciaSQLParametros);
+                                int num = taskCommandParameter.SentenciaSQLParametros == null ? await this.DC.Database.ExecuteSqlRawAsync(taskCommandParameter.SentenciaSQL, CancellationToken.None) : await this.DC.Database.ExecuteSqlRawAsync(taskCommandParameter.SentenciaSQL, taskCommandParameter.SentenciaSQLParametros);
                             }
                         }
                         catch (Exception ex)
