@@ -2017,7 +2017,7 @@ namespace Pritetra.WelneDor
                             // The discount is cut back to the promotion cap only for users denied
                             // the bypass role, and only when overwriting is enabled. The general
                             // customer maximum alone never lowers it.
-                            if (DenegadoSuperarDtoMaximo && SobreescribirDtomanualAlSuperarTope)
+                            if (DenegadoSuperarDtoMaximo && SobreescribirDtomanualAlSuperarTope && it.pdto > dctomaximo)
                             {
                                 SetPdto(dctomaximo, it, true);
                             }
