@@ -22,9 +22,9 @@ namespace Pritetra.WelneDor
             // Only the first instance queries empresa once, on a pool thread.
             if (IsFirtsInstance)
             {
-                await Task.Run(() =>
+                await Task.Run(async () =>
                 {                   
-                        OC.empresa.Select(emp => emp.id).FirstOrDefaultAsync();                  
+                        await OC.empresa.Select(emp => emp.id).FirstOrDefaultAsync();                  
                 });
             }           
 
