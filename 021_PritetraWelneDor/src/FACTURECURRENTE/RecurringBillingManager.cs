@@ -280,7 +280,7 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
             // Pre-invoices are billed in ascending numero order. Invoices take consecutive numbers
             // from the document type, so they get numbered in the same order as their
             // pre-invoices.
-            foreach (var gDoc in prefacturasResults.OrderBy(t=>t.numero))
+            foreach (var gDoc in prefacturasResults.Where(t => idsPrefacturasAFacturar.Contains(t.documentID)).OrderBy(t=>t.numero))
             {
                 // Each pre-invoice gets its own unit of work and transaction. An exception on one
                 // leaves every earlier invoice committed and skips the rest.
@@ -322,7 +322,7 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
 
                         var tipoDoc = UoWEx.TipoDocRepo.GetQuery().Include(t => t.tarete).Include(t => t.fpago).Single(t => t.codigo == fsTipodocID);
 
-                        areadatos docAreaDatos = UoWEx.FideProgramaRepo.GetById(gDoc.FideProgramaID).ccosto.areadatos;
+                        areadatos docAreaDatos = UoWEx.FideProgramaRepo.GetById(gDoc.FideProgramaID)?.ccosto.areadatos ?? tipoDoc.areadatos;
                         // Clones the pre-invoice, with its items and payment lines, as the base of
                         // the invoice.
                         var dcClonado = DocumentCloneHelper.GetClonedDocument(prefacturaACambiarEstado, UoWEx, true, true, true, false, false, true, false, true);
