@@ -248,9 +248,10 @@ namespace Pritetra.WelneDor.FACTURECURRENTE
                     var baseMinimaAFacturarObsequios = tipDocObsequios.tarete.baseminima;
 
                     decimal totalVrVenta = itartsPuntos.Sum(t => t.vrtotal);
-                    // The original points list is always the first invoice group. Lines moved out
-                    // of it form the later groups.
-                    itartsFacturablesObsequios.Add(itartsPuntos);
+                    // When it has lines, the original points list is the first invoice group. Lines
+                    // moved out of it form the later groups.
+                    if (itartsPuntos.Any())
+                        itartsFacturablesObsequios.Add(itartsPuntos);
 
                     // Splitting only happens with more than one points line and a total above the
                     // base. Otherwise a single gift invoice holds all points lines.
