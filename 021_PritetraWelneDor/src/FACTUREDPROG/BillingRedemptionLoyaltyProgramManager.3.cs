@@ -95,7 +95,10 @@ namespace Pritetra.WelneDor.FACTUREDPROG
                 return;
             }
 
-            var filteredItartsResult = itartsResult;
+            var filteredItartsResult = itartsResult
+                                        .Where(t => fideProgramaIds == null || !fideProgramaIds.Any() || (t.fideprogramaID.HasValue && fideProgramaIds.Contains(t.fideprogramaID.Value)))
+                                        .Where(t => tipoDocumentoCodigosRequeridos == null || !tipoDocumentoCodigosRequeridos.Any() || tipoDocumentoCodigosRequeridos.Contains(t.doctipo))
+                                        .ToList();
 
             var groupedDocsByFideProgramaID = filteredItartsResult
                                                 .GroupBy(t => t.documentID)
