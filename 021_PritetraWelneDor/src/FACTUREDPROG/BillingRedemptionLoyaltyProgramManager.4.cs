@@ -59,6 +59,7 @@ public partial class BillingRedemptionLoyaltyProgramManager
 
             foreach (var pedidoId in pedidoIds)
             {
+                int erroresPrevios = ErrorValidations.Count();
                 var pedido = await UoW.DocumentoRepo.GetWithDetailsAsync(pedidoId, true, true, false, false, false, false, false,
                     false, false, false, true, false, false, false);
                 // One transaction per order, so a failure on one order does not undo the orders
@@ -155,7 +156,7 @@ public partial class BillingRedemptionLoyaltyProgramManager
 
                     // Errors raised while recalculating roll back only this order, and the loop
                     // moves on to the next one.
-                    if (ErrorValidations.Any())
+                    if (ErrorValidations.Count() > erroresPrevios)
                     {
                         transac.Rollback();
                         continue;
