@@ -166,10 +166,10 @@ namespace Pritetra.WelneDor.FACTUREDPROG
             {
                 if (itPed.ordenpadre != null)
                 {
-                    // The parent is matched by orden across all loaded lines. Lines from different
-                    // orders may share orden values, and SingleOrDefault throws on more than one
-                    // match.
-                    var itpedPadre = itPeds.SingleOrDefault(it => it.orden == itPed.ordenpadre);
+                    // The parent is matched by document and orden among the loaded lines, since
+                    // lines from different orders may share orden values, and SingleOrDefault
+                    // throws on more than one match.
+                    var itpedPadre = itPeds.SingleOrDefault(it => it.documentID == itPed.documentID && it.orden == itPed.ordenpadre);
                     if (itpedPadre == null)
                     {
                         ErrorValidations.Add($"No se encontró el item padre para el item de pedido: {itPed.id}, ordenPadre: {itPed.ordenpadre}, pedido: {itPed.documentotipo}-{itPed.documentonumero} ");
