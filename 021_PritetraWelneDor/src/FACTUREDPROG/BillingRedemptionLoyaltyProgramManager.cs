@@ -156,8 +156,8 @@ namespace Pritetra.WelneDor.FACTUREDPROG
                     var itPrefactura = docPrefactura.itarts.Single(t => t.itartrID == itPedVenta.id);
                     GenerateChangeStatusFactuProg(UoW, itPrefactura, itPedVenta, 1);
 
-                    itPedVenta.estadofactuprog = (short)EstadoDocumento.PrefacturaCreada;
-                    WorkFlowHelper.ChangeStatusFactuPrograItart(UoW.DC, pedVenta, itPedVenta, EstadoDocumento.PrefacturaCreada, UoW.DC.CurrentUser, observacEstado: "Pre-factura generada", fechaAlteracion: UoW.DC.GetDateTimeWithElapsedTime(-1));
+                    itPrefactura.estadofactuprog = (short)EstadoDocumento.PrefacturaCreada;
+                    WorkFlowHelper.ChangeStatusFactuPrograItart(UoW.DC, docPrefactura, itPrefactura, EstadoDocumento.PrefacturaCreada, UoW.DC.CurrentUser, observacEstado: "Pre-factura generada", fechaAlteracion: UoW.DC.GetDateTimeWithElapsedTime(-1));
                 }
 
                 await UoW.BulkSaveChangesAsync(disableChangeDetection: false);
@@ -180,8 +180,9 @@ namespace Pritetra.WelneDor.FACTUREDPROG
             itpedrelafactuprog.itped = itemPedOriginal;
             itpedrelafactuprog.itprefactura = itartNew;
             itpedrelafactuprog.factordistrib = factorDistribucion;
-            // The link is passed to Add whether it was found or newly created.
-            UoW.DC.itpedrelafactuprog.Add(itpedrelafactuprog);
+            // The link is passed to Add only when it is not already tracked.
+            if (UoW.DC.Entry(itpedrelafactuprog).State == EntityState.Detached)
+                UoW.DC.itpedrelafactuprog.Add(itpedrelafactuprog);
 
             WorkFlowHelper.ChangeStatusFactuPrograItart(UoW.DC, itemPedOriginal.documento, itemPedOriginal, EstadoDocumento.PedidoPrefacturado, UoW.DC.CurrentUser, observacEstado: observacEstado ?? "Pedido prefacturado", fechaAlteracion: UoW.DC.GetDateTimeWithElapsedTime(-1));
         }
@@ -305,9 +306,9 @@ namespace Pritetra.WelneDor.FACTUREDPROG
             // recalculated costs and prices copied onto the pre-invoice items.
             await RecostSalesOrderAndRecalculatePrices(pedidosPrefacturadosToProcessResults, currentEstadoFactuProg);
 
-            // Iterates every received row, not only the selected ones, while the recost step above
-            // gets only the rows with Selecciona set; rows are handled in ascending number order.
-            foreach (var prefacturaResult in pedidosPrefacturadosResults.OrderBy(t => t.numero))
+            // Iterates only the rows with Selecciona set, the same rows given to the recost step
+            // above; rows are handled in ascending number order.
+            foreach (var prefacturaResult in pedidosPrefacturadosToProcessResults.OrderBy(t => t.numero))
             {
                 using (var UoWEx = DelegateCreateUoW())
                 {
