@@ -321,6 +321,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
 
                         bool huboCambiosPreciosKits = false;
                         documento remisionACambiarEstado = null;
+                        List<documento> remisionesACambiarEstado = new List<documento>();
                         foreach (itart itPed in remisionDespacho.itarts)
                         {
                             // Each order item is expected to have at most one linked line among
@@ -338,15 +339,22 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
                                     itemsPedido.vrtotal = itPed.vrtotal;
                                     huboCambiosPreciosKits = true;
                                     remisionACambiarEstado = itemsPedido.documento;
+                                    if (!remisionesACambiarEstado.Contains(remisionACambiarEstado))
+                                    {
+                                        remisionesACambiarEstado.Add(remisionACambiarEstado);
+                                    }
                                 }
                             }
                         }
 
                         // The remittance totals are recalculated only when a line value changed;
-                        // the last changed remittance is the one recalculated.
+                        // every changed remittance is recalculated.
                         if (huboCambiosPreciosKits)
                         {
-                            SalesDocumentFactory.Create(remisionACambiarEstado, unitOfWork, DelegateCreateUoW).CalculoVerticalItart();
+                            foreach (documento remisionCambiada in remisionesACambiarEstado)
+                            {
+                                SalesDocumentFactory.Create(remisionCambiada, unitOfWork, DelegateCreateUoW).CalculoVerticalItart();
+                            }
                         }
 
                         // Each order is saved and committed in its own transaction, so earlier
@@ -570,7 +578,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
                                     // The gift total is the cost share belonging to recipients not
                                     // on the no-invoice list. Example: cost 50 with billable
                                     // factors summing to 0.6 gives 30.
-                                    if (programaNoFacturaCliente?.NoFacturaClienteIds != null)
+                                    if (programaNoFacturaCliente?.NoFacturaClienteIds != null && remRival.DistribucionFacturacion != null)
                                     {
                                         decimal factor = remRival.DistribucionFacturacion.Where(t => !programaNoFacturaCliente.NoFacturaClienteIds.Contains(t.TerceroID)).Sum(t => t.Factor);
                                         if (factor != 1)
