@@ -19,6 +19,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
 
         private UnitOfWorkEF UoW;
         private Func<UnitOfWorkEF> DelegateCreateUoW;
+        private HashSet<ItartPedidoVentaResult> distributedLines = new HashSet<ItartPedidoVentaResult>();
 
         public PointsRedemptionBillingStatusView RedemptionBillingStatusView { get; set; }
 
@@ -121,6 +122,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
             IsLoading = true;
 
             RemisionDespachoResults.Clear();
+            distributedLines.Clear();
 
             try
             {
@@ -331,6 +333,10 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
                     {
                         foreach (ItartPedidoVentaResult itfavResult in favResult.ItartPedidoVentaResults.ToList())
                         {
+                            if (!distributedLines.Add(itfavResult))
+                            {
+                                continue;
+                            }
                             ERP.Core.DatosExtra.PedidoVentaCyrivikDatosExtra pvdatosextra = ERP.Core.DatosExtra.DatosExtraHelper.FindObject<ERP.Core.DatosExtra.PedidoVentaCyrivikDatosExtra>(favResult.datosextra);
                             // SingleOrDefault throws if the configuration lists the same program
                             // twice.
@@ -370,6 +376,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
                                     }
 
                                     favResult.ItartPedidoVentaResults.Add(newitem);
+                                    distributedLines.Add(newitem);
                                 }
                                 alreadyCloned = true;
 
