@@ -58,14 +58,15 @@ namespace Pritetra.WelneDor
         public async Task GenerarFactura(contracopViewModel ctcop)
         {
 
-            // IsBusy is only cleared on the normal path, so an exception during generation leaves
-            // it set and later calls return at once until it is reset.
+            // IsBusy is cleared when generation ends, whether it completes or throws.
             if (IsBusy)
             {
                 return;
             }
 
             IsBusy = true;
+            try
+            {
 
             if (config == null)
             {
@@ -182,7 +183,11 @@ namespace Pritetra.WelneDor
 
             }
 
-            IsBusy = false;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         #region "FACTURACION "
