@@ -333,7 +333,7 @@ namespace Pritetra.WelneDor
                     String Proveedores = String.Join(",", regProveedores);
                     Decimal resultado = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrsubtotal ?? 0);
                     Decimal Denominador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrdto ?? 0);
-                    return Math.Round((Denominador != 0 ? resultado / Denominador : 0), 2) / 100;
+                    return Math.Round((resultado != 0 ? Denominador / resultado * 100 : 0), 2) / 100;
                 }
                 if (nombre == PorcentajeUtilidadPorProveedor.Nombre)
                 {
@@ -341,7 +341,7 @@ namespace Pritetra.WelneDor
                     String Proveedores = String.Join(",", regProveedores);
                     Decimal Numerador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrsubtotal ?? 0);
                     Decimal Denominador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrcostotal ?? 0);
-                    return Math.Round((Numerador != 0 ? Denominador / Numerador : 0), 2);
+                    return Math.Round((Numerador != 0 ? (Numerador - Denominador) / Numerador : 0), 2);
                 }
                 if (nombre == ValorDescuentoTotalPorProveedor.Nombre)
                 {
@@ -369,9 +369,9 @@ namespace Pritetra.WelneDor
                 }
                 if (nombre == PCumplimientoMeta.Nombre)
                 {
-                    // Reads valorcumplido from the first goal that lists this seller. The result
+                    // Reads valormeta from the first goal that lists this seller. The result
                     // is used as the denominator below.
-                    Decimal metaValor = info.ReglaartMetas.Where(t => t.meta.metaitems.Any(t2 => t2.vendedorID == info.vendedorID)).Select(t => t.meta.metaitems.Where(t2 => t2.vendedorID == info.vendedorID).Select(t2 => t2.valorcumplido).FirstOrDefault()).FirstOrDefault();
+                    Decimal metaValor = info.ReglaartMetas.Where(t => t.meta.metaitems != null && t.meta.metaitems.Any(t2 => t2.vendedorID == info.vendedorID)).Select(t => t.meta.metaitems.Where(t2 => t2.vendedorID == info.vendedorID).Select(t2 => t2.valormeta).FirstOrDefault()).FirstOrDefault();
                     Decimal ventasValor = info.Venta.vrtotventaNeta ?? 0;
                     // With no net sales, compliance is 0 and no division takes place.
                     if (ventasValor == 0) return 0;
