@@ -416,6 +416,7 @@ namespace Pritetra.WelneDor
             Coleccion.Add(HorasVacaciones);
             Coleccion.Add(HorasVacacionesPagasEnDinero);
             Coleccion.Add(HorasIncEnfermedadGeneral);
+            Coleccion.Add(_HorasIncEnfermedadGeneralEmpresa);
             Coleccion.Add(HorasIncEnfGeneralEPS);
             Coleccion.Add(HorasIncEnfProfesionalArp);
             Coleccion.Add(HorasIncEnfProfesionalEmpresa);
@@ -429,6 +430,7 @@ namespace Pritetra.WelneDor
             Coleccion.Add(HorasVacacionesCumplidas);
             Coleccion.Add(HorasVacacionesDisfrutadas);
             Coleccion.Add(HorasHabilesVacacionesDisfrutadas);
+            Coleccion.Add(_CantidadHorasLaboradasRadicadas);
             Coleccion.Add(HorasItnomi);
             Coleccion.Add(HorasLicenciaNoRemunerada);
             Coleccion.Add(HorasLicenciaRemunerada);
@@ -453,6 +455,8 @@ namespace Pritetra.WelneDor
             Coleccion.Add(LiquidarPensionEnLicenciasNoRemuneradas);
             Coleccion.Add(PromedioSalarioVariable);
             Coleccion.Add(PromedioSalarioVariableSinAuxTrans);
+            Coleccion.Add(_PromedioSalarioVariablePrima);
+            Coleccion.Add(_PromedioSalarioVariableSinAuxTransPrima);
             Coleccion.Add(Prestamos);
             Coleccion.Add(PrestamosEmpleadoDC);
             Coleccion.Add(PrestamoEducativo);
