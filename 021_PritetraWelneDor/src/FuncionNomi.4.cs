@@ -719,11 +719,11 @@ namespace Pritetra.WelneDor
                     {
                         if (info.PayRollSettings.Sumatoria5.Value == null || info.PayRollSettings.Sumatoria5.Value == "")
                         {
-                            retorno = GetValorDevengadoSumarotiaMesn(info.PayRollSettings.Sumatoria4.Value, info, info.PayRollSettings.MesesParaPromediarLiquidacionesSalario.Value, true, ClaseConceptoNomina.CesantiasCausadas.Codigo);
+                            retorno = 0;
                         }
                         else
                         {
-                            retorno = GetValorDevengadoSumarotiaMesn(info.PayRollSettings.Sumatoria4.Value, info, info.PayRollSettings.MesesParaPromediarLiquidacionesSalario.Value, true, ClaseConceptoNomina.CesantiasCausadas.Codigo);
+                            retorno = GetValorDevengadoSumarotiaMesn(info.PayRollSettings.Sumatoria5.Value, info, info.PayRollSettings.MesesParaPromediarLiquidacionesSalario.Value, true, ClaseConceptoNomina.CesantiasCausadas.Codigo);
                         }
 
                     }
@@ -2507,13 +2507,13 @@ namespace Pritetra.WelneDor
 
                         decimal retorno3 = 0;
                         // Each pass uses up 360 days of service. The first pass adds the
-                        // first-year days. Each later pass adds a full later-year block when at
-                        // least 360 days remain after subtracting. Otherwise it adds a prorated
+                        // first-year days. Each later pass adds a full later-year block when the
+                        // remainder after subtracting is not negative. Otherwise it adds a prorated
                         // block. Example: 540 days of service, with 30 first-year and 20
                         // later-year days configured. Pass 1 leaves 180 and yields 30. Pass 2
                         // leaves -180, so diasentero = 180 and it adds 20*180/360 = 10, for 40
                         // days in total. At exactly 360 days the loop stops after pass 1. At 720
-                        // days the second pass hits 0 and adds a full 20 through diasentero = 360.
+                        // days the second pass hits 0 and adds a full 20.
                         while (diasIndemnizacionAReconocer > 0)
                         {
                             cantAños++;
@@ -2525,7 +2525,7 @@ namespace Pritetra.WelneDor
                             }
                             else
                             {
-                                if (diasIndemnizacionAReconocer >= 360)
+                                if (diasIndemnizacionAReconocer >= 0)
                                 {
                                     retorno3 = retorno3 + (salarioBasico < (SMLV * 10) ? DiasDespuesPrimerAñoMenor10SMLV : DiasDespuesPrimerAñoMayorIgual10SMLV);
                                 }
@@ -2650,7 +2650,7 @@ namespace Pritetra.WelneDor
                         0 :
                         info.SSocialBasesMesAnteriorList.Where(t => t.contratoID == info.ContratoDTO.id && t.clasecn == ClaseConceptoNomina.PensionEmpleador.Codigo).FirstOrDefault().porcen.Value;
 
-                        vlrtotalporcenP = porcenPT == null ? porcenPE == null ? 0 : porcenPE.Value : porcenPT.Value;
+                        vlrtotalporcenP = (porcenPT ?? 0) + (porcenPE ?? 0);
 
                         retorno = vlrtotalporcenP;
 
