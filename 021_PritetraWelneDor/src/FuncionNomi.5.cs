@@ -25,7 +25,7 @@ namespace Pritetra.WelneDor
             // month.
             DateTime FechaUltIngresoAplicarProm = info.DocumentoNomina is not null ? info.DocumentoNomina.fecha : DateTime.Now.FechaConPrimerDia();
 
-            DateTime FechaUltIngresoMesAnterior = FechaUltIngresoAplicarProm.FechaUltimoDia();
+            DateTime FechaUltIngresoMesAnterior = FechaUltIngresoAplicarProm.AddMonths(-1).FechaUltimoDia();
 
             if (concepto == ClaseConceptoNomina.CesantiasCausadas.Codigo)
             {
@@ -52,7 +52,7 @@ namespace Pritetra.WelneDor
                 else
                 {
                     // Without the current month, the window is counted back from the month end of
-                    // the reference date.
+                    // the month before the reference date.
                     info.FechaIniPromModelo2 = FechaUltIngresoMesAnterior.AddMonths(-mesesAtras + 1);
                 }
 
