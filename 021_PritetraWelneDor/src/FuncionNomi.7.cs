@@ -137,6 +137,11 @@ namespace Pritetra.WelneDor
 
             decimal deduccionesInteresesPagadosAñoAnterior = info.retededucmensualContratoDTO.Where(r => (r.retededucmensual.fechaini <= info.DocumentoNomina.fecha && r.retededucmensual.fechafin >= info.DocumentoNomina.fecha)).Where(r => r.retededucmensual.subclase == 9).Sum(r => r.retededucmensual.valor);
 
+            if (deduccionesInteresesPagadosLimite > decimal.Zero && deduccionesInteresesPagadosAñoAnterior > deduccionesInteresesPagadosLimite)
+            {
+                deduccionesInteresesPagadosAñoAnterior = deduccionesInteresesPagadosLimite;
+            }
+
             ReteresultadoADD(info, "Parte 1: Intereses por préstamos o costo financiero en un contrato de Leasing para adquisición de vivienda, pagados en el año inmediatamente anterior deduccionesInteresesPagadosAñoAnterior", 3, deduccionesInteresesPagadosAñoAnterior, resultados, nivel++);
 
             decimal deduccionesMedicinaPrepagadaAñoAnterior = info.retededucmensualContratoDTO.Where(r => (r.retededucmensual.fechaini <= info.DocumentoNomina.fecha && r.retededucmensual.fechafin >= info.DocumentoNomina.fecha)).Where(r => r.retededucmensual.clase == 3).Where(r => r.retededucmensual.subclase == 10).Sum(r => r.retededucmensual.valor);
