@@ -101,7 +101,7 @@ namespace Pritetra.WelneDor
                         // Current-month earnings exclude benefit and vacation classes so a
                         // settlement does not count its own payouts.
                         var devengadosMesActual = info.ItnomidocActual
-                            .Where(t => t.conceptonomina.tipo == TiposConceptoNomina.Devengado.Codigo && !info.UoW.ConceptoNominaRepo.ClasesConceptoPrestacionesYVacaciones.Contains(t.conceptonomina.clase))
+                            .Where(t => t.contratoID == info.ContratoDTO.id && t.conceptonomina.tipo == TiposConceptoNomina.Devengado.Codigo && !info.UoW.ConceptoNominaRepo.ClasesConceptoPrestacionesYVacaciones.Contains(t.conceptonomina.clase))
                             .Sum(t => t.valor);
 
                         // Unlike the averaging method, there is no upper date bound and no
