@@ -209,11 +209,15 @@ namespace Pritetra.WelneDor.Funciones.TareasProgramadas
                 saldo.Ano <= consol.Fecha.Year && saldo.Claseconcepto == consol.Claseconcepto).Sum(t2 => t2.Dias) +
                 vItNuevos.Where(saldo => saldo.contratoID == consol.ContratoID && saldo.empresaID == consol.EmpresaID && saldo.fecha.Year <= consol.Fecha.Year && saldo.claseconcepto == consol.Claseconcepto).Sum(t2 => t2.dias);
 
+                var diasFiscalSaldo = vSaldos.Where(saldo => saldo.ContratoID == consol.ContratoID && saldo.EmpresaID == consol.EmpresaID &&
+                saldo.Ano <= consol.Fecha.Year && saldo.Claseconcepto == consol.Claseconcepto).Sum(t2 => t2.Diasfiscal) +
+                vItNuevos.Where(saldo => saldo.contratoID == consol.ContratoID && saldo.empresaID == consol.EmpresaID && saldo.fecha.Year <= consol.Fecha.Year && saldo.claseconcepto == consol.Claseconcepto).Sum(t2 => t2.diasfiscal);
+
                 // The adjustment is the consolidated value minus the balance. For example,
                 // consolidated 1,200 against a balance of 1,000 gives an adjustment of +200.
                 var valorAjuste = valorAcumConsol + (valorSaldo * -1);
                 var diasAjuste = diasAcumConsol + (diasSaldo * -1);
-                var diasFiscalAjuste = diasFiscalAcumConsol;
+                var diasFiscalAjuste = diasFiscalAcumConsol + (diasFiscalSaldo * -1);
 
                 // No entry is created when every difference is zero.
                 if (valorAjuste != 0 || diasAjuste != 0 || diasFiscalAjuste != 0)
@@ -266,9 +270,9 @@ namespace Pritetra.WelneDor.Funciones.TareasProgramadas
             {
                 // Consolidated bonus values are grouped per contract and company within a
                 // half-year window: January to June, or July to December. The window is computed
-                // from the candidate row's own month.
-                var valorAcumConsol = vConsol.Where(t => t.ContratoID == consol.ContratoID && t.EmpresaID == consol.EmpresaID && t.Fecha >= (consol.Fecha.Month < 1 || t.Fecha.Month > 6 ? new DateTime(t.Fecha.Year, 7, 1) : new DateTime(t.Fecha.Year, 1, 1)) && t.Fecha <= (consol.Fecha.Month < 1 || t.Fecha.Month > 6 ? new DateTime(t.Fecha.Year, 12, 31) : new DateTime(t.Fecha.Year, 6, 30))).Sum(t2 => t2.Valor);
-                var diasAcumConsol = vConsol.Where(t => t.ContratoID == consol.ContratoID && t.EmpresaID == consol.EmpresaID && t.Fecha >= (consol.Fecha.Month < 1 || t.Fecha.Month > 6 ? new DateTime(t.Fecha.Year, 7, 1) : new DateTime(t.Fecha.Year, 1, 1)) && t.Fecha <= (consol.Fecha.Month < 1 || t.Fecha.Month > 6 ? new DateTime(t.Fecha.Year, 12, 31) : new DateTime(t.Fecha.Year, 6, 30))).Sum(t2 => t2.Dias);
+                // from the consolidated row's own date.
+                var valorAcumConsol = vConsol.Where(t => t.ContratoID == consol.ContratoID && t.EmpresaID == consol.EmpresaID && t.Fecha >= (consol.Fecha.Month < 1 || consol.Fecha.Month > 6 ? new DateTime(consol.Fecha.Year, 7, 1) : new DateTime(consol.Fecha.Year, 1, 1)) && t.Fecha <= (consol.Fecha.Month < 1 || consol.Fecha.Month > 6 ? new DateTime(consol.Fecha.Year, 12, 31) : new DateTime(consol.Fecha.Year, 6, 30))).Sum(t2 => t2.Valor);
+                var diasAcumConsol = vConsol.Where(t => t.ContratoID == consol.ContratoID && t.EmpresaID == consol.EmpresaID && t.Fecha >= (consol.Fecha.Month < 1 || consol.Fecha.Month > 6 ? new DateTime(consol.Fecha.Year, 7, 1) : new DateTime(consol.Fecha.Year, 1, 1)) && t.Fecha <= (consol.Fecha.Month < 1 || consol.Fecha.Month > 6 ? new DateTime(consol.Fecha.Year, 12, 31) : new DateTime(consol.Fecha.Year, 6, 30))).Sum(t2 => t2.Dias);
 
                 // The bonus balance is not filtered by concept class. All bonus rows for the
                 // contract and company, up to the consolidated year, count toward it.
