@@ -418,7 +418,7 @@ namespace Pritetra.WelneDor
                                     // The remission-dispatch override has the highest priority.
                                     // Next comes the redemption VAT account for points documents,
                                     // and otherwise the rate's own VAT or VAT-return account.
-                                    if (!string.IsNullOrEmpty(tipodocapfacturarremisiondespachovalores) && docResult.Tipo == tipodocapfacturarremisiondespachovalores)
+                                    if (!string.IsNullOrEmpty(tipodocapfacturarremisiondespachovalores) && docResult.DocRela1Tipo == tipodocapfacturarremisiondespachovalores)
                                     {
                                         mp2_itcontab.cuentaID = salesCompanySettings.FactuRedePuntosIvaGeneralPagoDineroCuentaID.Value;
                                         if (string.IsNullOrEmpty(mp2_itcontab.cuentaID))
@@ -472,8 +472,8 @@ namespace Pritetra.WelneDor
                                 // Assumed VAT adds a second line with the same amount on the
                                 // opposite side of the main VAT line. The terceroID of that line
                                 // is set to the company's nit. The loop at the end of the method
-                                // sets terceroID on every line to the document's third party,
-                                // which overwrites this value.
+                                // keeps this value and sets the document's third party on the
+                                // other lines.
                                 if (docResult.TipodocAplicaIvaAsumido || t_it_grupcta.esIVAAsumido)
                                 {
                                     if (string.IsNullOrEmpty(t_it_grupcta.CtaIvaAsumidoID))
@@ -942,7 +942,7 @@ namespace Pritetra.WelneDor
 
             // Every line gets document-level defaults here: the document, the auto flag, the third
             // party, and the data area and cost centre when they are missing. Any terceroID set
-            // earlier is overwritten.
+            // earlier is overwritten, except the company nit set on assumed-VAT lines.
             foreach (itcontab imp in itcontabs)
             {
                 imp.documentID = docResult.Id;
@@ -951,7 +951,8 @@ namespace Pritetra.WelneDor
                 {
                     imp.areadatosID = docResult.AreadatosID;
                 }
-                imp.terceroID = terceroID;
+                if (imp.terceroID != nit)
+                    imp.terceroID = terceroID;
 
                 if (String.IsNullOrEmpty(imp.ccostoID))
                 {
