@@ -26,8 +26,11 @@ namespace Pritetra.WelneDor
 
         public static string clasesconceptosLiqEspeciales { get; set; } = $"{ClaseConceptoNomina.CesantiasLiquidadas.Codigo},{ClaseConceptoNomina.InteresesCesantiasLiquidados.Codigo},{ClaseConceptoNomina.PrimaLiquidada.Codigo},{ClaseConceptoNomina.VacacionesLiquidadas.Codigo},{ClaseConceptoNomina.VacacionesLiquidadasFactorPrestacional.Codigo},{ClaseConceptoNomina.VacacionesLiquidadasPagadasEnDinero.Codigo}";
 
+        [ThreadStatic]
         public static string[] conceptosLiquidacionesEspecialesNominaList;
+        [field: ThreadStatic]
         public static ctasconceptonomi ctvac { get; set; }
+        [field: ThreadStatic]
         public static List<tercero> TercerosDTO { get; set; }
 
         //Este delegado devuelve la cuenta de vacaciones por pagar o la de ajustes (de acuerdo a igualdad entre valor liquidado y consolidado)
@@ -69,7 +72,7 @@ namespace Pritetra.WelneDor
 
 
             // These static fields are rewritten on every call and then read by the helper methods.
-            // Concurrent calls in the same process therefore share them.
+            // Each thread keeps its own copy, so concurrent calls in the same process do not share them.
             conceptosLiquidacionesEspecialesNominaList = UoW.DC.conceptonomina
             .Where(r => clasesconceptosLiquidacionesEspecialesNomina.Contains(r.clase)).Select(r => r.codigo).ToArray();
 
@@ -135,6 +138,7 @@ namespace Pritetra.WelneDor
 
                     //En imputar nomina, se va a calcular sumas iguales en varios pasos, empezando por consolidar en un solo movimiento
                     // los registros repetidos de cada contrato
+                    var valoresOriginales = itnomisDoc.ToDictionary(t => t, t => t.valor);
                     foreach (var it in (from t in itnomisDoc
                                          where t.valor > 0
                                          orderby t.contratoID, t.conceptoID, t.itnomipadreID
@@ -146,7 +150,7 @@ namespace Pritetra.WelneDor
                                         where t.contratoID == it.contratoID 
                                         && t.conceptoID == it.conceptoID 
                                         && (it.itnomipadreID ==null || t.itnomipadreID == it.itnomipadreID)
-                                        select t.valor).Sum();
+                                        select valoresOriginales[t]).Sum();
                         it.valor = totCuota;
                     }
 
@@ -807,11 +811,11 @@ namespace Pritetra.WelneDor
 
                 #region cuentaprov Nomina
 
-                // Items are matched by employee, not by contract. An employee with several
-                // contracts has all of their items run through each contract's iteration.
+                // Items are matched by contract, so each contract's iteration runs only its own
+                // items.
                 foreach (var itemx in (from r in itnomisDoc where (r.conceptonomina.clase == ERP.Constants.ClaseConceptoNomina.VacacionesLiquidadas.Codigo
                                 || r.conceptonomina.clase == ERP.Constants.ClaseConceptoNomina.VacacionesLiquidadasFactorPrestacional.Codigo
-                                || r.conceptonomina.clase == ERP.Constants.ClaseConceptoNomina.VacacionesLiquidadasPagadasEnDinero.Codigo) && r.contrato.terceroID == contratIT.contrato.terceroID select r).ToList())
+                                || r.conceptonomina.clase == ERP.Constants.ClaseConceptoNomina.VacacionesLiquidadasPagadasEnDinero.Codigo) && r.contratoID == contratIT.contrato.id select r).ToList())
                 {
                     // This reverses the net of the concept's lines on the payable account. It is
                     // only added when the net is not zero.
@@ -971,8 +975,9 @@ namespace Pritetra.WelneDor
 
         /// <summary>
         /// Posts every concept that is neither an earning nor a deduction, which includes social
-        /// security, as a pair of lines: the debit account for the absolute value and the credit
-        /// account for the same amount. The sign of valor is ignored. It depends on TercerosDTO
+        /// security, as a pair of lines: the debit account and the credit account for the same
+        /// amount. A negative valor swaps the sides. Social security concepts with only a credit
+        /// account are skipped, since ImputarEmpleadoDV_DD_SS posts them. It depends on TercerosDTO
         /// being filled by ImputarEmpleadoDV_DD_SS.
         /// </summary>
         public static void ImputarEmpleadoOtrosConceptos(UnitOfWorkEF UoW, DocumentNominaInfoResult doc, List<itnomi> itnomisDoc, List<itcontab> itcontabList)
@@ -1038,6 +1043,12 @@ namespace Pritetra.WelneDor
                         throw new Exception(string.Format("No hay una cuenta válida para contabilizar el concepto {0}", it.conceptonomina.nombre));
                     }
 
+                    if (it.conceptonomina.tipo == TiposConceptoNomina.SeguridadSocial.Codigo
+                        && string.IsNullOrEmpty(grpctas.ctadebitoID) && !string.IsNullOrEmpty(grpctas.ctacreditoID))
+                    {
+                        continue;
+                    }
+
                     if (string.IsNullOrEmpty(grpctas.ctadebitoID))
                     {
                         throw new Exception(string.Format("No se configuró la cuenta débito para la contabilización del concepto '{0}'", it.conceptonomina.nombre));
@@ -1090,10 +1101,9 @@ namespace Pritetra.WelneDor
                     itc.docrelaID = doc.documentID;
                     itc.cuotadocr = "0001";
 
-                    // Math.Abs means a negative item is posted on the same sides as a positive
-                    // one.
-                    itc.debito = Math.Abs(it.valor);
-                    itc.credito = 0;
+                    // A negative item is posted on the opposite sides of a positive one.
+                    itc.debito = (it.valor > 0) ? it.valor : 0;
+                    itc.credito = (it.valor < 0) ? Math.Abs(it.valor) : 0;
 
                     itcontabList.Add(itc);
 
@@ -1150,8 +1160,8 @@ namespace Pritetra.WelneDor
                     itcContrap.docrelaID = doc.documentID;
                     itcContrap.cuotadocr = "0001";
 
-                    itcContrap.debito = 0;
-                    itcContrap.credito = Math.Abs(it.valor);
+                    itcContrap.debito = (it.valor < 0) ? Math.Abs(it.valor) : 0;
+                    itcContrap.credito = (it.valor > 0) ? it.valor : 0;
 
                     // Same doubling as the net pay line: "X" becomes "XX-C".
                     itcContrap.detalle += itcContrap.detalle != null ?
