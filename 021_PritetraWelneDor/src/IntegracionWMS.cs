@@ -665,8 +665,8 @@ namespace Pritetra.WelneDor
             List<itfpago> itfpagosclonados = new List<itfpago>();
 
             //Validacion para saber si la devolucion de inlog es total o parcial
-            decimal invToDevolCant = docCloned.ItartsClonados.Sum(t => t.cantidadpres);
-            // The return is total only when the clone's presentation quantities add up exactly to
+            decimal invToDevolCant = docCloned.ItartsClonados.Sum(t => t.cantidad ?? 0);
+            // The return is total only when the clone's unit quantities add up exactly to
             // good plus damaged units. Any difference, in either direction, marks it as partial.
             decimal legaliza1Detalles = docwms.detalles.Sum(t => t.cantidad + t.cantmalestado);
 
@@ -761,7 +761,7 @@ namespace Pritetra.WelneDor
                             // the clone carries just that remainder, converted to presentations
                             // with the line's factor.
                             nuevoItart.cantidadpres = cantidadPasaItartMalEst / item.factorpres;
-                            nuevoItart.cantidad = (decimal)item.cantidadpres;
+                            nuevoItart.cantidad = cantidadPasaItartMalEst;
                             cantidadPasaItartMalEst = 0;
                             procesarCantidad = true;
                         }
