@@ -59,7 +59,7 @@ namespace Pritetra.WelneDor.Integraciones.Pellarel.ViewModels
         }
 
         /// <summary>
-        /// Reloading from the data source is the only place IsDirty is cleared.
+        /// Reloading from the data source, here or by a fresh fetch, is the only way IsDirty is cleared.
         /// </summary>
         public async Task LoadData()
         {
@@ -158,6 +158,7 @@ namespace Pritetra.WelneDor.Integraciones.Pellarel.ViewModels
                     p.Selected = true;
                     PedidosLogisticaEntities.Add(p);
                 });
+                IsDirty = false;
 
                 // ImportSalesOrder clears the progress display itself, and the finally below
                 // clears it again.
