@@ -37,14 +37,14 @@ namespace Pritetra.WelneDor
             else if (formula == FormulasRedondeo.Redondmult.Codigo)
             {
                 if ((decimal)factor == decimal.Zero)
-                    return valor2;
+                    return negativo ? decimal.Negate(valor2) : valor2;
 
                 valor2 = decimal.Round(valor2 / factor, 0) * factor;
             }
             else if (formula == FormulasRedondeo.Redondmult_mas.Codigo)
             {
                 if ((decimal)factor == decimal.Zero)
-                    return valor2;
+                    return negativo ? decimal.Negate(valor2) : valor2;
 
                 decimales = valor2 % factor;
 
