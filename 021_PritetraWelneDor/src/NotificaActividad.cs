@@ -79,6 +79,7 @@ namespace Pritetra.WelneDor
             // SingleOrDefault throws if more than one result matches the id and yields null if
             // none does.
             var activiResult = UoW.ActividadRepo.GetActividadesRecientesResults(null, null, actividadID, null, null).SingleOrDefault();
+            if (activiResult is null) return false;
             var msj = GetMsjComentasHTML(activiResult);
 
             ERP.Core.EmailService service = new ERP.Core.EmailService(UoW);
