@@ -85,7 +85,7 @@ namespace Pritetra.WelneDor.Precios
             if (Math.Abs(ValorPrecio) > 100000)
                 Factor = 1000;
 
-            return RedondearOld(ValorPrecio, Factor);
+            return RedondearOld(ValorPrecio, Factor, ModoAl50);
         }
 
         public static InfoPrecioEmpresa GetInfoPrecioEmpresa(UnitOfWorkEF UoW)
@@ -333,7 +333,7 @@ namespace Pritetra.WelneDor.Precios
             {
                 // In margin mode profit is measured against the price; below it is measured
                 // against cost, with a zero cost replaced by 1 to avoid division by zero.
-                RentabilidadCalculada = Math.Round((PrecioBase - costo) / PrecioBase * 100, 2);
+                RentabilidadCalculada = Math.Round((PrecioBase - costo) / (PrecioBase != 0 ? PrecioBase : 1) * 100, 2);
             }
             else
             {
