@@ -39,8 +39,11 @@ namespace Pritetra.WelneDor.PrisaLix
             else
             {
                 // Any supplied cadconex replaces the stored source, even when one was already set;
-                // an empty cadconex with a stored source also lands here.
-                strDataSourceFox = cadconex;
+                // an empty cadconex with a stored source also lands here and keeps the stored source.
+                if (!string.IsNullOrEmpty(cadconex))
+                {
+                    strDataSourceFox = cadconex;
+                }
             }
             // Replaces ConnFox with a fresh object each time it is not open; the previous instance
             // is not disposed here.
@@ -317,7 +320,7 @@ namespace Pritetra.WelneDor.PrisaLix
                 result = ObtenerNuevonumeroActaFox(dbComandoVFP);
             }
             string codicli = BrirotixFoxUtil.GetCodigoTerceroFox(OC, doc.terceroID1, doc.vendedorID);
-            string detalle = doc.observac;
+            string detalle = doc.observac ?? "";
             decimal peso = doc.peso.GetValueOrDefault(0m);
             // detalle must not be null here; tipoacta is "1" when the note contains "sobre" in any
             // case.
