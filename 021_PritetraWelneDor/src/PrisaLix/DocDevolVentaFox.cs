@@ -404,10 +404,10 @@ namespace Pritetra.WelneDor.PrisaLix
 
                 dbComandoVFP.Parameters.AddWithValue("?fech_doc", doc.fecha.Date);
                 dbComandoVFP.Parameters.AddWithValue("?valo_doc", doc.vrtotal);
-                // The credit note keeps an open balance only when the document relates to itself
-                // or the client code is "00003". In every other case its value is applied to the
-                // invoice below.
-                dbComandoVFP.Parameters.AddWithValue("?sald_doc", doc.id == doc.docrela1ID || codTerceroFox == "00003" ? doc.vrtotal : 0);
+                // The credit note keeps an open balance only when the return has no related
+                // invoice (fact equals kit) or the client code is "00003". In every other case its
+                // value is applied to the invoice below.
+                dbComandoVFP.Parameters.AddWithValue("?sald_doc", fact == kit || codTerceroFox == "00003" ? doc.vrtotal : 0);
                 dbComandoVFP.Parameters.AddWithValue("?modifica", DateTime.Now);
                 dbComandoVFP.ExecuteNonQuery();
             }
@@ -553,9 +553,11 @@ namespace Pritetra.WelneDor.PrisaLix
             if (ConexionPrisaLix.ConnFox == null)
                 ConexionPrisaLix.ConectarPrisaLix(OC, null);
 
+            var codTerceroFox = BrirotixFoxUtil.GetCodigoTerceroFox(OC, doc.terceroID1, doc.vendedorID);
+
             using (var fcnn = new OleDbCommand() { Connection = ConexionPrisaLix.ConnFox })
+            using (fcnn.Transaction = fcnn.Connection.BeginTransaction())
             {
-                fcnn.Transaction = fcnn.Connection.BeginTransaction();
 
                 //Sincronizacion de devoluciones
                 int kit = -1;
@@ -599,17 +601,20 @@ namespace Pritetra.WelneDor.PrisaLix
 
 
                 //Actualizando Nota02 en foxpro
-                fcnn.CommandText = "UPDATE nota02 SET sald_doc=sald_doc+? WHERE refe_doc=?";
-                fcnn.Parameters.Clear();
-                fcnn.Parameters.AddWithValue("?sald_doc", doc.vrtotal);
-                fcnn.Parameters.AddWithValue("?refe_doc", fact);
-                fcnn.ExecuteNonQuery();
+                if (fact != kit && codTerceroFox != "00003")
+                {
+                    fcnn.CommandText = "UPDATE nota02 SET sald_doc=sald_doc+? WHERE refe_doc=?";
+                    fcnn.Parameters.Clear();
+                    fcnn.Parameters.AddWithValue("?sald_doc", doc.vrtotal);
+                    fcnn.Parameters.AddWithValue("?refe_doc", fact);
+                    fcnn.ExecuteNonQuery();
+                }
 
 
                 //Actualizando nota06 en foxpro
-                fcnn.CommandText = "UPDATE nota06 SET sald_doc=0, valo_doc=0 WHERE refe_doc=?";
+                fcnn.CommandText = "UPDATE nota06 SET sald_doc=0, valo_doc=0 WHERE nume_doc=?";
                 fcnn.Parameters.Clear();
-                fcnn.Parameters.AddWithValue("?refe_doc", fact);
+                fcnn.Parameters.AddWithValue("?nume_doc", kit);
                 fcnn.ExecuteNonQuery();
 
 
@@ -691,12 +696,12 @@ namespace Pritetra.WelneDor.PrisaLix
             }
 
             //Actualizando nota06 en foxpro
-            ocomando.CommandText = "UPDATE nota06 SET sald_doc=sald_doc+? WHERE refe_doc=?";
+            ocomando.CommandText = "UPDATE nota06 SET sald_doc=sald_doc+? WHERE nume_doc=?";
             ocomando.Parameters.Clear();
             // The credit note balance goes down by the amount that went back to the invoice.
             // Example: vrsaldo 50 adds 50 to nota02 and takes 50 from nota06.
             ocomando.Parameters.AddWithValue("?sald_doc", vrsaldoDocReverso * -1);
-            ocomando.Parameters.AddWithValue("?refe_doc", fact);
+            ocomando.Parameters.AddWithValue("?nume_doc", kit);
             ocomando.ExecuteNonQuery();
         }
 
