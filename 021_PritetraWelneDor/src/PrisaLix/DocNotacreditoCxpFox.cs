@@ -228,7 +228,9 @@ namespace Pritetra.WelneDor.PrisaLix
             using (var dbComandoVFP = new OleDbCommand())
             {
                 dbComandoVFP.Connection = ConexionPrisaLix.ConnFox;
-                dbComandoVFP.Transaction = dbComandoVFP.Connection.BeginTransaction();
+                using (var transaccion = dbComandoVFP.Connection.BeginTransaction())
+                {
+                dbComandoVFP.Transaction = transaccion;
 
                 var numeroRecibo = -1;
                 var doccruce = string.Empty;
@@ -265,9 +267,20 @@ namespace Pritetra.WelneDor.PrisaLix
                         doc.tipo, doc.numero));
                 }
 
+                // Invoices and debit notes were adjusted by debit minus credit of the last 1305
+                // entry, so the reversal takes the opposite sign of that difference.
+                if (doccruce == "02" || doccruce == "04")
+                {
+                    var ultimoCruce = doc.itcontabs.LastOrDefault(i => i.cuentaID.Left(4) == "1305");
+                    if (ultimoCruce != null && Convert.ToDecimal(ultimoCruce.debito - ultimoCruce.credito) > 0)
+                    {
+                        vrafecta = -vrafecta;
+                    }
+                }
+
                 if (doccruce == "07")
                 {
-                    updSaldoc_nota07(dbComandoVFP, numeroRecibo, vrafecta);
+                    updSaldoc_nota07(dbComandoVFP, numeroRecibo, -vrafecta);
                 }
                 else if (doccruce == "04")
                 {
@@ -280,6 +293,7 @@ namespace Pritetra.WelneDor.PrisaLix
 
                 // The commit happens only after the balance update has succeeded.
                 dbComandoVFP.Transaction.Commit();
+                }
             }
         }
 
