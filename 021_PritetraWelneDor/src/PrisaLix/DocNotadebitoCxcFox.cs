@@ -61,9 +61,12 @@ public class DocNotadebitoCxcFox
         documento doc = OC.documento.SingleOrDefault(d => d.id == docx.id);
         numedocu = null;
         bool exists = false;
+        int refeAnterior = -1;
+        string docrAnterior = string.Empty;
+        decimal valoAnterior = 0;
         try
         {
-            dbComandoVFP.CommandText = "SELECT documentid, nume_doc FROM nota04 WHERE documentid=?";
+            dbComandoVFP.CommandText = "SELECT documentid, nume_doc, refe_doc, docr_doc, valo_doc FROM nota04 WHERE documentid=?";
             dbComandoVFP.Parameters.Clear();
             dbComandoVFP.Parameters.AddWithValue("?documentid", doc.id);
             using (OleDbDataReader dbReader = dbComandoVFP.ExecuteReader())
@@ -72,6 +75,9 @@ public class DocNotadebitoCxcFox
                 {
                     exists = true;
                     numedocu = Convert.ToDecimal(dbReader["nume_doc"]);
+                    refeAnterior = Convert.ToInt32(dbReader["refe_doc"]);
+                    docrAnterior = Convert.ToString(dbReader["docr_doc"]);
+                    valoAnterior = Convert.ToDecimal(dbReader["valo_doc"]);
                 }
             }
         }
@@ -94,6 +100,12 @@ public class DocNotadebitoCxcFox
 
         if (exists)
         {
+            if (docrAnterior == "04")
+                updSaldoc_nota04(dbComandoVFP, refeAnterior, -valoAnterior);
+            else if (docrAnterior == "06")
+                DocNotacreditoCxpFox.updSaldoc_nota06(dbComandoVFP, refeAnterior, -valoAnterior);
+            else if (docrAnterior == "07")
+                DocNotacreditoCxpFox.updSaldoc_nota07(dbComandoVFP, refeAnterior, -valoAnterior);
             // The existing row is removed and rebuilt from scratch instead of being updated field
             // by field.
             dbComandoVFP.CommandText = "DELETE from nota04 WHERE documentid=?";
@@ -256,7 +268,8 @@ public class DocNotadebitoCxcFox
         {
             // The balance update runs inside this transaction and is committed only at the end. An
             // exception before the commit leaves nothing committed.
-            dbComandoVFP.Transaction = dbComandoVFP.Connection.BeginTransaction();
+            using OleDbTransaction transaccion = dbComandoVFP.Connection.BeginTransaction();
+            dbComandoVFP.Transaction = transaccion;
 
             int refe_doc = -1;
             string docr_doc = string.Empty;
@@ -293,13 +306,13 @@ public class DocNotadebitoCxcFox
                 throw new ApplicationException($"No se encontrò el documento en nota04 en foxpro # {doc.tipo}-{doc.numero}");
             }
 
-            // The same dispatch on docr_doc as during generation, applied with the stored amount.
+            // The same dispatch on docr_doc as during generation, applied with the stored amount negated.
             if (docr_doc == "04")
-                updSaldoc_nota04(dbComandoVFP, refe_doc, valo_doc);
+                updSaldoc_nota04(dbComandoVFP, refe_doc, -valo_doc);
             else if (docr_doc == "06")
-                DocNotacreditoCxpFox.updSaldoc_nota06(dbComandoVFP, refe_doc, valo_doc);
+                DocNotacreditoCxpFox.updSaldoc_nota06(dbComandoVFP, refe_doc, -valo_doc);
             else if (docr_doc == "07")
-                DocNotacreditoCxpFox.updSaldoc_nota07(dbComandoVFP, refe_doc, valo_doc);
+                DocNotacreditoCxpFox.updSaldoc_nota07(dbComandoVFP, refe_doc, -valo_doc);
 
             
             dbComandoVFP.Transaction.Commit();
