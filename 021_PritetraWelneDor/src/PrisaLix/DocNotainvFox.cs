@@ -195,8 +195,8 @@ namespace Pritetra.WelneDor.PrisaLix {
             else {
                 try {
                     dbComandoVFP.Parameters.Clear();
-                    dbComandoVFP.CommandText = "DELETE FROM bode01 WHERE nume_doc=?";
-                    dbComandoVFP.Parameters.AddWithValue("?nume_doc", numeroDoc);
+                    dbComandoVFP.CommandText = "DELETE FROM bode01 WHERE documentid=?";
+                    dbComandoVFP.Parameters.AddWithValue("?documentid", doc.id.ToString());
                     dbComandoVFP.ExecuteNonQuery();
                 }
                 catch (Exception err) {
@@ -357,14 +357,15 @@ namespace Pritetra.WelneDor.PrisaLix {
                             itbodegaID = doc.bodegaID; // OJO PODRÍA HABER CASO EN QUE EL TRASLADO PUEDE VENIR DE 2 BODEGAS DIFERENTES
                         }
 
+                        var itConceptoID = conceptoID;
                         if (itbodegaID == BodeMala || itbodegaID == BodeNeivaMala) {
-                            conceptoID = "14";
+                            itConceptoID = "14";
                         }
 
                         // For damaged stock, the damaged figure is passed a positive quantity and
                         // the existence a negative one. Both use cantidadpres, while the bode03
                         // row stores cantidad.
-                        if (conceptoID == "14") {
+                        if (itConceptoID == "14") {
                             // se inserta en base_mov negativos porque es una salida
                             DocDevolVentaFox.UpdCantMALA_PRO(dbComandoVFP, it.articuloID, it.cantidadpres * 1, itbodegaID);
                             BrirotixFoxUtil.ActualizarCantidadEXI_pro(dbComandoVFP, it.articuloID, itbodegaID, it.cantidadpres * -1, true);
@@ -507,6 +508,7 @@ namespace Pritetra.WelneDor.PrisaLix {
                 // The lookup, the zeroing of quantities and the stock reversal all run in one
                 // transaction. It is committed only after all of them succeed.
                 oComando.Transaction = oComando.Connection.BeginTransaction();
+                try {
                 string numeroDoc = null;
                 bool docExiste = false;
 
@@ -530,8 +532,8 @@ namespace Pritetra.WelneDor.PrisaLix {
                         oComando.Parameters.Clear();
                         // Voided rows are kept with zero units rather than deleted, so the
                         // document and its number stay in bode01.
-                        oComando.CommandText = "UPDATE bode01 SET unid_doc=0 WHERE nume_doc=?";
-                        oComando.Parameters.AddWithValue("?nume_doc", numeroDoc);
+                        oComando.CommandText = "UPDATE bode01 SET unid_doc=0 WHERE documentid=?";
+                        oComando.Parameters.AddWithValue("?documentid", doc.id.ToString());
                         oComando.ExecuteNonQuery();
                     }
                     catch (Exception err) {
@@ -572,6 +574,14 @@ namespace Pritetra.WelneDor.PrisaLix {
                 doc.sincfox = true;
                 doc.sincronizado = true;
                 oComando.Transaction.Commit();
+                }
+                catch {
+                    oComando.Transaction.Rollback();
+                    throw;
+                }
+                finally {
+                    oComando.Transaction.Dispose();
+                }
             }
         }
     }
