@@ -251,6 +251,7 @@ namespace Pritetra.WelneDor.PrisaLix
                 catch (Exception e)
                 {
                     String message = String.Format("Error buscando recaudo en nota05 en foxpro # {0}-{1}", doc.tipo, doc.numero);
+                    dbComandoVFP.Transaction.Rollback();
                     throw new ApplicationException(message, e);
                 }               
                 // When no nota05 row exists, nothing is changed and the flags stay as they were,
@@ -309,6 +310,7 @@ namespace Pritetra.WelneDor.PrisaLix
                     catch (Exception e)
                     {
                         String message = String.Format("Error actualizando datos para anulación en 'nota05' en foxpro. # {0}-{1}", doc.tipo, doc.numero);
+                        dbComandoVFP.Transaction.Rollback();
                         throw new ApplicationException(message, e);
                     }
                     doc.sincfox = true;
