@@ -148,8 +148,8 @@ namespace Pritetra.WelneDor
                                 // A child line (one with ordenpadre) copies its relation to the
                                 // parent line in the same order. The field copied depends on the
                                 // document class; a return clears the purchase links instead.
-                                // itRelated is dereferenced here before its null check further
-                                // down.
+                                // The copy from itRelated is skipped when the line has no
+                                // relation record.
                                 if (itpedDoc.ordenpadre != null)
                                 {
                                     var itpadre = UOW.DC.itart.SingleOrDefault(t => t.documentID == itpedDoc.documentID && t.orden == itpedDoc.ordenpadre);
@@ -157,15 +157,15 @@ namespace Pritetra.WelneDor
                                     {
                                         var itparent = await UOW.ItPedRelaDocCediRepo.GetOrCreateItPedRelaDocCediAsync(itpadre.id);
 
-                                        if (tipoDoc.clasedoc == ClasesComprobante.OrdenDeCompra.Codigo)
+                                        if (tipoDoc.clasedoc == ClasesComprobante.OrdenDeCompra.Codigo && itRelated != null)
                                         {
                                             itparent.itordcompraID = itRelated.itordcompraID;
                                         }
-                                        else if (tipoDoc.clasedoc == ClasesComprobante.RemisionRecepcionOrdenDeCompra.Codigo)
+                                        else if (tipoDoc.clasedoc == ClasesComprobante.RemisionRecepcionOrdenDeCompra.Codigo && itRelated != null)
                                         {
                                             itparent.itremicompraID = itRelated.itremicompraID;
                                         }
-                                        else if (tipoDoc.clasedoc == ClasesComprobante.Compras.Codigo)
+                                        else if (tipoDoc.clasedoc == ClasesComprobante.Compras.Codigo && itRelated != null)
                                         {
                                             itparent.itcompraID = itRelated.itcompraID;
                                         }
