@@ -82,8 +82,9 @@ namespace Pritetra.WelneDor
                         // ms, so the document-level records sort after the item-level ones.
                         await WorkFlowHelper.SincronizarEstadoItartsKit(this.OC, pedido, GetNewServerDateWithElapsedTime(500), this.ProcesoDocumento.usuario);
                         //Se busca el estado mas bajo entre los detalles del pedido (el primero corresponde al estado mas bajo)
-                        itartsALiberar = itartsALiberar.Select(i => i).ToList();
-                        // The document takes the lowest status among the released items.
+                        itartsALiberar = this.OC.itart.Include(t => t.articulo).Include(t => t.documento)
+                            .Where(it => it.documento == pedido).ToList();
+                        // The document takes the lowest status among all the order's items.
                         var estadoMinPedido = WorkFlowHelper.GetMinimiunStatusForDocumentInSalesOrderApprovalFlow(pedido, itartsALiberar);
                         WorkFlowHelper.ChangeStatusDocument(this.OC, pedido, estadoMinPedido, this.ProcesoDocumento.usuario, null, GetNewServerDateWithElapsedTime(500));
                     }
