@@ -79,8 +79,10 @@ namespace Pritetra.WelneDor
         /// <returns>Número de tareas cargadas</returns>
         public async Task<int> LoadTasksSchedulers(bool executePendingProcess = true, int[] StateTask = null, List<int> procesosIds = null)
         {
-            // A new listener is added on every call and the previous ones are not removed from
+            // A new listener is added on every call and the previous one is removed from
             // Trace.Listeners.
+            if (TaskSchedListen != null)
+                Trace.Listeners.Remove(TaskSchedListen);
             TaskSchedListen = new LogTaskListener();
             Trace.AutoFlush = true;
             Trace.Listeners.Add(TaskSchedListen);
@@ -220,7 +222,9 @@ namespace Pritetra.WelneDor
                             if (res == 0)
                             {
                                 trans.Rollback();
-                                return procesoEjecutado;
+                                if (tareaResult != null)
+                                    return procesoEjecutado;
+                                continue;
                             }
 
                             if (procesoEjecutado.idpadre != null)
@@ -240,7 +244,7 @@ namespace Pritetra.WelneDor
                                     procesoEjecutado.estado = 4;
                                     try
                                     {
-                                        await UtilPrecios.CrearPreciosPendientesParaConfirmar(this.UOW, config.DocumentoID);
+                                        await UtilPrecios.CrearPreciosPendientesParaConfirmar(UoWex, config.DocumentoID);
                                     }
                                     catch (Exception ex)
                                     {
@@ -261,7 +265,7 @@ namespace Pritetra.WelneDor
                         tarea.resultadonuevo = procesoEjecutado.resultado;
 
                         if (tareaResult != null)
-                            continue;
+                            return procesoEjecutado;
                     }
 
                     if (taskParam is ConfiguracionProcesoDocumentoBase config2)
@@ -282,7 +286,7 @@ namespace Pritetra.WelneDor
                         tarea.resultadonuevo = procesoEjecutado.resultado;
 
                         if (tareaResult != null)
-                            continue;
+                            return procesoEjecutado;
                     }
                 }
             }
