@@ -251,6 +251,10 @@ namespace Pritetra.WelneDor
                 // the failed transaction.
                 if (!operationIsCorrect)
                 {                    
+                    await DC.Database.ExecuteSqlRawAsync("UPDATE dbo.proceso SET estado={1}, resultado={2} WHERE id={0}",
+                                                        procesodoc.id, procesodoc.estado, procesodoc.resultado);
+                    await DC.Database.ExecuteSqlRawAsync("UPDATE dbo.documento SET estadoproceso={1} WHERE documento.id={0}",
+                                                        docQueu.documentoID, documento.estadoproceso);
                     var fecha = UoW.DC.GetDateTime();
                     var logtransac = new logtransac()
                     {
