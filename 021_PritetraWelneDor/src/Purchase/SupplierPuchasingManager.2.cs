@@ -48,6 +48,7 @@ public partial class SupplierPuchasingManager : BindableBase
                     pediprovdet pediprovdetClone = pediprovDetSelect.pediprovdet.Clone();
                     pediprovdetClone.bodegaID = item.BodegaID;
                     pediprovdetClone.factorpres = item.FactorPres;
+                    pediprovdetClone.cantidadpres = item.CantidadPres;
 
                     PediprovdetResult pDetResultClone = pediprovDetSelect.Clone();
                     pDetResultClone.pediprovdet = pediprovdetClone;
