@@ -52,6 +52,14 @@ namespace Pritetra.WelneDor.Purchase
 
             var bodegasSaldosIds = BodegasSaldosFiltradasIds;
             var bodegasRotacionIds = BodegasSaldosFiltradasIds;
+            // A transfer request takes its rotation from the selected destination warehouses only.
+            if (pediProv.tipo == TipoPedidoProveedor.SolicitudTrasladoDeInventario.Codigo)
+            {
+                bodegasRotacionIds = string.Join(",", FiltroBodegasRotacion
+                    .Where(d => d.Seleccionado)
+                    .Select(d => d.BodegaFiltro.Codigo)
+                    .Distinct().ToArray());
+            }
             // Null rather than false is sent when stock is not subtracted. Minimum and maximum
             // days are likewise null unless they come from rotation.
             bool? restaSaldoPedSugerido = RestarSaldoInventarioAlPedidoSugerido ? true : (bool?)null;
