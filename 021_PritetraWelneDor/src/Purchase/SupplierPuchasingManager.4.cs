@@ -124,7 +124,7 @@ namespace Pritetra.WelneDor.Purchase
                         // This runs even when the item's extra data is empty, unlike the guarded
                         // lookup above.
                         var itdatosextraOC = DatosExtraHelper.FindObject<ItartCompraDatosExtra>(item.datosextra);
-                        var itOrdCompraPedidoVentaItartsIds = itdatosextraOC.ItartsIDPedidoVenta;
+                        var itOrdCompraPedidoVentaItartsIds = itdatosextraOC.ItartsIDPedidoVenta.ToList();
                         foreach (int itpedID in itOrdCompraPedidoVentaItartsIds)
                         {
                             var rela = new itordcomprarelaitpedido { itpedID = itpedID };
@@ -161,8 +161,8 @@ namespace Pritetra.WelneDor.Purchase
 
                             doc.setVrCosto(0, itOCosto);
                             // Without direct dispatch the freight total is unit freight × factor ×
-                            // quantity; e.g. 2.50 × 12 × 25 = 750.00.
-                            var total = Math.Round(pdet.vrcostoflete * (int)pdet.factorpres * pdet.cantidadpres, 2);
+                            // presentations ordered; e.g. 2.50 × 12 × 2 = 60.00.
+                            var total = Math.Round(pdet.vrcostoflete * (int)pdet.factorpres * cantidadOC, 2);
 
                             if (itOCosto.despachodirecto == true)
                             {
