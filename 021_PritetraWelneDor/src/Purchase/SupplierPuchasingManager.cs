@@ -639,7 +639,7 @@ namespace Pritetra.WelneDor.Purchase
         public bool EliminarItemsPedidoAProveedor()
         {
             // Eliminar en el de procesamiento.
-            var rgPediprovdetsSelected = PediProvDetResults.ToList();
+            var rgPediprovdetsSelected = PediProvDetResults.Where(x => x.sel).ToList();
 
             foreach (var objPediprovdet in rgPediprovdetsSelected)
             {
