@@ -41,7 +41,7 @@ namespace Pritetra.WelneDor
                         // The skips below apply when terceroNuevoID already has a row in that
                         // table, where moving the old one over would likely give the same key
                         // twice; the old rows are left as they are, and the delete step below
-                        // removes some of them.
+                        // removes or reassigns them.
                         if (e.FKTABLE_NAME == typeof(cliente).Name && e.FK_NAME == "FK_cliente_tercero")
                         {
                             if (DC.cliente.Where(cli => cli.id == terceroNuevoID).Any())
@@ -134,6 +134,12 @@ namespace Pritetra.WelneDor
                     result += UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.tervend where clienteID={0} ", terceroOldID);
                     result += UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.tercob where clienteID={0} ", terceroOldID);
                     result += UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.rutaentrega where clienteID={0} ", terceroOldID);
+                    result += UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.inforiesgodet where terceroID={0} ", terceroOldID);
+                    result += UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.codeudor where deudorID={0} or codeudorID={0} ", terceroOldID);
+                    result += UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.provart where proveedorID={0} ", terceroOldID);
+                    result += UoW.DC.Database.ExecuteSqlRaw("Update dbo.bodega set responsa={0} where responsa={1} ", terceroNuevoID, terceroOldID);
+                    result += UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.empleado where id={0} ", terceroOldID);
+                    result += UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.cliente where id={0} ", terceroOldID);
                     // Assigned, not added, so result keeps only the tercero delete count; it is
                     // never returned.
                     result = UoW.DC.Database.ExecuteSqlRaw("Delete from dbo.tercero where id={0} ", terceroOldID);
