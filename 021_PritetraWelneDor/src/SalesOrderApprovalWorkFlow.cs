@@ -1316,10 +1316,10 @@ namespace Pritetra.WelneDor
 
                 var sdTemporal = SalesDocumentFactory.Create(doc, this.UoW, DelegateCreateUoW);
                 sdTemporal.CalculoVerticalItart();
-                // The header warehouse is taken from the first remaining item. This call throws if
-                // the document has no items, but the split only runs when at least one item from
+                // The header warehouse is taken from the first item being split off. This call throws if
+                // there are no such items, but the split only runs when at least one item from
                 // another warehouse exists.
-                doc.bodegaID = doc.itarts.First().bodegaID;
+                doc.bodegaID = itartParticionar.First().bodegaID;
 
                 // Items from other warehouses are re-added as new rows. Items from the main
                 // warehouse are detached and removed so they stay only on the source order.
