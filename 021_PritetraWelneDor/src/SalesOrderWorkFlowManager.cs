@@ -339,9 +339,9 @@ namespace Pritetra.WelneDor
                 sd.CalculoVerticalItart();
 
 
-                // The header warehouse is taken from the first line before non-matching lines are
-                // removed. It is a differing warehouse only if the first line happens to use one.
-                docAnterior.bodegaID = docAnterior.itarts.First().bodegaID;
+                // The header warehouse is taken from the first line whose warehouse differs from
+                // the main warehouse, since only those lines remain on the new order.
+                docAnterior.bodegaID = itartsConBodDif.First().bodegaID;
 
                 // Iterates over a copy because lines are removed from `itarts` inside the loop.
                 // Differing-warehouse lines are re-added as new rows, and main-warehouse lines are
