@@ -301,7 +301,7 @@ namespace Pritetra.WelneDor.SeguridadBD
 		                                    CAST(0 as int) as big
 	                                From  dbo.usuario u
 		                            where (@empresaID is null or u.empresaID in(select pvalor from dbo.fnSplitTable(@empresaID,',')))";
-            var prm = new Microsoft.Data.SqlClient.SqlParameter("empresaID", empresaID);
+            var prm = new Microsoft.Data.SqlClient.SqlParameter("empresaID", (object)empresaID ?? DBNull.Value);
 
             // Usuarios_Result must be mapped as a keyless set for FromSqlRaw. The big column is
             // always 0.
