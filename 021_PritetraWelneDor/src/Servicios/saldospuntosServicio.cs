@@ -41,11 +41,11 @@ namespace Pritetra.WelneDor.Servicios
 
         public IQueryable<ERP.Entities.tercero> GetClientesSinTarjetaView()
         {
-            var terPuntos = DC.tercero.SelectMany(ter => DC.tarjetapuntocliente, (ter, txc) => new { ter, txc });
+            var terPuntos = DC.tercero.Select(ter => new { ter, tieneTarjeta = DC.tarjetapuntocliente.Any(txc => txc.clienteID == ter.id && txc.tarjetaID == tarjetaID) });
 
             // Matches only rows for the card in tarjetaID; the default of 0 is used if it is never
             // set.
-            IQueryable<ERP.Entities.tercero> listaClientes= terPuntos.Where(h => (h.ter.escliente == true && h.txc.clienteID != h.ter.id && h.txc.tarjetaID == tarjetaID)).Select(h => h.ter);
+            IQueryable<ERP.Entities.tercero> listaClientes= terPuntos.Where(h => (h.ter.escliente == true && !h.tieneTarjeta)).Select(h => h.ter);
 
             #region Filtros
 
