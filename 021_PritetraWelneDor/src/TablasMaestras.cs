@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Data;
 using System.Xml.Serialization.Advanced;
 using Pritetra.WelneDor.TablasConstantes.XML;
@@ -582,8 +583,8 @@ namespace Pritetra.WelneDor
                     codigo = a.fp.Element("codigo").Value,
                     cuentaID = a.fp.Element(TipoElemPuc).Value,
                     nombre = a.fp.Element("nombre").Value,
-                    porcentaje = Convert.ToDecimal(a.fp.Element("porcentaje").Value),
-                    baseminima = Convert.ToDecimal(a.fp.Element("baseminima").Value),
+                    porcentaje = Convert.ToDecimal(a.fp.Element("porcentaje").Value, CultureInfo.InvariantCulture),
+                    baseminima = Convert.ToDecimal(a.fp.Element("baseminima").Value, CultureInfo.InvariantCulture),
                     claseimpuesto = string.IsNullOrEmpty(a.fp.Element("claseimpuesto").Value) ? (Int32?)null : Convert.ToInt32(a.fp.Element("claseimpuesto").Value),
                     tiporetencion = Convert.ToInt32(a.fp.Element("tiporetencion").Value),
                 }
@@ -624,7 +625,7 @@ namespace Pritetra.WelneDor
                 {
                     codigo = fp.Element("codigo").Value,
                     nombre = fp.Element("nombre").Value,
-                    piva = Convert.ToDecimal(fp.Element("piva").Value),
+                    piva = Convert.ToDecimal(fp.Element("piva").Value, CultureInfo.InvariantCulture),
                     ctaivaventaID = string.IsNullOrEmpty(fp.Element("ctaivaventaID").Value) ? (string)null : fp.Element("ctaivaventaID").Value,
                     ctaivacompraID = string.IsNullOrEmpty(fp.Element("ctaivacompraID").Value) ? (string)null : fp.Element("ctaivacompraID").Value,
                     ctaivadevcompraID = string.IsNullOrEmpty(fp.Element("ctaivadevcompraID").Value) ? (string)null : fp.Element("ctaivadevcompraID").Value,
