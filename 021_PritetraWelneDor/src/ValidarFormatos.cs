@@ -118,7 +118,7 @@ namespace Pritetra.WelneDor
                     }
                     break;
                 case "Decimal":
-                    if (val.GetType() == typeof(decimal))
+                    if (val.GetType() == typeof(double))
                     {
                         val = Convert.ToDecimal(val);
                     }
