@@ -82,6 +82,7 @@ namespace Pritetra.WelneDor.ViewModels
 					// Text options are matched by the attribute's type, not by the attribute id.
 					// Attributes that share a type therefore show the same options.
 					_artOpcionesTextoFilterByAttributeListResult = _artopcionesvalortipoatributoAllListResult.Where(t => t.tipoatributoID == _CurrentAtributoVM.tipoatributoID).ToList();
+					OnPropertyChanged("artopcionesvalortipoatributoFilterListResult");
 
 					OnPropertyChanged("CurrentAtributoVM");
 				}
