@@ -198,8 +198,8 @@ namespace Pritetra.WelneDor.ViewModels
                                     PermitirEdicion = docBNomina.Docnomicontratos.Where(t => t.contratoID == itn.contratoID && estadosValidosNE.Contains(t.estadone)).Any();
                                 }
 
-                                // Unlike the load path, the type ranking here reads the first type
-                                // from the concept DTO and the rest from the line's own
+                                // Unlike the load path, the type ranking here reads the type
+                                // from the concept DTO rather than the line's own
                                 // conceptonomina navigation.
                                 itnomiViewModel itnVM = new itnomiViewModel()
                                 {
@@ -207,10 +207,10 @@ namespace Pritetra.WelneDor.ViewModels
                                     ConceptoYConceptoPadreCombinadoID = itn.itnomipadre != null ? itn.itnomipadre.conceptoID :
                                         itn.esnovedad && itn.horas != null ? itn.conceptoID : null,
                                     OrdenTipoConceptoNumerico = conceptonDTO.tipo == TiposConceptoNomina.Devengado.Codigo ? 1 :
-                                        itn.conceptonomina.tipo == TiposConceptoNomina.Deducido.Codigo ? 2 :
-                                        itn.conceptonomina.tipo == TiposConceptoNomina.SeguridadSocial.Codigo ? 3 :
-                                        itn.conceptonomina.tipo == TiposConceptoNomina.ApropiacionPrestacional.Codigo ? 4 :
-                                        itn.conceptonomina.tipo == TiposConceptoNomina.ApropiacionParafiscal.Codigo ? 5 : 6,
+                                        conceptonDTO.tipo == TiposConceptoNomina.Deducido.Codigo ? 2 :
+                                        conceptonDTO.tipo == TiposConceptoNomina.SeguridadSocial.Codigo ? 3 :
+                                        conceptonDTO.tipo == TiposConceptoNomina.ApropiacionPrestacional.Codigo ? 4 :
+                                        conceptonDTO.tipo == TiposConceptoNomina.ApropiacionParafiscal.Codigo ? 5 : 6,
                                     docNominaVM = this,
                                     concepnovDTO = concepnovDTO,
                                     ConceptonomiResult = conceptonDTO,
