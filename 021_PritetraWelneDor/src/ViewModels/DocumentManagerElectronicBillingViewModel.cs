@@ -166,11 +166,13 @@ namespace Pritetra.WelneDor.ViewModels
             if (IsBusy)
                 return;
             IsBusy = true;
-            // This throws while IsBusy is already true and never resets it, so once this path is
-            // taken both this method and LoadAllDocumentsResults return early at their IsBusy
-            // check.
+            // This throws when the data has not been reloaded since the last run. IsBusy is reset
+            // first, so a reload can still run afterwards.
             if (IsDirty)
+            {
+                IsBusy = false;
                 throw new ValidationException("Debe volver a consultar la información para continuar");
+            }
             IsCanceled = false;
             // Marked dirty before any document is processed, so a second run over the same grid is
             // refused until the data is reloaded. Rows have changed state and their versionfila
