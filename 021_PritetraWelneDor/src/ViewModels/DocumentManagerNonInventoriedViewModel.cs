@@ -119,16 +119,17 @@ namespace Pritetra.WelneDor.ViewModels
                     break;
                 }
                 rowNumber++;
-                if (d.EstadoOperacion == "Registrado")
-                    continue;
-                docsIdsToRegister.Add(d.DocumentoID);
+                bool alreadyRegistered = d.EstadoOperacion == "Registrado";
+                if (!alreadyRegistered)
+                    docsIdsToRegister.Add(d.DocumentoID);
                 // Percent is floored, e.g. row 1999 of 2000 gives 99, and 100 is only sent through
                 // the final progress(0, 100) call.
                 decimal percentProgress = Convert.ToDecimal((rowNumber / (double)TotalCount) * 100);
                 percentProgressInteger = Convert.ToInt32(Math.Floor(percentProgress));
                 try
                 {
-                    d.EstadoOperacion = "Esperando lote";
+                    if (!alreadyRegistered)
+                        d.EstadoOperacion = "Esperando lote";
                     // A batch is flushed every 1000 rows, or on every row once fewer than 1000
                     // rows remain to be counted down; the second branch then sends all rows from
                     // this one to the end in a single final call.
@@ -154,13 +155,14 @@ namespace Pritetra.WelneDor.ViewModels
                         else
                             totalMissingRows -= limitRows;
 
-                        string literalListDocs = string.Join(",", docsIdsToRegister.ToArray());
-                        // The procedure is chosen from the row that closes the batch only, so
-                        // every document in the batch gets the same procedure, whatever its own
-                        // date or Imputado flag.
-                        if ((RegisterBasedOnItcontabIf && d.Imputado) || d.Fecha <= registrarInventariosConItcontabHastaHoraCero)
-                            await DC.Database.ExecuteSqlRawAsync("EXEC dbo.[spInventCrearItinventEnLoteItcontab] @p0", literalListDocs);
-                        else
+                        // The procedure is chosen per document from its own date and Imputado
+                        // flag, so the batch is split into one call per procedure.
+                        List<DocumentoNoInventariadoResult> batchDocs = DocumentsNonInventoriedResults.Where(t => docsIdsToRegister.Contains(t.DocumentoID)).ToList();
+                        string literalListDocsItcontab = string.Join(",", batchDocs.Where(t => (RegisterBasedOnItcontabIf && t.Imputado) || t.Fecha <= registrarInventariosConItcontabHastaHoraCero).Select(t => t.DocumentoID).ToArray());
+                        string literalListDocs = string.Join(",", batchDocs.Where(t => !((RegisterBasedOnItcontabIf && t.Imputado) || t.Fecha <= registrarInventariosConItcontabHastaHoraCero)).Select(t => t.DocumentoID).ToArray());
+                        if (literalListDocsItcontab.Length > 0)
+                            await DC.Database.ExecuteSqlRawAsync("EXEC dbo.[spInventCrearItinventEnLoteItcontab] @p0", literalListDocsItcontab);
+                        if (literalListDocs.Length > 0)
                             await DC.Database.ExecuteSqlRawAsync("EXEC dbo.[spInventCrearItinventEnLote] @p0", literalListDocs);
                         // Only the IDs sent in this batch are marked, so a row that never reached
                         // a flush keeps "Esperando lote".
