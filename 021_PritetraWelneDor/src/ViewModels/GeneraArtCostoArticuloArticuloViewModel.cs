@@ -107,10 +107,18 @@ namespace Pritetra.WelneDor.ViewModels
                 ProgressDescription = $"Generado el {percent.ToString()}%. Generando costo en articulo {artResult.ArticuloID} - {artResult.NomArticulo}.. ";
                 progress(rowNumber, percent);
            
-                if (TipoGenera== TipoGeneracionCosto.ArtCostoArticulo)
-                    await MotorCosteo.GenerarArtCostoArticuloAsync(artResult);
-                else if (TipoGenera == TipoGeneracionCosto.HistorialCompras)
-                  await MotorCosteo.GenerarArtHistoCompraAsync(artResult);
+                try
+                {
+                    if (TipoGenera== TipoGeneracionCosto.ArtCostoArticulo)
+                        await MotorCosteo.GenerarArtCostoArticuloAsync(artResult);
+                    else if (TipoGenera == TipoGeneracionCosto.HistorialCompras)
+                      await MotorCosteo.GenerarArtHistoCompraAsync(artResult);
+                }
+                catch
+                {
+                    IsBusy = false;
+                    throw;
+                }
 
                 // Floor keeps the figure from showing 100 before the last article ends; with 7 of
                 // 9 done, 7/9*100 = 77.7, shown as 77. Total cannot be zero here because the loop
@@ -118,8 +126,8 @@ namespace Pritetra.WelneDor.ViewModels
                 percent = Convert.ToInt32(Math.Floor(Convert.ToDecimal(rowNumber * 1.0 / total * 1.0 * 100)));
                 progress(rowNumber, percent);
                 // Marking an article done after its generation finishes keeps it out of later
-                // runs. If the await throws, it stays pending and IsBusy stays true, which blocks
-                // every later call.
+                // runs. If the await throws, it stays pending and IsBusy is reset before the error
+                // is passed on.
                 artResult.RecosteoCompletado = true;
                 OnPropertyChanged(nameof(ArticulosAProcesarResults));
             }
