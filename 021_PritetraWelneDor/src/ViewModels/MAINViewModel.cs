@@ -73,8 +73,8 @@ namespace Pritetra.WelneDor.ViewModels
         /// </summary>
         public async Task<DocumentBaseViewModel> GetDocbaseViewModel(string tipodocID = null)
         {
-            // A null or empty argument keeps the previous TipodocIDEdit; the lookup below still
-            // uses the argument as passed.
+            // A null or empty argument keeps the previous TipodocIDEdit; the lookup below
+            // uses TipodocIDEdit.
             if (!string.IsNullOrEmpty(tipodocID))
             {
                 TipodocIDEdit = tipodocID;
@@ -84,7 +84,7 @@ namespace Pritetra.WelneDor.ViewModels
             // the stored document is loaded with its details.
             if (DocumentIDEdit == null)
             {
-                tipodoc tipodoc = UOW.TipoDocRepo.GetById(tipodocID);
+                tipodoc tipodoc = UOW.TipoDocRepo.GetById(TipodocIDEdit);
                 vmodel = new DocumentBaseViewModel(AssetDocumentFactory.Create(UOW, tipodoc.codigo, OSUtil.GetComputerName(), DelegateCreateUoW), DelegateCreateUoW);
             }
             else
