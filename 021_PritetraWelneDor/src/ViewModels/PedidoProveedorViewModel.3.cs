@@ -162,10 +162,10 @@ namespace Pritetra.WelneDor.ViewModels
 
 			getCurretItemB2B().PrecioItemB2B_MovIVA = precioiva;
 
-			// The plan discount value multiplies the VAT item price, the VAT price and the
-			// discount percentage. It is rounded to whole units only when the item has a minimum
+			// The plan discount value multiplies the VAT item price and the discount
+			// percentage. It is rounded to whole units only when the item has a minimum
 			// discount base.
-			getCurretItemB2B().valDesPlanMov = getCurretItemB2B().ItemPrecioB2B_MovIVA * precioiva * getCurretItemB2B().DescuentoPlanMovB2B / 100;
+			getCurretItemB2B().valDesPlanMov = getCurretItemB2B().ItemPrecioB2B_MovIVA * getCurretItemB2B().DescuentoPlanMovB2B / 100;
 			if (getCurretItemB2B().BaseMinimaDescuentoItem > 0)
 				getCurretItemB2B().valDesPlanMov = Math.Round(getCurretItemB2B().valDesPlanMov, 0);
 
@@ -409,10 +409,10 @@ namespace Pritetra.WelneDor.ViewModels
                 }
                 else
                 {
-                    // In this branch the result is divided by _RedondeoAplic but never multiplied
-                    // back.
-                    valorP = Math.Round((val) / _RedondeoAplic, 2);
-                    valor = Math.Round((valp) / _RedondeoAplic, 2);
+                    // In this branch the values are snapped to a multiple of _RedondeoAplic
+                    // without the VAT factor.
+                    valorP = Erp.UsefullTools.Utils.Round(Math.Round((val) / _RedondeoAplic, 2) * _RedondeoAplic, _RedondeoSeguridad);
+                    valor = Erp.UsefullTools.Utils.Round(Math.Round((valp) / _RedondeoAplic, 2) * _RedondeoAplic, _RedondeoSeguridad);
                 }
             }
             else
@@ -623,9 +623,9 @@ namespace Pritetra.WelneDor.ViewModels
 
 				resultado.codigo = 1;
 
-				// New rows are removed while the loop index keeps advancing, so the row after each
-				// removed one is skipped.
-				for (int i = 0; i < GetLigetCurrenthasmodels().Count(); i++)
+				// New rows are removed while walking from the last row back, so no row is
+				// skipped.
+				for (int i = GetLigetCurrenthasmodels().Count() - 1; i >= 0; i--)
 				{
 					if (GetLigetCurrenthasmodels().ElementAtOrDefault(i).GetIsNew)
 						GetLigetCurrenthasmodels().Remove(GetLigetCurrenthasmodels().ElementAtOrDefault(i));
