@@ -305,6 +305,7 @@ namespace Pritetra.WelneDor.ViewModels
                                 };
 
                                 this.UoWEF.TerVendRepo.Add(tervends);
+                                clienteVendedores.Add(new { clienteID = tervends.clienteID, vendedorID = tervends.vendedorID });
                             }
                         }
 
