@@ -155,9 +155,9 @@ namespace Pritetra.WelneDor.ViewModels
                                                                      DestinationsCitiesIds,
                                                                      ExclusiveConditionCity,
                                                                      ItartGeneralDespachoEnProcesoTransporteResults);
-            // Rows are appended, not replaced, so running the preview twice without clearing
-            // duplicates every row. Those duplicates would then be saved as separate details by
-            // SaveNewList.
+            // Rows from an earlier run are cleared before the new ones are added, so running the
+            // preview twice does not leave repeated rows for SaveNewList.
+            PlaniEntregaDetResults.Clear();
             PlaniEntregaDetResults.AddRange(planiEntregaDetResResults);
 
             OnPropertyChanged("PlaniEntregaDetResults");
@@ -295,8 +295,8 @@ namespace Pritetra.WelneDor.ViewModels
             {
                 OriginCityID = TransportShipping.ThirdServiceTransport.CiudadOrigenID;
                 ExclusiveConditionCity = TransportShipping.ThirdServiceTransport.CondicionCiudadDestinoEsEscluyente;
-                // AddRange adds to any cities already selected, so loading a carrier twice can
-                // leave repeated or stale destinations.
+                // Any cities already selected are cleared before the carrier's defaults are added.
+                DestinationsCitiesIds.Clear();
                 DestinationsCitiesIds.AddRange(TransportShipping.ThirdServiceTransport.CiudadesDestinoPreferenciaIds);
                 UseMessagingService = TransportShipping.ThirdServiceTransport.OfreceServicioMensajeria;
                 UsePackageService = TransportShipping.ThirdServiceTransport.OfreceServicioPaqueteo;
@@ -370,9 +370,6 @@ namespace Pritetra.WelneDor.ViewModels
                 return;
             }
 
-            //Asignando estado a planillas
-            plaEntrega.estado = EstadosPlaniEntrega.Anulada.Codigo;
-
             // Obtener los ítems de la planilla de servicio transporte
             var plaientregasDt = UoWEF.PlaniEntregaRepo.GetPlaniEntregaDtResults(CurrentPlaniEntregaResult.id);
             var pedidoIds = plaientregasDt.Select(t => t.documentID).ToList();
@@ -386,6 +383,9 @@ namespace Pritetra.WelneDor.ViewModels
             {
                 throw new ValidationException($"No se puede anular la lista porque hay documentos relacionados allí que tienen un estado diferente a {ConstantsHelper.GetDescription(EstadoDocumento.EnProcesoDespachoTransporte)} y {ConstantsHelper.GetDescription(EstadoDocumento.Aprobado)} ");
             }
+
+            //Asignando estado a planillas
+            plaEntrega.estado = EstadosPlaniEntrega.Anulada.Codigo;
 
             foreach (var plDetResult in plaientregasDt)
             {
@@ -427,7 +427,7 @@ namespace Pritetra.WelneDor.ViewModels
             string nameWorkSheet = string.Empty;
 
             // An unmatched format falls to default and leaves the sheet name as an empty string.
-            switch (TransportShipping.ThirdServiceTransport.PlanoServicioTransportadora)
+            switch (TransportShipping.ThirdServiceTransport?.PlanoServicioTransportadora)
             {
                 case TipoArchivoPlanoServicioTransportadora.CyrivikFormatoDetalleSaferbo:
                     nameWorkSheet = "Detalle_saferbo";
