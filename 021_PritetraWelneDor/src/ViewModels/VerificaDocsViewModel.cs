@@ -486,15 +486,16 @@ namespace Pritetra.WelneDor.ViewModels
                                 if (reca.estado == EstadosFludoc.ReciboInvalidado.Codigo)
                                 {
                                     WorkFlowHelper.ChangeStatusDocumentDirectly(DC, reca.id, EstadoDocumento.RevisadoSinAnulacion, DC.CurrentUser);
+                                    reca.estado = DC.documento.Where(d => d.id == reca.id).Select(d => d.estadofludoc).Single();
                                 }
 
 
 
                                 var ret = DocRecaudo.TipospagoChequeDoc(reca.id, DC);
 
-                                // This test uses reca.estado as loaded. A receipt that was just
-                                // restored from invalidated still carries the old state here, so
-                                // it does not get the pending-integration status in this pass.
+                                // This test uses reca.estado, which for a receipt just restored
+                                // from invalidated already carries the restored state, so it also
+                                // gets the pending-integration status in this pass.
                                 if (!(reca.estado == EstadosFludoc.ReciboInvalidado.Codigo) && esp.IntegracionSiesaUnoEnterprise.Value)
                                 {
                                     WorkFlowHelper.ChangeStatusDocumentDirectly(DC, reca.id, EstadoDocumento.RevisadoSinAnulacion_PendienteIntegracionSigo, DC.CurrentUser);
