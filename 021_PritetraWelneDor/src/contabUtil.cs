@@ -43,6 +43,8 @@ namespace Pritetra.WelneDor
             // posting routine below applies the same rule and disposes only what it created.
             UnitOfWorkEF UoW = UoWex ?? delegateCreateUoW();
             ERPContext oc = UoW.DC;
+            try
+            {
 
             // Classes flagged as inventoriable cannot be posted until the document is inventoried.
             // Other classes are posted regardless of the inventariado flag.
@@ -125,6 +127,15 @@ namespace Pritetra.WelneDor
                 // silently leaving the document unposted.
                 default:
                     throw new ApplicationException("No hay una imputación para la clase del documento");
+            }
+            }
+            finally
+            {
+                if (UoWex == null)
+                {
+                    oc.Dispose();
+                    UoW.Dispose();
+                }
             }
 
 
