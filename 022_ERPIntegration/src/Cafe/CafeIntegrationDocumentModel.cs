@@ -75,7 +75,7 @@ namespace ERP.Integration.Cafe
                 .Include(t => t.itfpagos)
                 .Include(t => t.itarts).ThenInclude(it2 => it2.articulo)
                 .Include(t => t.vendedor)
-                .Where(d => (!PedidoList.Select(ped => ped.Tipo + ped.Numero).Contains(d.tipo + d.numero) && d.revisado == null || d.revisado == false) && d.estadofludoc == ERP.Constants.EstadosFludoc.RecibidoEnServidor.Codigo && d.tipodoc.clasedoc == ERP.Constants.ClasesComprobante.Pedido.Codigo).AsNoTracking()
+                .Where(d => (!PedidoList.Select(ped => ped.Tipo + ped.Numero).Contains(d.tipo + d.numero) && (d.revisado == null || d.revisado == false)) && d.estadofludoc == ERP.Constants.EstadosFludoc.RecibidoEnServidor.Codigo && d.tipodoc.clasedoc == ERP.Constants.ClasesComprobante.Pedido.Codigo).AsNoTracking()
                 .ToList();
 
             }
@@ -294,9 +294,9 @@ namespace ERP.Integration.Cafe
 
             if (RecaudoList != null && RecaudoList.Count() > 0)
             {
-                // A receipt is skipped when its tipo+numero matches the MCDOCAFE of a line already
+                // A receipt is skipped when its document code matches the MCDOCUM of a line already
                 // in today's file.
-                RecibosDeCaja = RecibosDeCaja.Where(r => !(from recaudo ped in RecaudoList select ped.MCDOCAFE).Contains(r.tipo + r.numero));
+                RecibosDeCaja = RecibosDeCaja.Where(r => !(from recaudo ped in RecaudoList select ped.MCDOCUM).Contains("RC" + r.cobradorRepVendID + r.numero.Substring(r.numero.Length - 8)));
             }
 
 
