@@ -578,7 +578,7 @@ namespace ERP.Integration.Cafe
                         // B, then back to A, and stops.
                         while (gruposup != null && gruposup != reg.codigo)
                         {
-                            gruposup = listado.Where(r => r.codigo == gruposup).FirstOrDefault().grupopadre;
+                            gruposup = listado.Where(r => r.codigo == gruposup).FirstOrDefault()?.grupopadre;
                         }
                         // A row is kept only when its chain ends at a root. A row whose chain
                         // returns to itself is dropped, like A and B above or a code that is its
@@ -826,8 +826,8 @@ namespace ERP.Integration.Cafe
                     valorventa1 = r.GetAs<decimal>("sugerido"),
                     valorventa2 = r.GetAs<decimal>("sugeridop"),
                     valorventa3 = r.GetAs<decimal>("costo"),
-                    nomlinea = r.GetAs<decimal>("refagru").ToString(),
-                    nommarca = r.GetAs<decimal>("nomgrupo").ToString(),
+                    nomlinea = r.GetAsString("refagru"),
+                    nommarca = r.GetAsString("nomgrupo"),
                 }).ToList();
             }
         }
@@ -1852,8 +1852,8 @@ namespace ERP.Integration.Cafe
                              vrgravado = gDocRela.TryGetAs<decimal>("vrgravado"),
                              vrdto = gDocRela.TryGetAs<decimal>("vrdto"),
                              vrbomberil = gDocRela.TryGetAs<decimal>("vrbomberil"),
-                             bodegaID = a.r.GetAsString("bodegaID", "0"),
-                             bodega2ID = a.r.GetAsString("bodega2ID", "0")
+                             bodegaID = gDocRela.GetAsString("bodegaID", "0"),
+                             bodega2ID = gDocRela.GetAsString("bodega2ID", "0")
                          },
                          fecha = a.r.GetAs<System.DateTime>("fecha"),
                          fechaven = a.r.GetAs<DateTime?>("fecha2", DateTime.Now),
@@ -1879,6 +1879,8 @@ namespace ERP.Integration.Cafe
                          vrsubtotal = a.r.TryGetAs<decimal>("vrsubtotal"),
                          vrexcento = a.r.TryGetAs<decimal>("vrexcento"),
                          vrgravado = a.r.TryGetAs<decimal>("vrgravado"),
+                         vrdto = a.r.TryGetAs<decimal>("vrdto"),
+                         vrbomberil = a.r.TryGetAs<decimal>("vrbomberil"),
                          bodegaID = a.r.GetAsString("bodegaID", "0"),
                          bodega2ID = a.r.GetAsString("bodega2ID", "0")
                      }).ToList();
