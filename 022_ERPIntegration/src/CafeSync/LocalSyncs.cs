@@ -53,19 +53,21 @@ namespace ERP.Integration.CafeSync
 
                                             -- Crear los padres
                                             insert into grupo(codigo,nombre)
-                                            select distinct grupoID, 
-		                                            nommarca as nomgrupo
+                                            select grupoID, 
+		                                            max(nommarca) as nomgrupo
                                             from tmpinventario
                                             where grupoID is not null 
                                             and grupoID not in(select codigo from grupo)
+                                            group by grupoID
 
                                             -- hijos que no existen como padres
                                             insert into grupo(codigo,nombre)
-                                            select distinct  descripcion as grupoID, 
-  	                                                cast(observacion as nvarchar(50)) as nombre
+                                            select descripcion as grupoID, 
+  	                                                max(cast(observacion as nvarchar(50))) as nombre
                                             from tmpinventario
                                             where descripcion is not null
                                             and descripcion not in (select codigo from grupo)
+                                            group by descripcion
 
                                             -- Actualizar los padres de los hijos
                                             update dbo.grupo set grupopadre=i.grupoID
