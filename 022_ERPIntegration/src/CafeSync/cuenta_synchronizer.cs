@@ -68,7 +68,7 @@ namespace ERP.Integration.CafeSync
                     c.inactivo = ct.inactivo;
 
                     // Cafe does not supply tienemenor for new accounts, and local rows need
-                    // empresaID 0. Updates, however, copy both from Cafe.
+                    // empresaID 0. Updates apply the same values.
                     c.tienemenor = false; //Valor manual dado que no viene
                     c.empresaID = 0; //Necesario en local
 
@@ -92,8 +92,8 @@ namespace ERP.Integration.CafeSync
                         localCuenta.reqart = ct.reqart;
                         localCuenta.reqartacum = ct.reqartacum;
                         localCuenta.inactivo = ct.inactivo;
-                        localCuenta.tienemenor = ct.tienemenor;
-                        localCuenta.empresaID = ct.empresaID;
+                        localCuenta.tienemenor = c.tienemenor;
+                        localCuenta.empresaID = c.empresaID;
                     }
                 }
 
