@@ -161,7 +161,8 @@ namespace ERP.Integration.CafeSync
                         string nomsubgrupox = art.nomsubgrupo;
 
                         // Falls back to matching by group name when the code is absent locally.
-                        grupo gru = gruposLocales.Find(delegate (ERP.Entities.grupo f) { return f.codigo == art.grupoID || (f.nombre == nomgrupox && (nomsubgrupox == null || art.nomsubgrupo == nomsubgrupox)); });
+                        grupo gru = gruposLocales.Find(delegate (ERP.Entities.grupo f) { return f.codigo == art.grupoID; })
+                            ?? gruposLocales.Find(delegate (ERP.Entities.grupo f) { return f.nombre == nomgrupox && (nomsubgrupox == null || f.grupopadre == art.subgrupo); });
                         if (art1 == null)
                         {
                             articulo art2 = new articulo();
@@ -173,12 +174,11 @@ namespace ERP.Integration.CafeSync
                             if (art.grupoID != null && gru != null) art2.grupoID = gru.codigo;
                             art2.tarivaID = art.tarivaID;
                             art2.marcaID = art.marcaID;
-                            // peso and costo are read with .Value, so a null weight or cost throws
-                            // and sends the whole run to the error state.
-                            art2.peso = art.peso.Value;
+                            // A null weight or cost is stored as the type's default value.
+                            art2.peso = art.peso.GetValueOrDefault();
                             art2.nombrepres = art.nombrepres;
                             art2.tipo = art.tipo_inv;
-                            art2.ultcosto = art.costo.Value;
+                            art2.ultcosto = art.costo.GetValueOrDefault();
                             art2.facturarconpreciokit = false;
                             art2.inactivo = art.inactivo;
                             if (art.ccostoID != null && art.ccostoID != "") art2.ccostoID = art.ccostoID;
