@@ -21,15 +21,15 @@ namespace ERP.Integration.CentralesDeRiesgo.DataCredito
         /// Si el tipo de identificación es “E” (Extranjería) “T” (Tarjeta de Identidad), “P” (Pasaporte) o “S” (Sin identificación) El campo “Número de identificación” debe ir lleno con
         /// (ceros).
         /// </summary>
-        [FileHelpers.FieldFixedLength(18)]
+        [FileHelpers.FieldFixedLength(1)]
         [FieldAlign(FileHelpers.AlignMode.Left, '0')]
         public string TipoIdentificacion;
 
         /// <summary>
-        /// Left-aligned with '0', so a short number is zero-filled on the right.
+        /// Right-aligned with '0', so a short number is zero-filled on the left.
         /// </summary>
         [FileHelpers.FieldFixedLength(11)]
-        [FieldAlign(FileHelpers.AlignMode.Left, '0')]
+        [FieldAlign(FileHelpers.AlignMode.Right, '0')]
         public string NumeroIdentificacion;
 
         /// <summary>
