@@ -52,11 +52,11 @@ namespace ERP.Integration.Dtos.Bancolombia.PagoNomina
         public string TipoTransaccion { get; set; }
 
         /// <summary>
-        /// Left-aligned with '0', so the zeros are added on the right. For example, "1500" is
-        /// written as "15000000000000000". Any decimal digits must already be inside the string.
+        /// Right-aligned with '0', so the zeros are added on the left. For example, "1500" is
+        /// written as "00000000000001500". Any decimal digits must already be inside the string.
         /// </summary>
         [FieldFixedLength(17)]
-        [FieldAlign(AlignMode.Left, '0')]
+        [FieldAlign(AlignMode.Right, '0')]
         [FieldOrder(8)]
         public string ValorTransaccion { get; set; }
 
