@@ -48,7 +48,7 @@ namespace ERP.Integration.DynamicsAX
                         idexterno = a.r.Field<long>("RECID"),
                         empresaID = a.emp.id,
                         numero = a.r.Field<string>("SERVICEORDERID"),
-                        clienteID = rCustTable.Field<string>("RECID") + "C",
+                        clienteID = rCustTable.Field<long>("RECID") + "C",
                         direccionpostalservID = a.r.Field<long>("ServicePostalAddress"),
                         observacion = a.r.Field<string>("Description")
 
@@ -114,7 +114,7 @@ namespace ERP.Integration.DynamicsAX
                         idexterno = a.r.Field<long?>("RECID"),
                         empresaID = a.emp.id,
                         numero = a.r.Field<string>("SERVICEORDERID"),
-                        clienteID = rCustTable.Field<string>("RECID") + "C",
+                        clienteID = rCustTable.Field<long>("RECID") + "C",
                         direccionpostalservID = a.r.Field<long?>("ServicePostalAddress"),
                         observacion = a.r.Field<string>("Description")
 
