@@ -44,7 +44,8 @@ namespace ERP.Integration.DynamicsAX
                             on new { sid = r.Field<long>("SERVICEOBJECTID"), dataArea = r.Field<string>("DATAAREAID") }
                             equals new { sid = rservobject.Field<long>("SERVICEOBJECTID"), dataArea = rservobject.Field<string>("DATAAREAID") }
                         join rinventdim in ds.Tables["INVENTDIM"].AsEnumerable()
-                            on rservobject.Field<long>("INVENTDIMID") equals rinventdim.Field<long>("INVENTDIMID")
+                            on new { did = rservobject.Field<long>("INVENTDIMID"), dataArea = rservobject.Field<string>("DATAAREAID") }
+                            equals new { did = rinventdim.Field<long>("INVENTDIMID"), dataArea = rinventdim.Field<string>("DATAAREAID") }
                         select new gsrelacionobjetoservicioTrack()
                         {
                             // Field<long>/Field<int> throw on a DBNull value or a mismatched
