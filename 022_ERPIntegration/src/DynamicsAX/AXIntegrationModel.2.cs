@@ -126,14 +126,14 @@ namespace ERP.Integration.DynamicsAX
             var query2 = from rrlogislocat in query
                          select new dircontactbase //Postal Address
                          {
-                             // RECID is read as int here but as long in the other mappings;
-                             // Field<int> throws an invalid cast if the column holds Int64.
-                             id = rrlogislocat.rlogislocat.Field<int>("RECID"),
+                             // RECID is read as long, as in the other mappings;
+                             // the column holds Int64.
+                             id = rrlogislocat.rlogislocat.Field<long>("RECID"),
                              descripcion = rrlogislocat.rlogislocat.Field<string>("DESCRIPTION"),
                              esdireccion = rrlogislocat.IsPostalAddress == (int)Direh_Type.DIRECCION ? true : false,
                              dircontactbasepadreID = rrlogislocat.rlogislocat.Field<long>("PARENTLOCATION") != 0 ? rrlogislocat.rlogislocat.Field<long>("PARENTLOCATION") : (long?)null,
                              fechacreacion = rrlogislocat.rlogislocat.Field<DateTime>("CREATEDDATETIME"),
-                             creadopor = rrlogislocat.rlogislocat.Field<string>("MODIFIEDBY"),
+                             creadopor = rrlogislocat.rlogislocat.Field<string>("CREATEDBY"),
                              fechamodifica = rrlogislocat.rlogislocat.Field<DateTime>("MODIFIEDDATETIME"),
                              modificadopor = rrlogislocat.rlogislocat.Field<string>("MODIFIEDBY"),
                          };
