@@ -50,7 +50,7 @@ namespace ERP.Integration.DynamicsAX
                                       rTranslate => rTranslate.Field<Int64>("PRODUCT"),
                                       (a, rTranslate) => new
                                       {
-                                          codigo = a.rInventTable.Field<string>("RECID"),
+                                          codigo = a.rInventTable.Field<Int64>("RECID").ToString(),
                                           tipo = a.rEcoresProd.Field<int>("PRODUCTTYPE") == 1 ? "A" : "S",
                                           codigo2 = a.rInventTable.Field<string>("ITEMID"),
                                           detalle = rTranslate.Field<string>("NAME"),
