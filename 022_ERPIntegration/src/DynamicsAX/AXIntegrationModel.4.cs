@@ -40,8 +40,8 @@ namespace ERP.Integration.DynamicsAX
                 dimensionid = r.Field<int>("DIMENSIONFIELDID"),
                 grupodimseguimientoID = r.Field<long>("TRACKINGDIMENSIONGROUP"),
                 numerolinea = r.Field<int>("LINENUMBER"),
-                activoprecioventa = r.Field<bool>("ISPRIMARYSTOCKINGENABLED") ? true : false,
-                existenciaprincipales = r.Field<bool>("ISSALESPROCESSACTIVATED") ? true : false,
+                activoprecioventa = r.Field<bool>("ISSALESPROCESSACTIVATED") ? true : false,
+                existenciaprincipales = r.Field<bool>("ISPRIMARYSTOCKINGENABLED") ? true : false,
                 inventariofinanciero = r.Field<bool>("ISFINANCIALINVENTORYENABLED") ? true : false,
                 inventariofisico = r.Field<bool>("ISPHYSICALINVENTORYENABLED") ? true : false,
                 plancoberturadimension = r.Field<bool>("ISCOVERAGEPLANBYDIMENSIONENABLED") ? true : false,
@@ -213,14 +213,14 @@ namespace ERP.Integration.DynamicsAX
             // and the call throw.
             dataSet =  (await QueryClient.ExecuteDynamicQueryAsync(request)).ExecuteDynamicQueryResult;
 
-            // Inner join on CATEGORYID read as int on both sides. Both columns must hold int
-            // values, or Field<int> throws. A project category with no matching CategoryTable row
+            // Inner join on CATEGORYID read as string on both sides. Both columns must hold string
+            // values, or Field<string> throws. A project category with no matching CategoryTable row
             // is dropped. Duplicate CATEGORYID values in CategoryTable give one record per match,
             // all with the same id.
             return dataSet.Tables["ProjCategory"].AsEnumerable().Join(
                             dataSet.Tables["CategoryTable"].AsEnumerable(),
-                            r => r.Field<int>("CATEGORYID"),
-                            rcategoriagasto => rcategoriagasto.Field<int>("CATEGORYID"),
+                            r => r.Field<string>("CATEGORYID"),
+                            rcategoriagasto => rcategoriagasto.Field<string>("CATEGORYID"),
                             (r, rcategoriagasto) => new categoriaproyectoTrack
                             {
                                 id = r.Field<long>("RECID"),
