@@ -288,7 +288,7 @@ namespace ERP.Integration.DynamicsAX
                     select new inventdimcombinacionTrack
                                          {
                                              id = a.r.Field<long>("RECID"),
-                                             articuloID = rInventTable.Field<string>("RECID"),
+                                             articuloID = rInventTable.Field<long>("RECID").ToString(),
                                              articulobasevarianteID = a.r.Field<long>("DISTINCTPRODUCTVARIANT"),
                                              inventdimID = a.rinvendim.Field<long>("RECID"),
                                          }).ToList();
