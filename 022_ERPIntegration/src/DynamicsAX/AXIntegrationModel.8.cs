@@ -54,8 +54,8 @@ namespace ERP.Integration.DynamicsAX
             // from SMADiagnosisArea is dropped.
             var lstDiagnosticos = ds.Tables["SMADiagnosisCode"].AsEnumerable()
                 .Join(ds.Tables["SMADiagnosisArea"].AsEnumerable(),
-                    rdiagnosti => new { datosAreaDatArea = rdiagnosti.Field<string>("DATAAREAID"), datosAreaID = rdiagnosti.Field<Int64>("DIAGNOSISAREAID") },
-                    rdiagnostiArea => new { datosAreaDatArea = rdiagnostiArea.Field<string>("DATAAREAID"), datosAreaID = rdiagnostiArea.Field<Int64>("DIAGNOSISAREAID") },
+                    rdiagnosti => new { datosAreaDatArea = rdiagnosti.Field<string>("DATAAREAID"), datosAreaID = rdiagnosti.Field<string>("DIAGNOSISAREAID") },
+                    rdiagnostiArea => new { datosAreaDatArea = rdiagnostiArea.Field<string>("DATAAREAID"), datosAreaID = rdiagnostiArea.Field<string>("DIAGNOSISAREAID") },
                     (rdiagnosti, rdiagnostiArea) => new { rdiagnosti, rdiagnostiArea })
                 .Join(lstEmpresas, a => a.rdiagnosti.Field<string>("DATAAREAID"), emp => emp.cod_td_nsd,
                     (a, emp) => new gsdiagnosticoTrack
