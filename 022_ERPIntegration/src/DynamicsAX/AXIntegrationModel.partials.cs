@@ -286,8 +286,8 @@ namespace ERP.Integration.DynamicsAX
                     ret.AddRange(
                         from drdiagnos in rdiagnosti.AsEnumerable()
                         join drdiagnosArea in rdiagnostiArea.AsEnumerable()
-                            on new { DATAAREAID = drdiagnos.Field<string>("DATAAREAID"), DIAGNOSISAREAID = drdiagnos.Field<long>("DIAGNOSISAREAID") }
-                            equals new { DATAAREAID = drdiagnosArea.Field<string>("DATAAREAID"), DIAGNOSISAREAID = drdiagnosArea.Field<long>("DIAGNOSISAREAID") }
+                            on new { DATAAREAID = drdiagnos.Field<string>("DATAAREAID"), DIAGNOSISAREAID = drdiagnos.Field<string>("DIAGNOSISAREAID") }
+                            equals new { DATAAREAID = drdiagnosArea.Field<string>("DATAAREAID"), DIAGNOSISAREAID = drdiagnosArea.Field<string>("DIAGNOSISAREAID") }
                         join empr in empresasNSD on drdiagnos.Field<string>("DATAAREAID") equals empr.cod_td_nsd
                         select new gsdiagnosticoTrack
                         {
