@@ -109,10 +109,9 @@ namespace ERP.Integration.Model.ExternalERPs
             decimal totalPagar = AuxPlanoBancolombiaDetalleResult.Sum(t => t.ValorTransaccion);
 
             var formatoNumero = FormatoNumero(totalPagar);
-            // The format string drops digits: 1234.5 with a 15-digit pattern gives
-            // "00000000001234.5", then "000000000012345" and right padding "00000000001234500", so
-            // the last two characters act as implied cents.
-            var totalDebito = totalPagar.ToString(formatoNumero).Replace(".", "").PadRight(17, '0');
+            // The total is written with 15 integer digits and 2 decimal digits and the point
+            // removed, so the last two characters act as implied cents.
+            var totalDebito = totalPagar.ToString("000000000000000.00", CultureInfo.InvariantCulture).Replace(".", "");
 
             decimal totalCreditos = 0;
             // The result is discarded; totalCredito reuses the pattern computed from totalPagar.
@@ -207,8 +206,7 @@ namespace ERP.Integration.Model.ExternalERPs
             List<PlanoBancolombiaDetalleResult> listPlanoBancolombiaDetalleResult = new List<PlanoBancolombiaDetalleResult>();
             foreach (var item in auxPlanoBancolombiaDetalleResult)
             {
-                var formatoNumero = FormatoNumero(item.ValorTransaccion);
-                var valorTransaccion = item.ValorTransaccion.ToString(formatoNumero).Replace(".", "").PadRight(17, '0');
+                var valorTransaccion = item.ValorTransaccion.ToString("000000000000000.00", CultureInfo.InvariantCulture).Replace(".", "");
                 var PlanoBancolombiaDetalle = new PlanoBancolombiaDetalleResult()
                 {
                     tipoRegistro = item.tipoRegistro,
@@ -236,8 +234,8 @@ namespace ERP.Integration.Model.ExternalERPs
         /// Builds a custom format pattern from the length of the number's current-culture text.
         /// With a decimal point it yields 15 - p zeros, then p '#' characters, then ".##", where p
         /// is the separator index. Example: "1234.5" gives p=4 and the pattern
-        /// "00000000000####.##". A whole number gives one '0' per digit, so 500 stays "500" and is
-        /// then padded right to "50000000000000000".
+        /// "00000000000####.##". A whole number gives one '0' per digit, so 500 stays "500". Only
+        /// the header's credit total, always 0, still uses it.
         /// </summary>
         private string FormatoNumero(decimal ValorTransaccion)
         {
