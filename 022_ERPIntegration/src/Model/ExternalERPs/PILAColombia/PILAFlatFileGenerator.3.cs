@@ -334,10 +334,9 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                         ValorAporteMEN = PlanoDetalleContrato.Where(t => t.ItnomiPadreID == null && t.ContratoID == emple.ContratoID
                                     && t.ClaseConcepto == ClaseConceptoNomina.MinEducacion.Codigo).Sum(t => (t.Valor));
 
-                        // The presence check accepts novelty lines but the value is read from the
-                        // first non-novelty salary line; if only novelty salary lines exist,
-                        // FirstOrDefault returns null and .Base throws.
-                        SalarioBasico = PlanoDetalleContrato.FirstOrDefault(t => t.ContratoID == emple.ContratoID
+                        // The value is read from the first non-novelty salary line; zero when
+                        // there is none.
+                        SalarioBasico = PlanoDetalleContrato.FirstOrDefault(t => !t.EsNovedad && t.ContratoID == emple.ContratoID
                                     && t.ClaseConcepto == ClaseConceptoNomina.Salario.Codigo) != null
                                     ? PlanoDetalleContrato.FirstOrDefault(t => !t.EsNovedad && t.ContratoID == emple.ContratoID
                                     && t.ClaseConcepto == ClaseConceptoNomina.Salario.Codigo).Base : decimal.Zero;
@@ -1183,10 +1182,10 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                         }
 
 
-                        // Exoneration is "S" when the company is exonerated or the health base is
+                        // Exoneration is "S" when the company is exonerated and the health base is
                         // at most ten minimum wages, e.g. SMLV 1,300,000 gives a 13,000,000 limit.
                         // Apprentices are always "N".
-                        if (ExoneradoSENA || IBCSal <= (SMLV * 10))
+                        if (ExoneradoSENA && IBCSal <= (SMLV * 10))
                         {
                             if (con.tipocotizante == TipoCotizante.AprendSenaLectiva.Codigo || con.tipocotizante == TipoCotizante.AprendiSenaProductiva.Codigo)
                             {
