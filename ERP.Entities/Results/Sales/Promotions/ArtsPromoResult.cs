@@ -40,6 +40,7 @@ public partial class ArtsPromoResult
         if (!EsNull(grupoID) && art.grupoID != grupoID && !(GrupoJerarqIds?.Contains(art.grupoID) ?? false)) return false;
         if (!EsNull(lineaID) && art.lineaID != lineaID) return false;
         if (!EsNull(marcaID) && art.marcaID != marcaID) return false;
+        if (!EsNull(proveedorID) && !art.provarts.Any(p => p.proveedorID == proveedorID)) return false;
         if (!EsNull(bodegaID) && bodegaID != it?.bodegaID) return false;
         if (!EsNull(listprecioID) && listprecioID != it?.listprecioID) return false;
         if (debeValidarCantidadEnItemVenta && cantidad > 0 && (it?.cantidad ?? 0) < cantidad) return false;
