@@ -91,6 +91,12 @@ public class WelneDorSalesTests : IDisposable
         var pedidoMoroso = new List<Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult> { new() { documentID = 5 } };
         AprobaPedidoVenta.SugerirAprobacionPedidoCartera(null, moroso, pedidoMoroso, filtro);
         Assert.False(Assert.Single(pedidoMoroso).sel);
+
+        // a rated customer while the filter leaves the rating empty: the rating is not checked
+        var calificado = new AproPedCarte_Result { saldo = 100m, saldovence = 0m, diasmora = 5m, califica = "B" };
+        var pedidoCalificado = new List<Pritetra.WelneDor.AprobacionPedidos.PedidoVentaAprobaResult> { new() { documentID = 7 } };
+        AprobaPedidoVenta.SugerirAprobacionPedidoCartera(null, calificado, pedidoCalificado, filtro);
+        Assert.True(Assert.Single(pedidoCalificado).sel);
     }
 
     // W7: the commercial approval suggestion reads each line's article (line, brand, group) and
@@ -196,6 +202,9 @@ public class WelneDorSalesTests : IDisposable
                 Assert.Equal(1250m, util.GetNuevoValor(23m, utilidad, 1000m, FormulasRedondeo.Redondmult.Codigo, 50));
                 // factor 1 keeps the cost, unrounded
                 Assert.Equal(99.99m, util.GetNuevoValor(1m, utilidad, 99.99m, FormulasRedondeo.Redondmult.Codigo, 50));
+                // the step-by-size rounding in half mode: 1210 to the nearest 50 goes down to 1200, otherwise up to 1250
+                Assert.Equal(1200m, UtilPrecios.RedondearOld(1210m, true));
+                Assert.Equal(1250m, UtilPrecios.RedondearOld(1210m));
 
                 // the price with VAT the generation stores beside it (valormiva): 125 + 19%, no company rounding set
                 Assert.Equal(148.75m, UtilPrecios.GetCalcPrecio(uow, "A1", 125m, null, true, 19m, util.infoprecioemp, 1, impoconsumo: 0m));
