@@ -59,7 +59,9 @@ public class WelneDorLoyaltyBillingTests : IDisposable
             Assert.Equal(pedidoID, prefactura.docrela1ID);
             var item = Assert.Single(prefactura.itarts);
             Assert.Equal(("A1", 2m), (item.articuloID, item.cantidadpres));
-            Assert.Equal((int)EstadoDocumento.PrefacturaCreada, uow.DC.itart.Single(i => i.documentID == pedidoID).estadofactuprog);
+            // the order line is marked pre-invoiced; its pre-invoice line is the one marked created
+            Assert.Equal((int)EstadoDocumento.PedidoPrefacturado, uow.DC.itart.Single(i => i.documentID == pedidoID).estadofactuprog);
+            Assert.Equal((int)EstadoDocumento.PrefacturaCreada, item.estadofactuprog);
         }
     }
 }
