@@ -122,6 +122,11 @@ public class WelneDorElectronicBillingTests : IDisposable
             Assert.Equal(EDocumentStatus.ProcessedAndIssuedToAcquirer, row.EstadoDocFE);
             Assert.Equal("Proceso completado 100%", vm.StatusMessage);
             Assert.Equal(new[] { (1, 100), (0, 100) }, progress);
+
+            // a second send without reloading is refused, and the grid can still be reloaded after it
+            await Assert.ThrowsAsync<ERP.Core.Exceptions.ValidationException>(() => vm.SendUpdateAll("send"));
+            await vm.LoadAllDocumentsResults(null);
+            Assert.False(vm.IsDirty);
         }
 
         string body;
