@@ -185,9 +185,7 @@ namespace ERP.EB
 
         public Task<Note> GetDummyNote(int SchemaID, string IDNumber)
         {
-            // This path lacks the "/api" prefix and points at the invoice endpoint, unlike
-            // GetDummyInvoice.
-            var url = String.Format($"/GetDummyInvoice?SchemaID={SchemaID}&IDNumber={IDNumber}");
+            var url = String.Format($"/api/GetDummyNote?SchemaID={SchemaID}&IDNumber={IDNumber}");
             return base.GetAsync<Note>(url);
         }
     }
