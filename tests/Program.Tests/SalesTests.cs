@@ -117,6 +117,13 @@ public class SalesTests : IDisposable
         var sinPrecio = doc.CreateItart(Art(uow, "A3"), 1m);
         Assert.Equal(0m, sinPrecio.vrprecio);
         Assert.Contains("precio", Assert.Throws<ValidationException>(() => doc.ValidarItem(sinPrecio)).Message);
+
+        // A whole quantity read with fixed decimals (1.000) is within the company's two decimals.
+        doc.ValidarItem(doc.CreateItart(Art(uow, "A2"), 1.000m));
+        // A line not yet saved can be taken off the document again.
+        doc.RemoveItart(doc.Documento.itarts.Single(i => i.articuloID == "A1"));
+        Assert.DoesNotContain(doc.Documento.itarts, i => i.articuloID == "A1");
+        Assert.Equal(0m, doc.Documento.vrsubtotal);
     }
 
     [Fact]
@@ -247,6 +254,10 @@ public class SalesTests : IDisposable
         Assert.Equal(3300m + 342m - 82.5m - 13.2m, doc.Documento.vrtotal);  // 200 off A1 (and its VAT and withholdings)
         Assert.True(doc.Documento.vrtotal < totalAntes);
         Assert.Equal(3, doc.Documento.puntos);                         // (1800 + 342 + 1500) / 1000, whole points
+
+        // Checking the manual discount cap of one line keeps the document's points.
+        await doc.ValidacionTopeDescuentoManual(a2);
+        Assert.Equal(3, doc.Documento.puntos);
     }
 
     [Fact]
