@@ -232,6 +232,7 @@ public class EBEDocumentsTests : IDisposable
         await model.LoginAndSetAutorization("ana", "s&cret");
         Assert.Equal("obv-tok", model.AuthorizationToken);
         Assert.Contains("username=ana&password=s%26cret", Last("/api/login").PathAndQuery);
+        await model.LoginAndSetAutorization("ana", "s&cret");        // a second login on the same model, as a token refresh
 
         var invoice = new Invoice
         {
