@@ -399,8 +399,9 @@ namespace Pritetra.WelneDor.PrisaLix {
                         bodeitArtUse = doc.bodegaID;
                     }
 
+                    var itConceptoID = conceptoID;
                     if (bodeitArtUse == BodeMala || bodeitArtUse == BodeNeivaMala) {
-                        conceptoID = "14";
+                        itConceptoID = "14";
                     }
                     // For exits, the neiva flag follows the same warehouse that was used for the
                     // stock change, which is the document's warehouse in a transfer.
@@ -410,7 +411,7 @@ namespace Pritetra.WelneDor.PrisaLix {
                     dbComandoVFP.Parameters.AddWithValue("documentid", doc.id.ToString());
                     dbComandoVFP.Parameters.AddWithValue("nume_doc", numeroDoc);
                     dbComandoVFP.Parameters.AddWithValue("codi_pro", it.articuloID);
-                    dbComandoVFP.Parameters.AddWithValue("conc_doc", conceptoID);
+                    dbComandoVFP.Parameters.AddWithValue("conc_doc", itConceptoID);
                     dbComandoVFP.Parameters.AddWithValue("fech_doc", fecha);
                     dbComandoVFP.Parameters.AddWithValue("unid_doc", it.cantidad);
                     dbComandoVFP.Parameters.AddWithValue("cost_pro", it.vrcosto);
