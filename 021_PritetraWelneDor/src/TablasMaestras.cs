@@ -673,8 +673,8 @@ namespace Pritetra.WelneDor
                 {
                     codigo = a.fp.Element("codigo").Value,
                     detalle = a.fp.Element("detalle").Value,
-                    pica = Convert.ToDecimal(a.fp.Element("pica").Value),
-                    monto = Convert.ToDecimal(a.fp.Element("monto").Value),
+                    pica = Convert.ToDecimal(a.fp.Element("pica").Value, CultureInfo.InvariantCulture),
+                    monto = Convert.ToDecimal(a.fp.Element("monto").Value, CultureInfo.InvariantCulture),
                     ctareticaID = a.fp.Element("ctareteicaID").Value,
                     tarbombID = string.IsNullOrEmpty(a.fp.Element("tarbombID").Value) ? (string)null : a.fp.Element("tarbombID").Value,
 
@@ -735,7 +735,7 @@ namespace Pritetra.WelneDor
                 {
                     codigo = a.fp.Element("codigo").Value,
                     nombre = a.fp.Element("nombre").Value,
-                    porcentaje = Convert.ToDecimal(a.fp.Element("porcentaje").Value),
+                    porcentaje = Convert.ToDecimal(a.fp.Element("porcentaje").Value, CultureInfo.InvariantCulture),
                     cuentaID = a.fp.Element(TipoElemPuc).Value
                 }
                 ).ToList();
@@ -1005,9 +1005,9 @@ namespace Pritetra.WelneDor
                     inveperio = Convert.ToBoolean(fp.Element("inveperio").Value),
                     clase = fp.Element("clase").Value,
                     meses = Convert.ToInt32(fp.Element("meses").Value),
-                    vrsalva = Convert.ToDecimal(fp.Element("vrsalva").Value),
-                    psalva = Convert.ToDecimal(fp.Element("psalva").Value),
-                    porcegas2 = Convert.ToDecimal(fp.Element("porcegas2").Value),
+                    vrsalva = Convert.ToDecimal(fp.Element("vrsalva").Value, CultureInfo.InvariantCulture),
+                    psalva = Convert.ToDecimal(fp.Element("psalva").Value, CultureInfo.InvariantCulture),
+                    porcegas2 = Convert.ToDecimal(fp.Element("porcegas2").Value, CultureInfo.InvariantCulture),
                     ctasalariopagarID = !string.IsNullOrEmpty(fp.Element("ctasalariopagarID").Value) ? fp.Element("ctasalariopagarID").Value : null,
                     ctaprimapagarID = !string.IsNullOrEmpty(fp.Element("ctaprimapagarID").Value) ? fp.Element("ctaprimapagarID").Value : null,
                     ctavacacionpagarID = !string.IsNullOrEmpty(fp.Element("ctavacacionpagarID").Value) ? fp.Element("ctavacacionpagarID").Value : null,
@@ -1127,7 +1127,7 @@ namespace Pritetra.WelneDor
                 {
                     codigo = fp.Element("codigo").Value,
                     nombre = !string.IsNullOrEmpty(fp.Element("nombre").Value) ? StringHelper.Left(fp.Element("nombre").Value , 50 ) : null,
-                    porcen_empleador = Convert.ToDecimal(fp.Element("porcen_empleador").Value)
+                    porcen_empleador = Convert.ToDecimal(fp.Element("porcen_empleador").Value, CultureInfo.InvariantCulture)
                 }
             ).ToList();
         }
