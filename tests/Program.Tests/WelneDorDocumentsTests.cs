@@ -152,6 +152,33 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
+    // W2: a before-save SQL command given without a parameter array runs inside the save, as the
+    // after-save one does; the document is stored with it.
+    [Fact]
+    public async Task W2_sales_invoice_saved_with_a_before_save_SQL_command_without_parameters_runs_it()
+    {
+        int id;
+        using (var uow = NewUnitOfWork())
+        {
+            SeedCompany(uow);
+            var tipo = SalesInvoiceType(manualNumbering: true);
+            uow.DC.tipodoc.Add(tipo);
+            uow.DC.SaveChanges();
+            var doc = NewSalesInvoice(tipo, "0000000044");
+            uow.DC.documento.Add(doc);
+            var sql = new ConfiguracionComandoSQL { SentenciaSQL = "UPDATE tipodoc SET nombre = 'Factura revisada' WHERE codigo = 'FV'", SentenciaSQLEjecutarAntesDeGuardar = true };
+
+            Assert.True(await new DocSaveManager(uow, doc).SaveDocumentAsync(EsNuevoDoc: true, taskCommandParameter: sql));
+            id = doc.id;
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            Assert.Equal("0000000044", uow.DC.documento.Single(d => d.id == id).numero);
+            Assert.Equal("Factura revisada", uow.DC.tipodoc.Single().nombre);
+        }
+    }
+
     // W1: the task manager reads the queue (pending tasks, then the queued document) from the tables
     // and hands the document job to its executor, which claims it with T-SQL against dbo.proceso; on
     // SQLite the claim fails and the job stays pending (estado 0) instead of being half processed.
