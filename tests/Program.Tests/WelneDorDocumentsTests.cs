@@ -212,6 +212,27 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
+    // W1: loading the queue again replaces the manager's trace listener instead of adding another
+    // one, so the task log is not written to every earlier listener.
+    [Fact]
+    public async Task W1_loading_the_queue_twice_keeps_one_task_log_listener()
+    {
+        int Listeners() => System.Diagnostics.Trace.Listeners.OfType<LogTaskListener>().Count();
+        var before = Listeners();
+        var manager = new ProcessTaskManager(NewUnitOfWork);
+        try
+        {
+            await manager.LoadTasksSchedulers(executePendingProcess: false);
+            await manager.LoadTasksSchedulers(executePendingProcess: false);
+            Assert.Equal(before + 1, Listeners());
+        }
+        finally
+        {
+            foreach (var l in System.Diagnostics.Trace.Listeners.OfType<LogTaskListener>().Skip(before).ToList())
+                System.Diagnostics.Trace.Listeners.Remove(l);
+        }
+    }
+
     // W3: contabUtil.Imputar posts a sales invoice read from the tables by the document repository
     // (GetDocumentForContabResult): payment, income, VAT, inventory and cost of sales; the saved lines
     // balance. A purchase (no subclass) posts its inventory and payable. The totals update that follows
