@@ -250,6 +250,21 @@ public class ServicesTests : IDisposable
         using var check = DCUtil.CrearOC(ErpConnectionString, false, false);
         var article = check.articulo.Include(a => a.articulobase).Single();
         Assert.Equal(("A1", "A1", "Arroz"), (article.id, article.articulobase.codigo, article.detalle));
+
+        // a new price (no id given) is reported by the id it was stored under
+        using var prices = new PriceService(PassGate(10), 10);
+        var priceResponse = Assert.Single(await prices.Insert(new Precio { articuloID = "A1", listprecioID = "L1", valor = 1000m, vigenciaInicial = new DateTime(2024, 1, 1) }));
+        Assert.Equal(check.precio.AsNoTracking().Single().id.ToString(), priceResponse.Id);
+
+        // a batch of thirds: a salesman and a customer naming it are each stored once
+        using var thirds = new ThirdService(PassGate(10), 10);
+        var thirdsResponse = Assert.Single(await thirds.CreateOrUpdateInBatch(new List<ERP.Lic.ThirdParty>
+        {
+            new() { id = "V9", nombre = "Vendedor nueve", esvendedor = true },
+            new() { id = "C9", nombre = "Cliente nueve", SalesmanCustomers = new() { new() { clienteID = "C9", vendedorID = "V9" } } },
+        }));
+        Assert.Equal(ERP.Constants.Others.ResponseTypeMessage.Ok, thirdsResponse.ResponseType);
+        Assert.Equal(new[] { "C9", "V9" }, check.tercero.AsNoTracking().Select(t => t.id).OrderBy(id => id));
     }
 
     // V5: sales-order intake with 020's EntityToDtoProfile registered: the state of an order line, and a new order
@@ -308,6 +323,12 @@ public class ServicesTests : IDisposable
         Assert.Equal(("PE", "0000000200", "C1", "V1"), (order.tipo, order.numero, order.terceroID1, order.vendedorID));
         Assert.Equal(2m, check.itart.AsNoTracking().Single(i => i.documentID == order.id).cantidad);
         Assert.Equal(20m, check.itfpago.AsNoTracking().Single(f => f.documentID == order.id).vrfpago);
+
+        // the second product shape carries the article's weight, and writes it back to the weight
+        var mapper = SalesOrderServiceRegistration.CreateEntityToDtoMapper();
+        Assert.Equal(2.5m, mapper.Map<ERP.Entities.DTO.ProductVariantDto2>(new articulo { codigo = "A9", peso = 2.5m, ancho = 40m }).Weight);
+        var back = mapper.Map<articulo>(new ERP.Entities.DTO.ProductVariantDto2 { Code = "A9", Weight = 2.5m });
+        Assert.Equal((2.5m, 0m), (back.peso, back.ancho));
     }
 
     // V5: a sales order posted through the integration API asking for the automatic purchase order, behind the gate: the
@@ -404,6 +425,9 @@ public class ServicesTests : IDisposable
         Assert.Equal("DESPACHO", second.Evento);
         Assert.Empty(service.GetPedidosPellarel(new DateTime(2024, 3, 2), new DateTime(2024, 3, 31)));
         Assert.Single(service.GetPedidosPellarel(new DateTime(2024, 3, 1), new DateTime(2024, 3, 1), ERP.Constants.EstadoDocumento.Invoiced));
+        // by customer, type and number: the order's lines, and none for another number
+        Assert.Equal(2, service.GetPedidosPellarel("C1", "PV", "0000000100").Count());
+        Assert.Empty(service.GetPedidosPellarel("C1", "PV", "0000000999"));
     }
 
     // V2: the app's settings; route tracking uploaded from the mobile app: one row per document, updated when sent
