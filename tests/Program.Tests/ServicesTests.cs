@@ -265,6 +265,18 @@ public class ServicesTests : IDisposable
         }));
         Assert.Equal(ERP.Constants.Others.ResponseTypeMessage.Ok, thirdsResponse.ResponseType);
         Assert.Equal(new[] { "C9", "V9" }, check.tercero.AsNoTracking().Select(t => t.id).OrderBy(id => id));
+
+        // a purchase agreement's detail updated with a new cost and year: the detail and the article's last cost take
+        // them, the header keeps its open-ended validity
+        using var agreements = new PurchaseAgreementService(PassGate(10), 10);
+        ERP.Entities.Integration.ProvArt Agreement(int id, decimal cost, int year) => new()
+            { id = id, articuloID = "A1", proveedorID = "V9", activo = true, fechadesde = new DateTime(year, 1, 1), fechahasta = new DateTime(year, 12, 31), vrcosto = cost };
+        await agreements.InsertProvArt(new() { Agreement(0, 500m, 2024) });
+        await agreements.UpdateProvart(new() { Agreement(check.provartdetalle.AsNoTracking().Single().id, 600m, 2025) });
+        var header = check.provart.AsNoTracking().Single();
+        Assert.Equal((new DateTime(1900, 1, 1), new DateTime(2999, 12, 31)), (header.fechadesde, header.fechahasta));
+        Assert.Equal((600m, 2025), (check.provartdetalle.AsNoTracking().Single().vrcosto, check.provartdetalle.AsNoTracking().Single().fechadesde.Year));
+        Assert.Equal(600m, check.articulo.AsNoTracking().Single().ultcosto);
     }
 
     // V5: sales-order intake with 020's EntityToDtoProfile registered: the state of an order line, and a new order
