@@ -716,7 +716,7 @@ namespace Pritetra.WelneDor
                         } 
                         else if(cantidadPasaItartInt != 0){
                             item.cantidadpres = cantidadPasaItartInt / item.factorpres;
-                            item.cantidad = item.cantidadpres; 
+                            item.cantidad = cantidadPasaItartInt; 
                             cantidadPasaItartInt = 0;
                             procesarCantidad = true;
                         }
