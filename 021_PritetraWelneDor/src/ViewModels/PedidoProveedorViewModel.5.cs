@@ -174,9 +174,9 @@ namespace Pritetra.WelneDor.ViewModels
                             ordenCompra.setVrCosto(0, itartDetailFlete);
 
                             // Freight total is the unit freight scaled by the presentation factor
-                            // and the requested quantity: vrcostoflete 1.5, factorpres 12 and
-                            // cantidadpres 10 give 180.00.
-                            decimal vrCosto = Math.Round(pdet.vrcostoflete * (decimal)pdet.factorpres * pdet.cantidadpres, 2);
+                            // and the presentations ordered: vrcostoflete 1.5, factorpres 12 and
+                            // 2 presentations give 36.00.
+                            decimal vrCosto = Math.Round(pdet.vrcostoflete * (decimal)pdet.factorpres * cantPresConsecutivo, 2);
                             if (itartDetailFlete.despachodirecto == true)
                             {
                                 if (itOrdCompraPedidoVentaItartsIds.Count > 0)
