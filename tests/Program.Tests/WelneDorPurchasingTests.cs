@@ -493,4 +493,60 @@ public class WelneDorPurchasingTests : IDisposable
             Assert.Equal("B01", item.bodegaID);
         }
     }
+
+    [Fact]
+    public async Task Warehouse_split_of_a_supplier_order_line_is_ordered_in_its_own_boxes_with_freight_per_box()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            SeedPurchaseOrderOfP1(uow);
+            uow.DC.Add(new tariva { codigo = "F0" });
+            await uow.DC.SaveChangesAsync();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var manager = new SupplierPuchasingManager(uow, NewUnitOfWork, NewSupplierOrder("P1"), SupplierPuchasingManager.MetodoPedidoProv.ReposicionMinima);
+            // 36 units asked in all, of which 12 go to B01, in boxes of 12 with 0.50 a unit of freight
+            manager.PediProvDetResults.Add(new PediprovdetResult
+            {
+                sel = true,
+                proveedorID = "P1",
+                nomproveedor = "Proveedor uno",
+                cantidadpres = 36,
+                datosextra = ERP.Core.DatosExtra.DatosExtraHelper.AddObjectToCollection(new ItartCompraDatosExtra(), null),
+                pediprovdet = new pediprovdet { articuloID = "A1", proveedorID = "P1", factorpres = 1, cantidadpres = 36, vrcostounit = 2.5m, vrcostoflete = 0.5m, tarivafleteID = "F0" },
+                PediprovdetCantidadesBodegasOrdenCompraResult = new List<PediprovdetCantidadBodegaOrdenCompraResult>
+                {
+                    new PediprovdetCantidadBodegaOrdenCompraResult { BodegaID = "B01", BodegaOrigenID = "B01", CantidadPres = 12, FactorPres = 12 }
+                }
+            });
+            manager.GenerarOrdenesCompraPreliminar();
+            var ex = await Assert.ThrowsAsync<SqliteException>(() => manager.CreateOrdenesCompraAsync());
+            Assert.Contains("dbo.proceso", ex.Message);
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var its = uow.DC.documento.Include(d => d.itarts).Single().itarts;
+            var item = Assert.Single(its, i => i.otroscostos != true);
+            Assert.Equal(1m, item.cantidadpres);                  // the 12 units of B01 are one box
+            var flete = Assert.Single(its, i => i.otroscostos == true);
+            Assert.Equal(6m, flete.vrcostototal);                 // 0.50 x 12 a box, one box
+        }
+    }
+
+    [Fact]
+    public void Deleting_supplier_order_items_deletes_only_the_selected_lines()
+    {
+        using var uow = NewUnitOfWork();
+        var manager = new SupplierPuchasingManager(uow, NewUnitOfWork, NewSupplierOrder("P1"), SupplierPuchasingManager.MetodoPedidoProv.ReposicionMinima);
+        var selected = new PediprovdetResult { sel = true, pediprovdet = new pediprovdet { id = 1, articuloID = "A1" } };
+        var kept = new PediprovdetResult { sel = false, pediprovdet = new pediprovdet { id = 2, articuloID = "A2" } };
+        manager.PediProvDetResults.AddRange(new[] { selected, kept });
+
+        manager.EliminarItemsPedidoAProveedor();
+
+        Assert.Same(kept, Assert.Single(manager.PediProvDetResults));
+    }
 }
