@@ -171,6 +171,7 @@ namespace Pritetra.WelneDor
 
                     //En imputar nomina, se va a calcular sumas iguales en varios pasos, empezando por consolidar en un solo movimiento
                     // los registros repetidos de cada contrato
+                    var valoresOriginales = itnomisDoc.ToDictionary(t => t, t => t.valor);
                     foreach (var it in (from t in itnomisDoc
                                         orderby t.contratoID, t.conceptoID, t.itnomipadreID
                                         select t).ToList())
@@ -181,7 +182,7 @@ namespace Pritetra.WelneDor
                                         where t.contratoID == it.contratoID
                                         && t.conceptoID == it.conceptoID
                                         && (it.itnomipadreID == null || t.itnomipadreID == it.itnomipadreID)
-                                        select t.valor).Sum();
+                                        select valoresOriginales[t]).Sum();
                         it.valor = totCuota;
                     }
 
