@@ -858,7 +858,7 @@ namespace Pritetra.WelneDor
                     }
                 }
 
-                foreach (var itemx in (from t in itnomisDoc where t.contrato.terceroID == contratIT.contrato.terceroID && t.conceptonomina.clase == ERP.Constants.ClaseConceptoNomina.PrimaLiquidada.Codigo select t).ToList())
+                foreach (var itemx in (from t in itnomisDoc where t.contratoID == contratIT.contrato.id && t.conceptonomina.clase == ERP.Constants.ClaseConceptoNomina.PrimaLiquidada.Codigo select t).ToList())
                 {
                     totcredito = (from t in itcontabList where t.ref3 == itemx.conceptoID && t.ref2 == Convert.ToString(contratIT.contrato.id).Trim() select t.debito - t.credito).Sum();
                     var itcExo = new itcontab();
@@ -896,7 +896,7 @@ namespace Pritetra.WelneDor
                     }
                 }
 
-                foreach (var itemx in (from t in itnomisDoc where t.contrato.terceroID == contratIT.contrato.terceroID && t.conceptonomina.clase == ERP.Constants.ClaseConceptoNomina.CesantiasLiquidadas.Codigo select t).ToList())
+                foreach (var itemx in (from t in itnomisDoc where t.contratoID == contratIT.contrato.id && t.conceptonomina.clase == ERP.Constants.ClaseConceptoNomina.CesantiasLiquidadas.Codigo select t).ToList())
                 {
                     totcredito = (from t in itcontabList where t.ref3 == itemx.conceptoID && t.ref2 == Convert.ToString(contratIT.contrato.id).Trim() select t.debito - t.credito).Sum();
                     var itcExo = new itcontab();
@@ -932,7 +932,7 @@ namespace Pritetra.WelneDor
                 }
 
                 foreach (var itemx in (from t in itnomisDoc
-                                       where t.contrato.terceroID == contratIT.contrato.terceroID
+                                       where t.contratoID == contratIT.contrato.id
                                                  && t.conceptonomina.clase ==
                                                          ERP.Constants.ClaseConceptoNomina.InteresesCesantiasLiquidados.Codigo
                                        select t).ToList())
