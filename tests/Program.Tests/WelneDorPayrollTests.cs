@@ -350,6 +350,37 @@ public class WelneDorPayrollTests : IDisposable
         Assert.Equal(new long[] { 2, 3, 4, 5 }, uow2.DC.Database.SqlQueryRaw<long>("SELECT id AS Value FROM th.reteresultado ORDER BY id").ToList());
     }
 
+    [Fact]
+    public void A_minimum_wage_line_without_year_begun_in_an_earlier_year_still_sets_the_transport_aid_limit()
+    {
+        SembrarNomina(2000000m);
+        using (var uow = NewUnitOfWork())
+        {
+            // the minimum salary's line has no year and is in force since 2023
+            var formulaID = uow.DC.formula.Single(f => f.codigo == "SMLV").id;
+            var smlv = uow.DC.itformula.Single(i => i.formulaID == formulaID);
+            smlv.año = null;
+            smlv.fechainicio = new DateTime(2023, 1, 1);
+            uow.DC.SaveChanges();
+        }
+        using var uow2 = NewUnitOfWork();
+
+        var doc = Liquidar(uow2);
+
+        Assert.Equal(1300000m, doc.SMLV);
+        Assert.Equal(81000m, Line(doc, "AUXTRA").valor);
+    }
+
+    [Fact]
+    public void Bonus_averages_company_paid_illness_hours_and_filed_hours_are_known_to_formulas()
+    {
+        using var uow = NewUnitOfWork();
+        var vars = VarsCollection.ConstruirColeccion(Fin, () => NewUnitOfWork(), uow);
+
+        foreach (var nombre in new[] { "PromedioSalarioVariablePrima", "PromedioSalarioVariableSinAuxTransPrima", "HorasIncEnfermedadGeneralEmpresa", "CantidadHorasLaboradasRadicadas" })
+            Assert.Equal(TipoVarNomi.FuncionSistema, vars[nombre].Tipo);
+    }
+
     // ---------------------------------------------------------------- W18: commissions
 
     [Fact]
@@ -440,5 +471,37 @@ public class WelneDorPayrollTests : IDisposable
         var info = new DatosParaFormulComision { Regla = new regla { nombre = "Rota", formula = "Recaudo * * 2" }, Recaudo = new RecaudoComi_Result { RecaudoTotalPeriodo = 100m } };
 
         Assert.ThrowsAny<Flee.PublicTypes.ExpressionCompileException>(() => FormulaComisionUtil.CalcularFComision(info, vars));
+    }
+
+    [Fact]
+    public void Goal_compliance_and_provider_percentages_are_taken_over_the_goal_and_the_provider_sales()
+    {
+        // the seller's goal is 10,000,000, of which 6,000,000 were reached so far; 8,000,000 sold: 80%
+        var meta = new meta { clasemeta = 1 };
+        meta.metaitems.Add(new metaitem { vendedorID = "V01", valormeta = 10000000m, valorcumplido = 6000000m });
+        var cumplimiento = new DatosParaFormulComision
+        {
+            vendedorID = "V01",
+            ReglaartMetas = new List<reglaart> { new reglaart { meta = meta } },
+            Venta = new VentasComi_Result { vrtotventaNeta = 8000000m },
+        };
+        Assert.Equal(0.8m, (decimal)FuncionComi.GetValor("PCumplimientoMeta", cumplimiento));
+
+        // the rule's provider P1 sold 2,000 with a discount of 100 and a cost of 1,500 (P2's sale is left out)
+        var regla = new regla { nombre = "Proveedor" };
+        regla.reglaarts.Add(new reglaart { proveedorID = "P1" });
+        var proveedor = new DatosParaFormulComision
+        {
+            Regla = regla,
+            ProveedoresArt = new List<KeyValuePair<string, string>> { new("A1", "P1"), new("A2", "P2") },
+            ListadoVentasVendedor = new List<VentasComi_Result>
+            {
+                new VentasComi_Result { articuloID = "A1", vrsubtotal = 2000m, vrdto = 100m, vrcostotal = 1500m },
+                new VentasComi_Result { articuloID = "A2", vrsubtotal = 9000m, vrdto = 900m, vrcostotal = 1000m },
+            },
+        };
+        // discount 100 / 2,000 = 5%; profit (2,000 - 1,500) / 2,000 = 25%
+        Assert.Equal(0.05m, (decimal)FuncionComi.GetValor("PorcentajeDescuentoPorProveedor", proveedor));
+        Assert.Equal(0.25m, (decimal)FuncionComi.GetValor("PorcentajeUtilidadPorProveedor", proveedor));
     }
 }
