@@ -381,6 +381,33 @@ public class WelneDorPayrollTests : IDisposable
             Assert.Equal(TipoVarNomi.FuncionSistema, vars[nombre].Tipo);
     }
 
+    [Fact]
+    public void A_negative_appropriation_line_is_posted_on_the_opposite_sides_of_a_positive_one()
+    {
+        SembrarNomina(2000000m);
+        int id;
+        using (var seed = NewUnitOfWork())
+        {
+            // a severance appropriation (expense 510530 against the provision 261005) reversed by 50,000
+            seed.DC.conceptonomina.Add(new conceptonomina { codigo = "CESCAU", clase = ClaseConceptoNomina.CesantiasCausadas.Codigo, tipo = TiposConceptoNomina.ApropiacionPrestacional.Codigo, nombre = "Cesantias" });
+            seed.DC.ctasconceptonomi.Add(new ctasconceptonomi { conceptonominaID = "CESCAU", ctadebitoID = "510530", ctacreditoID = "261005" });
+            var nomina = new documento { tipo = "NOM", tipodocID = "NOM", numero = "300", fecha = Fin };
+            nomina.itnomis.Add(new itnomi { contratoID = ContratoId, terceroID = EmpleadoId, conceptoID = "CESCAU", valor = -50000m });
+            seed.DC.documento.Add(nomina);
+            seed.DC.SaveChanges();
+            id = nomina.id;
+        }
+        using var uow = NewUnitOfWork();
+        var lineas = uow.DC.itnomi.Include(t => t.contrato.nomina).Include(t => t.conceptonomina.ctasconceptonomis).Where(t => t.documentID == id).ToList();
+        ImpuNomina.TercerosDTO = uow.DC.tercero.ToList();
+        var asientos = new List<itcontab>();
+
+        ImpuNomina.ImputarEmpleadoOtrosConceptos(uow, new DocumentNominaInfoResult { documentID = id }, lineas, asientos);
+
+        Assert.Equal((0m, 50000m), asientos.Where(a => a.cuentaID == "510530").Select(a => (a.debito, a.credito)).Single());
+        Assert.Equal((50000m, 0m), asientos.Where(a => a.cuentaID == "261005").Select(a => (a.debito, a.credito)).Single());
+    }
+
     // ---------------------------------------------------------------- W18: commissions
 
     [Fact]
