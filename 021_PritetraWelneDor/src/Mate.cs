@@ -32,7 +32,7 @@ namespace Pritetra.WelneDor
             }
             else if (formula == FormulasRedondeo.Redondear_menos.Codigo)
             {
-                valor2 = decimal.Round(valor2, factor);
+                valor2 = decimal.Round(valor2, factor, MidpointRounding.ToZero);
             }
             else if (formula == FormulasRedondeo.Redondmult.Codigo)
             {
