@@ -7,7 +7,7 @@ namespace ERP.Core
     {
         /// <summary>
         /// Rounds the value with the formula: redondear (to <paramref name="factor"/> decimals),
-        /// redondear_mas (half away from zero), redondear_menos, redondmult (to the nearest multiple of
+        /// redondear_mas (half away from zero), redondear_menos (down), redondmult (to the nearest multiple of
         /// factor), redondmult_mas (up to the multiple), redondmult_menos (down to the multiple). The
         /// sign is taken off first and put back after. An unknown or empty formula leaves the value;
         /// a zero factor leaves it for the multiple formulas.
@@ -19,9 +19,13 @@ namespace ERP.Core
             if (negativo) vr = -vr;
             if (string.IsNullOrEmpty(formula)) return negativo ? -vr : vr;
 
-            if (formula == FormulasRedondeo.Redondear.Codigo || formula == FormulasRedondeo.Redondear_menos.Codigo)
+            if (formula == FormulasRedondeo.Redondear.Codigo)
             {
                 vr = Math.Round(vr, Math.Clamp(factor, 0, 28));
+            }
+            else if (formula == FormulasRedondeo.Redondear_menos.Codigo)
+            {
+                vr = Math.Round(vr, Math.Clamp(factor, 0, 28), MidpointRounding.ToZero);
             }
             else if (formula == FormulasRedondeo.Redondear_mas.Codigo)
             {
