@@ -248,7 +248,7 @@ namespace Pritetra.WelneDor
                         // The text and parameters come from ConfiguracionComandSQL as they are.
                         // ExecuteSqlRaw binds SentenciaSQLParametros only to the placeholders the
                         // statement itself declares.
-                        OC.Database.ExecuteSqlRaw(cmdSQLParams.SentenciaSQL, cmdSQLParams.SentenciaSQLParametros);
+                        OC.Database.ExecuteSqlRaw(cmdSQLParams.SentenciaSQL, cmdSQLParams.SentenciaSQLParametros ?? Array.Empty<object>());
 #pragma warning restore EF1000 // Possible SQL injection vulnerability.
                     }
                     catch (Exception e)
