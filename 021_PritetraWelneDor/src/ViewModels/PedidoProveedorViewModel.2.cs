@@ -53,11 +53,12 @@ namespace Pritetra.WelneDor.ViewModels
                     // splits contributes nothing.
                     foreach (var itemCantBodegaOrdenDeComprar in PediprovDets.PediprovdetCantidadesBodegasOrdenCompraResult)
                     {
-                        // The entity is cloned so that changing the warehouse and factor here
+                        // The entity is cloned so that changing the warehouse, factor and quantity here
                         // leaves the original request line untouched.
                         var PedProvDetC = CloneHelper.Clone(PediprovDets.pediprovdet, null, null, true);
                         PedProvDetC.bodegaID = itemCantBodegaOrdenDeComprar.BodegaID;
                         PedProvDetC.factorpres = itemCantBodegaOrdenDeComprar.FactorPres;
+                        PedProvDetC.cantidadpres = itemCantBodegaOrdenDeComprar.CantidadPres;
 
                         // The result wrapper is cloned as well and pointed at the cloned entity.
                         // Its quantity is then replaced by the split quantity, not the line total.
