@@ -84,9 +84,11 @@ namespace ERP.Services.Base
             var strDoc = DocumentsCacheHelper.CacheVentapp
                 .GetString(UserLicenseID, tempID.ToString());
 
-            // Receipt drafts are read as a number, and Convert.ToInt32 throws if the cached text
-            // is not numeric; a null string gives 0.
-            var res = new ReceiptDocument(UOW, Convert.ToInt32(strDoc));
+            // The cached string is a serialized draft, as for sales documents; the receipt is
+            // rebuilt from the draft's document and keeps the draft's temp id.
+            var elements = DocumentBuilderSerialization.DeSerializeDocumentBuilder(strDoc);
+            var res = new ReceiptDocument(UOW, elements.Documento, null);
+            res.DocumentTempID = elements.DocumentTempID;
 
             return res;
         }
