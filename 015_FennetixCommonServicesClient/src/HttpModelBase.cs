@@ -158,7 +158,7 @@ namespace Fennetix.Common.Services.Client
             var response = (HttpResponseMessage)null;    // Better safe than sorry
 
             // Realizamos la peticion al servidor
-            if (method == HttpMethod.Get) { response = await httpClient.GetAsync(uri); }
+            if (method == HttpMethod.Get) { response = await httpClient.GetAsync(uri).ConfigureAwait(false); }
             else if (method == HttpMethod.Post)
             {
                 // The static flag chooses between the Web API formatter and explicit Newtonsoft
@@ -168,27 +168,27 @@ namespace Fennetix.Common.Services.Client
                 {
                     var json = Newtonsoft.Json.JsonConvert.SerializeObject(content);
                     
-                    response = await httpClient.PostAsJsonAsync(uri, content);
+                    response = await httpClient.PostAsJsonAsync(uri, content).ConfigureAwait(false);
                 }
                 else
                 {
                     var s = GetStringContent(content);
-                    response = await httpClient.PostAsync(uri, s);
+                    response = await httpClient.PostAsync(uri, s).ConfigureAwait(false);
                 }
             }
             else if (method == HttpMethod.Put)
             {
                 if (!TEMP_WEBAPI_CLIENT_ReadAsAsync_Alternative)
                 {
-                    response = await httpClient.PutAsJsonAsync(uri, content);
+                    response = await httpClient.PutAsJsonAsync(uri, content).ConfigureAwait(false);
                 }
                 else
                 {
                     var s = GetStringContent(content);
-                    response = await httpClient.PutAsync(uri, s);
+                    response = await httpClient.PutAsync(uri, s).ConfigureAwait(false);
                 }
             }
-            else if (method == HttpMethod.Delete) { response = await httpClient.DeleteAsync(uri); }
+            else if (method == HttpMethod.Delete) { response = await httpClient.DeleteAsync(uri).ConfigureAwait(false); }
 
             // Si el servidor ha respondido correctamente, devolverá un código 2xx. Si no, hacemos que el Taks termine
             // Dar codigos de error cuando la respuesta no ha sido correcta
@@ -196,7 +196,7 @@ namespace Fennetix.Common.Services.Client
             {
                 // The body is read before EnsureSuccessStatusCode throws, because afterwards only
                 // the exception is left and the server's error text would be lost.
-                var rax = await response.Content.ReadAsStringAsync();
+                var rax = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 try
                 {
                     response.EnsureSuccessStatusCode();
@@ -215,11 +215,11 @@ namespace Fennetix.Common.Services.Client
             // chosen for the request.
             if (!TEMP_WEBAPI_CLIENT_ReadAsAsync_Alternative)
             {
-                returnValue = await response.Content.ReadAsAsync<T>();
+                returnValue = await response.Content.ReadAsAsync<T>().ConfigureAwait(false);
             }
             else
             {
-                returnValue = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync()) ;
+                returnValue = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync().ConfigureAwait(false)) ;
             }
 
             // Disponemos la respuesta porque ya no la vamos a utilizar más
@@ -271,32 +271,32 @@ namespace Fennetix.Common.Services.Client
 
             var response = (HttpResponseMessage)null;
             // Realizamos la peticion al servidor
-            if (method == HttpMethod.Get) { response = await httpClient.GetAsync(uri); }
+            if (method == HttpMethod.Get) { response = await httpClient.GetAsync(uri).ConfigureAwait(false); }
             else if (method == HttpMethod.Post)
             {
                 if (!TEMP_WEBAPI_CLIENT_ReadAsAsync_Alternative)
                 {
-                    response = await httpClient.PostAsJsonAsync(uri, content);
+                    response = await httpClient.PostAsJsonAsync(uri, content).ConfigureAwait(false);
                 }
                 else
                 {
                     var s = GetStringContent(content);
-                    response = await httpClient.PostAsync(uri, s); 
+                    response = await httpClient.PostAsync(uri, s).ConfigureAwait(false); 
                 }
             }
             else if (method == HttpMethod.Put) {
 
                 if (!TEMP_WEBAPI_CLIENT_ReadAsAsync_Alternative)
                 {
-                    response = await httpClient.PutAsJsonAsync(uri, content);
+                    response = await httpClient.PutAsJsonAsync(uri, content).ConfigureAwait(false);
                 }
                 else
                 {
                     var s = GetStringContent(content);
-                    response = await httpClient.PutAsync(uri, s);
+                    response = await httpClient.PutAsync(uri, s).ConfigureAwait(false);
                 }
             }
-            else if (method == HttpMethod.Delete) { response = await httpClient.DeleteAsync(uri); }
+            else if (method == HttpMethod.Delete) { response = await httpClient.DeleteAsync(uri).ConfigureAwait(false); }
             
 
             return response;
