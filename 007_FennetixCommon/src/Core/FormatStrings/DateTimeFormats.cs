@@ -9,7 +9,7 @@ namespace Fennetix.Common.Core.FormatStrings
         public const String DateSimple2 = "dd-MMM-yyyy";
         public const String DateSimple3 = "yyyyMMdd";
         public const String DateMonthYear = "MMM yyyy";
-        public const String DateTimeSimple = DateSimple + ", hh:mm:ss";
+        public const String DateTimeSimple = DateSimple + ", HH:mm:ss";
 
         public static DateTime DateFromMinimum = new DateTime(1900, 1, 1);
         public static DateTime DateToMaximum = new DateTime(2999, 12, 31);
