@@ -58,4 +58,43 @@ public class LibExcelTests
         Assert.Contains("Error.CellBRow4.Qty", problems.Keys);
         Assert.Equal(2, problems.Count);
     }
+
+    public class CodeRow
+    {
+        [Description("Código")]
+        [ExcelFileIntegrationRangeName("Codigos")]
+        public string Code { get; set; }
+
+        [Description("Cantidad")]
+        public int Qty { get; set; }
+    }
+
+    [Fact]
+    public async Task HeaderBelowRowOneNamesTheDataRowsAndReadsTwice()
+    {
+        var rows = new List<CodeRow> { new() { Code = "A", Qty = 1 }, new() { Code = "B", Qty = 2 }, new() { Code = "C", Qty = 3 } };
+        using var stream = new MemoryStream();
+        using (var writer = new ExcelFileManager(stream, "lista", 3))
+        {
+            writer.Write(rows);
+        }
+
+        // Header in row 3, so the three codes sit in A4:A6.
+        stream.Position = 0;
+        using (var book = new ClosedXML.Excel.XLWorkbook(stream))
+        {
+            var range = book.DefinedName("Codigos").Ranges.Single().RangeAddress;
+            Assert.Equal((4, 6), (range.FirstAddress.RowNumber, range.LastAddress.RowNumber));
+        }
+
+        using var reader = new ExcelFileManager(stream, "lista", 3);
+        for (int pass = 0; pass < 2; pass++)
+        {
+            stream.Position = 0;
+            var problems = new Dictionary<string, string>();
+            var read = await reader.Read<CodeRow>(problems);
+            Assert.Empty(problems);
+            Assert.Equal(new[] { "A:1", "B:2", "C:3" }, read.Select(r => $"{r.Code}:{r.Qty}"));
+        }
+    }
 }
