@@ -104,4 +104,14 @@ public class LibWebApiClientTests : IDisposable
         var ex = await Assert.ThrowsAsync<HttpRequestException>(() => client.PostAsync<Item>("api/invalid", new Item()));
         Assert.Contains("Muy corto", Fennetix.Common.Services.Client.HttpModelBase.GetExceptionResponseContent(ex));
     }
+
+    [Fact]
+    public void OlderServicesClientPutAndDeleteFailOnAnErrorStatus()
+    {
+        var client = new Fennetix.Common.Services.Client.HttpModelBase(_baseUrl);
+
+        // The server answers 404 to any PUT or DELETE.
+        Assert.Throws<HttpRequestException>(() => client.Put("api/items/8", new Item { Id = 8, Name = "Té" }));
+        Assert.Throws<HttpRequestException>(() => client.Delete("api/items/8", null));
+    }
 }
