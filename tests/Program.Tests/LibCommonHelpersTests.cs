@@ -1,6 +1,7 @@
 using System.Globalization;
 using Fennetix.Common.Core;
 using Fennetix.Common.Core.Extensions;
+using Fennetix.Common.Core.FormatStrings;
 using Fennetix.Common.Core.Linq;
 
 namespace Program.Tests;
@@ -54,6 +55,42 @@ public class LibCommonHelpersTests
             Assert.True(keyboard.OK);
             Assert.Equal("84", keyboard.Result);
             Assert.True(keyboard.CanShowCalculator);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
+    }
+
+    private class Popup : IPopupWrapper
+    {
+        public int Hidden;
+        public void Show() { }
+        public void Hide() => Hidden++;
+    }
+
+    [Fact]
+    public void ReusedKeyboardCenteredTextAndAfternoonTimes()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        try
+        {
+            // A first session ends on Cancel with "5 +" pending; the second one accepts 10 as it is.
+            var keyboard = new NumKeyboard();
+            var popup = new Popup();
+            var accepted = new List<string>();
+            NumKeyboard.Show(keyboard, popup, "5", v => accepted.Add("first " + v));
+            keyboard.PushPlus();
+            keyboard.PushCancel();
+            NumKeyboard.Show(keyboard, popup, "10", v => accepted.Add("second " + v));
+            keyboard.PushOK();
+            Assert.Equal(new[] { "second 10" }, accepted);
+            Assert.Equal(1, popup.Hidden);
+
+            Assert.Equal(" ab  ", StringHelper.AlignCenter("ab", 5));
+            Assert.Equal("18:22:18", DateTimeFormats.DynamicTimeFormat(new DateTime(2024, 3, 5, 18, 22, 18)));
+            Assert.Equal("05 Mar 2024, 18:22:18", new DateTime(2024, 3, 5, 18, 22, 18).ToString(DateTimeFormats.DateTimeSimple));
         }
         finally
         {
