@@ -1,5 +1,6 @@
 using Fennetix.Common.Data.Context;
 using Fennetix.Common.Data.Core.Repositories;
+using Fennetix.Common.Data.Tools.DataSeeders;
 using Microsoft.EntityFrameworkCore;
 using EF = Fennetix.Common.Data.EntityFramework;
 
@@ -107,5 +108,24 @@ public class LibDataTests : IDisposable
             Assert.Equal(1, await uow.ArticleRepo.DeleteAsync());
             Assert.Equal(0, uow.ArticleRepo.Count());
         }
+    }
+
+    [Fact]
+    public void CastedRepositoryTakesListsAndHelpersKeepValidInput()
+    {
+        var factory = new SqliteDbContextFactory<StoreContext>(false, _dbFile);
+        using (var uow = new StoreUnitOfWork(factory.CreateDbContext()))
+        {
+            uow.Context.Database.EnsureCreated();
+            var asObjects = uow.GetRepository<Article>().Cast<object>();
+            asObjects.Add(new List<object> { new Article { Code = "A" }, new Article { Code = "B" } });
+            Assert.Equal(2, uow.Save());
+        }
+
+        var seed = JsonCUtils.RemoveComments("{\n  \"url\": \"https://erp.example/api\" // service address\n}");
+        Assert.Equal("https://erp.example/api", System.Text.Json.JsonDocument.Parse(seed).RootElement.GetProperty("url").GetString());
+
+        // SQL authentication with no password given.
+        Assert.Contains("User ID=sa", Fennetix.Common.Data.SqlServerHelper.CreateConnectionString("srv", "erp", "sa"));
     }
 }
