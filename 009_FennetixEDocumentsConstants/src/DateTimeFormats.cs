@@ -14,15 +14,12 @@ public sealed class DateTimeFormats
     public const string DateSimple3 = @"yyyyMMdd";
     public const string DateMonthYear = "MMM yyyy";
     public const string DateSimple4 = @"yyyy-MM-dd";
-    public const string DateTimeSimple = "dd MMM yyyy, hh:mm:ss";
+    public const string DateTimeSimple = "dd MMM yyyy, HH:mm:ss";
     public const string DateTimeSortableISOStandard = "s"; //  2010-04-17T18:22:18
     public const string TimeSpan = @"hh\:mm\:ss";
     public const string TimeSpanMs = @"mm':'ss";
     public const string TimeSpan3ms = @"hh\:mm\:ss\.fff";
-    /// <summary>
-    /// Lowercase hh is the 12-hour clock with no AM/PM marker, so 18:22:18 renders as 06:22:18.
-    /// </summary>
-    public const string TimeSimple = @"hh:mm:ss";
+    public const string TimeSimple = @"HH:mm:ss";
 
     public static string DynamicTimeFormat(DateTime? d)
     {
