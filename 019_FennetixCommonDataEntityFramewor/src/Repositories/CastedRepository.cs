@@ -88,9 +88,8 @@ namespace Fennetix.Common.Data.EntityFramework.Repositories
 
         public void Add(IEnumerable<TEntity> items)
         {
-            // Casts the sequence object as a whole, so a List<TEntity> only passes if it is also
-            // an IEnumerable<TEntityOrigin>, for example through covariance with reference types.
-            InnerRepository.Add((IEnumerable<TEntityOrigin>)(object)items);
+            // Casts item by item, each through object like the single-item overloads.
+            InnerRepository.Add(items.Select(item => (TEntityOrigin)(object)item));
         }
 
         public void Update(TEntity item)
@@ -100,7 +99,7 @@ namespace Fennetix.Common.Data.EntityFramework.Repositories
 
         public void Update(IEnumerable<TEntity> items)
         {
-            InnerRepository.Update((IEnumerable<TEntityOrigin>)(object)items);
+            InnerRepository.Update(items.Select(item => (TEntityOrigin)(object)item));
         }
 
         public void Remove(TEntity item)
@@ -110,7 +109,7 @@ namespace Fennetix.Common.Data.EntityFramework.Repositories
 
         public void Remove(IEnumerable<TEntity> items)
         {
-            InnerRepository.Remove((IEnumerable<TEntityOrigin>)(object)items);
+            InnerRepository.Remove(items.Select(item => (TEntityOrigin)(object)item));
         }
 
         public Task<int> DeleteAsync(Expression<Func<TEntity, bool>> whereExpr = null)
