@@ -81,7 +81,7 @@ namespace ERP.Integration.DynamicsAX
                         descripcion = aaa.aaa.aaa.aaa.aaa.aaa.a.rServiceLine.Field<string>("description"),
                         cantestimada = aaa.aaa.aaa.aaa.aaa.aaa.a.rServiceLine.Field<Decimal>("SRFESTIMATEDQTY"),
                         cantidad = aaa.aaa.aaa.aaa.aaa.aaa.a.rServiceLine.Field<Decimal>("QTY"),
-                        articuloID = aaa.rInventTable != null ? aaa.rInventTable.Field<string>("RECID") : null,
+                        articuloID = aaa.rInventTable != null ? aaa.rInventTable.Field<long>("RECID").ToString() : null,
                         trabajadorID = aaa.aaa.aaa.aaa.aaa.aaa.a.rServiceLine.Field<string>("Worker") + "E",
                         inventdimID = rInventdim?.Field<Int64>("RECID"),
                         relacionobjetoservicioID = aaa.aaa.rServiObjRelation == null ? (Int64?)null : aaa.aaa.rServiObjRelation.Field<Int64>("RECID"),
