@@ -273,11 +273,12 @@ namespace ERP.Integration.DynamicsAX
 
             // Inner joins across three tables of one result set: a combination row is dropped when
             // no InventDim row matches its INVENTDIMID or no InventTable row matches its ITEMID,
-            // so the list can be shorter than the InventDimCombination table. A combination
-            // matching two InventDim rows yields two records.
+            // so the list can be shorter than the InventDimCombination table. The InventDim row is
+            // taken from the combination's own data area.
             return (from r in queryResult.Tables["InventDimCombination"].AsEnumerable()
                     join rinvendim in queryResult.Tables["InventDim"].AsEnumerable()
-                    on r.Field<long>("INVENTDIMID") equals rinvendim.Field<long>("INVENTDIMID")
+                    on new { did = r.Field<long>("INVENTDIMID"), dataArea = r.Field<string>("DATAAREAID") }
+                    equals new { did = rinvendim.Field<long>("INVENTDIMID"), dataArea = rinvendim.Field<string>("DATAAREAID") }
                     select new
                             {
                                 r,
