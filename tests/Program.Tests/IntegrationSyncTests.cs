@@ -132,4 +132,83 @@ public class IntegrationSyncTests : IDisposable
             Assert.Equal(2m, rows[2].cantidad);
         }
     }
+
+    /// <summary>Model that hands the synchronizer the given rows as the remote table.</summary>
+    private class ListModel : IntegrationModelBase
+    {
+        private readonly object _rows;
+        public ListModel(UnitOfWorkEF local, object rows) : base(local, null) { _rows = rows; }
+        public override Task<List<TRemote>> GetRemoteTable<TLocal, TRemote>(Type localType, List<TLocal> localEntities, bool changesOnly, int last_Sync_Version, DateTime last_Sync_Date)
+            => Task.FromResult((List<TRemote>)_rows);
+    }
+
+    private class ListManager : IntegrationSynchronizationManagerBase
+    {
+        public ListManager(UnitOfWorkEF uow, IntegrationModelBase model) : base(uow) { _IntegrationModel = model; }
+        protected override void InitializeSynchronizers() { }
+        protected override Task<bool> ValidationsBeforeSynchronizing() => Task.FromResult(true);
+        protected override Task<int> GetVersionSyncActual() => Task.FromResult(7);
+    }
+
+    /// <summary>Runs one synchronizer of 016 on the given remote rows against the local database.</summary>
+    private async Task SyncRows(SynchronizerBase sync, object rows, bool localPOS)
+    {
+        using var local = Open(_localPath);
+        local.DC.IsLocalPOS = localPOS;
+        var manager = new ListManager(local, new ListModel(local, rows));
+        manager.Synchronizers.Add(sync);
+        await manager.SyncronizeAllSecuencialyAsync();
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+    }
+
+    [Fact]
+    public async Task Cost_row_replaced_for_its_article_and_dates_while_its_id_comes_for_another_row()
+    {
+        var desde = new DateTime(2026, 1, 1);
+        var hasta = new DateTime(2026, 1, 31);
+        using (var local = Open(_localPath))
+        {
+            local.ArtCostoArticuloRepo.Add(new artcostoarticulo { id = 5, articuloID = "A1", fechadesde = desde, fechahasta = hasta, vrcostopromedio = 1m });
+            await local.SaveAsync();
+        }
+
+        await SyncRows(new artcostoarticulo_synchronizer(), new List<artcostoarticuloTrack>
+        {
+            new() { id = 7, articuloID = "A1", fechadesde = desde, fechahasta = hasta, vrcostopromedio = 10m },
+            new() { id = 5, articuloID = "A2", fechadesde = desde.AddMonths(1), fechahasta = hasta.AddMonths(1), vrcostopromedio = 20m },
+        }, localPOS: true);
+
+        using (var local = Open(_localPath))
+        {
+            var rows = local.ArtCostoArticuloRepo.GetQuery().AsNoTracking().OrderBy(t => t.id).ToList();
+            Assert.Equal(new[] { (5, "A2", 20m), (7, "A1", 10m) }, rows.Select(r => (r.id, r.articuloID, r.vrcostopromedio.Value)));
+        }
+    }
+
+    [Fact]
+    public async Task Sales_history_keeps_each_article_line_of_an_order_and_seller_links_are_not_repeated()
+    {
+        var fecha = new DateTime(2026, 11, 3);
+        using (var local = Open(_localPath))
+        {
+            local.ventasDwRepo.Add(new ventasDw { tipoped = "PV", numeroped = "0000000001", articuloID = "A1", cantidad = 1m, fecha = fecha });
+            // the client and seller pair the central database sends under another id
+            local.TerVendRepo.Add(new tervend { id = 10, clienteID = "C1", vendedorID = "V1" });
+            await local.SaveAsync();
+        }
+
+        await SyncRows(new ventasDw_synchronizer(), new List<ventasDWTrack>
+        {
+            new() { id = 1, tipoped = "PV", numeroped = "0000000001", articuloID = "A1", cantidad = 1m, fecha = fecha },
+            new() { id = 2, tipoped = "PV", numeroped = "0000000001", articuloID = "A2", cantidad = 3m, fecha = fecha },
+        }, localPOS: false);
+        await SyncRows(new tervend_synchronizer(), new List<tervendTrack> { new() { id = 3, clienteID = "C1", vendedorID = "V1" } }, localPOS: false);
+
+        using (var local = Open(_localPath))
+        {
+            var lines = local.ventasDwRepo.GetQuery().AsNoTracking().OrderBy(t => t.articuloID).ToList();
+            Assert.Equal(new[] { ("A1", 1m), ("A2", 3m) }, lines.Select(l => (l.articuloID, l.cantidad.Value)));
+            Assert.Equal(10, Assert.Single(local.TerVendRepo.GetQuery().AsNoTracking().ToList()).id);
+        }
+    }
 }
