@@ -14,6 +14,7 @@ using ERP.Integration.Dtos.Bancolombia.PagoNomina;
 using ERP.Integration.Model.ExternalERPs;
 using ERP.Integration.Model.ExternalERPs.PILAColombia;
 using ERP.Integration.Dtos.PILAColombia;
+using ERP.Integration.CentralesDeRiesgo.DataCredito;
 using ERP.Integration.Model.ExternalERPs.SiigoPyme.SiigoPymeIntegration;
 using ERP.Integration.Model.ExternalERPs.SiigoPyme;
 using ERP.DAL.Core;
@@ -377,6 +378,7 @@ public class IntegrationExternalTests : IDisposable
             Assert.Equal("jose@example.com".PadRight(80), jose.Substring(142, 80));
             Assert.StartsWith("652000111       Ana Gomez", lines[2]);
             Assert.Equal("D", lines[2].Substring(72, 1));                         // checking account
+            Assert.Equal("00000000080000000", lines[2].Substring(75, 17));        // a whole amount keeps its implied cents
         }
         finally
         {
@@ -590,5 +592,50 @@ public class IntegrationExternalTests : IDisposable
         Assert.Equal("002000000", line.Substring(191, 9));           // basic salary
         Assert.Equal("F", line.Substring(200, 1));                   // fixed salary
         Assert.Equal("002000000002000000002000000002000000", line.Substring(201, 36)); // IBC pension, health, risks, caja
+    }
+
+    [Fact]
+    public void I4_pila_worker_is_exonerated_only_when_the_company_is_and_the_health_base_is_at_most_ten_minimum_wages()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            // minimum wage of 2026: 1,300,000, so the worker's 2,000,000 is well under ten of them
+            uow.DC.AddRange(new formula { id = 1, codigo = ERP.Constants.Varios.SMLV.Codigo, nombre = "SMLV" },
+                new itformula { id = 1, formulaID = 1, año = 2026, expresion = "1300000", vigente = true });
+            var contrato = new contrato
+            {
+                id = 1, terceroID = "1020304050", tercero1 = new tercero { id = "1020304050", claseid = "C", nombre = "Ana", apellido1 = "Ruiz" },
+                cargo = new cargo { codigo = "AUX", nombre = "Auxiliar", riesgoID = "1", riesgo = new riesgo { codigo = "1", nombre = "RIESGO CLASE 1 MINIMO" } },
+                tipocotizante = "1", tipoliquidacion = "0", tipocontrato = "1", fechaini = new DateTime(2025, 1, 1), fechafin = new DateTime(2030, 12, 31),
+            };
+            var doc = new documento { id = 10, tipo = "NOM", numero = "0000000001", fecha = new DateTime(2026, 11, 30) };
+            var sal = new conceptonomina { codigo = "SAL", nombre = "SAL", clase = ERP.Constants.ClaseConceptoNomina.Salario.Codigo, tipo = ERP.Constants.TiposConceptoNomina.Devengado.Codigo };
+            var salud = new conceptonomina { codigo = "SALUD", nombre = "SALUD", clase = ERP.Constants.ClaseConceptoNomina.SaludTrabajador.Codigo, tipo = ERP.Constants.TiposConceptoNomina.Deducido.Codigo };
+            uow.DC.AddRange(
+                new itnomi { id = 1, documento = doc, contratoID = 1, contrato = contrato, terceroID = "1020304050", conceptoID = "SAL", conceptonomina = sal, salariobasico = 2000000m, dias = 30m, @base = 2000000m, valor = 2000000m },
+                new itnomi { id = 2, documento = doc, contratoID = 1, contrato = contrato, terceroID = "1020304050", conceptoID = "SALUD", conceptonomina = salud, salariobasico = 2000000m, @base = 2000000m, porcen = 4m, valor = 80000m });
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            // a company that is not exonerated: its low-paid worker is not exonerated either
+            var gen = new PILAFlatFileGenerator(uow, () => false, new DateTime(2026, 11, 1), new DateTime(2026, 11, 30), "NOM", false, "14-18 ", "01",
+                new DateTime(2026, 12, 1), "01", "4711", "01", ERP.Constants.PeriocidadNominax.Mensual.Codigo);
+            var row = Assert.Single(gen.GetDatosParaPlanoAportes(ERP.Constants.PeriocidadNominax.Mensual.Codigo));
+            Assert.Equal("N", row.CotizanteExoneradoPagoAportesSaludSenaICBF);
+        }
+    }
+
+    [Fact]
+    public void I8_datacredito_record_starts_with_the_one_letter_id_type_and_the_zero_filled_id_number()
+    {
+        var line = new FileHelpers.FileHelperEngine<Plano_datacredito>().WriteString(new[]
+        {
+            new Plano_datacredito { TipoIdentificacion = "C", NumeroIdentificacion = "79111222", NombreCompleto = "JOSE NUNEZ" },
+        });
+        Assert.Equal("C", line.Substring(0, 1));
+        Assert.Equal("00079111222", line.Substring(1, 11));
+        Assert.Equal("JOSE NUNEZ", line.Substring(12, 45).Trim());
     }
 }
