@@ -66,7 +66,7 @@ namespace ERP.Integration.DynamicsAX
                             .DefaultIfEmpty()
                         from rInventdim in DtSetResults.Tables["InventDim"].AsEnumerable()
                             .Where(rDim => rInventTable != null &&
-                                           Convert.ToString(rDim.Field<Int64>("partition")) == rInventTable.Field<string>("RECID"))
+                                           Convert.ToString(rDim.Field<Int64>("partition")) == rInventTable.Field<long>("RECID").ToString())
                             .DefaultIfEmpty()
                         select new gsitpedidoservicioTrack
                         {
@@ -77,13 +77,13 @@ namespace ERP.Integration.DynamicsAX
                             pedidoservicioID = gspedidoserv.id,
                             orden = rServiceLine.Field<Int32>("SERVICEORDERLINENUM"),
                             tipotransaccion = rServiceLine.Field<Int32>("TRANSACTIONTYPE"),
-                            objetoservicioID = rServiceObject != null ? rServiceObject.Field<Int32>("RECID") : null,
-                            tareaservicioID = rServiceTask != null ? rServiceTask.Field<Int32>("RECID") : null,
+                            objetoservicioID = rServiceObject != null ? rServiceObject.Field<Int64>("RECID") : null,
+                            tareaservicioID = rServiceTask != null ? rServiceTask.Field<Int64>("RECID") : null,
                             categoriaproyectoID = rProjcat.Field<Int64>("RECID"),
                             descripcion = rServiceLine.Field<string>("description"),
                             cantestimada = rServiceLine.Field<decimal>("SRFESTIMATEDQTY"),
                             cantidad = rServiceLine.Field<decimal>("QTY"),
-                            articuloID = rInventTable != null ? rInventTable.Field<string>("RECID") : null,
+                            articuloID = rInventTable != null ? rInventTable.Field<long>("RECID").ToString() : null,
                             trabajadorID = rServiceLine.Field<string>("Worker") + "E",
                             inventdimID = rInventdim != null ? rInventdim.Field<Int64?>("RECID") : null,
                             relacionobjetoservicioID = rServiObjRelation != null ? rServiObjRelation.Field<Int64>("RECID") : null,
