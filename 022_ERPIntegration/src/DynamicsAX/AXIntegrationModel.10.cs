@@ -89,7 +89,7 @@ namespace ERP.Integration.DynamicsAX
                     codigo = a.a.rservobject.Field<string>("SERVICEOBJECTID"),
                     descripcion = a.a.rservobject.Field<string>("DESCRIPTION"),
                     grupoobjetoservicioID = a.rgroup.Field<long>("RECID"),
-                    articuloID = rInventTable?.Field<string>("RECID"),
+                    articuloID = rInventTable?.Field<long>("RECID").ToString(),
                     fechacreacion = a.a.rservobject.Field<DateTime>("CREATEDDATETIME"),
                     empresaID = a.a.emp.id
                 }).ToList();
