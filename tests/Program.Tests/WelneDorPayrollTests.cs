@@ -220,7 +220,7 @@ public class WelneDorPayrollTests : IDisposable
         SembrarNomina(2000000m, sueldoFormula: "SalarioBasico / / HorasMesLaboral");
         using var uow = NewUnitOfWork();
 
-        // LiquidarConceptos works each line out in an async void method, which cannot hand its exception back
+        // the concepts are worked out one by one below, so the failing one can be seen on its own
         var doc = Liquidar(uow, liquidar: false);
 
         var contrato = doc.ContratosVigentesDTO.Single();
