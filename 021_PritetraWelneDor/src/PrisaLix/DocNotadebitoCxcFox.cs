@@ -100,12 +100,7 @@ public class DocNotadebitoCxcFox
 
         if (exists)
         {
-            if (docrAnterior == "04")
-                updSaldoc_nota04(dbComandoVFP, refeAnterior, -valoAnterior);
-            else if (docrAnterior == "06")
-                DocNotacreditoCxpFox.updSaldoc_nota06(dbComandoVFP, refeAnterior, -valoAnterior);
-            else if (docrAnterior == "07")
-                DocNotacreditoCxpFox.updSaldoc_nota07(dbComandoVFP, refeAnterior, -valoAnterior);
+            updSaldoc_segunDocr(dbComandoVFP, docrAnterior, refeAnterior, -valoAnterior);
             // The existing row is removed and rebuilt from scratch instead of being updated field
             // by field.
             dbComandoVFP.CommandText = "DELETE from nota04 WHERE documentid=?";
@@ -236,12 +231,7 @@ public class DocNotadebitoCxcFox
 
             // The referenced document's balance is updated only for types 04, 06 and 07. Any other
             // docr_doc inserts the note without touching any balance.
-            if (docr_doc == "04")
-                updSaldoc_nota04(dbComandoVFP, refe_doc, valo_doc);
-            else if (docr_doc == "06")
-                DocNotacreditoCxpFox.updSaldoc_nota06(dbComandoVFP, refe_doc, valo_doc);
-            else if (docr_doc == "07")
-                DocNotacreditoCxpFox.updSaldoc_nota07(dbComandoVFP, refe_doc, valo_doc);
+            updSaldoc_segunDocr(dbComandoVFP, docr_doc, refe_doc, valo_doc);
         }
         catch (Exception exc)
         {
@@ -307,12 +297,7 @@ public class DocNotadebitoCxcFox
             }
 
             // The same dispatch on docr_doc as during generation, applied with the stored amount negated.
-            if (docr_doc == "04")
-                updSaldoc_nota04(dbComandoVFP, refe_doc, -valo_doc);
-            else if (docr_doc == "06")
-                DocNotacreditoCxpFox.updSaldoc_nota06(dbComandoVFP, refe_doc, -valo_doc);
-            else if (docr_doc == "07")
-                DocNotacreditoCxpFox.updSaldoc_nota07(dbComandoVFP, refe_doc, -valo_doc);
+            updSaldoc_segunDocr(dbComandoVFP, docr_doc, refe_doc, -valo_doc);
 
             
             dbComandoVFP.Transaction.Commit();
@@ -365,6 +350,16 @@ public class DocNotadebitoCxcFox
         {
             throw new ApplicationException($"Error afectando campo 'modifica' de la tabla nota04 en foxpro. #factura {numefactura}", exc);
         }
+    }
+
+    private static void updSaldoc_segunDocr(OleDbCommand dbComandoVFP, string docr_doc, int refe_doc, decimal valo_doc)
+    {
+        if (docr_doc == "04")
+            updSaldoc_nota04(dbComandoVFP, refe_doc, valo_doc);
+        else if (docr_doc == "06")
+            DocNotacreditoCxpFox.updSaldoc_nota06(dbComandoVFP, refe_doc, valo_doc);
+        else if (docr_doc == "07")
+            DocNotacreditoCxpFox.updSaldoc_nota07(dbComandoVFP, refe_doc, valo_doc);
     }
 
     public static void updSaldoc_nota04(
