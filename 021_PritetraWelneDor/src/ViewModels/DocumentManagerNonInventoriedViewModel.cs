@@ -157,9 +157,10 @@ namespace Pritetra.WelneDor.ViewModels
 
                         // The procedure is chosen per document from its own date and Imputado
                         // flag, so the batch is split into one call per procedure.
-                        List<DocumentoNoInventariadoResult> batchDocs = DocumentsNonInventoriedResults.Where(t => docsIdsToRegister.Contains(t.DocumentoID)).ToList();
-                        string literalListDocsItcontab = string.Join(",", batchDocs.Where(t => (RegisterBasedOnItcontabIf && t.Imputado) || t.Fecha <= registrarInventariosConItcontabHastaHoraCero).Select(t => t.DocumentoID).ToArray());
-                        string literalListDocs = string.Join(",", batchDocs.Where(t => !((RegisterBasedOnItcontabIf && t.Imputado) || t.Fecha <= registrarInventariosConItcontabHastaHoraCero)).Select(t => t.DocumentoID).ToArray());
+                        var batchDocsIds = DocumentsNonInventoriedResults.Where(t => docsIdsToRegister.Contains(t.DocumentoID))
+                            .ToLookup(t => (RegisterBasedOnItcontabIf && t.Imputado) || t.Fecha <= registrarInventariosConItcontabHastaHoraCero, t => t.DocumentoID);
+                        string literalListDocsItcontab = string.Join(",", batchDocsIds[true]);
+                        string literalListDocs = string.Join(",", batchDocsIds[false]);
                         if (literalListDocsItcontab.Length > 0)
                             await DC.Database.ExecuteSqlRawAsync("EXEC dbo.[spInventCrearItinventEnLoteItcontab] @p0", literalListDocsItcontab);
                         if (literalListDocs.Length > 0)
