@@ -68,6 +68,18 @@ public class WelneDorDocumentsTests : IDisposable
         areadatosID = 1,
     };
 
+    /// <summary>The company, the manually numbered sales invoice type (saved) and a new invoice of it added to the unit of work.</summary>
+    private static documento AddManualSalesInvoice(UnitOfWorkEF uow, string numero)
+    {
+        SeedCompany(uow);
+        var tipo = SalesInvoiceType(manualNumbering: true);
+        uow.DC.tipodoc.Add(tipo);
+        uow.DC.SaveChanges();
+        var doc = NewSalesInvoice(tipo, numero);
+        uow.DC.documento.Add(doc);
+        return doc;
+    }
+
     private static documento NewSalesInvoice(tipodoc tipo, string numero) => new documento
     {
         tipo = tipo.codigo,
@@ -160,12 +172,7 @@ public class WelneDorDocumentsTests : IDisposable
         int id;
         using (var uow = NewUnitOfWork())
         {
-            SeedCompany(uow);
-            var tipo = SalesInvoiceType(manualNumbering: true);
-            uow.DC.tipodoc.Add(tipo);
-            uow.DC.SaveChanges();
-            var doc = NewSalesInvoice(tipo, "0000000044");
-            uow.DC.documento.Add(doc);
+            var doc = AddManualSalesInvoice(uow, "0000000044");
             var sql = new ConfiguracionComandoSQL { SentenciaSQL = "UPDATE tipodoc SET nombre = 'Factura revisada' WHERE codigo = 'FV'", SentenciaSQLEjecutarAntesDeGuardar = true };
 
             Assert.True(await new DocSaveManager(uow, doc).SaveDocumentAsync(EsNuevoDoc: true, taskCommandParameter: sql));
@@ -188,12 +195,7 @@ public class WelneDorDocumentsTests : IDisposable
         int jobId;
         using (var uow = NewUnitOfWork())
         {
-            SeedCompany(uow);
-            var tipo = SalesInvoiceType(manualNumbering: true);
-            uow.DC.tipodoc.Add(tipo);
-            uow.DC.SaveChanges();
-            var doc = NewSalesInvoice(tipo, "0000000043");
-            uow.DC.documento.Add(doc);
+            var doc = AddManualSalesInvoice(uow, "0000000043");
             await new DocSaveManager(uow, doc).SaveDocumentAsync(EsNuevoDoc: true);
             jobId = uow.DC.proceso.Single().id;
         }
