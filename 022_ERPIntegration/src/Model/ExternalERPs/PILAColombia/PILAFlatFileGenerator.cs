@@ -132,7 +132,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
             // Loads every fund-employee link once, so the fund-name lookups in the projection
             // below scan memory instead of querying the database for each row. Each name lookup is
             // a linear scan, so cost grows with rows times links.
-            List<fondoempleado> ListFondos = UoW.DC.fondoempleado.Include((fondoempleado r) => r.tercero).Select((fondoempleado fe) => fe).ToList();
+            List<fondoempleado> ListFondos = UoW.DC.fondoempleado.Include((fondoempleado r) => r.tercero).Include((fondoempleado r) => r.tercerofondo).Select((fondoempleado fe) => fe).ToList();
             // Every payroll is loaded so the work-center name can be found by its trimmed code; a
             // code with no payroll leaves nomcentrot null.
             List<nomina> ListNominas = UoW.DC.nomina.Select((nomina nom) => nom).ToList();
@@ -232,8 +232,8 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
                                                            nomcentrot = ListNominas.Where((nomina t) => t.codigo == r.CentroTrabajoCT.ToString().Trim()).FirstOrDefault()?.nombre,
                                                            nomeps = ListFondos.Where((fondoempleado t) => t.terceroID == r.NIdentificacionCotizante && t.tercerofondo.codigo == r.CodigoEPSPerteneceAfiliado).FirstOrDefault()?.tercerofondo.nombre,
                                                            nomter = r.PrimerApellido + " " + r.SegundoApellido + " " + r.PrimerNombre + " " + r.SegundoNombre,
-                                                           nomttae = ListFondos.Where((fondoempleado t) => t.terceroID == r.NIdentificacionCotizante && t.tercerofondo.codigo == r.CodigoEPSPerteneceAfiliado).FirstOrDefault()?.tercerofondo.nombre,
-                                                           nomttap = ListFondos.Where((fondoempleado t) => t.terceroID == r.NIdentificacionCotizante && t.tercerofondo.codigo == r.codigoEPSTrasladaAfiliado).FirstOrDefault()?.tercerofondo.nombre,
+                                                           nomttae = ListFondos.Where((fondoempleado t) => t.terceroID == r.NIdentificacionCotizante && t.tercerofondo.codigo == r.codigoEPSTrasladaAfiliado).FirstOrDefault()?.tercerofondo.nombre,
+                                                           nomttap = ListFondos.Where((fondoempleado t) => t.terceroID == r.NIdentificacionCotizante && t.tercerofondo.codigo == r.CodigoAdministradoraFondosPensionesSeTraslada).FirstOrDefault()?.tercerofondo.nombre,
                                                            numcontrato = r.NIdentificacionCotizante,
                                                            numige = r.NAutorizacionIncapacidadEnfermedadGeneral,
                                                            numincapacidad = r.NAutorizacionIncapacidadEnfermedadGeneral,
