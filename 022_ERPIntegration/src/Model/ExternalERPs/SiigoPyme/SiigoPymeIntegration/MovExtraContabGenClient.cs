@@ -80,7 +80,7 @@ namespace ERP.Integration.Model.ExternalERPs.SiigoPyme.SiigoPymeIntegration
                 MovcontabGenTemplate.BodegaID = Convert.ToInt32(item.bodegaID);
                 MovcontabGenTemplate.UbicacionID = (item.articulo.ubica == null) ? 0 : Convert.ToInt32(item.articulo.ubica);
                 MovcontabGenTemplate.CantidadFactorConversion = (decimal)item.factorpres;
-                MovcontabGenTemplate.CantidadEntregada = item.cantidad.Value;
+                MovcontabGenTemplate.CantidadEntregada = item.cantidad.GetValueOrDefault();
                 MovcontabGenTemplate.ValorCantidadEntregada = item.vrtotal;
                 MovcontabGenTemplate.Comentario = doc.observac;
                 list.Add(MovcontabGenTemplate);
