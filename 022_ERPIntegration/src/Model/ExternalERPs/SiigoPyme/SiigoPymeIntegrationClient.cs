@@ -102,7 +102,7 @@ namespace ERP.Integration.Model.ExternalERPs.SiigoPyme
 
             if (itarsDoc.Count > 0)
             {
-                var itDoc = itarsDoc.First(a => a.articulo.ccostoID != null);
+                var itDoc = itarsDoc.FirstOrDefault(a => a.articulo.ccostoID != null);
                 if (itDoc != null)
                 {
                     ccosto = Convert.ToInt32(itDoc.articulo.ccostoID);
@@ -206,17 +206,17 @@ namespace ERP.Integration.Model.ExternalERPs.SiigoPyme
                 };
 
                 var docRelacionado = itcontabFpago.documentorela;
-                var fechaCruce = docRelacionado.itfpagos.First(it => it.num == itcontabFpago.cuotadocr).fechaven;
+                var fechaCruce = docRelacionado?.itfpagos.FirstOrDefault(it => it.num == itcontabFpago.cuotadocr)?.fechaven;
                 string tipoDocRel;
                 // The cross-reference type drops one leading letter and is left-padded to 3
                 // digits. Example: "F5" gives "5", then "005", written as "F-005".
-                if (Char.IsLetter(docRelacionado.tipo[0]))
+                if (docRelacionado != null && Char.IsLetter(docRelacionado.tipo[0]))
                 {
                     tipoDocRel = docRelacionado.tipo.Substring(1);
                 }
                 else
                 {
-                    tipoDocRel = docRelacionado.tipo;
+                    tipoDocRel = docRelacionado?.tipo ?? string.Empty;
                 }
                 if (tipoDocRel.Length < 3)
                 {
