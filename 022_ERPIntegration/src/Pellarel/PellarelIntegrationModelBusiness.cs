@@ -459,9 +459,7 @@ namespace ERP.Integration.Pellarel
                                     // An existing order is imported only once per call. Without
                                     // this, every retry pass would re-open and re-save the
                                     // documents handled in earlier passes.
-                                    if (!pedidosIdsConvertidos.Contains(PED.numexterno))
-                                        pedidosIdsConvertidos.Add(PED.numexterno);
-                                    else
+                                    if (pedidosIdsConvertidos.Contains(PED.numexterno))
                                         continue;
                                     RecordConnectorEventLog($"Importando pedido existente: {pedredencionNumeroexterno}");
 
