@@ -96,7 +96,7 @@ namespace ERP.Integration.PellarelSync
             foreach (var pedidoVenta in pedidos)
             {
                 // SingleOrDefault throws if two stored documents share the same external number.
-                var existingDoc = documentosExistentes.SingleOrDefault(rx => rx.tipo == tipodocRedencionID & rx.numexterno == pedidoVenta.codigoexterno);
+                var existingDoc = documentosExistentes.SingleOrDefault(rx => rx.tipo == tipodocRedencionID & rx.numexterno == pedidoVenta.numexterno);
                 if (existingDoc != null)
                     continue;
 
