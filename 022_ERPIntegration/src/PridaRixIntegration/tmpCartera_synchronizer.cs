@@ -31,13 +31,13 @@ namespace ERP.Integration.PridaRixIntegration
 		{
 			var lstKeys = remoteEntities.Select(t => t.numero).ToList();
 			// Small batches join the incoming keys into the query. Batches of 500 or more load the
-			// whole table instead, which keeps the query size bounded. The keys are client IDs,
-			// while GetLocalEntity matches on numero.
+			// whole table instead, which keeps the query size bounded. The keys are document numbers,
+			// which GetLocalEntity also matches on.
 			if (lstKeys.Count < 500)
 			{
 				return uow.tmpCarteraRepo.GetQuery()
 					.Join(lstKeys.AsQueryable(),
-					ter => ter.clienteID,
+					ter => ter.numero,
 					key => key,
 					(ter, key) => ter
 					).ToList();
