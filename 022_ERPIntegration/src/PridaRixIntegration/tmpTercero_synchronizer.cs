@@ -82,14 +82,15 @@ namespace ERP.Integration.PridaRixIntegration
 
            // Cities must exist before contacts reference them, so this runs first. The department
            // is the first two characters of ciudadID when a matching dpto exists; otherwise it
-           // falls back to '76'. Grouping by ciudadID and name inserts one row per distinct pair.
+           // falls back to '76'. ciudadID is normalized as in the contact steps, and grouping by it
+           // inserts one row per code, taking one of its names.
            string sql = $@"
                             insert into ciudad(codigo,nombre,dptoID)
-                            select ciudadID,ciudad as nombre,case when dpto.codigo is  not null then dpto.codigo else '76' end   as deptoID 
-                            From tmptercero left join dpto on dpto.codigo=left(ciudadID,2)
-                            where ciudadID not in(select codigo from ciudad) 
+                            select c.ciudadID,max(c.ciudad) as nombre,case when dpto.codigo is  not null then dpto.codigo else '76' end   as deptoID 
+                            From (select cast(replace(right(ltrim(rtrim(ciudadID)),6),'-','') as nvarchar(8)) as ciudadID,ciudad from tmptercero) c left join dpto on dpto.codigo=left(c.ciudadID,2)
+                            where c.ciudadID not in(select codigo from ciudad) 
                             group by 
-                            ciudadID,ciudad ,case when dpto.codigo is  not null then dpto.codigo else '76' end
+                            c.ciudadID ,case when dpto.codigo is  not null then dpto.codigo else '76' end
                                                             ";
 
             await UOW.DC.Database.ExecuteSqlRawAsync(sql);
