@@ -720,7 +720,7 @@ namespace ERP.Integration.Siesa
         {
             var dtSetResults = await GetConsulta("EXEC [dbo].[SP_FORMAS_PAGO]");
             var resultFormapago = from r in dtSetResults.Tables[0].AsEnumerable()
-            let cta = r.Field<string>("Descripcion_Tipo").Trim().Contains("CREDITO,CRÉDITO") ? "130505001" :
+            let cta = (r.Field<string>("Descripcion_Tipo").Trim().Contains("CREDITO") || r.Field<string>("Descripcion_Tipo").Trim().Contains("CRÉDITO")) ? "130505001" :
                       r.Field<string>("Descripcion_Tipo").Trim().Contains("BANCO") ? "111005" : "110505"
             select new fpagoTrack
             {
@@ -1005,9 +1005,8 @@ namespace ERP.Integration.Siesa
             var documenEntities = UOW.DocumentoRepo.GetQuery().Where(t => entLocalListDocsNum.Contains(t.tipo + t.numero)).ToList();
 
 
-            // This join compares the untrimmed Tipo_docto, while the key above was trimmed. Only
-            // rows whose type has no padding will join.
-            var resultEntities = from a in dtSetResults.Tables[0].AsEnumerable().Join(documenEntities, r1 => new { tipo = r1.Field<string>("Tipo_docto"), numero = r1.Field<int>("Consecutivo").ToString().Trim().PadLeft(10, '0') }, doc => new { tipo = doc.tipo, numero = doc.numero }, (r1, doc) => new { r1, doc })
+            // This join compares the trimmed Tipo_docto, the same as the key above.
+            var resultEntities = from a in dtSetResults.Tables[0].AsEnumerable().Join(documenEntities, r1 => new { tipo = r1.Field<string>("Tipo_docto").Trim(), numero = r1.Field<int>("Consecutivo").ToString().Trim().PadLeft(10, '0') }, doc => new { tipo = doc.tipo, numero = doc.numero }, (r1, doc) => new { r1, doc })
                                  where "95,99".Contains(a.r1.Field<string>("Co").Trim()) & a.r1.Field<decimal>("Saldo") != 0
                                  select new pdasaldoscxcTrack()
                                  {
@@ -1017,7 +1016,7 @@ namespace ERP.Integration.Siesa
                                      cuentaID = "130505",
                                      cuota = "0001",
                                      plazo = 0,
-                                     tipo = a.r1.Field<string>("Tipo_docto"),
+                                     tipo = a.r1.Field<string>("Tipo_docto").Trim(),
                                      numero = a.r1.Field<int>("Consecutivo").ToString().Trim().PadLeft(10, '0'),
                                      fechadoc = a.r1.Field<DateTime>("Fecha"),
                                      fechaven = a.r1.Field<DateTime>("FechaVencimiento"),
@@ -1143,7 +1142,7 @@ namespace ERP.Integration.Siesa
             {
                 // Line breaks would split the fixed-width record, so they are replaced with
                 // spaces.
-                pedido.f430_notas = doc.observac.Replace("\n", " ").Replace("\r\n", " ").ToString();
+                pedido.f430_notas = doc.observac.Replace("\r\n", " ").Replace("\n", " ").ToString();
             }
             pedido.f430_id_punto_envio = "000";
                 pedido.f430_id_tercero_vendedor = doc.repvendID;
@@ -1424,7 +1423,7 @@ namespace ERP.Integration.Siesa
                 recaudo.F350_IND_ESTADO = 0;
                 // Notes start with "C-" for a customer bank transaction and "V-" otherwise. The
                 // observation follows, then " RP-" plus the external number when one exists.
-                recaudo.F350_NOTAS = (doc.itfpagos.First().transacbancariacliente? "C-CANCELA FACTURAS" : "V-CANCELA FACTURAS") + (!string.IsNullOrEmpty(doc.observac) ? doc.observac.Replace("\n", "").Replace("\r\n", "") : "") + (!string.IsNullOrEmpty(doc.numexterno) ? " RP-" + doc.numexterno : "");
+                recaudo.F350_NOTAS = (doc.itfpagos.First().transacbancariacliente? "C-CANCELA FACTURAS" : "V-CANCELA FACTURAS") + (!string.IsNullOrEmpty(doc.observac) ? doc.observac.Replace("\r\n", "").Replace("\n", "") : "") + (!string.IsNullOrEmpty(doc.numexterno) ? " RP-" + doc.numexterno : "");
             var cuentasAjuste = new string[] { "531595005", "" };
             string cuentaAjusteAlPesoID = "531595005";
             string cuentaDescuentoFinancieroID = "530535005";
@@ -1538,12 +1537,12 @@ namespace ERP.Integration.Siesa
                     
                       
 
-                     // Only the first six characters of the account are compared. 130505 maps to
-                     // 13050505, and 529595 maps to 5295951205 with a fixed cost center. Any other
-                     // account is sent as its six-digit prefix.
+                     // 130505 and 529595 are compared on the first six characters, other accounts
+                     // in full. 130505 maps to 13050505, and 529595 maps to 5295951205 with a fixed
+                     // cost center. Any other unlisted account is sent as its six-digit prefix.
                      cuenta = StringHelper.Left(r.cuentaID, 6);
                      auxiliarId = cuenta;
-                    switch (cuenta)
+                    switch (cuenta == "130505" || cuenta == "529595" ? cuenta : r.cuentaID)
                     {
                         case "130505":
                             auxiliarId = "13050505";
