@@ -52,6 +52,7 @@ namespace ERP.Integration.Siesa
         /// The f35 3_ NR o_ CUOT a
         /// </summary>
         [FieldFixedLength(3)]
+        [FieldAlign(AlignMode.Right, '0')]
         public Int16 F353_NRO_CUOTA_CRUCE;
 
         /// <summary>
