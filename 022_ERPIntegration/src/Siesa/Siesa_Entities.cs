@@ -1,5 +1,6 @@
 using FileHelpers;
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace ERP.Integration.Siesa
@@ -20,8 +21,8 @@ namespace ERP.Integration.Siesa
         {
             // Always writes four decimals, so 12.5 becomes "12.5000". Padding to the field width
             // comes from the FieldAlign attribute on each field, not from here. The decimal
-            // separator follows the current culture, because no format provider is passed.
-            return Convert.ToDecimal(fieldValue).ToString("0.0000");
+            // separator is always a point, because the invariant culture is used.
+            return Convert.ToDecimal(fieldValue).ToString("0.0000", CultureInfo.InvariantCulture);
         }
     }
 
@@ -441,6 +442,7 @@ namespace ERP.Integration.Siesa
     /// Discount line layout. It writes f_tipo_reg 431 like the order lines, so it is told apart
     /// only by the fields that follow.
     /// </summary>
+    [FixedLengthRecord()]
     public class siesa_movdescuento
     {
 
@@ -467,10 +469,10 @@ namespace ERP.Integration.Siesa
         [FieldFixedLength(3)]
         public string f430_id_tipo_docto;
         /// <summary>
-        /// This field has no FieldAlign attribute, unlike f430_consec_docto in the other layouts,
-        /// so it is padded with the default alignment rather than with leading zeros.
+        /// Like f430_consec_docto in the other layouts, this field is right-aligned and padded
+        /// with leading zeros.
         /// </summary>
-        [FieldFixedLength(8)]
+        [FieldFixedLength(8), FieldAlign(AlignMode.Right, '0')]
         public decimal f430_consec_docto;
         /// <summary>
         /// Two-character slot for the discount's position, so the value must stay between 0 and 99
