@@ -138,7 +138,7 @@ public class UltimateAffiliateProModel : IntegrationModelBase {
             row.affiliate_name = r.cli.name;
             row.amount = r.refer.amount;
             row.campaign = r.refer.campaign;
-            row.child_referral_id = r.refer.currency;
+            row.child_referral_id = r.refer.child_referral_id;
             row.currency = r.refer.currency;
             row.Date = r.refer.date;
             row.parent_referral_id = r.refer.parent_referral_id;
