@@ -55,9 +55,9 @@ namespace ERP.Integration.Vision
                 decimal vrDto = (items.vrprecio - vrDtoProgConProducto) * (items.pdto != 0 ? (items.pdto / 100) : 0);
                 var fecha = documento.fecha.Year.ToString().Trim() + documento.fecha.Month.ToString().Trim().PadLeft(2, '0') + documento.fecha.Day.ToString().Trim().PadLeft(2, '0');
                 
-                // Commas and accented letters are replaced, and "\n" is swapped before "\r\n".
-                // This means a CRLF ends up as a space followed by "\r", not as a single space.
-                var obs=documento.observac.Trim().Replace(", ", " - ").Replace("¥", "N").Replace("á", "a").Replace("Á", "A").Replace("é", "e").Replace("É", "E").Replace("í", "i").Replace("Í", "I").Replace("ó", "o").Replace("Ó", "O").Replace("ú", "u").Replace("Ú", "U").Replace("ñ", "n").Replace("Ñ", "N").Replace("\n", " ").Replace("\r\n", " "); 
+                // Commas and accented letters are replaced, and "\r\n" is swapped before "\n".
+                // This means a CRLF ends up as a single space.
+                var obs=documento.observac.Trim().Replace(", ", " - ").Replace("¥", "N").Replace("á", "a").Replace("Á", "A").Replace("é", "e").Replace("É", "E").Replace("í", "i").Replace("Í", "I").Replace("ó", "o").Replace("Ó", "O").Replace("ú", "u").Replace("Ú", "U").Replace("ñ", "n").Replace("Ñ", "N").Replace("\r\n", " ").Replace("\n", " "); 
 
                 pedido.IFCLIENTE = documento.terceroID1;
                 // The last 7 characters of the number are kept. A number shorter than 7 makes
@@ -115,6 +115,8 @@ namespace ERP.Integration.Vision
             // error is reported and the status is left unchanged.
             if(!f.Exists)
             {
+                StreamWriter txt = null;
+                bool escrito = false;
                 try
                 {
                     DirectoryInfo di = new DirectoryInfo(PathFile);
@@ -128,7 +130,7 @@ namespace ERP.Integration.Vision
                     fs.Close();
                     fs.Dispose();
 
-                    StreamWriter txt = f.AppendText();
+                    txt = f.AppendText();
                     if (txt == null)
                     {
                         return;
@@ -138,12 +140,16 @@ namespace ERP.Integration.Vision
                     txt.Close();
                     txt.Dispose();
                     txt = null;
+                    escrito = true;
                     // The document is marked as sent only after the text has been written and
-                    // closed. A failed write leaves it pending for another attempt.
+                    // closed. A failed write removes the file and leaves the document pending for
+                    // another attempt; a file written whole stays even if marking it fails.
                     await ActualizarEstadoDocumento(documento.id);
                 }
                 catch (Exception e)
                 {
+                    try { txt?.Dispose(); } catch (Exception) { }
+                    if (!escrito && File.Exists(f.FullName)) File.Delete(f.FullName);
                     // Only msjinner is e-mailed. It holds either the inner exception message or a
                     // generic text, never the full stack trace.
                     if (e.InnerException != null)
@@ -280,7 +286,7 @@ namespace ERP.Integration.Vision
 
                     if (observacion == null || string.IsNullOrEmpty(observacion))
                     {
-                        var empObs = d.facturaItcontab.FirstOrDefault().detalle.Trim().Replace(",", " ").Replace("¥", "N").Replace("á", "a").Replace("Á", "A").Replace("é", "e").Replace("É", "E").Replace("í", "i").Replace("Í", "I").Replace("ó", "o").Replace("Ó", "O").Replace("ú", "u").Replace("Ú", "U").Replace("ñ", "n").Replace("Ñ", "N").Replace("#","NO ").Replace("$", "").Replace("\n", " ").Replace("\r\n", " ");
+                        var empObs = d.facturaItcontab.FirstOrDefault().detalle.Trim().Replace(",", " ").Replace("¥", "N").Replace("á", "a").Replace("Á", "A").Replace("é", "e").Replace("É", "E").Replace("í", "i").Replace("Í", "I").Replace("ó", "o").Replace("Ó", "O").Replace("ú", "u").Replace("Ú", "U").Replace("ñ", "n").Replace("Ñ", "N").Replace("#","NO ").Replace("$", "").Replace("\r\n", " ").Replace("\n", " ");
                         // The real payment date is appended only when fecha1 is set and differs
                         // from fecha.
                         var resto = ". " + ((voucher != null) ? " Voucher:" + voucher.Trim() : "") + ((r == null | r.fecha1 == null | (r != null && r.fecha1 == r.fecha)) ? "" : " Fecha real pago: " + fechaReal);
@@ -298,7 +304,7 @@ namespace ERP.Integration.Vision
                     // sums rather than the absolute values written above. For example, an abono of
                     // 1000 with a discount of 50 and a retefuente of 25 gives a paid amount of
                     // 925.
-                    recibo2.MCVRPAGADO = Math.Round(abono - (vlrdescuento + retefuente + reteIva + reteIca + caja), 0);
+                    recibo2.MCVRPAGADO = Math.Round(abono - (vlrdescuento + retefuente + reteIva + reteIca), 0);
                     recibo2.MCOBS = observacion;
                     // When no real date exists, the document date is used instead.
                     recibo2.MFECHAREAL = (fechaReal != null && !string.IsNullOrEmpty(fechaReal))?fechaReal:fecha;
@@ -316,6 +322,8 @@ namespace ERP.Integration.Vision
             // never marked as sent.
             if (!f.Exists & !fExcel.Exists)
             {
+                StreamWriter txt = null;
+                bool escrito = false;
                 try
                 {
                     DirectoryInfo di = new DirectoryInfo(PathFile);
@@ -327,7 +335,7 @@ namespace ERP.Integration.Vision
                     fs.Close();
                     fs.Dispose();
 
-                    StreamWriter txt = f.AppendText();
+                    txt = f.AppendText();
                     if (txt == null)
                     {
                         return;
@@ -337,10 +345,13 @@ namespace ERP.Integration.Vision
                     txt.Close();
                     txt.Dispose();
                     txt = null;
+                    escrito = true;
                     await ActualizarEstadoDocumento(recibo.FirstOrDefault().id);
                 }
                 catch (Exception e)
                 {
+                    try { txt?.Dispose(); } catch (Exception) { }
+                    if (!escrito && File.Exists(f.FullName)) File.Delete(f.FullName);
                     if (e.InnerException != null)
                         msjinner = e.InnerException.Message + " Recaudos generando plano para Vision";
                     else
