@@ -27,7 +27,7 @@ namespace ERP.Integration.Vision
                               .SelectMany(gIts => gIts, (gIts, r) => new
                               {
                                   sku = gIts.Key,
-                                  codbarrax = listCodbar.Where(r2 => r2.sku == gIts.Key)
+                                  codbarrax = gIts.Where(r2 => r2.sku == gIts.Key)
                                                         .Select(r2 => r2.codbar)
                                                         .FirstOrDefault().ToString()
                               })
