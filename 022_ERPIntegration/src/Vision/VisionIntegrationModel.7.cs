@@ -312,8 +312,8 @@ using ERP.Core;
                                  from gru in gg.DefaultIfEmpty()
                                  where gru != null
                                  join m in Sdatos.Entity.marca on r.SUBGRUPOART + (r.linbencod == "11111111111111" ? "PPAL" : r.linbencod) equals m.codigo into mm
-                                 where mm != null
                                  from ma in mm.DefaultIfEmpty()
+                                 where ma != null
                                  select new { r, l = line, gr = gru, m = ma }
                                                           ).ToList()
                                  .Select(a =>
@@ -411,7 +411,7 @@ using ERP.Core;
                                          precio1 = Math.Round(gPre.Key.valor + gPre.Key.valor * (gPre.Key.piva / 100m), 0),
                                          valor = gPre.Key.valor,
                                          precioTipoID = "1"
-                                     }).ToList();
+                                     }).ToList().Distinct().ToList();
 
             var iListPrecioVenta2 = (from r2 in vision.vision_tmpInventario
                                      join tar in Sdatos.Entity.tariva on r2.tarivaID equals tar.codigo
@@ -423,7 +423,7 @@ using ERP.Core;
                                          precio1 = Math.Round(gPre2.Key.valor + gPre2.Key.valor * (gPre2.Key.piva / 100m), 0),
                                          valor = gPre2.Key.valor,
                                          precioTipoID = "2"
-                                     }).ToList();
+                                     }).ToList().Distinct().ToList();
 
             // Prices of both types are combined so that a single target query can fetch the
             // existing prices for all affected items.
