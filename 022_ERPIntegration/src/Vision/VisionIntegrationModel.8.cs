@@ -100,9 +100,8 @@ namespace ERP.Integration.Vision
         }
         /// <summary>
         /// Maps each cartera file row whose numero is not yet stored locally into a receivable.
-        /// Dates in the file are read as yyyyMMdd strings. The day is capped at 29 or 28 according
-        /// to whether the current year, not the document year, is a leap year. For example,
-        /// "20230131" becomes 2023-01-29 in a leap current year. Strings shorter than 8 characters
+        /// Dates in the file are read as yyyyMMdd strings. A day past the end of its month is
+        /// capped at that month's last day in the document year. Strings shorter than 8 characters
         /// throw on Substring.
         /// </summary>
         public async Task<List<pdasaldoscxcTrack>> GetPDASaldoCXC(bool initial_synchronization, PDASaldosCxcExtraInfo extraInfo)
@@ -121,33 +120,23 @@ namespace ERP.Integration.Vision
                     tipo = "FV",
                     numero = doc.numero.Right(10),
                     fechadoc = new DateTime(Convert.ToInt32(doc.fecha.Left(4).Val()), Convert.ToInt32(doc.fecha.Substring(4, 2).Val()),
-                    DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fecha.Substring(6, 2), "29") > 0 ? 29
-                    : !DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fecha.Substring(6, 2), "28") > 0 ? 28
-                    : Convert.ToInt32(doc.fecha.Substring(6, 2).Val())),
+                    DiaValido(doc.fecha)),
                     terceroID = doc.clienteID,
                     vendedorID = doc.vendedorID,
                     vrtotal = doc.vrtotal,
                     vrsubtotal = doc.vrsubtotal,
                     vriva = doc.vriva,
                     fechaven = new DateTime(Convert.ToInt32(doc.fechaven.Left(4).Val()), Convert.ToInt32(doc.fechaven.Substring(4, 2).Val()),
-                    DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fechaven.Substring(6, 2), "29") > 0 ? 29
-                    : !DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fechaven.Substring(6, 2), "28") > 0 ? 28
-                    : Convert.ToInt32(doc.fechaven.Substring(6, 2).Val())),
+                    DiaValido(doc.fechaven)),
 
                     cuentaID = "130505001",
                     mora = (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, new DateTime(Convert.ToInt32(doc.fechaven.Left(4).Val()), Convert.ToInt32(doc.fechaven.Substring(4, 2).Val()),
-                    DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fechaven.Substring(6, 2), "29") > 0 ? 29
-                    : !DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fechaven.Substring(6, 2), "28") > 0 ? 28
-                    : Convert.ToInt32(doc.fechaven.Substring(6, 2).Val())
+                    DiaValido(doc.fechaven)
 
                     ), DateTime.Now),
                     plazo = (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, new DateTime(Convert.ToInt32(doc.fecha.Left(4).Val()), Convert.ToInt32(doc.fecha.Substring(4, 2).Val()),
-                    DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fecha.Substring(6, 2), "29") > 0 ? 29
-                    : !DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fecha.Substring(6, 2), "28") > 0 ? 28
-                    : Convert.ToInt32(doc.fecha.Substring(6, 2).Val())), new DateTime(Convert.ToInt32(doc.fechaven.Substring(0, 4).Val()), Convert.ToInt32(doc.fechaven.Substring(4, 2).Val()),
-                    DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fechaven.Substring(6, 2), "29") > 0 ? 29
-                    : !DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(doc.fechaven.Substring(6, 2), "28") > 0 ? 28
-                    : Convert.ToInt32(doc.fechaven.Substring(6, 2).Val()))),
+                    DiaValido(doc.fecha)), new DateTime(Convert.ToInt32(doc.fechaven.Substring(0, 4).Val()), Convert.ToInt32(doc.fechaven.Substring(4, 2).Val()),
+                    DiaValido(doc.fechaven))),
                     cuota = "0001",
                     numexterno = doc.numero,
 
@@ -157,8 +146,13 @@ namespace ERP.Integration.Vision
 
 
         }
+        private static int DiaValido(string fecha)
+        {
+            return Math.Min(Convert.ToInt32(fecha.Substring(6, 2).Val()),
+                DateTime.DaysInMonth(Convert.ToInt32(fecha.Left(4).Val()), Convert.ToInt32(fecha.Substring(4, 2).Val())));
+        }
         /// <summary>
-        /// Same filter and date handling as GetPDASaldoCXC, but dates come out as
+        /// Same filter as GetPDASaldoCXC, but dates come out as
         /// DateTime.ToString(), so their format follows the current culture.
         /// </summary>
         public async Task<List<tmpCarteraTrack>> GetTmpCartera(bool initial_synchronization, int last_sync_version, DateTime? LastDateSync = null)
@@ -304,10 +298,9 @@ namespace ERP.Integration.Vision
                     param.lastVersion.SynchronizationVersion, param.lastVersion.EndSynchronizationTimeLOCAL_REMOTE)).Where(r=> r.principal).ToList();
 
                 // Keeps documents with no vendedorID whose cached source row has a different
-                // seller. FirstOrDefault can yield null doc, and the check on r.doc.vendedorID
-                // then throws.
+                // seller. A document with no cached source row is treated as having no seller.
                 var aux = psc_transformado.Select(a => new { a, doc = extraInfo.CacheObject.PDASaldosCxcExtraInfo.FirstOrDefault(r => r.tipo == a.tipo && r.numero == a.numero)  }).Where(r=> string.IsNullOrEmpty(r.a.vendedorID) &&
-                r.a.vendedorID != r.doc.vendedorID);
+                r.a.vendedorID != r.doc?.vendedorID);
 
                 // Only the principal seller of each customer is used, so a customer with several
                 // principal rows produces duplicate documents.
@@ -365,7 +358,7 @@ namespace ERP.Integration.Vision
                 // sent again.
                 param.mtds.LocalTable_ChangeIf<ERP.Entities.pdasaldoscxc>(r => terv.Select(r=> new { r.tipo, r.numero } ).Contains(new { r.tipo, r.numero } ), u => new pdasaldoscxc()
                 {
-                    vendedorID = u.vendedorID,
+                    vendedorID = terv.First(t => t.tipo == u.tipo && t.numero == u.numero).vendedorID,
                     sincronizado = false,
                     action = Framework.ActionRowState.Update,
                 });
@@ -459,7 +452,7 @@ namespace ERP.Integration.Vision
            ,i.[exunidad]
 			,0
 			,'INSERT' from  {nameof(inventario)} i 
-		where (select count(*) from inventario i2 where i2.codigo = @codigo + i.[codigo]) = 0 order by i.codigo", new SqlParameter("@codigo", procedencia));
+		where (select count(*) from inventario i2 where i2.codigo = @codigo + i.[codigo]) = 0 and i.[codigo] <> isnull(@codigo + i.[articuloID], '') order by i.codigo", new SqlParameter("@codigo", procedencia));
             }
 
 
