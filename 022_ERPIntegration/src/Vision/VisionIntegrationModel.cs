@@ -218,11 +218,11 @@ namespace ERP.Integration.Vision
 
             // Rows are grouped by brand name and each name is matched back against every row
             // carrying it. The code and name pair for each grupoTrack therefore comes from the
-            // individual rows, not from the group key.
+            // individual rows, not from the group key, and each pair is kept once.
             var results = vision_saldosList.GroupBy(g => g.nommarca).Select(gIts => new { gIts, key = gIts.Key }) 
                 .Select(a => new { a, nommarca = a.gIts.Key }) 
                 .SelectMany(g => vision_saldosList.Where(w => w.nommarca == g.nommarca), (g, gx) => new { g, gx }) //Join g con items
-                .Select(r => new { r.g.nommarca, r.gx.marcaID })
+                .Select(r => new { r.g.nommarca, r.gx.marcaID }).Distinct()
                 .Select(r => new grupoTrack
             {
                 codigo = r.marcaID,
