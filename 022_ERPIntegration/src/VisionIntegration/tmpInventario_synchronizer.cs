@@ -114,16 +114,18 @@ namespace ERP.Integration.VisionIntegration
 
                             update	dbo.articulo Set detalle=a2.detalle,
 		                            codigo2=a2.codigo,
-		                            grupoID=a2.grupoID,
+		                            grupoID=isnull(g.codigo,'001'),
 		                            tarivaID=a2.tarivaID,
-		                            lineaID=a2.lineaID,
+		                            lineaID=isnull(l.codigo,'001'),
                                     anexo=cast(a2.fvenciobserva AS Varchar(254))
                             From dbo.articulo a inner join dbo.tmpinventario a2 on a.codigo=a2.sku
+                                LEFT JOIN dbo.linea l ON l.codigo=ltrim(rtrim((LEFT(a2.codigo,3))))
+                                LEFT JOIN dbo.grupo g ON g.codigo=ltrim(rtrim((LEFT(a2.codigo,5))))
                             Where	(a.detalle is null OR a.detalle<>a2.detalle)	
 	                            or  (a.codigo2 is null or a.codigo2<>a2.codigo)
-	                            or	(a.grupoID IS NULL or a.grupoID<>a2.grupoID)
+	                            or	(a.grupoID IS NULL or a.grupoID<>isnull(g.codigo,'001'))
 	                            or  (a.tarivaID is null or a.tarivaID<>a2.tarivaID)
-	                            or  (a.lineaID is null or a.lineaID<>a2.lineaID)
+	                            or  (a.lineaID is null or a.lineaID<>isnull(l.codigo,'001'))
                                 or  (a.anexo is null or a.anexo<>a2.fvenciobserva)
                                 ", default(CancellationToken));
 
