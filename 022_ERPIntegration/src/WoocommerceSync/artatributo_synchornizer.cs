@@ -293,7 +293,8 @@ namespace ERP.Integration.WoocommerceSync
                                                 }
                                                 // Assigned before the comparison below, so a tax
                                                 // class change alone never sets skuChanged.
-                                                variationLocal.tax_class = tarControl.clase;
+                                                if (tarControl != null)
+                                                    variationLocal.tax_class = tarControl.clase;
                                                 if (precioLocal != null)
                                                 {
                                                     if (variationLocal.regular_price != precioLocal.valormiva)
@@ -591,9 +592,8 @@ namespace ERP.Integration.WoocommerceSync
                         }
                         else
                         {
-                            // Variations are requested by SKU, so the product's variations are
-                            // only found when its SKU is set.
-                            foreach (var vari in await IntegraWC.WC.Product.Variations.GetAll(prod.sku))
+                            // Variations are requested by the store product id.
+                            foreach (var vari in await IntegraWC.WC.Product.Variations.GetAll(prod.id))
                             {
                                 var ab = new articulo();
                                 string skuVariation = vari.sku;
@@ -649,7 +649,7 @@ namespace ERP.Integration.WoocommerceSync
 
                     if ((Prod.variations != null && Prod.variations.Count > 0) && Art != null)
                     {
-                        foreach (var varp in await IntegraWC.WC.Product.Variations.GetAll(Prod.sku))
+                        foreach (var varp in await IntegraWC.WC.Product.Variations.GetAll(Prod.id))
                         {
                             precio prc = new precio();
                             var skuVari = varp.sku == "" ? Convert.ToString(varp.id) : varp.sku;
@@ -680,7 +680,7 @@ namespace ERP.Integration.WoocommerceSync
                 }
             }
             catch (Exception exc)
-            { }
+            { throw; }
 
         }
         #endregion
