@@ -100,9 +100,11 @@ namespace ERP.Integration.WoocommerceSync
                 foreach (var art in Articulos1)
                 {
                     articulobase articulobase = new articulobase();
-                    // If the parent has no base record, articPadre is null and the next access to
-                    // its id throws, ending the run without saving the version.
+                    // If the parent has no base record, articPadre is null and the child is
+                    // skipped so the run can still save the version.
                     var articPadre = ArticuloBases.Where(a => a.codigo == art.productoID).FirstOrDefault(); 
+                    if (articPadre == null)
+                        continue;
 
                     articulobase.codigo = art.codigo ?? ""; 
                     articulobase.relacioninstanciatipo = (int)RelacionInstanciaTipo.art;
