@@ -140,9 +140,11 @@ namespace ERP.Integration.WoocommerceSync
 
                                         var ArtAux = Articulos.Where(a => (a.codigo == idx.ar.articulo2ID)).FirstOrDefault();
                                         // ArtAux is null when articulo2ID has no matching articulo
-                                        // code, and ArtAux.codigo then throws; the exception ends
-                                        // the whole run in the catch below with State set to Error
-                                        // and no version saved.
+                                        // code; that related item is skipped.
+                                        if (ArtAux == null)
+                                        {
+                                            continue;
+                                        }
                                         Product idxWC = Products.Find(r2 => r2.sku == ArtAux.codigo);
 
                                         if (idxWC != null)
@@ -226,6 +228,7 @@ namespace ERP.Integration.WoocommerceSync
                     if (!base.ChangesOnly)
                     {
                         await this.fnDescargarArticulosRelacionadosDesdeWoocommerce(IntegraWC);
+                        return;
                     }
                 }
                 // Reached even when download mode is skipped because ChangesOnly is set.
@@ -279,10 +282,12 @@ namespace ERP.Integration.WoocommerceSync
                 }
 
                 
+                List<articulorelacion> ArticulosRelacionExistentes = await base.UOW.DC.articulorelacion.ToListAsync();
+                ArticulosRelacionAdd.RemoveAll(n => ArticulosRelacionExistentes.Any(e => e.articulo1ID == n.articulo1ID && e.articulo2ID == n.articulo2ID && e.articulotiporelacionID == n.articulotiporelacionID));
+
                 if (ArticulosRelacionAdd.Count > 0)
                 { 
-                    // Rows are inserted as new without looking at existing relations, so running
-                    // the download twice stores each link twice.
+                    // Only links not already stored locally are inserted.
                     await this.UOW.ArticuloRelacionRepo.BatchDirectInsert(ArticulosRelacionAdd);
                 }
 
