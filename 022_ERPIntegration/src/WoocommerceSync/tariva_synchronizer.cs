@@ -7,6 +7,7 @@ namespace ERP.Integration.WoocommerceSync
     using Microsoft.EntityFrameworkCore;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Threading.Tasks;
     using WooCommerceNET.Base;
@@ -103,10 +104,10 @@ namespace ERP.Integration.WoocommerceSync
                             // so it stays fixed afterwards.
                             NewTax.codigo = tax.id.ToString();
                             NewTax.nombre = tax.name;
-                            // Convert.ToDecimal parses the rate text using the current culture.
+                            // Convert.ToDecimal parses the rate text using the invariant culture.
                             // Text that doesn't parse throws, and the catch below turns that into
                             // a Failure state.
-                            NewTax.piva = Convert.ToDecimal(tax.rate);
+                            NewTax.piva = Convert.ToDecimal(tax.rate, CultureInfo.InvariantCulture);
                             // The .Value reads throw when the shop leaves the field null, which
                             // fails the whole run.
                             NewTax.priodidad = tax.priority.Value;
