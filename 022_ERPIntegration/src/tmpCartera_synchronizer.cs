@@ -119,7 +119,7 @@ update dbo.tercero set ciudadID= r.ciudadID,nombre=r.nombre,nombrec=r.nombrec,di
         // tables, otherwise they are null. The group by removes duplicate rows.
         await UOW.DC.Database.ExecuteSqlRawAsync(@"
                     insert into dbo.cliente(id,zonaID,listprecioID,cupo)
-                                                        SELECT cur.codigo,
+                                                        SELECT ltrim(rtrim(cur.codigo)) as codigo,
 	                                                           z.codigo as zonaID, 
 	                                                           lp.codigo as listprecioID, 
 	                                                           cupo 
@@ -127,7 +127,7 @@ update dbo.tercero set ciudadID= r.ciudadID,nombre=r.nombre,nombrec=r.nombrec,di
 	                                                        LEFT JOIN dbo.listprecio lp ON lp.codigo=Cur.listprecioID
 	                                                        left join dbo.zona z on z.codigo=Cur.zonaID
                                                         where rtrim(ltrim(Cur.codigo)) not in(select id from dbo.cliente)
-                                                        group by cur.codigo,z.codigo, lp.codigo, cupo  
+                                                        group by ltrim(rtrim(cur.codigo)),z.codigo, lp.codigo, cupo  
                                                     ");
         // Updates every customer that matches tmptercero. A zone or price list that does not exist
         // in its table becomes null.
