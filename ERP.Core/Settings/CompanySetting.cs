@@ -82,12 +82,13 @@ namespace ERP.Core
         public void Save() => Save(true);
 
         /// <summary>
-        /// Writes the current value to the paramconfig row of this key; with saveChanges false the
-        /// row is only left in the unit of work, to be saved with the caller's other changes.
+        /// Writes the current value to the paramconfig row of this key and saves the unit of work, whatever
+        /// the flag: the callers that pass false (the Pellarel staging store, the impairment configuration)
+        /// save nothing after it.
         /// </summary>
         public void Save(bool saveChanges)
         {
-            owner.SaveValue(Key, hasValue || (HasDefault && !owner.OmitirValorPredeterminado) ? ToText() : null, saveChanges);
+            owner.SaveValue(Key, hasValue || (HasDefault && !owner.OmitirValorPredeterminado) ? ToText() : null);
         }
 
         public Task SaveAsync() => owner.SaveValueAsync(Key, ToText());

@@ -103,10 +103,10 @@ namespace ERP.Core
             return v;
         }
 
-        internal void SaveValue(string key, string text, bool saveChanges = true)
+        internal void SaveValue(string key, string text)
         {
             WriteRow(key, text);
-            if (saveChanges) UnitOfWork.Save();
+            UnitOfWork.Save();
         }
 
         internal async Task SaveValueAsync(string key, string text)
