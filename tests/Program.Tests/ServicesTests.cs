@@ -442,6 +442,70 @@ public class ServicesTests : IDisposable
         Assert.Empty(service.GetPedidosPellarel("C1", "PV", "0000000999"));
     }
 
+    // C12: the Pellarel orders job (IntegrationServices.IntegratePellarelPedidos, on the SOAP stand-in). An order already
+    // imported comes back with a new line that can't be added (its award has no VAT rate): the order stays in the staging
+    // store, and once the article is mended a later run, with nothing new from the service, adds the line.
+    [Fact]
+    public async Task C12_pellarel_order_whose_new_line_fails_stays_staged_and_the_line_is_added_on_a_later_run()
+    {
+        static string Item(int premio, int item) => $$"""{"IDPremio": {{premio}}, "Nombre": "PREMIO", "Item": {{item}}, "Cantidad": 1, "IdCatalogo": 12, "PuntosXUnidad": 600, "PuntosRedimidos": 600, "Numero": "{{item}}", "IdDireccion": 901, "Direccion": "CALLE 10", "CodCiudad": "05001", "Telefono1": "3001234567", "Email": "ana@correo.example"}""";
+        static string Order(params string[] items) => $$"""[{"IDPedido": 5001, "Numero": "5001", "Fecha": "2026-12-01", "IDPrograma": 3, "PuntosRedimidos": 1200, "terceroID1": "1017000111", "NombrePersonaReclama": "ANA RUIZ", "ValorPunto": 10, "lstPedidosPremiosLogistica": [{{string.Join(",", items)}}], "lstPedidosCentrosCosto": [{"Numero": "5001", "NitCentroCosto": "900100200", "FactorDistribucion": 1}]}]""";
+        var ordersFile = _erpPath + ".json";
+        File.WriteAllText(ordersFile, Order(Item(77, 1)));
+        using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ErpConnectionString)))
+        {
+            uow.CiudadRepo.Add(new ciudad { codigo = "001", nombre = "MEDELLIN" });
+            uow.DC.empresa.Add(new empresa { id = 1 });
+            uow.DC.bodega.Add(new bodega { codigo = "01", nombre = "PRINCIPAL" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PEF1", nombre = "Pedido redención", clasedoc = ClasesComprobante.Pedido.Codigo, bodegaID = "01", empresaID = 1 });
+            uow.DC.tariva.Add(new tariva { codigo = "002", nombre = "EXCLUIDO" });
+            uow.DC.grupoctas.Add(new grupoctas { id = "201", clase = ClaseGrupoCtas.MercanciasNoFabricadasEmpresa.Codigo });
+            foreach (var (id, iva) in new[] { ("00077", "002"), ("00078", null) })
+            {
+                uow.DC.articulobase.Add(new articulobase { id = long.Parse(id), codigo = id });
+                uow.ArticuloRepo.Add(new articulo { id = id, codigo = id, detalle = "PREMIO", nombre = "PREMIO", tarivaID = iva, grupoctasID = "201", articulobaseID = long.Parse(id) });
+                uow.DC.precio.Add(new precio { articuloID = id, listprecioID = "12", empresaID = 1 });
+            }
+            uow.DC.listprecio.Add(new listprecio { codigo = "12", nombre = "CATALOGO 12" });
+            uow.DC.fpago.Add(new fpago { codigo = "001", detalle = "PUNTOS" });
+            uow.DC.fideprograma.Add(new fideprograma { codigo = "3", nombre = "PUNTOS" });
+            uow.TerceroRepo.Add(new tercero { id = "900100200", nombre = "HOTEL CENTRO" });
+            uow.TerceroRepo.Add(new tercero { id = "900353867", nombre = "EMPLEADO PEDIDOS REDENCION" });
+            uow.SaveChanges();
+        }
+        await using var pellarel = await PellarelService.PellarelServiceHost.StartAsync(ordersFile);
+        PellarelService.PellarelServiceHost.TrustCertificate(pellarel.Certificate);
+        async Task Run()
+        {
+            var oc = DCUtil.CreateOC2(ErpConnectionString);
+            Func<UnitOfWorkEF> factory = () => UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ErpConnectionString));
+            var model = new ERP.Integration.Pellarel.PellarelIntegrationModel(UnitOfWorkEFFactory.Create(oc), factory,
+                new ERP.Integration.Pellarel.PellarelConnectionConfiguration { UriServicioweb = pellarel.ServiceUrl, IdPrograma = 3 });
+            await new IntegrationServices(model, oc, factory).IntegratePellarelPedidos();
+        }
+        try
+        {
+            await Run(); // the order is imported with its line
+            File.WriteAllText(ordersFile, Order(Item(77, 1), Item(78, 2)));
+            await Run(); // its new line fails
+            using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CreateOC2(ErpConnectionString)))
+            {
+                uow.ArticuloRepo.GetById("00078").tarivaID = "002";
+                uow.SaveChanges();
+            }
+            File.WriteAllText(ordersFile, "[]");
+            await Run();
+        }
+        finally
+        {
+            PellarelService.PellarelServiceHost.UntrustCertificate(pellarel.Certificate);
+            File.Delete(ordersFile);
+        }
+        using var check = DCUtil.CrearOC(ErpConnectionString);
+        var pedido = check.documento.Single(d => d.tipo == "PEF1" && d.numexterno == "5001");
+        Assert.Equal(new[] { "00077", "00078" }, check.itart.Where(i => i.documentID == pedido.id).Select(i => i.articuloID).OrderBy(a => a).ToArray());
+    }
+
     // V2: the app's settings; route tracking uploaded from the mobile app: one row per document, updated when sent
     // again; a new order
     [Fact]
