@@ -283,6 +283,55 @@ public class ConsoleTests : IDisposable
         Assert.Contains("FV0000000100", File.ReadAllText(recaudos)); // the invoice paid
     }
 
+    [Fact]
+    public async Task C6_vision_receipt_lines_carry_the_net_paid_amount_and_stay_one_record_each()
+    {
+        var logfecreo = new DateTime(2026, 12, 10, 9, 30, 0);
+        using (var uow = Uow("erp_weldario.db"))
+        {
+            uow.DC.empresa.Add(new empresa { id = 1 });
+            var settings = new SpecialCompanySettings(uow, null); // who gets the report of the mark-as-sent (raw T-SQL, fails on SQLite)
+            settings.CorreosNotificacionIntegracion.Value = "ops@weldario.example";
+            settings.CorreosNotificacionIntegracion.Save(false);
+            settings.CorreoNotificacionesEmpresa.Value = "erp@weldario.example";
+            settings.CorreoNotificacionesEmpresa.Save(false);
+            uow.TerceroRepo.Add(new tercero { id = "C001", nombre = "TIENDA LA ESQUINA" });
+            uow.TerceroRepo.Add(new tercero { id = "07", nombre = "REPRESENTANTE SIETE", esrepvend = true });
+            uow.TerceroRepo.Add(new tercero { id = "V01", nombre = "VENDEDOR UNO", repvendID = "07" });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "RC", nombre = "Recibo", clasedoc = ClasesComprobante.ReciboDeCaja.Codigo });
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "FV", nombre = "Factura", clasedoc = ClasesComprobante.FacturaDeVenta.Codigo });
+            foreach (var (codigo, tipo) in new[] { ("130505", TipoCuentaEnum.CuentaPorCobrar), ("530535", TipoCuentaEnum.DescuentosAplicados), ("135515", TipoCuentaEnum.ReteFuente), ("110505", TipoCuentaEnum.CajasBancos) })
+            {
+                uow.DC.cuenta.Add(new cuenta { codigo = codigo, nombre = tipo.ToString() });
+                uow.DC.ctas.Add(new ctas { cuentaID = codigo, tipocuentaEnum = tipo.ToString() });
+            }
+            var factura = new documento { empresaID = 1, tipo = "FV", numero = "0000000100", fecha = logfecreo.Date, terceroID = "C001", terceroID1 = "C001" };
+            var recibo = new documento
+            {
+                empresaID = 1, tipo = "RC", tipodocID = "RC", numero = "0000000456", fecha = logfecreo.Date, logfecreo = logfecreo,
+                terceroID = "C001", terceroID1 = "C001", cobradorID = "V01", estadofludoc = EstadosFludoc.RecibidoEnServidor.Codigo,
+            };
+            // 1000 paid on the invoice less a discount of 50 and a withholding of 25: 925 received in cash
+            recibo.itcontabs.Add(new itcontab { cuentaID = "130505", credito = 1000m, documentorela = factura, detalle = "Abono factura\r\nsaldo pendiente" });
+            recibo.itcontabs.Add(new itcontab { cuentaID = "530535", debito = 50m, documentorela = factura, detalle = "Descuento" });
+            recibo.itcontabs.Add(new itcontab { cuentaID = "135515", debito = 25m, documentorela = factura, detalle = "Retefuente" });
+            recibo.itcontabs.Add(new itcontab { cuentaID = "110505", debito = 925m, detalle = "Caja" });
+            uow.DocumentoRepo.Add(factura);
+            uow.DocumentoRepo.Add(recibo);
+            uow.SaveChanges();
+        }
+        SqliteConnection.ClearAllPools();
+        var outFolder = Path.Combine(_work, "entrega") + Path.DirectorySeparatorChar;
+
+        await using var sendGrid = await SendGridApiHost.StartAsync(Path.Combine(_work, "correos"), 0, "SG.prueba");
+        var (code, _) = Run(new() { ["SENDGRID_API_KEY"] = "SG.prueba", ["SENDGRID_API_HOST"] = sendGrid.BaseUrl }, "Vision", "IntegrarDocumentos", "northfield", outFolder);
+
+        Assert.Equal(0, code);
+        var lines = File.ReadAllLines(outFolder + "RECAUDOS_20261210_RC0700000456.txt");
+        Assert.All(lines, line => Assert.Equal(15, line.Split(',').Length)); // the two-line detail stays inside its record
+        Assert.Equal(925m, lines.Sum(line => decimal.Parse(line.Split(',')[11], System.Globalization.CultureInfo.InvariantCulture))); // MCVRPAGADO
+    }
+
     // ---- C12 ------------------------------------------------------------------------------------------
 
     [Fact]
