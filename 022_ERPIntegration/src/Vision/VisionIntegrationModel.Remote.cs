@@ -18,13 +18,13 @@ namespace ERP.Integration.Vision
     public partial class VisionIntegrationModel : IntegrationModelBase
     {
         /// <summary>
-        /// Dates in the Vision files are yyyyMMdd text. As in GetPdasaldoscxc, the day is capped at 29 in a
-        /// leap current year and at 28 otherwise.
+        /// Dates in the Vision files are yyyyMMdd text. A day past the end of its month is capped at that
+        /// month's last day.
         /// </summary>
         private static DateTime VisionDate(string yyyymmdd)
         {
             int day = Convert.ToInt32(yyyymmdd.Substring(6, 2).Val());
-            int cap = DateTime.IsLeapYear(DateTime.Now.Year) ? 29 : 28;
+            int cap = DateTime.DaysInMonth(Convert.ToInt32(yyyymmdd.Left(4).Val()), Convert.ToInt32(yyyymmdd.Substring(4, 2).Val()));
             return new DateTime(Convert.ToInt32(yyyymmdd.Left(4).Val()), Convert.ToInt32(yyyymmdd.Substring(4, 2).Val()), day > cap ? cap : day);
         }
 
