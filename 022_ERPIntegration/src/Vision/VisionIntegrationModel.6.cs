@@ -29,30 +29,25 @@ namespace ERP.Integration.Vision
             // Rows are ordered by invoice number so that repeated invoices sit next to each other,
             // which the installment numbering loop below relies on. Only the last ten characters
             // of the number are kept for matching documents, while numexterno keeps the full
-            // value. The day of each date is capped at 29 when the current year is a leap year and
-            // at 28 otherwise, whatever year the record itself has. Days above the cap, such as
-            // "31", become the cap. Mora is the number of days from the due date to now, so it is
-            // negative for invoices not yet due. Plazo is the number of days from the document
-            // date to the due date.
+            // value. A day past the end of its month is capped at that month's last day. Mora is
+            // the number of days from the due date to now, so it is negative for invoices not yet
+            // due. Plazo is the number of days from the document date to the due date.
             var _Carteras2 = _Carteras.OrderBy(r => r.numero).Select(r => new pdasaldoscxcTrack()
                 {
                     tipo = "FV",
                     numero = r.numero.Right(10),
-                    fechadoc = new DateTime(Convert.ToInt32(r.fecha.Left(4).Val()), Convert.ToInt32(r.fecha.Substring(4, 2).Val()), DateTime.IsLeapYear(DateTime.Now.Year) ? ((string.CompareOrdinal(r.fecha.Substring(6, 2), "29") > 0) ? 29 : Convert.ToInt32((r.fecha.Substring(6, 2).Val()))) : (string.CompareOrdinal(r.fecha.Substring(6, 2), "28")) > 0 ? 28 : Convert.ToInt32((r.fecha.Substring(6, 2).Val()))),
+                    fechadoc = VisionDate(r.fecha),
                     terceroID = r.clienteID,
                     vendedorID = r.vendedorID,
                     vrtotal = r.vrtotal,
                     vrsubtotal = r.vrsubtotal,
                     vriva = r.vriva,
-                    fechaven = new DateTime(Convert.ToInt32(r.fechaven.Left(4).Val()), Convert.ToInt32(r.fechaven.Substring(4, 2).Val()), DateTime.IsLeapYear(DateTime.Now.Year) ? ((string.CompareOrdinal(r.fechaven.Substring(6, 2), "29") > 0) ? 29 : Convert.ToInt32((r.fechaven.Substring(6, 2).Val()))) : (string.CompareOrdinal(r.fechaven.Substring(6, 2), "28")) > 0 ? 28 : Convert.ToInt32((r.fechaven.Substring(6, 2).Val()))),
+                    fechaven = VisionDate(r.fechaven),
                     cuentaID = "130505001",
                     mora = (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, 
-                             new DateTime(Convert.ToInt32(r.fechaven.Left(4).Val()), Convert.ToInt32(r.fechaven.Substring(4, 2).Val()), 
-                             DateTime.IsLeapYear(DateTime.Now.Year) ? ((string.CompareOrdinal(r.fechaven.Substring(6, 2), "29") > 0) ? 29 : Convert.ToInt32((r.fechaven.Substring(6, 2).Val()))) : (string.CompareOrdinal(r.fechaven.Substring(6, 2), "28")) > 0 ? 28 : Convert.ToInt32((r.fechaven.Substring(6, 2).Val()))), DateTime.Now),
+                             VisionDate(r.fechaven), DateTime.Now),
                     plazo = (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, 
-                             new DateTime(Convert.ToInt32(r.fecha.Left(4).Val()), Convert.ToInt32(r.fecha.Substring(4, 2).Val()), 
-                             DateTime.IsLeapYear(DateTime.Now.Year) ? ((string.CompareOrdinal(r.fecha.Substring(6, 2), "29") > 0) ? 29 : Convert.ToInt32((r.fecha.Substring(6, 2).Val()))) : (string.CompareOrdinal(r.fecha.Substring(6, 2), "28")) > 0 ? 28 : Convert.ToInt32((r.fecha.Substring(6, 2).Val()))), 
-                             new DateTime(Convert.ToInt32(r.fechaven.Substring(0, 4).Val()), Convert.ToInt32(r.fechaven.Substring(4, 2).Val()), DateTime.IsLeapYear(DateTime.Now.Year) ? ((string.CompareOrdinal(r.fechaven.Substring(6, 2), "29") > 0) ? 29 : Convert.ToInt32((r.fechaven.Substring(6, 2).Val()))) : (string.CompareOrdinal(r.fechaven.Substring(6, 2), "28")) > 0 ? 28 : Convert.ToInt32((r.fechaven.Substring(6, 2).Val()))) ),
+                             VisionDate(r.fecha), VisionDate(r.fechaven)),
                     cuota = "0001",
                     numexterno = r.numero
                 }
