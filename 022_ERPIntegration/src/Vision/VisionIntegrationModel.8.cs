@@ -152,7 +152,7 @@ namespace ERP.Integration.Vision
                 DateTime.DaysInMonth(Convert.ToInt32(fecha.Left(4).Val()), Convert.ToInt32(fecha.Substring(4, 2).Val())));
         }
         /// <summary>
-        /// Same filter as GetPDASaldoCXC, but dates come out as
+        /// Same filter and date handling as GetPDASaldoCXC, but dates come out as
         /// DateTime.ToString(), so their format follows the current culture.
         /// </summary>
         public async Task<List<tmpCarteraTrack>> GetTmpCartera(bool initial_synchronization, int last_sync_version, DateTime? LastDateSync = null)
@@ -167,18 +167,14 @@ namespace ERP.Integration.Vision
                 tipo = "FV",
                 numero = r.numero.Replace("FV","").Right(10),
                 fecha = new DateTime(Convert.ToInt32(r.fecha.Left(4).Val()), Convert.ToInt32(r.fecha.Substring(4, 2).Val()),
-                    DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(r.fecha.Substring(6, 2), "29") > 0 ? 29
-                    : !DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(r.fecha.Substring(6, 2), "28") > 0 ? 28
-                    : Convert.ToInt32(r.fecha.Substring(6, 2).Val())).ToString(),
+                    DiaValido(r.fecha)).ToString(),
                 clienteID = r.clienteID,
                 vendedorID = r.vendedorID,
                 vrtotal = r.vrtotal,
                 vrsubtotal = r.vrsubtotal,
                 vriva = r.vriva,
                 fechaven = new DateTime(Convert.ToInt32(r.fechaven.Left(4).Val()), Convert.ToInt32(r.fechaven.Substring(4, 2).Val()),
-                DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(r.fechaven.Substring(6, 2), "29") > 0 ? 29
-                    : !DateTime.IsLeapYear(DateTime.Now.Year) && String.CompareOrdinal(r.fechaven.Substring(6, 2), "28") > 0 ? 28
-                    : Convert.ToInt32(r.fechaven.Substring(6, 2).Val())).ToString(),
+                DiaValido(r.fechaven)).ToString(),
                 nomvendedor = r.nomvendedor,
                 dias1sipagaAntesDe = (int?)r.dias1sipagaAntesDe,
                 vrDto1sipagaAntesDe = r.vrDto1sipagaAntesDe,
