@@ -251,8 +251,8 @@ namespace ERP.Integration.WoocommerceSync
                                         // Distinct variant base ids within this parent; each
                                         // becomes one store variation.
                                         List<long> VariantesId = ArticuloVarianteCombinacion.Combinaciones.GroupBy(r => r.Combinacion.articulobasevarianteID).Select(Group => new { Group, articulobasevarianteID = Group.Key }).Select(a => a.articulobasevarianteID).ToList();
-                                        // Tax class by the parent's tarivaID; it is dereferenced
-                                        // without a null check at the assignments below.
+                                        // Tax class by the parent's tarivaID; null when no rate has
+                                        // that code.
                                         var tarControl = tarivas.Where(t => t.codigo == Articulo.tarivaID).FirstOrDefault();
 
                                         foreach (long Item in VariantesId)
@@ -382,7 +382,7 @@ namespace ERP.Integration.WoocommerceSync
                                                         // Missing or negative balances become 0, e.g. -2 is
                                                         // sent as 0.
                                                         variationNew.stock_quantity = (saldo == null || saldo.cantidad<0) ? 0 : (int)saldo.cantidad;
-                                                        variationNew.tax_class = tarControl.clase;
+                                                        variationNew.tax_class = tarControl?.clase;
                                                         variationNew.stock_status = StockStatus.InStock.Codigo;
                                                         variationNew.date_modified = DateTime.Now;
                                                         if (precTest != null)
