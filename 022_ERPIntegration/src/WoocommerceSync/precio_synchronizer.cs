@@ -383,7 +383,7 @@ namespace ERP.Integration.WoocommerceSync
 
                 string MensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {DetError}. Detalle de excepción: {err.ToString()} ";
 
-                State = SyncState.Failed;
+                throw;
             }
         }
     }
