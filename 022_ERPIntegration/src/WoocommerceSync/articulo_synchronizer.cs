@@ -621,7 +621,7 @@ namespace ERP.Integration.WoocommerceSync
 
         /// <summary>
         /// Imports shop products not yet present locally. It creates articles, new brands and image
-        /// references. Errors are swallowed and only set State, and the method always returns true.
+        /// references. Errors go up to the caller, which sets State; otherwise it returns true.
         /// </summary>
         private async Task<bool> CrearArticulosIniciales(WooCommerceIntegrationModel WCIntegra)
         {
@@ -784,7 +784,7 @@ namespace ERP.Integration.WoocommerceSync
             }
             catch (Exception)
             {
-                State = SyncState.Failed;
+                throw;
             }
 
             return true;
