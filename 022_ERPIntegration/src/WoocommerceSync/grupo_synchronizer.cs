@@ -267,12 +267,6 @@ namespace ERP.Integration.WoocommerceSync
                 string mensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {inenerks}. Detalle de excepción: {ex.ToString()} ";
                 State = SyncState.Failed;
             }
-            finally
-            {
-                // The finally block always sets State to Sincronized, so the Error state set in
-                // the catch never survives; the error message is built but not used.
-                State = SyncState.Completed;
-            }
         }
 
         #endregion Implemented Members
