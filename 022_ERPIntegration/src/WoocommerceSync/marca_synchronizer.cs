@@ -225,10 +225,6 @@ namespace ERP.Integration.WoocommerceSync
                                 $". Detalle de excepción: {e.ToString()} ";
                 State = SyncState.Failed;
             }
-            finally
-            {
-                State = SyncState.Completed;
-            }
         }
     }
 }
