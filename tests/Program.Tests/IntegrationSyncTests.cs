@@ -1,3 +1,7 @@
+using System.Globalization;
+using System.Net;
+using System.Text.RegularExpressions;
+using ERP.Core;
 using ERP.DAL;
 using ERP.DAL.Core;
 using ERP.DAL.Repositories;
@@ -5,6 +9,7 @@ using ERP.Entities;
 using ERP.Integration;
 using ERP.Integration.Core;
 using ERP.Integration.EntitiesTrack;
+using ERP.Integration.Factory;
 using Fennetix.Common.Synchronization;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
@@ -210,5 +215,152 @@ public class IntegrationSyncTests : IDisposable
             Assert.Equal(new[] { ("A1", 1m), ("A2", 3m) }, lines.Select(l => (l.articuloID, l.cantidad.Value)));
             Assert.Equal(10, Assert.Single(local.TerVendRepo.GetQuery().AsNoTracking().ToList()).id);
         }
+    }
+
+    // ---- C8's WooCommerce synchronizers (022 WoocommerceSync) -------------------------------------------
+
+    /// <summary>
+    /// SQLite connection standing in for the SQL Server bits the WooCommerce synchronizers send before their
+    /// work: "dbo." is dropped, CHANGE_TRACKING_CURRENT_VERSION() answers 1 and dbo.fnSplitTable(list, ',')
+    /// splits the list through json_each.
+    /// </summary>
+    private sealed class WooSqlConnection : SqliteConnection
+    {
+        public WooSqlConnection(string connectionString) : base(connectionString) => CreateFunction("CHANGE_TRACKING_CURRENT_VERSION", () => 1L);
+
+        public override SqliteCommand CreateCommand()
+        {
+            using var plain = base.CreateCommand(); // carries the connection's pending transaction
+            return new Command { Connection = this, CommandTimeout = plain.CommandTimeout, Transaction = plain.Transaction };
+        }
+
+        private sealed class Command : SqliteCommand
+        {
+            public override string CommandText
+            {
+                get => base.CommandText;
+                set => base.CommandText = value == null ? null : Regex.Replace(Regex.Replace(value,
+                    @"dbo\.fnSplitTable\(([^,]+),','\)", "(select value as pvalor from json_each('[\"' || replace($1, ',', '\",\"') || '\"]'))"), @"\bdbo\.", "");
+            }
+        }
+    }
+
+    /// <summary>The shop: answers each GET path with its JSON (a list's later pages come back empty), others with 404.</summary>
+    private sealed class Shop(Dictionary<string, string> json) : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            string path = request.RequestUri.AbsolutePath["/wp-json/wc/v3/".Length..];
+            bool laterPage = request.RequestUri.Query.Contains("offset=") && !request.RequestUri.Query.Contains("offset=0");
+            return Task.FromResult(json.TryGetValue(path, out var body)
+                ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(laterPage ? "[]" : body) }
+                : new HttpResponseMessage(HttpStatusCode.NotFound) { Content = new StringContent("""{"code": "rest_no_route"}""") });
+        }
+    }
+
+    /// <summary>Stores the WooCommerce settings: full runs, pushing or (download) importing from the shop.</summary>
+    private static void WooSettings(UnitOfWorkEF uow, bool download)
+    {
+        var settings = new WoocommerceSettings(uow);
+        foreach (var (setting, value) in new[] { (settings.SoloCambios, false), (settings.DescargarDatosInicialesDesdeWC, download) })
+        {
+            setting.Value = value;
+            setting.Save(false);
+        }
+        uow.SaveChanges();
+    }
+
+    /// <summary>Runs one WooCommerce synchronizer the way IntegrationServices.IntegrateWoocommerceInventario does.</summary>
+    private async Task<SynchronizerBase> SyncWoo(SynchronizerBase sync, Dictionary<string, string> shop)
+    {
+        var dc = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new WooSqlConnection($"Data Source={_localPath};Foreign Keys=False")).Options);
+        using var local = UnitOfWorkEFFactory.Create(dc);
+        var model = WooCommerceModelFactory.GetWooCommerceIntegrationModel(local, null, "http://tienda.example/wp-json/wc/v3/", "ck_prueba", "cs_prueba");
+        model.API.HttpClient = new HttpClient(new Shop(shop));
+        var manager = new WoocommerceSynchronizerManager(local, model) { ChangesOnly = model.WoocommerceSettings.SoloCambios.Value };
+        await manager.SyncronizeAllSecuencialyAsync(sync);
+        return sync;
+    }
+
+    [Fact]
+    public async Task Woocommerce_tax_rate_keeps_its_value_on_a_machine_in_spanish()
+    {
+        using (var local = Open(_localPath))
+            WooSettings(local, download: false);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("es-CO");
+        try
+        {
+            var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.tariva_synchronizer(), new()
+            {
+                ["taxes"] = """[{"id": 5, "country": "CO", "state": "", "rate": "19.0000", "name": "IVA 19", "priority": 1, "compound": false, "shipping": true, "order": 1, "class": "standard"}]""",
+            });
+
+            Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+            using var local = Open(_localPath);
+            Assert.Equal(19m, local.TarIvaRepo.GetQuery().AsNoTracking().Single(t => t.codigo_externo == "5").piva);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public async Task Woocommerce_variation_prices_are_imported_from_the_shop()
+    {
+        using (var local = Open(_localPath))
+        {
+            WooSettings(local, download: true);
+            local.DC.tariva.Add(new tariva { codigo = "19", nombre = "IVA 19", piva = 19m });
+            local.DC.listprecio.Add(new listprecio { codigo = "001", nombre = "LISTA BASE" });
+            local.ArticuloRepo.Add(new articulo { id = "P1", codigo = "P1", detalle = "CAMISA", tarivaID = "19" });
+            local.ArticuloRepo.Add(new articulo { id = "P1-R", codigo = "P1-R", detalle = "CAMISA  ROJO", tarivaID = "19", productoID = "P1" });
+            await local.SaveAsync();
+        }
+
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.artatributo_synchornizer(), new()
+        {
+            ["products"] = """[{"id": 301, "sku": "P1", "name": "CAMISA", "type": "variable", "variations": [401], "upsell_ids": []}]""",
+            ["products/301/variations"] = """[{"id": 401, "sku": "P1-R", "regular_price": "11900", "attributes": [{"id": 1, "name": "Color", "option": "Rojo"}]}]""",
+        });
+
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        using (var local = Open(_localPath))
+        {
+            var precio = Assert.Single(local.PrecioRepo.GetQuery().AsNoTracking().ToList());
+            Assert.Equal(("P1-R", "001", 11900m, 10000m), (precio.articuloID, precio.listprecioID, precio.valormiva, precio.valor));
+        }
+    }
+
+    [Fact]
+    public async Task Woocommerce_related_items_download_adds_only_the_links_not_yet_stored()
+    {
+        using (var local = Open(_localPath))
+        {
+            WooSettings(local, download: true);
+            local.DC.articulorelacion.Add(new articulorelacion { articulo1ID = "A", articulo2ID = "B", articulotiporelacionID = 1 });
+            await local.SaveAsync();
+        }
+
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.articulorelacion_synchornizer(), new()
+        {
+            ["products"] = """[{"id": 1, "sku": "A", "upsell_ids": [2, 3]}, {"id": 2, "sku": "B", "upsell_ids": []}, {"id": 3, "sku": "C", "upsell_ids": []}]""",
+        });
+
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        using (var local = Open(_localPath))
+            Assert.Equal(new[] { ("A", "B"), ("A", "C") }, local.DC.articulorelacion.AsNoTracking().OrderBy(r => r.articulo2ID).AsEnumerable().Select(r => (r.articulo1ID, r.articulo2ID)));
+    }
+
+    [Fact]
+    public async Task Woocommerce_related_items_download_the_shop_refuses_is_not_reported_as_completed()
+    {
+        using (var local = Open(_localPath))
+            WooSettings(local, download: true);
+
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.articulorelacion_synchornizer(), new());
+
+        Assert.Equal(SyncState.Failed, sync.State);
     }
 }
