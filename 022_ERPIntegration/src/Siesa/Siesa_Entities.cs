@@ -42,7 +42,7 @@ namespace ERP.Integration.Siesa
             // Writes a leading plus sign and then the value with four decimals, left-padded with
             // zeros to 20 characters, which gives exactly the 21 characters the ledger amount
             // fields reserve. For example, 1234.5 becomes "+000000000001234.5000".
-            return "+" + Convert.ToDecimal(fieldValue).ToString("0.0000").PadLeft(20, '0');
+            return "+" + Convert.ToDecimal(fieldValue).ToString("0.0000", CultureInfo.InvariantCulture).PadLeft(20, '0');
         }
     }
 
