@@ -324,6 +324,92 @@ public class IntegrationExternalTests : IDisposable
             Assert.Single(uow.DC.flujodoc.AsNoTracking().Where(f => f.documentID == 1).ToList());
         }
     }
+    /// <summary>Width of a Siesa fixed-length record, as FileHelpers writes it.</summary>
+    private static int SiesaWidth<T>() where T : class, new() => new FileHelpers.FileHelperEngine<T>().WriteString(new[] { new T() }).TrimEnd('\r', '\n').Length;
+
+    [Fact]
+    public async Task I2_siesa_order_typed_on_a_colombian_desktop_keeps_its_record_width_and_point_decimals()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        using var service = SiesaService();
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tercero { id = "900123", nombre = "Drogueria Central", condipagoID = "30D", observa = "{}" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", detalle = "Shampoo 400ml" });
+            var doc = new documento
+            {
+                id = 2, tipo = "PV1", numero = "0000000077", fecha = new DateTime(2026, 12, 1), logfecreo = new DateTime(2026, 12, 1),
+                terceroID = "900123", terceroID1 = "900123", vendedorID = "V01", repvendID = "V01", observac = "entregar\r\nen bodega",
+            };
+            doc.itfpagos.Add(new itfpago { id = 3, fpagoID = "CR", documentID = 2 });
+            doc.itarts.Add(new itart { id = 4, documentID = 2, articuloID = "A1", bodegaID = "B01", presentacion = "UND", cantidadpres = 12m });
+            uow.DC.Add(doc);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-CO"); // decimal comma
+            using var uow = NewUnitOfWork();
+            var config = new ConfiguracionIntegracionSiesa { Servicioweb = service.BaseUrl + "WSUNOEE.asmx", NombreConexion = "UNOEE", IdCia = "1", Usuario = "integra", Clave = "k" };
+            var result = await new SiesaIntegrationModel(uow, null, new WSUNOEESoapClient("WSUNOEESoap12", config.Servicioweb), config).EnviarPedido(2);
+            Assert.True(result.Item1, result.Item2);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+            DeleteSiesaCopies();
+        }
+
+        var lineas = SiesaLines(Assert.Single(service.Seen));
+        Assert.Equal(SiesaWidth<siesa_pedido>(), lineas[1].Length); // the notes' CRLF leaves no CR to be cut out of the record
+        Assert.Contains("000000000000012.0000", lineas[2]);         // the quantity with a decimal point
+    }
+
+    [Fact]
+    public async Task I2_siesa_receipt_typed_on_a_colombian_desktop_sends_point_decimals_full_width_and_the_bank_auxiliary()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        using var service = SiesaService();
+        var fecha = new DateTime(2026, 12, 1);
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tercero { id = "900123", nombre = "Cliente SAS", repvendID = "V01" });
+            uow.DC.Add(new fpago { codigo = "TB", detalle = "BANCOLOMBIA" });
+            var doc = new documento
+            {
+                id = 1, tipo = "RC1", numero = "0000000045", fecha = fecha, fecha1 = fecha, terceroID = "900123", terceroID1 = "900123",
+                cobradorID = "C01", repvendID = "V01", observac = "abono\r\nfactura 12", estado = (int)ERP.Constants.EstadoDocumento.Validado,
+            };
+            doc.itfpagos.Add(new itfpago { id = 1, fpagoID = "TB", vrfpago = 150000m, documentID = 1 });
+            doc.itcontabs.Add(new itcontab { id = 1, cuentaID = "111005005", debito = 150000m, detalle = "Bancolombia", documentID = 1 });
+            doc.itcontabs.Add(new itcontab { id = 2, cuentaID = "130505005", credito = 150000m, detalle = "Abono factura", documentID = 1 });
+            uow.DC.Add(doc);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-CO"); // decimal comma
+            using var uow = NewUnitOfWork();
+            var config = new ConfiguracionIntegracionSiesa { Servicioweb = service.BaseUrl + "WSUNOEE.asmx", NombreConexion = "UNOEE", IdCia = "1", Usuario = "integra", Clave = "k" };
+            var result = await new SiesaIntegrationModel(uow, null, new WSUNOEESoapClient("WSUNOEESoap12", config.Servicioweb), config).EnviarRecaudo(1);
+            Assert.True(result.Item1, result.Item2);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+            DeleteSiesaCopies();
+            foreach (var f in Directory.GetFiles(Directory.GetCurrentDirectory(), "C:\\Temporales\\SiesaRecaudo_*"))
+                File.Delete(f);
+        }
+
+        var lineas = SiesaLines(Assert.Single(service.Seen));
+        Assert.Equal(SiesaWidth<SiesaRecaudo>(), lineas[1].Length); // the notes' CRLF leaves no CR to be cut out of the record
+        Assert.Contains("+000000000150000.0000", lineas[1]);        // the amount with a decimal point
+        Assert.Contains("11100505", lineas[3]);                     // the bank account's own auxiliary, not its prefix 111005
+    }
+
     [Fact]
     public void I5_bancolombia_payroll_payment_file_has_the_header_and_a_264_character_line_per_payee()
     {
@@ -483,6 +569,52 @@ public class IntegrationExternalTests : IDisposable
         }
     }
 
+    [Fact]
+    public async Task I6_siigo_pyme_invoice_paid_in_cash_is_exported_without_a_crossing_document()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new cuenta { codigo = "110505", nombre = "CAJA" });
+            uow.DC.Add(new cuenta { codigo = "413505", nombre = "VENTAS" });
+            uow.DC.Add(new grupoctas { id = "G1", nombre = "Mercancia" });
+            uow.DC.Add(new ctasingredev { id = 1, grupoctasID = "G1", ctaingreID = "413505" });
+            uow.DC.Add(new articulo { id = "AB000123", codigo = "AB000123", detalle = "Cafe molido 500g", lineaID = "3", grupoID = "01020045", grupoctasID = "G1" }); // no cost centre
+            uow.DC.Add(new fpago { codigo = "1", detalle = "EFECTIVO" });
+            uow.DC.Add(new tercero { id = "900123456", nombre = "Cliente SAS" });
+            uow.DC.Add(new tipodoc { codigo = "F1", clasedoc = ERP.Constants.ClasesComprobante.FacturaDeVenta.Codigo });
+            var doc = new documento { id = 9, tipo = "F1", numero = "0000000100", fecha = new DateTime(2026, 12, 3), terceroID = "900123456", terceroID1 = "900123456", vendedorID = "12" };
+            doc.itfpagos.Add(new itfpago { id = 1, fpagoID = "1", vrfpago = 10000m });
+            doc.itarts.Add(new itart { id = 1, articuloID = "AB000123", cantidad = 4m, vrtotal = 10000m, bodegaID = "1" });
+            uow.DC.Add(doc);
+            await uow.DC.SaveChangesAsync();
+            uow.DC.AddRange(
+                new itcontab { documentID = 9, cuentaID = "110505", debito = 10000m, itfpagoID = 1, detalle = "Caja" },
+                new itcontab { documentID = 9, cuentaID = "413505", credito = 10000m, detalle = "Venta" });
+            await uow.DC.SaveChangesAsync();
+        }
+
+        var ruta = Path.Combine(Path.GetTempPath(), $"siigo-{Guid.NewGuid():N}.xlsx");
+        try
+        {
+            using (var uow = NewUnitOfWork())
+                await new SiigoPymeIntegrationClient(uow).ExportarBloqueFacturas(new List<int> { 9 }, ruta, false);
+
+            using var wb = new ClosedXML.Excel.XLWorkbook(ruta);
+            var ws = wb.Worksheet("Docs");
+            var header = ws.Row(5).CellsUsed().ToDictionary(c => c.GetString(), c => c.Address.ColumnNumber);
+            // the income row, then the cash row, which crosses no document
+            Assert.Equal("4135050000", ws.Cell(6, header["CUENTA CONTABLE   (OBLIGATORIO)"]).GetString());
+            Assert.Equal("1105050000", ws.Cell(7, header["CUENTA CONTABLE   (OBLIGATORIO)"]).GetString());
+            Assert.True(ws.Cell(8, 1).IsEmpty());
+            using var check = NewUnitOfWork();
+            Assert.Equal(18, check.DC.documento.AsNoTracking().Single(d => d.id == 9).estado);
+        }
+        finally
+        {
+            File.Delete(ruta);
+        }
+    }
+
     /// <summary>Remote side of the PridaRix staging loads: the rows it is given.</summary>
     private sealed class StagingSource : IntegrationModelBase
     {
@@ -624,6 +756,33 @@ public class IntegrationExternalTests : IDisposable
                 new DateTime(2026, 12, 1), "01", "4711", "01", ERP.Constants.PeriocidadNominax.Mensual.Codigo);
             var row = Assert.Single(gen.GetDatosParaPlanoAportes(ERP.Constants.PeriocidadNominax.Mensual.Codigo));
             Assert.Equal("N", row.CotizanteExoneradoPagoAportesSaludSenaICBF);
+        }
+    }
+
+    [Fact]
+    public void I4_pila_preview_names_the_worker_s_health_fund_and_the_pension_fund_he_moves_to()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.AddRange(new tercero { id = "1020304050", nombre = "Ana" },
+                new tercero { id = "800251440", codigo = "EPS002", nombre = "SALUD TOTAL" },
+                new tercero { id = "800224808", codigo = "230301", nombre = "PORVENIR" });
+            uow.DC.AddRange(new fondoempleado { id = 1, terceroID = "1020304050", fondoID = "800251440", tipo = "EPS" },
+                new fondoempleado { id = 2, terceroID = "1020304050", fondoID = "800224808", tipo = "AFP" });
+            uow.DC.SaveChanges();
+        }
+
+        // a context without lazy loading, as the desktop's (021 ERPEntitiesFactory) are
+        using (var uow = UnitOfWorkEFFactory.Create(DCUtil.CrearOC(ConnectionString, false)))
+        {
+            var gen = new PILAFlatFileGenerator(uow, () => false, new DateTime(2026, 11, 1), new DateTime(2026, 11, 30), "NOM", false, "14-18 ", "01",
+                new DateTime(2026, 12, 1), "01", "4711", "01", ERP.Constants.PeriocidadNominax.Mensual.Codigo);
+            var row = Assert.Single(gen.GetPlanoVistaPrevia(new List<Plano_nomiaportes_detalles>
+            {
+                new() { TipoDocumento = "CC", NIdentificacionCotizante = "1020304050", CodigoEPSPerteneceAfiliado = "EPS002", CodigoAdministradoraFondosPensionesSeTraslada = "230301", CodigoAdministradorariesgosLaboralesAfiliado = "14-18 " },
+            }));
+            Assert.Equal("SALUD TOTAL", row.nomeps);
+            Assert.Equal("PORVENIR", row.nomttap);
         }
     }
 
