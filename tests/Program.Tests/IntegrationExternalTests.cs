@@ -45,12 +45,13 @@ public class IntegrationExternalTests : IDisposable
 
     /// <summary>
     /// SQLite connection that speaks the bits of SQL Server dialect the parts send: the "dbo." schema
-    /// prefix is dropped and a stored procedure call (EXEC dbo.Name ...) reads the rows of the table
-    /// proc_Name, which the test fills in the procedure's stead.
+    /// prefix is dropped, a stored procedure call (EXEC dbo.Name ...) reads the rows of the table
+    /// proc_Name, which the test fills in the procedure's stead, CHANGE_TRACKING_CURRENT_VERSION()
+    /// answers 1 and dbo.fnSplitTable(list, ',') splits the list through json_each.
     /// </summary>
     internal sealed class SqlServerDialectConnection : SqliteConnection
     {
-        public SqlServerDialectConnection(string connectionString) : base(connectionString) { }
+        public SqlServerDialectConnection(string connectionString) : base(connectionString) => CreateFunction("CHANGE_TRACKING_CURRENT_VERSION", () => 1L);
 
         public override SqliteCommand CreateCommand()
         {
@@ -72,6 +73,7 @@ public class IntegrationExternalTests : IDisposable
             if (string.IsNullOrEmpty(sql)) return sql;
             var exec = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*EXEC\s+dbo\.(\w+)");
             if (exec.Success) return $"SELECT * FROM proc_{exec.Groups[1].Value}";
+            sql = System.Text.RegularExpressions.Regex.Replace(sql, @"dbo\.fnSplitTable\(([^,]+),','\)", "(select value as pvalor from json_each('[\"' || replace($1, ',', '\",\"') || '\"]'))");
             return System.Text.RegularExpressions.Regex.Replace(sql, @"\bdbo\.", "");
         }
     }

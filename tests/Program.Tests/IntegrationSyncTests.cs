@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Net;
-using System.Text.RegularExpressions;
 using ERP.Core;
 using ERP.DAL;
 using ERP.DAL.Core;
@@ -219,32 +218,6 @@ public class IntegrationSyncTests : IDisposable
 
     // ---- C8's WooCommerce synchronizers (022 WoocommerceSync) -------------------------------------------
 
-    /// <summary>
-    /// SQLite connection standing in for the SQL Server bits the WooCommerce synchronizers send before their
-    /// work: "dbo." is dropped, CHANGE_TRACKING_CURRENT_VERSION() answers 1 and dbo.fnSplitTable(list, ',')
-    /// splits the list through json_each.
-    /// </summary>
-    private sealed class WooSqlConnection : SqliteConnection
-    {
-        public WooSqlConnection(string connectionString) : base(connectionString) => CreateFunction("CHANGE_TRACKING_CURRENT_VERSION", () => 1L);
-
-        public override SqliteCommand CreateCommand()
-        {
-            using var plain = base.CreateCommand(); // carries the connection's pending transaction
-            return new Command { Connection = this, CommandTimeout = plain.CommandTimeout, Transaction = plain.Transaction };
-        }
-
-        private sealed class Command : SqliteCommand
-        {
-            public override string CommandText
-            {
-                get => base.CommandText;
-                set => base.CommandText = value == null ? null : Regex.Replace(Regex.Replace(value,
-                    @"dbo\.fnSplitTable\(([^,]+),','\)", "(select value as pvalor from json_each('[\"' || replace($1, ',', '\",\"') || '\"]'))"), @"\bdbo\.", "");
-            }
-        }
-    }
-
     /// <summary>The shop: answers each GET path with its JSON (a list's later pages come back empty), others with 404.</summary>
     private sealed class Shop(Dictionary<string, string> json) : HttpMessageHandler
     {
@@ -273,7 +246,7 @@ public class IntegrationSyncTests : IDisposable
     /// <summary>Runs one WooCommerce synchronizer the way IntegrationServices.IntegrateWoocommerceInventario does.</summary>
     private async Task<SynchronizerBase> SyncWoo(SynchronizerBase sync, Dictionary<string, string> shop)
     {
-        var dc = new ERPContext(new DbContextOptionsBuilder<ERPContext>().UseSqlite(new WooSqlConnection($"Data Source={_localPath};Foreign Keys=False")).Options);
+        var dc = IntegrationExternalTests.DialectContext($"Data Source={_localPath};Foreign Keys=False");
         using var local = UnitOfWorkEFFactory.Create(dc);
         var model = WooCommerceModelFactory.GetWooCommerceIntegrationModel(local, null, "http://tienda.example/wp-json/wc/v3/", "ck_prueba", "cs_prueba");
         model.API.HttpClient = new HttpClient(new Shop(shop));
