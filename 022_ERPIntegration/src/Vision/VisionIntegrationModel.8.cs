@@ -119,24 +119,17 @@ namespace ERP.Integration.Vision
                 {
                     tipo = "FV",
                     numero = doc.numero.Right(10),
-                    fechadoc = new DateTime(Convert.ToInt32(doc.fecha.Left(4).Val()), Convert.ToInt32(doc.fecha.Substring(4, 2).Val()),
-                    DiaValido(doc.fecha)),
+                    fechadoc = VisionDate(doc.fecha),
                     terceroID = doc.clienteID,
                     vendedorID = doc.vendedorID,
                     vrtotal = doc.vrtotal,
                     vrsubtotal = doc.vrsubtotal,
                     vriva = doc.vriva,
-                    fechaven = new DateTime(Convert.ToInt32(doc.fechaven.Left(4).Val()), Convert.ToInt32(doc.fechaven.Substring(4, 2).Val()),
-                    DiaValido(doc.fechaven)),
+                    fechaven = VisionDate(doc.fechaven),
 
                     cuentaID = "130505001",
-                    mora = (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, new DateTime(Convert.ToInt32(doc.fechaven.Left(4).Val()), Convert.ToInt32(doc.fechaven.Substring(4, 2).Val()),
-                    DiaValido(doc.fechaven)
-
-                    ), DateTime.Now),
-                    plazo = (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, new DateTime(Convert.ToInt32(doc.fecha.Left(4).Val()), Convert.ToInt32(doc.fecha.Substring(4, 2).Val()),
-                    DiaValido(doc.fecha)), new DateTime(Convert.ToInt32(doc.fechaven.Substring(0, 4).Val()), Convert.ToInt32(doc.fechaven.Substring(4, 2).Val()),
-                    DiaValido(doc.fechaven))),
+                    mora = (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, VisionDate(doc.fechaven), DateTime.Now),
+                    plazo = (int)DateHelper.DateDiff(DateHelper.DateInterval.Day, VisionDate(doc.fecha), VisionDate(doc.fechaven)),
                     cuota = "0001",
                     numexterno = doc.numero,
 
@@ -145,11 +138,6 @@ namespace ERP.Integration.Vision
 
 
 
-        }
-        private static int DiaValido(string fecha)
-        {
-            return Math.Min(Convert.ToInt32(fecha.Substring(6, 2).Val()),
-                DateTime.DaysInMonth(Convert.ToInt32(fecha.Left(4).Val()), Convert.ToInt32(fecha.Substring(4, 2).Val())));
         }
         /// <summary>
         /// Same filter and date handling as GetPDASaldoCXC, but dates come out as
@@ -166,15 +154,13 @@ namespace ERP.Integration.Vision
             {
                 tipo = "FV",
                 numero = r.numero.Replace("FV","").Right(10),
-                fecha = new DateTime(Convert.ToInt32(r.fecha.Left(4).Val()), Convert.ToInt32(r.fecha.Substring(4, 2).Val()),
-                    DiaValido(r.fecha)).ToString(),
+                fecha = VisionDate(r.fecha).ToString(),
                 clienteID = r.clienteID,
                 vendedorID = r.vendedorID,
                 vrtotal = r.vrtotal,
                 vrsubtotal = r.vrsubtotal,
                 vriva = r.vriva,
-                fechaven = new DateTime(Convert.ToInt32(r.fechaven.Left(4).Val()), Convert.ToInt32(r.fechaven.Substring(4, 2).Val()),
-                DiaValido(r.fechaven)).ToString(),
+                fechaven = VisionDate(r.fechaven).ToString(),
                 nomvendedor = r.nomvendedor,
                 dias1sipagaAntesDe = (int?)r.dias1sipagaAntesDe,
                 vrDto1sipagaAntesDe = r.vrDto1sipagaAntesDe,
