@@ -1,6 +1,0 @@
-namespace ERP.Entities.Extended;
-
-public partial class tipodocExtended
-{
-
-}

@@ -1,6 +1,0 @@
-namespace ERP.Entities.Results.Document;
-
-public partial class ItEstadoFEResult
-{
-
-}

@@ -1,6 +1,0 @@
-namespace ERP.Entities.Results.Payroll.Taxes;
-
-public partial class ReteCodigoResult
-{
-
-}

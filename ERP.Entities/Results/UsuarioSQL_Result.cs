@@ -1,6 +1,0 @@
-namespace ERP.Entities.Results;
-
-public partial class UsuarioSQL_Result
-{
-
-}
