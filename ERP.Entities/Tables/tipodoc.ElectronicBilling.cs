@@ -4,7 +4,7 @@ namespace ERP.Entities
 {
     // The electronic-invoicing data of a document type that the electronic-billing result carries beside
     // the resolution (resoldian, prefijoresol, resoldesde/resolhasta, fechresol, and its technical key
-    // resolclaveelectro in tipodoc.wdC.cs): the end of the resolution's validity, and whether the type
+    // resolclaveelectro in tipodoc.ResolutionKey.cs): the end of the resolution's validity, and whether the type
     // issues contingency or export invoices (010 DocumentLoader, InvoiceTransform, through
     // DocumentElectronicBillingResult FechaResolHasta, TipodocContingenciaFE, TipodocExportacion).
     public partial class tipodoc
