@@ -750,7 +750,7 @@ namespace ERP.DAL.Core
             modelBuilder.Entity<regla>().HasMany(e => e.reglaarts).WithOne().HasForeignKey(e => e.reglaID);
             modelBuilder.Entity<tercero>().HasMany(e => e.tergrupos).WithOne().HasForeignKey(e => e.terceroID);
             // Columns the database fills: the row versions (rowversion on SQL Server; a value on insert on the SQLite
-            // stand-in) and the log's operation time, which the given inserts into logtransac may leave out.
+            // stand-in) and the log's operation time, which the parts' inserts into logtransac may leave out.
             bool sqlite = Database.ProviderName == "Microsoft.EntityFrameworkCore.Sqlite";
             foreach (var versionfila in new[] { modelBuilder.Entity<documento>().Property(e => e.versionfila),
                 modelBuilder.Entity<tariva>().Property(e => e.versionfila), modelBuilder.Entity<proceso>().Property<byte[]>("versionfila") })

@@ -1,5 +1,5 @@
-// Compiled only while ERP.Constants (branch constants) is not merged: the two ERP.Constants names
-// that ERP.Core itself uses. ERP.Core.csproj drops this folder as soon as ../ERP.Constants exists.
+// Compiled only where ../ERP.Constants is missing: the two ERP.Constants names that ERP.Core itself
+// uses. ERP.Core.csproj leaves this folder out when ../ERP.Constants exists.
 namespace ERP.Constants
 {
     public enum EstadoDocumento { Activo = 0, Anulado = 1, Separado, EnCompraParaAtender, Despachado, PorAutorizar, CerradoParcialmente }

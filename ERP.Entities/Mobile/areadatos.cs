@@ -1,7 +1,7 @@
 namespace ERP.Entities.Mobile;
 
 /// <summary>
-/// The data area of a document (documento.areadatos, a navigation in the table): the given DocumentServices.2 reads it
+/// The data area of a document (documento.areadatos, a navigation in the table): 013 DocumentServices reads it
 /// as the data area's id, which it converts to.
 /// </summary>
 public partial class areadatos

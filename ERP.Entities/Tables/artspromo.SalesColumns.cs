@@ -1,6 +1,6 @@
 namespace ERP.Entities
 {
-    // Columns of an article entry of a promotion that the sales document (005 SalesDocument.5/.7) reads on the
+    // Columns of an article entry of a promotion that the sales document (005 SalesDocument) reads on the
     // entries of the promotions in force (PromocionRepositoryEF.GetPromocionesVigentes gives them as ArtsPromoResult).
     public partial class artspromo
     {

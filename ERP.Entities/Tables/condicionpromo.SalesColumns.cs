@@ -1,6 +1,6 @@
 namespace ERP.Entities
 {
-    // Columns of a promotion condition that the sales document (005 SalesDocument.5/.6) reads on the conditions of
+    // Columns of a promotion condition that the sales document (005 SalesDocument) reads on the conditions of
     // the promotions in force (PromocionRepositoryEF.GetPromocionesVigentes gives them as CondicionPromoResult).
     public partial class condicionpromo
     {
