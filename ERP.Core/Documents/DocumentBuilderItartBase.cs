@@ -288,7 +288,7 @@ namespace ERP.Core
         /// <summary>Loads the variant base articles the items refer to.</summary>
         public void CargarVariantes()
         {
-            var ids = Itarts.Where(i => i.articulobasevarianteID != 0).Select(i => (long)i.articulobasevarianteID).Distinct().ToList();
+            var ids = Itarts.Where(i => i.articulobasevarianteID != 0).Select(i => i.articulobasevarianteID).Distinct().ToList();
             var faltan = ids.Where(id => !ArticulosBaseVariantes.Any(a => a.id == id)).ToList();
             if (!faltan.Any()) return;
             var repo = (IRepository<articulobase>)articulobaseRep ?? UOW.Repo<articulobase>();

@@ -52,7 +52,7 @@ namespace ERP.DAL
                 .FirstOrDefault() ?? candidatos.OrderBy(p => p.cantidad ?? 0).FirstOrDefault();
             if (precio == null)
                 return 0m;
-            return Convert.ToDecimal((object)(precioConIVA ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
+            return (precioConIVA ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m;
         }
 
         /// <summary>The sales price for a line whose presentation is given by name (itart.presentacion): the article's presentation of that name, or the article's own unit when it has none.</summary>

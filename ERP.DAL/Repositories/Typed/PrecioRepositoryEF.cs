@@ -105,7 +105,7 @@ namespace ERP.DAL
                     : SeleccionarPrecio(precios.Where(p => p.articuloID == nombreEtiquetaArticuloBasePadre), listprecioID, presentacionID, cantidadpres));
             if (precio == null)
                 return 0m;
-            decimal valor = Convert.ToDecimal((object)(precioConIva ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
+            decimal valor = (precioConIva ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m;
             return descuentoFormula == 0 ? valor : valor * (1 - descuentoFormula / 100m);
         }
 
@@ -121,7 +121,7 @@ namespace ERP.DAL
                 ?? (articuloBasePadreID == null ? null : SeleccionarPrecio(precios.Where(p => p.articuloID == articuloBasePadreID), listprecioID, presentacionID, cantidadpres));
             if (precio == null)
                 return 0m;
-            return Convert.ToDecimal((object)(precioConIva ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m);
+            return (precioConIva ? precio.valormiva ?? precio.valor : precio.valor) ?? 0m;
         }
 
         /// <summary>Id of the article's presentation of that name (itart.presentacion holds the name); null for the base unit.</summary>
