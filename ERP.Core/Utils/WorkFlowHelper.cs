@@ -25,8 +25,7 @@ namespace ERP.Core
 
         private static string Observacion(string usuario, string observacion)
         {
-            var text = string.IsNullOrEmpty(usuario) ? observacion : $"[{usuario}] {observacion}".Trim();
-            return text;
+            return string.IsNullOrEmpty(usuario) ? observacion : $"[{usuario}] {observacion}".Trim();
         }
 
         /// <summary>

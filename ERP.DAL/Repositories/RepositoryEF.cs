@@ -96,8 +96,7 @@ namespace ERP.DAL.Repositories
                 return 0;
             using ERPContext writer = DC.CreateContextOnSameConnection();
             writer.Set<TEntity>().AddRange(list);
-            int count = await writer.SaveChangesAsync();
-            return count;
+            return await writer.SaveChangesAsync();
         }
 
         /// <summary>Saves the pending changes of the context (see UnitOfWorkEF.BulkSaveChanges).</summary>
