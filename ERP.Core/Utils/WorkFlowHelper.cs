@@ -228,7 +228,7 @@ namespace ERP.Core.DocumentProcessor
                 fechahora = DateTime.Now,
                 parametros = DatosExtraHelper.GetJson(configuracion),
             };
-            EntityMapper.Set(p, "estado", 0);
+            EntityMapper.Set(p, "estado", (int)EstadoProcesoSistema.INICIAL);
             EntityMapper.Set(p, "usuario", usuarioCreador);
             EntityMapper.Set(p, "tipo", configuracion.TipoId);
             return p;
