@@ -2,7 +2,7 @@
 // assembly only through a type, so each holds one internal marker class: the using directives resolve and
 // nothing is exposed. The importing files are listed above each one.
 
-// 016_ERPIntegration/inventdimcombinacion_synchronizer.cs, 016_ERPIntegration/pais_synchronizer.cs, 016_ERPIntegration/bodega_synchronizer.cs, 016_ERPIntegration/zona_synchronizer.cs, 016_ERPIntegration/precio_synchronizer.cs, 016_ERPIntegration/inventalmacen_synchronizer.cs, 016_ERPIntegration/tariva_synchronizer.cs, 016_ERPIntegration/ciudad_synchronizer.cs, 016_ERPIntegration/dpto_synchronizer.cs, 016_ERPIntegration/listprecio_synchronizer.cs, 016_ERPIntegration/presentacion_synchronizer.cs, 022_ERPIntegration/Vision/VisionIntegrationModel.5.cs
+// 016_ERPIntegration/inventdimcombinacion_synchronizer.cs, 016_ERPIntegration/pais_synchronizer.cs, 016_ERPIntegration/bodega_synchronizer.cs, 016_ERPIntegration/zona_synchronizer.cs, 016_ERPIntegration/precio_synchronizer.cs, 016_ERPIntegration/inventalmacen_synchronizer.cs, 016_ERPIntegration/tariva_synchronizer.cs, 016_ERPIntegration/ciudad_synchronizer.cs, 016_ERPIntegration/dpto_synchronizer.cs, 016_ERPIntegration/listprecio_synchronizer.cs, 016_ERPIntegration/presentacion_synchronizer.cs, 022_ERPIntegration/Vision/VisionIntegrationModel.TercerosClientes.cs
 namespace ERP.Enums
 {
     internal static class NamespaceMarker { }
@@ -14,7 +14,7 @@ namespace ERP.Exceptions
     internal static class NamespaceMarker { }
 }
 
-// 005_ERPSales/WMS/SalesOrderPickingFactory.cs, 010_ERPEB/Controllers/EcomercioRestController.cs, 010_ERPEB/Controllers/GeneralConfigParamsController.cs, 022_ERPIntegration/Vision/VisionIntegrationModel.2.cs
+// 005_ERPSales/WMS/SalesOrderPickingFactory.cs, 010_ERPEB/Controllers/EcomercioRestController.cs, 010_ERPEB/Controllers/GeneralConfigParamsController.cs, 022_ERPIntegration/Vision/VisionIntegrationModel.Articulos.cs
 namespace ERP.Entities.Enums
 {
     internal static class NamespaceMarker { }
@@ -68,7 +68,7 @@ namespace ERP.Constants.Productos
     internal static class NamespaceMarker { }
 }
 
-// 021_PritetraWelneDor/DocNomina.10.cs
+// 021_PritetraWelneDor/DocNomina.Eliminacion.cs
 namespace ERP.Constants.Payroll
 {
     internal static class NamespaceMarker { }
@@ -80,13 +80,13 @@ namespace ERP.Constants.Sales
     internal static class NamespaceMarker { }
 }
 
-// 021_PritetraWelneDor/ImpuFaventa.2.cs
+// 021_PritetraWelneDor/ImpuFaventa.RemisionDespacho.cs
 namespace ERP.Constants.Global
 {
     internal static class NamespaceMarker { }
 }
 
-// 021_PritetraWelneDor/ImpuFaventa.2.cs
+// 021_PritetraWelneDor/ImpuFaventa.RemisionDespacho.cs
 namespace ERP.Constants.Employee
 {
     internal static class NamespaceMarker { }

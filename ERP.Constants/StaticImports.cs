@@ -18,7 +18,7 @@ public static class Productionconstants
 {
 }
 
-/// <summary>Importada con <c>using static</c> por 021 FACTUREDPROG/BillingRedemptionLoyaltyProgramManager.3.cs.</summary>
+/// <summary>Importada con <c>using static</c> por 021 FACTUREDPROG/BillingRedemptionLoyaltyProgramManager.Process.cs.</summary>
 public static class Constants
 {
 }
