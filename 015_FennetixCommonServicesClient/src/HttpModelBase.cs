@@ -196,7 +196,7 @@ namespace Fennetix.Common.Services.Client
             {
                 // The body is read before EnsureSuccessStatusCode throws, because afterwards only
                 // the exception is left and the server's error text would be lost.
-                var rax = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                var contentResp = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 try
                 {
                     response.EnsureSuccessStatusCode();
@@ -205,7 +205,7 @@ namespace Fennetix.Common.Services.Client
                 {
                     // Callers get this text back through GetExceptionResponseContent or
                     // ExceptionHasResponseContent.
-                    ex.Data.Add(ResponseContent_Key, rax);
+                    ex.Data.Add(ResponseContent_Key, contentResp);
                     throw ex;
                 }
             }

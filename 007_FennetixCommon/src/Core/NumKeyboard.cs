@@ -217,10 +217,10 @@ namespace Fennetix.Common.Core
                 {
                     // Without decimals, one digit is dropped from the raw number, then grouping is
                     // reapplied. For example, 12,345 gives 1234, shown as "1,234".
-                    string dbl = num.ToString();
-                    dbl = dbl.Substring(0, dbl.Length - 1);
-                    decimal dblDbl = decimal.Parse(dbl);
-                    SetResult(dblDbl);
+                    string numText = num.ToString();
+                    numText = numText.Substring(0, numText.Length - 1);
+                    decimal shortenedNum = decimal.Parse(numText);
+                    SetResult(shortenedNum);
                 }
             }
             else

@@ -17,9 +17,9 @@ namespace Fennetix.Common.Core
 
             // GetManifestResourceStream returns null for an unknown name, and the StreamReader
             // constructor then throws ArgumentNullException.
-            using (Stream vios = typeInAssembly.Assembly.GetManifestResourceStream(docName))
+            using (Stream res = typeInAssembly.Assembly.GetManifestResourceStream(docName))
             {
-                using (StreamReader reader = new StreamReader(vios))
+                using (StreamReader reader = new StreamReader(res))
                 {
                     return XDocument.Load(reader);
                 }
