@@ -1,5 +1,5 @@
-// Namespaces that 010's files import and that hold nothing the files use (or hold only the types
-// written beside this file). Declared here so the given using lines stay as they are.
+// Namespaces that 010's files import and that hold nothing the files use (or hold only types
+// declared in 010 itself). Declared here so those using lines resolve.
 namespace ERP.DAL.Containers { }
 namespace ERP.DAL.Core.Helpers { }
 namespace ERP.DAL.Interfaces { }

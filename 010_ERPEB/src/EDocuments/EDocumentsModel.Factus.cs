@@ -5,7 +5,7 @@ using Fennetix.EDocuments.Entities.Client.Dian;
 namespace ERP.EB.EDocuments;
 
 /// <summary>
-/// The sending InvoiceWsClient calls for any electronic document, written from its callers
+/// The sending InvoiceWsClient calls for any electronic document
 /// (InvoiceWsClient.SendDocumentTmp, ModifyAndSendInvoices).
 /// </summary>
 public partial class EDocumentsModel

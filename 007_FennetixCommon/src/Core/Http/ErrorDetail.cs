@@ -5,8 +5,8 @@ using System.Text.Json.Serialization;
 namespace Fennetix.Common.Core.Http
 {
     /// <summary>
-    /// One entry of Error.Details (written for the build: Error.cs and 002's HttpModelBase use it
-    /// with Code and Message, e.g. one entry per problem+json validation message).
+    /// One entry of Error.Details (Error.cs and 002's HttpModelBase use it with Code and Message,
+    /// e.g. one entry per problem+json validation message).
     /// </summary>
     public class ErrorDetail
     {

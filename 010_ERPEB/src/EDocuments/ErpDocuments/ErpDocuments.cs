@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 
 namespace ERP.EB.EDocuments.ErpDocuments;
 
-// The ERP documents InvoiceTransform builds (written from its calls): each one is a 006 document
+// The ERP documents InvoiceTransform builds: each one is a 006 document
 // (Invoice or Note) filled from the document's electronic-billing result. They live in their own
 // namespace, imported only by InvoiceTransform, so that "Invoice" elsewhere in 010 and in 021 stays
 // 006's Invoice.
