@@ -27,8 +27,8 @@ public partial class EDocumentsModel
         if (!string.IsNullOrEmpty(actionCommand))
             uri += "?actionCommand=" + Uri.EscapeDataString(actionCommand);
 
-        var token = await GetAuthorizationToken(billingElectronicConnection);
+        await GetAuthorizationToken(billingElectronicConnection);
         // Posted as its runtime type, so the invoice's or the note's own fields are all sent.
-        return await PostAsync<SingleEDocumentResponse>(uri, (object)document);
+        return await PostAsync<SingleEDocumentResponse>(uri, document);
     }
 }

@@ -67,7 +67,7 @@ public partial class EDocumentsModel : BaseErpSecuredHttpModel
             throw new InvalidOperationException("No se proporcionó una Uri válida para el consumir el webservice");
         }
         var json = JsonConvert.SerializeObject(invoiceObj);
-        var token = await GetAuthorizationToken(billingElectronicConnection);
+        await GetAuthorizationToken(billingElectronicConnection);
         var invoiceResult = await PostAsync<SingleEDocumentResponse>(uri, invoiceObj);
         return invoiceResult;
     }
@@ -90,7 +90,7 @@ public partial class EDocumentsModel : BaseErpSecuredHttpModel
             throw new InvalidOperationException("No se proporcionó una Uri válida para el consumir el webservice");
         }
         var json = JsonConvert.SerializeObject(noteObj);
-        var token = await GetAuthorizationToken(billingElectronicConnection);
+        await GetAuthorizationToken(billingElectronicConnection);
         var noteResult = await PostAsync<SingleEDocumentResponse>(uri, noteObj);
         return noteResult;
     }
@@ -120,7 +120,7 @@ public partial class EDocumentsModel : BaseErpSecuredHttpModel
         {
             throw new InvalidOperationException("No se proporcionó una Uri válida para el consumir el webservice");
         }
-        var token = await GetAuthorizationToken(billingElectronicConnection);
+        await GetAuthorizationToken(billingElectronicConnection);
         var payrollResult = await PostAsync<SingleEDocumentResponse>(uri, payRollDocument);
         return payrollResult;
     }
@@ -153,7 +153,7 @@ public partial class EDocumentsModel : BaseErpSecuredHttpModel
         {
             throw new InvalidOperationException("No se proporcionó una Uri válida para el consumir el webservice");
         }
-        var token = await GetAuthorizationToken(billingElectronicConnection);
+        await GetAuthorizationToken(billingElectronicConnection);
         var payrollResult = await PostAsync<List<SingleEDocumentResponse>>(uri, payRollDocuments);
         return payrollResult;
     }
@@ -161,7 +161,7 @@ public partial class EDocumentsModel : BaseErpSecuredHttpModel
     public async Task<List<DianNumberingRangeResponse>> GetNumberingRange(ElectronicInvoicingConnection billingElectronicConnection)
     {
         var uri = "/api/Invoice/Dian/GetNumberingRangeEDocuments";
-        var token = await GetAuthorizationToken(billingElectronicConnection);
+        await GetAuthorizationToken(billingElectronicConnection);
         var result = await GetAsync<List<DianNumberingRangeResponse>>(uri);
         return result;
     }
@@ -169,7 +169,7 @@ public partial class EDocumentsModel : BaseErpSecuredHttpModel
     public async Task<List<SingleEDocumentResponse>> CheckAndUpdateStatus(List<DocumentElectronicBillingResult> documents, ElectronicInvoicingConnection billingElectronicConnection)
     {
         var uri = "/api/Invoice/Dian/FixAllDocumentStates";
-        var token = await GetAuthorizationToken(billingElectronicConnection);
+        await GetAuthorizationToken(billingElectronicConnection);
         // Only the Cufe of each document is posted, as a JSON array of strings in the same order
         // as the input list. An empty list posts an empty array.
         var result = await PostAsync<List<SingleEDocumentResponse>>(uri, documents.Select(x=> x.Cufe));
@@ -179,7 +179,7 @@ public partial class EDocumentsModel : BaseErpSecuredHttpModel
     {
         // The prefix is interpolated into the query string as given.
         var uri = $"/api/Invoice/Dian/SearchDocumentToUpdateStatus?prefix={prefix}&number={number}";
-        var token = await GetAuthorizationToken(billingElectronicConnection);
+        await GetAuthorizationToken(billingElectronicConnection);
         var result = await GetAsync<SingleEDocumentResponse>(uri);
         return result;
     }
