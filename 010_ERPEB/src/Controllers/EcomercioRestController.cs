@@ -116,7 +116,7 @@ namespace ERP.EB.Controllers
             catch (Exception ex)
             {
                 traceServices.TraceError("ExportEvo Export {@exMesagge}", ex.Message);
-                return StatusCode(500, ex.Message);
+                return StatusCode(StatusCodes.Status500InternalServerError, ex.Message);
             }
         }
 
@@ -135,7 +135,7 @@ namespace ERP.EB.Controllers
             {
 
                 traceServices.TraceError("ExportEvo Export {@exMesagge}", ex.Message);
-                return StatusCode(500, ex.Message);
+                return StatusCode(StatusCodes.Status500InternalServerError, ex.Message);
             }
         }
 
@@ -154,7 +154,7 @@ namespace ERP.EB.Controllers
             {
 
                 traceServices.TraceError("DescargarXMLPDFv2 Export {@exMesagge}", ex.Message);
-                return StatusCode(500, ex.Message);
+                return StatusCode(StatusCodes.Status500InternalServerError, ex.Message);
             }
         }
 

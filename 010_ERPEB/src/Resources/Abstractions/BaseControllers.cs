@@ -1,6 +1,7 @@
 using ERP.Core.LogFactory;
 using ERP.DAL.SP01Context;
 using ERP.ServiceHelper.Interfaces.Services;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -121,7 +122,7 @@ namespace ERP.EB.Resources.Abstractions
             catch (Exception ex)
             {
                 traceServices?.TraceError(ex.Message, ex);
-                return StatusCode(500, ex.Message);
+                return StatusCode(StatusCodes.Status500InternalServerError, ex.Message);
             }
         }
     }
@@ -192,7 +193,7 @@ namespace ERP.EB.Resources.Abstractions
             catch (Exception ex)
             {
                 traceServices?.TraceError("ExportEvo Export {@exMesagge}", ex.Message);
-                return Task.FromResult<IActionResult>(StatusCode(500, ex.Message));
+                return Task.FromResult<IActionResult>(StatusCode(StatusCodes.Status500InternalServerError, ex.Message));
             }
         }
 
