@@ -216,9 +216,9 @@ namespace ERP.EB.EDocuments
                     .Where(r => r.ContratoId == worker.ContratoId && $"{ClaseConceptoNomina.AuxilioDeTransporte.Codigo},{ClaseConceptoNomina.ViaticosSalario.Codigo}, {ClaseConceptoNomina.ViaticosNoSalario.Codigo}".Contains(r.ClaseConcepto))
                     .Select(r => new PayRollTransport()
                     {
-                        TransportationAid = r.ClaseConcepto == ClaseConceptoNomina.AuxilioDeTransporte.Codigo ? Math.Round(r.Valor, 2) : (decimal)0,
-                        ViaticsMaintenanceAccommodationSalary = r.ClaseConcepto == ClaseConceptoNomina.ViaticosSalario.Codigo ? Math.Round(r.Valor, 2) : (decimal)0,
-                        ViaticsMaintenanceNonSalaryAccommodationSalary = r.ClaseConcepto == ClaseConceptoNomina.ViaticosNoSalario.Codigo ? Math.Round(r.Valor, 2) : (decimal)0,
+                        TransportationAid = r.ClaseConcepto == ClaseConceptoNomina.AuxilioDeTransporte.Codigo ? Math.Round(r.Valor, 2) : 0,
+                        ViaticsMaintenanceAccommodationSalary = r.ClaseConcepto == ClaseConceptoNomina.ViaticosSalario.Codigo ? Math.Round(r.Valor, 2) : 0,
+                        ViaticsMaintenanceNonSalaryAccommodationSalary = r.ClaseConcepto == ClaseConceptoNomina.ViaticosNoSalario.Codigo ? Math.Round(r.Valor, 2) : 0,
                     }).ToList();
 
                 payRollDocument.Accruals.PayRollDayOverTime = nominaDTO.ItnomiForElectronicPayRollResults

@@ -121,7 +121,7 @@ namespace Fennetix.Common.Core.Extensions
         }
 
         public EnumItemData(TEnum e)
-            : base((object)e)
+            : base(e)
         {
             EnumId = e;
         }
