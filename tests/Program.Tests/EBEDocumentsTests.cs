@@ -22,7 +22,7 @@ namespace Program.Tests;
 
 using Invoice = Fennetix.EDocuments.Entities.Client.Invoice;
 
-// E1–E3: the e-invoice clients of 010 against a local HTTP listener on 127.0.0.1 that stands in
+// The e-invoice clients of 010 against a local HTTP listener on 127.0.0.1 that stands in
 // for the providers (token server, e-documents API, Obvifen API, IxmeRel SOAP service). Each test
 // checks what the client sent (JSON, headers, SOAP text) and what it read back.
 // One collection with EBTransformsTests: both point the shared BaseErpSecuredHttpModel.AuthorityUrls at their own listener.

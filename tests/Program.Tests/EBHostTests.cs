@@ -48,7 +48,7 @@ public sealed class EBHostFixture : IAsyncLifetime
     }
 }
 
-// E4–E8: one request that goes through each controller of 010 and one its code rejects, through
+// One request that goes through each controller of 010 and one its code rejects, through
 // the started host.
 public class EBHostTests : IClassFixture<EBHostFixture>
 {

@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Program.Tests;
 
-// E1–E3 from the ERP document on the SQLite stand-in: the repository reads the sales document with its
+// The e-invoice sends from the ERP document on the SQLite stand-in: the repository reads the sales document with its
 // party, lines, payments and taxes (ReadDocumentForElectronicBilling), the transforms turn it into the
 // provider's document, the client sends it to a local listener standing in for the e-documents service,
 // and the answer's status is written back to the document.

@@ -6,7 +6,7 @@ using Fennetix.Common.Core.Linq;
 
 namespace Program.Tests;
 
-// L6: common helpers of 007: text wrapping, composed predicates, periods, the numeric keypad.
+// Common helpers of 007: text wrapping, composed predicates, periods, the numeric keypad.
 public class LibCommonHelpersTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using EF = Fennetix.Common.Data.EntityFramework;
 
 namespace Program.Tests;
 
-// L8: EF repositories and unit of work saving and reading on SQLite (018, and 019, the older copy).
+// EF repositories and unit of work saving and reading on SQLite (018, and 019, the older copy).
 public class LibDataTests : IDisposable
 {
     public class Article

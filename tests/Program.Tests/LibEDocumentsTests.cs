@@ -4,7 +4,7 @@ using Fennetix.EDocuments.Constants.DianUbl;
 
 namespace Program.Tests;
 
-// L5: DIAN code converters and the localized names of the e-document constants (009).
+// DIAN code converters and the localized names of the e-document constants (009).
 public class LibEDocumentsTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using Fennetix.Common.DataIO.Excel.Attributes;
 
 namespace Program.Tests;
 
-// L1: ExcelFileManager writes a list to a sheet and reads it back, reporting the rows that break
+// ExcelFileManager writes a list to a sheet and reads it back, reporting the rows that break
 // the column rules (NotNull) and the DTO's DataAnnotations.
 public class LibExcelTests
 {

@@ -2,7 +2,7 @@ using Fennetix.Common.Serialization;
 
 namespace Program.Tests;
 
-// L4: JSON and GZip (004), XML and clone (007).
+// JSON and GZip (004), XML and clone (007).
 public class LibSerializationTests
 {
     public class Invoice

@@ -2,7 +2,7 @@ using Fennetix.Common.Synchronization;
 
 namespace Program.Tests;
 
-// L3: a synchronizer manager runs its synchronizers first-of-all first, then long-running, then
+// A synchronizer manager runs its synchronizers first-of-all first, then long-running, then
 // the rest, and retries the ones that did not complete.
 public class LibSynchronizationTests
 {

@@ -6,7 +6,7 @@ using Fennetix.Common.WebApi.Client.Exceptions;
 
 namespace Program.Tests;
 
-// L2: HttpModelBase (002) against a local HTTP listener on 127.0.0.1: JSON in and out, and failed
+// HttpModelBase (002) against a local HTTP listener on 127.0.0.1: JSON in and out, and failed
 // replies turned into ServiceException.
 public class LibWebApiClientTests : IDisposable
 {
