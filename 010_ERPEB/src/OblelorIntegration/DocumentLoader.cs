@@ -501,7 +501,7 @@ namespace ERP.EB.OblelorIntegration
 
             // The credit line (tipo 1) with the longest term decides the due date. A cash-only
             // invoice with exactly one payment line is sent as form "1".
-            var itFp = docDTO.ItFpagoForElectronicBillingResults.Where(itFP => itFP.tipo == 1).OrderByDescending(itFP => itFP.Plazo).FirstOrDefault();
+            var itFp = docDTO.ItFpagoForElectronicBillingResults.Where(itFP => itFP.tipo == (int)TipoFormaPago.Credito).OrderByDescending(itFP => itFP.Plazo).FirstOrDefault();
             if (itFp == null && factura.FormasDePago.Count == 1)
             {
                 factura.Encabezado.FormaPago = "1";
