@@ -1,8 +1,0 @@
-using ERP.Core;
-
-namespace Pritetra.WelneDor
-{
-    public partial class DocNotinv : DocumentBuilderItartBase
-    {
-    }
-}
