@@ -146,7 +146,7 @@ public partial class SupplierPuchasingManager : BindableBase
 
     /// <summary>
     /// Suggested order from the sales rotation (minimum replenishment, budget and production plan
-    /// methods): the suggestion routine of SupplierPuchasingManager.3.cs, named BtnSugerirPedido
+    /// methods): the suggestion routine of SupplierPuchasingManager.SugerirPedido.cs, named BtnSugerirPedido
     /// after the screen button that ran it.
     /// </summary>
     public Task CrearPedidoAProveedorDesdeRotacionVentas() => BtnSugerirPedido();
