@@ -11,7 +11,7 @@ using Pritetra.WelneDor.FACTUREDPROG;
 namespace Program.Tests;
 
 /// <summary>
-/// 021 loyalty redemption billing (W13) from a process where nothing has loaded the sales layer (ERP.Sales) yet:
+/// 021 loyalty redemption billing from a process where nothing has loaded the sales layer (ERP.Sales) yet:
 /// the pre-invoice of an order is calculated by the sales document the sales layer provides and saved.
 /// </summary>
 public class WelneDorLoyaltyBillingTests : IDisposable

@@ -10,17 +10,17 @@ using Pritetra.WelneDor;
 namespace Program.Tests;
 
 /// <summary>
-/// Payroll (job W6) and commissions (job W18) of 021 on the SQLite stand-in of the ERP database.
-/// W6: the company's payroll is seeded in its tables (contract, salary history, funds, period, formulas,
+/// Payroll and commissions of 021 on the SQLite stand-in of the ERP database.
+/// Payroll: the company's payroll is seeded in its tables (contract, salary history, funds, period, formulas,
 /// concepts, fixed concepts, novelties, withholding tables); DocNominaFactory builds the half-month
 /// document and loads its environment from them in a fresh unit of work, PreLiquidarContratos adds the
 /// lines of the fixed concepts and novelties, LiquidarConceptos works out each line with the concept
 /// formulas, which FuncionNomi's system variables feed (basic salary, period and shift hours, unpaid
 /// leave, the transport aid and its limit of two minimum salaries), and the income tax by procedure 1
 /// (UVT brackets); the document is saved through DocSaveManager.
-/// W18: the commission rules are read by Comisiones, checked against a sale and each rule's formula is
+/// Commissions: the commission rules are read by Comisiones, checked against a sale and each rule's formula is
 /// worked out by FormulaComisionUtil with FuncionComi's variables.
-/// W6 also: CalculadoraRetencionEmpleados' fixed-rate procedure of 2016 reads the employee's payroll data
+/// Withholding: CalculadoraRetencionEmpleados' fixed-rate procedure of 2016 reads the employee's payroll data
 /// (lines, limits, UVT, rates, codes, deductions) and clears only his monthly results of the application window.
 /// Hand-worked figures: salary 2,000,000 a month, 240 hours a month, 8-hour shifts, a 15-day
 /// period (120 hours), minimum salary 1,300,000, transport aid 162,000 a month, health and pension
@@ -176,7 +176,7 @@ public class WelneDorPayrollTests : IDisposable
             Assert.Equal(9, uow.DC.formula.Count());   // the concepts' formulas were not inserted again
         }
 
-        // W3: its posting reads its lines, none from a novelty, and goes on to the procedure GetNomiResuLiquidaNomina
+        // Its posting reads its lines, none from a novelty, and goes on to the procedure GetNomiResuLiquidaNomina
         using (var uow = NewUnitOfWork())
         {
             var error = Assert.ThrowsAny<SqliteException>(() => contabUtil.Imputar(id, ClasesComprobante.Nomina.Codigo, true, NewUnitOfWork, uow));
@@ -408,7 +408,7 @@ public class WelneDorPayrollTests : IDisposable
         Assert.Equal((50000m, 0m), asientos.Where(a => a.cuentaID == "261005").Select(a => (a.debito, a.credito)).Single());
     }
 
-    // ---------------------------------------------------------------- W18: commissions
+    // ---------------------------------------------------------------- commissions
 
     [Fact]
     public void Salesperson_commission_on_collections_comes_from_the_rule_formula()

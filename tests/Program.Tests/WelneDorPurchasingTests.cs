@@ -14,13 +14,13 @@ using Pritetra.WelneDor.ViewModels;
 namespace Program.Tests;
 
 /// <summary>
-/// 021 Pritetra.WelneDor dispatch, purchasing, receipt and WMS jobs (W8-W11) on the SQLite stand-in of the
+/// 021 Pritetra.WelneDor dispatch, purchasing, receipt and WMS processes on the SQLite stand-in of the
 /// ERP database: a supplier order suggested from the pending customer orders and split into purchase-order
 /// drafts per supplier and warehouse, a draft generated as the supplier's purchase order, a purchase order
 /// received into a purchase, the received remissions of a supplier loaded to be invoiced, the confirmed
 /// purchase-order records of the WMS taken in as a purchase of the received quantities, and an order
 /// dispatched into its invoice (up to the invoice type; the save runs the document process queue). Where the
-/// job then reaches T-SQL the stand-in does not run (the process scheduler's claim, UPDATE dbo.proceso), the test checks
+/// process then reaches T-SQL the stand-in does not run (the process scheduler's claim, UPDATE dbo.proceso), the test checks
 /// what was done before.
 /// </summary>
 public class WelneDorPurchasingTests : IDisposable
