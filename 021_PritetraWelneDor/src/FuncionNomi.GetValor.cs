@@ -1106,7 +1106,7 @@ namespace Pritetra.WelneDor
                     }
                     else if (nombre == SalarioAcumuladoMes.Nombre)
                     {
-                        var lss = info.ItnomiMesContratoSinDocActualDTO
+                        var itemsSalario = info.ItnomiMesContratoSinDocActualDTO
                             .Where(t => info.UoW.ConceptoNominaRepo.ClasesConceptoNomiSalario.Contains(t.clasecn)).ToList();
 
                         // The contract type is compared as the trimmed text form of the enum
@@ -1117,7 +1117,7 @@ namespace Pritetra.WelneDor
                         // Consolidation documents and null values contribute 0. Vacation items of
                         // integral-aprendiz contracts count at 70%, so 1,000,000 contributes
                         // 700,000. Every other salary-class item counts in full.
-                        retorno = lss.Sum(t => (t.valor == null
+                        retorno = itemsSalario.Sum(t => (t.valor == null
                                 || t.subtipodoc == SubTiposNomina.ConsolidarPrestaciones.Codigo
                                 ) ? 0 :
 
@@ -1132,11 +1132,11 @@ namespace Pritetra.WelneDor
                     {
                         // 1 when an earlier document of the month already carries a commission
                         // item.
-                        var lss = info.ItnomiMesContratoSinDocActualDTO
+                        var hayComisiones = info.ItnomiMesContratoSinDocActualDTO
                             .Where(t => info.UoW.ConceptoNominaRepo.ClasesConceptoNomiSalario.Contains(t.clasecn)).ToList()
                             .Where(t => t.clasecn == ClaseConceptoNomina.Comisiones.Codigo).Any();
 
-                        if (lss)
+                        if (hayComisiones)
                         {
                             retorno = 1;
 
@@ -1149,12 +1149,12 @@ namespace Pritetra.WelneDor
 
                     else if (nombre == FactorPrestacionalAcumuladoMes.Nombre)
                     {
-                        var lss = info.ItnomiMesContratoSinDocActualDTO
+                        var itemsFactorPrestacional = info.ItnomiMesContratoSinDocActualDTO
                             .Where(t => t.clasecn == ClaseConceptoNomina.FactorPrestacional.Codigo).ToList();
 
 
                         // Same exclusions as the salary total, with no percentage adjustment.
-                        retorno = lss.Sum(t => (t.valor == null
+                        retorno = itemsFactorPrestacional.Sum(t => (t.valor == null
                                 || t.subtipodoc == SubTiposNomina.ConsolidarPrestaciones.Codigo
                                 ) ? 0 :
 
@@ -1172,12 +1172,12 @@ namespace Pritetra.WelneDor
                     else if (nombre == AcumulaFondoSolidaridadPensional.Nombre)
                     {
 
-                        var lss = info.ItnomiMesContratoSinDocActualDTO
+                        var itemsFondoSolidaridad = info.ItnomiMesContratoSinDocActualDTO
                        .Where(t => t.clasecn == ClaseConceptoNomina.FondoSolidaridadPensional.Codigo).ToList();
                         // Consolidation documents and null values contribute 0 to the month's
                         // solidarity-fund total.
                         var tdCP = (string)SubTiposNomina.ConsolidarPrestaciones.Codigo;
-                        retorno = lss.Sum(t => (t.valor == null
+                        retorno = itemsFondoSolidaridad.Sum(t => (t.valor == null
                             || t.subtipodoc == tdCP
                             ) ? 0 :
 

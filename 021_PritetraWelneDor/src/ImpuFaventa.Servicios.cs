@@ -90,7 +90,7 @@ namespace Pritetra.WelneDor
                 }
             }
 
-            var tiposIngrevev = dc.ctasingredev.Select(cingv => cingv).ToList();
+            var ctasIngresoDevolucion = dc.ctasingredev.Select(cingv => cingv).ToList();
             #region Agrupar valores por rubro
             // Resolves income and returns accounts per item in two levels: a mapping for the
             // item's account group plus its VAT rate wins over the group's generic mapping
@@ -98,13 +98,13 @@ namespace Pritetra.WelneDor
             // are rejected below. Items are then summed per cost center and account pair.
             var items = (from it in docResult.ItartsForContabResults
                          select new { it, grupcta = it.GrupoCtasResult })
-                         .GroupJoin(tiposIngrevev.Where(p => p.tarivaID == null),
+                         .GroupJoin(ctasIngresoDevolucion.Where(p => p.tarivaID == null),
                          a => a.grupcta.id,
                          ctaingredev0 => ctaingredev0.grupoctasID,
                          (a, GroupCtaIngredev0) => new { a, GroupCtaIngredev0 })
                         .SelectMany(a => a.GroupCtaIngredev0.DefaultIfEmpty(),
                                    (a, DiosCtaIngreDev0) => new { a, DiosCtaIngreDev0 })
-                        .GroupJoin(tiposIngrevev, o => new
+                        .GroupJoin(ctasIngresoDevolucion, o => new
                         {
                             grupoctasID = o.a.a.grupcta.id,
                             tarivaID = o.a.a.it.TarIvaID

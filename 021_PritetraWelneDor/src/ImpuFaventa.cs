@@ -199,7 +199,7 @@ namespace Pritetra.WelneDor
                     //a una primera agrupacion basada en 'resultado', se le agrega la agrupacion basada en compleatar manualmente los strings, y realizando una lógica
                     //similar a la acumulativa T-SQL. se parte de la premisa de: "Cuento cuentas de devolución y venta que compartan el mismo TarIvaID y hereden alguna cualidad
                     //de GrupoCtasID ó GrupoCtasID_0(en caso de ser la primera agrupación)
-                    var morecomplicatedresult = docResult.ItartsForContabResults
+                    var totalesPorCuenta = docResult.ItartsForContabResults
                         .Select(it => new { it, grupcta = it.GrupoCtasResult })
                         .GroupJoin(preRes.Where(p => p.TarIvaID == null), a => a.grupcta.id, ctaingredev0 => ctaingredev0.GrupoCtasID, (a, GroupCtaIngredev0) => new { a, GroupCtaIngredev0 })
                         .SelectMany(t => t.GroupCtaIngredev0.DefaultIfEmpty(), (a, DiosCtaIngreDev0) => new { a, DiosCtaIngreDev0 })
@@ -221,7 +221,7 @@ namespace Pritetra.WelneDor
 
                     // Groups whose total is zero produce no line. A missing account is caught
                     // further down only for groups that do post.
-                    foreach (var t_it_grupcta in morecomplicatedresult.ToList())
+                    foreach (var t_it_grupcta in totalesPorCuenta.ToList())
                     {
                         if (t_it_grupcta.sumVrTotal != 0)
                         {
@@ -679,22 +679,22 @@ namespace Pritetra.WelneDor
                         // rate must match. Zero or more than one match stops the posting.
                         if (empresa_q.perjuridica && docResult.ImptoTarResult.TareteCreePorcent.HasValue)
                         {
-                            var algo = dc.tarete.Where(tar => tar.claseimpuesto == 5 && tar.tiporetencion == 1 && tar.porcentaje == docResult.ImptoTarResult.TareteCreePorcent).Select(tar => new { tar.cuentaID, tar.porcentaje }).ToList();
+                            var tarifasCree = dc.tarete.Where(tar => tar.claseimpuesto == 5 && tar.tiporetencion == 1 && tar.porcentaje == docResult.ImptoTarResult.TareteCreePorcent).Select(tar => new { tar.cuentaID, tar.porcentaje }).ToList();
 
-                            if (!algo.Any())
+                            if (!tarifasCree.Any())
                             {
                                 throw new ApplicationException($"No se encontró la tarifa de CREE con el %{ docResult.ImptoTarResult.TareteCreePorcent }  de tipo 'por pagar' para la autoretención");
                             }
-                            else if (algo.Count > 1)
+                            else if (tarifasCree.Count > 1)
                             {
                                 throw new ApplicationException($"Se encontró mas de una tarifa CREE %{ docResult.ImptoTarResult.TareteCreePorcent } de tipo 'por pagar' para la autoretención. Vaya al catalogo de impuestos, y elimine la repetida.");
                             }
 
-                            var aw = algo.Single();
+                            var tarifaCree = tarifasCree.Single();
 
                             itcontab r3_otro = new itcontab();
-                            r3_otro.detalle = $"A.RTE RENTA ESPC {aw.porcentaje.ToString("#,0.##")}%";
-                            r3_otro.cuentaID = aw.cuentaID;
+                            r3_otro.detalle = $"A.RTE RENTA ESPC {tarifaCree.porcentaje.ToString("#,0.##")}%";
+                            r3_otro.cuentaID = tarifaCree.cuentaID;
                             if (claseComp == ClaseComprobanteEnum.NotaCredito || claseComp == ClaseComprobanteEnum.NotaCreditoProveedor)
                             {
                                 r3_otro.debito = docResult.ImptoTarResult.VrReteCree;

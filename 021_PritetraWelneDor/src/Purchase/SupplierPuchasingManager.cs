@@ -542,10 +542,10 @@ namespace Pritetra.WelneDor.Purchase
 
                     // Sumatoria de cantidad en ordenes de compra o facturas o remisiones
                     // de un pedido de cliente a un pedido a proveedor
-                    var ultSia = pedidosProvRelacion.Sum(x => (x.cantidad - x.cantidadfacturada));
+                    var cantidadEnPedidosProv = pedidosProvRelacion.Sum(x => (x.cantidad - x.cantidadfacturada));
 
                     // Muestra las cantidades pendientes.
-                    cantidadpedida = cantidadpedida - ultSia;
+                    cantidadpedida = cantidadpedida - cantidadEnPedidosProv;
 
                     // Solo si cantidad es mayor a 0 dejamos q se tenga en cuenta.
                     if (cantidadpedida > 0)
