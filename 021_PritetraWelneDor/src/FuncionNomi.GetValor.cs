@@ -1176,7 +1176,7 @@ namespace Pritetra.WelneDor
                        .Where(t => t.clasecn == ClaseConceptoNomina.FondoSolidaridadPensional.Codigo).ToList();
                         // Consolidation documents and null values contribute 0 to the month's
                         // solidarity-fund total.
-                        var tdCP = (string)SubTiposNomina.ConsolidarPrestaciones.Codigo;
+                        var tdCP = SubTiposNomina.ConsolidarPrestaciones.Codigo;
                         retorno = itemsFondoSolidaridad.Sum(t => (t.valor == null
                             || t.subtipodoc == tdCP
                             ) ? 0 :
@@ -1773,10 +1773,9 @@ namespace Pritetra.WelneDor
                                     TotalComisiones = info.resulcomiDTO.Where(comi => comi.resulcomi.terceroID == terID || comi.idpadre == terID).Sum(comi => comi.resulcomi.vrcomision);
 
 
-                                    var ddssss = TotalComisiones;
-                                    if (ddssss > 0)
+                                    if (TotalComisiones > 0)
                                     {
-                                        retorno = ddssss;
+                                        retorno = TotalComisiones;
                                     }
                                     else
                                     {

@@ -272,7 +272,7 @@ namespace Pritetra.WelneDor
                     {
                         var tareCree = dc.tarete.Where(tar => tar.claseimpuesto == 5
                          && tar.tiporetencion == 1
-                         && tar.porcentaje == (decimal?)docResult.ImptoTarResult.TareteCreePorcent
+                         && tar.porcentaje == docResult.ImptoTarResult.TareteCreePorcent
                       ).Select(tar => new { tar.cuentaID, tar.porcentaje }).ToList();
                         if (!tareCree.Any())
                         {
