@@ -16,8 +16,8 @@ namespace Pritetra.WelneDor
         public void ValidarExistenciaSalidaInventarioYCorregir(string areadatosID = null)
         {
             try {
-                // Only lines with tipoit 0 take part in the check.
-                var itarts = Itarts.Where(t => t.tipoit == 0).ToList();
+                // Only Normal lines take part in the check.
+                var itarts = Itarts.Where(t => t.tipoit == (int)ItemType.Normal).ToList();
 
                 string articulosID = string.Join(",", itarts.Select(it => it.articuloID).ToArray());
                 string bodegasIDs = string.Join(",", itarts.Select(it => it.bodegaID).ToArray());

@@ -78,9 +78,9 @@ namespace Pritetra.WelneDor.FACTUREDPROG
 
             foreach (var itPed in itPeds)
             {
-                // Lines of type 1 get no cost recalculation but still go through the price pass
+                // Parent (kit) lines get no cost recalculation but still go through the price pass
                 // below.
-                if (itPed.tipoit == 1)
+                if (itPed.tipoit == (int)TipoItart.PADRE)
                 {
                     continue;
                 }
