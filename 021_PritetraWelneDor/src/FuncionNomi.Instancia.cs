@@ -27,10 +27,10 @@ namespace Pritetra.WelneDor
         {
             Año = info.periodonomiDTO.fechainicio.Year;
 
-            Perini = new DateTime(Convert.ToInt32(Año.ToString()), Convert.ToInt32("01"), Convert.ToInt32("01"));
-            Perfin = new DateTime(Convert.ToInt32(Año.ToString()), Convert.ToInt32("12"), Convert.ToInt32("31"));
-            fechaprima = new DateTime(Convert.ToInt32(Año.ToString()), Convert.ToInt32("07"), Convert.ToInt32("01"));
-            FechaConsol = new DateTime(Convert.ToInt32(Año.ToString()), Convert.ToInt32("12"), Convert.ToInt32("30"));
+            Perini = new DateTime(Año.Value, 1, 1);
+            Perfin = new DateTime(Año.Value, 12, 31);
+            fechaprima = new DateTime(Año.Value, 7, 1);
+            FechaConsol = new DateTime(Año.Value, 12, 30);
             // With MesesPromediar 3 and year 2024, the window starts 2024-09-30; AddMonths clamps
             // to month end.
             fechaprom = Perfin.AddMonths(-info.MesesPromediar);
