@@ -8,7 +8,7 @@ namespace ERP.Integration.EntitiesTrack
     public class gsrelacionobjetoservicioTrack : gsrelacionobjetoservicio
     {
         /// <summary>
-        /// The downloaded service order this line belongs to (AXIntegrationModel.11 sets it), as
+        /// The downloaded service order this line belongs to (AXIntegrationModel.ServiceOrderTableSync.cs sets it), as
         /// gsitpedidoservicioTrack carries its order; it hides the entity's text member of the same name.
         /// </summary>
         public virtual new gspedidoservicioTrack gspedidoservicioTrack { get; set; }

@@ -10,7 +10,7 @@ namespace ERP.Integration.DynamicsAX
 
     /// <summary>
     /// Members that UpdateAllServiceOrderServicesPendingInAX (AXIntegrationModel.cs) and
-    /// UpdateServiceOrderIsIntegrated (AXIntegrationModel.13.cs) call and that no piece of the class held,
+    /// UpdateServiceOrderIsIntegrated (AXIntegrationModel.ServiceTaskAndIntegratedFlag.cs) call and that no piece of the class held,
     /// written from those callers and from UpdateServiceOrderWithAifDocumentService, which reads the order
     /// lines and repair lines with the navigations loaded here.
     /// </summary>

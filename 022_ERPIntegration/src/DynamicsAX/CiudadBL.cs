@@ -1,7 +1,7 @@
 namespace ERP.Integration.DynamicsAX
 {
     /// <summary>
-    /// A city as synchronizeDirectionLogistic (AXIntegrationModel.6.cs) matches addresses to it: the AX record id of
+    /// A city as synchronizeDirectionLogistic (AXIntegrationModel.RowMapping.cs) matches addresses to it: the AX record id of
     /// the city (CITYRECID of an address) and the local city code the address takes. It stood nowhere; these are the
     /// members that caller reads.
     /// </summary>

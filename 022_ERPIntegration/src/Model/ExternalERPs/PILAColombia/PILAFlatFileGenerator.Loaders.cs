@@ -11,8 +11,8 @@ using Microsoft.EntityFrameworkCore;
 namespace ERP.Integration.Model.ExternalERPs.PILAColombia
 {
     /// <summary>
-    /// Members that GetDatosParaPlanoAportes (PILAFlatFileGenerator.2.cs) and ProcesoGenerarPlano
-    /// (PILAFlatFileGenerator.3.cs) call and that no piece of the class held, written from those callers: they
+    /// Members that GetDatosParaPlanoAportes (PILAFlatFileGenerator.PlanoDetalle.cs) and ProcesoGenerarPlano
+    /// (PILAFlatFileGenerator.ProcesoGenerarPlano.cs) call and that no piece of the class held, written from those callers: they
     /// load the payroll lines of the period into the fields the plan generator reads.
     /// </summary>
     public partial class PILAFlatFileGenerator
