@@ -1,5 +1,5 @@
 // Stands in for the TryParse<T>() value-conversion extension of the Fennetix.Common.Extensions library, which
-// no part holds; written from its callers (DynamicsAX/AXIntegrationModel.ServiceObjectsAndOrders.cs reads AX query fields with it).
+// no part holds; DynamicsAX/AXIntegrationModel.ServiceObjectsAndOrders.cs reads AX query fields with it.
 using System;
 using System.Globalization;
 

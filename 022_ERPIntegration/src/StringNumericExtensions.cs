@@ -1,5 +1,5 @@
 // Stands in for the IsNumeric() string extension of the Fennetix.Common.Core library that no part holds;
-// written from its caller (WoocommerceSync/articulo_synchronizer.cs picks the brands whose code is a number).
+// WoocommerceSync/articulo_synchronizer.cs picks with it the brands whose code is a number.
 using System.Globalization;
 
 namespace Fennetix.Common.Core

@@ -1,6 +1,5 @@
-// Added to part 016 (not in the given files): members of IntegrationModelBase that its models call
-// through base (005 POSIntegrationModel.2.cs): GetRemoteGenerics and GetIdsForDelete, written from those
-// callers and from POSIntegrationModel.GetRemoteGenerics / the __trackentitiesdeleted reads beside them.
+// Members of IntegrationModelBase that its models call through base (005 POSIntegrationModel):
+// GetRemoteGenerics and GetIdsForDelete.
 using ERP.DAL.Core;
 using Fennetix.Common.Serialization;
 using Microsoft.EntityFrameworkCore;

@@ -6,7 +6,7 @@ namespace ERP.Integration.Cafe
 {
     /// <summary>
     /// Reading of FoxPro result rows that CafeIntegrationModel calls beside the one-argument GetAs/GetAsString of
-    /// ERP.Entities.Helpers and that stood nowhere: a column read with a fallback value, and a column that may be
+    /// ERP.Entities.Helpers: a column read with a fallback value, and a column that may be
     /// missing from the query (TryGetAs). Converted as the one-argument readers convert (blank text and DBNull
     /// count as no value; FoxPro logicals .T./T/1 read as true).
     /// </summary>

@@ -1,8 +1,8 @@
 namespace ERP.Integration.CafeSync
 {
     /// <summary>
-    /// Error log that LocalSyncs (grupo_synchronizer) writes its synchronization failures to as Trace.Error; it
-    /// stood nowhere. The message goes to the trace listeners as an error, as the other synchronizers log theirs.
+    /// Error log that LocalSyncs (grupo_synchronizer) writes its synchronization failures to as Trace.Error.
+    /// The message goes to the trace listeners as an error, as the other synchronizers log theirs.
     /// </summary>
     internal static class Trace
     {

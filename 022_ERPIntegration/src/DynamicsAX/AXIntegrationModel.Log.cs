@@ -6,8 +6,8 @@ namespace ERP.Integration.DynamicsAX
     public partial class AXIntegrationModel : IntegrationModelBase
     {
         /// <summary>
-        /// Log that Get_gscondicion (AXIntegrationModel.BaseTablesAndItemRequests.cs) writes to when the service leaves a table out; it stood
-        /// nowhere. Errors go to the trace listeners, as the other integration models write their log.
+        /// Log that Get_gscondicion (AXIntegrationModel.BaseTablesAndItemRequests.cs) writes to when the service leaves a table out.
+        /// Errors go to the trace listeners, as the other integration models write their log.
         /// </summary>
         private static readonly AxLog _log = new AxLog();
 

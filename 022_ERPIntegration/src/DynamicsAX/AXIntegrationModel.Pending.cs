@@ -10,9 +10,9 @@ namespace ERP.Integration.DynamicsAX
 
     /// <summary>
     /// Members that UpdateAllServiceOrderServicesPendingInAX (AXIntegrationModel.cs) and
-    /// UpdateServiceOrderIsIntegrated (AXIntegrationModel.ServiceTaskAndIntegratedFlag.cs) call and that no piece of the class held,
-    /// written from those callers and from UpdateServiceOrderWithAifDocumentService, which reads the order
-    /// lines and repair lines with the navigations loaded here.
+    /// UpdateServiceOrderIsIntegrated (AXIntegrationModel.ServiceTaskAndIntegratedFlag.cs) call;
+    /// UpdateServiceOrderWithAifDocumentService reads the order lines and repair lines with the navigations
+    /// loaded here.
     /// </summary>
     public partial class AXIntegrationModel : IntegrationModelBase
     {

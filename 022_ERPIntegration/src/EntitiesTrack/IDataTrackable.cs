@@ -2,7 +2,7 @@ namespace ERP.Integration.EntitiesTrack
 {
     /// <summary>
     /// Marks a track class whose rows are tracked remote data (tmpArtSustitutoTrack, tmpCarteraTrack implement
-    /// it); it stood nowhere in the parts and no member of it is called, so it declares none.
+    /// it); no member of it is called, so it declares none.
     /// </summary>
     public interface IDataTrackable
     {

@@ -10,9 +10,8 @@ using FileHelpers;
 namespace ERP.Integration.Vision
 {
     /// <summary>
-    /// Readers that GetRemoteTable (VisionIntegrationModel.cs) calls and that no piece of the class held
-    /// (GetTervend, GetDocumento, GetTmpArtSustituto, GetTmpCartera, GetTmpInventario, GetTmpTercero),
-    /// written from that caller, the synchronizers that consume them and the readers beside them: each reads
+    /// Readers that GetRemoteTable (VisionIntegrationModel.cs) calls
+    /// (GetTervend, GetDocumento, GetTmpArtSustituto, GetTmpCartera, GetTmpInventario, GetTmpTercero): each reads
     /// one of the Vision flat files in PathFile with FileHelpers and maps its rows to the track type.
     /// </summary>
     public partial class VisionIntegrationModel : IntegrationModelBase

@@ -13,8 +13,8 @@ namespace ERP.Integration.WoocommerceSync
     {
         /// <summary>
         /// Creates locally the variant articles of a shop product from the combinations of its variation
-        /// attributes (written from its caller in fnDescargarArticulosVariantesDesdeWoocommerce, which runs it
-        /// instead of reading the shop's variations, and from fnCrearArticuloVariante beside it): one article per
+        /// attributes (its caller fnDescargarArticulosVariantesDesdeWoocommerce runs it instead of reading the
+        /// shop's variations): one article per
         /// combination of options, coded parent code + "-" + options (for example "CAM01-ROJO-M"), copied from the
         /// parent with the options appended to its detail; codes already present are skipped.
         /// </summary>

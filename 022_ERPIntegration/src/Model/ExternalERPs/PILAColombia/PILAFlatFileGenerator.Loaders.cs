@@ -12,8 +12,7 @@ namespace ERP.Integration.Model.ExternalERPs.PILAColombia
 {
     /// <summary>
     /// Members that GetDatosParaPlanoAportes (PILAFlatFileGenerator.PlanoDetalle.cs) and ProcesoGenerarPlano
-    /// (PILAFlatFileGenerator.ProcesoGenerarPlano.cs) call and that no piece of the class held, written from those callers: they
-    /// load the payroll lines of the period into the fields the plan generator reads.
+    /// (PILAFlatFileGenerator.ProcesoGenerarPlano.cs) call: they load the payroll lines of the period into the fields the plan generator reads.
     /// </summary>
     public partial class PILAFlatFileGenerator
     {
