@@ -42,8 +42,7 @@ namespace ERP.Integration
         protected override artdimvariantearticulo GetLocalEntity(artdimvariantearticuloTrack entRemota, UnitOfWorkEF UoW, bool porPK = true)
         {
             var clave = porPK ? entRemota.id : entRemota.id;
-            var result = LocalEntities.FirstOrDefault(t => t.id == clave);
-            return result;
+            return LocalEntities.FirstOrDefault(t => t.id == clave);
         }
 
 

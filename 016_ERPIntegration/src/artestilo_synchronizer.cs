@@ -36,8 +36,7 @@ namespace ERP.Integration
         {
             var clave = porPK ? entRemota.id : entRemota.id;
             // Returns null when no cached row has this id, which marks the remote record as new.
-            var result = LocalEntities.FirstOrDefault(t => t.id == clave);
-            return result;
+            return LocalEntities.FirstOrDefault(t => t.id == clave);
         }
 
 

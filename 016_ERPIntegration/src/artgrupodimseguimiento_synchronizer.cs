@@ -31,11 +31,9 @@ namespace ERP.Integration
         {
             var listKeys = remoteEntities.Select(t => t.id).ToList();
             // Le pasamos como filtro la lista de la PK, en el campo correspondiente de la clase EntityTrack.
-            var local = uow.artgrupodimseguimientoRepo.GetQuery()
+            return uow.artgrupodimseguimientoRepo.GetQuery()
                 .Where(t => listKeys.Any(key => t.id == key))
                 .ToList();
-
-            return local;
         }
 
         protected override artgrupodimseguimiento GetLocalEntity(artgrupodimseguimientoTrack entRemota, UnitOfWorkEF UoW, bool porPK)

@@ -32,11 +32,9 @@ namespace ERP.Integration
         {
             var listKeys = remoteEntities.Select(t => t.id).ToList();
             // Le pasamos como filtro la lista de la PK, en el campo correspondiente de la clase EntityTrack.
-            var local = uow.artgrupodimseguimientoconfigRepo.GetQuery()
+            return uow.artgrupodimseguimientoconfigRepo.GetQuery()
                 .Where(t => listKeys.Any(key => t.id == key))
                 .ToList();
-
-            return local;
         }
 
         protected override artgrupodimseguimientoconfig GetLocalEntity(artgrupodimseguimientoconfigTrack entRemota, UnitOfWorkEF UoW, bool porPK)

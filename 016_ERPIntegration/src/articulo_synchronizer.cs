@@ -69,8 +69,7 @@ namespace ERP.Integration
         protected override articulo GetLocalEntity(articuloTrack entRemota, UnitOfWorkEF UoW, bool porPK = true)
         {
             var clave = porPK ? entRemota.codigo : entRemota.codigo;
-            var result = LocalEntities.FirstOrDefault(t => t.codigo == clave);
-            return result;
+            return LocalEntities.FirstOrDefault(t => t.codigo == clave);
         }
 
 

@@ -34,9 +34,8 @@ namespace ERP.Integration
         protected override articulorelacion GetLocalEntity(articulorelacionTrack entRemota, UnitOfWorkEF UoW, bool porPK = true)
         {
             var clave = porPK ? entRemota.id : entRemota.id;
-            var result = LocalEntities.FirstOrDefault(t => t.id == clave);
             // First row with the same id, or null so the record is inserted.
-            return result;
+            return LocalEntities.FirstOrDefault(t => t.id == clave);
         }
 
 

@@ -34,8 +34,7 @@ namespace ERP.Integration
         protected override artkit GetLocalEntity(artkitTrack entRemota, UnitOfWorkEF UoW, bool porPK = true)
         {
             var clave = porPK ? entRemota.id : entRemota.id;
-            var result = LocalEntities.FirstOrDefault(t => t.id == clave);
-            return result;
+            return LocalEntities.FirstOrDefault(t => t.id == clave);
         }
 
 

@@ -36,8 +36,7 @@ namespace ERP.Integration
         {
             var clave = porPK ? entRemota.id : entRemota.id;
             // A null result means the record is new.
-            var result = LocalEntities.FirstOrDefault(t => t.id == clave);
-            return result;
+            return LocalEntities.FirstOrDefault(t => t.id == clave);
         }
 
 

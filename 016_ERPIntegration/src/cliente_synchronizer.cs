@@ -31,19 +31,15 @@ namespace ERP.Integration
             // Le pasamos como filtro la lista de la PK, en el campo correspondiente de la clase EntityTrack.
             if (listKeys.Count < 500)
             {
-                var local = uow.clienteRepo.GetQuery()
+                return uow.clienteRepo.GetQuery()
                     .Where(ter => listKeys.Any(key => ter.id == key))
                     .ToList();
-
-                return local;
             }
             else
             {
-                var local = uow.clienteRepo.GetQuery()
+                return uow.clienteRepo.GetQuery()
                     .Select(ter => ter)
                     .ToList();
-
-                return local;
             }
         }
 

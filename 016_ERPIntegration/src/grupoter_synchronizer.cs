@@ -31,19 +31,15 @@ namespace ERP.Integration
             // Le pasamos como filtro la lista de la PK, en el campo correspondiente de la clase EntityTrack.
             if (listKeys.Count < 500)
             {
-                var local = uow.grupoterRepo.GetQuery()
+                return uow.grupoterRepo.GetQuery()
                     .Where(ter => listKeys.Any(key => ter.codigo == key))
                     .ToList();
-
-                return local;
             }
             else
             {
-                var local = uow.grupoterRepo.GetQuery()
+                return uow.grupoterRepo.GetQuery()
                     .Select(ter => ter)
                     .ToList();
-
-                return local;
             }
         }
 

@@ -32,19 +32,15 @@ namespace ERP.Integration
             // Le pasamos como filtro la lista de la PK, en el campo correspondiente de la clase EntityTrack.
             if (listKeys.Count < 500)
             {
-                var local = uow.infocontactoRepo.GetQuery()
+                return uow.infocontactoRepo.GetQuery()
                     .Where(t => listKeys.Any(key => t.id == key))
                     .ToList();
-
-                return local;
             }
             else
             {
-                var local = uow.infocontactoRepo.GetQuery()
+                return uow.infocontactoRepo.GetQuery()
                     .Select(t => t)
                     .ToList();
-
-                return local;
             }
         }
 

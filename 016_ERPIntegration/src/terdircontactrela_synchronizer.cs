@@ -32,19 +32,15 @@ namespace ERP.Integration
             // Le pasamos como filtro la lista de la PK, en el campo correspondiente de la clase EntityTrack.
             if (listKeys.Count < 500)
             {
-                var local = uow.terdircontactrelaRepo.GetQuery()
+                return uow.terdircontactrelaRepo.GetQuery()
                     .Where(t => listKeys.Any(key => t.id == key))
                     .ToList();
-
-                return local;
             }
             else
             {
-                var local = uow.terdircontactrelaRepo.GetQuery()
+                return uow.terdircontactrelaRepo.GetQuery()
                     .Select(t => t)
                     .ToList();
-
-                return local;
             }
         }
 

@@ -327,8 +327,7 @@ namespace ERP.Integration.Siesa
         private string FechaStringConvert(DateTime? lastDateSync = null)
         {
             lastDateSync = lastDateSync != null ? lastDateSync : DateTimeFormats.DateFromMinimum;
-            string lastDateSyncStr = ($"{lastDateSync.Value.Year.ToString().Trim()}-{lastDateSync.Value.Month.ToString().Trim().PadLeft(2, '0')}-{lastDateSync.Value.Day.ToString().Trim().PadLeft(2, '0')}T{lastDateSync.Value.Date.Hour.ToString().Trim().PadLeft(2, '0')}:{lastDateSync.Value.Date.Minute.ToString().Trim().PadLeft(2, '0')}:{lastDateSync.Value.Date.Second.ToString().Trim().PadLeft(2, '0')}");
-            return lastDateSyncStr;
+            return $"{lastDateSync.Value.Year.ToString().Trim()}-{lastDateSync.Value.Month.ToString().Trim().PadLeft(2, '0')}-{lastDateSync.Value.Day.ToString().Trim().PadLeft(2, '0')}T{lastDateSync.Value.Date.Hour.ToString().Trim().PadLeft(2, '0')}:{lastDateSync.Value.Date.Minute.ToString().Trim().PadLeft(2, '0')}:{lastDateSync.Value.Date.Second.ToString().Trim().PadLeft(2, '0')}";
         }
         #region Get all Data from Siesa DB
 

@@ -227,9 +227,7 @@ namespace ERP.Integration.Vision
             
             // "ELIMINAR" serves as a marker for removed entries. A real tercero whose id is
             // "ELIMINAR" would also be dropped.
-            var ter_clientes1 = ter_clientes.Where(r => r.id != "ELIMINAR").ToList();
-            
-            return ter_clientes1;
+            return ter_clientes.Where(r => r.id != "ELIMINAR").ToList();
         }      
   
         /// <summary>

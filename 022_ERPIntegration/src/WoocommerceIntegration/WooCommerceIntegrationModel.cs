@@ -618,8 +618,7 @@ namespace ERP.Integration.WoocommerceIntegration
         {
             // Loads every artvalortexto row from the local database. LastDateSync does not filter
             // the query.
-            var artvalores = await UOW.ArtValorTextoRepo.GetQuery().ToListAsync();
-            return artvalores;
+            return await UOW.ArtValorTextoRepo.GetQuery().ToListAsync();
         }
         #endregion
 

@@ -30,9 +30,7 @@ namespace ERP.Integration.Dtos.PILAColombia
             if (string.IsNullOrEmpty(from))
                 return null;
 
-            var result = from;
-
-            return result;
+            return from;
         }
 
         /// <summary>

@@ -182,9 +182,7 @@ namespace ERP.Integration.Model.ExternalERPs
                 ListPlanoDetalle.Add(PlanoDetalle);
             }
             var engine = new FileHelperEngine<PlanoBancolombiaDetalleResult>();
-            var fileContent = engine.WriteString(ListPlanoDetalle);
-
-            return fileContent;
+            return engine.WriteString(ListPlanoDetalle);
         }
         /// <summary>
         /// The parameter is unused; this loads the raw rows and also fills
