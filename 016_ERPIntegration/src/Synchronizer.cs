@@ -76,7 +76,7 @@ namespace ERP.Integration
             State = SyncState.Saving;
             // A failure here propagates to SynchronizeAsync, which records it and never writes the
             // version row.
-            await (this.UOW.DC as DbContext).SaveChangesAsync();
+            await this.UOW.DC.SaveChangesAsync();
 
             return true;
         }
@@ -241,13 +241,13 @@ namespace ERP.Integration
 
                 // Counted after the merge save, so it mainly counts the version row and anything
                 // left pending.
-                CountToSave = (this.UOW.DC as DbContext).ChangeTracker.Entries().Where(e => e.State == EntityState.Added || e.State == EntityState.Modified).Count();
+                CountToSave = this.UOW.DC.ChangeTracker.Entries().Where(e => e.State == EntityState.Added || e.State == EntityState.Modified).Count();
 
                 State = SyncState.Saving;
 
                 await UOW.SaveAsync();
                 //Despues de guardar los cambios, limpiar la información de tracking
-                foreach (var entry in (UOW.DC as DbContext).ChangeTracker.Entries().ToList())
+                foreach (var entry in UOW.DC.ChangeTracker.Entries().ToList())
                 {
                     entry.State = EntityState.Detached;
                 }

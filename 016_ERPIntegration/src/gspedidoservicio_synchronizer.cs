@@ -130,7 +130,7 @@ namespace ERP.Integration
                    // IMPORTANT: progress indicator SLOWS DOWN speed. So, it should be used just when required
                    if (i % IterationsToProgressStep == 0)
                                   
-                   Progress =  Convert.ToInt32(((double)i / (double) remoteEntities.Count) * (double)100.0);
+                   Progress =  Convert.ToInt32(((double)i / remoteEntities.Count) * 100.0);
                  }
 
 

@@ -87,7 +87,7 @@ namespace ERP.Integration
                 var emailService = new EmailService(UOWBase);
                 // When the model has a context, the subject includes the database name in quotes;
                 // otherwise that part is left empty.
-                var databaseName = IntegrationModel?.DC != null ? "'" + ((DbContext)this.IntegrationModel.DC).Database.GetDbConnection().Database + "'" : String.Empty;
+                var databaseName = IntegrationModel?.DC != null ? "'" + this.IntegrationModel.DC.Database.GetDbConnection().Database + "'" : String.Empty;
                 await emailService.ReportIntegrationError(error_subject: "Error ejecutando integración Woocommerce " + databaseName, error_message: messageError);
             }
         }

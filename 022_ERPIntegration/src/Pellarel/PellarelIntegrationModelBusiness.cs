@@ -1355,7 +1355,7 @@ namespace ERP.Integration.Pellarel
                     PEDEncabezado.geocoordenadas = pedRedencionX.GeocoordenadasX + "," + pedRedencionX.GeocoordenadasY;
                     PEDEncabezado.observacion = pedRedencionX.Observac;
                     PEDEncabezado.terceroID2 = pedRedencionX.NumeroIDEstablecimiento;
-                    PEDEncabezado.estadoproceso = (short)1;
+                    PEDEncabezado.estadoproceso = 1;
                     PEDEncabezado.estado = (short)EstadoDocumento.Validado;
                     // Warehouse and data area come from the document type.
                     PEDEncabezado.bodegaID = tipoDef.bodegaID;

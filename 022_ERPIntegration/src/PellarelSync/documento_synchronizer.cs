@@ -109,8 +109,8 @@ namespace ERP.Integration.PellarelSync
                 // becomes "0000004521".
                 documento0.numero = pedidoVenta.codigoexterno.PadLeft(10, '0');
                 documento0.numexterno = pedidoVenta.numexterno;
-                documento0.estadoproceso = (short)1;
-                documento0.estado = (short)0; 
+                documento0.estadoproceso = 1;
+                documento0.estado = 0; 
                 documento0.revisado = null;
                 documento0.anulado = false;
                 var hoy = this.UOW.DC.GetDateTime();

@@ -1290,17 +1290,17 @@ namespace ERP.Integration.Siesa
                 StringBuilder sbPrintTipoError = new StringBuilder();
                 switch (printTipoError)
                 {
-                    case (short)1: sbPrintTipoError.AppendLine("•	1 = Problemas de Datos o Estructura."); break;
-                    case (short)2: sbPrintTipoError.AppendLine("•	2 = Faltan parámetros de llamado."); break;
-                    case (short)3: sbPrintTipoError.AppendLine("•	3 = El usuario enviado no existe o no es válido."); break;
-                    case (short)4: sbPrintTipoError.AppendLine("•	4 = Error al inicializar servidores de UNOEE."); break;
-                    case (short)5: sbPrintTipoError.AppendLine("•	5 = Error al conectarse a la base de datos, número de conexión no válida o error en la configuración de la conexión."); break;
-                    case (short)6: sbPrintTipoError.AppendLine("•	6 = Ruta del archivo enviado no existe. Aplica cuando la fuente de información es 0 (Archivo plano)."); break;
-                    case (short)7: sbPrintTipoError.AppendLine("•	7 = El archivo enviado no es válido, puede ser porque el tamaño es 0 o hubo error al accesar el archivo, aplica cuando la fuente de información es 0 (Archivo plano)."); break;
-                    case (short)8: sbPrintTipoError.AppendLine("•	8 = No es posible encontrar información en la tabla t667 o t668 con los parámetros 6, 7 y la compañía enviada, aplica cuando la fuente de información es 1 (Tablas del sistema)"); break;
-                    case (short)9: sbPrintTipoError.AppendLine("•	9 = Compañía no válida."); break;
-                    case (short)10: sbPrintTipoError.AppendLine("•	10 = Windows desconocido. La versión del sistema operativo no pudo ser leída."); break;
-                    case (short)99: sbPrintTipoError.AppendLine("•    99 =  Otro no identificado."); break;
+                    case 1: sbPrintTipoError.AppendLine("•	1 = Problemas de Datos o Estructura."); break;
+                    case 2: sbPrintTipoError.AppendLine("•	2 = Faltan parámetros de llamado."); break;
+                    case 3: sbPrintTipoError.AppendLine("•	3 = El usuario enviado no existe o no es válido."); break;
+                    case 4: sbPrintTipoError.AppendLine("•	4 = Error al inicializar servidores de UNOEE."); break;
+                    case 5: sbPrintTipoError.AppendLine("•	5 = Error al conectarse a la base de datos, número de conexión no válida o error en la configuración de la conexión."); break;
+                    case 6: sbPrintTipoError.AppendLine("•	6 = Ruta del archivo enviado no existe. Aplica cuando la fuente de información es 0 (Archivo plano)."); break;
+                    case 7: sbPrintTipoError.AppendLine("•	7 = El archivo enviado no es válido, puede ser porque el tamaño es 0 o hubo error al accesar el archivo, aplica cuando la fuente de información es 0 (Archivo plano)."); break;
+                    case 8: sbPrintTipoError.AppendLine("•	8 = No es posible encontrar información en la tabla t667 o t668 con los parámetros 6, 7 y la compañía enviada, aplica cuando la fuente de información es 1 (Tablas del sistema)"); break;
+                    case 9: sbPrintTipoError.AppendLine("•	9 = Compañía no válida."); break;
+                    case 10: sbPrintTipoError.AppendLine("•	10 = Windows desconocido. La versión del sistema operativo no pudo ser leída."); break;
+                    case 99: sbPrintTipoError.AppendLine("•    99 =  Otro no identificado."); break;
                     default: sbPrintTipoError.AppendLine("•    n =  Otro no identificado."); break;
                 }
 
@@ -1767,17 +1767,17 @@ namespace ERP.Integration.Siesa
                 StringBuilder sbPrintTipoError = new StringBuilder();
                 switch (printTipoError)
                 {
-                    case (short)1: sbPrintTipoError.AppendLine("•	1 = Problemas de Datos o Estructura."); break;
-                    case (short)2: sbPrintTipoError.AppendLine("•	2 = Faltan parámetros de llamado."); break;
-                    case (short)3: sbPrintTipoError.AppendLine("•	3 = El usuario enviado no existe o no es válido."); break;
-                    case (short)4: sbPrintTipoError.AppendLine("•	4 = Error al inicializar servidores de UNOEE."); break;
-                    case (short)5: sbPrintTipoError.AppendLine("•	5 = Error al conectarse a la base de datos, número de conexión no válida o error en la configuración de la conexión."); break;
-                    case (short)6: sbPrintTipoError.AppendLine("•	6 = Ruta del archivo enviado no existe. Aplica cuando la fuente de información es 0 (Archivo plano)."); break;
-                    case (short)7: sbPrintTipoError.AppendLine("•	7 = El archivo enviado no es válido, puede ser porque el tamaño es 0 o hubo error al accesar el archivo, aplica cuando la fuente de información es 0 (Archivo plano)."); break;
-                    case (short)8: sbPrintTipoError.AppendLine("•	8 = No es posible encontrar información en la tabla t667 o t668 con los parámetros 6, 7 y la compañía enviada, aplica cuando la fuente de información es 1 (Tablas del sistema)"); break;
-                    case (short)9: sbPrintTipoError.AppendLine("•	9 = Compañía no válida."); break;
-                    case (short)10: sbPrintTipoError.AppendLine("•	10 = Windows desconocido. La versión del sistema operativo no pudo ser leída."); break;
-                    case (short)99: sbPrintTipoError.AppendLine("•    99 =  Otro no identificado."); break;
+                    case 1: sbPrintTipoError.AppendLine("•	1 = Problemas de Datos o Estructura."); break;
+                    case 2: sbPrintTipoError.AppendLine("•	2 = Faltan parámetros de llamado."); break;
+                    case 3: sbPrintTipoError.AppendLine("•	3 = El usuario enviado no existe o no es válido."); break;
+                    case 4: sbPrintTipoError.AppendLine("•	4 = Error al inicializar servidores de UNOEE."); break;
+                    case 5: sbPrintTipoError.AppendLine("•	5 = Error al conectarse a la base de datos, número de conexión no válida o error en la configuración de la conexión."); break;
+                    case 6: sbPrintTipoError.AppendLine("•	6 = Ruta del archivo enviado no existe. Aplica cuando la fuente de información es 0 (Archivo plano)."); break;
+                    case 7: sbPrintTipoError.AppendLine("•	7 = El archivo enviado no es válido, puede ser porque el tamaño es 0 o hubo error al accesar el archivo, aplica cuando la fuente de información es 0 (Archivo plano)."); break;
+                    case 8: sbPrintTipoError.AppendLine("•	8 = No es posible encontrar información en la tabla t667 o t668 con los parámetros 6, 7 y la compañía enviada, aplica cuando la fuente de información es 1 (Tablas del sistema)"); break;
+                    case 9: sbPrintTipoError.AppendLine("•	9 = Compañía no válida."); break;
+                    case 10: sbPrintTipoError.AppendLine("•	10 = Windows desconocido. La versión del sistema operativo no pudo ser leída."); break;
+                    case 99: sbPrintTipoError.AppendLine("•    99 =  Otro no identificado."); break;
                     default: sbPrintTipoError.AppendLine("•    n =  Otro no identificado."); break;
                 }
 

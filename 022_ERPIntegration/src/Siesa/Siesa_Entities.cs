@@ -91,9 +91,9 @@ namespace ERP.Integration.Siesa
         [FieldFixedLength(3)]
         public string f430_id_co;
         [FieldFixedLength(1)]
-        public short F_LIQUIDA_IMPUESTO = (short)1;
+        public short F_LIQUIDA_IMPUESTO = 1;
         [FieldFixedLength(1)]
-        public short F_IND_CONTACTO = (short)1;
+        public short F_IND_CONTACTO = 1;
         [FieldFixedLength(3)]
         public string f430_id_tipo_docto;
         [FieldFixedLength(8), FieldAlign(AlignMode.Right, '0')]

@@ -666,7 +666,7 @@ namespace ERP.Integration.WoocommerceSync
                                     prc.articuloID = Convert.ToString(skuVari);
                                     // Net price is the regular price divided by 1 + rate/100; e.g.
                                     // 119 at 19% gives 100.
-                                    prc.valor = Convert.ToDecimal(tar.piva > 0 ? (varp.regular_price / ((decimal)1 + (tar.piva / (decimal)100))) : varp.regular_price);
+                                    prc.valor = Convert.ToDecimal(tar.piva > 0 ? (varp.regular_price / (1m + (tar.piva / 100m))) : varp.regular_price);
                                     prc.valormiva = (decimal)varp.regular_price;
                                     prc.listprecioID = lisP.codigo;
                                     preciosAddList.Add(prc);
