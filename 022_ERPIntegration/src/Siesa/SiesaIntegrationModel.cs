@@ -705,8 +705,8 @@ namespace ERP.Integration.Siesa
         public async Task<List<listprecioTrack>> GetListPrecio(DateTime lastDateSync)
         {
             DataSet dtSetPreciosResults = await GetConsultaLISTAPRECIOS(lastDateSync);
-            var resultSourecEntity = dtSetPreciosResults.Tables[0].AsEnumerable().Where(r => !Convert.IsDBNull(r["id_lista"]) && !Convert.IsDBNull(r["nombre_lista"]));
-            var groupsList = from r in resultSourecEntity
+            var resultSourceEntity = dtSetPreciosResults.Tables[0].AsEnumerable().Where(r => !Convert.IsDBNull(r["id_lista"]) && !Convert.IsDBNull(r["nombre_lista"]));
+            var groupsList = from r in resultSourceEntity
                              select new listprecioTrack()
                              {
                                  codigo = r.Field<string>("id_lista").Trim(),
@@ -1386,10 +1386,10 @@ namespace ERP.Integration.Siesa
             recaudo.F357_VALOR_APLICAR_REAL = recaudo.F357_VALOR_INGRESO;
             recaudo.F357_ID_COBRADOR = doc.cobradorID;
             itcontab itDescFinanciero = null;
-            var cuentasDescuentosFinacieros = new string[] {"530535005005","530535005006","530535005007"};
+            var cuentasDescuentosFinancieros = new string[] {"530535005005","530535005006","530535005007"};
             // SingleOrDefault throws if more than one accounting line uses one of these discount
             // accounts.
-            itDescFinanciero = doc.itcontabs.SingleOrDefault(t => cuentasDescuentosFinacieros.Contains(t.cuentaID));
+            itDescFinanciero = doc.itcontabs.SingleOrDefault(t => cuentasDescuentosFinancieros.Contains(t.cuentaID));
             
             if (itDescFinanciero != null)
             {

@@ -358,7 +358,7 @@ namespace ERP.Integration.WoocommerceSync
                                             {
                                                 var precTest = precios.Where(pre => pre.articuloID == articuloLocalVarianteHijo.r.articulobase.codigo).FirstOrDefault();
                                                 var saldo = saldos.Find(s => s.articuloID == articuloLocalVarianteHijo.r.articulobase.codigo);
-                                                var Atrubutos = ArticulosConCombinacionesCambiadas1.Where(r => r.r.articulobasevarianteID == Item).ToList();
+                                                var Atributos = ArticulosConCombinacionesCambiadas1.Where(r => r.r.articulobasevarianteID == Item).ToList();
                                                 // Fetched again so a variation added earlier in this
                                                 // run for the same SKU is seen and not duplicated.
                                                 Variations = await IntegraWC.WC.Product.Variations.GetAll(prodNew.id);
@@ -368,7 +368,7 @@ namespace ERP.Integration.WoocommerceSync
                                                     var variationNew = new WooCommerceNET.WooCommerce.v3.Variation();
                                                     {
                                                         variationNew.attributes = new List<WooCommerceNET.WooCommerce.v3.VariationAttribute>();
-                                                        foreach (var atr in Atrubutos)
+                                                        foreach (var atr in Atributos)
                                                         {
                                                             var attr = new WooCommerceNET.WooCommerce.v3.VariationAttribute();
                                                             attr.id = Convert.ToInt32(atr.r.artatributo.codigo_externo);

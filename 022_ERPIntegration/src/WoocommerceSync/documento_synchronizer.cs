@@ -145,8 +145,8 @@ namespace ERP.Integration.WoocommerceSync
                         }
                         // CrearTercero catches its own errors and may return null, which then
                         // reaches SetCliente.
-                        var troceroCreado = await CrearTercero(Convert.ToInt64(cusIDString), EsTerceroInvitado, Order, DocumentoAddedModified);
-                        SalesDoc.SetCliente(troceroCreado);
+                        var terceroCreado = await CrearTercero(Convert.ToInt64(cusIDString), EsTerceroInvitado, Order, DocumentoAddedModified);
+                        SalesDoc.SetCliente(terceroCreado);
                         DocumentoAddedModified.estadofludoc = EstadosFludoc.SeparacionConfirmada.Codigo;
                         // The initial status row is dated at the store creation time, not the
                         // import time.
