@@ -7,7 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace ERP.Services.Base
 {
     /// <summary>
-    /// Registration of the sales-order intake (V5). NewSalesOrderService is handed its IMapper and an
+    /// Registration of the sales-order intake. NewSalesOrderService is handed its IMapper and an
     /// IServiceProvider from which it asks for a new UnitOfWorkEF (the document factory's unit-of-work
     /// creator); the maps it uses (documento/SalesHeaderDto, itart/SalesProductLineDto,
     /// itfpago/SalesPaymentLineDto and the product DTOs) are those of 020's EntityToDtoProfile.
