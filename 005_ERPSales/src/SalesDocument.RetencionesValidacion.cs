@@ -340,8 +340,8 @@ namespace ERP.Sales
             {
                 var clasesPedido = new List<string> { ClasesComprobante.FacturaDeVenta.Codigo, ClasesComprobante.NotaDebitoVenta.Codigo, ClasesComprobante.DevolucionesEnVenta.Codigo, ClasesComprobante.FacturaPOS.Codigo, ClasesComprobante.DevolucionEnVentaPOS.Codigo };
 
-                // An order counts as an invoice-like class only when estadofactuprog is 37.
-                if (TipDoc.clasedoc == ClasesComprobante.Pedido.Codigo && Documento.estadofactuprog == 37)
+                // An order counts as an invoice-like class only while it is pending scheduled invoicing.
+                if (TipDoc.clasedoc == ClasesComprobante.Pedido.Codigo && Documento.estadofactuprog == (int)EstadoFactuProg.POR_PROCESAR)
                     clasesPedido.Add(TipDoc.clasedoc);
 
                 if (clasesPedido.Contains(InfoClaseDoc.Codigo))
