@@ -503,7 +503,7 @@ namespace ERP.Sales
                                         // quantity is set right after.
                                         var itnuevo = CreateItart(tempArt, tempCantidad, tempPrecioLista);
                                         SetEspecial(itnuevo);
-                                        SetCantidadPres((decimal)item.Value, itnuevo, true);
+                                        SetCantidadPres(item.Value, itnuevo, true);
 
                                         itnuevo.articulobasevarianteID = condicionesPromo.articulobasevarianteID;
 

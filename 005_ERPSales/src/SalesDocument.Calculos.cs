@@ -149,7 +149,7 @@ namespace ERP.Sales
             {
                 subtotal -= Documento.vrretef;
                 subtotal -= Documento.itimptoretes
-                                     .Where(t => t.vrimpuesto > 0).Sum(t => (decimal)t.vrimpuesto);
+                                     .Where(t => t.vrimpuesto > 0).Sum(t => t.vrimpuesto);
             }
 
             // The CREE withholding is deducted only when the company is not a legal entity.

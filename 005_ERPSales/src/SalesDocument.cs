@@ -702,7 +702,7 @@ namespace ERP.Sales
         }
         public bool PuedeCambiarCliente()
         {
-            return !(bool)SalesCompanySett.NoPermitirCambiarClienteEnVentas.Value;
+            return !SalesCompanySett.NoPermitirCambiarClienteEnVentas.Value;
         }
 
         public bool ContainsArt(string artID)

@@ -92,7 +92,7 @@ namespace ERP.Services.Base
                 AsignarRemisionDespachoPedido(pedidoPellarel, it);
                 SetNitProveedorConProvartCuandoVacio(pedidoPellarel, it.articuloID);
 
-                SetEstadoDetalle((short)it.estado, pedido, pedidoPellarel, it.devolcausal?.codigo, it.causalcancelacion, null);
+                SetEstadoDetalle(it.estado, pedido, pedidoPellarel, it.devolcausal?.codigo, it.causalcancelacion, null);
                 AsignarDevolucionRemisionDespacho(pedidoPellarel, null, pedido, it);
 
                 resultado.Add(pedidoPellarel);

@@ -502,7 +502,7 @@ namespace ERP.Sales.WMS
                 {
                     // The reduction is in base units. Dividing by the presentation factor gives
                     // the presentation quantity, so 24 units with a factor of 12 gives 2.
-                    var cantPresFinal = (decimal)CantidadCambiadaPorNoDisponibilidadInventario / (decimal)it.factorpres;
+                    var cantPresFinal = (decimal)CantidadCambiadaPorNoDisponibilidadInventario / it.factorpres;
                     SalesDoc.SetCantidadPres(cantPresFinal, it);
 
                     LogProblems[$"{art.detalle}-{it.orden}"] = $"Producto: {it.articuloID}, se han separado {cantPresFinal} cantidades de las {it.cantidadsugerida} solicitadas";

@@ -60,7 +60,7 @@ namespace ERP.Sales.POS.Synchronization
                 // Deletion markers exist only for later syncs; a first sync returns live rows
                 // alone.
                 var deletedRecords = await this.RemoteUoW.DC.__trackentitiesdeleted
-                   .Where(t => t.eventdatetime >= lastDateSync && t.tablename == typeof(codbar).Name).Select(t => (int?)t.idint).ToListAsync();
+                   .Where(t => t.eventdatetime >= lastDateSync && t.tablename == typeof(codbar).Name).Select(t => t.idint).ToListAsync();
                 // A marker sets both id and IdToDelete to the deleted row's idint, so the terminal
                 // can match and remove its copy.
                 var trackEntitiesDel = deletedRecords.Select(r => new codbarTrack { id = r.Value, IdToDelete = r }).ToList();
@@ -84,7 +84,7 @@ namespace ERP.Sales.POS.Synchronization
             if (lastDateSync != FormatStrings.DateTimeFormats.DateFromMinimum)
             {
                 var deletedRecords = await this.RemoteUoW.DC.__trackentitiesdeleted
-                   .Where(t => t.eventdatetime >= lastDateSync && t.tablename == typeof(condicionpromo).Name).Select(t => (int?)t.idint).ToListAsync();
+                   .Where(t => t.eventdatetime >= lastDateSync && t.tablename == typeof(condicionpromo).Name).Select(t => t.idint).ToListAsync();
                 var trackEntitiesDel = deletedRecords.Select(r => new condicionpromoTrack { id = r.Value, IdToDelete = r }).ToList();
                 result = result.Union(trackEntitiesDel).ToList();
             }

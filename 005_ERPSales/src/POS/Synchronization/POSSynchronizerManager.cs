@@ -52,7 +52,7 @@ namespace ERP.Sales.POS.Synchronization
         {
             // Change detection is only enabled when the local versionsincro table holds at least
             // one row; otherwise GetNotificationRemoteChangeTables returns an empty list.
-            var rvct = await ((DAL.Repositories.UnitOfWorkEF)UOWBase).versionsincroRepo.GetQuery().CountAsync();
+            var rvct = await UOWBase.versionsincroRepo.GetQuery().CountAsync();
             EnableNotificationRemoteChangeTables = rvct > 0;
 
             return true;
@@ -79,7 +79,7 @@ namespace ERP.Sales.POS.Synchronization
             {
                 // The LastSuccessfulPOSSyncDate row is excluded because it is the overall sync
                 // marker written by FinishTracking, not a table to check.
-                var rversionsincro = ((DAL.Repositories.UnitOfWorkEF)UOWBase).versionsincroRepo.GetQuery().Where(t=>t.tabla != LastSuccessfulPOSSyncDateName).Select(t => new {t.tabla, t.fechahora}).ToList();
+                var rversionsincro = UOWBase.versionsincroRepo.GetQuery().Where(t=>t.tabla != LastSuccessfulPOSSyncDateName).Select(t => new {t.tabla, t.fechahora}).ToList();
 
                 // Obtener multiples resultados en 1 solo Query.
                 StringBuilder sbQuery = new System.Text.StringBuilder();
@@ -251,7 +251,7 @@ namespace ERP.Sales.POS.Synchronization
             Synchronizers.Add(new articulobase_synchronizer());
             // articulo and tercero synchronizers need a helper built on the local context; the
             // others need no arguments.
-            Synchronizers.Add(new articulo_synchronizer(new ProductCRUDHelper(((DAL.Repositories.UnitOfWorkEF)UOWBase).DC)));
+            Synchronizers.Add(new articulo_synchronizer(new ProductCRUDHelper(UOWBase.DC)));
             Synchronizers.Add(new artkit_synchronizer());
             Synchronizers.Add(new codbar_synchronizer());
             Synchronizers.Add(new presentacion_synchronizer());
@@ -268,7 +268,7 @@ namespace ERP.Sales.POS.Synchronization
             Synchronizers.Add(new dpto_synchronizer());
             Synchronizers.Add(new ciudad_synchronizer());
             Synchronizers.Add(new tercerobase_synchronizer());
-            Synchronizers.Add(new tercero_synchronizer(new ThirdCRUDHelper(((DAL.Repositories.UnitOfWorkEF)UOWBase).DC)));
+            Synchronizers.Add(new tercero_synchronizer(new ThirdCRUDHelper(UOWBase.DC)));
             Synchronizers.Add(new cliente_synchronizer());
             Synchronizers.Add(new grupoter_synchronizer());
             Synchronizers.Add(new tergrupo_synchronizer());

@@ -27,7 +27,7 @@ namespace ERP.Services.Base.WebApi
 
 		public async Task<List<PdaProductInventoryBalance>> GetMobileProductInventoryBalances()
 		{
-			MapperConfiguration mapperConfiguration = new MapperConfiguration((Action<IMapperConfigurationExpression>)delegate (IMapperConfigurationExpression cfg)
+			MapperConfiguration mapperConfiguration = new MapperConfiguration(delegate (IMapperConfigurationExpression cfg)
 			{
 				cfg.CreateMap<pdasincrosaldosart, PdaProductInventoryBalance>().ReverseMap();
 			});
