@@ -22,7 +22,7 @@ namespace Program.Tests;
 /// LicHelper.GetUserOC reaches them: the user's licence row is looked up in the licence database (the gate
 /// throws "La licencia no existe" without it), the ERP database is the one the licence names, and the context
 /// is configured for the enterprise of the user's device (LicHelper.ConfigureERPContext).
-/// One collection with the EB tests: the electronic-invoice upload (V2) points the shared
+/// One collection with the EB tests: the electronic-invoice upload test points the shared
 /// BaseErpSecuredHttpModel.AuthorityUrls at its own listener, as they do.
 /// </summary>
 [Collection("EB e-documents")]
@@ -95,7 +95,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(0, LicCacheHelper.GetCacheCount());
     }
 
-    // V8: the licence and tenant lookup
+    // The licence and tenant lookup
     [Fact]
     public void V8_licence_lookup_gives_the_users_licence_device_enterprise_and_applications()
     {
@@ -129,7 +129,7 @@ public class ServicesTests : IDisposable
             (app.Id, Assert.Single(app.Modules).Id));
     }
 
-    // V1: mobile sync download (the device table, read before the sp_sync_* procedures) and the document types of
+    // Mobile sync download (the device table, read before the sp_sync_* procedures) and the document types of
     // the device's seller
     [Fact]
     public async Task V1_sync_download_gives_the_device_of_the_licence_and_its_document_types()
@@ -153,7 +153,7 @@ public class ServicesTests : IDisposable
         Assert.Contains("change_tracking_tables", ex.Message);
     }
 
-    // V3: drafts are kept per user and per application; a new order draft is made from the tables, edited call by
+    // Drafts are kept per user and per application; a new order draft is made from the tables, edited call by
     // call (a line, the customer, its default payment's method) and saved once; a split payment saves with both rows,
     // payments over the total are refused
     [Fact]
@@ -228,7 +228,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(new[] { "TC 1190", "EF 10000 TC 9900" }, pagos.Select(g => string.Join(" ", g.Select(f => $"{f.fpagoID} {f.vrfpago:0}"))));
     }
 
-    // V4: integration API for master data, behind the gate: a brand is created once, a repeat is not inserted
+    // Integration API for master data, behind the gate: a brand is created once, a repeat is not inserted
     // again, and it is read back by its code; an article is created with its base article
     [Fact]
     public async Task V4_master_data_services_create_a_brand_once_and_an_article()
@@ -279,7 +279,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(600m, check.articulo.AsNoTracking().Single().ultcosto);
     }
 
-    // V5: sales-order intake with 020's EntityToDtoProfile registered: the state of an order line, and a new order
+    // Sales-order intake with 020's EntityToDtoProfile registered: the state of an order line, and a new order
     [Fact]
     public async Task V5_sales_order_service_reports_the_state_of_an_order_line_and_creates_an_order()
     {
@@ -343,7 +343,7 @@ public class ServicesTests : IDisposable
         Assert.Equal((2.5m, 0m), (back.peso, back.ancho));
     }
 
-    // V5: a sales order posted through the integration API asking for the automatic purchase order, behind the gate: the
+    // A sales order posted through the integration API asking for the automatic purchase order, behind the gate: the
     // order is saved approved, a supplier-order header is made, and the order just made is read back for it by date,
     // class Pedido, state Aprobado and id (GetSalesOrderByStateResults over the tables); the supplier purchasing uses
     // only the orders and lines selected (sel), which that read leaves unselected, so no purchase order is made
@@ -410,7 +410,7 @@ public class ServicesTests : IDisposable
         Assert.False(leido.sel);
     }
 
-    // V7: Pellarel orders, behind the gate: one record per order line, its event and state from the line state
+    // Pellarel orders, behind the gate: one record per order line, its event and state from the line state
     [Fact]
     public void V7_pellarel_orders_report_each_line_with_its_state()
     {
@@ -442,7 +442,7 @@ public class ServicesTests : IDisposable
         Assert.Empty(service.GetPedidosPellarel("C1", "PV", "0000000999"));
     }
 
-    // C12: the Pellarel orders job (IntegrationServices.IntegratePellarelPedidos, on the SOAP stand-in). An order already
+    // The Pellarel orders job (IntegrationServices.IntegratePellarelPedidos, on the SOAP stand-in). An order already
     // imported comes back with a new line that can't be added (its award has no VAT rate): the order stays in the staging
     // store, and once the article is mended a later run, with nothing new from the service, adds the line.
     [Fact]
@@ -506,7 +506,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(new[] { "00077", "00078" }, check.itart.Where(i => i.documentID == pedido.id).Select(i => i.articuloID).OrderBy(a => a).ToArray());
     }
 
-    // V2: the app's settings; route tracking uploaded from the mobile app: one row per document, updated when sent
+    // The app's settings; route tracking uploaded from the mobile app: one row per document, updated when sent
     // again; a new order
     [Fact]
     public async Task V2_route_upload_stores_each_visit_once_and_updates_it_and_a_new_order_is_stored()
@@ -543,7 +543,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(5, Assert.Single(doc.itarts).originalID);
     }
 
-    // V6: picking confirmation, behind the module gate (user module -> enterprise resource -> its database):
+    // Picking confirmation, behind the module gate (user module -> enterprise resource -> its database):
     // a confirmed quantity above the ordered one is refused and nothing is saved
     [Fact]
     public async Task V6_picking_refuses_a_confirmed_quantity_above_the_ordered_one()
@@ -582,7 +582,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(5m, check.itart.Single().cantidadpres);
     }
 
-    // V6: approval by credit (fase 4, undo the credit approval) behind the gate: the orders are read by ids, class
+    // Approval by credit (fase 4, undo the credit approval) behind the gate: the orders are read by ids, class
     // Pedido and commercial approval (GetSalesOrderByApprovalResults over the tables); each order read is unapproved
     // by credit through its row version (the workflow's UPDATE of dbo.documento), gets the Desaprobado state and a log
     // entry; orders of another class, without commercial approval or not asked for are left alone
@@ -619,7 +619,7 @@ public class ServicesTests : IDisposable
         }
 
         using var service = new ERP.Services.Base.CEDI.SalesApprovalService(PassGate(10));
-        // logtransac's server-side date (the log insert leaves fechaoper to the table), as in the V2 test.
+        // logtransac's server-side date (the log insert leaves fechaoper to the table), as the mobile electronic invoice test sets it.
         using (var cmd = service.OC.Database.GetDbConnection().CreateCommand())
         {
             service.OC.Database.OpenConnection();
@@ -657,7 +657,7 @@ public class ServicesTests : IDisposable
         Assert.Equal(("PV", "0000000101", TipoOperacionLog.DesAprobaCartera.Codigo), (log.tipo, log.numero, log.tipooper));
     }
 
-    // V2: a mobile electronic invoice already stored on the server but not issued (device state
+    // A mobile electronic invoice already stored on the server but not issued (device state
     // NoEmitidoElectronicamente) is issued through ElectronicDocumentIssuanceTask: the registered issuer sends
     // it to the company's e-documents service (a local listener) and the send is recorded (enviodocumento row,
     // electronic state and CUFE of the answer)
@@ -750,7 +750,7 @@ public class ServicesTests : IDisposable
         listener.Stop();
     }
 
-    // V9: the goal items of a seller, with their target and achieved values
+    // The goal items of a seller, with their target and achieved values
     [Fact]
     public async Task V9_goal_items_come_with_their_target_and_achieved_values()
     {
@@ -765,7 +765,7 @@ public class ServicesTests : IDisposable
         Assert.Equal((500m, 320m), (item.MetaItem?.valormeta, item.MetaItem?.valorcumplido));
     }
 
-    // V9: QR image of the "label,value" pairs
+    // QR image of the "label,value" pairs
     [Fact]
     public void V9_qr_service_draws_a_png_of_the_label_value_pairs()
     {
