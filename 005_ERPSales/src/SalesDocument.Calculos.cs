@@ -445,16 +445,16 @@ namespace ERP.Sales
 
                 #region Lista de Precio & Precio Inicial
 
-                // A line whose kit parent (type 1) bills at kit price, or a kit that does not,
+                // A line whose kit parent bills at kit price, or a kit that does not,
                 // skips the base price lookup; so does a service that already has a price.
-                var kitPrimo = it.ordenpadre.HasValue ? Itarts.SingleOrDefault(t => t.orden == it.ordenpadre && t.tipoit == 1) : null;
+                var kitPrimo = it.ordenpadre.HasValue ? Itarts.SingleOrDefault(t => t.orden == it.ordenpadre && t.tipoit == (short)itart_tipoit.KIT) : null;
 
                 bool getPrecAscendente = true;
 
                 if (kitPrimo != null && kitPrimo.articulo.facturarconpreciokit)
                     getPrecAscendente = false;
 
-                if (it.tipoit == 1 && !(it.articulo.facturarconpreciokit))
+                if (it.tipoit == (short)itart_tipoit.KIT && !(it.articulo.facturarconpreciokit))
                     getPrecAscendente = false;
 
                 if (it.vrprecio != decimal.Zero && (art.tipo == ERP.Constants.TiposArticulo.Servicio.Codigo))
