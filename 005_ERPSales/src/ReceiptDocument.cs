@@ -522,14 +522,14 @@ namespace ERP.Sales
             {
                 if (fpago.tipopago.HasValue)
                 {
-                    // Payment type 6 is handled as a post-dated cheque and type 2 as a plain
-                    // cheque. Other types are left unchanged.
-                    if (fpago.tipopago == 6)
+                    // Post-dated cheques and plain cheques get their states. Other types are left
+                    // unchanged.
+                    if (fpago.tipopago == (int)TipoPagoEnum.ChequePosfechado)
                     {
                         //Cheque posfechado
                         UoW.ChequeRepo.CambiarEstado(fpago.cheque, Constants.EstadosCheque.RecibidoPosfecha.Codigo);
                     }
-                    else if (fpago.tipopago == 2)
+                    else if (fpago.tipopago == (int)TipoPagoEnum.ChequeTransfer)
                     {
                         //Cheque
                         UoW.ChequeRepo.CambiarEstado(fpago.cheque, Constants.EstadosCheque.Recibido.Codigo);
@@ -546,15 +546,15 @@ namespace ERP.Sales
                 int? tipopago = null;
                 if (itf.fpago.tipopago.HasValue)
                 {
-                    if (itf.fpago.tipopago.Value == 6)
+                    if (itf.fpago.tipopago.Value == (int)TipoPagoEnum.ChequePosfechado)
                     {
                         //Cheque posfechado
-                        tipopago = 6;
+                        tipopago = (int)TipoPagoEnum.ChequePosfechado;
                     }
-                    else if (itf.fpago.tipopago.Value == 2)
+                    else if (itf.fpago.tipopago.Value == (int)TipoPagoEnum.ChequeTransfer)
                     {
                         //Cheque
-                        tipopago = 2;
+                        tipopago = (int)TipoPagoEnum.ChequeTransfer;
                     }
                 }
 
@@ -563,13 +563,13 @@ namespace ERP.Sales
                 if (this.TipDoc.clasedoc == ClasesComprobante.ReciboDeCaja.Codigo && tipopago.HasValue && itf.cheque != null)
                 {
                     string estadoCheque = null;
-                    if (tipopago == 6)
+                    if (tipopago == (int)TipoPagoEnum.ChequePosfechado)
                     {
                         //Cheque posfechado
                         estadoCheque = EstadosCheque.RecibidoPosfecha.Codigo;
                         posfechado = true;
                     }
-                    else if (tipopago == 2)
+                    else if (tipopago == (int)TipoPagoEnum.ChequeTransfer)
                     {
                         //Cheque
                         estadoCheque = EstadosCheque.Recibido.Codigo;
@@ -593,7 +593,7 @@ namespace ERP.Sales
         {
             // The two cheque payment types. The query returns each one present on the document
             // once.
-            int[] tipospagoCheque = { 6, 2 };
+            int[] tipospagoCheque = { (int)TipoPagoEnum.ChequePosfechado, (int)TipoPagoEnum.ChequeTransfer };
 
             return
                 UoW.itfpago.Where(itf => itf.documentID == documentoID
