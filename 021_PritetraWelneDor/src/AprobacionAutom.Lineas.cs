@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace Pritetra.WelneDor
 {
-    // Written from GestionDespachoPedido.ChangeStatusSalesOrder, the only caller: the line-level moves of a
+    // Called by GestionDespachoPedido.ChangeStatusSalesOrder only: the line-level moves of a
     // sales order in the dispatch flow (reject, cancel, return, release separation, approve) and the two
     // closing steps (kit synchronisation, document state/observation). Each move changes the line through
     // ERP.Core.WorkFlowHelper and remembers the order, so the closing steps work on every order touched;

@@ -2,7 +2,7 @@ using ERP.Constants;
 
 namespace Pritetra.WelneDor.ViewModels
 {
-    // Written from the callers in DocumentManagerElectronicBillingViewModel.cs (FinalStates, LoadAllDocumentsResults).
+    // Read by FinalStates and LoadAllDocumentsResults in DocumentManagerElectronicBillingViewModel.cs.
     public partial class DocumentManagerElectronicBillingViewModel
     {
         /// <summary>

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace Pritetra.WelneDor.ViewModels
 {
-    // Written from ActualizaOrdenCompraViewModel.LoadOrdenCompraViewModel, the caller: an empty view model
+    // Called by ActualizaOrdenCompraViewModel.LoadOrdenCompraViewModel: an empty view model
     // loads the purchase order with the orders related to it, and the caller sets UltimoDocumento.
     public partial class OrdenCompraViewModel
     {
