@@ -385,16 +385,16 @@ namespace Pritetra.WelneDor
 
             // Normal inventoriable items without a tax rate block the save, except in transfer and
             // supply classes listed above. Non-normal item types are not checked.
-            var xx = Itarts.Where(t => t.tarivaID == null && t.tipoit == (int)TipItart.Normal
+            var itartsSinTarifaIva = Itarts.Where(t => t.tarivaID == null && t.tipoit == (int)TipItart.Normal
             && t.articulo.tipo != ERP.Constants.TiposArticulo.ArticuloNoinventariable.Codigo).ToList();
-            if (xx.Any() && !clasesDocSinTarifaIva.Contains(TipDoc.clasedoc))
+            if (itartsSinTarifaIva.Any() && !clasesDocSinTarifaIva.Contains(TipDoc.clasedoc))
             {
-                string stripcion = string.Empty;
-                foreach (var x in xx)
+                string descripcion = string.Empty;
+                foreach (var x in itartsSinTarifaIva)
                 {
-                    stripcion = stripcion + "\r\n" + string.Format("Artículo: {0}", x.articuloID);
+                    descripcion = descripcion + "\r\n" + string.Format("Artículo: {0}", x.articuloID);
                 }
-                throw new System.ApplicationException($"Error de validación. Se encontró que por errores en caída de la conexión hay items de la factura sin tarifa de iva. Artículos que se deben eliminar y volver a agregar. {stripcion}");
+                throw new System.ApplicationException($"Error de validación. Se encontró que por errores en caída de la conexión hay items de la factura sin tarifa de iva. Artículos que se deben eliminar y volver a agregar. {descripcion}");
             }
             return true;
         }

@@ -62,11 +62,11 @@ namespace Pritetra.WelneDor
             foreach (var entity in DC.ChangeTracker.Entries<varformula>().ToList())
                 entity.State = Microsoft.EntityFrameworkCore.EntityState.Detached;
 
-            var tmp = ObtenerNomFormulasComisiones(delegateCreateUoW, UoW);
-            var tmp1 = from f in FuncionComi.Coleccion
+            var nombresFormulas = ObtenerNomFormulasComisiones(delegateCreateUoW, UoW);
+            var funcionesConNombre = from f in FuncionComi.Coleccion
                        select f.Nombre;
             // Union removes duplicates, so a formula named like a system function appears once.
-            List<string> result = tmp.Union(tmp1).ToList();
+            List<string> result = nombresFormulas.Union(funcionesConNombre).ToList();
 
             // Only the context is disposed here, unlike the other loaders that also dispose the
             // unit of work.

@@ -363,10 +363,10 @@ namespace Pritetra.WelneDor
 
                 // Payment lines are all copied as new rows onto the new order; the original's
                 // payment lines are not reduced here.
-                foreach (var it22 in itfpagos.ToList())
+                foreach (var itfp in itfpagos.ToList())
                 {
-                    DC.Entry(it22).State = EntityState.Added;
-                    it22.id = -1;
+                    DC.Entry(itfp).State = EntityState.Added;
+                    itfp.id = -1;
                 }
                 sd.CalculoVerticalItart();
 

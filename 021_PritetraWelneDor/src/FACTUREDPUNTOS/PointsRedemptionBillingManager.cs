@@ -180,9 +180,9 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
                 {
                     // A child item's parent is looked up only among the requested items of the
                     // same order, so a parent outside the list is reported missing.
-                    var tmp3 = itartPedidoVentaResults.SingleOrDefault(t => t.documentID == itPed.documentID && t.orden == itPed.ordenpadre.Value);
+                    var itPedPadre = itartPedidoVentaResults.SingleOrDefault(t => t.documentID == itPed.documentID && t.orden == itPed.ordenpadre.Value);
 
-                    if (tmp3 == null)
+                    if (itPedPadre == null)
                     {
                         this.ErrorValidations.Add($"No se encontró el item padre para el item de pedido: {itPed.id}, ordenPadre: {itPed.ordenpadre}, pedido: {itPed.documentotipo}-{itPed.documentonumero} ");
                         continue;
@@ -190,7 +190,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
 
                     // Components of a kit billed at the kit's price must have a zero price; they
                     // are never priced from a list.
-                    if (tmp3.artfacturarconpreciokit)
+                    if (itPedPadre.artfacturarconpreciokit)
                     {
                         if (itPed.vrprecio != 0m)
                         {
@@ -387,7 +387,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
                 throw new ArgumentNullException("fvValoresTipodocID", "No se estableció un tipo de documento para facturar valor pagado en dinero de redenciones. Configúrelo en el submodulo de facturacion de redencion puntos");
             }
 
-            var tmp1 = DC.itart
+            var itartsRemisiones = DC.itart
                 .Where(it => remisionIds.Contains(it.documentID))
                 .Select(it => new
                 {
@@ -407,7 +407,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
             this.ErrorValidations = new List<string>();
             // Validation runs over all selected remittances before any invoice is made, so one
             // pricing error stops the whole batch.
-            foreach (var item in tmp1)
+            foreach (var item in itartsRemisiones)
             {
                 // A kit billed at the kit's own price must have a total; components of such a kit
                 // must have none, and components of other kits must have one.
@@ -421,7 +421,7 @@ namespace Pritetra.WelneDor.FACTUREDPUNTOS
                 }
                 else if (item.ordenpadre.HasValue)
                 {
-                    var itItemPadre = tmp1.SingleOrDefault(t => t.documentID == item.documentID && t.orden == item.ordenpadre.Value);
+                    var itItemPadre = itartsRemisiones.SingleOrDefault(t => t.documentID == item.documentID && t.orden == item.ordenpadre.Value);
 
                     if (itItemPadre == null)
                     {
