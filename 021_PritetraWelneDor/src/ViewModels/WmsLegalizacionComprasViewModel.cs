@@ -780,19 +780,17 @@ namespace Pritetra.WelneDor.ViewModels
         public void MoverPosicionArriba(ItartCompraViewModel row1, ItartCompraViewModel row2)
         {
             var tmp = row1.orden;
-            var tmp2 = row2.orden;
 
-            row1.orden = Convert.ToInt32(tmp2);
-            row2.orden = Convert.ToInt32(tmp);
+            row1.orden = row2.orden;
+            row2.orden = tmp;
         }
 
         public void MoverPosicionAbajo(ItartCompraViewModel row1, ItartCompraViewModel row2)
         {
             var tmp = row1.orden;
-            var tmp2 = row2.orden;
 
-            row1.orden = Convert.ToInt32(tmp2);
-            row2.orden = Convert.ToInt32(tmp);
+            row1.orden = row2.orden;
+            row2.orden = tmp;
         }
 
 
