@@ -57,12 +57,12 @@ namespace Pritetra.WelneDor
         ClasesComprobante.NotaDebitoVenta.Codigo,
         ClasesComprobante.SolicitudDeTrasladoDeInventario.Codigo
             };
-            List<string> list1 = ((IEnumerable<string>)strArray2).Union<string>((IEnumerable<string>)strArray1).ToList<string>();
+            List<string> list1 = strArray2.Union<string>(strArray1).ToList<string>();
             // Only these sale, order, transfer and inventory classes get changed-line tracking.
             // Other classes only have their new lines initialized below.
-            if (((IEnumerable<string>)list1).Contains<string>(TipDoc.clasedoc))
+            if (list1.Contains<string>(TipDoc.clasedoc))
             {
-                List<itart> list2 = this.DC.ChangeTracker.Entries<itart>().Where<EntityEntry<itart>>((Func<EntityEntry<itart>, bool>)(t => t.State == EntityState.Modified)).Select<EntityEntry<itart>, itart>((Func<EntityEntry<itart>, itart>)(t => t.Entity)).ToList<itart>();
+                List<itart> list2 = this.DC.ChangeTracker.Entries<itart>().Where<EntityEntry<itart>>(t => t.State == EntityState.Modified).Select<EntityEntry<itart>, itart>(t => t.Entity).ToList<itart>();
                 if (list2.Any<itart>())
                 {
                     foreach (itart entity in list2)
@@ -75,7 +75,7 @@ namespace Pritetra.WelneDor
                         // back to state 2, and its previous quantity is kept in cantidadoriginal.
                         if (estadoProceso == 1 && cantidadCambiada)
                         {
-                            entity.estadoproceso = (short)2;
+                            entity.estadoproceso = 2;
                             entity.cantidadoriginal = new decimal?(num);
                             // For order and sale classes, clearing cruzado and separado forces
                             // matching and reservation to be worked out again.
@@ -92,10 +92,10 @@ namespace Pritetra.WelneDor
             {
                 // Only lines newly added in this session with estado 0 are initialized. Lines
                 // already saved keep their state.
-                if (itart.estado == (short)0 && this.DC.Entry<itart>(itart).State == EntityState.Added)
+                if (itart.estado == 0 && this.DC.Entry<itart>(itart).State == EntityState.Added)
                 {
-                    itart.estadoproceso = (short)0;
-                    itart.estado = (short)1;
+                    itart.estadoproceso = 0;
+                    itart.estado = 1;
                 }
             }
         }
@@ -119,7 +119,7 @@ namespace Pritetra.WelneDor
             bool isPrivateTransaction = false;
             // Joins a transaction the caller already opened. In that case the caller owns commit
             // and rollback, and this method neither commits nor rolls back.
-            IDbContextTransaction Transac = (IDbContextTransaction)this.DC.Database.CurrentTransaction;
+            IDbContextTransaction Transac = this.DC.Database.CurrentTransaction;
             try
             {
                 if (Transac == null)
@@ -137,21 +137,21 @@ namespace Pritetra.WelneDor
                     // processed (estadoproceso 1) by an independent POS register. Such documents
                     // keep their processing state, skip automatic costing and get no new process
                     // jobs. Their inventory rows are created by stored procedure instead.
-                    bool documentoYaProcesadoDesdeCajaPosIndependiente = this.Documento.estadoproceso == (short)1 & creadoDesdeCajaPosIndependiente;
+                    bool documentoYaProcesadoDesdeCajaPosIndependiente = this.Documento.estadoproceso == 1 & creadoDesdeCajaPosIndependiente;
                     bool? nullable;
                     if (EsNuevoDoc)
                     {
                         if (!documentoYaProcesadoDesdeCajaPosIndependiente)
-                            this.Documento.estadoproceso = (short)0;
-                        if (this.Documento.estado == (short)0)
+                            this.Documento.estadoproceso = 0;
+                        if (this.Documento.estado == 0)
                             WorkFlowHelper.ChangeStatusDocument(this.DC, this.Documento, EstadoDocumento.Activo, this.DC.CurrentUser, (string)null, new DateTime?());
                         nullable = tipDoc.eselectronica;
                         // A document already in estadofe 2 keeps its state. Any other electronic
                         // document is set to 40, and an itestadofe history row records that change
                         // with server time.
-                        if (nullable.GetValueOrDefault(false) && this.Documento.estadofe != (short)2)
+                        if (nullable.GetValueOrDefault(false) && this.Documento.estadofe != 2)
                         {
-                            this.Documento.estadofe = (short)40;
+                            this.Documento.estadofe = 40;
                             itestadofe entity = new itestadofe()
                             {
                                 documento = this.Documento,
@@ -172,7 +172,7 @@ namespace Pritetra.WelneDor
                             // tipodoc row stays locked until commit or rollback and two concurrent
                             // saves cannot take the same number. Reading consec before
                             // incrementing would not hold that lock.
-                            await this.DC.Database.ExecuteSqlRawAsync("UPDATE tipodoc SET consec += 1 WHERE codigo={0}", (object)tipDoc.codigo);
+                            await this.DC.Database.ExecuteSqlRawAsync("UPDATE tipodoc SET consec += 1 WHERE codigo={0}", tipDoc.codigo);
                             // Reload pulls the incremented consec back into the tracked tipodoc;
                             // without it the number would be built from the stale in-memory value.
                             await this.DC.Entry<tipodoc>(tipDoc).ReloadAsync(new CancellationToken());
@@ -198,12 +198,12 @@ namespace Pritetra.WelneDor
                         // PrepareDocumentForProcess compare line quantities against the current
                         // stored state.
                         documentoEntry.OriginalValues.SetValues(await documentoEntry.GetDatabaseValuesAsync(new CancellationToken()));
-                        this.Documento.estadoproceso = (short)2;
+                        this.Documento.estadoproceso = 2;
                         this.Documento.inventariado = new bool?(false);
                         // Pending process rows (estado 0) whose parameters point at this document
                         // are deleted so the queue built below replaces them instead of
                         // duplicating work.
-                        foreach (proceso entity in await Microsoft.EntityFrameworkCore.EntityFrameworkQueryableExtensions.ToListAsync<proceso>(Queryable.Where<proceso>((IQueryable<proceso>)this.DC.proceso, (Expression<Func<proceso, bool>>)(p => p.estado == (short)0)), new CancellationToken()))
+                        foreach (proceso entity in await Microsoft.EntityFrameworkCore.EntityFrameworkQueryableExtensions.ToListAsync<proceso>(Queryable.Where<proceso>(this.DC.proceso, (Expression<Func<proceso, bool>>)(p => p.estado == 0)), new CancellationToken()))
                         {
                             if (!string.IsNullOrEmpty(entity.parametros))
                             {
@@ -214,7 +214,7 @@ namespace Pritetra.WelneDor
                         }
                     }
                     if (this.Documento.anulado)
-                        this.Documento.estadohistorico = (string)null;
+                        this.Documento.estadohistorico = null;
                     // Classes that are neither posted to accounting nor tracked in inventory are
                     // marked as already done, so background processing skips those steps.
                     if (!ClasesComprobante.Coleccion[tipDoc.clasedoc].Contabilizable)
@@ -224,13 +224,13 @@ namespace Pritetra.WelneDor
                     // Uses reference identity rather than ids because a new document's id is not
                     // assigned until the first save. The self-reference is cleared before saving
                     // and restored after the id exists.
-                    bool afectamismo = object.ReferenceEquals((object)this.Documento.docrela1, (object)this.Documento);
+                    bool afectamismo = object.ReferenceEquals(this.Documento.docrela1, this.Documento);
                     if (afectamismo)
                     {
                         // Both the key and the navigation are cleared so EF does not try to insert
                         // a row that depends on itself during the first bulk save.
                         this.Documento.docrela1ID = new int?();
-                        this.Documento.docrela1 = (documento)null;
+                        this.Documento.docrela1 = null;
                     }
                     if (tipDoc.clasedoc == ClasesComprobante.DevolucionesEnVenta.Codigo)
                         this.Documento.fechaestado = new DateTime?(this.Documento.fecha);
@@ -243,8 +243,8 @@ namespace Pritetra.WelneDor
                             {
                                 // Only lines with tipoit 0 are flagged. The costerror value 100
                                 // marks them for the automatic costing process.
-                                if (itart.tipoit == (short)0)
-                                    itart.costerror = new short?((short)100);
+                                if (itart.tipoit == 0)
+                                    itart.costerror = new short?(100);
                             }
                         }
                     }
@@ -264,10 +264,10 @@ namespace Pritetra.WelneDor
                             numero = this.Documento.numero,
                             fechadoc = new DateTime?(this.Documento.fecha),
                             logpcname = OSUtil.GetComputerName(),
-                            observa = this.DC.CurrentAppVersion != null ? "versión: " + this.DC.CurrentAppVersion : (string)null
+                            observa = this.DC.CurrentAppVersion != null ? "versión: " + this.DC.CurrentAppVersion : null
                         };
                         if (tipDoc.clasedoc == ClasesComprobante.FacturaPOS.Codigo)
-                            logtranAdded.observa += string.Format(", N°Itarts: {0}", (object)this.Documento.itarts.Count);
+                            logtranAdded.observa += string.Format(", N°Itarts: {0}", this.Documento.itarts.Count);
                         this.DC.logtransac.Add(logtranAdded);
                         if (!EsNuevoDoc)
                             logtranAdded.tipooper = TipoOperacionLog.Modificacion.Codigo;
@@ -296,7 +296,7 @@ namespace Pritetra.WelneDor
                                     // document id. For a new document this runs before the first
                                     // save, so the id written here may not be the database id yet.
                                     foreach (int index in taskCommandParameter.SentenciaSQLActualizarParametrosSQLConDocumentoID)
-                                        taskCommandParameter.SentenciaSQLParametros[index] = (object)this.Documento.id;
+                                        taskCommandParameter.SentenciaSQLParametros[index] = this.Documento.id;
                                 }
                                 int num = taskCommandParameter.SentenciaSQLParametros == null ? await this.DC.Database.ExecuteSqlRawAsync(taskCommandParameter.SentenciaSQL, CancellationToken.None) : await this.DC.Database.ExecuteSqlRawAsync(taskCommandParameter.SentenciaSQL, taskCommandParameter.SentenciaSQLParametros);
                             }
@@ -327,7 +327,7 @@ namespace Pritetra.WelneDor
                                 if (taskCommandParameter.SentenciaSQLActualizarParametrosSQLConDocumentoID != null)
                                 {
                                     foreach (int index in taskCommandParameter.SentenciaSQLActualizarParametrosSQLConDocumentoID)
-                                        taskCommandParameter.SentenciaSQLParametros[index] = (object)this.Documento.id;
+                                        taskCommandParameter.SentenciaSQLParametros[index] = this.Documento.id;
                                 }
                                 // With no parameter array, the overload taking a CancellationToken
                                 // is used so the SQL runs without a parameter list.
@@ -341,8 +341,8 @@ namespace Pritetra.WelneDor
                     }
                     if (!this.DC.IsLocalPOS && !documentoYaProcesadoDesdeCajaPosIndependiente)
                     {
-                        proceso ProcesoParaDocumentoActual = (proceso)null;
-                        proceso ProcesoParaCrearRemision = (proceso)null;
+                        proceso ProcesoParaDocumentoActual = null;
+                        proceso ProcesoParaCrearRemision = null;
                         if (procesos == null)
                         {
                             procesos = new List<proceso>();
@@ -428,7 +428,7 @@ namespace Pritetra.WelneDor
                             fechaservidor = fechaservidor.AddSeconds(0.001);
                             ProcesoParaCrearRemision.fechahora = fechaservidor;
                             ProcesoParaCrearRemision.usuario = this.DC.CurrentUser;
-                            ProcesoParaCrearRemision.parametros = JsonConvert.SerializeObject((object)confProcesoRemision);
+                            ProcesoParaCrearRemision.parametros = JsonConvert.SerializeObject(confProcesoRemision);
                             ProcesoParaCrearRemision.proceso_idpadre = ProcesoParaDocumentoActual;
                             this.DC.proceso.Add(ProcesoParaCrearRemision);
                         }
@@ -497,13 +497,13 @@ namespace Pritetra.WelneDor
                     throw new ApplicationException("No se pudo obtener un bloqueo exclusivo para realizar la transacción");
                 if (EsNuevoDoc)
                 {
-                    Documento.estadoproceso = (short)0;
-                    if (Documento.estado == (short)0)
+                    Documento.estadoproceso = 0;
+                    if (Documento.estado == 0)
                         WorkFlowHelper.ChangeStatusDocument(DC, Documento, EstadoDocumento.Activo, DC.CurrentUser, (string)null, new DateTime?());
                     bool? nullable = tipDoc.eselectronica;
                     if (nullable.GetValueOrDefault(false))
                     {
-                        Documento.estadofe = (short)40;
+                        Documento.estadofe = 40;
                         itestadofe entity = new itestadofe()
                         {
                             documento = Documento,
@@ -520,7 +520,7 @@ namespace Pritetra.WelneDor
                 {
                     if (TipoConsec == TipoConsecNuevoDoc.ConsecAutomatico && !tipDoc.consecman || TipoConsec == TipoConsecNuevoDoc.ConsecFueManual)
                     {
-                        int num1 = DC.Database.ExecuteSqlRaw("UPDATE tipodoc SET consec += 1 WHERE codigo={0}", (object)tipDoc.codigo);
+                        int num1 = DC.Database.ExecuteSqlRaw("UPDATE tipodoc SET consec += 1 WHERE codigo={0}", tipDoc.codigo);
                         DC.Entry<tipodoc>(tipDoc).Reload();
                         documento documento = Documento;
                         decimal consec = tipDoc.consec;
@@ -535,9 +535,9 @@ namespace Pritetra.WelneDor
                     contabUtil.MarcarDocComoNoInventariado(DC, Documento.id);
                     EntityEntry<documento> documentoEntry = DC.Entry<documento>(Documento);
                     documentoEntry.OriginalValues.SetValues(documentoEntry.GetDatabaseValues());
-                    Documento.estadoproceso = (short)2;
+                    Documento.estadoproceso = 2;
                     Documento.inventariado = new bool?(false);
-                    foreach (proceso entity in Queryable.Where<proceso>((IQueryable<proceso>)DC.proceso, (Expression<Func<proceso, bool>>)(p => p.estado == (short)0)).ToList<proceso>())
+                    foreach (proceso entity in Queryable.Where<proceso>(DC.proceso, (Expression<Func<proceso, bool>>)(p => p.estado == 0)).ToList<proceso>())
                     {
                         if (!string.IsNullOrEmpty(entity.parametros))
                         {
@@ -548,12 +548,12 @@ namespace Pritetra.WelneDor
                     }
                 }
                 if (Documento.anulado)
-                    Documento.estadohistorico = (string)null;
+                    Documento.estadohistorico = null;
                 if (!ClasesComprobante.Coleccion[tipDoc.clasedoc].Contabilizable)
                     Documento.imputado = new bool?(true);
                 if (!ClasesComprobante.Coleccion[tipDoc.clasedoc].Inventariable)
                     Documento.inventariado = new bool?(true);
-                bool afectamismo = object.ReferenceEquals((object)Documento.docrela1, (object)Documento);
+                bool afectamismo = object.ReferenceEquals(Documento.docrela1, Documento);
                 if (afectamismo)
                     Documento.docrela1ID = new int?();
                 if (ClasesComprobante.Coleccion[tipDoc.clasedoc].InventCosteableAutomatico)
@@ -563,8 +563,8 @@ namespace Pritetra.WelneDor
                     {
                         foreach (itart itart in Documento.itarts)
                         {
-                            if (itart.tipoit == (short)0)
-                                itart.costerror = new short?((short)100);
+                            if (itart.tipoit == 0)
+                                itart.costerror = new short?(100);
                         }
                     }
                 }
@@ -580,7 +580,7 @@ namespace Pritetra.WelneDor
                         numero = Documento.numero,
                         fechadoc = new DateTime?(Documento.fecha),
                         logpcname = OSUtil.GetComputerName(),
-                        observa = DC.CurrentAppVersion != null ? "versión: " + DC.CurrentAppVersion : (string)null
+                        observa = DC.CurrentAppVersion != null ? "versión: " + DC.CurrentAppVersion : null
                     };
                     DC.logtransac.Add(entity);
                     if (!EsNuevoDoc)
@@ -606,7 +606,7 @@ namespace Pritetra.WelneDor
                             if (TaskCommandParameter.SentenciaSQLActualizarParametrosSQLConDocumentoID != null)
                             {
                                 foreach (int index in TaskCommandParameter.SentenciaSQLActualizarParametrosSQLConDocumentoID)
-                                    TaskCommandParameter.SentenciaSQLParametros[index] = (object)Documento.id;
+                                    TaskCommandParameter.SentenciaSQLParametros[index] = Documento.id;
                             }
                             int num = DC.Database.ExecuteSqlRaw(TaskCommandParameter.SentenciaSQL, TaskCommandParameter.SentenciaSQLParametros);
                         }
@@ -628,7 +628,7 @@ namespace Pritetra.WelneDor
                             if (TaskCommandParameter.SentenciaSQLActualizarParametrosSQLConDocumentoID != null)
                             {
                                 foreach (int index in TaskCommandParameter.SentenciaSQLActualizarParametrosSQLConDocumentoID)
-                                    TaskCommandParameter.SentenciaSQLParametros[index] = (object)Documento.id;
+                                    TaskCommandParameter.SentenciaSQLParametros[index] = Documento.id;
                             }
                             int num = DC.Database.ExecuteSqlRaw(TaskCommandParameter.SentenciaSQL, TaskCommandParameter.SentenciaSQLParametros);
                         }
@@ -640,8 +640,8 @@ namespace Pritetra.WelneDor
                 }
                 if (!ERPApplication.Current.EsCajaIndependiente || crearProcesoDesdeCajaDesconectada)
                 {
-                    proceso toInsertion = (proceso)null;
-                    proceso procesoCrearHermes = (proceso)null;
+                    proceso toInsertion = null;
+                    proceso procesoCrearHermes = null;
                     if (procesos == null)
                     {
                         procesos = new List<proceso>();
@@ -708,7 +708,7 @@ namespace Pritetra.WelneDor
                         confProcesoRemision.DocumentoOrigenID = new int?(Documento.id);
                         fechaservidor = fechaservidor.AddSeconds(0.001);
                         procesoCrearHermes.fechahora = fechaservidor;
-                        procesoCrearHermes.parametros = JsonConvert.SerializeObject((object)confProcesoRemision);
+                        procesoCrearHermes.parametros = JsonConvert.SerializeObject(confProcesoRemision);
                         procesoCrearHermes.proceso_idpadre = toInsertion;
                         DC.proceso.Add(procesoCrearHermes);
                         procesos.Add(procesoCrearHermes);
@@ -748,7 +748,7 @@ namespace Pritetra.WelneDor
             // or when no flow state is set.
             if (this.DC.Entry<documento>(this.Documento).State == EntityState.Modified || this.Documento.estadofludoc == EstadosFludoc.EjecutaAprobacion.Codigo || this.Documento.estadofludoc == null)
             {
-                List<itart> list = this.DC.ChangeTracker.Entries<itart>().Where<EntityEntry<itart>>((Func<EntityEntry<itart>, bool>)(t => ((IEnumerable<EntityState>)entityStateArray).Contains<EntityState>(t.State))).Select<EntityEntry<itart>, itart>((Func<EntityEntry<itart>, itart>)(t => t.Entity)).ToList<itart>();
+                List<itart> list = this.DC.ChangeTracker.Entries<itart>().Where<EntityEntry<itart>>(t => ((IEnumerable<EntityState>)entityStateArray).Contains<EntityState>(t.State)).Select<EntityEntry<itart>, itart>(t => t.Entity).ToList<itart>();
                 if (list.Any<itart>())
                 {
                     foreach (itemscambio entity in this.Documento.itemscambios.ToList<itemscambio>())
