@@ -176,14 +176,11 @@ namespace Pritetra.WelneDor
                             // Reload pulls the incremented consec back into the tracked tipodoc;
                             // without it the number would be built from the stale in-memory value.
                             await this.DC.Entry<tipodoc>(tipDoc).ReloadAsync(new CancellationToken());
-                            documento documento = this.Documento;
                             decimal consec = tipDoc.consec;
-                            decimal num2 = Decimal.One;
                             // The number assigned is the value before the increment, zero-padded
                             // to ten digits. For example, if consec becomes 125 after the update,
                             // numero is "0000000124".
-                            string str = (consec - num2).ToString().PadLeft(10, '0');
-                            documento.numero = str;
+                            this.Documento.numero = (consec - 1).ToString().PadLeft(10, '0');
                         }
                     }
                     else
@@ -520,13 +517,10 @@ namespace Pritetra.WelneDor
                 {
                     if (TipoConsec == TipoConsecNuevoDoc.ConsecAutomatico && !tipDoc.consecman || TipoConsec == TipoConsecNuevoDoc.ConsecFueManual)
                     {
-                        int num1 = DC.Database.ExecuteSqlRaw("UPDATE tipodoc SET consec += 1 WHERE codigo={0}", tipDoc.codigo);
+                        DC.Database.ExecuteSqlRaw("UPDATE tipodoc SET consec += 1 WHERE codigo={0}", tipDoc.codigo);
                         DC.Entry<tipodoc>(tipDoc).Reload();
-                        documento documento = Documento;
                         decimal consec = tipDoc.consec;
-                        decimal num2 = Decimal.One;
-                        string str = (consec - num2).ToString().PadLeft(10, '0');
-                        documento.numero = str;
+                        Documento.numero = (consec - 1).ToString().PadLeft(10, '0');
                     }
                 }
                 else
@@ -618,7 +612,7 @@ namespace Pritetra.WelneDor
                 }
                 // The first save assigns ids that the after-save SQL and the process setup below
                 // depend on.
-                int num3 = unitOfWork.BulkSaveChanges(false);
+                unitOfWork.BulkSaveChanges(false);
                 if (TaskCommandParameter != null && !string.IsNullOrEmpty(TaskCommandParameter.SentenciaSQL))
                 {
                     try
@@ -716,7 +710,7 @@ namespace Pritetra.WelneDor
                 }
                 if (afectamismo)
                     Documento.docrela1ID = new int?(Documento.id);
-                int num4 = unitOfWork.BulkSaveChanges(false);
+                unitOfWork.BulkSaveChanges(false);
                 DbContextTransaction.Commit();
                 return true;
             }
