@@ -726,7 +726,7 @@ namespace Pritetra.WelneDor
             if (!string.IsNullOrEmpty(TarIvaID) && !string.IsNullOrEmpty(grupo.datosextra))
             {
                 var listadatosextra = DatosExtraHelper.GetObjectsFromJSON(grupo.datosextra);
-                if (listadatosextra.Any(t => (int)t.TipoId == 253))
+                if (listadatosextra.Any(t => (int)t.TipoId == TiposDatosExtra.GrupoCtasCuentaInventarioPorImpuestoIva))
                 {
                     // A group can override its inventory account per VAT rate through its extra
                     // data. SingleOrDefault throws if two entries share the same rate. With no
