@@ -42,7 +42,7 @@ namespace Pritetra.WelneDor
                 throw new ApplicationException($"El ítem {it.id} no está en estado {estadoEsperado.Value}; está en {(EstadoDocumento)it.estado}");
             var doc = DocumentoDe(it);
             await WorkFlowHelper.ChangeStatusItart(OC, doc, it, nuevoEstado, OC.CurrentUser, observacion, GetNewServerDateWithElapsedTime(milisegundos));
-            observacionesAfectados.Add($"Ítem {it.orden}: {(EstadoDocumento)estadoEsperado.GetValueOrDefault()} -> {nuevoEstado}" + (string.IsNullOrEmpty(observacion) ? "" : $" ({observacion})"));
+            observacionesAfectados.Add($"Ítem {it.orden}: {estadoEsperado.GetValueOrDefault()} -> {nuevoEstado}" + (string.IsNullOrEmpty(observacion) ? "" : $" ({observacion})"));
         }
 
         // The order line a rejected line came from goes back to Activado, so it can be handled again.
