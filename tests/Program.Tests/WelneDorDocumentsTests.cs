@@ -18,8 +18,7 @@ using Pritetra.WelneDor.ViewModels;
 namespace Program.Tests;
 
 /// <summary>
-/// Part 021 (Pritetra.WelneDor), jobs W1-W5, W16, W17 and W20 (W19 is the electronic-billing view model
-/// of 010/eb010): documents saved, posted, costed and
+/// Part 021 (Pritetra.WelneDor): documents saved, posted, costed and
 /// queued through 021's own classes on the SQLite stand-in of the ERP database. Where a job reaches a
 /// stored procedure or T-SQL that SQLite cannot run, the test follows the job up to that point and says
 /// so in its name.
@@ -92,7 +91,7 @@ public class WelneDorDocumentsTests : IDisposable
         vrtotal = 2380m,
     };
 
-    // W2: a sales invoice saved through DocSaveManager keeps the number it was given (manual
+    // A sales invoice saved through DocSaveManager keeps the number it was given (manual
     // numbering), becomes active and pending, is logged, and its processing job is queued with it.
     [Fact]
     public async Task W2_sales_invoice_saved_with_manual_number_is_active_logged_and_queued_for_processing()
@@ -136,7 +135,7 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W2: automatic numbering increments the type's counter with T-SQL (`consec += 1`) inside the
+    // Automatic numbering increments the type's counter with T-SQL (`consec += 1`) inside the
     // save's transaction; on SQLite that statement fails, and nothing of the document is stored.
     [Fact]
     public async Task W2_sales_invoice_with_automatic_number_reaches_the_TSQL_counter_update_and_rolls_back()
@@ -164,7 +163,7 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W2: a before-save SQL command given without a parameter array runs inside the save, as the
+    // A before-save SQL command given without a parameter array runs inside the save, as the
     // after-save one does; the document is stored with it.
     [Fact]
     public async Task W2_sales_invoice_saved_with_a_before_save_SQL_command_without_parameters_runs_it()
@@ -186,7 +185,7 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W1: the task manager reads the queue (pending tasks, then the queued document) from the tables
+    // The task manager reads the queue (pending tasks, then the queued document) from the tables
     // and hands the document job to its executor, which claims it with T-SQL against dbo.proceso; on
     // SQLite the claim fails and the job stays pending (estado 0) instead of being half processed.
     [Fact]
@@ -214,7 +213,7 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W1: loading the queue again replaces the manager's trace listener instead of adding another
+    // Loading the queue again replaces the manager's trace listener instead of adding another
     // one, so the task log is not written to every earlier listener.
     [Fact]
     public async Task W1_loading_the_queue_twice_keeps_one_task_log_listener()
@@ -235,7 +234,7 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W3: contabUtil.Imputar posts a sales invoice read from the tables by the document repository
+    // contabUtil.Imputar posts a sales invoice read from the tables by the document repository
     // (GetDocumentForContabResult): payment, income, VAT, inventory and cost of sales; the saved lines
     // balance. A purchase (no subclass) posts its inventory and payable. The totals update that follows
     // is T-SQL (ISNULL) and fails on SQLite after the lines are stored.
@@ -300,7 +299,7 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W4: the item's movements (the procedure GetKardex reads them; given here) are costed at the
+    // The item's movements (the procedure GetKardex reads them; given here) are costed at the
     // running average: a sale recorded at a wrong cost is revalued at the average of the purchases
     // before it, and the balances follow. Verification mode: nothing is written.
     [Fact]
@@ -335,7 +334,7 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(100m, rows[0].costoparcial);
     }
 
-    // W5: the balance recalculation starts at the earliest period whose balances are out of date; the
+    // The balance recalculation starts at the earliest period whose balances are out of date; the
     // per-month recalculation itself is the stored procedure spContabSaldosCuentaProcesar.
     [Fact]
     public async Task W5_account_balances_start_at_the_oldest_outdated_period_before_the_balance_procedure()
@@ -362,7 +361,7 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Contains(new DateTime(2026, 2, 28).ToString("dd MMM yyyy"), mensajes[1]);
     }
 
-    // W17: the exchange-rate difference of a foreign balance is the rate change times the foreign
+    // The exchange-rate difference of a foreign balance is the rate change times the foreign
     // amount; a balance without a previous rate gets none. (The voucher lines that follow classify the
     // balance's account with the procedure GetCtasPorTipo.)
     [Fact]
@@ -386,7 +385,7 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Empty(diferencia.GetNewItcontabsAjuste(4050m, sinTasa));
     }
 
-    // W17: the verification screen lists the cash receipts received on the server in its window and not
+    // The verification screen lists the cash receipts received on the server in its window and not
     // yet verified (a verified or voided one is left out) and counts those still pending from before it.
     [Fact]
     public async Task W17_verifier_lists_the_pending_receipts_of_its_window_and_counts_the_older_ones()
@@ -417,7 +416,7 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
-    // W16: a POS invoice entered with DocVenta: the type's next number, each line's value and VAT, and
+    // A POS invoice entered with DocVenta: the type's next number, each line's value and VAT, and
     // the document's subtotal, VAT and total follow the lines. (A new
     // invoice of class FacturaDeVenta asks empresaUtil.miRETECREE for its CREE rate, which 021 keeps as a
     // retired method that always throws.)
@@ -450,7 +449,7 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(new[] { 1, 2 }, venta.Itarts.Select(i => i.orden));
     }
 
-    // W16: an inventory note (DocNotinv): each line's cost is its quantity times its unit cost, exits
+    // An inventory note (DocNotinv): each line's cost is its quantity times its unit cost, exits
     // negative; the note's subtotal is the net cost and it counts the units in and out.
     [Fact]
     public void W16_inventory_note_costs_its_lines_and_nets_entries_and_exits()
@@ -482,7 +481,7 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(-4m, nota.CantNeg);
     }
 
-    // W16: a receipt (DocRecaudo) must have its payment methods add up to its total, and its financial
+    // A receipt (DocRecaudo) must have its payment methods add up to its total, and its financial
     // discount is the company's base (total or subtotal) times the percentage.
     [Fact]
     public void W16_receipt_checks_its_payments_against_its_total_and_computes_the_financial_discount()
@@ -511,7 +510,7 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(5m, recibo.GetDescuentoFinancieroPorcen(1000m, 800m, 50m));
     }
 
-    // W20: the Vision order file: the order lines of the period read from the tables, one comma-separated
+    // The Vision order file: the order lines of the period read from the tables, one comma-separated
     // line each, in the interface's field order, ended by a form feed.
     [Fact]
     public void W20_vision_order_file_has_one_line_per_order_line_in_field_order_ended_by_a_form_feed()

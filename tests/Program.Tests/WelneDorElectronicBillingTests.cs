@@ -18,7 +18,7 @@ using Pritetra.WelneDor.ViewModels;
 
 namespace Program.Tests;
 
-// W19: 021's DocumentManagerElectronicBillingViewModel loads the documents waiting to be sent from the tables into its
+// 021's DocumentManagerElectronicBillingViewModel loads the documents waiting to be sent from the tables into its
 // grid (GetEletronicDocumentsByStateResults) and sends the selected documents of its grid to the
 // e-documents service (a local listener on 127.0.0.1, as in EBEDocumentsTests/EBTransformsTests) on the
 // SQLite stand-in of the ERP database, and the answer's state is written back to the document.

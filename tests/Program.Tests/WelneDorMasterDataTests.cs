@@ -3,7 +3,7 @@ using Pritetra.WelneDor;
 
 namespace Program.Tests;
 
-/// <summary>021 master-data seed from the XML templates (W20): the loaders read MisPlantillas from the assembly.</summary>
+/// <summary>021 master-data seed from the XML templates: the loaders read MisPlantillas from the assembly.</summary>
 public class WelneDorMasterDataTests
 {
     /// <summary>The lines the session's messaging (TraceMessagingService) writes.</summary>

@@ -20,13 +20,13 @@ using Pritetra.WelneDor.Precios;
 namespace Program.Tests;
 
 /// <summary>
-/// Part 021 (Pritetra.WelneDor) sales jobs on the SQLite stand-in: order approval (W7), prices
-/// from their price model (W12), loyalty redemption billing (W13), points billing (W14) and
-/// recurring billing (W15). Where a job reaches the given T-SQL (the approval's "Update
+/// Part 021 (Pritetra.WelneDor) sales jobs on the SQLite stand-in: order approval, prices
+/// from their price model, loyalty redemption billing, points billing and
+/// recurring billing. Where a job reaches the given T-SQL (the approval's "Update
 /// dbo.documento", the schedule's "UPDATE dbo.favrecurrprogramacion"), the test runs it up to
 /// there and its name says so.
 /// </summary>
-// The price generation (W12) works out its prices on units of work of the process-wide ERPApplication.Current,
+// The price generation works out its prices on units of work of the process-wide ERPApplication.Current,
 // which WelneDorDocumentsTests sets in its constructor: the classes run in one test collection (as
 // WelneDorPayrollTests does), so never at the same time.
 [Collection("Test collection for Program.Tests.WelneDorDocumentsTests")]
@@ -52,7 +52,7 @@ public class WelneDorSalesTests : IDisposable
         if (File.Exists(_xlsxPath)) File.Delete(_xlsxPath);
     }
 
-    // W7: the credit (cartera) approval suggestion, the step before the approval's T-SQL update and
+    // The credit (cartera) approval suggestion, the step before the approval's T-SQL update and
     // the SQL Server credit-limit functions.
     [Fact]
     public void Order_approval_credit_suggestion_refuses_a_customer_over_its_credit_limit_and_approves_one_within()
@@ -99,7 +99,7 @@ public class WelneDorSalesTests : IDisposable
         Assert.True(Assert.Single(pedidoCalificado).sel);
     }
 
-    // W7: the commercial approval suggestion reads each line's article (line, brand, group) and
+    // The commercial approval suggestion reads each line's article (line, brand, group) and
     // approves the order only when every line passes; the manual commercial approval of the order
     // then opens its transaction scope and stops at its T-SQL "Update dbo.documento", which SQLite has not.
     [Fact]
@@ -148,7 +148,7 @@ public class WelneDorSalesTests : IDisposable
         }
     }
 
-    // W12: a price from its price model's method (margin on price or markup on cost) and the model's rounding, then
+    // A price from its price model's method (margin on price or markup on cost) and the model's rounding, then
     // the list-wide generation: the stored prices of the articles (GetPreciosDTOs) of the lists that have a model are
     // recalculated from the articles' average cost, an article without price in such a list gets a new one, and the
     // confirmation saves them.
@@ -285,7 +285,7 @@ public class WelneDorSalesTests : IDisposable
         }
     }
 
-    // W13: the pre-invoice of a loyalty-programme order, made from the order before the programme
+    // The pre-invoice of a loyalty-programme order, made from the order before the programme
     // billing calculates and saves it.
     [Fact]
     public void Loyalty_redemption_order_is_pre_invoiced_line_by_line_before_its_save()
@@ -341,7 +341,7 @@ public class WelneDorSalesTests : IDisposable
         }
     }
 
-    // W13: the orders pending loyalty-programme billing: sales orders (with or without their
+    // The orders pending loyalty-programme billing: sales orders (with or without their
     // dispatch remission) whose lines no programme pre-invoice has taken yet.
     [Fact]
     public async Task Loyalty_programme_billing_lists_the_orders_not_yet_pre_invoiced()
@@ -387,7 +387,7 @@ public class WelneDorSalesTests : IDisposable
         }
     }
 
-    // W14: before the points billing, each redeemed line is checked against its price list: a
+    // Before the points billing, each redeemed line is checked against its price list: a
     // line priced off the list comes back with the list price, a line without a price is reported.
     [Fact]
     public async Task Points_billing_reports_a_redeemed_line_priced_off_its_list_and_one_without_price()
@@ -424,7 +424,7 @@ public class WelneDorSalesTests : IDisposable
         }
     }
 
-    // W14: points balanced: a processed dispatch remittance's redemption line is split between the
+    // Points balanced: a processed dispatch remittance's redemption line is split between the
     // third parties that carry its points liability (the order's billing distribution), each
     // share priced and taxed from the line's cost, and the shares add up to the line's points; the
     // spreadsheet the points billing exports is read back.
@@ -502,7 +502,7 @@ public class WelneDorSalesTests : IDisposable
         Assert.Equal(200m, filas[1].vringresonogravado);
     }
 
-    // W15: the recurring billing templates with their lines (each line carries its article's name and points back to
+    // The recurring billing templates with their lines (each line carries its article's name and points back to
     // its template), then the billing of a schedule from its template: the invoice is built through the sales
     // document factory and saved, and in the same transaction the schedule's state is written with T-SQL
     // "UPDATE dbo.favrecurrprogramacion", which SQLite has not: the job stops there and nothing is kept.
