@@ -74,7 +74,7 @@ namespace Pritetra.WelneDor.PrisaLix
             maes_pro mp = new maes_pro();
             // Fragment spliced between the script lines so the built expression joins them with
             // carriage returns into a multi-line script.
-            string dato2 = "+chr(13)+";
+            string CHR13 = "+chr(13)+";
             tsql2.CommandText = @"SELECT ampl_pro, UNXC_PRO, gram_PRO, UNID_PRO, bar2_pro FROM maes_pro WHERE codi_pro=? ";
             tsql2.Parameters.Clear();
             // OLE DB binds by position, so the parameter name is only a label; order must match
@@ -102,11 +102,11 @@ namespace Pritetra.WelneDor.PrisaLix
             // Runs a script on the provider that opens casas if needed, seeks the two-character
             // prefix, and returns orden_casa left-padded to two digits, e.g. 3 becomes "03".
             tsql2.CommandText = @"EXECSCRIPT(";
-            tsql2.CommandText += @"[ IF NOT USED('casas') THEN ] " + dato2;
-            tsql2.CommandText += @"[      USE casas IN 0 ] " + dato2;
-            tsql2.CommandText += @"[ ENDIF ] " + dato2;
-            tsql2.CommandText += @"[ xampl_pro=? ] " + dato2;
-            tsql2.CommandText += @"[ =SEEK(xampl_pro,'casas','CODI_CASA') ] " + dato2;
+            tsql2.CommandText += @"[ IF NOT USED('casas') THEN ] " + CHR13;
+            tsql2.CommandText += @"[      USE casas IN 0 ] " + CHR13;
+            tsql2.CommandText += @"[ ENDIF ] " + CHR13;
+            tsql2.CommandText += @"[ xampl_pro=? ] " + CHR13;
+            tsql2.CommandText += @"[ =SEEK(xampl_pro,'casas','CODI_CASA') ] " + CHR13;
             tsql2.CommandText += @"[ RETURN PADL(casas.orden_casa,2,'0') ] ";
             tsql2.CommandText += @" ) ";
             // Left(2) takes the first two characters of ampl_pro as the key passed into xampl_pro.
