@@ -76,13 +76,13 @@ namespace Pritetra.WelneDor
                         if (estadoProceso == 1 && cantidadCambiada)
                         {
                             entity.estadoproceso = 2;
-                            entity.cantidadoriginal = new decimal?(num);
+                            entity.cantidadoriginal = num;
                             // For order and sale classes, clearing cruzado and separado forces
                             // matching and reservation to be worked out again.
                             if (((IEnumerable<string>)strArray2).Contains<string>(TipDoc.clasedoc))
                             {
-                                entity.cruzado = new bool?();
-                                entity.separado = new bool?();
+                                entity.cruzado = null;
+                                entity.separado = null;
                             }
                         }
                     }
@@ -196,7 +196,7 @@ namespace Pritetra.WelneDor
                         // stored state.
                         documentoEntry.OriginalValues.SetValues(await documentoEntry.GetDatabaseValuesAsync(new CancellationToken()));
                         this.Documento.estadoproceso = 2;
-                        this.Documento.inventariado = new bool?(false);
+                        this.Documento.inventariado = false;
                         // Pending process rows (estado 0) whose parameters point at this document
                         // are deleted so the queue built below replaces them instead of
                         // duplicating work.
@@ -215,9 +215,9 @@ namespace Pritetra.WelneDor
                     // Classes that are neither posted to accounting nor tracked in inventory are
                     // marked as already done, so background processing skips those steps.
                     if (!ClasesComprobante.Coleccion[tipDoc.clasedoc].Contabilizable)
-                        this.Documento.imputado = new bool?(true);
+                        this.Documento.imputado = true;
                     if (!ClasesComprobante.Coleccion[tipDoc.clasedoc].Inventariable)
-                        this.Documento.inventariado = new bool?(true);
+                        this.Documento.inventariado = true;
                     // Uses reference identity rather than ids because a new document's id is not
                     // assigned until the first save. The self-reference is cleared before saving
                     // and restored after the id exists.
@@ -226,11 +226,11 @@ namespace Pritetra.WelneDor
                     {
                         // Both the key and the navigation are cleared so EF does not try to insert
                         // a row that depends on itself during the first bulk save.
-                        this.Documento.docrela1ID = new int?();
+                        this.Documento.docrela1ID = null;
                         this.Documento.docrela1 = null;
                     }
                     if (tipDoc.clasedoc == ClasesComprobante.DevolucionesEnVenta.Codigo)
-                        this.Documento.fechaestado = new DateTime?(this.Documento.fecha);
+                        this.Documento.fechaestado = this.Documento.fecha;
                     if (!documentoYaProcesadoDesdeCajaPosIndependiente && ClasesComprobante.Coleccion[tipDoc.clasedoc].InventCosteableAutomatico)
                     {
                         nullable = tipDoc.costeoauto;
@@ -241,7 +241,7 @@ namespace Pritetra.WelneDor
                                 // Only lines with tipoit 0 are flagged. The costerror value 100
                                 // marks them for the automatic costing process.
                                 if (itart.tipoit == 0)
-                                    itart.costerror = new short?(100);
+                                    itart.costerror = 100;
                             }
                         }
                     }
@@ -259,7 +259,7 @@ namespace Pritetra.WelneDor
                             tipooper = TipoOperacionLog.Creacion.Codigo,
                             tipo = this.Documento.tipo,
                             numero = this.Documento.numero,
-                            fechadoc = new DateTime?(this.Documento.fecha),
+                            fechadoc = this.Documento.fecha,
                             logpcname = OSUtil.GetComputerName(),
                             observa = this.DC.CurrentAppVersion != null ? "versión: " + this.DC.CurrentAppVersion : null
                         };
@@ -421,7 +421,7 @@ namespace Pritetra.WelneDor
                         if (tipDoc.remifactu && ProcesoParaCrearRemision != null)
                         {
                             ConfiguracionProcesoRemision confProcesoRemision = (ConfiguracionProcesoRemision)DatosExtraHelper.GetObjectFromJson(ProcesoParaCrearRemision.parametros);
-                            confProcesoRemision.DocumentoOrigenID = new int?(this.Documento.id);
+                            confProcesoRemision.DocumentoOrigenID = this.Documento.id;
                             fechaservidor = fechaservidor.AddSeconds(0.001);
                             ProcesoParaCrearRemision.fechahora = fechaservidor;
                             ProcesoParaCrearRemision.usuario = this.DC.CurrentUser;
@@ -431,7 +431,7 @@ namespace Pritetra.WelneDor
                         }
                     }
                     if (afectamismo)
-                        this.Documento.docrela1ID = new int?(this.Documento.id);
+                        this.Documento.docrela1ID = this.Documento.id;
                     await this.UoW.BulkSaveChangesAsync(false);
                     if (isPrivateTransaction)
                     {
@@ -530,7 +530,7 @@ namespace Pritetra.WelneDor
                     EntityEntry<documento> documentoEntry = DC.Entry<documento>(Documento);
                     documentoEntry.OriginalValues.SetValues(documentoEntry.GetDatabaseValues());
                     Documento.estadoproceso = 2;
-                    Documento.inventariado = new bool?(false);
+                    Documento.inventariado = false;
                     foreach (proceso entity in Queryable.Where<proceso>(DC.proceso, (Expression<Func<proceso, bool>>)(p => p.estado == 0)).ToList<proceso>())
                     {
                         if (!string.IsNullOrEmpty(entity.parametros))
@@ -544,12 +544,12 @@ namespace Pritetra.WelneDor
                 if (Documento.anulado)
                     Documento.estadohistorico = null;
                 if (!ClasesComprobante.Coleccion[tipDoc.clasedoc].Contabilizable)
-                    Documento.imputado = new bool?(true);
+                    Documento.imputado = true;
                 if (!ClasesComprobante.Coleccion[tipDoc.clasedoc].Inventariable)
-                    Documento.inventariado = new bool?(true);
+                    Documento.inventariado = true;
                 bool afectamismo = object.ReferenceEquals(Documento.docrela1, Documento);
                 if (afectamismo)
-                    Documento.docrela1ID = new int?();
+                    Documento.docrela1ID = null;
                 if (ClasesComprobante.Coleccion[tipDoc.clasedoc].InventCosteableAutomatico)
                 {
                     bool? nullable = tipDoc.costeoauto;
@@ -558,7 +558,7 @@ namespace Pritetra.WelneDor
                         foreach (itart itart in Documento.itarts)
                         {
                             if (itart.tipoit == 0)
-                                itart.costerror = new short?(100);
+                                itart.costerror = 100;
                         }
                     }
                 }
@@ -572,7 +572,7 @@ namespace Pritetra.WelneDor
                         tipooper = TipoOperacionLog.Creacion.Codigo,
                         tipo = Documento.tipo,
                         numero = Documento.numero,
-                        fechadoc = new DateTime?(Documento.fecha),
+                        fechadoc = Documento.fecha,
                         logpcname = OSUtil.GetComputerName(),
                         observa = DC.CurrentAppVersion != null ? "versión: " + DC.CurrentAppVersion : null
                     };
@@ -699,7 +699,7 @@ namespace Pritetra.WelneDor
                     if (tipDoc.remifactu && procesoCrearHermes != null)
                     {
                         ConfiguracionProcesoRemision confProcesoRemision = (ConfiguracionProcesoRemision)DatosExtraHelper.GetObjectFromJson(procesoCrearHermes.parametros);
-                        confProcesoRemision.DocumentoOrigenID = new int?(Documento.id);
+                        confProcesoRemision.DocumentoOrigenID = Documento.id;
                         fechaservidor = fechaservidor.AddSeconds(0.001);
                         procesoCrearHermes.fechahora = fechaservidor;
                         procesoCrearHermes.parametros = JsonConvert.SerializeObject(confProcesoRemision);
@@ -709,7 +709,7 @@ namespace Pritetra.WelneDor
                     }
                 }
                 if (afectamismo)
-                    Documento.docrela1ID = new int?(Documento.id);
+                    Documento.docrela1ID = Documento.id;
                 unitOfWork.BulkSaveChanges(false);
                 DbContextTransaction.Commit();
                 return true;
@@ -756,12 +756,12 @@ namespace Pritetra.WelneDor
                         decimal num = (decimal)originalValues["cantidad"];
                         if (tipDoc.clasedoc == ClasesComprobante.DevolucionesEnVenta.Codigo)
                         {
-                            entity.cruzado = new bool?();
-                            entity.separado = new bool?();
+                            entity.cruzado = null;
+                            entity.separado = null;
                         }
                         else
                         {
-                            bool? nullable = new bool?();
+                            bool? nullable = null;
                             // Here the original separado is read only when it is a real bool, and
                             // a null original value counts as not reserved.
                             if (originalValues["separado"] is bool)
@@ -781,7 +781,7 @@ namespace Pritetra.WelneDor
                                 if (this.Documento.estadofludoc == EstadosFludoc.SeparacionIniciada.Codigo)
                                 {
                                     itemscambio itemscambio1 = itemscambio;
-                                    decimal? nullable1 = new decimal?(num);
+                                    decimal? nullable1 = num;
                                     decimal? cantidad1 = entity.cantidad;
                                     // During reservation the record holds the reduction. For
                                     // example, with an original of 10 and a current 7, it stores
@@ -794,8 +794,8 @@ namespace Pritetra.WelneDor
                                 this.Documento.itemscambios.Add(itemscambio);
                                 if (this.DC.Entry<itart>(entity).State != EntityState.Modified && this.Documento.estadofludoc != EstadosFludoc.SeparacionIniciada.Codigo)
                                 {
-                                    entity.cruzado = new bool?();
-                                    entity.separado = new bool?();
+                                    entity.cruzado = null;
+                                    entity.separado = null;
                                 }
                             }
                         }
