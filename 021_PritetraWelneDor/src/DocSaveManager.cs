@@ -111,7 +111,6 @@ namespace Pritetra.WelneDor
           logtransac logtranAdded = null,
           bool eliminarContratosNomina = false)
         {
-            ERPContext DC = this.UoW.DC;
             if (!this.DC.Entry<documento>(this.Documento).Reference<tipodoc>((Expression<Func<documento, tipodoc>>)(t => t.tipodoc)).IsLoaded)
                 await this.DC.Entry<documento>(this.Documento).Reference<tipodoc>((Expression<Func<documento, tipodoc>>)(t => t.tipodoc)).LoadAsync(new CancellationToken());
             tipodoc tipDoc = this.Documento.tipodoc;
@@ -780,14 +779,13 @@ namespace Pritetra.WelneDor
                                     itemscambio.bodegaID = this.Documento.bodegaID;
                                 if (this.Documento.estadofludoc == EstadosFludoc.SeparacionIniciada.Codigo)
                                 {
-                                    itemscambio itemscambio1 = itemscambio;
                                     decimal? nullable1 = num;
                                     decimal? cantidad1 = entity.cantidad;
                                     // During reservation the record holds the reduction. For
                                     // example, with an original of 10 and a current 7, it stores
                                     // 3. If the current quantity is null, reading Value throws.
                                     decimal? diferencia = nullable1.HasValue & cantidad1.HasValue ? new decimal?(nullable1.GetValueOrDefault() - cantidad1.GetValueOrDefault()) : new decimal?();
-                                    itemscambio1.cantidad = diferencia.Value;
+                                    itemscambio.cantidad = diferencia.Value;
                                 }
                                 else
                                     itemscambio.cantidad = num;
