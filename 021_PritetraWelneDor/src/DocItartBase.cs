@@ -548,8 +548,8 @@ namespace Pritetra.WelneDor
             }
             if (!string.IsNullOrEmpty(bodegaID))
             {
-                var XBod = ERP.Core.InventoryUtility.GetSaldoCant(OC, item.codigo, bodegaID, fecha, null, true);
-                it._SaldoBod = XBod / it.factorpres;
+                var saldoBodega = ERP.Core.InventoryUtility.GetSaldoCant(OC, item.codigo, bodegaID, fecha, null, true);
+                it._SaldoBod = saldoBodega / it.factorpres;
             }
             else
             {

@@ -164,10 +164,10 @@ namespace Pritetra.WelneDor
 
             // Periods with a year of zero or less are left out; the query returns year and month
             // pairs for periods still flagged as not updated.
-            var olq = (from t in OC.periodos where ((t.saldoactualizado == false) && (t.ano > 0))
+            var periodosNoActualizados = (from t in OC.periodos where ((t.saldoactualizado == false) && (t.ano > 0))
                                       select new { t.ano, t.mes }).ToList();
-            if (olq.Any())
-                fecha = (from t in olq select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
+            if (periodosNoActualizados.Any())
+                fecha = (from t in periodosNoActualizados select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
             else
                 fecha = (from t in OC.documento select t.fecha).Min();
 
@@ -184,10 +184,10 @@ namespace Pritetra.WelneDor
 
             fecha = DateTime.MinValue;
 
-            var olq = (from t in OC.periodos where ((t.saldocuentaactualizado == false) && (t.ano > 0))
+            var periodosNoActualizados = (from t in OC.periodos where ((t.saldocuentaactualizado == false) && (t.ano > 0))
                                       select new { t.ano, t.mes }).ToList();
-            if (olq.Any())
-                fecha = (from t in olq select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
+            if (periodosNoActualizados.Any())
+                fecha = (from t in periodosNoActualizados select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
             else
                 fecha = (from t in OC.documento select t.fecha).Min();
 
@@ -205,10 +205,10 @@ namespace Pritetra.WelneDor
 
             fecha = DateTime.MinValue;
 
-            var olq = (from t in OC.periodos where ((t.saldodocumentoactualizado == false) && (t.ano > 0))
+            var periodosNoActualizados = (from t in OC.periodos where ((t.saldodocumentoactualizado == false) && (t.ano > 0))
                                       select new { t.ano, t.mes }).ToList();
-            if (olq.Any())
-                fecha = (from t in olq select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
+            if (periodosNoActualizados.Any())
+                fecha = (from t in periodosNoActualizados select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
             else
                 fecha = (from t in OC.documento select t.fecha).Min();
 
@@ -226,10 +226,10 @@ namespace Pritetra.WelneDor
 
             fecha = DateTime.MinValue;
 
-            var olq = (from t in OC.periodos where ((t.saldoinventarioactualizado == false) && (t.ano > 0))
+            var periodosNoActualizados = (from t in OC.periodos where ((t.saldoinventarioactualizado == false) && (t.ano > 0))
                                       select new { t.ano, t.mes }).ToList();
-            if (olq.Any())
-                fecha = (from t in olq select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
+            if (periodosNoActualizados.Any())
+                fecha = (from t in periodosNoActualizados select new DateTime(t.ano, t.mes, 1).FechaUltimoDia()).Min();
             else
                 fecha = (from t in OC.documento select t.fecha).Min();
 

@@ -85,10 +85,10 @@ namespace Pritetra.WelneDor.ViewModels
 
             // With no connection configured, no provider client is created, and any send or update
             // will fail when it reaches a client.
-            var temp = uoWDAL.EmpresaRepo.GetEmpresa().conexfactuelectro;
-            if (!string.IsNullOrEmpty(temp))
+            var conexionFE = uoWDAL.EmpresaRepo.GetEmpresa().conexfactuelectro;
+            if (!string.IsNullOrEmpty(conexionFE))
             {
-                ElectroniConnection = ElectronicInvoicingConnection.GetElectronicInvoicingConnectionForInvoice(uoWDAL, temp, ElectronicModule);
+                ElectroniConnection = ElectronicInvoicingConnection.GetElectronicInvoicingConnectionForInvoice(uoWDAL, conexionFE, ElectronicModule);
                 if (ElectroniConnection.TypePT == TipoProveedorPT.OBVIFEN)
                 {
                     CenetModel = new ObviFenModel(ElectroniConnection.UrlWebService);
