@@ -328,17 +328,17 @@ public class DocNotadebitoCxcFox
         int numefactura,
         DateTime modifica)
     {
-        string chrchr = "+chr(13)+";
+        string CHR13 = "+chr(13)+";
         try
         {
             BrirotixFoxUtil.ABRIRTABLACOMPARTIDA(oComando, "nota04");
             // Same script pattern as the balance update. The date binds to the first placeholder
             // and the invoice number to the second.
             oComando.CommandText = "EXECSCRIPT(";
-            oComando.CommandText = oComando.CommandText + "[  ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ SELECT nota04 ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ modif=? ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ factu=? ] " + chrchr;
+            oComando.CommandText = oComando.CommandText + "[  ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ SELECT nota04 ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ modif=? ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ factu=? ] " + CHR13;
             oComando.CommandText += "[ UPDATE nota04 SET modifica=modif WHERE nume_doc=factu ] ";
             oComando.CommandText += " )";
             oComando.Parameters.Clear();
@@ -367,7 +367,7 @@ public class DocNotadebitoCxcFox
         int numefactura,
         decimal vrafecta)
     {
-        string chrchr = "+chr(13)+";
+        string CHR13 = "+chr(13)+";
         try
         {
             BrirotixFoxUtil.ABRIRTABLACOMPARTIDA(oComando, "nota04");
@@ -375,10 +375,10 @@ public class DocNotadebitoCxcFox
             // "?" placeholders bind by position: the invoice number first, then the amount. The
             // parameter name "?fact_ped" has no effect.
             oComando.CommandText = "EXECSCRIPT(";
-            oComando.CommandText = oComando.CommandText + "[  ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ SELECT nota04 ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ factu=?  ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ vrafecta=? ] " + chrchr;
+            oComando.CommandText = oComando.CommandText + "[  ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ SELECT nota04 ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ factu=?  ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ vrafecta=? ] " + CHR13;
             // Adds vrafecta to the current balance. For example, with sald_doc 100 and vrafecta
             // 30, the balance becomes 130.
             oComando.CommandText += "[ UPDATE nota04 SET sald_doc=sald_doc+vrafecta WHERE nume_doc=factu ] ";
@@ -400,15 +400,15 @@ public class DocNotadebitoCxcFox
         int numefactura,
         DateTime? fecharealpago)
     {
-        string chrchr = "+chr(13)+";
+        string CHR13 = "+chr(13)+";
         try
         {
             BrirotixFoxUtil.ABRIRTABLACOMPARTIDA(oComando, "nota04");
             oComando.CommandText = "EXECSCRIPT(";
-            oComando.CommandText = oComando.CommandText + "[  ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ SELECT nota04 ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ factu=?  ] " + chrchr;
-            oComando.CommandText = oComando.CommandText + "[ fechpago=? ] " + chrchr;
+            oComando.CommandText = oComando.CommandText + "[  ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ SELECT nota04 ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ factu=?  ] " + CHR13;
+            oComando.CommandText = oComando.CommandText + "[ fechpago=? ] " + CHR13;
             if (fecharealpago != null)
             {
                 oComando.CommandText += "[ UPDATE nota04 SET fcan_doc=fechpago WHERE nume_doc=factu ] ";

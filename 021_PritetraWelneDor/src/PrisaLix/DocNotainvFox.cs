@@ -435,7 +435,7 @@ namespace Pritetra.WelneDor.PrisaLix {
         public static void ActualizarCantidadUENTSAL_PRO(OleDbCommand oComando, string articuloId,decimal cantidad, bool esentrada) {
             // EXECSCRIPT receives one string. Its lines are joined with chr(13), and each
             // bracketed part is a FoxPro string literal.
-            const string comai = "+chr(13)+"; // caracter para nueva linea en foxpro
+            const string CHR13 = "+chr(13)+"; // caracter para nueva linea en foxpro
             try {
                 BrirotixFoxUtil.ABRIRTABLACOMPARTIDA(oComando, "base_pro");
                 BrirotixFoxUtil.LOCATEFOR(oComando, "base_pro", "codi_pro", articuloId);
@@ -444,20 +444,20 @@ namespace Pritetra.WelneDor.PrisaLix {
                 BrirotixFoxUtil.RLOCK(oComando);
 
                 oComando.CommandText = "EXECSCRIPT(";
-                oComando.CommandText += "[  ] " + comai;
-                oComando.CommandText += "[ SELECT base_pro ] " + comai;
+                oComando.CommandText += "[  ] " + CHR13;
+                oComando.CommandText += "[ SELECT base_pro ] " + CHR13;
                 // artid and cant take the two parameters in order: the first ? is the article, the
                 // second is the quantity.
-                oComando.CommandText += "[ artid=?  ] " + comai;
-                oComando.CommandText += "[ cant=? ] " + comai;
-                oComando.CommandText += "[ LOCATE FOR codi_pro=artid ] " + comai;
+                oComando.CommandText += "[ artid=?  ] " + CHR13;
+                oComando.CommandText += "[ cant=? ] " + CHR13;
+                oComando.CommandText += "[ LOCATE FOR codi_pro=artid ] " + CHR13;
                 // Both columns only accumulate. To undo an earlier movement, the caller passes a
                 // negative quantity with the same esentrada value.
                 if (esentrada) {
-                    oComando.CommandText += "[ REPLACE uent_pro WITH uent_pro+cant IN base_pro ] " + comai;
+                    oComando.CommandText += "[ REPLACE uent_pro WITH uent_pro+cant IN base_pro ] " + CHR13;
                 }
                 else {
-                    oComando.CommandText += "[ REPLACE usal_pro WITH usal_pro+cant IN base_pro ] " + comai;
+                    oComando.CommandText += "[ REPLACE usal_pro WITH usal_pro+cant IN base_pro ] " + CHR13;
                 }
                 oComando.CommandText += "[ UNLOCK IN base_pro ] ";
                 oComando.CommandText += " )";

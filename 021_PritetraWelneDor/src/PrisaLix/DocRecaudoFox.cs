@@ -347,17 +347,17 @@ namespace Pritetra.WelneDor.PrisaLix
             // FoxPro script lines are joined with chr(13) inside EXECSCRIPT. The ? markers are
             // filled positionally in the order the parameters are added; their names do not
             // matter.
-            string sch = "+chr(13)+";
+            string CHR13 = "+chr(13)+";
             try
             {
                 BrirotixFoxUtil.ABRIRTABLACOMPARTIDA(oComando, "nota02");
                 oComando.CommandText = "EXECSCRIPT(";
-                oComando.CommandText += "[  ] " + sch;
-                oComando.CommandText += "[ SELECT nota02 ] " + sch;
+                oComando.CommandText += "[  ] " + CHR13;
+                oComando.CommandText += "[ SELECT nota02 ] " + CHR13;
                 // The first placeholder takes the stamp and the second takes the invoice number,
                 // matching the order the parameters are added below.
-                oComando.CommandText += "[ modif=? ] " + sch;
-                oComando.CommandText += "[ factu=? ] " + sch;
+                oComando.CommandText += "[ modif=? ] " + CHR13;
+                oComando.CommandText += "[ factu=? ] " + CHR13;
                 oComando.CommandText += "[ UPDATE nota02 SET modifica=modif WHERE fact_ped=factu ] ";
                 oComando.CommandText += " )";
                 oComando.Parameters.Clear();
@@ -378,16 +378,16 @@ namespace Pritetra.WelneDor.PrisaLix
         /// </summary>
         public static void updSaldoc_nota02(OleDbCommand oComando, int numefactura, decimal vrafecta)
         {
-            string sch = "+chr(13)+";
+            string CHR13 = "+chr(13)+";
             try {
                 BrirotixFoxUtil.ABRIRTABLACOMPARTIDA(oComando, "nota02");
                 oComando.CommandText = "EXECSCRIPT(";
-                oComando.CommandText += "[  ] " + sch;
-                oComando.CommandText += "[ SELECT nota02 ] " + sch;
+                oComando.CommandText += "[  ] " + CHR13;
+                oComando.CommandText += "[ SELECT nota02 ] " + CHR13;
                 // The invoice number must be added first and the amount second, whatever the
                 // parameter names say.
-                oComando.CommandText += "[ factu=?  ] " + sch;
-                oComando.CommandText += "[ vrafecta=? ] " + sch;
+                oComando.CommandText += "[ factu=?  ] " + CHR13;
+                oComando.CommandText += "[ vrafecta=? ] " + CHR13;
                 oComando.CommandText += "[ UPDATE nota02 SET sald_doc=sald_doc+vrafecta WHERE fact_ped=factu ] ";
                 oComando.CommandText += " )";
                 oComando.Parameters.Clear();
@@ -407,15 +407,15 @@ namespace Pritetra.WelneDor.PrisaLix
         /// </summary>
         public static void updfcan_doc_nota02(OleDbCommand oComando, int numefactura, DateTime? fecharealpago)
         {
-            string sch = "+chr(13)+";            
+            string CHR13 = "+chr(13)+";            
             try
             {
                 BrirotixFoxUtil.ABRIRTABLACOMPARTIDA(oComando, "nota02");
                 oComando.CommandText = "EXECSCRIPT(";
-                oComando.CommandText += "[  ] " + sch;
-                oComando.CommandText += "[ SELECT nota02 ] " + sch;
-                oComando.CommandText += "[ factu=?  ] " + sch;
-                oComando.CommandText += "[ fechpago=? ] " + sch;
+                oComando.CommandText += "[  ] " + CHR13;
+                oComando.CommandText += "[ SELECT nota02 ] " + CHR13;
+                oComando.CommandText += "[ factu=?  ] " + CHR13;
+                oComando.CommandText += "[ fechpago=? ] " + CHR13;
                 if (fecharealpago != null) { 
                     oComando.CommandText += "[ UPDATE nota02 SET fcan_doc=fechpago WHERE fact_ped=factu ] ";
                 } else {
