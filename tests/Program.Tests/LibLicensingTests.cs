@@ -4,7 +4,7 @@ using Fennetix.Licensing.Entities;
 
 namespace Program.Tests;
 
-// L7: the licensing catalogue (017) loaded from its embedded platform XML files, with modules,
+// The licensing catalogue (017) loaded from its embedded platform XML files, with modules,
 // operations, applications and menus looked up by their ids; the entities (011) validated with
 // their localized messages.
 public class LibLicensingTests
