@@ -14,16 +14,8 @@ namespace Pritetra.WelneDor
         private string _nombre;
         private string _descripcion;
 
-        /// <summary>
-        /// Each of these static fields holds one named payroll function. They are shared by every
-        /// caller in the process and begin as null, because nothing here assigns them.
-        /// </summary>
         //Función para obtener el ingreso base por si para cesantias de último sueldo sin auxilio de transporte.
         
-        /// <summary>
-        /// The only thing identifying the document kind. Other code relies on it to tell individual
-        /// payroll from special payroll.
-        /// </summary>
 
 
         // Funciones para Liquidacion de Prestaciones
@@ -31,22 +23,9 @@ namespace Pritetra.WelneDor
         
         
         
-        /// <summary>
-        /// Holds accumulated severance values for P2.
-        /// </summary>
 
         
-        /// <summary>
-        /// Marks a payroll run that covers time only.
-        /// </summary>
         
-        /// <summary>
-        /// Indicates whether the item being processed is a novelty.
-        /// </summary>
-        /// <summary>
-        /// The five numbered sets (devengado base, sumatoria and promedio 1 to 5) are parallel
-        /// slots. An index in one set is meant to match the same index in the other two.
-        /// </summary>
         // fin Promedio salarios especiales
 
         //Función _Cada para ajustar redondeos.
@@ -64,9 +43,6 @@ namespace Pritetra.WelneDor
         // Funciones para Promediar Prestaciones Según Concepto de Liquidación de Conceptos fin.
 
 
-        /// <summary>
-        /// Static slot holding the parent base. It is shared process-wide like the rest.
-        /// </summary>
 
         /// <summary>
         /// Static list, so a single instance is shared across the whole process. Nothing in this
