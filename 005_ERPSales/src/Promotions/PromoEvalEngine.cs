@@ -7,11 +7,8 @@ namespace ERP.Sales.Promotions {
     /// </summary>
     public class PromoEvalEngine {
         public bool IsActivated { get; set; }
-        /// <summary>
-        /// isActivated is not stored, so IsActivated stays false.
-        /// </summary>
         public PromoEvalEngine(bool isActivated) {
-
+            IsActivated = isActivated;
         }
 
         public async Task ApplyPromotions() {
