@@ -80,9 +80,9 @@ namespace Fennetix.Common.Core.Extensions
 
         public static DateTime FechaConDiaHoy(this DateTime Fecha)
         {
-            // The day comes from the current clock. It throws ArgumentOutOfRangeException when
-            // that day does not exist in Fecha's month, e.g. on the 31st for a June date.
-            return new DateTime(Fecha.Year, Fecha.Month, DateTime.Now.Day);
+            // The day comes from the current clock; when that day does not exist in Fecha's month
+            // (e.g. the 31st for a June date), the month's last day is taken.
+            return new DateTime(Fecha.Year, Fecha.Month, Math.Min(DateTime.Now.Day, DateTime.DaysInMonth(Fecha.Year, Fecha.Month)));
         }
 
         /// <summary>
