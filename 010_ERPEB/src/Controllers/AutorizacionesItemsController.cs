@@ -42,7 +42,7 @@ namespace ERP.EB.Controllers
         /// <param name="IdAutorizacionItemAnt"></param>
         /// <returns></returns>
         [HttpPut("ModificarAutorizacionCompleta")]
-        public ActionResult<AutorizacionesItemsDTO> AutorizacionesItemsModificarAutorizacionCompleta([FromBody] AutorizacionesItemsSetDTO entity, [FromBody] ItemAdicionalesSetDTO[] ItemAdicionales, [FromBody] ComponentesSetDTO[] Componentes, int IdAutorizacionItemAnt)
+        public ActionResult<AutorizacionesItemsDTO> AutorizacionesItemsModificarAutorizacionCompleta([FromBody] AutorizacionesItemsSetDTO entity, [FromQuery] ItemAdicionalesSetDTO[] ItemAdicionales, [FromQuery] ComponentesSetDTO[] Componentes, int IdAutorizacionItemAnt)
         {
 
             return HttpCodeFromOperation(op: () => _serviceAutorizacionesItems.ModificarAutorizacionCompleta(entity, ItemAdicionales, Componentes, IdAutorizacionItemAnt),
