@@ -77,6 +77,7 @@ public class EBEDocumentsTests : IDisposable
                     ? (200, "application/json", "{\"DocumentId\":\"0b7e5a10-0000-4000-8000-000000000091\"}")
                     : (500, "application/json", "{\"Message\":\"Emisor desconocido\"}"),
                 ("POST", "/api/InsertInvoice") => (200, "application/json", "{\"DocumentId\":\"6f1c2a4e-0000-4000-8000-000000000042\"}"),
+                ("GET", "/api/GetDummyNote") => (200, "application/json", "{\"NoteGeneralInformation\":{\"NotePrefix\":\"NC\",\"NoteNumber\":\"7\"}}"),
                 ("POST", "/ws/cfd") => (200, "text/xml; charset=utf-8",
                     "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" +
                     "<procesarTextoPlanoResponse xmlns=\"http://edixcfdisecure.oblelor.com/\"><procesarTextoPlanoResult>&lt;Resultado&gt;&lt;UUID&gt;uuid-77&lt;/UUID&gt;&lt;/Resultado&gt;</procesarTextoPlanoResult></procesarTextoPlanoResponse>" +
@@ -248,6 +249,15 @@ public class EBEDocumentsTests : IDisposable
         var json = JObject.Parse(sent.Body);
         Assert.Equal("42", (string)json["InvoiceGeneralInformation"]["PreinvoiceNumber"]);
         Assert.Equal("800200300", (string)json["CustomerInformation"]["Identification"]);
+    }
+
+    [Fact]
+    public async Task E3_Obvifen_dummy_note_read_from_the_note_endpoint()
+    {
+        var note = await new ObviFenModel(baseUrl).GetDummyNote(31, "900123456");
+
+        Assert.Equal("7", note.NoteGeneralInformation.NoteNumber);
+        Assert.Equal("/api/GetDummyNote?SchemaID=31&IDNumber=900123456", Last("/api/GetDummyNote").PathAndQuery);
     }
 
     [Fact]
