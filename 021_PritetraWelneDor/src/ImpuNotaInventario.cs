@@ -227,6 +227,7 @@ namespace Pritetra.WelneDor
                             auto = true,
                             areadatosID = I.AreaDatosID,
                             documentID = docResult.Id,
+                            cuentaID = I.GrupoCtasResult.ctaipoconID,
                             cantidad = 0
                         };
 

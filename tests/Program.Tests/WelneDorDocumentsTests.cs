@@ -299,6 +299,40 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
+    // An inventory exit note posts its cost out of inventory, the cost plus consumption tax to the
+    // line's exit account, and the consumption tax to the account group's consumption-tax account;
+    // the T-SQL totals update that follows fails on SQLite after the lines are stored.
+    [Fact]
+    public void W3_inventory_exit_note_posts_its_consumption_tax_to_the_groups_account_before_the_TSQL_totals_update()
+    {
+        int id;
+        using (var uow = NewUnitOfWork())
+        {
+            SeedCompany(uow);
+            uow.DC.tipodoc.Add(new tipodoc { codigo = "SI", nombre = "Salida", clasedoc = ClasesComprobante.SalidaDeInventarios.Codigo, empresaID = 1, areadatosID = 1 });
+            uow.DC.grupoctas.Add(new grupoctas { id = "G1", nombre = "Licores", ctainventID = "143505", ctaipoconID = "246405" });
+            uow.DC.articulo.Add(new articulo { id = "A1", codigo = "A1", nombre = "Ron", tipo = TiposArticulo.Articulo.Codigo, grupoctasID = "G1" });
+            var doc = new documento { tipo = "SI", tipodocID = "SI", numero = "0000000001", fecha = new DateTime(2026, 3, 10), terceroID1 = "C1", empresaID = 1, areadatosID = 1,
+                                      vrsubtotal = 1000m, vrtotal = 1080m, inventariado = true, estado = (int)EstadoDocumento.Activo };
+            doc.itarts.Add(new itart { articuloID = "A1", orden = 1, areadatosID = 1, cantidad = 5m, vrcostototal = 1000m, vrico = 80m, ctasalidaID = "529595" });
+            uow.DC.documento.Add(doc);
+            uow.DC.SaveChanges();
+            id = doc.id;
+        }
+
+        using (var uow = NewUnitOfWork())
+            Assert.ThrowsAny<Exception>(() => contabUtil.Imputar(id, ClasesComprobante.SalidaDeInventarios.Codigo, true, NewUnitOfWork, uow));
+
+        using (var uow = NewUnitOfWork())
+        {
+            var lines = uow.DC.itcontab.Where(l => l.documentID == id).ToList();
+            Assert.Equal(1000m, lines.Where(l => l.cuentaID == "143505").Sum(l => l.credito));
+            Assert.Equal(1080m, lines.Where(l => l.cuentaID == "529595").Sum(l => l.debito));
+            Assert.Equal(80m, Assert.Single(lines, l => l.cuentaID == "246405").credito);
+            Assert.All(lines, l => Assert.False(string.IsNullOrEmpty(l.cuentaID)));
+        }
+    }
+
     // The item's movements (the procedure GetKardex reads them; given here) are costed at the
     // running average: a sale recorded at a wrong cost is revalued at the average of the purchases
     // before it, and the balances follow. Verification mode: nothing is written.
