@@ -2121,7 +2121,7 @@ namespace Pritetra.WelneDor
         /// <summary>
         /// Establece el valor de base del item del documento, desde el front
         /// </summary> 
-        public void ittran_setVrBase(decimal valor, ittran itt, ERP.Entities.DTO.Taxes.TaReteSearchDTO taretesearch, ERP.Entities.DTO.Taxes.TaReteSearchDTO tercerosearch, bool totalizar = true)
+        public void ittran_setVrBase(decimal valor, ittran itt, ERP.Entities.DTO.Taxes.TaReteSearchDTO taretesearch, ERP.Entities.DTO.ThirdParty.TerceroSearchDTO tercerosearch, bool totalizar = true)
         {
             itt.vrbase = valor;
             var listparamcalc = new List<object>();

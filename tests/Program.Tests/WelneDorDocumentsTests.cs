@@ -483,6 +483,28 @@ public class WelneDorDocumentsTests : IDisposable
         Assert.Equal(new[] { 1, 2 }, venta.Itarts.Select(i => i.orden));
     }
 
+    // A line's withholding set from its base: a third party withheld always (retetodo) is withheld
+    // below the rate's minimum base; others are not.
+    [Fact]
+    public void W16_line_base_below_the_minimum_is_withheld_only_for_a_third_party_withheld_always()
+    {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedCompany(seed);
+            seed.DC.tipodoc.Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = ClasesComprobante.FacturaPOS.Codigo, consec = 7, empresaID = 1, areadatosID = 1 });
+            seed.DC.SaveChanges();
+        }
+        using var uow = NewUnitOfWork();
+        var venta = new DocVenta(uow, NewUnitOfWork, uow.DC.tipodoc.Single());
+        var tarete = new ERP.Entities.DTO.Taxes.TaReteSearchDTO { codigo = "RS", porcentaje = 2.5m, baseminima = 1000m };
+        var line = new ittran();
+
+        venta.ittran_setVrBase(500m, line, tarete, new ERP.Entities.DTO.ThirdParty.TerceroSearchDTO { id = "P1", retetodo = true }, totalizar: false);
+        Assert.Equal(13m, line.vrcredito);
+        venta.ittran_setVrBase(500m, line, tarete, new ERP.Entities.DTO.ThirdParty.TerceroSearchDTO { id = "P2" }, totalizar: false);
+        Assert.Equal(0m, line.vrcredito);
+    }
+
     // An inventory note (DocNotinv): each line's cost is its quantity times its unit cost, exits
     // negative; the note's subtotal is the net cost and it counts the units in and out.
     [Fact]
