@@ -564,4 +564,34 @@ public class WelneDorSalesTests : IDisposable
         using (var uow = NewUnitOfWork())
             Assert.False(uow.DC.documento.Any(d => d.tipo == "FV"));
     }
+
+    // A data permission on an outgoing (salida) operation: the user may use only the values listed in the
+    // permission's datos, not a value that is merely a part of one of them.
+    [Fact]
+    public void Data_permission_grants_the_listed_values_only()
+    {
+        var anterior = ERPApplication.IsStarted ? ERPApplication.Current : null;
+        ERPApplication.Start(ConnectionString, "tester");
+        try
+        {
+            using (var uow = NewUnitOfWork())
+            {
+                uow.DC.usuario.Add(new usuario { id = 1, nombre = "tester" });
+                uow.DC.permiso.Add(new permiso { operacionID = nameof(AsegurableEntidadOperacion.salida), usuarioID = 1, datos = "123,45" });
+                uow.DC.SaveChanges();
+            }
+
+            using (var uow = NewUnitOfWork())
+            {
+                Assert.True(Pritetra.WelneDor.SeguridadBD.Seguridad.TienePermisoDatos(uow.DC, AsegurableEntidadOperacion.salida, "123"));
+                Assert.True(Pritetra.WelneDor.SeguridadBD.Seguridad.TienePermisoDatos(uow.DC, AsegurableEntidadOperacion.salida, "45"));
+                Assert.False(Pritetra.WelneDor.SeguridadBD.Seguridad.TienePermisoDatos(uow.DC, AsegurableEntidadOperacion.salida, "12"));
+                Assert.False(Pritetra.WelneDor.SeguridadBD.Seguridad.TienePermisoDatos(uow.DC, AsegurableEntidadOperacion.salida, "3,4"));
+            }
+        }
+        finally
+        {
+            ERPApplication.Current = anterior;
+        }
+    }
 }

@@ -326,8 +326,8 @@ namespace Pritetra.WelneDor.SeguridadBD
             {
                 if (!(string.IsNullOrEmpty(UsuPermiso.datos)))
                 {
-                    // This is a substring test, so "12" passes when datos holds "123".
-                    if (!UsuPermiso.datos.Contains(operacionDato))
+                    // datos lists the permitted values separated by commas; the value must be one of them.
+                    if (!UsuPermiso.datos.Split(',', StringSplitOptions.TrimEntries).Contains(operacionDato))
                         return false;
                     else
                         return true;
