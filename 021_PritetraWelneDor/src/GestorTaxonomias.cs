@@ -51,6 +51,7 @@ namespace Pritetra.WelneDor
             {
                 niiftaxocomponente compAsociado = taxocomponentesList.Single(t => t.id == taxo.taxocomponenteID);
                 taxo.niiftaxocomponente = compAsociado;
+                OC.niiftaxonomia.Add(taxo);
             }
 
             try

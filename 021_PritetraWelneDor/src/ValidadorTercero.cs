@@ -43,10 +43,7 @@ namespace Pritetra.WelneDor
                 .NotEmpty().WithMessage("Debe especificar un nombre válido");
             RuleFor(ter => ter.direccion)
                 .NotEmpty().WithMessage("Debe especificar una dirección del tercero");
-            RuleFor(ter => ter.email)
-                .NotEmpty().WithMessage("Debe especificar un correo electronico");
-            // The email rule above already applies unconditionally, so this flag only adds a
-            // duplicate message when email is empty.
+            // The email is required only when the caller forces it.
             if (forzarEmailTer)
             {
                 RuleFor(ter => ter.email)

@@ -19,7 +19,7 @@ namespace Pritetra.WelneDor
             {
                 if (string.IsNullOrEmpty(_FormatoTot))
                 {
-                    _FormatoTot = "$ #" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberGroupSeparator + "0" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "##";
+                    _FormatoTot = "$ #,0.##";
                 }
                 return _FormatoTot;
             }
@@ -34,7 +34,7 @@ namespace Pritetra.WelneDor
             {
                 if (string.IsNullOrEmpty(_FormatoCantidad))
                 {
-                    _FormatoCantidad = " #" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberGroupSeparator + "0" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "##";
+                    _FormatoCantidad = " #,0.##";
                 }
                 return _FormatoCantidad;
             }
@@ -48,7 +48,7 @@ namespace Pritetra.WelneDor
             {
                 if (string.IsNullOrEmpty(_Formato3DCantidad))
                 {
-                    _Formato3DCantidad = " #" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberGroupSeparator + "0" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "###";
+                    _Formato3DCantidad = " #,0.###";
                 }
                 return _Formato3DCantidad;
             }
@@ -62,7 +62,7 @@ namespace Pritetra.WelneDor
             {
                 if (string.IsNullOrEmpty(_FormatoCantidad4D))
                 {
-                    _FormatoCantidad4D = " #" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberGroupSeparator + "0" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "####";
+                    _FormatoCantidad4D = " #,0.####";
                 }
                 return _FormatoCantidad4D;
             }

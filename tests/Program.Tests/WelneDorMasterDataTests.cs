@@ -1,11 +1,38 @@
 using System.Diagnostics;
+using System.Globalization;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using ERP.DAL;
+using ERP.DAL.Core;
+using ERP.DAL.Repositories;
+using ERP.Entities;
+using Microsoft.Data.Sqlite;
 using Pritetra.WelneDor;
 
 namespace Program.Tests;
 
-/// <summary>021 master-data seed from the XML templates: the loaders read MisPlantillas from the assembly.</summary>
-public class WelneDorMasterDataTests
+/// <summary>
+/// 021 master data: the seed from the XML templates (the loaders read MisPlantillas from the assembly), the
+/// third-party validator, the number formats and the financial-taxonomy import.
+/// </summary>
+public class WelneDorMasterDataTests : IDisposable
 {
+    private readonly string _dbPath = Path.Combine(Path.GetTempPath(), $"erp-wd-master-{Guid.NewGuid():N}.db");
+
+    private UnitOfWorkEF NewUnitOfWork()
+    {
+        var dc = DCUtil.CreateOC2($"Data Source={_dbPath};Foreign Keys=False");
+        dc.SetConfigAppDataAccess(new ConfigAppDataAccess { CurrentTransactionEnterpriseID = 1, CurrentUser = "tester" });
+        return UnitOfWorkEFFactory.Create(dc);
+    }
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        if (File.Exists(_dbPath)) File.Delete(_dbPath);
+    }
+
     /// <summary>The lines the session's messaging (TraceMessagingService) writes.</summary>
     private sealed class Lines : TraceListener
     {
@@ -29,5 +56,98 @@ public class WelneDorMasterDataTests
             Trace.Listeners.Remove(lines);
         }
         Assert.DoesNotContain(lines.Written, l => l.Contains("Error cargando estadofludoc"));
+    }
+
+    // A third party without email passes a validator that does not force the email; one that forces it
+    // reports the missing email once.
+    [Fact]
+    public void Third_party_email_is_required_only_when_the_validator_forces_it()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.empresa.Add(new empresa { id = 1 });
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var tercero = new tercero { claseid = "31", id = "900123456", nombre = "Ferreteria", direccion = "Calle 10 # 20-30" };
+            Assert.True(new ValidadorTercero(uow, forzarEmailTer: false).Validate(tercero).IsValid);
+            var forzado = new ValidadorTercero(uow, forzarEmailTer: true).Validate(tercero);
+            Assert.Equal("Debe especificar un correo electronico", Assert.Single(forzado.Errors).ErrorMessage);
+        }
+    }
+
+    // In a culture that groups with a period and separates decimals with a comma (as Colombia's), the
+    // money and quantity formats still group the thousands and keep the decimals.
+    [Fact]
+    public void Money_and_quantity_formats_group_thousands_in_a_culture_with_decimal_comma()
+    {
+        var anterior = CultureInfo.CurrentCulture;
+        var cultura = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        cultura.NumberFormat.NumberGroupSeparator = ".";
+        cultura.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = cultura;
+        try
+        {
+            Assert.Equal("$ 1.234.567,5", 1234567.5m.ToString(VariablesGlobales.FormatoDinero2D));
+            Assert.Equal(" 1.234,568", 1234.5678m.ToString(VariablesGlobales.FormatoNumerico3D));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = anterior;
+        }
+    }
+
+    /// <summary>Sends the requests for one host through a proxy; every other host goes direct.</summary>
+    private sealed class ProxyDeUnHost(string host, Uri proxy) : IWebProxy
+    {
+        public ICredentials Credentials { get; set; }
+        public Uri GetProxy(Uri destination) => destination.Host == host ? proxy : null;
+        public bool IsBypassed(Uri destination) => destination.Host != host;
+    }
+
+    // The taxonomy import reads the components, XBRL contexts and taxonomies from the licensing service
+    // (a stand-in here, reached as the proxy of the service's host) and saves all three.
+    [Fact]
+    public async Task Taxonomy_import_saves_the_components_contexts_and_taxonomies_of_the_service()
+    {
+        var servicio = new TcpListener(IPAddress.Loopback, 0);
+        servicio.Start();
+        _ = Task.Run(async () =>
+        {
+            while (true)
+            {
+                using var cliente = await servicio.AcceptTcpClientAsync();
+                var flujo = cliente.GetStream();
+                var lector = new StreamReader(flujo);
+                var ruta = (await lector.ReadLineAsync()).Split(' ')[1];
+                while (!string.IsNullOrEmpty(await lector.ReadLineAsync())) { }
+                var cuerpo = ruta.Contains("GetComponentes") ? "[{\"id\":1},{\"id\":2}]"
+                    : ruta.Contains("GetXbrlc") ? "[{\"id\":1}]"
+                    : "[{\"id\":10,\"taxocomponenteID\":1},{\"id\":11,\"taxocomponenteID\":2}]";
+                await flujo.WriteAsync(Encoding.UTF8.GetBytes(
+                    $"HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: {cuerpo.Length}\r\nConnection: close\r\n\r\n{cuerpo}"));
+            }
+        });
+        var proxyAnterior = HttpClient.DefaultProxy;
+        HttpClient.DefaultProxy = new ProxyDeUnHost("licencias-erp.example", new Uri($"http://127.0.0.1:{((IPEndPoint)servicio.LocalEndpoint).Port}/"));
+        try
+        {
+            using (var uow = NewUnitOfWork())
+                await new GestorTaxonomias(uow).ImportarTaxonomias();
+        }
+        finally
+        {
+            HttpClient.DefaultProxy = proxyAnterior;
+            servicio.Stop();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            Assert.Equal(2, uow.DC.niiftaxocomponente.Count());
+            Assert.Equal(1, uow.DC.niifxbrlc.Count());
+            Assert.Equal(new[] { (10, 1), (11, 2) }, uow.DC.niiftaxonomia.OrderBy(t => t.id).Select(t => new { t.id, t.taxocomponenteID }).AsEnumerable().Select(t => (t.id, t.taxocomponenteID)));
+        }
     }
 }
