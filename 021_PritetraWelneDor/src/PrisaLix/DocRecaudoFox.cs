@@ -108,9 +108,21 @@ namespace Pritetra.WelneDor.PrisaLix
 
             if (EXISTE)
             {
-                // Old receipt lines are deleted and rebuilt from the current item lines. This runs
-                // outside the try below, so a failure here is not wrapped with the document
-                // number.
+                // Old receipt lines are deleted and rebuilt from the current item lines, once their
+                // effect on the balances is reversed as Anular does, so the rebuild does not take
+                // it off a second time. This runs outside the try below, so a failure here is not
+                // wrapped with the document number.
+                foreach (itcontab itc in doc.itcontabs.Where(i => !i.auto && i.cuentaID.Left(4) == "1305"))
+                {
+                    var rela = (from d in OC.documento
+                                join td in OC.tipodoc on d.tipo equals td.codigo
+                                where d.id == itc.docrelaID
+                                select new { numero = d.numero, clasedoc = td.clasedoc }).SingleOrDefault();
+                    if (rela.clasedoc == ClasesComprobante.FacturaDeVenta.Codigo)
+                        updSaldoc_nota02(dbComandoVFP, Convert.ToInt32(rela.numero), itc.credito - itc.debito);
+                    else if (rela.clasedoc == ClasesComprobante.NotaDebitoCausacionCxC.Codigo)
+                        DocNotadebitoCxcFox.updSaldoc_nota04(dbComandoVFP, Convert.ToInt32(rela.numero), itc.credito - itc.debito);
+                }
                 dbComandoVFP.CommandText = "DELETE from nota05 WHERE documentid=?";
                 dbComandoVFP.Parameters.Clear();
                 dbComandoVFP.Parameters.AddWithValue("?documentid", doc.id);                
