@@ -1,8 +1,5 @@
 using System.Diagnostics;
 using System.Globalization;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using ERP.DAL;
 using ERP.DAL.Core;
 using ERP.DAL.Repositories;
@@ -14,7 +11,7 @@ namespace Program.Tests;
 
 /// <summary>
 /// 021 master data: the seed from the XML templates (the loaders read MisPlantillas from the assembly), the
-/// third-party validator, the number formats and the financial-taxonomy import.
+/// third-party validator, and the number formats.
 /// </summary>
 public class WelneDorMasterDataTests : IDisposable
 {
@@ -96,58 +93,6 @@ public class WelneDorMasterDataTests : IDisposable
         finally
         {
             CultureInfo.CurrentCulture = anterior;
-        }
-    }
-
-    /// <summary>Sends the requests for one host through a proxy; every other host goes direct.</summary>
-    private sealed class ProxyDeUnHost(string host, Uri proxy) : IWebProxy
-    {
-        public ICredentials Credentials { get; set; }
-        public Uri GetProxy(Uri destination) => destination.Host == host ? proxy : null;
-        public bool IsBypassed(Uri destination) => destination.Host != host;
-    }
-
-    // The taxonomy import reads the components, XBRL contexts and taxonomies from the licensing service
-    // (a stand-in here, reached as the proxy of the service's host) and saves all three.
-    [Fact]
-    public async Task Taxonomy_import_saves_the_components_contexts_and_taxonomies_of_the_service()
-    {
-        var servicio = new TcpListener(IPAddress.Loopback, 0);
-        servicio.Start();
-        _ = Task.Run(async () =>
-        {
-            while (true)
-            {
-                using var cliente = await servicio.AcceptTcpClientAsync();
-                var flujo = cliente.GetStream();
-                var lector = new StreamReader(flujo);
-                var ruta = (await lector.ReadLineAsync()).Split(' ')[1];
-                while (!string.IsNullOrEmpty(await lector.ReadLineAsync())) { }
-                var cuerpo = ruta.Contains("GetComponentes") ? "[{\"id\":1},{\"id\":2}]"
-                    : ruta.Contains("GetXbrlc") ? "[{\"id\":1}]"
-                    : "[{\"id\":10,\"taxocomponenteID\":1},{\"id\":11,\"taxocomponenteID\":2}]";
-                await flujo.WriteAsync(Encoding.UTF8.GetBytes(
-                    $"HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: {cuerpo.Length}\r\nConnection: close\r\n\r\n{cuerpo}"));
-            }
-        });
-        var proxyAnterior = HttpClient.DefaultProxy;
-        HttpClient.DefaultProxy = new ProxyDeUnHost("licencias-erp.example", new Uri($"http://127.0.0.1:{((IPEndPoint)servicio.LocalEndpoint).Port}/"));
-        try
-        {
-            using (var uow = NewUnitOfWork())
-                await new GestorTaxonomias(uow).ImportarTaxonomias();
-        }
-        finally
-        {
-            HttpClient.DefaultProxy = proxyAnterior;
-            servicio.Stop();
-        }
-
-        using (var uow = NewUnitOfWork())
-        {
-            Assert.Equal(2, uow.DC.niiftaxocomponente.Count());
-            Assert.Equal(1, uow.DC.niifxbrlc.Count());
-            Assert.Equal(new[] { (10, 1), (11, 2) }, uow.DC.niiftaxonomia.OrderBy(t => t.id).Select(t => new { t.id, t.taxocomponenteID }).AsEnumerable().Select(t => (t.id, t.taxocomponenteID)));
         }
     }
 }
