@@ -13,17 +13,22 @@ namespace ERP.Integration.DynamicsAX
         public static string QueryServiceAddress { get; set; }
         public static string SMAServiceOrderAddress { get; set; }
         public static string SRFSMAOrderServiceAddress { get; set; }
+        // The Windows identity used where a caller passes null; the console reads it from
+        // appsettings.json (DynamicsAX: Domain, UserName, Password).
+        public static string Domain { get; set; }
+        public static string UserName { get; set; }
+        public static string Password { get; set; }
 
         public static DynamicsAXQueryServiceReference.QueryServiceClient GetQueryServiceClient(string domain, string username, string password)
         {
 
             DynamicsAXQueryServiceReference.QueryServiceClient queryServClient = new DynamicsAXQueryServiceReference.QueryServiceClient("NetTcpBinding_QueryService", QueryServiceAddress);
 
-            // A null argument is replaced by the built-in default, but an empty string is kept as
+            // A null argument is replaced by the identity set above, but an empty string is kept as
             // given.
-            queryServClient.ClientCredentials.Windows.ClientCredential.Domain = domain ?? "EXAMPLEDOMAIN";
-            queryServClient.ClientCredentials.Windows.ClientCredential.UserName = username ?? "demo-user";
-            queryServClient.ClientCredentials.Windows.ClientCredential.Password = password ?? "<password>";
+            queryServClient.ClientCredentials.Windows.ClientCredential.Domain = domain ?? Domain;
+            queryServClient.ClientCredentials.Windows.ClientCredential.UserName = username ?? UserName;
+            queryServClient.ClientCredentials.Windows.ClientCredential.Password = password ?? Password;
 
             return queryServClient;
         }
@@ -35,9 +40,9 @@ namespace ERP.Integration.DynamicsAX
 
             // Same null-to-default credential rule as the query client, so all three clients sign
             // in with the same identity when they are given the same arguments.
-            queryServClient.ClientCredentials.Windows.ClientCredential.Domain = domain ?? "EXAMPLEDOMAIN";
-            queryServClient.ClientCredentials.Windows.ClientCredential.UserName = username ?? "demo-user";
-            queryServClient.ClientCredentials.Windows.ClientCredential.Password = password ?? "<password>";
+            queryServClient.ClientCredentials.Windows.ClientCredential.Domain = domain ?? Domain;
+            queryServClient.ClientCredentials.Windows.ClientCredential.UserName = username ?? UserName;
+            queryServClient.ClientCredentials.Windows.ClientCredential.Password = password ?? Password;
 
             return queryServClient;
         }
@@ -48,9 +53,9 @@ namespace ERP.Integration.DynamicsAX
             SRFSMAServicesReference.SRFSMAOrderServicesClient queryServClient = new SRFSMAServicesReference.SRFSMAOrderServicesClient("NetTcpBinding_SRFSMAOrderServices", SRFSMAOrderServiceAddress);
 
             // Same null-to-default credential rule as the other two factory methods.
-            queryServClient.ClientCredentials.Windows.ClientCredential.Domain = domain ?? "EXAMPLEDOMAIN";
-            queryServClient.ClientCredentials.Windows.ClientCredential.UserName = username ?? "demo-user";
-            queryServClient.ClientCredentials.Windows.ClientCredential.Password = password ?? "<password>";
+            queryServClient.ClientCredentials.Windows.ClientCredential.Domain = domain ?? Domain;
+            queryServClient.ClientCredentials.Windows.ClientCredential.UserName = username ?? UserName;
+            queryServClient.ClientCredentials.Windows.ClientCredential.Password = password ?? Password;
 
             return queryServClient;
         }

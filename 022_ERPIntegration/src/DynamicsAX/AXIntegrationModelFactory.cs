@@ -8,9 +8,9 @@ namespace ERP.Integration.DynamicsAX
     {
 
         /// <summary>
-        /// All three clients are created with null arguments, so they always use the built-in
-        /// default domain, user and password. The caller cannot supply credentials through this
-        /// method.
+        /// All three clients are created with null arguments, so they use the domain, user and
+        /// password set on AXClientFactory (the console reads them from its settings). The caller
+        /// cannot supply credentials through this method.
         /// </summary>
         public static AXIntegrationModel GetIntegrationModel(UnitOfWorkEF UoW, Func<UnitOfWorkEF> delegateCreateUoWEFDC, string company)
         {
