@@ -51,11 +51,11 @@ namespace ERP.Integration.DynamicsAX
             // otherwise no rows join and the result is empty.
             var query = from rdirpartytable in DtSetResults.Tables[tableName].AsEnumerable() //Repeats in the DirPersonName and DirOrganization so we use only this table
                         join rTerceroTable in DtSetResults.Tables[onTerceroTableFK].AsEnumerable() on (object)rdirpartytable.Field<long>("RECID") equals rTerceroTable[fieldDirPartyFK]
-                        from rDirpersonName in DtSetResults.Tables["DirPersonName"].AsEnumerable().Where(xr => xr.Field<int>("EFFECTIVESTATUS") == 1).DefaultIfEmpty() //Person
-                        from rLogisticsPostalAddre in DtSetResults.Tables["LogisticsPostalAddress_PrimaryAddress"].AsEnumerable().Where(xr => xr.Field<long>("LOCATION") != 0).DefaultIfEmpty() //ADDRESS
-                        from rLogisticsEletricPhone in DtSetResults.Tables["LogisticsElectronicAddress_PrimaryPhone"].AsEnumerable().Where(xr => xr.Field<long>("LOCATION") != 0).DefaultIfEmpty() //PHONE
-                        from rLogisticsEletricEmail in DtSetResults.Tables["LogisticsElectronicAddress_PrimaryEmail"].AsEnumerable().Where(xr => xr.Field<long>("LOCATION") != 0).DefaultIfEmpty() //MAIL
-                        from rLogisticsEletricURL in DtSetResults.Tables["LogisticsElectronicAddress_PrimaryUrl"].AsEnumerable().Where(xr => xr.Field<long>("LOCATION") != 0).DefaultIfEmpty()
+                        from rDirpersonName in DtSetResults.Tables["DirPersonName"].AsEnumerable().Where(xr => xr.Field<int>("EFFECTIVESTATUS") == 1 && matchesPartyPerson(xr, rdirpartytable)).DefaultIfEmpty() //Person
+                        from rLogisticsPostalAddre in DtSetResults.Tables["LogisticsPostalAddress_PrimaryAddress"].AsEnumerable().Where(xr => xr.Field<long>("LOCATION") != 0 && matchesPartyPrimaryAddress(xr, rdirpartytable)).DefaultIfEmpty() //ADDRESS
+                        from rLogisticsEletricPhone in DtSetResults.Tables["LogisticsElectronicAddress_PrimaryPhone"].AsEnumerable().Where(xr => xr.Field<long>("LOCATION") != 0 && matchesPartyPrimaryPhone(xr, rdirpartytable)).DefaultIfEmpty() //PHONE
+                        from rLogisticsEletricEmail in DtSetResults.Tables["LogisticsElectronicAddress_PrimaryEmail"].AsEnumerable().Where(xr => xr.Field<long>("LOCATION") != 0 && matchesPartyPrimaryEmail(xr, rdirpartytable)).DefaultIfEmpty() //MAIL
+                        from rLogisticsEletricURL in DtSetResults.Tables["LogisticsElectronicAddress_PrimaryUrl"].AsEnumerable().Where(xr => xr.Field<long>("LOCATION") != 0 && matchesPartyPrimaryUrl(xr, rdirpartytable)).DefaultIfEmpty()
                         select new terceroTrack
                         {
                            // The suffix keeps a customer and an employee sharing the same RECID
