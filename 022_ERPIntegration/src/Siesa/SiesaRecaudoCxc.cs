@@ -16,12 +16,56 @@ namespace ERP.Integration.Siesa
         [FieldAlign(AlignMode.Right, '0')]
         public decimal f_numero_reg;
 
+        #region Cabecera Recaudo
+
+        /// <summary>
+        /// The f tipo reg
+        /// </summary>
+        [FieldFixedLength(4)]
+        [FieldAlign(AlignMode.Right, '0')]
+        public Int16 f_tipo_reg = 357;
+
+        /// <summary>
+        /// The f subtipo reg
+        /// </summary>
+        [FieldFixedLength(2)]
+        [FieldAlign(AlignMode.Right, '0')]
+        public Int16 f_subtipo_reg = 2;
+
+        /// <summary>
+        /// The f version reg
+        /// </summary>
+        [FieldFixedLength(2)]
+        [FieldAlign(AlignMode.Right, '0')]
+        public Int16 f_version_reg = 2;
+
         /// <summary>
         /// The f cia
         /// </summary>
         [FieldFixedLength(3)]
         [FieldAlign(AlignMode.Right, '0')]
         public Int16 f_cia;
+
+        /// <summary>
+        /// Recaudo ID Centro Operaciones Documento
+        /// </summary>
+        [FieldFixedLength(3)]
+        public string F350_ID_CO = "99";
+
+        /// <summary>
+        /// Recaudo ID Tipo Documento
+        /// </summary>
+        [FieldFixedLength(3)]
+        public string F350_ID_TIPO_DOCTO = "RC";
+
+        /// <summary>
+        /// The f350_ consec_docto
+        /// </summary>
+        [FieldFixedLength(8)]
+        [FieldAlign(AlignMode.Right, '0')]
+        public decimal F350_CONSEC_DOCTO = 1;
+
+        #endregion
 
         /// <summary>
         /// The f35 3_ I d_ AUXILIAR_DOCTO_CRUCE
@@ -87,60 +131,17 @@ namespace ERP.Integration.Siesa
         [FieldConverter(typeof(MoneyConverter4Decimals))]
         public decimal F354_VALOR_RETENCION = 0;
 
-        #region Cabecera Recaudo
-
-        /// <summary>
-        /// The f tipo reg
-        /// </summary>
-        [FieldFixedLength(4)]
-        [FieldAlign(AlignMode.Right, '0')]
-        public Int16 f_tipo_reg = 357;
-
-        /// <summary>
-        /// The f subtipo reg
-        /// </summary>
-        [FieldFixedLength(2)]
-        [FieldAlign(AlignMode.Right, '0')]
-        public Int16 f_subtipo_reg = 2;
-
-        /// <summary>
-        /// The f version reg
-        /// </summary>
-        [FieldFixedLength(2)]
-        [FieldAlign(AlignMode.Right, '0')]
-        public Int16 f_version_reg = 2;
-
-        /// <summary>
-        /// Recaudo ID Centro Operaciones Documento
-        /// </summary>
-        [FieldFixedLength(3)]
-        public string F350_ID_CO = "99";
-
-        /// <summary>
-        /// Recaudo ID Tipo Documento
-        /// </summary>
-        [FieldFixedLength(3)]
-        public string F350_ID_TIPO_DOCTO = "RC";
-
-        /// <summary>
-        /// The f350_ consec_docto
-        /// </summary>
-        [FieldFixedLength(8)]
-        [FieldAlign(AlignMode.Right, '0')]
-        public decimal F350_CONSEC_DOCTO = 1;
-
         //c ancelaciones
         [FieldFixedLength(3)]
         public string F353_ID_CO_DOCTO_CRUCE = "99";
         /// <summary>
-        /// FileHelpers lays out fixed-length fields in declaration order, so these header and
-        /// cross-reference fields come after the amount fields on every line even though they are
-        /// grouped under the header region. Moving any field shifts every later column. Here the
-        /// default "99" is padded to the 20-character width.
+        /// FileHelpers lays out fixed-length fields in declaration order, so these two
+        /// cross-reference fields come after the amount fields on every line, while the record
+        /// type and document key come right after the record number. Moving any field shifts every
+        /// later column. Here the default "99" is padded to the 20-character width.
         /// </summary>
         [FieldFixedLength(20)]
         public string F353_ID_UN_DOCTO_CRUCE = "99";
-        #endregion
 
 
     }

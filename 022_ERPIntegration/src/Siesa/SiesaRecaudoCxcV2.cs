@@ -17,12 +17,56 @@ namespace ERP.Integration.Siesa
         [FieldAlign(AlignMode.Right, '0')]
         public decimal f_numero_reg;
 
+        #region Cabecera Recaudo
+
+        /// <summary>
+        /// The f tipo reg
+        /// </summary>
+        [FieldFixedLength(4)]
+        [FieldAlign(AlignMode.Right, '0')]
+        public Int16 f_tipo_reg = 351;
+
+        /// <summary>
+        /// The f subtipo reg
+        /// </summary>
+        [FieldFixedLength(2)]
+        [FieldAlign(AlignMode.Right, '0')]
+        public Int16 f_subtipo_reg = 1;
+
+        /// <summary>
+        /// The f version reg
+        /// </summary>
+        [FieldFixedLength(2)]
+        [FieldAlign(AlignMode.Right, '0')]
+        public Int16 f_version_reg = 1;
+
         /// <summary>
         /// The f cia
         /// </summary>
         [FieldFixedLength(3)]
         [FieldAlign(AlignMode.Right, '0')]
         public Int16 f_cia;
+
+        /// <summary>
+        /// Recaudo ID Centro Operaciones Documento
+        /// </summary>
+        [FieldFixedLength(3)]
+        public string F350_ID_CO = "99";
+
+        /// <summary>
+        /// Recaudo ID Tipo Documento
+        /// </summary>
+        [FieldFixedLength(3)]
+        public string F350_ID_TIPO_DOCTO = "RC";
+
+        /// <summary>
+        /// The f350_ consec_docto
+        /// </summary>
+        [FieldFixedLength(8)]
+        [FieldAlign(AlignMode.Right, '0')]
+        public decimal F350_CONSEC_DOCTO = 1;
+
+        #endregion
 
         /// <summary>
         /// The f35 1_ I d_ AUXILIAR
@@ -191,50 +235,5 @@ namespace ERP.Integration.Siesa
         /// </summary>
         [FieldFixedLength(255)]
         public string F354_NOTAS;
-
-        #region Cabecera Recaudo
-
-        /// <summary>
-        /// The f tipo reg
-        /// </summary>
-        [FieldFixedLength(4)]
-        [FieldAlign(AlignMode.Right, '0')]
-        public Int16 f_tipo_reg = 351;
-
-        /// <summary>
-        /// The f subtipo reg
-        /// </summary>
-        [FieldFixedLength(2)]
-        [FieldAlign(AlignMode.Right, '0')]
-        public Int16 f_subtipo_reg = 1;
-
-        /// <summary>
-        /// The f version reg
-        /// </summary>
-        [FieldFixedLength(2)]
-        [FieldAlign(AlignMode.Right, '0')]
-        public Int16 f_version_reg = 1;
-
-        /// <summary>
-        /// Recaudo ID Centro Operaciones Documento
-        /// </summary>
-        [FieldFixedLength(3)]
-        public string F350_ID_CO = "99";
-
-        /// <summary>
-        /// Recaudo ID Tipo Documento
-        /// </summary>
-        [FieldFixedLength(3)]
-        public string F350_ID_TIPO_DOCTO = "RC";
-
-        /// <summary>
-        /// The f350_ consec_docto
-        /// </summary>
-        [FieldFixedLength(8)]
-        [FieldAlign(AlignMode.Right, '0')]
-        public decimal F350_CONSEC_DOCTO = 1;
-
-
-        #endregion
     }
 }
