@@ -69,13 +69,9 @@ namespace ERP.Integration.UltimateAffiliatePro
         public UltimateAffiliateProModel UAC { get; set; }
         public UltimateAffiliateProIntegrationModel(UnitOfWorkEF uow, Func<UnitOfWorkEF> delegateCreateUoWEFDC, string company) : base(uow, delegateCreateUoWEFDC)
         {
-            // UAC is built only for this company name. For any other company GetCustomer
-            // dereferences a null UAC.
-            if (company == "pruebaempacadora")
-            {
-                UAC = new UltimateAffiliateProModel(uow, delegateCreateUoWEFDC);
-
-            }
+            // UAC reads the affiliate plugin's settings from the company's own database, so it is
+            // built for every company.
+            UAC = new UltimateAffiliateProModel(uow, delegateCreateUoWEFDC);
 
         }
         #endregion
