@@ -186,6 +186,27 @@ public class IntegrationExternalTests : IDisposable
         }
         Assert.Equal(new[] { "/wp-json/uap/affiliates", "/wp-json/uap/List-Referrals" }, service.Seen.Select(s => s.Path));
     }
+    [Fact]
+    public async Task I3_affiliates_become_customers_whatever_the_company()
+    {
+        using var service = new LocalService(seen => seen.Path == "/wp-json/uap/affiliates"
+            ? (200, "application/json", AsJsonString("{\"7\":{\"uid\":\"7\",\"username\":\"ana\",\"name\":\"Ana Ruiz\"}}"))
+            : (404, "text/plain", ""));
+        using (var uow = NewUnitOfWork())
+        {
+            var settings = new UltimateAffiliateProSettings(uow, null, false);
+            settings.ConfiguracionIntegracionUltimateAffiliatePro.Value = $"{{\"Servicioweb\":\"{service.BaseUrl}wp-json/uap\",\"Usuario\":\"api\",\"Clave\":\"k\"}}";
+            settings.ConfiguracionIntegracionUltimateAffiliatePro.Save();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var model = new ERP.Integration.UltimateAffiliatePro.UltimateAffiliateProIntegrationModel(uow, null, "distribuidora");
+            var cliente = Assert.Single(await model.GetCustomer(true, 0));
+            Assert.Equal("7", cliente.id);
+            Assert.Equal("Ana Ruiz", cliente.nombre);
+        }
+    }
     private static LocalService SiesaService() => new LocalService(seen => seen.Path != "/WSUNOEE.asmx"
         ? (404, "text/plain", "")
         : (200, "application/soap+xml; charset=utf-8",
@@ -410,6 +431,15 @@ public class IntegrationExternalTests : IDisposable
         Assert.Equal(SiesaWidth<SiesaRecaudo>(), lineas[1].Length); // the notes' CRLF leaves no CR to be cut out of the record
         Assert.Contains("+000000000150000.0000", lineas[1]);        // the amount with a decimal point
         Assert.Contains("11100505", lineas[3]);                     // the bank account's own auxiliary, not its prefix 111005
+    }
+
+    [Fact]
+    public void I2_siesa_receivable_records_carry_their_type_and_document_key_right_after_the_record_number()
+    {
+        var v2 = new FileHelpers.FileHelperEngine<SiesaRecaudoCxcV2>().WriteString(new[] { new SiesaRecaudoCxcV2 { f_numero_reg = 4, f_cia = 1, F350_CONSEC_DOCTO = 45, F351_ID_AUXILIAR = "13050505" } });
+        Assert.StartsWith("0000004" + "0351" + "01" + "01" + "001" + "99 " + "RC " + "00000045" + "13050505", v2);
+        var v1 = new FileHelpers.FileHelperEngine<SiesaRecaudoCxc>().WriteString(new[] { new SiesaRecaudoCxc { f_numero_reg = 4, f_cia = 1, F350_CONSEC_DOCTO = 45, F353_ID_AUXILIAR_DOCTO_CRUCE = "13050505" } });
+        Assert.StartsWith("0000004" + "0357" + "02" + "02" + "001" + "99 " + "RC " + "00000045" + "13050505", v1);
     }
 
     [Fact]
@@ -798,5 +828,47 @@ public class IntegrationExternalTests : IDisposable
         Assert.Equal("C", line.Substring(0, 1));
         Assert.Equal("00079111222", line.Substring(1, 11));
         Assert.Equal("JOSE NUNEZ", line.Substring(12, 45).Trim());
+    }
+
+    [Fact]
+    public void Dynamics_ax_clients_sign_in_with_the_identity_the_console_configures()
+    {
+        ERP.Integration.DynamicsAX.AXClientFactory.QueryServiceAddress = "net.tcp://127.0.0.1:1/DynamicsAx/Services/QueryService";
+        ERP.Integration.DynamicsAX.AXClientFactory.Domain = "CONTOSO";
+        ERP.Integration.DynamicsAX.AXClientFactory.UserName = "axsync";
+        ERP.Integration.DynamicsAX.AXClientFactory.Password = "p4ss";
+        var credential = ERP.Integration.DynamicsAX.AXClientFactory.GetQueryServiceClient(null, null, null).ClientCredentials.Windows.ClientCredential;
+        Assert.Equal(("CONTOSO", "axsync", "p4ss"), (credential.Domain, credential.UserName, credential.Password));
+    }
+
+    [Fact]
+    public void Dynamics_ax_parties_each_get_their_own_name_address_and_contacts()
+    {
+        static System.Data.DataTable Table(System.Data.DataSet ds, string name, string columns, params object[][] rows)
+        {
+            var t = ds.Tables.Add(name);
+            foreach (var c in columns.Split(','))
+                t.Columns.Add(c.Split(':')[0], c.EndsWith(":l") ? typeof(long) : c.EndsWith(":i") ? typeof(int) : typeof(string));
+            foreach (var r in rows) t.Rows.Add(r);
+            return t;
+        }
+        var ds = new System.Data.DataSet();
+        Table(ds, "DirPartyTable.DirPartyTable", "RECID:l,name,PRIMARYADDRESSLOCATION:l,PRIMARYCONTACTPHONE:l,PRIMARYCONTACTEMAIL:l,PRIMARYCONTACTURL:l",
+            new object[] { 1L, "Ana Ruiz", 11L, 21L, 31L, 41L }, new object[] { 2L, "Acme SAS", 12L, 22L, 32L, 42L });
+        Table(ds, "CustTable", "RECID:l,PARTY:l,ACCOUNTNUM", new object[] { 101L, 1L, "C-1" }, new object[] { 102L, 2L, "C-2" });
+        Table(ds, "DirPersonName", "PERSON:l,EFFECTIVESTATUS:i,FIRSTNAME,MIDDLENAME,LASTNAME", new object[] { 1L, 1, "Ana", null, "Ruiz" });
+        Table(ds, "LogisticsPostalAddress_PrimaryAddress", "LOCATION:l,Address", new object[] { 11L, "Calle 1" }, new object[] { 12L, "Carrera 2" });
+        Table(ds, "LogisticsElectronicAddress_PrimaryPhone", "RECID:l,LOCATION:l,locator", new object[] { 21L, 51L, "3001111" }, new object[] { 22L, 52L, "3002222" });
+        Table(ds, "LogisticsElectronicAddress_PrimaryEmail", "RECID:l,LOCATION:l,locator", new object[] { 31L, 53L, "ana@example.com" }, new object[] { 32L, 54L, "info@acme.example" });
+        Table(ds, "LogisticsElectronicAddress_PrimaryUrl", "RECID:l,LOCATION:l,locator", new object[] { 41L, 55L, "ana.example" }, new object[] { 42L, 56L, "acme.example" });
+
+        using var uow = NewUnitOfWork();
+        var model = new ERP.Integration.DynamicsAX.AXIntegrationModel(uow, null, "mov");
+        var map = typeof(ERP.Integration.DynamicsAX.AXIntegrationModel).GetMethod("GetTerceroMap", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var terceros = (List<terceroTrack>)map.Invoke(model, new object[] { ds, "C" });
+
+        Assert.Equal(new[] { "101C", "102C" }, terceros.Select(t => t.id));
+        Assert.Equal(("Ana", false, "Calle 1", "3001111", "ana@example.com", "ana.example"), (terceros[0].nombre, terceros[0].perjuridic, terceros[0].direccion, terceros[0].telefono, terceros[0].email, terceros[0].sitioweb));
+        Assert.Equal(("Acme SAS", true, "Carrera 2", "3002222", "info@acme.example", "acme.example"), (terceros[1].nombre, terceros[1].perjuridic, terceros[1].direccion, terceros[1].telefono, terceros[1].email, terceros[1].sitioweb));
     }
 }
