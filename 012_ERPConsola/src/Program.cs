@@ -156,10 +156,13 @@ namespace ERP.Consola
                     case PerfilIntegration.DynamicsAX2012R3:
                                                                         
                         var connStringAX = Configuration.GetConnectionString("ERPContextAX");
-                        // The AX services' addresses from appsettings.json ("DynamicsAX": QueryService, SMAServiceOrderQService, SRFSMAOrderServices).
+                        // The AX services' addresses and Windows identity from appsettings.json ("DynamicsAX": QueryService, SMAServiceOrderQService, SRFSMAOrderServices, Domain, UserName, Password).
                         ERP.Integration.DynamicsAX.AXClientFactory.QueryServiceAddress = Configuration["DynamicsAX:QueryService"];
                         ERP.Integration.DynamicsAX.AXClientFactory.SMAServiceOrderAddress = Configuration["DynamicsAX:SMAServiceOrderQService"];
                         ERP.Integration.DynamicsAX.AXClientFactory.SRFSMAOrderServiceAddress = Configuration["DynamicsAX:SRFSMAOrderServices"];
+                        ERP.Integration.DynamicsAX.AXClientFactory.Domain = Configuration["DynamicsAX:Domain"];
+                        ERP.Integration.DynamicsAX.AXClientFactory.UserName = Configuration["DynamicsAX:UserName"];
+                        ERP.Integration.DynamicsAX.AXClientFactory.Password = Configuration["DynamicsAX:Password"];
                         
                         var erpCoreContextAX = DCUtil.CreateOC2(connStringAX);
                         var dbAX = UnitOfWorkEFFactory.Create(erpCoreContextAX);
