@@ -60,11 +60,12 @@ public class ActualizaOrdenCompraViewModel : Fennetix.Common.Core.BindableUI
             // orders.
             ordenCompra.UltimoDocumento = ultimoDocumento;
 
+            // Set before the lines are loaded: each line's sales lines are looked up by this
+            // order's supplier.
+            CurrentOrdenCompraVM = ordenCompra;
+
             foreach (var itComprarVM in ordenCompra.ItartsOrdenCompraVM)
                 await LoadItPedidoVentaViewModels(itComprarVM);
-
-            // Set only after every line has its sales lines loaded.
-            CurrentOrdenCompraVM = ordenCompra;
         }
         else
         {
@@ -88,7 +89,7 @@ public class ActualizaOrdenCompraViewModel : Fennetix.Common.Core.BindableUI
         }
 
         // obtiene los demas pedidos de venta que no esten relacionados con esta orden de compra
-        var fkTercero = CurrentOrdenCompraVM.OrdenCompra.terceroID;
+        var fkTercero = CurrentOrdenCompraVM.OrdenCompra.terceroID1;
         var listItartsVentasDisponibles = await
          new ItartPedidoVentaViewModel().LoadItartVentasDisponiblesToCompra(UoW, fkTercero);
 
