@@ -668,8 +668,11 @@ namespace Pritetra.WelneDor.ViewModels
 
         public async Task DeshacerEdicionCompra()
         {
-            // AcceptAllChanges marks the tracked entities as unchanged without restoring their
-            // values. The items are then reloaded into new view models.
+            // The edited entities get back the values they were read with, then AcceptAllChanges
+            // marks the tracked entities as unchanged. The items are then reloaded into new view
+            // models.
+            foreach (var entry in DC.ChangeTracker.Entries().Where(e => e.State == EntityState.Modified).ToList())
+                entry.CurrentValues.SetValues(entry.OriginalValues);
             DC.ChangeTracker.AcceptAllChanges();                        
             EstaModificandoDocumento = false;
             await DocumentoCompraCurrentVM!.CargarItarts();
