@@ -400,6 +400,75 @@ public class WelneDorPurchasingTests : IDisposable
         }
     }
 
+    [Fact]
+    public async Task Order_update_loads_the_order_with_the_sales_lines_its_supplier_can_take()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "OC1", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo });
+            uow.DC.Add(new tipodoc { codigo = "PV", clasedoc = ClasesComprobante.Pedido.Codigo });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new tercero { id = "C1", nombrecompleto = "Cliente uno" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            uow.DC.Add(new provart { proveedorID = "P1", articuloID = "A1", refprovee = "T-100" });
+            // the order carries its supplier as the purchase orders made here do (terceroID1)
+            var orden = new documento { id = 801, tipo = "OC1", numero = "90", terceroID1 = "P1", fecha = new DateTime(2026, 3, 2) };
+            orden.itarts.Add(new itart { id = 8011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10 });
+            uow.DC.Add(orden);
+            // the purchase received from the order is its last document
+            uow.DC.Add(new documento { id = 802, tipo = "FC01", numero = "1", terceroID1 = "P1", docrela1ID = 801, fecha = new DateTime(2026, 3, 5) });
+            // a customer order of the article, tied to no purchase order yet
+            var pedido = new documento { id = 803, tipo = "PV", numero = "5", terceroID1 = "C1", fecha = new DateTime(2026, 3, 1) };
+            pedido.itarts.Add(new itart { id = 8031, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 4, cantidad = 4 });
+            uow.DC.Add(pedido);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var actualiza = new ActualizaOrdenCompraViewModel(uow, NewUnitOfWork, PurchaseOrderTypeOperation.Transformar, PurchaseOrderSubModule.ServiciosPedidos);
+            await actualiza.LoadOrdenCompraViewModel(801);
+
+            Assert.Equal(801, actualiza.CurrentOrdenCompraVM.documentoID);
+            var linea = Assert.Single(actualiza.CurrentOrdenCompraVM.ItartsOrdenCompraVM);
+            var venta = Assert.Single(linea.ItartsPedidoVentaVMs);
+            Assert.Equal((8031, "T-100"), (venta.id, venta.refprovee));
+        }
+    }
+
+    [Fact]
+    public async Task Undoing_the_edit_of_a_purchase_being_legalized_gives_back_the_quantities_it_had()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            uow.DC.Add(new bodega { codigo = "B01", nombre = "Principal" });
+            var compra = new documento { id = 701, tipo = "FC01", numero = "5", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.Procesado, estadofludoc = EstadosFludoc.LegalizacionEnCurso.Codigo, fecha = new DateTime(2026, 3, 2) };
+            compra.itarts.Add(new itart { id = 7011, articuloID = "A1", bodegaID = "B01", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, vrunit = 3, vrprecio = 3 });
+            uow.DC.Add(compra);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var legalizacion = new WmsLegalizacionComprasViewModel(uow, NewUnitOfWork) { VistaUIactual = WmsLegalizacionComprasViewModel.UIVistaLegalComprasEnum.LegalizacionEnCurso };
+            await legalizacion.CargarDocumentos();
+            var compraVM = Assert.Single(legalizacion.DocumentoscompraViewModel);
+            await compraVM.CargarItarts();
+            legalizacion.HabilitarEdicionCompra(compraVM);
+            compraVM.ItartscompraViewModel.Single().cantidadpres = 7;
+
+            await legalizacion.DeshacerEdicionCompra();
+
+            var item = Assert.Single(compraVM.ItartscompraViewModel);
+            Assert.Equal((10m, 10m), (item.cantidadpres, item.itcompra.cantidad));
+            Assert.False(uow.DC.ChangeTracker.HasChanges());
+        }
+    }
+
     private static void SeedSalesOrder(UnitOfWorkEF uow)
     {
         uow.DC.Add(new tipodoc { codigo = "PV", clasedoc = ClasesComprobante.Pedido.Codigo });
