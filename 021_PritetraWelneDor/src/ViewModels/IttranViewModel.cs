@@ -64,9 +64,9 @@ namespace Pritetra.WelneDor.ViewModels
 				{
 					AssetDoc.ittran_setCuenta(value, Itemx);
 					this.OnPropertyChanged("cuentaID");
-					// Single throws when the new account is not in cuentasSearchDTOs, including
-					// when the account was cleared to null.
-					AssetDoc.ittran_setDetalle(DocBaseVM.cuentasSearchDTOs.Single(t => t.codigo == Itemx.cuentaID).nombre, Itemx);
+					// The detail takes the account's name, and is cleared when the account is cleared
+					// or is not in cuentasSearchDTOs.
+					AssetDoc.ittran_setDetalle(DocBaseVM.cuentasSearchDTOs.SingleOrDefault(t => t.codigo == Itemx.cuentaID)?.nombre, Itemx);
 					if (Itemx.cuentaID != null)
 					{
 						// A withholding tax tied to the chosen account is applied automatically,
