@@ -10,7 +10,8 @@ namespace Program.Tests;
 
 /// <summary>
 /// 021 Pritetra.WelneDor view models driven as a screen drives them, on the SQLite stand-in of the ERP
-/// database: a fixed-asset document's lines edited through the document view model.
+/// database: a fixed-asset document's lines edited through the document view model, and a payroll
+/// document's lines refreshed through the payroll view model.
 /// </summary>
 // The document view model reads the process-wide ERPApplication.Current, set here as WelneDorDocumentsTests
 // does: both classes run in one test collection, so never at the same time.
@@ -62,6 +63,39 @@ public class WelneDorViewModelsTests : IDisposable
 
             linea.cuentaID = null;
             Assert.Equal(((string)null, (string)null), (linea.Itemx.cuentaID, linea.Itemx.detalle));
+        }
+    }
+
+    [Fact]
+    public async Task Two_payroll_lines_refreshed_one_after_the_other_each_get_their_contract_and_concept()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "NOM", clasedoc = ClasesComprobante.Nomina.Codigo, subtipodoc = SubTiposNomina.LiquidacionPeriodica.Codigo, consecman = true });
+            uow.DC.Add(new periodonomi { id = 3, fechainicio = new DateTime(2024, 3, 1), fechafin = new DateTime(2024, 3, 15), diasapagar = 15, numeroperiodo = 5, periocidadnominaID = 2 });
+            uow.DC.Add(new tercero { id = "E1", nombre = "Empleado uno" });
+            uow.DC.Add(new nomina { codigo = "1", nombre = "Administrativa", periocidadnominaID = 2 });
+            uow.DC.Add(new contrato { id = 7, terceroID = "E1", nominaID = "1", fechaini = new DateTime(2020, 1, 1), fechafin = new DateTime(2030, 12, 31) });
+            uow.DC.Add(new conceptonomina { codigo = "SUELDO", nombre = "Sueldo", tipo = TiposConceptoNomina.Devengado.Codigo });
+            uow.DC.Add(new conceptonomina { codigo = "SALUD", nombre = "Salud", tipo = TiposConceptoNomina.Deducido.Codigo });
+            uow.DC.SaveChanges();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var documento = new documento { tipo = "NOM", tipodocID = "NOM", numero = "100", fecha = new DateTime(2024, 3, 15), periodonomiID = 3 };
+            uow.DC.documento.Add(documento);
+            var nominaVM = new DocNominaViewModel(DocNominaFactory.Create(documento, uow, NewUnitOfWork, periodonomiID: 3));
+            var sueldo = new itnomiViewModel { itnomi = new itnomi { conceptoID = "SUELDO", contratoID = 7 } };
+            var salud = new itnomiViewModel { itnomi = new itnomi { conceptoID = "SALUD", contratoID = 7 } };
+
+            // the refresh runs in the background and cannot be awaited (async void)
+            nominaVM.RefrescarDatos(sueldo);
+            nominaVM.RefrescarDatos(salud);
+            for (int i = 0; i < 100 && (sueldo.ConceptonomiResult == null || salud.ConceptonomiResult == null); i++) await Task.Delay(50);
+
+            Assert.Equal((7, "SUELDO"), (sueldo.contratoDTO?.id, sueldo.ConceptonomiResult?.conceptonomina.codigo));
+            Assert.Equal((7, "SALUD"), (salud.contratoDTO?.id, salud.ConceptonomiResult?.conceptonomina.codigo));
         }
     }
 }
