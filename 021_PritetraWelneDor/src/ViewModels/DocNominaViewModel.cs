@@ -332,36 +332,34 @@ namespace Pritetra.WelneDor.ViewModels
             {
                 // The background work reads through a unit of work of its own, so it never runs at
                 // the same time as other work on the document's context.
-                using (UnitOfWorkEF uOW = docBNomina.DelegateCreateUoW())
-                {
-                    // Reloads the current contracts with this line's contract id passed as a filter.
-                    // The result replaces the document's whole ContratosVigentesDTO list; this line's
-                    // contract is taken from that result, not from the list another refresh may have
-                    // put there since.
-                    var contratosVigentesDTO = uOW.ContratoRepo.GetContratosNomina(
-                        payRollSettings.MesesParaPromediarLiquidacionesPrimas.Value,
-                        payRollSettings.ValidarHorasMaximasxQuincenaOPeriodo.Value,
-                        docBNomina.Documento.tipodoc.subtipodoc, // aquí se le pasa not cuando es edición, porque subtipodoc edicion=32 no lista empleados
-                                                                 // cuando se hace la consulta
-                        docBNomina.Documento.periodonomi.fechainicio,
-                        docBNomina.Documento.periodonomi.fechafin,
-                        docBNomina.Documento.periodonomi.id,
-                        docBNomina.Documento.periodonomi.periocidadnominaID,
-                                                             // se carga sin este filtro para nóminas de gestión humana (empleados)
-                                                             // los trae todos, y luego en pantalla se hace el filtro de contratos no vigentes
-                                                             // se le pasa null, porque cuando está por fuera del periodo y tienen nóminas en el periodo no carga
-                        null,
-                        contratoID,
-                        null, // se le pasa null por si hay errores al momento de eliminar itnomis y el contratoID es null
-                        vigentesPeriodo: true
-                        );
-                    docBNomina.ContratosVigentesDTO = contratosVigentesDTO;
+                using var uOW = docBNomina.DelegateCreateUoW();
+                // Reloads the current contracts with this line's contract id passed as a filter.
+                // The result replaces the document's whole ContratosVigentesDTO list; this line's
+                // contract is taken from that result, not from the list another refresh may have
+                // put there since.
+                var contratosVigentesDTO = docBNomina.ContratosVigentesDTO = uOW.ContratoRepo.GetContratosNomina(
+                    payRollSettings.MesesParaPromediarLiquidacionesPrimas.Value,
+                    payRollSettings.ValidarHorasMaximasxQuincenaOPeriodo.Value,
+                    docBNomina.Documento.tipodoc.subtipodoc, // aquí se le pasa not cuando es edición, porque subtipodoc edicion=32 no lista empleados
+                                                             // cuando se hace la consulta
+                    docBNomina.Documento.periodonomi.fechainicio,
+                    docBNomina.Documento.periodonomi.fechafin,
+                    docBNomina.Documento.periodonomi.id,
+                    docBNomina.Documento.periodonomi.periocidadnominaID,
+                                                         // se carga sin este filtro para nóminas de gestión humana (empleados)
+                                                         // los trae todos, y luego en pantalla se hace el filtro de contratos no vigentes
+                                                         // se le pasa null, porque cuando está por fuera del periodo y tienen nóminas en el periodo no carga
+                    null,
+                    contratoID,
+                    null, // se le pasa null por si hay errores al momento de eliminar itnomis y el contratoID es null
+                    vigentesPeriodo: true
+                    );
 
-                    itnVM.contratoDTO = contratosVigentesDTO.SingleOrDefault(t => t.id == contratoID);
-                    // carga los conceptos procesados
-                    var concepto = uOW.ConceptoNominaRepo.GetConceptosnomiResult(conceptoId: conceptoID).SingleOrDefault(c => c.conceptonomina.codigo == conceptoID);
-                    itnVM.ConceptonomiResult = concepto;
-                }
+                itnVM.contratoDTO = contratosVigentesDTO.SingleOrDefault(t => t.id == contratoID);
+                // carga los conceptos procesados
+                var concepto = uOW.ConceptoNominaRepo.GetConceptosnomiResult(conceptoId: conceptoID).SingleOrDefault(c => c.conceptonomina.codigo == conceptoID);
+                itnVM.ConceptonomiResult = concepto;
+
 
 
             });
