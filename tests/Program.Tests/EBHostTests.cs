@@ -162,7 +162,7 @@ public class EBHostTests : IClassFixture<EBHostFixture>
     }
 
     [Fact]
-    public async Task E8_AutorizacionesItems_replaces_previous_and_unknown_previous_rejected()
+    public async Task E8_AutorizacionesItems_replaces_previous_with_its_items_and_components_and_unknown_previous_rejected()
     {
         int anterior;
         using (var db = host.Db())
@@ -172,7 +172,9 @@ public class EBHostTests : IClassFixture<EBHostFixture>
             db.SaveChanges();
             anterior = a.IdAutorizacionItem;
         }
-        var ok = await host.Client.PutAsync($"api/AutorizacionesItems/ModificarAutorizacionCompleta?IdAutorizacionItemAnt={anterior}", Json(new { CveItem = "ART-1", Descripcion = "Ajuste", Cantidad = 3 }));
+        var ok = await host.Client.PutAsync($"api/AutorizacionesItems/ModificarAutorizacionCompleta?IdAutorizacionItemAnt={anterior}" +
+            "&ItemAdicionales[0].CveItem=ART-6&ItemAdicionales[0].Cantidad=2&Componentes[0].CveComponente=COMP-1&Componentes[0].Cantidad=4",
+            Json(new { CveItem = "ART-1", Descripcion = "Ajuste", Cantidad = 3 }));
         Assert.Equal(HttpStatusCode.OK, ok.StatusCode);
         var nueva = JsonDocument.Parse(await ok.Content.ReadAsStringAsync()).RootElement.GetProperty("idAutorizacionItem").GetInt32();
         Assert.NotEqual(anterior, nueva);
@@ -180,33 +182,12 @@ public class EBHostTests : IClassFixture<EBHostFixture>
         {
             Assert.False(db.autorizaciones_items.Single(t => t.IdAutorizacionItem == anterior).Activa);
             Assert.Equal(anterior, db.autorizaciones_items.Single(t => t.IdAutorizacionItem == nueva).IdAutorizacionItemAnt);
+            Assert.Equal(2m, db.autorizaciones_items_adicionales.Single(t => t.IdAutorizacionItem == nueva && t.CveItem == "ART-6").Cantidad);
+            Assert.Equal(4m, db.autorizaciones_items_componentes.Single(t => t.IdAutorizacionItem == nueva && t.CveComponente == "COMP-1").Cantidad);
         }
 
         var bad = await host.Client.PutAsync("api/AutorizacionesItems/ModificarAutorizacionCompleta?IdAutorizacionItemAnt=987654", Json(new { CveItem = "ART-1", Cantidad = 3 }));
         Assert.Equal(HttpStatusCode.BadRequest, bad.StatusCode);
         Assert.Contains("987654", await bad.Content.ReadAsStringAsync());
-    }
-
-    [Fact]
-    public async Task E8_AutorizacionesItems_additional_items_and_components_in_the_query_saved_with_the_body_entity()
-    {
-        int anterior;
-        using (var db = host.Db())
-        {
-            var a = new autorizaciones_items { CveItem = "ART-5", Cantidad = 1, Activa = true };
-            db.autorizaciones_items.Add(a);
-            db.SaveChanges();
-            anterior = a.IdAutorizacionItem;
-        }
-        var ok = await host.Client.PutAsync($"api/AutorizacionesItems/ModificarAutorizacionCompleta?IdAutorizacionItemAnt={anterior}" +
-            "&ItemAdicionales[0].CveItem=ART-6&ItemAdicionales[0].Cantidad=2&Componentes[0].CveComponente=COMP-1&Componentes[0].Cantidad=4",
-            Json(new { CveItem = "ART-5", Cantidad = 3 }));
-        Assert.Equal(HttpStatusCode.OK, ok.StatusCode);
-        var nueva = JsonDocument.Parse(await ok.Content.ReadAsStringAsync()).RootElement.GetProperty("idAutorizacionItem").GetInt32();
-        using (var db = host.Db())
-        {
-            Assert.Equal(2m, db.autorizaciones_items_adicionales.Single(t => t.IdAutorizacionItem == nueva && t.CveItem == "ART-6").Cantidad);
-            Assert.Equal(4m, db.autorizaciones_items_componentes.Single(t => t.IdAutorizacionItem == nueva && t.CveComponente == "COMP-1").Cantidad);
-        }
     }
 }
