@@ -446,14 +446,14 @@ namespace ERP.EB.ObvifenIntegration
         public bool TaxEvidenceIndicator { get; set; }
 
         /// <summary>
-        /// The amounts in this type are float, which keeps about 7 significant digits. For example,
-        /// 1234567.89 becomes 1234568 before serialization.
+        /// The amounts in this type are double, as the line and document totals are, so the cents
+        /// of large amounts (1234567.89) survive serialization.
         /// </summary>
         [Newtonsoft.Json.JsonPropertyAttribute("TaxableAmount")]
-        public float TaxableAmount { get; set; }
+        public double TaxableAmount { get; set; }
 
         [Newtonsoft.Json.JsonPropertyAttribute("TaxAmount")]
-        public float TaxAmount { get; set; }
+        public double TaxAmount { get; set; }
 
         [Newtonsoft.Json.JsonPropertyAttribute("Percent")]
         public float Percent { get; set; }
@@ -466,7 +466,7 @@ namespace ERP.EB.ObvifenIntegration
         public object BaseUnitMeasure { get; set; }
 
         [Newtonsoft.Json.JsonPropertyAttribute("PerUnitAmount")]
-        public float PerUnitAmount { get; set; }
+        public double PerUnitAmount { get; set; }
     }
 
     public class Invoiceallowancecharge
@@ -506,8 +506,8 @@ namespace ERP.EB.ObvifenIntegration
         public ItemInformation[] ItemInformation { get; set; }
 
         /// <summary>
-        /// Tax totals for notes use NoteTaxTotal (double amounts), whereas invoices use
-        /// Invoicetaxtotal (float amounts).
+        /// Tax totals for notes use NoteTaxTotal, whereas invoices use Invoicetaxtotal; both hold
+        /// double amounts.
         /// </summary>
         [Newtonsoft.Json.JsonPropertyAttribute("NoteTaxTotal")]
         public NoteTaxTotal[] NoteTaxTotal { get; set; }
