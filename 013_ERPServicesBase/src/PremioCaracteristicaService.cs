@@ -59,8 +59,8 @@ namespace ERP.Services.Base
                     premioCaracteristicaDetalle.IDCaracteristica = variante.valorID.ToString();
                     premioCaracteristicaDetalle.IDPremio = art.codigoext;
                     premioCaracteristicaDetalle.CodExterno = variante.id.ToString();
-                    // Vigente takes the inactivo flag as it stands, without inverting it.
-                    premioCaracteristicaDetalle.Vigente = art.inactivo;
+                    // Vigente is the inverse of the inactivo flag: an active article is in force.
+                    premioCaracteristicaDetalle.Vigente = !art.inactivo;
                     premioCaracteristicaDetalle.Secuencial = (short)secuencial;
 
                     premioCaracteristica.Detalle.Add(premioCaracteristicaDetalle);

@@ -279,6 +279,33 @@ public class ServicesTests : IDisposable
         Assert.Equal(600m, check.articulo.AsNoTracking().Single().ultcosto);
     }
 
+    // The Pellarel prize characteristics, behind the gate: each prize article lists its variants' values, in force
+    // while the article is active
+    [Fact]
+    public void V4_prize_characteristics_are_in_force_for_an_active_article_and_not_for_an_inactive_one()
+    {
+        CreateLicence(10);
+        using (var erp = DCUtil.CrearOC(ErpConnectionString, false, false))
+        {
+            erp.artatributo.Add(new artatributo { id = 3, nombre = "Color" });
+            erp.artvalor.Add(new artvalor { id = 8, artvalortexto = new artvalortexto { valortexto = "Rojo" } });
+            foreach (var (codigo, padre, variante, inactivo) in new[] { ("P1", 1L, 11L, false), ("P2", 2L, 12L, true) })
+            {
+                erp.articulobase.Add(new articulobase { id = padre, codigo = codigo });
+                erp.articulobase.Add(new articulobase { id = variante, articulobasepadreID = padre, codigo = codigo + "-R", nombrebusqueda = codigo + " rojo" });
+                erp.articulo.Add(new articulo { id = codigo, codigo = codigo, detalle = "Premio " + codigo, codigoext = "7" + padre, entidadderivada = 2, articulobaseID = padre, inactivo = inactivo });
+                erp.artvariantecombinacion.Add(new artvariantecombinacion { id = (int)variante, articulobasevarianteID = variante, atributoID = 3, valorID = 8 });
+            }
+            erp.SaveChanges();
+        }
+
+        using var service = new PremioCaracteristicaService(PassGate(10), 10);
+        var detalles = service.GetPremiosCaracteristicasPellarel().ToDictionary(p => p.PremioPadre.Codigo, p => Assert.Single(p.Detalle));
+
+        Assert.Equal(("P1-R", "Rojo", true), (detalles["P1"].IDPremioHomologo, detalles["P1"].ValorTexto, detalles["P1"].Vigente));
+        Assert.False(detalles["P2"].Vigente);
+    }
+
     // Sales-order intake with 020's EntityToDtoProfile registered: the state of an order line, and a new order
     [Fact]
     public async Task V5_sales_order_service_reports_the_state_of_an_order_line_and_creates_an_order()
