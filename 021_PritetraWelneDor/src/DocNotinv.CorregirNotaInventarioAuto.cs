@@ -83,7 +83,7 @@ namespace Pritetra.WelneDor
                             // Only approved lines are reset to their original quantity. Others
                             // still add to the total.
                             if (iT.estadoproceso == (int)EstadoProceso.Aprobado)
-                                SetCantidadPres(iT.cantidadoriginal.GetValueOrDefault(), iT, true);
+                                SetCantidadPres(iT.cantidadoriginal.GetValueOrDefault() / iT.factorpres, iT, true);
                             // Adds the quantity after any reset, so a restored line counts at its
                             // original amount.
                             tot += iT.cantidad.Value;

@@ -2266,7 +2266,7 @@ namespace Pritetra.WelneDor
                         if (primeroRecortaInventarioHastaElInvento < sald.SaldoPorBodega)
                         {
                             if (it.estadoproceso == 2)
-                                SetCantidadPres(it.cantidadoriginal.GetValueOrDefault(0), it, false);
+                                SetCantidadPres(it.cantidadoriginal.GetValueOrDefault(0) / it.factorpres, it, false);
                             primeroRecortaInventarioHastaElInvento += it.cantidad.Value;
                         }
                     }

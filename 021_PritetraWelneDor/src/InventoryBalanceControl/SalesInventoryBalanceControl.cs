@@ -76,7 +76,7 @@ namespace Pritetra.WelneDor.InventoryBalanceControl
                             {
                                 // Only lines with estadoproceso 2 get their original quantity back
                                 // through SetCantidadPres.
-                                SalesDocument.SetCantidadPres(it.cantidadoriginal ?? 0, it, true);
+                                SalesDocument.SetCantidadPres((it.cantidadoriginal ?? 0) / it.factorpres, it, true);
                             }
                             entradacant += it.cantidad.Value;
                         }
