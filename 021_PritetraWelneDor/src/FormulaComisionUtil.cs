@@ -129,7 +129,8 @@ namespace Pritetra.WelneDor
             //creamos una variable con el nombre de la regla y su fórmula
             VariableComision vc = new VariableComision(info.Regla.nombre, info.Regla.formula, vars, TipoVarComision.FormuLibre);
             // Add throws if a global variable already has the rule's name; the entry is removed
-            // after evaluation so the shared collection can be reused for the next rule.
+            // after evaluation, even a failed one, so the shared collection can be reused for the
+            // next rule.
             vars.Add(vc.Nombre, vc);
             vc.CompileVars();
 
@@ -141,10 +142,17 @@ namespace Pritetra.WelneDor
             else
                 ec = NuevoEC();
 
-            var result = CalcularFComisionRecur(vc, vars, pilallamadas, info, ec);
-            // Not reached if evaluation throws, in which case the rule variable stays in the
-            // collection.
-            vars.Remove(vc.Nombre);
+            object result;
+            try
+            {
+                result = CalcularFComisionRecur(vc, vars, pilallamadas, info, ec);
+            }
+            finally
+            {
+                // Also when evaluation throws, so the rule can be worked out again with the same
+                // collection.
+                vars.Remove(vc.Nombre);
+            }
             return Convert.ToDecimal(result);
         }
 

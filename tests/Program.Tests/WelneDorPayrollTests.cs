@@ -500,6 +500,20 @@ public class WelneDorPayrollTests : IDisposable
         Assert.ThrowsAny<Flee.PublicTypes.ExpressionCompileException>(() => FormulaComisionUtil.CalcularFComision(info, vars));
     }
 
+    // A rule whose formula fails for one seller (a division by a zero collection) is still worked
+    // out for the next seller with the same collection of variables.
+    [Fact]
+    public void A_commission_rule_that_fails_for_one_seller_is_worked_out_for_the_next()
+    {
+        using var uow = NewUnitOfWork();
+        var vars = FormulaComisionUtil.ConstruirColeccionVariablesGlobales(() => NewUnitOfWork(), uow);
+        var regla = new regla { nombre = "PorRecaudo", formula = "1000 / Recaudo" };
+        DatosParaFormulComision Datos(decimal recaudo) => new DatosParaFormulComision { Regla = regla, Recaudo = new RecaudoComi_Result { RecaudoTotalPeriodo = recaudo } };
+
+        Assert.Throws<DivideByZeroException>(() => FormulaComisionUtil.CalcularFComision(Datos(0m), vars));
+        Assert.Equal(20m, FormulaComisionUtil.CalcularFComision(Datos(50m), vars));
+    }
+
     [Fact]
     public void Goal_compliance_and_provider_percentages_are_taken_over_the_goal_and_the_provider_sales()
     {
