@@ -437,19 +437,25 @@ public class WelneDorPurchasingTests : IDisposable
         }
     }
 
+    /// <summary>The processed purchase 701 being legalized, with its line of 10 units.</summary>
+    private static async Task SeedPurchaseBeingLegalized(UnitOfWorkEF uow)
+    {
+        uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
+        uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+        uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+        uow.DC.Add(new bodega { codigo = "B01", nombre = "Principal" });
+        var compra = new documento { id = 701, tipo = "FC01", numero = "5", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.Procesado, estadofludoc = EstadosFludoc.LegalizacionEnCurso.Codigo, fecha = new DateTime(2026, 3, 2) };
+        compra.itarts.Add(new itart { id = 7011, articuloID = "A1", bodegaID = "B01", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, vrunit = 3, vrprecio = 3 });
+        uow.DC.Add(compra);
+        await uow.DC.SaveChangesAsync();
+    }
+
     [Fact]
     public async Task Undoing_the_edit_of_a_purchase_being_legalized_gives_back_the_quantities_it_had()
     {
         using (var uow = NewUnitOfWork())
         {
-            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo, consecman = true });
-            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
-            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
-            uow.DC.Add(new bodega { codigo = "B01", nombre = "Principal" });
-            var compra = new documento { id = 701, tipo = "FC01", numero = "5", terceroID1 = "P1", estadoproceso = (int)EstadoProcesoSistema.Procesado, estadofludoc = EstadosFludoc.LegalizacionEnCurso.Codigo, fecha = new DateTime(2026, 3, 2) };
-            compra.itarts.Add(new itart { id = 7011, articuloID = "A1", bodegaID = "B01", orden = 1, factorpres = 1, cantidadpres = 10, cantidad = 10, vrunit = 3, vrprecio = 3 });
-            uow.DC.Add(compra);
-            await uow.DC.SaveChangesAsync();
+            await SeedPurchaseBeingLegalized(uow);
         }
 
         using (var uow = NewUnitOfWork())
@@ -466,6 +472,73 @@ public class WelneDorPurchasingTests : IDisposable
             var item = Assert.Single(compraVM.ItartscompraViewModel);
             Assert.Equal((10m, 10m), (item.cantidadpres, item.itcompra.cantidad));
             Assert.False(uow.DC.ChangeTracker.HasChanges());
+        }
+    }
+
+    // A save of the edited purchase that fails (here the purchase was deleted meanwhile) leaves the
+    // edit session open: the purchase can still be edited and saved again.
+    [Fact]
+    public async Task A_failed_save_of_the_edited_purchase_being_legalized_leaves_it_editable()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            await SeedPurchaseBeingLegalized(uow);
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var legalizacion = new WmsLegalizacionComprasViewModel(uow, NewUnitOfWork) { VistaUIactual = WmsLegalizacionComprasViewModel.UIVistaLegalComprasEnum.LegalizacionEnCurso };
+            await legalizacion.CargarDocumentos();
+            var compraVM = Assert.Single(legalizacion.DocumentoscompraViewModel);
+            await compraVM.CargarItarts();
+            legalizacion.HabilitarEdicionCompra(compraVM);
+            compraVM.ItartscompraViewModel.Single().cantidadpres = 7;
+
+            // meanwhile another user deletes the purchase, so the save fails
+            using (var otro = NewUnitOfWork())
+                await otro.DC.documento.Where(d => d.id == 701).ExecuteDeleteAsync();
+
+            await Assert.ThrowsAnyAsync<Exception>(() => legalizacion.FinalizarEdicionCompra());
+
+            Assert.True(legalizacion.EsValidoParaEditar);
+            Assert.True(legalizacion.EstaModificandoDocumento);
+        }
+    }
+
+    // The receipt of a purchase-order line carries its share of the order's extra cost (freight of
+    // 100 on 8 ordered): the share follows the quantity received each time it is changed.
+    [Fact]
+    public async Task Extra_cost_of_a_received_line_follows_each_change_of_the_quantity_received()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.DC.Add(new tipodoc { codigo = "OC1", clasedoc = ClasesComprobante.OrdenDeCompra.Codigo });
+            uow.DC.Add(new tipodoc { codigo = "FC01", clasedoc = ClasesComprobante.Compras.Codigo });
+            uow.DC.Add(new tercero { id = "P1", nombrecompleto = "Proveedor uno" });
+            uow.DC.Add(new articulo { id = "A1", codigo = "A1", nombre = "Tornillo", detalle = "Tornillo" });
+            uow.DC.Add(new articulo { id = "FL", codigo = "FL", nombre = "Flete", detalle = "Flete", tipo = TiposArticulo.Servicio.Codigo });
+            var orden = new documento { id = 801, tipo = "OC1", numero = "90", terceroID1 = "P1", fecha = new DateTime(2026, 3, 2) };
+            orden.itarts.Add(new itart { id = 8011, articuloID = "A1", orden = 1, factorpres = 1, cantidadpres = 8, cantidad = 8, vrunit = 10 });
+            orden.itarts.Add(new itart { id = 8012, articuloID = "FL", orden = 2, ordenpadre = 1, otroscostos = true, factorpres = 1, cantidadpres = 1, cantidad = 1, vrcostototal = 100 });
+            uow.DC.Add(orden);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        using (var uow = NewUnitOfWork())
+        {
+            var ordenVM = Assert.Single(await new OrdenCompraViewModel().LoadOrdenComprasConUltimoDocYPuedeModificarse(uow, 801));
+            // the receipt's purchase holds a copy of each order line
+            var compra = new DocCompra(uow, "FC01", "pc");
+            foreach (var it in ordenVM.OrdenCompra.itarts.OrderBy(t => t.orden))
+                compra.AdicionarItart(new itart { originalID = it.id, articuloID = it.articuloID, orden = it.orden, ordenpadre = it.ordenpadre, otroscostos = it.otroscostos, factorpres = 1, cantidadpres = it.cantidadpres, vrunit = it.vrunit, vrcostototal = it.vrcostototal });
+            ordenVM.PurchaseBuilDoc = compra;
+            var linea = ordenVM.ItartsOrdenCompraVM.Single(t => t.It.id == 8011);
+            var flete = compra.Itarts.Single(t => t.originalID == 8012);
+
+            linea.cantidadrecibe = 2;
+            Assert.Equal(25m, flete.vrcostototal);
+            linea.cantidadrecibe = 4;
+            Assert.Equal(50m, flete.vrcostototal);
         }
     }
 

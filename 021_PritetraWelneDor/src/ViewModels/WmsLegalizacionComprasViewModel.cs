@@ -371,9 +371,10 @@ namespace Pritetra.WelneDor.ViewModels
                     // becomes 25. Skipping it when cantidadpres is 0 avoids dividing by zero.
                     if(otroCostoRelacionado != null && It.cantidadpres > 0)
                     {
-                        // The prorating starts from the line's current vrcostototal, so each later
-                        // change of cantidadrecibe scales an already scaled value.
-                        otroCostoRelacionado.vrcostototal = decimal.Round(otroCostoRelacionado.vrcostototal / It.cantidadpres * (It.cantidadrecibe??0), 2);
+                        // The prorating starts from the full extra cost of the order line the
+                        // receipt line was taken from, so a later change of cantidadrecibe scales
+                        // that cost again and not an already scaled value.
+                        otroCostoRelacionado.vrcostototal = decimal.Round(OrdenCompraVM.OrdenCompra.itarts.Single(t => t.id == otroCostoRelacionado.originalID).vrcostototal / It.cantidadpres * (It.cantidadrecibe??0), 2);
                         // Recomputes the extra-cost line's other figures from its new total.
                         OrdenCompraVM.PurchaseBuilDoc.CalculoHorizontal(otroCostoRelacionado, ERP.Constants.DocumentFields.Itart.VrUnit, true);
                     }
@@ -682,14 +683,19 @@ namespace Pritetra.WelneDor.ViewModels
         public async Task FinalizarEdicionCompra()
         {
 
-            // EstaGuardandoDocumento stays true if the save throws, and EsValidoParaEditar then
-            // keeps returning false.
+            // EstaGuardandoDocumento goes back to false also if the save throws, so the edit
+            // session stays open and can be saved again.
             EstaGuardandoDocumento = true;
-
-            var saveManager = new DocSaveManager(UOW, DocCompraB.Documento);
-            await DocCompraB.SaveDocumentAsync(saveManager);
-            EstaModificandoDocumento = false;
-            EstaGuardandoDocumento = false;
+            try
+            {
+                var saveManager = new DocSaveManager(UOW, DocCompraB.Documento);
+                await DocCompraB.SaveDocumentAsync(saveManager);
+                EstaModificandoDocumento = false;
+            }
+            finally
+            {
+                EstaGuardandoDocumento = false;
+            }
 
             StatusMessage = "Procesando documentos..";
             var processManager = new ProcessTaskManager(DelegateCreateUoW);
