@@ -488,14 +488,14 @@ public class IntegrationExternalTests : IDisposable
             Assert.Equal("Jose Nunez Pena".PadRight(30), jose.Substring(16, 30));   // accents and commas dropped
             Assert.Equal("000001007", jose.Substring(46, 9));                     // bank code right-aligned with zeros
             Assert.Equal("40012345678      ", jose.Substring(55, 17));
-            Assert.Equal("S", jose.Substring(72, 1));                             // savings account in Bancolombia's code
+            Assert.Equal("S", jose.Substring(72, 1));                             // the payment place indicator given
             Assert.Equal("37", jose.Substring(73, 2));
             Assert.Equal("00000000123456755", jose.Substring(75, 17));            // amount with implied cents
             Assert.Equal("20261215", jose.Substring(92, 8));
             Assert.Equal("NOMINA DIC".PadRight(21), jose.Substring(100, 21));
             Assert.Equal("jose@example.com".PadRight(80), jose.Substring(142, 80));
             Assert.StartsWith("652000111       Ana Gomez", lines[2]);
-            Assert.Equal("D", lines[2].Substring(72, 1));                         // checking account
+            Assert.Equal("S", lines[2].Substring(72, 1));                         // the payment place indicator given, whatever the account type
             Assert.Equal("00000000080000000", lines[2].Substring(75, 17));        // a whole amount keeps its implied cents
         }
         finally

@@ -212,7 +212,7 @@ namespace ERP.Integration.Model.ExternalERPs
                     BancoID = item.BancoID,
                     NombreBeneficiario = item.NombreBeneficiario,
                     NumeroCuentaBeneficiacio = item.NumeroCuentaBeneficiacio,
-                    IndicadorLugarPago = item.TipoCuentaBeneficiacio,
+                    IndicadorLugarPago = item.IndicadorLugarPago,
                     TipoTransaccion = item.TipoTransaccion,
                     ValorTransaccion = valorTransaccion,
                     FechaAplicacionTransaccion = item.FechaAplicacionTransaccion,
