@@ -831,6 +831,46 @@ public class IntegrationExternalTests : IDisposable
     }
 
     [Fact]
+    public async Task Cafe_order_without_a_delivery_date_is_written_to_the_day_s_orders_file_and_marked_sent()
+    {
+        using (var uow = NewUnitOfWork())
+        {
+            uow.TipoDocRepo.Add(new tipodoc { codigo = "PE", nombre = "Pedido", clasedoc = ERP.Constants.ClasesComprobante.Pedido.Codigo });
+            uow.TerceroRepo.Add(new tercero { id = "C001", nombre = "TIENDA LA ESQUINA" });
+            uow.TerceroRepo.Add(new tercero { id = "V01", nombre = "VENDEDOR UNO", repvendID = "07" });
+            uow.ArticuloRepo.Add(new articulo { id = "A001", codigo = "A001", detalle = "CAFE 500G" });
+            var doc = new documento
+            {
+                id = 7, tipo = "PE", tipodocID = "PE", numero = "0000000123", fecha = new DateTime(2026, 12, 10), terceroID = "C001", terceroID1 = "C001",
+                vendedorID = "V01", estadofludoc = ERP.Constants.EstadosFludoc.RecibidoEnServidor.Codigo, // no delivery date
+            };
+            doc.itarts.Add(new itart { articuloID = "A001", cantidad = 2m, vrprecio = 1500m, vrtotal = 3000m, orden = 1 });
+            uow.DocumentoRepo.Add(doc);
+            await uow.DC.SaveChangesAsync();
+        }
+
+        var folder = Path.Combine(Path.GetTempPath(), $"cafe-{Guid.NewGuid():N}") + Path.DirectorySeparatorChar;
+        try
+        {
+            using (var uow = NewUnitOfWork())
+            {
+                var model = new ERP.Integration.Cafe.CafeIntegrationDocumentModel(uow, NewUnitOfWork, folder);
+                model.EnviarPedidosFormato1();
+                Assert.False(model.AnyErrorOrValidationFailed);
+            }
+
+            var line = Assert.Single(File.ReadAllLines(folder + "PEDIDOS_" + DateTime.Now.ToString("yyyyMMdd") + ".txt"));
+            Assert.StartsWith("PE,0000000123,07,2026,12,10,F,30,0,0,0,", line); // the delivery year, month and day left at zero
+            using var check = NewUnitOfWork();
+            Assert.Equal(ERP.Constants.EstadosFludoc.EnviadoAERPExterno.Codigo, check.DC.documento.AsNoTracking().Single(d => d.id == 7).estadofludoc);
+        }
+        finally
+        {
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public void Dynamics_ax_clients_sign_in_with_the_identity_the_console_configures()
     {
         ERP.Integration.DynamicsAX.AXClientFactory.QueryServiceAddress = "net.tcp://127.0.0.1:1/DynamicsAx/Services/QueryService";

@@ -132,9 +132,9 @@ namespace ERP.Integration.Cafe
                             vLinePedido.Plazo = 30;
                         }
 
-                        vLinePedido.AnoE = Convert.ToInt32((doc.fechaentrega == null) ? Convert.ToInt32("") : doc.fechaentrega.GetValueOrDefault().Date.Year);
-                        vLinePedido.MesE = Convert.ToInt32((doc.fechaentrega == null) ? Convert.ToInt32("") : doc.fechaentrega.GetValueOrDefault().Date.Month);
-                        vLinePedido.DiaE = Convert.ToInt32((doc.fechaentrega == null) ? Convert.ToInt32("") : doc.fechaentrega.GetValueOrDefault().Date.Day);
+                        vLinePedido.AnoE = Convert.ToInt32((doc.fechaentrega == null) ? 0 : doc.fechaentrega.GetValueOrDefault().Date.Year);
+                        vLinePedido.MesE = Convert.ToInt32((doc.fechaentrega == null) ? 0 : doc.fechaentrega.GetValueOrDefault().Date.Month);
+                        vLinePedido.DiaE = Convert.ToInt32((doc.fechaentrega == null) ? 0 : doc.fechaentrega.GetValueOrDefault().Date.Day);
 
                         if (!string.IsNullOrEmpty(doc.observac))
                         {
