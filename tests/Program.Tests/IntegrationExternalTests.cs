@@ -871,6 +871,43 @@ public class IntegrationExternalTests : IDisposable
     }
 
     [Fact]
+    public void Vision_rows_repeated_in_its_files_give_one_article_and_one_third_party_each()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), $"vision-{Guid.NewGuid():N}") + Path.DirectorySeparatorChar;
+        Directory.CreateDirectory(folder);
+        try
+        {
+            // the same item on two lines of the stock file, and one customer with three receivables of one salesman
+            File.WriteAllText(folder + "SALDOS2.TXT", string.Concat(Enumerable.Repeat(
+                "A001|SKU1|ARROZ 500G|10|7701234567890|1500|1400|1300|0|0|0|0|0|0|0|19|0|0|||0|0|5|||N|M01|MARCA UNO|\r\n", 2)));
+            File.WriteAllText(folder + "CADMAE2.TXT",
+                "C009|F-100|2026-11-01|2026-12-01|119000|100000|19000|V09|VENDEDOR NUEVE|0|0|0|0|0|0|0|0\r\n" +
+                "C009|F-101|2026-11-02|2026-12-02|119000|100000|19000|V09|VENDEDOR NUEVE|0|0|0|0|0|0|0|0\r\n" +
+                "C009|F-102|2026-11-03|2026-12-03|119000|100000|19000|V09|VENDEDOR NUEVE|0|0|0|0|0|0|0|0\r\n");
+            File.WriteAllText(folder + "FADCLI.TXT", "");
+            File.WriteAllText(folder + "VEDVEN.TXT", "");
+            using (var uow = NewUnitOfWork())
+            {
+                // the line, account group and brand the item's code and brand name lead to
+                uow.DC.linea.Add(new linea { codigo = "A00" });
+                uow.DC.grupo.Add(new grupo { codigo = "A00101" });
+                uow.DC.marca.Add(new marca { codigo = "M01", nombre = "MAR" });
+                uow.SaveChanges();
+            }
+
+            using var run = NewUnitOfWork();
+            var model = new ERP.Integration.Vision.VisionIntegrationModel(run, NewUnitOfWork, "northfield", folder);
+            var articulo = Assert.Single(model.GetArticulos(true, 0));
+            Assert.Equal(("SKU1", "A001", "ARROZ 500G", "A00", "A00101", "M01"), (articulo.codigo, articulo.codigo2, articulo.detalle, articulo.lineaID, articulo.grupoctasID, articulo.marcaID));
+            Assert.Equal(new[] { "C009", "V09" }, model.GetTerceros(true, 0).Select(t => t.id));
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public void Dynamics_ax_clients_sign_in_with_the_identity_the_console_configures()
     {
         ERP.Integration.DynamicsAX.AXClientFactory.QueryServiceAddress = "net.tcp://127.0.0.1:1/DynamicsAx/Services/QueryService";

@@ -68,7 +68,7 @@ namespace ERP.Integration.Vision
                         anexo = ((a.a.a.art.observacion != null) & (a.a.a.art.fvenciobserva != null)) ? a.a.a.art.observacion + " " + a.a.a.art.fvenciobserva : ((a.a.a.art.observacion != null) & (a.a.a.art.fvenciobserva == null)) ? a.a.a.art.observacion: ((a.a.a.art.observacion == null) & (a.a.a.art.fvenciobserva != null)) ? a.a.a.art.fvenciobserva  : null
 
                     }, a => a.a.a.art)
-                    .SelectMany(gIts => gIts, (gIts, r) => new
+                    .Select(gIts => new
                     {
                         codigo = gIts.Key.codigo,
                         sku = gIts.Key.sku,

@@ -221,6 +221,7 @@ namespace ERP.Integration.Vision
                 if (re.id == triga)
                 {
                     re.id = "ELIMINAR";
+                    continue;
                 }
                 triga = re.id;
             }
