@@ -66,7 +66,7 @@ namespace ERP.Integration.DynamicsAX
                             .DefaultIfEmpty()
                         from rInventdim in DtSetResults.Tables["InventDim"].AsEnumerable()
                             .Where(rDim => rInventTable != null &&
-                                           Convert.ToString(rDim.Field<Int64>("partition")) == rInventTable.Field<long>("RECID").ToString())
+                                           rDim.Field<Int64>("InventDimId") == rServiceLine.Field<Int64>("InventDimId"))
                             .DefaultIfEmpty()
                         select new gsitpedidoservicioTrack
                         {
