@@ -243,7 +243,7 @@ namespace Fennetix.Common.WebApi.Client
 
 		public Task DeleteAsync(string uri, object content)
 		{
-			return InvokeApiAsync(uri, HttpMethod.Delete);
+			return InvokeApiAsync(uri, HttpMethod.Delete, content);
 		}
 
 		#endregion
@@ -318,7 +318,7 @@ namespace Fennetix.Common.WebApi.Client
 			}
 			else if (method == HttpMethod.Delete)
 			{
-				response = await HC.DeleteAsync(uri).ConfigureAwait(false);
+				response = await HC.SendAsync(new HttpRequestMessage(HttpMethod.Delete, uri) { Content = content != null ? GetStringContent(content) : null }).ConfigureAwait(false);
 			}
 			else
 			{

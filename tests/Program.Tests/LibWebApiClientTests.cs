@@ -46,6 +46,8 @@ public class LibWebApiClientTests : IDisposable
                 ("GET", "/api/items/7") => (200, "application/json", "{\"Id\":7,\"Name\":\"Café\"}"),
                 // Echoes the posted item back with the id the server gives it.
                 ("POST", "/api/items") => (200, "application/json", body.Replace("\"Id\":0", "\"Id\":8")),
+                // A delete is only accepted with the item sent in its body.
+                ("DELETE", "/api/items/8") when body.Contains("\"Id\":8") => (200, "application/json", ""),
                 ("GET" or "POST", "/api/invalid") => (400, "application/problem+json",
                     "{\"title\":\"Validation\",\"status\":400,\"errors\":{\"Name\":[\"Requerido\",\"Muy corto\"]}}"),
                 _ => (404, "text/plain", ""),
@@ -73,6 +75,14 @@ public class LibWebApiClientTests : IDisposable
         var created = await client.PostAsync<Item>("api/items", new Item { Name = "Té" });
         Assert.Equal(8, created.Id);
         Assert.Equal("Té", created.Name);
+    }
+
+    [Fact]
+    public async Task DeleteSendsItsContentAsJson()
+    {
+        var client = new HttpModelBase(_baseUrl);
+
+        await client.DeleteAsync("api/items/8", new Item { Id = 8, Name = "Té" });
     }
 
     [Fact]
