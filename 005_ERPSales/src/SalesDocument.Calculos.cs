@@ -74,7 +74,7 @@ namespace ERP.Sales
                         // Cálculo por producto sólo en facturas POS
                         AplicarImptoBolsa(itart);
 
-                if (itart.articulo.grupoctas.clase == ClaseGrupoCtas.ProductosManufacturadosEmpresa.Codigo && !EsCajaIndependiente) {
+                if (itart.articulo?.grupoctas.clase == ClaseGrupoCtas.ProductosManufacturadosEmpresa.Codigo && !EsCajaIndependiente) {
                     this.CalcularVrImptoIxreTec(itart);
                 }
 
@@ -247,7 +247,7 @@ namespace ERP.Sales
 
             if (it.articulo != null)
             {
-                var embalaje = it.articulo.GetCantEmbalaje(it.cantidad.Value);
+                var embalaje = it.articulo.GetCantEmbalaje(it.cantidad.GetValueOrDefault());
                 cajas = Decimal.Truncate(embalaje);
                 // The fraction of a box is rounded to 4 places first, then scaled by the packaging
                 // factor into loose units, e.g. 2.5 boxes of 12 gives 2 boxes and 6 units.

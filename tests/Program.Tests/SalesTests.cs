@@ -261,6 +261,31 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
+    public void S1_totals_take_a_line_without_an_article_and_boxes_count_a_line_without_a_quantity_as_none()
+    {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedMaster(seed);
+            var factura = seed.GetRepository<documento>().Get(d => d.tipo == "FV");
+            factura.terceroID1 = "C2";
+            factura.itarts.Add(new itart { articuloID = "A2", bodegaID = "B1", cantidad = 2m, cantidadpres = 2m, factorpres = 1m, vrprecio = 500m, vrtotal = 1000m, orden = 1 });
+            factura.itarts.Add(new itart { bodegaID = "B1", cantidad = 1m, cantidadpres = 1m, factorpres = 1m, vrprecio = 300m, vrtotal = 300m, orden = 2 });   // no article
+            factura.itarts.Add(new itart { articuloID = "A1", bodegaID = "B1", cantidadpres = 0m, factorpres = 1m, orden = 3 });                          // no quantity yet
+            seed.Save();
+        }
+        using var uow = NewUnitOfWork();
+        var doc = NewInvoice(uow);
+
+        doc.CalculoVerticalItart();
+        Assert.Equal(1300m, doc.Documento.vrsubtotal);
+
+        var sinCantidad = doc.Documento.itarts.Single(i => i.articuloID == "A1");
+        doc.CalcularCajas(sinCantidad);
+        Assert.Equal(0m, sinCantidad.cajas);
+        Assert.Equal(0m, sinCantidad.undsueltas);
+    }
+
+    [Fact]
     public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_is_saved()
     {
         using (var seed = NewUnitOfWork()) SeedMaster(seed);
