@@ -193,7 +193,7 @@ namespace ERP.Sales
         {
             // Items whose article has no tarete of class 6 end up with no tax rows at all after
             // this method runs.
-            var info = it.articulo.grupoimpto.grupoimptodetalles
+            var info = it.articulo?.grupoimpto?.grupoimptodetalles
                 .Join(OC.tarete.Where(t => t.impuestoID.HasValue), gd => gd.imptoimpuestoID, t => t.impuestoID.Value, (gd, t) => new { gd, t })
                 .Where(a => a.t.impuestoID.HasValue && a.t.claseimpuesto == 6)
                 .Select(a => new { a.gd.imptoimpuestoID, a.t.porcentaje, a.t.baseminima, a.t.claseimpuesto })

@@ -266,7 +266,13 @@ public class SalesTests : IDisposable
         using (var seed = NewUnitOfWork())
         {
             SeedMaster(seed);
+            // a POS invoice, where the bag tax is worked out per product (A2 has no tax group)
+            seed.GetRepository<tipodoc>().Add(new tipodoc { codigo = "FP", nombre = "Factura POS", clasedoc = "FP", bodegaID = "B1", fpagoID = "EF" });
+            var bolsa = new ERP.Core.SalesCompanySettings(seed);
+            bolsa.CalcularImpuestoALaBolsaAsociadoAUnProducto.Value = true;
+            bolsa.CalcularImpuestoALaBolsaAsociadoAUnProducto.Save();
             var factura = seed.GetRepository<documento>().Get(d => d.tipo == "FV");
+            factura.tipo = "FP";
             factura.terceroID1 = "C2";
             factura.itarts.Add(new itart { articuloID = "A2", bodegaID = "B1", cantidad = 2m, cantidadpres = 2m, factorpres = 1m, vrprecio = 500m, vrtotal = 1000m, orden = 1 });
             factura.itarts.Add(new itart { bodegaID = "B1", cantidad = 1m, cantidadpres = 1m, factorpres = 1m, vrprecio = 300m, vrtotal = 300m, orden = 2 });   // no article
@@ -274,7 +280,7 @@ public class SalesTests : IDisposable
             seed.Save();
         }
         using var uow = NewUnitOfWork();
-        var doc = NewInvoice(uow);
+        var doc = new SalesDocument(uow, uow.GetRepository<documento>().Get(d => d.tipo == "FP"), null);
 
         doc.CalculoVerticalItart();
         Assert.Equal(1300m, doc.Documento.vrsubtotal);
