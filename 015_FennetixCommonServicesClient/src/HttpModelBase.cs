@@ -135,12 +135,12 @@ namespace Fennetix.Common.Services.Client
 
         public void Delete(string uri, object content)
         {
-            InvokeApiAsync(uri, HttpMethod.Delete).Result.EnsureSuccessStatusCode();
+            InvokeApiAsync(uri, HttpMethod.Delete, content).Result.EnsureSuccessStatusCode();
         }
 
         public Task DeleteAsync(string uri, object content)
         {
-            return InvokeApiAsync(uri, HttpMethod.Delete);
+            return InvokeApiAsync(uri, HttpMethod.Delete, content);
         }
 
 
@@ -296,7 +296,7 @@ namespace Fennetix.Common.Services.Client
                     response = await httpClient.PutAsync(uri, s).ConfigureAwait(false);
                 }
             }
-            else if (method == HttpMethod.Delete) { response = await httpClient.DeleteAsync(uri).ConfigureAwait(false); }
+            else if (method == HttpMethod.Delete) { response = await httpClient.SendAsync(new HttpRequestMessage(HttpMethod.Delete, uri) { Content = content != null ? GetStringContent(content) : null }).ConfigureAwait(false); }
             
 
             return response;

@@ -116,12 +116,14 @@ public class LibWebApiClientTests : IDisposable
     }
 
     [Fact]
-    public void OlderServicesClientPutAndDeleteFailOnAnErrorStatus()
+    public void OlderServicesClientDeleteSendsItsContentAndPutAndDeleteFailOnAnErrorStatus()
     {
         var client = new Fennetix.Common.Services.Client.HttpModelBase(_baseUrl);
 
         // The server answers 404 to any PUT or DELETE.
         Assert.Throws<HttpRequestException>(() => client.Put("api/items/8", new Item { Id = 8, Name = "Té" }));
         Assert.Throws<HttpRequestException>(() => client.Delete("api/items/8", null));
+        // A delete that sends the item in its body, as the server asks, goes through.
+        client.Delete("api/items/8", new Item { Id = 8, Name = "Té" });
     }
 }
