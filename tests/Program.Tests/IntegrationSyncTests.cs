@@ -218,14 +218,18 @@ public class IntegrationSyncTests : IDisposable
 
     // ---- C8's WooCommerce synchronizers (022 WoocommerceSync) -------------------------------------------
 
-    /// <summary>The shop: answers each GET path with its JSON (a list's later pages come back empty), others with 404.</summary>
-    private sealed class Shop(Dictionary<string, string> json) : HttpMessageHandler
+    /// <summary>
+    /// The shop: answers each path with its JSON ("METHOD path" first, then the bare path; a list's later pages come
+    /// back empty), others with 404, and notes each request as "METHOD path" in seen.
+    /// </summary>
+    private sealed class Shop(Dictionary<string, string> json, List<string> seen) : HttpMessageHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             string path = request.RequestUri.AbsolutePath["/wp-json/wc/v3/".Length..];
+            seen?.Add($"{request.Method} {path}");
             bool laterPage = request.RequestUri.Query.Contains("offset=") && !request.RequestUri.Query.Contains("offset=0");
-            return Task.FromResult(json.TryGetValue(path, out var body)
+            return Task.FromResult(json.TryGetValue($"{request.Method} {path}", out var body) || json.TryGetValue(path, out body)
                 ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(laterPage ? "[]" : body) }
                 : new HttpResponseMessage(HttpStatusCode.NotFound) { Content = new StringContent("""{"code": "rest_no_route"}""") });
         }
@@ -244,12 +248,12 @@ public class IntegrationSyncTests : IDisposable
     }
 
     /// <summary>Runs one WooCommerce synchronizer the way IntegrationServices.IntegrateWoocommerceInventario does.</summary>
-    private async Task<SynchronizerBase> SyncWoo(SynchronizerBase sync, Dictionary<string, string> shop)
+    private async Task<SynchronizerBase> SyncWoo(SynchronizerBase sync, Dictionary<string, string> shop, List<string> seen = null)
     {
         var dc = IntegrationExternalTests.DialectContext($"Data Source={_localPath};Foreign Keys=False");
         using var local = UnitOfWorkEFFactory.Create(dc);
         var model = WooCommerceModelFactory.GetWooCommerceIntegrationModel(local, null, "http://tienda.example/wp-json/wc/v3/", "ck_prueba", "cs_prueba");
-        model.API.HttpClient = new HttpClient(new Shop(shop));
+        model.API.HttpClient = new HttpClient(new Shop(shop, seen));
         var manager = new WoocommerceSynchronizerManager(local, model) { ChangesOnly = model.WoocommerceSettings.SoloCambios.Value };
         await manager.SyncronizeAllSecuencialyAsync(sync);
         return sync;
@@ -277,6 +281,32 @@ public class IntegrationSyncTests : IDisposable
         {
             CultureInfo.CurrentCulture = culture;
         }
+    }
+
+    [Fact]
+    public async Task Woocommerce_push_creates_in_the_shop_only_the_new_article_with_a_price()
+    {
+        using (var local = Open(_localPath))
+        {
+            WooSettings(local, download: false);
+            local.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetSaldosArt (articuloID TEXT, cantidad NUMERIC)");
+            local.ArticuloRepo.Add(new articulo { id = "A1", codigo = "A1", detalle = "CAMISA", tipo = "A" });
+            local.ArticuloRepo.Add(new articulo { id = "A2", codigo = "A2", detalle = "PANTALON", tipo = "A" });
+            local.PrecioRepo.Add(new precio { articuloID = "A2", listprecioID = "001", valor = 1000m, valormiva = 1190m });
+            await local.SaveAsync();
+        }
+
+        var seen = new List<string>();
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.articulo_synchronizer(), new()
+        {
+            ["products"] = "[]",
+            ["POST products"] = """{"id": 901, "sku": "A2"}""",
+            ["products/categories"] = "[]",
+            ["products/attributes"] = "[]",
+        }, seen);
+
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        Assert.Single(seen, r => r == "POST products");
     }
 
     [Fact]

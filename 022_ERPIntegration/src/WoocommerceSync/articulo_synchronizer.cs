@@ -505,9 +505,9 @@ namespace ERP.Integration.WoocommerceSync
                                 }
 
                                 // With lExcepcion false, which it always is here, each product is
-                                // sent directly. It is updated when it has an id and added
-                                // otherwise, so the batches are built but only posted when
-                                // lExcepcion is set.
+                                // sent directly. It is updated when it has an id and added when it
+                                // was queued for creation above, so the batches are built but only
+                                // posted when lExcepcion is set.
                                 if (!lExcepcion)
                                 {
 
@@ -515,7 +515,7 @@ namespace ERP.Integration.WoocommerceSync
                                     {
                                         await IntegrationModel.WC.Product.Update(producEditOrNew.id.Value, producEditOrNew);
                                     }
-                                    else
+                                    else if (pbatch.create.Contains(producEditOrNew))
                                     {
                                         await IntegrationModel.WC.Product.Add(producEditOrNew);
                                     }
