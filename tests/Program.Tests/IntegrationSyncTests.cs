@@ -337,6 +337,31 @@ public class IntegrationSyncTests : IDisposable
     }
 
     [Fact]
+    public async Task Woocommerce_price_download_skips_a_shop_product_with_no_local_article()
+    {
+        using (var local = Open(_localPath))
+        {
+            WooSettings(local, download: true);
+            local.DC.tariva.Add(new tariva { codigo = "19", nombre = "IVA 19", piva = 19m });
+            local.DC.listprecio.Add(new listprecio { codigo = "001", nombre = "LISTA BASE" });
+            local.ArticuloRepo.Add(new articulo { id = "P1", codigo = "P1", detalle = "CAMISA", tarivaID = "19", tipo = "A" });
+            await local.SaveAsync();
+        }
+
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.precio_synchronizer(), new()
+        {
+            ["products"] = """[{"id": 301, "sku": "X9", "type": "simple", "regular_price": "5000", "variations": []}, {"id": 302, "sku": "P1", "type": "simple", "regular_price": "11900", "variations": []}]""",
+        });
+
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        using (var local = Open(_localPath))
+        {
+            var precio = Assert.Single(local.PrecioRepo.GetQuery().AsNoTracking().ToList());
+            Assert.Equal(("P1", "001", 11900m, 10000m), (precio.articuloID, precio.listprecioID, precio.valormiva, precio.valor));
+        }
+    }
+
+    [Fact]
     public async Task Woocommerce_related_items_download_adds_only_the_links_not_yet_stored()
     {
         using (var local = Open(_localPath))

@@ -310,8 +310,8 @@ namespace ERP.Integration.WoocommerceSync
 
         /// <summary>
         /// Creates a local price for each shop product without variations whose SKU (or id, when
-        /// the SKU is empty) has no price at the same VAT-inclusive value. Existing prices are
-        /// never updated.
+        /// the SKU is empty) names a local item with a tax rate and has no price at the same
+        /// VAT-inclusive value. Existing prices are never updated.
         /// </summary>
         protected async Task fnDescargarPreciosDesdeWooCommerce()
         {
@@ -344,11 +344,11 @@ namespace ERP.Integration.WoocommerceSync
                         var match = Precios.FirstOrDefault(p => p.articuloID == Pk && p.valormiva == (prod?.regular_price ?? 0));
 
                         articulo Art = Articulos.Where(a => a.codigo == Pk).FirstOrDefault();
-                        // Assumes a local item and tax rate exist for every key. A missing one
-                        // throws and ends the download in conflict, with nothing inserted.
-                        tariva TarIva = Tarivas.Where(t => t.codigo == Art.tarivaID).FirstOrDefault();
+                        // A key with no local item, or an item with no tax rate, leaves TarIva
+                        // null and that product is skipped.
+                        tariva TarIva = Tarivas.Where(t => t.codigo == Art?.tarivaID).FirstOrDefault();
 
-                        if (match == null)
+                        if (match == null && TarIva != null)
                         {
                             if (prod?.regular_price > 0)
                             {
