@@ -362,6 +362,35 @@ public class IntegrationSyncTests : IDisposable
     }
 
     [Fact]
+    public async Task Woocommerce_text_values_run_reports_the_shop_refusing_it_and_completes_once_the_shop_answers()
+    {
+        using (var local = Open(_localPath))
+        {
+            WooSettings(local, download: false);
+            local.DC.artatributo.Add(new artatributo { id = 1, nombre = "Color" });
+            local.DC.artvalortexto.Add(new artvalortexto { id = 10, valortexto = "Rojo" });
+            local.DC.artvalortexto.Add(new artvalortexto { id = 11, valortexto = "Azul" });
+            local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 1, articulobasemaestroID = 1, atributoID = 1, valorID = 10 });
+            local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 2, articulobasemaestroID = 1, atributoID = 1, valorID = 11 });
+            await local.SaveAsync();
+        }
+
+        var refused = await SyncWoo(new ERP.Integration.WoocommerceSync.artvalortexto_synchronizer(), new());
+        Assert.Equal(SyncState.Failed, refused.State);
+
+        var seen = new List<string>();
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.artvalortexto_synchronizer(), new()
+        {
+            ["products/attributes"] = """[{"id": 7, "name": "Color"}]""",
+            ["products/attributes/7/terms"] = """[{"id": 70, "name": "Azul", "slug": "Azul"}]""",
+            ["POST products/attributes/7/terms"] = """{"id": 71, "name": "Rojo", "slug": "Rojo"}""",
+        }, seen);
+
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        Assert.Single(seen, r => r == "POST products/attributes/7/terms");
+    }
+
+    [Fact]
     public async Task Woocommerce_related_items_download_adds_only_the_links_not_yet_stored()
     {
         using (var local = Open(_localPath))

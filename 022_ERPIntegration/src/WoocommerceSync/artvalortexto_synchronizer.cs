@@ -139,7 +139,7 @@ namespace ERP.Integration.WoocommerceSync
         // A single save commits the new version and time together.
         await UOW.SaveAsync();
 
-        State = SyncState.Synchronizing;
+        State = SyncState.Completed;
       }
       catch (Exception ex)
       {
@@ -150,10 +150,6 @@ namespace ERP.Integration.WoocommerceSync
         }
         string errorMessage = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {innerexceptionmessage}. Detalle de excepción: {ex.ToString()} ";
         State = SyncState.Failed;
-      }
-      finally
-      {
-        State = SyncState.Synchronizing;
       }
     }
   }
