@@ -150,6 +150,7 @@ namespace ERP.Integration.WoocommerceSync
         }
         string errorMessage = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {innerexceptionmessage}. Detalle de excepción: {ex.ToString()} ";
         State = SyncState.Failed;
+        System.Diagnostics.Trace.WriteLine(errorMessage);
       }
     }
   }
