@@ -51,11 +51,12 @@ namespace ERP.Integration.WoocommerceSync
           atrvalorestexto = UOW.DC.artvalortexto
                               .FromSqlRaw("SELECT artvalortexto.* FROM dbo.artvalortexto INNER JOIN CHANGETABLE(changes dbo.artvalortexto,{0}) as ct on ct.id = artvalortexto.id", Last_Sync_Version)
                               .ToList();
-        else
+        // The changed rows, or on a full run all rows, are then sent to the shop.
         {
           List<artvaloratributoarticulomaestro> artvaloratributoarticulomaestros = await UOW.ArtValorAtributoArticuloMaestroRepo.GetQuery().ToListAsync();
           List<artatributo> artatributos = await UOW.ArtAtributoRepo.GetQuery().ToListAsync();
-          atrvalorestexto = await UOW.ArtValorTextoRepo.GetQuery().ToListAsync();
+          if (!IntegraWC.WoocommerceSettings.SoloCambios.Value)
+            atrvalorestexto = await UOW.ArtValorTextoRepo.GetQuery().ToListAsync();
           List<ProductAttribute> Attributes = await IntegraWC.GetProductAttributesV2();
           foreach (artatributo artatributo in artatributos)
           {
