@@ -235,11 +235,11 @@ public class IntegrationSyncTests : IDisposable
         }
     }
 
-    /// <summary>Stores the WooCommerce settings: full runs, pushing or (download) importing from the shop.</summary>
-    private static void WooSettings(UnitOfWorkEF uow, bool download)
+    /// <summary>Stores the WooCommerce settings: full (or changes-only) runs, pushing or (download) importing from the shop.</summary>
+    private static void WooSettings(UnitOfWorkEF uow, bool download, bool changesOnly = false)
     {
         var settings = new WoocommerceSettings(uow);
-        foreach (var (setting, value) in new[] { (settings.SoloCambios, false), (settings.DescargarDatosInicialesDesdeWC, download) })
+        foreach (var (setting, value) in new[] { (settings.SoloCambios, changesOnly), (settings.DescargarDatosInicialesDesdeWC, download) })
         {
             setting.Value = value;
             setting.Save(false);
@@ -247,10 +247,25 @@ public class IntegrationSyncTests : IDisposable
         uow.SaveChanges();
     }
 
+    /// <summary>
+    /// Reads SQL Server's CHANGETABLE(changes T, version) as the rows of the table changes_T (id, version) the test
+    /// fills, those changed after the version.
+    /// </summary>
+    private sealed class ChangeTable : Microsoft.EntityFrameworkCore.Diagnostics.DbCommandInterceptor
+    {
+        public override Microsoft.EntityFrameworkCore.Diagnostics.InterceptionResult<System.Data.Common.DbDataReader> ReaderExecuting(System.Data.Common.DbCommand command,
+            Microsoft.EntityFrameworkCore.Diagnostics.CommandEventData eventData, Microsoft.EntityFrameworkCore.Diagnostics.InterceptionResult<System.Data.Common.DbDataReader> result)
+        {
+            command.CommandText = System.Text.RegularExpressions.Regex.Replace(command.CommandText, @"CHANGETABLE\(changes (\w+),\s*(@\w+)\)", "(SELECT * FROM changes_$1 WHERE version > $2)");
+            return result;
+        }
+    }
+
     /// <summary>Runs one WooCommerce synchronizer the way IntegrationServices.IntegrateWoocommerceInventario does.</summary>
     private async Task<SynchronizerBase> SyncWoo(SynchronizerBase sync, Dictionary<string, string> shop, List<string> seen = null)
     {
-        var dc = IntegrationExternalTests.DialectContext($"Data Source={_localPath};Foreign Keys=False");
+        var dc = new ERPContext(new DbContextOptionsBuilder<ERPContext>()
+            .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection($"Data Source={_localPath};Foreign Keys=False")).AddInterceptors(new ChangeTable()).Options);
         using var local = UnitOfWorkEFFactory.Create(dc);
         var model = WooCommerceModelFactory.GetWooCommerceIntegrationModel(local, null, "http://tienda.example/wp-json/wc/v3/", "ck_prueba", "cs_prueba");
         model.API.HttpClient = new HttpClient(new Shop(shop, seen));
@@ -383,6 +398,34 @@ public class IntegrationSyncTests : IDisposable
         {
             ["products/attributes"] = """[{"id": 7, "name": "Color"}]""",
             ["products/attributes/7/terms"] = """[{"id": 70, "name": "Azul", "slug": "Azul"}]""",
+            ["POST products/attributes/7/terms"] = """{"id": 71, "name": "Rojo", "slug": "Rojo"}""",
+        }, seen);
+
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        Assert.Single(seen, r => r == "POST products/attributes/7/terms");
+    }
+
+    [Fact]
+    public async Task Woocommerce_text_values_changes_only_run_sends_the_changed_value()
+    {
+        using (var local = Open(_localPath))
+        {
+            WooSettings(local, download: false, changesOnly: true);
+            local.DC.Database.ExecuteSqlRaw("CREATE TABLE changes_artvalortexto (id INTEGER, version INTEGER)");
+            local.DC.Database.ExecuteSqlRaw("INSERT INTO changes_artvalortexto VALUES (10, 5)");
+            local.DC.artatributo.Add(new artatributo { id = 1, nombre = "Color", codigo_externo = "7" });
+            local.DC.artvalortexto.Add(new artvalortexto { id = 10, valortexto = "Rojo" });
+            local.DC.artvalortexto.Add(new artvalortexto { id = 11, valortexto = "Azul" });
+            local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 1, articulobasemaestroID = 1, atributoID = 1, valorID = 10 });
+            local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 2, articulobasemaestroID = 1, atributoID = 1, valorID = 11 });
+            await local.SaveAsync();
+        }
+
+        var seen = new List<string>();
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.artvalortexto_synchronizer(), new()
+        {
+            ["products/attributes"] = """[{"id": 7, "name": "Color"}]""",
+            ["products/attributes/7/terms"] = "[]",
             ["POST products/attributes/7/terms"] = """{"id": 71, "name": "Rojo", "slug": "Rojo"}""",
         }, seen);
 
