@@ -376,17 +376,23 @@ public class IntegrationSyncTests : IDisposable
         }
     }
 
+    /// <summary>The attribute Color (with its shop id, if any) and its text values Rojo (10) and Azul (11) on a master article.</summary>
+    private static void SeedColorValues(UnitOfWorkEF local, string codigoExterno)
+    {
+        local.DC.artatributo.Add(new artatributo { id = 1, nombre = "Color", codigo_externo = codigoExterno });
+        local.DC.artvalortexto.Add(new artvalortexto { id = 10, valortexto = "Rojo" });
+        local.DC.artvalortexto.Add(new artvalortexto { id = 11, valortexto = "Azul" });
+        local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 1, articulobasemaestroID = 1, atributoID = 1, valorID = 10 });
+        local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 2, articulobasemaestroID = 1, atributoID = 1, valorID = 11 });
+    }
+
     [Fact]
     public async Task Woocommerce_text_values_run_reports_the_shop_refusing_it_and_completes_once_the_shop_answers()
     {
         using (var local = Open(_localPath))
         {
             WooSettings(local, download: false);
-            local.DC.artatributo.Add(new artatributo { id = 1, nombre = "Color" });
-            local.DC.artvalortexto.Add(new artvalortexto { id = 10, valortexto = "Rojo" });
-            local.DC.artvalortexto.Add(new artvalortexto { id = 11, valortexto = "Azul" });
-            local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 1, articulobasemaestroID = 1, atributoID = 1, valorID = 10 });
-            local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 2, articulobasemaestroID = 1, atributoID = 1, valorID = 11 });
+            SeedColorValues(local, null);
             await local.SaveAsync();
         }
 
@@ -413,11 +419,7 @@ public class IntegrationSyncTests : IDisposable
             WooSettings(local, download: false, changesOnly: true);
             local.DC.Database.ExecuteSqlRaw("CREATE TABLE changes_artvalortexto (id INTEGER, version INTEGER)");
             local.DC.Database.ExecuteSqlRaw("INSERT INTO changes_artvalortexto VALUES (10, 5)");
-            local.DC.artatributo.Add(new artatributo { id = 1, nombre = "Color", codigo_externo = "7" });
-            local.DC.artvalortexto.Add(new artvalortexto { id = 10, valortexto = "Rojo" });
-            local.DC.artvalortexto.Add(new artvalortexto { id = 11, valortexto = "Azul" });
-            local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 1, articulobasemaestroID = 1, atributoID = 1, valorID = 10 });
-            local.DC.artvaloratributoarticulomaestro.Add(new artvaloratributoarticulomaestro { id = 2, articulobasemaestroID = 1, atributoID = 1, valorID = 11 });
+            SeedColorValues(local, "7");
             await local.SaveAsync();
         }
 

@@ -450,6 +450,18 @@ public class WelneDorPurchasingTests : IDisposable
         await uow.DC.SaveChangesAsync();
     }
 
+    /// <summary>The legalization view with purchase 701 loaded and put in edit, its line lowered to 7 units.</summary>
+    private async Task<(WmsLegalizacionComprasViewModel, DocumentoCompraViewModel)> EditPurchaseBeingLegalized(UnitOfWorkEF uow)
+    {
+        var legalizacion = new WmsLegalizacionComprasViewModel(uow, NewUnitOfWork) { VistaUIactual = WmsLegalizacionComprasViewModel.UIVistaLegalComprasEnum.LegalizacionEnCurso };
+        await legalizacion.CargarDocumentos();
+        var compraVM = Assert.Single(legalizacion.DocumentoscompraViewModel);
+        await compraVM.CargarItarts();
+        legalizacion.HabilitarEdicionCompra(compraVM);
+        compraVM.ItartscompraViewModel.Single().cantidadpres = 7;
+        return (legalizacion, compraVM);
+    }
+
     [Fact]
     public async Task Undoing_the_edit_of_a_purchase_being_legalized_gives_back_the_quantities_it_had()
     {
@@ -460,12 +472,7 @@ public class WelneDorPurchasingTests : IDisposable
 
         using (var uow = NewUnitOfWork())
         {
-            var legalizacion = new WmsLegalizacionComprasViewModel(uow, NewUnitOfWork) { VistaUIactual = WmsLegalizacionComprasViewModel.UIVistaLegalComprasEnum.LegalizacionEnCurso };
-            await legalizacion.CargarDocumentos();
-            var compraVM = Assert.Single(legalizacion.DocumentoscompraViewModel);
-            await compraVM.CargarItarts();
-            legalizacion.HabilitarEdicionCompra(compraVM);
-            compraVM.ItartscompraViewModel.Single().cantidadpres = 7;
+            var (legalizacion, compraVM) = await EditPurchaseBeingLegalized(uow);
 
             await legalizacion.DeshacerEdicionCompra();
 
@@ -487,12 +494,7 @@ public class WelneDorPurchasingTests : IDisposable
 
         using (var uow = NewUnitOfWork())
         {
-            var legalizacion = new WmsLegalizacionComprasViewModel(uow, NewUnitOfWork) { VistaUIactual = WmsLegalizacionComprasViewModel.UIVistaLegalComprasEnum.LegalizacionEnCurso };
-            await legalizacion.CargarDocumentos();
-            var compraVM = Assert.Single(legalizacion.DocumentoscompraViewModel);
-            await compraVM.CargarItarts();
-            legalizacion.HabilitarEdicionCompra(compraVM);
-            compraVM.ItartscompraViewModel.Single().cantidadpres = 7;
+            var (legalizacion, _) = await EditPurchaseBeingLegalized(uow);
 
             // meanwhile another user deletes the purchase, so the save fails
             using (var otro = NewUnitOfWork())
