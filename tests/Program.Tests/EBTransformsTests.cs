@@ -54,9 +54,9 @@ public class EBTransformsTests : IDisposable
     /// <summary>
     /// A company in Bogotá and a sales invoice FV 0000001001 to a legal-person customer (NIT 900123456-7),
     /// two units of rice at 50,000 with 19% VAT, paid in cash (credit: on 30 days' credit). complete false leaves the customer
-    /// without e-mail and city.
+    /// without e-mail and city; lines false leaves the invoice without its item line (its totals stay).
     /// </summary>
-    private async Task<int> SeedSalesInvoice(UnitOfWorkEF uow, bool complete = true, bool credit = false)
+    private async Task<int> SeedSalesInvoice(UnitOfWorkEF uow, bool complete = true, bool credit = false, bool lines = true)
     {
         var dc = uow.DC;
         dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800.100.200-1", direccion = "Calle 1 # 2-3", telefono1 = "6011234567", ciudadID = "11001", regimen = ClasesRegimen.Comun.Codigo, email = "facturacion@empresa.example" });
@@ -79,7 +79,8 @@ public class EBTransformsTests : IDisposable
             tipo = "FV", tipodocID = "FV", numero = "0000001001", fecha = new DateTime(2024, 3, 1, 10, 30, 0), terceroID1 = "900123456", empresaID = 1,
             vrsubtotal = 100000m, vriva = 19000m, vrtotal = 119000m, observac = "Entrega en bodega",
         };
-        doc.itarts.Add(new itart { articuloID = "A1", cantidad = 2m, vrunit = 50000m, vrtotal = 100000m, piva = 19m, vriva = 19000m, tarivaID = "19", orden = 1 });
+        if (lines)
+            doc.itarts.Add(new itart { articuloID = "A1", cantidad = 2m, vrunit = 50000m, vrtotal = 100000m, piva = 19m, vriva = 19000m, tarivaID = "19", orden = 1 });
         doc.itfpagos.Add(new itfpago { fpagoID = forma.codigo, vrfpago = 119000m, orden = 1, plazo = 30, fechaven = new DateTime(2024, 3, 31) });
         dc.Add(doc);
         await uow.SaveAsync();
@@ -108,6 +109,23 @@ public class EBTransformsTests : IDisposable
         Assert.Equal(((int)TipoFormaPago.Efectivo, (int?)TipoPago.Efectivo, 119000m), (payment.tipo, payment.tipopago, payment.vrfpago));
         Assert.Equal(19000m, r.ImptoForElectronicBillingResult.VrIva);
         Assert.Null(await uow.DocumentoRepo.ReadDocumentForElectronicBilling(id + 100));
+    }
+
+    [Fact]
+    public async Task E3_the_Obvifen_invoice_of_a_customer_without_email_carries_the_pre_tax_amount_as_tax_exclusive_total()
+    {
+        int id;
+        using (var seed = NewUnitOfWork())
+            id = await SeedSalesInvoice(seed, complete: false, lines: false);
+        using var uow = NewUnitOfWork();
+#pragma warning disable CS0618 // InvoiceTemp is marked obsolete in the given code; it is still the Obvifen sender.
+        var sender = new ERP.EB.ObvifenIntegration.InvoiceTemp(uow, new ERP.EB.ObviFenModel(baseUrl), new ElectronicInvoicingConnection());
+#pragma warning restore CS0618
+
+        var invoice = await sender.GetDocument(id);
+
+        Assert.Null(invoice.CustomerInformation.Email);
+        Assert.Equal((100000m, 100000m, 119000m), (invoice.InvoiceTotal.LineExtensionAmount, invoice.InvoiceTotal.TaxExclusiveAmount, invoice.InvoiceTotal.TaxInclusiveAmount));
     }
 
     [Fact]

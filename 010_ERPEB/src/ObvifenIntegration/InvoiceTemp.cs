@@ -66,11 +66,11 @@ namespace ERP.EB.ObvifenIntegration
             Inv.CustomerInformation.SubdivisionName = r.TerceroNomDpto;
             Inv.CustomerInformation.CityCode = r.TerceroCodCiudad;
             Inv.CustomerInformation.CityName = r.TerceroNomCiudad;
-            Inv.CustomerInformation.AddressLine = Convert.ToString(r.TerceroDireccion).Trim(' ');
+            Inv.CustomerInformation.AddressLine = Convert.ToString(r.TerceroDireccion)?.Trim(' ');
             // Falls back to the mobile only when the phone is null. An empty phone string makes
             // Convert.ToInt64 throw, and both null gives 0.
             Inv.CustomerInformation.Telephone = Convert.ToInt64(r.TerceroTelefono == null ? r.TerceroMovil : r.TerceroTelefono).ToString();
-            Inv.CustomerInformation.Email = Convert.ToString(r.TerceroEmail).Trim(' ');
+            Inv.CustomerInformation.Email = Convert.ToString(r.TerceroEmail)?.Trim(' ');
             Inv.CustomerInformation.TaxLevelCodeListName = "";
             // Reuses the person-type code, so it must stay numeric text.
             Inv.CustomerInformation.AdditionalAccountID = (Fennetix.EDocuments.Constants.DianUbl.LegalOrganizationType)Convert.ToInt32(r.TerceroPerjuridic.EsperjuridicToTipoPersona());
@@ -168,8 +168,8 @@ namespace ERP.EB.ObvifenIntegration
             //lo que va antes de impuestos
             Inv.InvoiceTotal.LineExtensionAmount = (decimal)r.VrSubtotal;
 
-            //la sumatoria de los impuestos - va en un mismo campo
-            Inv.InvoiceTotal.TaxExclusiveAmount = (decimal)(r.ImptoForElectronicBillingResult.VrIva + r.ImptoForElectronicBillingResult.VrReteI + r.ImptoForElectronicBillingResult.VrBomberil + r.ImptoForElectronicBillingResult.VrImpBolsa + r.ImptoForElectronicBillingResult.VrRetef + r.ImptoForElectronicBillingResult.VrReteIc);
+            //la base antes de impuestos
+            Inv.InvoiceTotal.TaxExclusiveAmount = (decimal)r.VrSubtotal;
 
             //total de la factura
             Inv.InvoiceTotal.TaxInclusiveAmount = (decimal)r.VrTotal;

@@ -58,9 +58,9 @@ namespace ERP.EB.ObvifenIntegration
             crediNote.CustomerInformation.SubdivisionName = r.TerceroNomDpto;
             crediNote.CustomerInformation.CityCode = r.TerceroCodCiudad;
             crediNote.CustomerInformation.CityName = r.TerceroNomCiudad;
-            crediNote.CustomerInformation.AddressLine = Convert.ToString(r.TerceroDireccion).Trim(' ');
+            crediNote.CustomerInformation.AddressLine = Convert.ToString(r.TerceroDireccion)?.Trim(' ');
             crediNote.CustomerInformation.Telephone = Convert.ToInt64(r.TerceroTelefono == null ? r.TerceroMovil : r.TerceroTelefono).ToString();
-            crediNote.CustomerInformation.Email = Convert.ToString(r.TerceroEmail).Trim(' ');
+            crediNote.CustomerInformation.Email = Convert.ToString(r.TerceroEmail)?.Trim(' ');
             crediNote.CustomerInformation.TaxLevelCodeListName = "";
             crediNote.CustomerInformation.AdditionalAccountID = (Fennetix.EDocuments.Constants.DianUbl.LegalOrganizationType)Convert.ToInt32(r.TerceroPerjuridic.EsperjuridicToTipoPersona());
             crediNote.CustomerInformation.CustomerCode = Convert.ToInt32(r.TerceroID1);
