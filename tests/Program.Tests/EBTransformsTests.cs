@@ -326,26 +326,9 @@ public class EBTransformsTests : IDisposable
         int documentID, docNomiContratoID;
         using (var uow = NewUnitOfWork())
         {
-            var dc = uow.DC;
-            dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800100200", digver = "1", direccion = "Calle 1 # 2-3", ciudadID = "11001" });
-            dc.Add(new tipodoc { codigo = "NM", nombre = "Nómina", clasedoc = ClasesComprobante.Nomina.Codigo, subtipodoc = SubTiposNomina.LiquidacionPeriodica.Codigo });
-            dc.Add(new periodonomi { id = 3, fechainicio = new DateTime(2024, 3, 1), fechafin = new DateTime(2024, 3, 31), periocidadnominaID = 5 });
-            dc.Add(new tercero { id = "1020304050", nombre = "Ana", apellido1 = "Gómez", claseid = TiposIdTercero.CedulaCiudadania.Codigo, email = "ana@empresa.example", direccion = "Calle 5", ciudadID = "11001" });
-            dc.Add(new contrato { id = 21, terceroID = "1020304050", fechaini = new DateTime(2023, 1, 1), fechafin = new DateTime(2030, 12, 31), tipocontrato = "0", tipocotizante = "01", subtipocotizante = "00" });
-            dc.Add(new conceptonomina { codigo = "SAL", nombre = "Salario", clase = ClaseConceptoNomina.Salario.Codigo, tipo = TiposConceptoNomina.Devengado.Codigo });
-            dc.Add(new conceptonomina { codigo = "EPS", nombre = "Salud", clase = ClaseConceptoNomina.SaludTrabajador.Codigo, tipo = TiposConceptoNomina.Deducido.Codigo });
-            var nomina = new documento { tipo = "NM", tipodocID = "NM", numero = "0000000015", fecha = new DateTime(2024, 3, 31), empresaID = 1, periodonomiID = 3 };
-            dc.Add(nomina);
-            await uow.SaveAsync();
-            documentID = nomina.id;
-            dc.Add(new itnomi { documentID = documentID, contratoID = 21, conceptoID = "SAL", valor = 2000000m, salariobasico = 2000000m, horasturnolaboral = 8m, canthoraslab = 240m });
-            dc.Add(new itnomi { documentID = documentID, contratoID = 21, conceptoID = "EPS", valor = 80000m, porcen = 0.04m, salariobasico = 2000000m, horasturnolaboral = 8m });
-            var dnc = new docnomicontrato { contratoID = 21, documentID = documentID };
-            dc.Add(dnc);
-            await uow.SaveAsync();
-            docNomiContratoID = dnc.id;
+            (documentID, docNomiContratoID) = await SeedPayrollSettlement(uow);
 
-            var db = dc.Database;
+            var db = uow.DC.Database;
             db.OpenConnection();
             // SQL Server's schema th on the stand-in, as dbo in AttachDbo.
             db.ExecuteSqlRaw("ATTACH DATABASE ':memory:' AS th");
@@ -380,5 +363,50 @@ public class EBTransformsTests : IDisposable
         Assert.EndsWith(", Nómina procesada", history[0]);
         Assert.EndsWith(", Aviso NIE024", history[1]);
         Assert.StartsWith("A-", history[0]);
+    }
+
+    /// <summary>
+    /// A company, the March 2024 payroll NM 0000000015 (periodic settlement) and the settlement of contract 21 (Ana Gómez,
+    /// CC 1020304050): salary 2,000,000 and health deduction 80,000 (4%). benefit adds a non-base-salary benefit item of 150,000.
+    /// </summary>
+    private static async Task<(int documentID, int docNomiContratoID)> SeedPayrollSettlement(UnitOfWorkEF uow, bool benefit = false)
+    {
+        var dc = uow.DC;
+        dc.Add(new empresa { id = 1, nombre = "Empresa Demo SAS", nit = "800100200", digver = "1", direccion = "Calle 1 # 2-3", ciudadID = "11001" });
+        dc.Add(new tipodoc { codigo = "NM", nombre = "Nómina", clasedoc = ClasesComprobante.Nomina.Codigo, subtipodoc = SubTiposNomina.LiquidacionPeriodica.Codigo });
+        dc.Add(new periodonomi { id = 3, fechainicio = new DateTime(2024, 3, 1), fechafin = new DateTime(2024, 3, 31), periocidadnominaID = 5 });
+        dc.Add(new tercero { id = "1020304050", nombre = "Ana", apellido1 = "Gómez", claseid = TiposIdTercero.CedulaCiudadania.Codigo, email = "ana@empresa.example", direccion = "Calle 5", ciudadID = "11001" });
+        dc.Add(new contrato { id = 21, terceroID = "1020304050", fechaini = new DateTime(2023, 1, 1), fechafin = new DateTime(2030, 12, 31), tipocontrato = "0", tipocotizante = "01", subtipocotizante = "00" });
+        dc.Add(new conceptonomina { codigo = "SAL", nombre = "Salario", clase = ClaseConceptoNomina.Salario.Codigo, tipo = TiposConceptoNomina.Devengado.Codigo });
+        dc.Add(new conceptonomina { codigo = "EPS", nombre = "Salud", clase = ClaseConceptoNomina.SaludTrabajador.Codigo, tipo = TiposConceptoNomina.Deducido.Codigo });
+        var nomina = new documento { tipo = "NM", tipodocID = "NM", numero = "0000000015", fecha = new DateTime(2024, 3, 31), empresaID = 1, periodonomiID = 3 };
+        dc.Add(nomina);
+        await uow.SaveAsync();
+        dc.Add(new itnomi { documentID = nomina.id, contratoID = 21, conceptoID = "SAL", valor = 2000000m, salariobasico = 2000000m, horasturnolaboral = 8m, canthoraslab = 240m });
+        dc.Add(new itnomi { documentID = nomina.id, contratoID = 21, conceptoID = "EPS", valor = 80000m, porcen = 0.04m, salariobasico = 2000000m, horasturnolaboral = 8m });
+        if (benefit)
+        {
+            dc.Add(new conceptonomina { codigo = "BEN", nombre = "Plan de bienestar", clase = ClaseConceptoNomina.OtrosNOOriginadosRelacionLaboral.Codigo, tipo = TiposConceptoNomina.BeneficioNoBaseSalarial.Codigo });
+            dc.Add(new itnomi { documentID = nomina.id, contratoID = 21, conceptoID = "BEN", valor = 150000m, salariobasico = 2000000m, horasturnolaboral = 8m });
+        }
+        var dnc = new docnomicontrato { contratoID = 21, documentID = nomina.id };
+        dc.Add(dnc);
+        await uow.SaveAsync();
+        return (nomina.id, dnc.id);
+    }
+
+    [Fact]
+    public async Task E1_a_non_base_salary_benefit_item_is_listed_among_the_other_concepts_it_is_totalled_with()
+    {
+        int docNomiContratoID;
+        using (var seed = NewUnitOfWork())
+            (_, docNomiContratoID) = await SeedPayrollSettlement(seed, benefit: true);
+        using var uow = NewUnitOfWork();
+
+        var payroll = Assert.Single(await new PayRollTransform(uow).MapToPayRollDocument(docNomiContratoID, SubTiposNomina.LiquidacionPeriodica.Codigo));
+
+        Assert.Equal(2150000m, payroll.TotalAccrued);
+        var other = Assert.Single(payroll.Accruals.PayRollAnotherConcept);
+        Assert.Equal(("Plan de bienestar", 0m, 150000m), (other.ConceptDescription, other.SalaryPayment, other.NonSalaryPayment));
     }
 }

@@ -489,12 +489,10 @@ namespace ERP.EB.EDocuments
                         Quantity = r.Horas / r.HorasTurnoLaboral
                     }).ToList();
 
-                // Only earned items pass the outer test. The inner test on the non-base-benefit
-                // concept type can therefore never be true, because it requires a different
-                // TipoConcepto.
+                // Earned items of the listed classes, and every non-base-salary benefit item.
                 payRollDocument.Accruals.PayRollAnotherConcept = nominaDTO.ItnomiForElectronicPayRollResults
                     .Where(t => t.ContratoId == worker.ContratoId
-                            && t.TipoConcepto == Constants.TiposConceptoNomina.Devengado.Codigo
+                            && (t.TipoConcepto == Constants.TiposConceptoNomina.Devengado.Codigo || t.TipoConcepto == Constants.TiposConceptoNomina.BeneficioNoBaseSalarial.Codigo)
                             && (t.ClaseConcepto == ClaseConceptoNomina.OtrosIngresosOriginadosRelacionLaboral.Codigo
                                 || t.ClaseConcepto == ClaseConceptoNomina.OtrosNOOriginadosRelacionLaboral.Codigo
                                 || t.TipoConcepto == Constants.TiposConceptoNomina.BeneficioNoBaseSalarial.Codigo
