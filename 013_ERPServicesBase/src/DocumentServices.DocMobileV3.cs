@@ -314,9 +314,9 @@ namespace ERP.Services.Base
                             // all lines as text. For example, lines of 2 and 3 give "5".
                             docMobile.planentrega.detalle = docMobile.itarts.Sum(x=>x.cantidad).ToString();
                         }
-                        // The new alca key is the current maximum plus one. DefaultIfEmpty lets an
-                        // empty table be handled here too.
-                        documento.planentrega.alca_id = OC.alca.DefaultIfEmpty().Max(x => x.Key + 1);
+                        // The new alca key is the current maximum plus one; on an empty table it
+                        // is 1.
+                        documento.planentrega.alca_id = (OC.alca.Max(x => (int?)x.Key) ?? 0) + 1;
                         OC.alca.Add(docMobile.planentrega);
                     }
 
