@@ -85,7 +85,7 @@ namespace ERP.Sales
             else
                 vrimpBolsaClase = Documento.vrimpbolsa;
 
-            Documento.vribuaicui = Itarts.Sum(i => i.vribuaicui);
+            Documento.vribuaicui = Itarts.Where(i => i.tipoit != 3).Sum(i => i.vribuaicui);
             Documento.vriva = totaliva;
             Documento.vrgravado = vrgravado;
             Documento.vrexcento = vrexcento;

@@ -292,6 +292,26 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
+    public void S1_totals_leave_out_the_consumption_tax_a_title_line_carries()
+    {
+        using (var seed = NewUnitOfWork())
+        {
+            SeedMaster(seed);
+            var factura = seed.GetRepository<documento>().Get(d => d.tipo == "FV");
+            factura.terceroID1 = "C2";
+            factura.itarts.Add(new itart { articuloID = "A2", bodegaID = "B1", cantidad = 2m, cantidadpres = 2m, factorpres = 1m, vrprecio = 500m, vrtotal = 1000m, orden = 1 });
+            factura.itarts.Add(new itart { tipoit = 3, bodegaID = "B1", vribuaicui = 50m, orden = 2 });   // a title line
+            seed.Save();
+        }
+        using var uow = NewUnitOfWork();
+        var doc = NewInvoice(uow);
+
+        doc.CalculoVerticalItart();
+        Assert.Equal(0m, doc.Documento.vribuaicui);
+        Assert.Equal(1000m - doc.Documento.vrretecree, doc.Documento.vrtotal);
+    }
+
+    [Fact]
     public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_is_saved()
     {
         using (var seed = NewUnitOfWork()) SeedMaster(seed);
