@@ -579,9 +579,9 @@ namespace ERP.Sales
 
             if (!Itarts.Any())
             {
-                // An empty item list is only an error when accounting lines exist. A document with
-                // neither items nor accounting lines passes this check.
-                if (Itcontabs.Any())
+                // An empty item list is only an error when there are no accounting lines either: a
+                // document of accounting lines alone passes this check.
+                if (!Itcontabs.Any())
                     throw new ValidationException("No ha agregado ningún artículo al carrito de compra");
             }
 

@@ -312,6 +312,17 @@ public class SalesTests : IDisposable
     }
 
     [Fact]
+    public async Task S1_rules_a_document_with_neither_items_nor_accounting_lines_is_refused()
+    {
+        using (var seed = NewUnitOfWork()) SeedMaster(seed);
+        using var uow = NewUnitOfWork();
+        var doc = NewInvoice(uow);
+        doc.SetCliente("C1");
+
+        Assert.Contains("ningún artículo", (await Assert.ThrowsAsync<ValidationException>(() => doc.Validate())).Message);
+    }
+
+    [Fact]
     public async Task S3_order_copied_to_another_customer_takes_its_prices_drops_gifts_and_items_without_price_and_is_saved()
     {
         using (var seed = NewUnitOfWork()) SeedMaster(seed);
