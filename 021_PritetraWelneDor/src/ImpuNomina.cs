@@ -479,9 +479,8 @@ namespace Pritetra.WelneDor
                         if (!string.IsNullOrEmpty(it.cuentaID))
                         {
                             itc.cuentaID = it.cuentaID;
-                            // The line is still empty at this point, so naturaleza always becomes
-                            // "CR" on this path.
-                            naturaleza = itc.debito > 0 ? "DB" : "CR";
+                            // The side follows the concept's type: an earning is a debit, any other a credit.
+                            naturaleza = it.conceptonomina.tipo == ERP.Constants.TiposConceptoNomina.Devengado.Codigo ? "DB" : "CR";
                         }
                         else
                         {

@@ -408,6 +408,36 @@ public class WelneDorPayrollTests : IDisposable
         Assert.Equal((50000m, 0m), asientos.Where(a => a.cuentaID == "261005").Select(a => (a.debito, a.credito)).Single());
     }
 
+    [Fact]
+    public void An_earning_line_that_carries_its_own_account_is_posted_as_a_debit()
+    {
+        SembrarNomina(2000000m);
+        int id;
+        using (var seed = NewUnitOfWork())
+        {
+            // overtime of 300,000 on the line's own account 510515; salaries payable 250505 from the payroll's account group
+            seed.DC.grupoctas.Add(new grupoctas { id = "G1", nombre = "Nomina", ctasalariopagarID = "250505" });
+            seed.DC.nomina.Single().grupoctasID = "G1";
+            seed.DC.conceptonomina.Add(new conceptonomina { codigo = "HEXTRA", clase = ClaseConceptoNomina.HorasExtra.Codigo, tipo = TiposConceptoNomina.Devengado.Codigo, nombre = "Horas extra" });
+            seed.DC.ctasconceptonomi.Add(new ctasconceptonomi { conceptonominaID = "HEXTRA", ctadebitoID = "510506" });
+            var nomina = new documento { tipo = "NOM", tipodocID = "NOM", numero = "400", fecha = Fin };
+            nomina.itnomis.Add(new itnomi { contratoID = ContratoId, terceroID = EmpleadoId, conceptoID = "HEXTRA", cuentaID = "510515", valor = 300000m });
+            seed.DC.documento.Add(nomina);
+            seed.DC.SaveChanges();
+            id = nomina.id;
+            // the rows of the final-adjustments procedure (GetNomiResuLiquidaNomina): none for a plain period
+            seed.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetNomiResuLiquidaNomina (contratoID INTEGER)");
+        }
+        using var uow = UnitOfWorkEFFactory.Create(IntegrationExternalTests.DialectContext(ConnectionString));
+        var lineas = uow.DC.itnomi.Where(t => t.documentID == id).ToList();
+        var asientos = new List<itcontab>();
+
+        ImpuNomina.ImputarEmpleadoDV_DD_SS(uow, new DocumentNominaInfoResult { documentID = id, Tipodoc = uow.DC.tipodoc.Single(), subtipodoc = SubTiposNomina.LiquidacionPeriodica.Codigo }, lineas, asientos);
+
+        Assert.Equal((300000m, 0m), asientos.Where(a => a.cuentaID == "510515").Select(a => (a.debito, a.credito)).Single());
+        Assert.Equal((0m, 300000m), asientos.Where(a => a.cuentaID == "250505").Select(a => (a.debito, a.credito)).Single());
+    }
+
     // ---------------------------------------------------------------- commissions
 
     [Fact]
