@@ -323,8 +323,9 @@ namespace Pritetra.WelneDor
                     var numeroDoc = docRemis.numimpre;
                 }
 
-                //Actualizar proceso: se marcan la remisión y la tarea como terminadas
-                docRemis.estadoproceso = 1;
+                //Actualizar proceso: se marcan la remisión (si ya existe) y la tarea como terminadas
+                if (docRemis != null)
+                    docRemis.estadoproceso = 1;
                 tareaprogra.estado = 1;
                 await OC.SaveChangesAsync();
                 trans.Commit();

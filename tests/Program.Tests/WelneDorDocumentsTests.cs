@@ -213,6 +213,34 @@ public class WelneDorDocumentsTests : IDisposable
         }
     }
 
+    // The remission step of a queued document that has no delivery note yet claims the task (the T-SQL claim
+    // through a connection that reads dbo.proceso as proceso) and completes it.
+    [Fact]
+    public async Task W1_remission_step_of_a_document_without_delivery_note_completes_its_task()
+    {
+        int docId;
+        using (var uow = NewUnitOfWork())
+        {
+            var doc = AddManualSalesInvoice(uow, "0000000045");
+            await new DocSaveManager(uow, doc).SaveDocumentAsync(EsNuevoDoc: true);
+            docId = doc.id;
+        }
+
+        var dc = IntegrationExternalTests.DialectContext(ConnectionString);
+        dc.SetConfigAppDataAccess(new ConfigAppDataAccess { CurrentUser = "tester", CurrentTransactionEnterpriseID = 1 });
+        using (var uow = new UnitOfWorkEF(dc, NewUnitOfWork))
+        {
+            var manager = new ProcessTaskManager(uow, NewUnitOfWork);
+            await manager.LoadTasksSchedulers(executePendingProcess: false);
+            var docQueu = Assert.Single(await uow.DocumentoRepo.GetQueueDocuments(docId));
+            var tarea = await manager.CreateRemission(Assert.Single(manager.tareasprogramadasResults), docQueu, new ConfiguracionProcesoRemision());
+            Assert.Equal(1, tarea.estado);
+        }
+
+        using (var uow = NewUnitOfWork())
+            Assert.Equal(1, uow.DC.proceso.Single().estado);
+    }
+
     // Loading the queue again replaces the manager's trace listener instead of adding another
     // one, so the task log is not written to every earlier listener.
     [Fact]
