@@ -123,11 +123,11 @@ namespace Pritetra.WelneDor.ViewModels
 
 		public int AreadatosID
 		{
-			get { return _areadatosID; }
+			get { return Itemx.areadatosID; }
 			set
 			{
 				// The value is kept locally and also pushed to the document line; the getter reads
-				// only the local copy.
+				// the line's own value.
 				if (!value.Equals(_areadatosID))
 				{
 					_areadatosID = value;
