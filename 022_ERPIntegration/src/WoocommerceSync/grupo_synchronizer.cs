@@ -240,16 +240,19 @@ namespace ERP.Integration.WoocommerceSync
                     // groups. The check constraint all that follows does not re-validate the rows
                     // already inserted.
                     await UOW.DC.Database.ExecuteSqlRawAsync("ALTER TABLE dbo.grupo nocheck constraint all");
-
+                    try
+                    {
                     if (gruposAddList.Count > 0)
                     {
                         await UOW.GrupoRepo.BatchDirectInsert(gruposAddList);
                     }
-
-
-                    // If the insert throws, this line is skipped and the table's constraints stay
-                    // switched off.
+                    }
+                    finally
+                    {
+                    // Runs even when the insert throws, so the table's constraints are switched
+                    // on again.
                     await UOW.DC.Database.ExecuteSqlRawAsync("ALTER TABLE dbo.grupo check constraint all");
+                    }
 
 
                 }

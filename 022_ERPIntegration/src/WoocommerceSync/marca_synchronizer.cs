@@ -197,13 +197,19 @@ namespace ERP.Integration.WoocommerceSync
                                 // insert and enabled again afterwards. Rows from the shop are then
                                 // inserted without constraint checks on this table.
                                 await UOW.DC.Database.ExecuteSqlRawAsync(@"ALTER TABLE dbo.marca nocheck constraint all");
+                                try
+                                {
                                 if (marcasAddList.Count > 0)
                                 {
                                     // BatchDirectInsert writes straight to the database, outside
                                     // the change tracker.
                                     await UOW.MarcaRepo.BatchDirectInsert(marcasAddList);
                                 }
+                                }
+                                finally
+                                {
                                 await UOW.DC.Database.ExecuteSqlRawAsync(@"ALTER TABLE dbo.marca check constraint all");
+                                }
                             }
                         }
                     }
