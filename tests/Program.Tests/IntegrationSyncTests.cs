@@ -376,6 +376,28 @@ public class IntegrationSyncTests : IDisposable
         }
     }
 
+    [Fact]
+    public async Task Woocommerce_brand_push_sends_a_renamed_brand_to_the_shop()
+    {
+        using (var local = Open(_localPath))
+        {
+            WooSettings(local, download: false);
+            local.MarcaRepo.Add(new marca { codigo = "5", nombre = "ACME" });
+            await local.SaveAsync();
+        }
+
+        var seen = new List<string>();
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.marca_synchronizer(), new()
+        {
+            ["products/attributes"] = """[{"id": 3, "name": "Marca"}]""",
+            ["products/attributes/3/terms"] = """[{"id": 5, "name": "ACME VIEJA"}]""",
+            ["PUT products/attributes/3/terms/5"] = """{"id": 5, "name": "ACME"}""",
+        }, seen);
+
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        Assert.Single(seen, r => r == "PUT products/attributes/3/terms/5");
+    }
+
     /// <summary>The attribute Color (with its shop id, if any) and its text values Rojo (10) and Azul (11) on a master article.</summary>
     private static void SeedColorValues(UnitOfWorkEF local, string codigoExterno)
     {

@@ -122,6 +122,11 @@ namespace ERP.Integration.WoocommerceSync
                                 // earlier ones created on the shop.
                                 await IntegraWC.WC.Attribute.Terms.Add(wc, AttributeMarca.id.Value);
                             }
+                            //Actualizar las marcas
+                            foreach (var wc in ProductsAttributeTermModifies)
+                            {
+                                await IntegraWC.WC.Attribute.Terms.Update(wc.id.Value, wc, AttributeMarca.id.Value);
+                            }
                         }
                         if (localTableVersionSincro == null)
                         {
