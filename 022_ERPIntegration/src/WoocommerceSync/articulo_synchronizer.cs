@@ -779,6 +779,7 @@ namespace ERP.Integration.WoocommerceSync
                 if (otherarticulos.Count > 0) await UOW.ArticuloRepo.BatchDirectInsert(otherarticulos);
                 if (marcasNuevas.Count > 0) await UOW.MarcaRepo.BatchDirectInsert(marcasNuevas);
                 if (presentaciones.Count > 0) await UOW.PresentacionRepo.BatchDirectInsert(presentaciones);
+                if (docurefs.Count > 0) await UOW.docurefRepo.BatchDirectInsert(docurefs);
 
                 State = SyncState.Completed;
             }
