@@ -718,9 +718,9 @@ namespace ERP.Integration.WoocommerceSync
                                             // A new brand code is the highest existing numeric
                                             // code plus i, where i counts the brands created in
                                             // this run. For example, a top code of "15" gives
-                                            // "16", then "17". The codes are compared as strings,
-                                            // so "9" sorts above "15".
-                                            codigoMarca = marcas.Where(m => m.codigo.IsNumeric()).OrderByDescending(m => m.codigo).Select(m => m.codigo).FirstOrDefault();
+                                            // "16", then "17". The codes are compared as numbers,
+                                            // so "15" sorts above "9".
+                                            codigoMarca = marcas.Where(m => m.codigo.IsNumeric()).OrderByDescending(m => Convert.ToDecimal(m.codigo, System.Globalization.CultureInfo.InvariantCulture)).Select(m => m.codigo).FirstOrDefault();
                                             codigoMarca = Convert.ToString(codigoMarca != null ? Convert.ToInt32(codigoMarca) + i : i).TrimEnd();
                                             newMarca.codigo = codigoMarca.ToString();
                                             newMarca.nombre = op;
