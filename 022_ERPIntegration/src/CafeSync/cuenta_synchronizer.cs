@@ -110,6 +110,7 @@ namespace ERP.Integration.CafeSync
                     err_msg = err.InnerException.Message;
 
                 string MensajeError = $"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {err_msg}. Detalle de excepción: {err.ToString()} ";
+                Trace.Error(MensajeError);
 
                 State = SyncState.Failed;
             }

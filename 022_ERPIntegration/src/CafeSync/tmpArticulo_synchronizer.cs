@@ -223,8 +223,9 @@ namespace ERP.Integration.CafeSync
                     textomsg = ex.InnerException.Message;
                 }
 
-                // Any failure only sets the error state; the exception is not rethrown, and
-                // changes already saved in earlier steps remain.
+                Trace.Error($"Error sincronizando datos de tabla {EntityName} ------- ESTADO: {State.ToString()}  ------->>> {textomsg}. Detalle de excepción: {ex.ToString()} ");
+                // Any failure is written to the trace and sets the error state; the exception is
+                // not rethrown, and changes already saved in earlier steps remain.
                 State = SyncState.Failed;
             }
         }
