@@ -242,16 +242,16 @@ namespace ERP.Integration.WoocommerceSync
                     await UOW.DC.Database.ExecuteSqlRawAsync("ALTER TABLE dbo.grupo nocheck constraint all");
                     try
                     {
-                    if (gruposAddList.Count > 0)
-                    {
-                        await UOW.GrupoRepo.BatchDirectInsert(gruposAddList);
-                    }
+                        if (gruposAddList.Count > 0)
+                        {
+                            await UOW.GrupoRepo.BatchDirectInsert(gruposAddList);
+                        }
                     }
                     finally
                     {
-                    // Runs even when the insert throws, so the table's constraints are switched
-                    // on again.
-                    await UOW.DC.Database.ExecuteSqlRawAsync("ALTER TABLE dbo.grupo check constraint all");
+                        // Runs even when the insert throws, so the table's constraints are switched
+                        // on again.
+                        await UOW.DC.Database.ExecuteSqlRawAsync("ALTER TABLE dbo.grupo check constraint all");
                     }
 
 

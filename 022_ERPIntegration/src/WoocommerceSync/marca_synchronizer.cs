@@ -204,16 +204,16 @@ namespace ERP.Integration.WoocommerceSync
                                 await UOW.DC.Database.ExecuteSqlRawAsync(@"ALTER TABLE dbo.marca nocheck constraint all");
                                 try
                                 {
-                                if (marcasAddList.Count > 0)
-                                {
-                                    // BatchDirectInsert writes straight to the database, outside
-                                    // the change tracker.
-                                    await UOW.MarcaRepo.BatchDirectInsert(marcasAddList);
-                                }
+                                    if (marcasAddList.Count > 0)
+                                    {
+                                        // BatchDirectInsert writes straight to the database, outside
+                                        // the change tracker.
+                                        await UOW.MarcaRepo.BatchDirectInsert(marcasAddList);
+                                    }
                                 }
                                 finally
                                 {
-                                await UOW.DC.Database.ExecuteSqlRawAsync(@"ALTER TABLE dbo.marca check constraint all");
+                                    await UOW.DC.Database.ExecuteSqlRawAsync(@"ALTER TABLE dbo.marca check constraint all");
                                 }
                             }
                         }
