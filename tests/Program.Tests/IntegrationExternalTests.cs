@@ -811,10 +811,13 @@ public class IntegrationExternalTests : IDisposable
                 new DateTime(2026, 12, 1), "01", "4711", "01", ERP.Constants.PeriocidadNominax.Mensual.Codigo);
             var row = Assert.Single(gen.GetPlanoVistaPrevia(new List<Plano_nomiaportes_detalles>
             {
-                new() { TipoDocumento = "CC", NIdentificacionCotizante = "1020304050", CodigoEPSPerteneceAfiliado = "EPS002", CodigoAdministradoraFondosPensionesSeTraslada = "230301", CodigoAdministradorariesgosLaboralesAfiliado = "14-18 " },
+                new() { TipoDocumento = "CC", NIdentificacionCotizante = "1020304050", CodigoEPSPerteneceAfiliado = "EPS002", CodigoAdministradoraFondosPensionesSeTraslada = "230301", CodigoAdministradorariesgosLaboralesAfiliado = "14-18 ",
+                    TrasladoDesdeOtraEPS = " ", TrasladoAOtraEPS = "X", NDiasCotizadosSalud = 30, NHorasLaboradas = 240 },
             }));
             Assert.Equal("SALUD TOTAL", row.nomeps);
             Assert.Equal("PORVENIR", row.nomttap);
+            Assert.Equal(("X", " "), (row.tae, row.tde)); // he leaves his health fund; he comes from none
+            Assert.Equal(30, row.cantdiaslab);             // days, not his 240 hours
         }
     }
 
