@@ -874,7 +874,7 @@ public class IntegrationExternalTests : IDisposable
     }
 
     [Fact]
-    public void Vision_rows_repeated_in_its_files_give_one_article_and_one_third_party_each()
+    public void Vision_rows_repeated_in_its_files_give_one_article_barcode_third_party_and_customer_each()
     {
         var folder = Path.Combine(Path.GetTempPath(), $"vision-{Guid.NewGuid():N}") + Path.DirectorySeparatorChar;
         Directory.CreateDirectory(folder);
@@ -887,7 +887,10 @@ public class IntegrationExternalTests : IDisposable
                 "C009|F-100|2026-11-01|2026-12-01|119000|100000|19000|V09|VENDEDOR NUEVE|0|0|0|0|0|0|0|0\r\n" +
                 "C009|F-101|2026-11-02|2026-12-02|119000|100000|19000|V09|VENDEDOR NUEVE|0|0|0|0|0|0|0|0\r\n" +
                 "C009|F-102|2026-11-03|2026-12-03|119000|100000|19000|V09|VENDEDOR NUEVE|0|0|0|0|0|0|0|0\r\n");
-            File.WriteAllText(folder + "FADCLI.TXT", "");
+            // and a stored customer on two lines of the customers file, one per address
+            File.WriteAllText(folder + "FADCLI.TXT",
+                "C010|TIENDA CENTRO|CALLE 2|3009876543|800000|2|V09|Z01|30|A||ANTIOQUIA|MEDELLIN|CONTADO|CC|0\r\n" +
+                "C010|TIENDA CENTRO|CARRERA 5|3009876543|800000|2|V09|Z01|30|A||ANTIOQUIA|MEDELLIN|CONTADO|CC|0\r\n");
             File.WriteAllText(folder + "VEDVEN.TXT", "");
             using (var uow = NewUnitOfWork())
             {
@@ -895,6 +898,7 @@ public class IntegrationExternalTests : IDisposable
                 uow.DC.linea.Add(new linea { codigo = "A00" });
                 uow.DC.grupo.Add(new grupo { codigo = "A00101" });
                 uow.DC.marca.Add(new marca { codigo = "M01", nombre = "MAR" });
+                uow.TerceroRepo.Add(new tercero { id = "C010", nombre = "TIENDA CENTRO" });
                 uow.SaveChanges();
             }
 
@@ -903,6 +907,10 @@ public class IntegrationExternalTests : IDisposable
             var articulo = Assert.Single(model.GetArticulos(true, 0));
             Assert.Equal(("SKU1", "A001", "ARROZ 500G", "A00", "A00101", "M01"), (articulo.codigo, articulo.codigo2, articulo.detalle, articulo.lineaID, articulo.grupoctasID, articulo.marcaID));
             Assert.Equal(new[] { "C009", "V09" }, model.GetTerceros(true, 0).Select(t => t.id));
+            var codbar = Assert.Single(model.GetCodbar(true, 0));
+            Assert.Equal(("SKU1", "7701234567890"), (codbar.articuloID, codbar.codbarra));
+            var cliente = Assert.Single(model.GetClientes(true, 0));
+            Assert.Equal(("C010", "2", "Z01", 800000m), (cliente.id, cliente.listprecioID, cliente.zonaID, cliente.cupo));
         }
         finally
         {

@@ -19,12 +19,11 @@ namespace ERP.Integration.Vision
             FileHelperEngine<vision_tmpInventario> engineCodbar = new FileHelperEngine<vision_tmpInventario>();
             List<vision_tmpInventario> listCodbar = engineCodbar.ReadFileAsList(pathFileCodbar);
 
-            // Each sku yields one record per non-blank barcode row, not one per sku: an sku with 3
-            // such rows gives 3 identical records, all carrying the first barcode found for that
-            // sku in file order.
+            // Each sku yields one record, carrying the first non-blank barcode found for that sku
+            // in file order.
             return listCodbar.Where(art => (art.codbar != null) && (art.codbar.Trim().Length > 0))
                               .GroupBy(art => art.sku)
-                              .SelectMany(gIts => gIts, (gIts, r) => new
+                              .Select(gIts => new
                               {
                                   sku = gIts.Key,
                                   codbarrax = gIts.Where(r2 => r2.sku == gIts.Key)

@@ -243,15 +243,15 @@ namespace ERP.Integration.Vision
             FileHelperEngine<vision_tmpTerceros> engine = new FileHelperEngine<vision_tmpTerceros>();
             List<vision_tmpTerceros> vision_terceroList = engine.ReadFileAsList(fileName);
 
-            // Produces one entry per file row rather than one per code, so a customer with several
-            // rows yields several clienteTrack entries.
-            var clts0 = vision_terceroList.Where(ter => ter.codigo != null && ter.codigo.Trim().Length > 0).GroupBy(ter => ter.codigo).Select(gIts => new { gIts, keys = gIts.Key }).SelectMany(a => a.gIts, (a, r) => new
+            // Produces one entry per code, so a customer with several rows yields one clienteTrack
+            // entry, with the first value its rows give for each field.
+            var clts0 = vision_terceroList.Where(ter => ter.codigo != null && ter.codigo.Trim().Length > 0).GroupBy(ter => ter.codigo).Select(gIts => new { gIts, keys = gIts.Key }).Select(a => new
             {
                 codigo = a.gIts.Key,
                 cupo = vision_terceroList.Where(r2 => r2.codigo == a.gIts.Key).Select(r2 => r2.cupo).FirstOrDefault(),
-                listprecioID = r.listprecioID != null ? vision_terceroList.Where(r2 => r2.codigo == a.gIts.Key &&  r2.listprecioID != null).Select(r2 => r2.listprecioID).FirstOrDefault() : null,
-                vendedorID = r.vendedorID != null ? vision_terceroList.Where(r2 => r2.codigo == a.gIts.Key && r2.vendedorID != null).Select(r2 => r2.vendedorID).FirstOrDefault() : null,
-                zonaID = r.zonaID != null ? vision_terceroList.Where(r2 => r2.codigo == a.gIts.Key && r2.zonaID != null).Select(r2 => r2.zonaID).FirstOrDefault() : null
+                listprecioID = a.gIts.Any(r => r.listprecioID != null) ? vision_terceroList.Where(r2 => r2.codigo == a.gIts.Key &&  r2.listprecioID != null).Select(r2 => r2.listprecioID).FirstOrDefault() : null,
+                vendedorID = a.gIts.Any(r => r.vendedorID != null) ? vision_terceroList.Where(r2 => r2.codigo == a.gIts.Key && r2.vendedorID != null).Select(r2 => r2.vendedorID).FirstOrDefault() : null,
+                zonaID = a.gIts.Any(r => r.zonaID != null) ? vision_terceroList.Where(r2 => r2.codigo == a.gIts.Key && r2.zonaID != null).Select(r2 => r2.zonaID).FirstOrDefault() : null
 
             }).ToList();
 
