@@ -549,8 +549,8 @@ namespace ERP.Integration.Vision
 
         /// <summary>
         /// On the initial load inventario1 holds the item's position in the distinct SKU list,
-        /// matched on the right 12 characters of codigo. Only items with no match are returned, set
-        /// to 9999.
+        /// matched on the right 12 characters of codigo. Every item is returned; those with no match
+        /// are set to 9999.
         /// </summary>
         private async Task<List<inventarioTrack>> GetInventario(bool initial_synchronization)
         {
@@ -578,7 +578,7 @@ namespace ERP.Integration.Vision
                 var inventarioListMax = inventarioListDM.Where(invlist => invlist.inventario1 == null)
                     .Select(invlist => { invlist.inventario1 = 9999; return invlist; }).ToList();
 
-                return inventarioListMax;
+                return inventarioListDM;
             }
             else
             {
