@@ -123,15 +123,17 @@ namespace ERP.Integration.DynamicsAX
 
                 }).ToList();
 
-            // There is no key join here, ProjCategory included. Every line is paired with every
-            // relation, object, task and category row, so one record is produced per combination.
+            // Each line is paired with the relation, object, task and category rows of its own
+            // keys, as the row-mapping helpers and the category join above match them. A line
+            // with no relation or task row still gives its record; one with no object or category
+            // row gives none.
             var gsrelacionobjetoservicioTrackList =
                 dtSetResults.Tables["SMAServiceOrderLine"].AsEnumerable().Join(empresas, rServiceLine => rServiceLine.Field<string>("DATAAREAID"), emp => emp.cod_td_nsd, (rServiceLine, emp) => new { rServiceLine, emp })
                 .Join(Tracklist, a => a.rServiceLine.Field<string>("ServiceOrderId"), rgsPedServ => rgsPedServ.numero, (a, rgsPedServ) => new { a, rgsPedServ })
-                .SelectMany(aaa => dtSetResults.Tables["ServiObjRelation"].AsEnumerable(), (aaa, rServiObjRelation) => new { aaa, rServiObjRelation })
-                .SelectMany(aaa => dtSetResults.Tables["SMAServiceObject"].AsEnumerable(), (aaa, rServiceObject) => new { aaa, rServiceObject })
-                .SelectMany(aaa => dtSetResults.Tables["ServiceTask"].AsEnumerable(), (aaa, rServiceTask) => new { aaa, rServiceTask })
-                .SelectMany(aaa => dtSetResults.Tables["ProjCategory"].AsEnumerable(), (aaa, rProjcat) => new { aaa, rProjcat })
+                .SelectMany(aaa => dtSetResults.Tables["ServiObjRelation"].AsEnumerable().Where(rRel => rRel.Field<long>("serviceobjectrelationId") == aaa.a.rServiceLine.Field<long>("serviceobjectrelationId")).DefaultIfEmpty(), (aaa, rServiObjRelation) => new { aaa, rServiObjRelation })
+                .SelectMany(aaa => dtSetResults.Tables["SMAServiceObject"].AsEnumerable().Where(rObj => rObj.Field<long>("ServiceObjectId") == aaa.aaa.a.rServiceLine.Field<long>("ServiceObjectId")), (aaa, rServiceObject) => new { aaa, rServiceObject })
+                .SelectMany(aaa => dtSetResults.Tables["ServiceTask"].AsEnumerable().Where(rTask => rTask.Field<long>("ServiceTaskId") == aaa.aaa.aaa.a.rServiceLine.Field<long>("ServiceTaskId")).DefaultIfEmpty(), (aaa, rServiceTask) => new { aaa, rServiceTask })
+                .SelectMany(aaa => dtSetResults.Tables["ProjCategory"].AsEnumerable().Where(rProjcat => rProjcat.Field<long>("categoryId") == aaa.aaa.aaa.aaa.a.rServiceLine.Field<long>("ProjcategoryId")), (aaa, rProjcat) => new { aaa, rProjcat })
                 .Select(aaa =>
                 {
                     var gsrelacionobjetoservicioTrack = new gsrelacionobjetoservicioTrack
