@@ -131,9 +131,9 @@ namespace ERP.Integration.DynamicsAX
                 dtSetResults.Tables["SMAServiceOrderLine"].AsEnumerable().Join(empresas, rServiceLine => rServiceLine.Field<string>("DATAAREAID"), emp => emp.cod_td_nsd, (rServiceLine, emp) => new { rServiceLine, emp })
                 .Join(Tracklist, a => a.rServiceLine.Field<string>("ServiceOrderId"), rgsPedServ => rgsPedServ.numero, (a, rgsPedServ) => new { a, rgsPedServ })
                 .SelectMany(aaa => dtSetResults.Tables["ServiObjRelation"].AsEnumerable().Where(rRel => rRel.Field<long>("serviceobjectrelationId") == aaa.a.rServiceLine.Field<long>("serviceobjectrelationId")).DefaultIfEmpty(), (aaa, rServiObjRelation) => new { aaa, rServiObjRelation })
-                .SelectMany(aaa => dtSetResults.Tables["SMAServiceObject"].AsEnumerable().Where(rObj => rObj.Field<long>("ServiceObjectId") == aaa.aaa.a.rServiceLine.Field<long>("ServiceObjectId")), (aaa, rServiceObject) => new { aaa, rServiceObject })
+                .Join(dtSetResults.Tables["SMAServiceObject"].AsEnumerable(), aaa => aaa.aaa.a.rServiceLine.Field<long>("ServiceObjectId"), rObj => rObj.Field<long>("ServiceObjectId"), (aaa, rServiceObject) => new { aaa, rServiceObject })
                 .SelectMany(aaa => dtSetResults.Tables["ServiceTask"].AsEnumerable().Where(rTask => rTask.Field<long>("ServiceTaskId") == aaa.aaa.aaa.a.rServiceLine.Field<long>("ServiceTaskId")).DefaultIfEmpty(), (aaa, rServiceTask) => new { aaa, rServiceTask })
-                .SelectMany(aaa => dtSetResults.Tables["ProjCategory"].AsEnumerable().Where(rProjcat => rProjcat.Field<long>("categoryId") == aaa.aaa.aaa.aaa.a.rServiceLine.Field<long>("ProjcategoryId")), (aaa, rProjcat) => new { aaa, rProjcat })
+                .Join(dtSetResults.Tables["ProjCategory"].AsEnumerable(), aaa => aaa.aaa.aaa.aaa.a.rServiceLine.Field<long>("ProjcategoryId"), rProjcat => rProjcat.Field<long>("categoryId"), (aaa, rProjcat) => new { aaa, rProjcat })
                 .Select(aaa =>
                 {
                     var gsrelacionobjetoservicioTrack = new gsrelacionobjetoservicioTrack
