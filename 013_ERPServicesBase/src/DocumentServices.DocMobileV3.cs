@@ -544,8 +544,7 @@ namespace ERP.Services.Base
             if (String.IsNullOrEmpty(customerID))
                 throw new ArgumentNullException("customerID", "No se especificó el parametro");
 
-            // incluirDetalles is accepted but not forwarded.
-            return this.GetCreditNotes(vendedorID: sellerID, clienteID: customerID);
+            return this.GetCreditNotes(vendedorID: sellerID, clienteID: customerID, incluirDetalles: incluirDetalles);
         }
 
 
@@ -555,8 +554,7 @@ namespace ERP.Services.Base
             if (String.IsNullOrEmpty(clienteID))
                 throw new ArgumentNullException("clienteID", "No se especificó el parametro");
 
-            // incluirDetalles is accepted but not forwarded, so the history lists no details here.
-            return this.GetSalesOrdersHistory(clienteID: clienteID);
+            return this.GetSalesOrdersHistory(clienteID: clienteID, incluirDetalles: incluirDetalles);
         }
 
         public List<documentoDTO> GetSalesOrdersHistoryByVendor(string vendedorID, DateTime fechaDesde, DateTime fechaHasta, bool incluirDetalles = false)
