@@ -220,14 +220,16 @@ public class IntegrationSyncTests : IDisposable
 
     /// <summary>
     /// The shop: answers each path with its JSON ("METHOD path" first, then the bare path; a list's later pages come
-    /// back empty), others with 404, and notes each request as "METHOD path" in seen.
+    /// back empty), others with 404, and notes each request as "METHOD path" in seen and its body, if any, under that
+    /// key in sent.
     /// </summary>
-    private sealed class Shop(Dictionary<string, string> json, List<string> seen) : HttpMessageHandler
+    private sealed class Shop(Dictionary<string, string> json, List<string> seen, Dictionary<string, string> sent) : HttpMessageHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             string path = request.RequestUri.AbsolutePath["/wp-json/wc/v3/".Length..];
             seen?.Add($"{request.Method} {path}");
+            if (sent != null && request.Content != null) sent[$"{request.Method} {path}"] = request.Content.ReadAsStringAsync(cancellationToken).Result;
             bool laterPage = request.RequestUri.Query.Contains("offset=") && !request.RequestUri.Query.Contains("offset=0");
             return Task.FromResult(json.TryGetValue($"{request.Method} {path}", out var body) || json.TryGetValue(path, out body)
                 ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(laterPage ? "[]" : body) }
@@ -262,13 +264,13 @@ public class IntegrationSyncTests : IDisposable
     }
 
     /// <summary>Runs one WooCommerce synchronizer the way IntegrationServices.IntegrateWoocommerceInventario does.</summary>
-    private async Task<SynchronizerBase> SyncWoo(SynchronizerBase sync, Dictionary<string, string> shop, List<string> seen = null)
+    private async Task<SynchronizerBase> SyncWoo(SynchronizerBase sync, Dictionary<string, string> shop, List<string> seen = null, Dictionary<string, string> sent = null)
     {
         var dc = new ERPContext(new DbContextOptionsBuilder<ERPContext>()
             .UseSqlite(new IntegrationExternalTests.SqlServerDialectConnection($"Data Source={_localPath};Foreign Keys=False")).AddInterceptors(new ChangeTable()).Options);
         using var local = UnitOfWorkEFFactory.Create(dc);
         var model = WooCommerceModelFactory.GetWooCommerceIntegrationModel(local, null, "http://tienda.example/wp-json/wc/v3/", "ck_prueba", "cs_prueba");
-        model.API.HttpClient = new HttpClient(new Shop(shop, seen));
+        model.API.HttpClient = new HttpClient(new Shop(shop, seen, sent));
         var manager = new WoocommerceSynchronizerManager(local, model) { ChangesOnly = model.WoocommerceSettings.SoloCambios.Value };
         await manager.SyncronizeAllSecuencialyAsync(sync);
         return sync;
@@ -306,22 +308,26 @@ public class IntegrationSyncTests : IDisposable
             WooSettings(local, download: false);
             local.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetSaldosArt (articuloID TEXT, cantidad NUMERIC)");
             local.ArticuloRepo.Add(new articulo { id = "A1", codigo = "A1", detalle = "CAMISA", tipo = "A" });
-            local.ArticuloRepo.Add(new articulo { id = "A2", codigo = "A2", detalle = "PANTALON", tipo = "A" });
+            local.ArticuloRepo.Add(new articulo { id = "A2", codigo = "A2", detalle = "PANTALON", tipo = "A", peso = 2.5m });
             local.PrecioRepo.Add(new precio { articuloID = "A2", listprecioID = "001", valor = 1000m, valormiva = 1190m });
+            local.DC.Database.ExecuteSqlRaw("INSERT INTO proc_GetSaldosArt VALUES ('A2', 7)");
             await local.SaveAsync();
         }
 
         var seen = new List<string>();
+        var sent = new Dictionary<string, string>();
         var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.articulo_synchronizer(), new()
         {
             ["products"] = "[]",
             ["POST products"] = """{"id": 901, "sku": "A2"}""",
             ["products/categories"] = "[]",
             ["products/attributes"] = "[]",
-        }, seen);
+        }, seen, sent);
 
         Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
         Assert.Single(seen, r => r == "POST products");
+        var created = Newtonsoft.Json.Linq.JObject.Parse(sent["POST products"]);
+        Assert.Equal((1190m, 7m, 2.5m, false), ((decimal?)created["regular_price"], (decimal?)created["stock_quantity"], (decimal?)created["weight"], (bool?)created["manage_stock"]));
     }
 
     [Fact]

@@ -223,10 +223,9 @@ namespace ERP.Integration.WoocommerceSync
 
                                     if (precio != null && precio.valormiva > 0)
                                     {
-                                        // Price is only overwritten when the shop already has a
-                                        // regular_price that differs. A new product with a null
-                                        // price therefore gets no price here.
-                                        if (producEditOrNew.regular_price != null && producEditOrNew.regular_price != (decimal?)Convert.ToDecimal(precio.valormiva.ToString().Trim()))
+                                        // The price is set when the shop's regular_price differs
+                                        // from it or is missing, as on a new product.
+                                        if (producEditOrNew.regular_price != (decimal?)Convert.ToDecimal(precio.valormiva.ToString().Trim()))
                                         {
                                             producEditOrNew.regular_price = precio.valormiva;
                                             producEditOrNew.price = precio.valormiva;
@@ -237,11 +236,11 @@ namespace ERP.Integration.WoocommerceSync
 
                                 if (saldo != null)
                                 {
-                                    // Stock is only corrected when the shop already holds a
-                                    // stock_quantity. The decimal balance is cast to int, so
-                                    // fractional quantities are truncated, for example 3.7 becomes
-                                    // 3.
-                                    if (producEditOrNew.stock_quantity != null && producEditOrNew.stock_quantity != (decimal?)saldo.cantidad)
+                                    // Stock is set when the shop's stock_quantity differs from
+                                    // the balance or is missing, as on a new product. The decimal
+                                    // balance is cast to int, so fractional quantities are
+                                    // truncated, for example 3.7 becomes 3.
+                                    if (producEditOrNew.stock_quantity != (decimal?)saldo.cantidad)
                                     {
                                         if (saldo.cantidad != null)
                                         {
@@ -264,7 +263,7 @@ namespace ERP.Integration.WoocommerceSync
                                     lupdate = true;
                                 }
 
-                                if (producEditOrNew.manage_stock != null && producEditOrNew.manage_stock != IntegrationModel.WoocommerceSettings.ManageStock.Value)
+                                if (producEditOrNew.manage_stock != IntegrationModel.WoocommerceSettings.ManageStock.Value)
                                 {
                                     producEditOrNew.manage_stock = IntegrationModel.WoocommerceSettings.ManageStock.Value;
                                     lupdate = true;
@@ -309,7 +308,7 @@ namespace ERP.Integration.WoocommerceSync
 
                                 if (articullocal != null)
                                 {
-                                    if (producEditOrNew.weight != null && producEditOrNew.weight != articullocal.peso)
+                                    if (producEditOrNew.weight != articullocal.peso)
                                     {
                                         producEditOrNew.weight = articullocal.peso;
                                         lupdate = true;
