@@ -331,6 +331,33 @@ public class IntegrationSyncTests : IDisposable
     }
 
     [Fact]
+    public async Task Woocommerce_push_adds_the_brand_to_a_shop_product_keeping_its_other_attributes()
+    {
+        using (var local = Open(_localPath))
+        {
+            WooSettings(local, download: false);
+            local.DC.Database.ExecuteSqlRaw("CREATE TABLE proc_GetSaldosArt (articuloID TEXT, cantidad NUMERIC)");
+            local.MarcaRepo.Add(new marca { codigo = "5", nombre = "ACME" });
+            local.ArticuloRepo.Add(new articulo { id = "A1", codigo = "A1", detalle = "CAMISA", tipo = "A", marcaID = "5" });
+            await local.SaveAsync();
+        }
+
+        var sent = new Dictionary<string, string>();
+        var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.articulo_synchronizer(), new()
+        {
+            ["products"] = """[{"id": 900, "sku": "A1", "attributes": [{"id": 4, "name": "Color", "options": ["Rojo"]}]}]""",
+            ["PUT products/900"] = """{"id": 900, "sku": "A1"}""",
+            ["products/categories"] = "[]",
+            ["products/attributes"] = """[{"id": 3, "name": "Marca"}]""",
+            ["products/attributes/3/terms"] = """[{"id": 5, "name": "ACME"}]""",
+        }, sent: sent);
+
+        Assert.True(sync.State == SyncState.Completed, sync.SyncError?.ToString());
+        var attributes = Newtonsoft.Json.Linq.JObject.Parse(sent["PUT products/900"])["attributes"];
+        Assert.Equal(["4 Rojo", "3 ACME"], attributes.Select(a => $"{a["id"]} {a["options"][0]}"));
+    }
+
+    [Fact]
     public async Task Woocommerce_variation_prices_are_imported_from_the_shop()
     {
         using (var local = Open(_localPath))

@@ -352,12 +352,13 @@ namespace ERP.Integration.WoocommerceSync
                                     var Mar = marcas.Where(g => g.codigo == articullocal.marcaID).FirstOrDefault();
                                     if (Mar != null && ArtAValorTextos.FirstOrDefault(f => f.name == Mar.nombre) != null)
                                     {
-                                        // Replaces the whole attribute list with just the brand
-                                        // when the brand line is missing. Any other attributes the
-                                        // product had are dropped at that point.
+                                        // When the brand line is missing or names another brand,
+                                        // it is replaced by one with this brand. The product's
+                                        // other attributes are kept.
                                         if (producEditOrNew.attributes == null || producEditOrNew.attributes.FirstOrDefault(f => f.id == AttributeMarca.id && f.options[0] == Mar.nombre) == null)
                                         {
-                                            producEditOrNew.attributes = new List<ProductAttributeLine>();
+                                            if (producEditOrNew.attributes == null) producEditOrNew.attributes = new List<ProductAttributeLine>();
+                                            producEditOrNew.attributes.RemoveAll(f => f.id == AttributeMarca.id);
                                             producEditOrNew.attributes.Add(new ProductAttributeLine { options = new List<string> { Mar.nombre }, id = AttributeMarca.id, name = AttributeMarca.name });
                                             lupdate = true;
                                         }
