@@ -325,22 +325,19 @@ namespace Pritetra.WelneDor
                 if (nombre == BodegaID.Nombre) return info.Venta.bodegaID;
                 if (nombre == PorcentajeDescuentoPorProveedor.Nombre)
                 {
-                    // The rule's provider IDs are joined with commas, for example "P1,P2". The
-                    // filter below keeps an article only when one of its mapped provider values
-                    // equals that whole joined string. With a single provider in the rule, this
-                    // means an exact match on that provider.
+                    // The filter below keeps an article when one of its mapped provider values is
+                    // one of the rule's provider IDs, for example P1 or P2. A null provider value is
+                    // replaced by "@@@" so that it cannot match a rule row without a provider.
                     String[] regProveedores = info.Regla.reglaarts.Select(reg => reg.proveedorID).ToArray();
-                    String Proveedores = String.Join(",", regProveedores);
-                    Decimal resultado = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrsubtotal ?? 0);
-                    Decimal Denominador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrdto ?? 0);
+                    Decimal resultado = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value ?? "@@@").Any(p => regProveedores.Contains(p))).Sum(t => t.vrsubtotal ?? 0);
+                    Decimal Denominador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value ?? "@@@").Any(p => regProveedores.Contains(p))).Sum(t => t.vrdto ?? 0);
                     return Math.Round((resultado != 0 ? Denominador / resultado * 100 : 0), 2) / 100;
                 }
                 if (nombre == PorcentajeUtilidadPorProveedor.Nombre)
                 {
                     String[] regProveedores = info.Regla.reglaarts.Select(reg => reg.proveedorID).ToArray();
-                    String Proveedores = String.Join(",", regProveedores);
-                    Decimal Numerador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrsubtotal ?? 0);
-                    Decimal Denominador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrcostotal ?? 0);
+                    Decimal Numerador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value ?? "@@@").Any(p => regProveedores.Contains(p))).Sum(t => t.vrsubtotal ?? 0);
+                    Decimal Denominador = info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value ?? "@@@").Any(p => regProveedores.Contains(p))).Sum(t => t.vrcostotal ?? 0);
                     return Math.Round((Numerador != 0 ? (Numerador - Denominador) / Numerador : 0), 2);
                 }
                 if (nombre == ValorDescuentoTotalPorProveedor.Nombre)
@@ -349,9 +346,7 @@ namespace Pritetra.WelneDor
                     // sum of item discounts (vrdto) over the seller's matching sales, with a null
                     // vrdto counted as 0.
                     String[] regProveedores = info.Regla.reglaarts.Select(reg => reg.proveedorID).ToArray();
-                    String Proveedores = String.Join(",", regProveedores);
-
-                    return info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrdto ?? 0);
+                    return info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value ?? "@@@").Any(p => regProveedores.Contains(p))).Sum(t => t.vrdto ?? 0);
                 }
 
                 if (nombre == VentasVend.Nombre)
@@ -502,22 +497,19 @@ namespace Pritetra.WelneDor
                 }
                 if (nombre == VrSubTotalVentaLineaVendedor.Nombre)
                 {
-                    // Line IDs from the rule are joined with commas, for example "L1,L2". A sale
-                    // matches when its lineaID appears as a substring of that text. A null lineaID
-                    // is replaced by "@@@" so that it cannot match a normal list of IDs.
+                    // A sale matches when its lineaID is one of the rule's line IDs, for example L1
+                    // or L2. A null lineaID is replaced by "@@@" so that it cannot match a rule row
+                    // without a line.
                     String[] LineasRegla = info.Regla.reglaarts.Select(reg => reg.lineaID).ToArray();
-                    String lineas = String.Join(",", LineasRegla);
-                    return info.ListadoVentasVendedor.Where(res => lineas.Contains(res.lineaID == null ? "@@@" : res.lineaID)).Sum(t => t.vrsubtotal ?? 0);
+                    return info.ListadoVentasVendedor.Where(res => LineasRegla.Contains(res.lineaID == null ? "@@@" : res.lineaID)).Sum(t => t.vrsubtotal ?? 0);
                 }
                 if (nombre == VrSubTotalVentaProveedorVendedor.Nombre)
                 {
 
                     String[] regProveedores = info.Regla.reglaarts.Select(reg => reg.proveedorID).ToArray();
-                    String Proveedores = String.Join(",", regProveedores);
-
-                    // Sums vrsubtotal over the seller's sales whose article maps to a provider
-                    // value equal to the joined provider text of the rule.
-                    return info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value).Contains(Proveedores)).Sum(t => t.vrsubtotal ?? 0);
+                    // Sums vrsubtotal over the seller's sales whose article maps to one of the
+                    // rule's providers.
+                    return info.ListadoVentasVendedor.Where(res => info.ProveedoresArt.Where(xx => xx.Key == res.articuloID).Select(xx => xx.Value ?? "@@@").Any(p => regProveedores.Contains(p))).Sum(t => t.vrsubtotal ?? 0);
                 }
                 if (nombre == VrSubTotalVentaGrupoVendedor.Nombre)
                 {
@@ -536,18 +528,16 @@ namespace Pritetra.WelneDor
                 if (nombre == VrSubTotalVentaMarcaVendedor.Nombre)
                 {
                     String[] MarcasRegla = info.Regla.reglaarts.Select(reg => reg.marcaID).ToArray();
-                    String Marcas = String.Join(",", MarcasRegla);
-                    // Same substring matching as for lines, applied to the rule's brands. A null
-                    // marcaID is replaced by "@@@".
-                    return info.ListadoVentasVendedor.Where(res => Marcas.Contains(res.marcaID == null ? "@@@" : res.marcaID)).Sum(t => t.vrsubtotal ?? 0);
+                    // Same matching as for lines, applied to the rule's brands. A null marcaID is
+                    // replaced by "@@@".
+                    return info.ListadoVentasVendedor.Where(res => MarcasRegla.Contains(res.marcaID == null ? "@@@" : res.marcaID)).Sum(t => t.vrsubtotal ?? 0);
                 }
                 if (nombre == VrSubTotalVentaArticuloVendedor.Nombre)
                 {
                     String[] ArticulosRegla = info.Regla.reglaarts.Select(reg => reg.articuloID).ToArray();
-                    String Articulos = String.Join(",", ArticulosRegla);
-                    // Same substring matching, applied to the rule's articles. A null articuloID
-                    // is replaced by "@@@".
-                    return info.ListadoVentasVendedor.Where(res => Articulos.Contains(res.articuloID == null ? "@@@" : res.articuloID)).Sum(t => t.vrsubtotal ?? 0);
+                    // Same matching, applied to the rule's articles. A null articuloID is replaced
+                    // by "@@@".
+                    return info.ListadoVentasVendedor.Where(res => ArticulosRegla.Contains(res.articuloID == null ? "@@@" : res.articuloID)).Sum(t => t.vrsubtotal ?? 0);
                 }
                 if (nombre == VrSubTotalVentaBodegaVendedor.Nombre)
                 {
@@ -559,10 +549,9 @@ namespace Pritetra.WelneDor
                 if (nombre == vrVentasEmpresaLineaInventarios.Nombre)
                 {
                     String[] LineasRegla = info.Regla.reglaarts.Select(reg => reg.lineaID).ToArray();
-                    String Lineas = String.Join(",", LineasRegla);
                     // Company-wide version of the line filter. It reads ListadoVentasEmpresa
-                    // instead of the seller's list and uses the same substring and "@@@" rules.
-                    return info.ListadoVentasEmpresa.Where(res => Lineas.Contains(res.lineaID == null ? "@@@" : res.lineaID)).Sum(t => t.vrsubtotal ?? 0);
+                    // instead of the seller's list and uses the same matching and "@@@" rules.
+                    return info.ListadoVentasEmpresa.Where(res => LineasRegla.Contains(res.lineaID == null ? "@@@" : res.lineaID)).Sum(t => t.vrsubtotal ?? 0);
                 }
                 if (nombre == vrVentasEmpresaGrupoInventarios.Nombre)
                 {
@@ -579,17 +568,14 @@ namespace Pritetra.WelneDor
                 if (nombre == vrVentasEmpresaMarcaInventarios.Nombre)
                 {
                     String[] MarcasRegla = info.Regla.reglaarts.Select(reg => reg.marcaID).ToArray();
-                    String Marcas = String.Join(",", MarcasRegla);
-                    // Company-wide version of the brand filter, with the same substring matching.
-                    return info.ListadoVentasEmpresa.Where(res => Marcas.Contains(res.marcaID == null ? "@@@" : res.marcaID)).Sum(t => t.vrsubtotal ?? 0);
+                    // Company-wide version of the brand filter, with the same matching.
+                    return info.ListadoVentasEmpresa.Where(res => MarcasRegla.Contains(res.marcaID == null ? "@@@" : res.marcaID)).Sum(t => t.vrsubtotal ?? 0);
                 }
                 if (nombre == vrVentasEmpresaArticuloEspecifico.Nombre)
                 {
                     String[] ArticulosRegla = info.Regla.reglaarts.Select(reg => reg.articuloID).ToArray();
-                    String Articulos = String.Join(",", ArticulosRegla);
-                    // Company-wide version of the article filter, with the same substring
-                    // matching.
-                    return info.ListadoVentasEmpresa.Where(res => Articulos.Contains(res.articuloID == null ? "@@@" : res.articuloID)).Sum(t => t.vrsubtotal ?? 0);
+                    // Company-wide version of the article filter, with the same matching.
+                    return info.ListadoVentasEmpresa.Where(res => ArticulosRegla.Contains(res.articuloID == null ? "@@@" : res.articuloID)).Sum(t => t.vrsubtotal ?? 0);
                 }
 
                 if (nombre == VrSubTotalVentaGrupoDelVendedor.Nombre)

@@ -575,4 +575,33 @@ public class WelneDorPayrollTests : IDisposable
         Assert.Equal(0.05m, (decimal)FuncionComi.GetValor("PorcentajeDescuentoPorProveedor", proveedor));
         Assert.Equal(0.25m, (decimal)FuncionComi.GetValor("PorcentajeUtilidadPorProveedor", proveedor));
     }
+
+    // The rule's lines, articles and providers are matched as whole codes: a sale of line L1 or of no line is not
+    // one of line L10, article A1 is not A10, and a rule with two providers takes the sales of both.
+    [Fact]
+    public void Sales_by_line_and_provider_take_only_the_rule_codes()
+    {
+        using var uow = NewUnitOfWork();
+        var vars = FormulaComisionUtil.ConstruirColeccionVariablesGlobales(() => NewUnitOfWork(), uow);
+        var regla = new regla { nombre = "PorLinea", formula = "VrSubTotalVentaLineaVendedor" };
+        regla.reglaarts.Add(new reglaart { lineaID = "L10", proveedorID = "P1" });
+        regla.reglaarts.Add(new reglaart { proveedorID = "P2" });
+        regla.reglaarts.Add(new reglaart { articuloID = "A10" });
+        var info = new DatosParaFormulComision
+        {
+            Regla = regla,
+            ProveedoresArt = new List<KeyValuePair<string, string>> { new("A1", "P1"), new("A2", "P2"), new("A3", "P3") },
+            ListadoVentasVendedor = new List<VentasComi_Result>
+            {
+                new VentasComi_Result { articuloID = "A1", lineaID = "L10", vrsubtotal = 1000m },
+                new VentasComi_Result { articuloID = "A2", lineaID = "L1", vrsubtotal = 200m },
+                new VentasComi_Result { articuloID = "A3", lineaID = "", vrsubtotal = 30m },
+            },
+        };
+
+        Assert.Equal(1000m, FormulaComisionUtil.CalcularFComision(info, vars));
+        Assert.Equal(1200m, (decimal)FuncionComi.GetValor("VrSubTotalVentaProveedorVendedor", info));
+        Assert.Equal(0m, (decimal)FuncionComi.GetValor("VrSubTotalVentaArticuloVendedor", info));
+    }
+
 }
