@@ -514,7 +514,7 @@ namespace Pritetra.WelneDor
                 if (nombre == VrSubTotalVentaGrupoVendedor.Nombre)
                 {
                     // With no child groups, the result is 0 rather than a sum over an empty set.
-                    if (info.GruposHijos == null) return 0d;
+                    if (info.GruposHijos == null) return 0m;
                     Decimal subtotal = 0;
                     // Adds up the seller's subtotal for each child group in turn. For example,
                     // groups G1 = 100 and G2 = 50 give 150. A sale counts only for the group equal
@@ -555,7 +555,7 @@ namespace Pritetra.WelneDor
                 }
                 if (nombre == vrVentasEmpresaGrupoInventarios.Nombre)
                 {
-                    if (info.GruposHijos == null) return 0d;
+                    if (info.GruposHijos == null) return 0m;
                     Decimal subtotal = 0;
                     // Company-wide version of the per-group sum. Each child group adds its own
                     // subtotal.

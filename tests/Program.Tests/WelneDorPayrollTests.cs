@@ -604,4 +604,14 @@ public class WelneDorPayrollTests : IDisposable
         Assert.Equal(0m, (decimal)FuncionComi.GetValor("VrSubTotalVentaArticuloVendedor", info));
     }
 
+    // With no child groups the group's sales come to 0, and the rule's formula works out on it like on any amount.
+    [Fact]
+    public void A_rule_on_the_group_sales_with_no_child_groups_comes_to_zero()
+    {
+        using var uow = NewUnitOfWork();
+        var vars = FormulaComisionUtil.ConstruirColeccionVariablesGlobales(() => NewUnitOfWork(), uow);
+        var regla = new regla { nombre = "PorGrupo", formula = "VrSubTotalVentaGrupoVendedor * 0.05" };
+
+        Assert.Equal(0m, FormulaComisionUtil.CalcularFComision(new DatosParaFormulComision { Regla = regla, ListadoVentasVendedor = new() }, vars));
+    }
 }
