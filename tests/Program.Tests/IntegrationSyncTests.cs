@@ -251,7 +251,8 @@ public class IntegrationSyncTests : IDisposable
 
     /// <summary>
     /// Reads SQL Server's CHANGETABLE(changes T, version) as the rows of the table changes_T (id, version) the test
-    /// fills, those changed after the version.
+    /// fills, those changed after the version; SQL Server's ALTER TABLE ... [no]check constraint all does nothing
+    /// (the stand-in runs with Foreign Keys=False).
     /// </summary>
     private sealed class ChangeTable : Microsoft.EntityFrameworkCore.Diagnostics.DbCommandInterceptor
     {
@@ -261,6 +262,10 @@ public class IntegrationSyncTests : IDisposable
             command.CommandText = System.Text.RegularExpressions.Regex.Replace(command.CommandText, @"CHANGETABLE\(changes (\w+),\s*(@\w+)\)", "(SELECT * FROM changes_$1 WHERE version > $2)");
             return result;
         }
+
+        public override ValueTask<Microsoft.EntityFrameworkCore.Diagnostics.InterceptionResult<int>> NonQueryExecutingAsync(System.Data.Common.DbCommand command,
+            Microsoft.EntityFrameworkCore.Diagnostics.CommandEventData eventData, Microsoft.EntityFrameworkCore.Diagnostics.InterceptionResult<int> result, CancellationToken cancellationToken = default) =>
+            ValueTask.FromResult(command.CommandText.EndsWith("check constraint all") ? Microsoft.EntityFrameworkCore.Diagnostics.InterceptionResult<int>.SuppressWithResult(0) : result);
     }
 
     /// <summary>Runs one WooCommerce synchronizer the way IntegrationServices.IntegrateWoocommerceInventario does.</summary>
@@ -519,5 +524,26 @@ public class IntegrationSyncTests : IDisposable
         var sync = await SyncWoo(new ERP.Integration.WoocommerceSync.articulorelacion_synchornizer(), new());
 
         Assert.Equal(SyncState.Failed, sync.State);
+    }
+
+    [Fact]
+    public async Task Woocommerce_category_imported_with_a_description_is_not_created_again_by_the_push()
+    {
+        using (var local = Open(_localPath))
+            WooSettings(local, download: true);
+        var shop = new Dictionary<string, string>
+        {
+            ["products/categories"] = """[{"id": 15, "name": "ASEO", "slug": "aseo", "description": "G01", "parent": 0}]""",
+        };
+        var download = await SyncWoo(new ERP.Integration.WoocommerceSync.grupo_synchronizer(), shop);
+        Assert.True(download.State == SyncState.Completed, download.SyncError?.ToString());
+
+        using (var local = Open(_localPath))
+            WooSettings(local, download: false);
+        var seen = new List<string>();
+        var push = await SyncWoo(new ERP.Integration.WoocommerceSync.grupo_synchronizer(), shop, seen);
+
+        Assert.DoesNotContain("POST products/categories", seen);
+        Assert.True(push.State == SyncState.Completed, push.SyncError?.ToString());
     }
 }

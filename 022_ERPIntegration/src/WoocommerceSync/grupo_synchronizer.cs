@@ -195,18 +195,18 @@ namespace ERP.Integration.WoocommerceSync
                             grupo gr = new grupo();
 
 
-                            // When a category has a description, the parent code comes from the
-                            // parent category's description. Without a description, the parent
-                            // category's numeric id is used instead, and an id or parent of 0 is
-                            // ignored.
+                            // When a category has a description, the group code is that description
+                            // and the parent code comes from the parent category's description. Without
+                            // a description, the category's numeric id is the code, the parent code is
+                            // the parent category's description (its id when it has none), and an id
+                            // or parent of 0 is ignored.
                             if (categ.description != null && !string.IsNullOrEmpty(categ.description.Trim()))
                             {
                                 var cc = categories.Where(gp => gp.id == categ.parent).Select(gp => gp.description).FirstOrDefault();
                                 gr.nombre = categ.name;
-                                // The group code is set to the WooCommerce id, not to the
-                                // description, even though later runs match categories by
-                                // description.
-                                gr.codigo = categ.id.ToString();
+                                // The group code is the description, as later runs match
+                                // categories by description.
+                                gr.codigo = categ.description;
                                 if (cc != null && cc != "")
                                     gr.grupopadre = cc;
                             }
@@ -222,7 +222,7 @@ namespace ERP.Integration.WoocommerceSync
                                             gr.codigo = categ.id.ToString();
                                             if (categ.parent.HasValue)
                                                 if (categ.parent != 0)
-                                                    gr.grupopadre = categ.parent.ToString();
+                                                    gr.grupopadre = categories.Where(gp => gp.id == categ.parent && !string.IsNullOrWhiteSpace(gp.description)).Select(gp => gp.description).FirstOrDefault() ?? categ.parent.ToString();
                                         }
                                     }
                                 
